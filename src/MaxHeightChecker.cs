@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker component.
+/// </summary>
+public class MaxHeightChecker : MonoBehaviour
+{
+
+
+    public MaxHeightChecker()
+    {
+
+    }
+}
