@@ -1,0 +1,1 @@
+public class IQTOWER_REWARD_DATA {}

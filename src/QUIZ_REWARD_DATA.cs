@@ -1,0 +1,1 @@
+public class QUIZ_REWARD_DATA {}

@@ -1,0 +1,1 @@
+public class WR_INFO {}
