@@ -106,8 +106,8 @@ public class DailyChallengeResult : RankingMatchResult
 
 	private void GoToLobby()
 	{
-		UIManager.Inst.Remove(UITYPE.DAILY_CHALLENGE_RESULT);
 		SceneManager.Inst.LoadScene(SCENE.LOBBY, false, false);
 		StageLoader.Inst.DestroyStage();
+		UIManager.Inst.Remove(UITYPE.DAILY_CHALLENGE_RESULT);
 	}
 }
