@@ -41,6 +41,11 @@ public class RoomInfo
 	public SlotState Add_GhostState { set { m_GhostSlotState.Add(value); } }
 	public SlotGender Add_SlotGender { set { m_SlotGender.Add(value); } }
 
+	/// <summary>
+	/// Order of the room list: the placeholder menus (negative numbers) first, then rooms by number.
+	/// </summary>
+	public int SortValue { get { return m_RoomID; } }
+
 	/// <summary> A player slot is open. </summary>
 	public bool Entryable { get { return m_SlotState.Contains(SlotState.Open); } }
 	/// <summary> An observer slot is open. </summary>

@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// One stage of the stage table: its bundle, large and small icons, and its kind.
+/// One stage of the stage table: its bundle, large and small icons, its kind, and whether
+/// its animator stops under the spotlight.
 /// </summary>
 [Serializable]
 [Beebyte.Obfuscator.SkipRename]
@@ -12,4 +13,6 @@ public class STAGEINFO
 	public ABInfo Icon_Large;
 	public ABInfo Icon_Small;
 	public StageType StageType;
+	/// <summary> The stage's own animator is paused while the spotlight is on. </summary>
+	public bool InactiveAnimator;
 }
