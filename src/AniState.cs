@@ -1,0 +1,13 @@
+public enum AniState
+{
+    None,
+    IdleStart,
+    Walk,
+    Shop,
+    CouplePage,
+    Rare,
+    Emotion,
+    Emotion_Twin,
+    Emotion_Group,
+    Emotion_Couple,
+}

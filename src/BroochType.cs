@@ -1,0 +1,5 @@
+public enum BroochType
+{
+    Male_Meeting,
+    Female_Meeting,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Spotlight colour.
+/// </summary>
+public enum ColorEnum
+{
+    WHITE,
+    GREEN,
+}

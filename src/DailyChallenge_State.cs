@@ -1,0 +1,8 @@
+public enum DailyChallenge_State
+{
+    NONE = 0,
+    PROGRESS,
+    SUCCESS,
+    FAILURE,
+    UNACTIVE,
+}

@@ -1,0 +1,6 @@
+public enum FONTTYPE
+{
+    ARLRDBD,
+    NanumGothic,
+    NanumGothic_ExtraBold,
+}

@@ -1,0 +1,50 @@
+/// <summary>
+/// Game mode of a room. Sent and received as a number (a byte, ushort or uint by packet), stored
+/// in PlayerPrefs "GameMode" and read from the ModeInfo sheet's Type column. NONE is 0, what an
+/// unwritten PlayerPrefs key gives.
+/// </summary>
+public enum GAMEMODE
+{
+    NONE = 0,
+
+    INDIVIDUAL_CLASSIC,
+    INDIVIDUAL_BUBBLE,
+    TEAM_CLASSIC,
+    TEAM_BUBBLE,
+    CHALLENGE_CLASSIC,
+    CHALLENGE_BUBBLE,
+    RANK_CLASSIC,
+    RANK_BUBBLE,
+    TITLE_CLASSIC,
+    TITLE_BUBBLE,
+    SHOWMETHEBEAT_CLASSIC,
+    SHOWMETHEBEAT_BUBBLE,
+    BOMB_CLASSIC,
+    BOMB_BUBBLE,
+    FAMBOMB_CLASSIC,
+    FAMBOMB_BUBBLE,
+    MEETING_CLASSIC,
+    MEETING_BUBBLE,
+    ZOMBIE_CLASSIC,
+    ZOMBIE_BUBBLE,
+
+    TALKROOM,
+    ROOM_PUNCHING,
+
+    QUIZ,
+    QUIZ_KING,
+    QUIZ_TEAM,
+    QUIZ_SURVIVAL,
+
+    ROTATION_INDIVIDUAL_CLASSIC,
+    ROTATION_INDIVIDUAL_BUBBLE,
+    ROTATION_TEAM_CLASSIC,
+    ROTATION_TEAM_BUBBLE,
+    ROTATION_SMTB_CLASSIC,
+    ROTATION_SMTB_BUBBLE,
+    ROTATION_BOMB_CLASSIC,
+    ROTATION_BOMB_BUBBLE,
+
+    RANK_INDIVIDUAL_CLASSIC,
+    RANK_INDIVIDUAL_BUBBLE,
+}

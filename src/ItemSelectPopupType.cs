@@ -1,0 +1,7 @@
+public enum ItemSelectPopupType
+{
+    Normal,
+    RandomBox,
+    PackageBox,
+    SelectBox,
+}

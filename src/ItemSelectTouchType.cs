@@ -1,0 +1,5 @@
+public enum ItemSelectTouchType
+{
+    None,
+    Touch,
+}

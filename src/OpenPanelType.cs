@@ -1,0 +1,6 @@
+/// <summary>
+/// Slide panel SlidePanelManager opens. No caller names a value.
+/// </summary>
+public enum OpenPanelType
+{
+}

@@ -1,0 +1,6 @@
+public enum POPUPTYPE
+{
+    MESSAGE,
+    OK,
+    YESORNO,
+}

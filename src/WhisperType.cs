@@ -1,0 +1,6 @@
+/// <summary>
+/// Whisper kind of the keyboard opener. No caller names a value.
+/// </summary>
+public enum WhisperType
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Framing of the target camera.
+/// </summary>
+public enum ZOOMTYPE
+{
+    NORMAL,
+    VIPSLOT,
+}

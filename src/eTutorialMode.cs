@@ -1,0 +1,6 @@
+public enum eTutorialMode
+{
+    CLASSIC,
+    BUBBLE,
+    SYNC,
+}
