@@ -17,22 +17,10 @@ public class DJInfo
 	public string[] ScoreLowArray = new string[0];
 
 	/// <summary>
-	/// Figures F1 to F4 are male bodies, every other figure female (as the DJ table reader maps them).
+	/// The DJ's gender follows the costume's figure.
 	/// </summary>
 	public GENDER Gender
 	{
-		get
-		{
-			switch (Costume.m_Figure)
-			{
-				case FIGURE.F1:
-				case FIGURE.F2:
-				case FIGURE.F3:
-				case FIGURE.F4:
-					return GENDER.MALE;
-				default:
-					return GENDER.FEMALE;
-			}
-		}
+		get { return CustomFunction.GetGender(Costume.m_Figure); }
 	}
 }
