@@ -1,0 +1,137 @@
+// Stand-in for the Unity engine (UnityEngine): a camera keeps its settings and maps between world, viewport and screen; nothing is drawn.
+// Written from the callers in src/, not from Unity. The camera looks along its transform's forward (+z)
+// with y up; scale is ignored. Viewport (0,0)-(1,1) is the camera's rect on the screen.
+
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        static readonly List<Camera> s_Cameras = new List<Camera>();
+
+        public Camera()
+        {
+            lock (s_Cameras) s_Cameras.Add(this);
+        }
+
+        public float fieldOfView { get; set; } = 60f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public RenderTexture targetTexture { get; set; }
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+
+        // The part of the screen (or target texture) in pixels.
+        public Rect pixelRect
+        {
+            get
+            {
+                float sw = targetTexture != null ? targetTexture.width : Screen.width;
+                float sh = targetTexture != null ? targetTexture.height : Screen.height;
+                Rect r = rect;
+                return new Rect(r.x * sw, r.y * sh, r.width * sw, r.height * sh);
+            }
+        }
+        public float aspect
+        {
+            get { Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; }
+        }
+
+        static bool Live(Camera c) { return c != null && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy; }
+
+        static Camera[] LiveCameras()
+        {
+            List<Camera> live = new List<Camera>();
+            lock (s_Cameras)
+            {
+                s_Cameras.RemoveAll(c => c == null);
+                foreach (Camera c in s_Cameras) if (Live(c)) live.Add(c);
+            }
+            live.Sort((a, b) => a.depth.CompareTo(b.depth));
+            return live.ToArray();
+        }
+
+        // The first enabled camera tagged "MainCamera".
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera c in LiveCameras()) if (c.gameObject.CompareTag("MainCamera")) return c;
+                return null;
+            }
+        }
+
+        public static Camera[] allCameras { get { return LiveCameras(); } }
+        public static int allCamerasCount { get { return LiveCameras().Length; } }
+
+        // Half the view's height and width at one unit in front of the camera (perspective),
+        // or the half sizes of the box (orthographic).
+        void HalfExtents(out float halfW, out float halfH)
+        {
+            halfH = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            halfW = halfH * aspect;
+        }
+
+        Vector3 ToLocal(Vector3 world)
+        {
+            return Quaternion.Inverse(transform.rotation) * (world - transform.position);
+        }
+
+        Vector3 ToWorld(Vector3 local)
+        {
+            return transform.position + transform.rotation * local;
+        }
+
+        // x, y in 0..1 over the camera's rect; z is the distance in front of the camera.
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 l = ToLocal(position);
+            float hw, hh; HalfExtents(out hw, out hh);
+            float d = orthographic ? 1f : l.z;
+            if (d == 0f) d = 1e-6f;
+            return new Vector3(0.5f + l.x / (d * hw) * 0.5f, 0.5f + l.y / (d * hh) * 0.5f, l.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            float hw, hh; HalfExtents(out hw, out hh);
+            float d = orthographic ? 1f : position.z;
+            Vector3 l = new Vector3((position.x - 0.5f) * 2f * hw * d, (position.y - 0.5f) * 2f * hh * d, position.z);
+            return ToWorld(l);
+        }
+
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            Rect p = pixelRect;
+            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            Rect p = pixelRect;
+            return new Vector3(p.width != 0f ? (position.x - p.x) / p.width : 0f, p.height != 0f ? (position.y - p.y) / p.height : 0f, position.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
+
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            if (orthographic)
+            {
+                Vector3 o = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+                return new Ray(o, transform.rotation * Vector3.forward);
+            }
+            Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, 1f));
+            Vector3 dir = far - transform.position;
+            return new Ray(transform.position + dir * nearClipPlane, dir);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for the Unity engine (UnityEngine): a material keeps its shader and property values; nothing is drawn.
+// Written from the callers in src/, not from Unity. Every material has the main color "_Color" (white)
+// and the main texture "_MainTex"; other properties exist once they are set.
+
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+        Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+        int m_RenderQueue = -1;
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+            name = shader != null ? shader.name : "";
+            m_Colors["_Color"] = Color.white;
+            m_Textures["_MainTex"] = null;
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            m_RenderQueue = source.m_RenderQueue;
+            m_Colors = new Dictionary<string, Color>(source.m_Colors);
+            m_Floats = new Dictionary<string, float>(source.m_Floats);
+            m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+        }
+
+        // A blank material, as a placeholder asset or a renderer's default.
+        internal Material() : this(Shader.Find("Standard")) { }
+
+        public Shader shader { get; set; }
+
+        // -1 (the default) answers the shader's queue: geometry, 2000.
+        public int renderQueue
+        {
+            get { return m_RenderQueue >= 0 ? m_RenderQueue : 2000; }
+            set { m_RenderQueue = value; }
+        }
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+
+        public bool HasProperty(string name)
+        {
+            return m_Colors.ContainsKey(name) || m_Floats.ContainsKey(name) || m_Textures.ContainsKey(name);
+        }
+        public bool HasProperty(int nameID) { string n = Shader.IDToName(nameID); return n != null && HasProperty(n); }
+
+        public void SetColor(string name, Color value) { m_Colors[name] = value; }
+        public void SetColor(int nameID, Color value) { SetColor(Shader.IDToName(nameID), value); }
+        public Color GetColor(string name) { Color c; return m_Colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f); }
+        public Color GetColor(int nameID) { return GetColor(Shader.IDToName(nameID)); }
+
+        public void SetFloat(string name, float value) { m_Floats[name] = value; }
+        public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToName(nameID), value); }
+        public float GetFloat(string name) { float f; return m_Floats.TryGetValue(name, out f) ? f : 0f; }
+        public float GetFloat(int nameID) { return GetFloat(Shader.IDToName(nameID)); }
+
+        public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
+        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IDToName(nameID), value); }
+        public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
+        public Texture GetTexture(int nameID) { return GetTexture(Shader.IDToName(nameID)); }
+    }
+}
