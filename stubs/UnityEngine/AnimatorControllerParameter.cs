@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine (UnityEngine): one parameter of an Animator. Written from the callers in src/, not from Unity.
+
+namespace UnityEngine
+{
+    public class AnimatorControllerParameter
+    {
+        public string name { get; set; }
+        public AnimatorControllerParameterType type { get; set; }
+        public float defaultFloat { get; set; }
+        public int defaultInt { get; set; }
+        public bool defaultBool { get; set; }
+        public int nameHash { get { return Animator.StringToHash(name); } }
+    }
+}
