@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): a font asset (a name only; no glyphs are made). Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine): a font asset (a name; no glyphs are drawn). Written from the callers in src/, not from Unity.
 
 namespace UnityEngine
 {
@@ -6,5 +6,8 @@ namespace UnityEngine
     {
         public Font() { }
         public Font(string name) { this.name = name; }
+
+        // The stand-in font covers every character but the control characters.
+        public bool HasCharacter(char c) { return !char.IsControl(c); }
     }
 }

@@ -25,20 +25,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStopped { get { return !isPlaying; } }
-
-        // Seconds since Play, within the current loop.
-        public float time
-        {
-            get
-            {
-                if (!isPlaying) return 0f;
-                float t = Time.time - m_StartTime - startDelay;
-                if (t < 0f) return 0f;
-                return loop && duration > 0f ? t % duration : Mathf.Min(t, duration);
-            }
-        }
-
         public void Play() { Play(true); }
         public void Play(bool withChildren)
         {

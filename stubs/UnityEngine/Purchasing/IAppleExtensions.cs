@@ -1,0 +1,9 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the Apple store's extension. Written from the callers in src/, not from Unity.
+
+namespace UnityEngine.Purchasing
+{
+    public interface IAppleExtensions : IStoreExtension
+    {
+        void RestoreTransactions(System.Action<bool> callback);
+    }
+}

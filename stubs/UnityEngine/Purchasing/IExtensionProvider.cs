@@ -1,0 +1,9 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): gives the store-specific extensions. Written from the callers in src/, not from Unity.
+
+namespace UnityEngine.Purchasing
+{
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the store connection given to the game. Written from the callers in src/, not from Unity.
+
+namespace UnityEngine.Purchasing
+{
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product, string payload);
+        void InitiatePurchase(string productId);
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): what the game gives the store to hear from it. Written from the callers in src/, not from Unity.
+
+namespace UnityEngine.Purchasing
+{
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the kind of a store product. Written from the callers in src/, not from Unity.
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType
+    {
+        Consumable = 0,
+        NonConsumable = 1,
+        Subscription = 2
+    }
+}

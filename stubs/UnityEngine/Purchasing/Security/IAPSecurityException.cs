@@ -1,0 +1,10 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): a receipt that failed validation. Written from the callers in src/, not from Unity.
+
+namespace UnityEngine.Purchasing.Security
+{
+    public class IAPSecurityException : System.Exception
+    {
+        public IAPSecurityException() { }
+        public IAPSecurityException(string message) : base(message) { }
+    }
+}

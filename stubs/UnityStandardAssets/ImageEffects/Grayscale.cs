@@ -1,0 +1,15 @@
+// Stand-in for Unity's standard image effects (UnityStandardAssets.ImageEffects): the grayscale camera
+// effect; keeps its ramp texture and offset. Nothing is drawn.
+// Written from the callers in src/, not from Unity.
+
+using UnityEngine;
+
+namespace UnityStandardAssets.ImageEffects
+{
+    public class Grayscale : ImageEffectBase
+    {
+        public Texture textureRamp;
+
+        public float rampOffset;
+    }
+}
