@@ -13,6 +13,9 @@ namespace UnityEngine
 
         public float length { get { return m_Length; } set { m_Length = value < 0f ? 0f : value; } }
 
+        // Clips are kept as the project imports its songs: compressed in memory.
+        public AudioClipLoadType loadType { get; set; } = AudioClipLoadType.CompressedInMemory;
+
         // There is no sample data to load, so a clip is always ready.
         public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
     }
