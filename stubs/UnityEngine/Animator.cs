@@ -81,6 +81,8 @@ namespace UnityEngine
         AnimationClip ClipOf(string state)
         {
             if (m_Controller == null || state == null) return null;
+            AnimatorOverrideController aoc = m_Controller as AnimatorOverrideController;
+            if (aoc != null) return aoc[state];
             foreach (AnimationClip c in m_Controller.animationClips)
                 if (c != null && c.name == state) return c;
             return null;
@@ -127,13 +129,11 @@ namespace UnityEngine
         }
 
         // ---- states ----
+        // A state is known when it is playing or the controller has a clip of its name.
         public bool HasState(int layerIndex, int stateID)
         {
             if (stateID != 0 && stateID == m_StateHash) return true;
-            if (m_Controller == null) return false;
-            foreach (AnimationClip c in m_Controller.animationClips)
-                if (c != null && (StringToHash(c.name) == stateID || StringToHash("Base Layer." + c.name) == stateID)) return true;
-            return false;
+            return ClipOf(ShortName(NameOf(stateID))) != null;
         }
 
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
