@@ -1,6 +1,22 @@
-// Stand-in for the Unity engine (UnityEngine): written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine): Behaviour, a component that can be enabled and disabled.
+// Written from the callers in src/, not from Unity.
 
 namespace UnityEngine
 {
-    public class Behaviour : Component { public bool enabled { get; set; } }
+    public class Behaviour : Component
+    {
+        bool m_enabled = true;
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set
+            {
+                if (m_enabled == value) return;
+                m_enabled = value;
+                MonoBehaviour mb = this as MonoBehaviour;
+                if (mb != null) EngineStandIn.EnabledChanged(mb);
+            }
+        }
+        public bool isActiveAndEnabled { get { return m_enabled && gameObject != null && gameObject.activeInHierarchy; } }
+    }
 }

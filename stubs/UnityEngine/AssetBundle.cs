@@ -1,0 +1,137 @@
+// Stand-in for the Unity engine (UnityEngine): AssetBundle, read from downloaded bytes in the stand-in's
+// own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case).
+// An asset the bundle lacks comes back as a blank placeholder of the asked type.
+// Written from the callers in src/, not from Unity.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        readonly Dictionary<string, KeyValuePair<string, byte[]>> m_entries = new Dictionary<string, KeyValuePair<string, byte[]>>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, Object> m_loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        AssetBundle() { }
+
+        // Null (with an error logged) when the bytes are not a zip archive.
+        internal static AssetBundle FromBytes(byte[] data, string name)
+        {
+            AssetBundle b = new AssetBundle();
+            b.name = name ?? "";
+            try
+            {
+                using (ZipArchive zip = new ZipArchive(new MemoryStream(data ?? new byte[0]), ZipArchiveMode.Read))
+                {
+                    if (!string.IsNullOrEmpty(zip.Comment)) b.name = zip.Comment;
+                    foreach (ZipArchiveEntry e in zip.Entries)
+                    {
+                        if (e.FullName.EndsWith("/")) continue;
+                        var ms = new MemoryStream();
+                        using (Stream s = e.Open()) s.CopyTo(ms);
+                        b.m_entries[Path.GetFileNameWithoutExtension(e.Name)] = new KeyValuePair<string, byte[]>(e.FullName, ms.ToArray());
+                    }
+                }
+            }
+            catch (InvalidDataException)
+            {
+                Debug.LogError("The AssetBundle '" + name + "' can't be loaded because it is not a valid asset bundle.");
+                return null;
+            }
+            return b;
+        }
+
+        public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes(binary, ""); }
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
+        {
+            AssetBundleCreateRequest r = new AssetBundleCreateRequest { m_bundle = FromBytes(binary, "") };
+            r.Finish();
+            return r;
+        }
+        public static AssetBundle LoadFromFile(string path)
+        {
+            return File.Exists(path) ? FromBytes(File.ReadAllBytes(path), Path.GetFileName(path)) : null;
+        }
+
+        static string Key(string name) { return Path.GetFileNameWithoutExtension(name ?? ""); }
+
+        public bool Contains(string name) { return m_entries.ContainsKey(Key(name)); }
+        public string[] GetAllAssetNames()
+        {
+            var l = new List<string>();
+            foreach (var kv in m_entries.Values) l.Add(kv.Key.ToLowerInvariant());
+            return l.ToArray();
+        }
+        public Object mainAsset { get { return Contains(name) ? LoadAsset(name, typeof(TextAsset)) : null; } }
+
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
+        public Object LoadAsset(string name, Type type)
+        {
+            if (type == null) type = typeof(Object);
+            string key = Key(name);
+            string cacheKey = key + "|" + type.FullName;
+            Object o;
+            if (m_loaded.TryGetValue(cacheKey, out o) && o != null) return o;
+            KeyValuePair<string, byte[]> entry;
+            if (m_entries.TryGetValue(key, out entry) && type.IsAssignableFrom(typeof(TextAsset)))
+                o = new TextAsset(key, entry.Value);
+            else
+                o = Resources.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, key);
+            if (o != null) m_loaded[cacheKey] = o;
+            return o;
+        }
+
+        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            AssetBundleRequest r = new AssetBundleRequest { m_asset = LoadAsset(name, type) };
+            r.Finish();
+            return r;
+        }
+
+        public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
+        public T[] LoadAllAssets<T>() where T : Object
+        {
+            var l = new List<T>();
+            foreach (Object o in LoadAllAssets(typeof(T))) l.Add((T)o);
+            return l.ToArray();
+        }
+        public Object[] LoadAllAssets(Type type)
+        {
+            var l = new List<Object>();
+            foreach (string key in new List<string>(m_entries.Keys))
+            {
+                Object o = LoadAsset(key, type == typeof(Object) ? typeof(TextAsset) : type);
+                if (o != null && type.IsInstanceOfType(o)) l.Add(o);
+            }
+            return l.ToArray();
+        }
+
+        // The bundle is gone afterwards; with true the assets loaded from it are destroyed too.
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects)
+                foreach (Object o in m_loaded.Values) if (o != null) DestroyImmediate(o);
+            m_loaded.Clear();
+            m_entries.Clear();
+            m_destroyed = true;
+        }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal Object m_asset;
+        public Object asset { get { return m_asset; } }
+        public Object[] allAssets { get { return m_asset == null ? new Object[0] : new[] { m_asset }; } }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundle m_bundle;
+        public AssetBundle assetBundle { get { return m_bundle; } }
+    }
+}

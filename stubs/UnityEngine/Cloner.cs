@@ -1,0 +1,141 @@
+// Stand-in for the Unity engine (UnityEngine): copying a GameObject hierarchy for Instantiate (serialized
+// fields copied, references inside the copied hierarchy pointed at the copies) and filling the serialized
+// fields of components on placeholder prefabs with blank children.
+// Written from the callers in src/, not from Unity.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    internal static class Cloner
+    {
+        const BindingFlags Fields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        static int s_fillDepth;
+
+        internal static GameObject CloneHierarchy(GameObject src, Dictionary<Object, Object> map)
+        {
+            var pairs = new List<KeyValuePair<Component, Component>>();
+            GameObject root = CloneObject(src, null, map, pairs);
+            foreach (var kv in pairs) CopyFields(kv.Key, kv.Value, map);
+            return root;
+        }
+
+        static GameObject CloneObject(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
+        {
+            GameObject g = new GameObject(false, src.name);
+            g.m_activeSelf = src.m_activeSelf;
+            g.tag = src.tag;
+            g.layer = src.layer;
+            g.m_placeholder = src.m_placeholder;
+            map[src] = g;
+            map[src.transform] = g.transform;
+            Transform t = g.transform, st = src.transform;
+            t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
+            if (parent != null) { t.m_parent = parent; parent.m_children.Add(t); }
+            foreach (Component sc in src.m_components.ToArray())
+            {
+                if (sc is Transform || sc.m_destroyed) continue;
+                Component c = (Component)Activator.CreateInstance(sc.GetType(), true);
+                c.gameObject = g;
+                g.m_components.Add(c);
+                map[sc] = c;
+                pairs.Add(new KeyValuePair<Component, Component>(sc, c));
+                if (c is Behaviour) ((Behaviour)c).enabled = ((Behaviour)sc).enabled;
+                if (c is MonoBehaviour) EngineStandIn.RegisterClone((MonoBehaviour)c);
+            }
+            foreach (Transform child in st.m_children.ToArray())
+                if (!child.m_destroyed) CloneObject(child.gameObject, t, map, pairs);
+            return g;
+        }
+
+        // Stand-in components (this assembly) keep their state in private fields: all of them are copied.
+        // The game's components copy what Unity serializes: public or [SerializeField] fields.
+        static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
+        {
+            bool stub = src.GetType().Assembly == typeof(Object).Assembly;
+            for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (!stub && !(IsSerializedField(f) && IsSerializable(f.FieldType))) continue;
+                    f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+                }
+        }
+
+        static bool IsSerializedField(FieldInfo f)
+        {
+            return !f.IsStatic && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+        }
+
+        static bool IsSerializable(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
+            return IsPlainSerializableClass(t);
+        }
+
+        static bool IsPlainSerializableClass(Type t)
+        {
+            return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType
+                && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        {
+            if (v == null) return null;
+            Object o = v as Object;
+            if (!ReferenceEquals(o, null)) { Object m; return map.TryGetValue(o, out m) ? m : o; }
+            Type t = v.GetType();
+            if (t.IsValueType || v is string) return v;
+            Array a = v as Array;
+            if (a != null && a.Rank == 1)
+            {
+                Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
+                return copy;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList copy = (IList)Activator.CreateInstance(t);
+                foreach (object e in (IList)v) copy.Add(CopyValue(e, map, depth + 1));
+                return copy;
+            }
+            if (depth < 8 && IsPlainSerializableClass(t))
+            {
+                object copy = RuntimeHelpers.GetUninitializedObject(t);
+                for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
+                    foreach (FieldInfo f in bt.GetFields(Fields))
+                        if (!f.IsLiteral) f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
+                return copy;
+            }
+            return v;
+        }
+
+        // A component added to a placeholder object: its null serialized GameObject/Component fields get
+        // blank placeholder children named after the field.
+        internal static void FillPlaceholderFields(Component c)
+        {
+            if (s_fillDepth >= 3) return;
+            s_fillDepth++;
+            try
+            {
+                for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(Fields))
+                    {
+                        if (f.IsInitOnly || !IsSerializedField(f) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                        Type ft = f.FieldType;
+                        bool isGo = ft == typeof(GameObject);
+                        if (!isGo && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
+                        if ((Object)f.GetValue(c) != null) continue;
+                        Transform child = c.transform.FindPath(f.Name, true);
+                        f.SetValue(c, isGo ? (object)child.gameObject : child.gameObject.GetComponent(ft));
+                    }
+            }
+            finally { s_fillDepth--; }
+        }
+    }
+}

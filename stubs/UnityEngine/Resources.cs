@@ -1,0 +1,142 @@
+// Stand-in for the Unity engine (UnityEngine): Resources, loading assets by path from the folder
+// EngineStandIn.ResourcesRoot. Text files come back as TextAssets; anything else asked for is a blank
+// placeholder of the asked type (a GameObject placeholder stands in for a prefab's contents).
+// Written from the callers in src/, not from Unity.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+        static readonly string[] s_textExtensions = { ".txt", ".xml", ".bytes", ".json", ".csv", ".htm", ".html", ".yaml" };
+
+        // Untyped Load of a path with no file: the kind of asset the path's first folder holds
+        // (a cast from the untyped result needs the right kind); anything else is a prefab.
+        static readonly Dictionary<string, string> s_folderKinds = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "AniCtrl", "RuntimeAnimatorController" }, { "Sound", "AudioClip" }, { "SpeechBalloon", "Texture" },
+            { "MatCap", "Texture" }, { "Font", "Font" }, { "Fonts", "Font" },
+        };
+
+        internal static void ClearCache() { s_cache.Clear(); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path, Type type)
+        {
+            if (path == null) return null;
+            if (type == null) type = typeof(Object);
+            string key = path.Replace('\\', '/').Trim('/') + "|" + type.FullName;
+            Object cached;
+            if (s_cache.TryGetValue(key, out cached) && cached != null) return cached;
+            Object result = LoadUncached(path.Replace('\\', '/').Trim('/'), type);
+            if (result != null) s_cache[key] = result;
+            return result;
+        }
+
+        static Object LoadUncached(string path, Type type)
+        {
+            string name = Path.GetFileName(path);
+            string file = FindFile(path);
+            if (file != null && Array.IndexOf(s_textExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0
+                && type.IsAssignableFrom(typeof(TextAsset)))
+                return new TextAsset(name, File.ReadAllBytes(file));
+            if (type == typeof(Object))
+            {
+                int slash = path.IndexOf('/');
+                string kind;
+                Type t = null;
+                if (s_folderKinds.TryGetValue(slash < 0 ? path : path.Substring(0, slash), out kind))
+                    t = typeof(Object).Assembly.GetType("UnityEngine." + kind);
+                type = t ?? typeof(GameObject);
+            }
+            return Placeholder(type, name);
+        }
+
+        static string FindFile(string path)
+        {
+            string dir = Path.Combine(EngineStandIn.ResourcesRoot, Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(dir)) return null;
+            string name = Path.GetFileName(path);
+            string match = null;
+            foreach (string f in Directory.GetFiles(dir))
+            {
+                string n = Path.GetFileNameWithoutExtension(f);
+                if (n == name) return f;
+                if (match == null && string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) match = f;
+            }
+            return match;
+        }
+
+        // A blank asset of the asked type, named after the path's last part.
+        internal static Object Placeholder(Type type, string name)
+        {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = new GameObject(true, name);
+                go.m_placeholder = true;
+                return type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
+            }
+            if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
+            Object o;
+            try { o = (Object)Activator.CreateInstance(type, true); }
+            catch (MissingMethodException) { o = (Object)RuntimeHelpers.GetUninitializedObject(type); }
+            o.name = name;
+            return o;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var l = new List<T>();
+            foreach (Object o in LoadAll(path, typeof(T))) l.Add((T)o);
+            return l.ToArray();
+        }
+        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+        public static Object[] LoadAll(string path, Type type)
+        {
+            var l = new List<Object>();
+            string dir = Path.Combine(EngineStandIn.ResourcesRoot, path ?? "");
+            if (!Directory.Exists(dir)) return l.ToArray();
+            foreach (string f in Directory.GetFiles(dir))
+            {
+                Object o = Load(Path.Combine(path ?? "", Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'), type);
+                if (o != null && type.IsInstanceOfType(o)) l.Add(o);
+            }
+            return l.ToArray();
+        }
+
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            ResourceRequest r = new ResourceRequest { m_asset = Load(path, type) };
+            r.Finish();
+            return r;
+        }
+
+        // Forgets loaded assets that nothing in the scene holds; the next Load reads them again.
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            s_cache.Clear();
+            AsyncOperation op = new AsyncOperation();
+            op.Finish();
+            return op;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (var kv in new List<KeyValuePair<string, Object>>(s_cache))
+                if (ReferenceEquals(kv.Value, assetToUnload)) s_cache.Remove(kv.Key);
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_asset;
+        public Object asset { get { return m_asset; } }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine (UnityEngine): SystemInfo, read from the machine the stand-in runs on.
+// Written from the callers in src/, not from Unity.
+using System;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        public static string deviceName { get { return Environment.MachineName; } }
+        public static string deviceModel { get { return RuntimeInformation.OSArchitecture + " " + Environment.MachineName; } }
+        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+    }
+}
