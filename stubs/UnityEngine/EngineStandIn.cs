@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<KeyValuePair<Object, float>> s_pendingDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo[]> s_methods = new Dictionary<string, MethodInfo[]>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
         static float s_fixedAccumulator;
         static string s_pendingScene;
         static bool s_pendingAdditive;
@@ -37,8 +37,6 @@ namespace UnityEngine
         public static string BundleIdentifier = "com.standin.game";
         /// <summary>Addresses the game asked Application.OpenURL to open.</summary>
         public static IList<string> OpenedUrls { get { return Application.s_openedUrls; } }
-        /// <summary>How many times the game asked Handheld.Vibrate.</summary>
-        public static int Vibrations { get { return Handheld.s_vibrations; } }
         public static int ScreenWidth { get { return Screen.s_width; } set { Screen.s_width = value; } }
         public static int ScreenHeight { get { return Screen.s_height; } set { Screen.s_height = value; } }
 
@@ -333,16 +331,17 @@ namespace UnityEngine
         // ---- messages ----
         static MethodInfo[] Find(Type type, string name)
         {
-            string key = type.AssemblyQualifiedName + ":" + name;
+            Dictionary<string, MethodInfo[]> byName;
+            if (!s_methods.TryGetValue(type, out byName)) s_methods[type] = byName = new Dictionary<string, MethodInfo[]>();
             MethodInfo[] found;
-            if (s_methods.TryGetValue(key, out found)) return found;
+            if (byName.TryGetValue(name, out found)) return found;
             var l = new List<MethodInfo>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition && (t == type || !l.Exists(x => x.GetBaseDefinition() == m.GetBaseDefinition())))
                         l.Add(m);
             found = l.Count == 0 ? null : l.ToArray();
-            s_methods[key] = found;
+            byName[name] = found;
             return found;
         }
 
@@ -376,10 +375,11 @@ namespace UnityEngine
             try { return System.Convert.ChangeType(value, t); } catch (Exception) { return t.IsValueType ? Activator.CreateInstance(t) : null; }
         }
 
-        // SendMessage on one object: every behaviour with the method gets it. True when one did.
+        // SendMessage on one active object: every behaviour with the method gets it. True when one did.
         internal static bool Send(GameObject go, string name, object value)
         {
             bool any = false;
+            if (!go.activeInHierarchy) return false;
             foreach (Component c in go.m_components.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;

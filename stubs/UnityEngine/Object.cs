@@ -17,7 +17,7 @@ namespace UnityEngine
         internal virtual void SetName(string value) { m_name = value ?? ""; }
         public int GetInstanceID() { return m_id; }
         public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
-        public override bool Equals(object other) { Object o = other as Object; return other == null ? IsNull(this) : (o != null && this == o); }
+        public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && IsNull(this)); }
         public override int GetHashCode() { return m_id; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }

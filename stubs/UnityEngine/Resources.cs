@@ -22,7 +22,9 @@ namespace UnityEngine
             { "MatCap", "Texture" }, { "Font", "Font" }, { "Fonts", "Font" },
         };
 
-        internal static void ClearCache() { s_cache.Clear(); }
+        static readonly Dictionary<string, string[]> s_dirs = new Dictionary<string, string[]>();
+
+        internal static void ClearCache() { s_cache.Clear(); s_dirs.Clear(); }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -30,22 +32,11 @@ namespace UnityEngine
         {
             if (path == null) return null;
             if (type == null) type = typeof(Object);
-            string key = path.Replace('\\', '/').Trim('/') + "|" + type.FullName;
-            Object cached;
-            if (s_cache.TryGetValue(key, out cached) && cached != null) return cached;
-            Object result = LoadUncached(path.Replace('\\', '/').Trim('/'), type);
-            if (result != null) s_cache[key] = result;
-            return result;
-        }
-
-        static Object LoadUncached(string path, Type type)
-        {
-            string name = Path.GetFileName(path);
+            path = path.Replace('\\', '/').Trim('/');
             string file = FindFile(path);
-            if (file != null && Array.IndexOf(s_textExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0
-                && type.IsAssignableFrom(typeof(TextAsset)))
-                return new TextAsset(name, File.ReadAllBytes(file));
-            if (type == typeof(Object))
+            bool text = file != null && Array.IndexOf(s_textExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0;
+            if (text && type.IsAssignableFrom(typeof(TextAsset))) type = typeof(TextAsset);
+            else if (type == typeof(Object))
             {
                 int slash = path.IndexOf('/');
                 string kind;
@@ -54,16 +45,23 @@ namespace UnityEngine
                     t = typeof(Object).Assembly.GetType("UnityEngine." + kind);
                 type = t ?? typeof(GameObject);
             }
-            return Placeholder(type, name);
+            string key = path + "|" + type.FullName;
+            Object cached;
+            if (s_cache.TryGetValue(key, out cached) && cached != null) return cached;
+            string name = Path.GetFileName(path);
+            Object result = type == typeof(TextAsset) && text ? new TextAsset(name, File.ReadAllBytes(file)) : Placeholder(type, name);
+            if (result != null) s_cache[key] = result;
+            return result;
         }
 
         static string FindFile(string path)
         {
             string dir = Path.Combine(EngineStandIn.ResourcesRoot, Path.GetDirectoryName(path) ?? "");
-            if (!Directory.Exists(dir)) return null;
+            string[] files;
+            if (!s_dirs.TryGetValue(dir, out files)) s_dirs[dir] = files = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
             string name = Path.GetFileName(path);
             string match = null;
-            foreach (string f in Directory.GetFiles(dir))
+            foreach (string f in files)
             {
                 string n = Path.GetFileNameWithoutExtension(f);
                 if (n == name) return f;

@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine): WWW, a real HTTP GET run on a background task, with
-// LoadFromCacheOrDownload keeping downloads by URL and version (see Caching).
+// Stand-in for the Unity engine (UnityEngine): WWW, a real HTTP GET run on a background task.
+// LoadFromCacheOrDownload keeps each download in memory by URL (without its query) and version, and
+// records it with Caching.MarkCached.
 // Written from the callers in src/, not from Unity.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -13,6 +15,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        static readonly Dictionary<string, byte[]> s_cache = new Dictionary<string, byte[]>();
 
         readonly string m_url;
         readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
@@ -23,12 +26,12 @@ namespace UnityEngine
         AssetBundle m_bundle;
         bool m_bundleMade;
 
-        public WWW(string url) : this(url, (string)null) { }
+        public WWW(string url) : this(url, (string)null, 0) { }
 
-        WWW(string url, string cacheFile)
+        WWW(string url, string cacheUrl, int version)
         {
             m_url = url;
-            Task.Run(() => Download(cacheFile));
+            Task.Run(() => Download(cacheUrl, version));
         }
 
         WWW(string url, byte[] cached)
@@ -41,12 +44,20 @@ namespace UnityEngine
         public static WWW LoadFromCacheOrDownload(string url, int version) { return LoadFromCacheOrDownload(url, version, 0u); }
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
         {
-            string file = Caching.FileFor(url, version);
-            if (File.Exists(file)) return new WWW(url, File.ReadAllBytes(file));
-            return new WWW(url, file);
+            string key = StripQuery(url);
+            byte[] cached;
+            lock (s_cache)
+                if (Caching.IsVersionCached(key, version) && s_cache.TryGetValue(version + "|" + key, out cached)) return new WWW(url, cached);
+            return new WWW(url, key, version);
         }
 
-        async Task Download(string cacheFile)
+        static string StripQuery(string url)
+        {
+            int q = (url ?? "").IndexOf('?');
+            return q >= 0 ? url.Substring(0, q) : url ?? "";
+        }
+
+        async Task Download(string cacheUrl, int version)
         {
             try
             {
@@ -70,10 +81,10 @@ namespace UnityEngine
                         }
                     }
                     m_bytes = ms.ToArray();
-                    if (cacheFile != null)
+                    if (cacheUrl != null)
                     {
-                        Directory.CreateDirectory(Path.GetDirectoryName(cacheFile));
-                        File.WriteAllBytes(cacheFile, m_bytes);
+                        lock (s_cache) s_cache[version + "|" + cacheUrl] = m_bytes;
+                        Caching.MarkCached(cacheUrl, version);
                     }
                 }
             }
@@ -96,7 +107,6 @@ namespace UnityEngine
         }
         public string error { get { return m_done ? m_error : null; } }
         public byte[] bytes { get { return m_done && m_bytes != null ? m_bytes : new byte[0]; } }
-        public int bytesDownloaded { get { return (int)Interlocked.Read(ref m_received); } }
         public string text
         {
             get
@@ -114,43 +124,12 @@ namespace UnityEngine
                 if (!m_bundleMade)
                 {
                     m_bundleMade = true;
-                    string path = m_url;
-                    int q = path.IndexOf('?');
-                    if (q >= 0) path = path.Substring(0, q);
-                    m_bundle = AssetBundle.FromBytes(m_bytes, Path.GetFileName(path));
+                    m_bundle = AssetBundle.FromBytes(m_bytes, Path.GetFileName(StripQuery(m_url)));
                 }
                 return m_bundle;
             }
         }
 
         public void Dispose() { if (!m_done) m_cancel.Cancel(); }
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
-    }
-
-    // Downloads kept by LoadFromCacheOrDownload, one file per URL (without its query) and version,
-    // under Application.persistentDataPath.
-    public static class Caching
-    {
-        public static bool ready { get { return true; } }
-
-        internal static string FileFor(string url, int version)
-        {
-            string path = url ?? "";
-            int q = path.IndexOf('?');
-            if (q >= 0) path = path.Substring(0, q);
-            var sb = new StringBuilder();
-            foreach (char c in path.ToLowerInvariant()) sb.Append(char.IsLetterOrDigit(c) || c == '.' ? c : '_');
-            return Path.Combine(Application.persistentDataPath, "Cache", sb + "_" + version);
-        }
-
-        public static bool IsVersionCached(string url, int version) { return File.Exists(FileFor(url, version)); }
-        public static bool CleanCache()
-        {
-            string dir = Path.Combine(Application.persistentDataPath, "Cache");
-            if (Directory.Exists(dir)) Directory.Delete(dir, true);
-            return true;
-        }
     }
 }
