@@ -13,11 +13,9 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { Directory.CreateDirectory(s_persistentDataPath); return s_persistentDataPath; } }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static RuntimePlatform platform { get { return EngineStandIn.Platform; } }
         public static SystemLanguage systemLanguage { get { return EngineStandIn.SystemLanguage; } }
         public static string bundleIdentifier { get { return EngineStandIn.BundleIdentifier; } }
-        public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability

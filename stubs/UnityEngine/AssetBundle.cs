@@ -43,31 +43,24 @@ namespace UnityEngine
             return b;
         }
 
-        public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes(binary, ""); }
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
         {
             AssetBundleCreateRequest r = new AssetBundleCreateRequest { m_bundle = FromBytes(binary, "") };
             r.Finish();
             return r;
         }
-        public static AssetBundle LoadFromFile(string path)
-        {
-            return File.Exists(path) ? FromBytes(File.ReadAllBytes(path), Path.GetFileName(path)) : null;
-        }
 
         static string Key(string name) { return Path.GetFileNameWithoutExtension(name ?? ""); }
 
-        public bool Contains(string name) { return m_entries.ContainsKey(Key(name)); }
         public string[] GetAllAssetNames()
         {
             var l = new List<string>();
             foreach (var kv in m_entries.Values) l.Add(kv.Key.ToLowerInvariant());
             return l.ToArray();
         }
-        public Object mainAsset { get { return Contains(name) ? LoadAsset(name, typeof(TextAsset)) : null; } }
+        public Object mainAsset { get { return m_entries.ContainsKey(Key(name)) ? LoadAsset(name, typeof(TextAsset)) : null; } }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type)
         {
             if (type == null) type = typeof(Object);
@@ -84,31 +77,11 @@ namespace UnityEngine
             return o;
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        public AssetBundleRequest LoadAssetAsync(string name)
         {
-            AssetBundleRequest r = new AssetBundleRequest { m_asset = LoadAsset(name, type) };
+            AssetBundleRequest r = new AssetBundleRequest { m_asset = LoadAsset(name, typeof(Object)) };
             r.Finish();
             return r;
-        }
-
-        public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
-        public T[] LoadAllAssets<T>() where T : Object
-        {
-            var l = new List<T>();
-            foreach (Object o in LoadAllAssets(typeof(T))) l.Add((T)o);
-            return l.ToArray();
-        }
-        public Object[] LoadAllAssets(Type type)
-        {
-            var l = new List<Object>();
-            foreach (string key in new List<string>(m_entries.Keys))
-            {
-                Object o = LoadAsset(key, type == typeof(Object) ? typeof(TextAsset) : type);
-                if (o != null && type.IsInstanceOfType(o)) l.Add(o);
-            }
-            return l.ToArray();
         }
 
         // The bundle is gone afterwards; with true the assets loaded from it are destroyed too.
@@ -126,7 +99,6 @@ namespace UnityEngine
     {
         internal Object m_asset;
         public Object asset { get { return m_asset; } }
-        public Object[] allAssets { get { return m_asset == null ? new Object[0] : new[] { m_asset }; } }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation

@@ -17,6 +17,5 @@ namespace UnityEngine
                 if (mb != null) EngineStandIn.EnabledChanged(mb);
             }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && gameObject != null && gameObject.activeInHierarchy; } }
     }
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
         static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
         static float s_fixedAccumulator;
         static string s_pendingScene;
-        static bool s_pendingAdditive;
-        static AsyncOperation s_pendingSceneOp;
 
         /// <summary>Game seconds one RunFrame advances (before Time.timeScale).</summary>
         public static float FrameStep = 1f / 30f;
@@ -65,7 +63,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Resources.ClearCache();
-            s_fixedAccumulator = 0f; s_pendingScene = null; s_pendingSceneOp = null;
+            s_fixedAccumulator = 0f; s_pendingScene = null;
             QuitRequested = false;
         }
 
@@ -303,29 +301,19 @@ namespace UnityEngine
         }
 
         // ---- scenes ----
-        internal static AsyncOperation RequestScene(string name, bool additive)
-        {
-            s_pendingScene = name;
-            s_pendingAdditive = additive;
-            s_pendingSceneOp = new AsyncOperation();
-            return s_pendingSceneOp;
-        }
+        internal static void RequestScene(string name) { s_pendingScene = name; }
 
         static void LoadPendingScene()
         {
             string name = s_pendingScene;
-            AsyncOperation op = s_pendingSceneOp;
             s_pendingScene = null;
-            if (!s_pendingAdditive)
-                foreach (GameObject go in LiveObjects())
-                    if (go.transform.parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
-            SceneManagement.SceneManager.SetActive(name);
+            foreach (GameObject go in LiveObjects())
+                if (go.transform.parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
             if (SceneBuilder != null)
             {
                 try { SceneBuilder(name); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            if (op != null) op.Finish();
         }
 
         // ---- messages ----

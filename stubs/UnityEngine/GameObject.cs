@@ -47,7 +47,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
@@ -70,34 +69,31 @@ namespace UnityEngine
                 return EngineStandIn.AddComponent(this, type, true);
             return null;
         }
-        public Component GetComponent(string type)
+
+        public T[] GetComponents<T>()
         {
-            foreach (Component c in m_components)
-                if (c.GetType().Name == type && !c.m_destroyed) return c;
-            return null;
+            var l = new List<T>();
+            foreach (Component c in m_components) if (c is T && !c.m_destroyed) l.Add((T)(object)c);
+            return l.ToArray();
         }
-        public T[] GetComponents<T>() { var l = new List<T>(); Collect(typeof(T), false, true, l); return l.ToArray(); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(type, false, true, l); return l.ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var l = new List<Component>();
-            Collect(type, includeInactive, false, l);
+            Collect(type, includeInactive, l);
             if (l.Count > 0) return l[0];
             if (m_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
                 return EngineStandIn.AddComponent(this, type, true);
             return null;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(typeof(T), includeInactive, false, l); return l.ToArray(); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); Collect(typeof(T), includeInactive, false, result); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { var l = new List<Component>(); Collect(type, includeInactive, false, l); return l.ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(typeof(T), includeInactive, l); return l.ToArray(); }
 
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-        public Component GetComponentInParent(Type type)
+        Component GetComponentInParent(Type type)
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
@@ -107,57 +103,24 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                foreach (Component c in t.gameObject.m_components)
-                    if (c is T && !c.m_destroyed) l.Add((T)(object)c);
-            }
-            return l.ToArray();
-        }
 
-        // Depth first from this object; selfOnly stops at this object.
-        void Collect<T>(Type type, bool includeInactive, bool selfOnly, List<T> into)
+        // Depth first from this object.
+        void Collect<T>(Type type, bool includeInactive, List<T> into)
         {
-            if (!selfOnly && !includeInactive && !activeInHierarchy) return;
+            if (!includeInactive && !activeInHierarchy) return;
             foreach (Component c in m_components.ToArray())
                 if (type.IsInstanceOfType(c) && !c.m_destroyed) into.Add((T)(object)c);
-            if (selfOnly) return;
             foreach (Transform child in transform.m_children.ToArray())
-                child.gameObject.Collect(type, includeInactive, false, into);
+                child.gameObject.Collect(type, includeInactive, into);
         }
 
         // ---- messages ----
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!EngineStandIn.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (Transform t = transform; t != null; t = t.parent) any |= EngineStandIn.Send(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Broadcast(methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        bool Broadcast(string methodName, object value)
-        {
-            bool any = EngineStandIn.Send(this, methodName, value);
-            foreach (Transform child in transform.m_children.ToArray()) any |= child.gameObject.Broadcast(methodName, value);
-            return any;
         }
 
         // ---- finding ----
@@ -178,19 +141,11 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
+        public static GameObject FindWithTag(string tag)
         {
             foreach (GameObject go in EngineStandIn.LiveObjects())
                 if (go.activeInHierarchy && go.m_tag == tag) return go;
             return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject go in EngineStandIn.LiveObjects())
-                if (go.activeInHierarchy && go.m_tag == tag) l.Add(go);
-            return l.ToArray();
         }
     }
 }

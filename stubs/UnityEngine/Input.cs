@@ -11,16 +11,14 @@ namespace UnityEngine
         internal static readonly List<int> s_pendingButtons = new List<int>();
         internal static readonly List<Touch> s_pendingTouches = new List<Touch>();
         internal static Vector2? s_pendingMouse;
-        static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
         static readonly HashSet<int> s_buttonsDown = new HashSet<int>(), s_buttonsUp = new HashSet<int>();
         static Touch[] s_touches = new Touch[0];
         static Vector3 s_mousePosition;
 
         internal static void BeginFrame()
         {
-            s_keysUp.Clear(); s_keysUp.UnionWith(s_keysDown);
             s_keysDown.Clear(); s_keysDown.UnionWith(s_pendingKeys);
-            s_keysUp.ExceptWith(s_keysDown);
             s_buttonsUp.Clear(); s_buttonsUp.UnionWith(s_buttonsDown);
             s_buttonsDown.Clear(); s_buttonsDown.UnionWith(s_pendingButtons);
             s_buttonsUp.ExceptWith(s_buttonsDown);
@@ -32,16 +30,13 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_pendingKeys.Clear(); s_pendingButtons.Clear(); s_pendingTouches.Clear(); s_pendingMouse = null;
-            s_keysDown.Clear(); s_keysUp.Clear(); s_buttonsDown.Clear(); s_buttonsUp.Clear();
+            s_keysDown.Clear(); s_buttonsDown.Clear(); s_buttonsUp.Clear();
             s_touches = new Touch[0];
             s_mousePosition = new Vector3(0f, 0f, 0f);
         }
 
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return s_buttonsDown.Contains(button); }
-        public static bool GetMouseButton(int button) { return s_buttonsDown.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return s_buttonsUp.Contains(button); }
         public static Vector3 mousePosition { get { return s_mousePosition; } }
         public static int touchCount { get { return s_touches.Length; } }

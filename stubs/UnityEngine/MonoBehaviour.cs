@@ -10,10 +10,9 @@ namespace UnityEngine
         internal bool m_awoken, m_started, m_live; // m_live: OnEnable called and OnDisable not yet
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            object r = EngineStandIn.Call(this, methodName, value, true);
+            object r = EngineStandIn.Call(this, methodName, null, true);
             IEnumerator e = r as IEnumerator;
             if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Scheduler.Start(this, e, methodName);
@@ -23,12 +22,9 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Scheduler.Stop(this, null, null, methodName); }
         public void StopAllCoroutines() { Scheduler.StopAll(this); }
 
-        public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

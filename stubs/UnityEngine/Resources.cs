@@ -87,35 +87,6 @@ namespace UnityEngine
             return o;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var l = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T))) l.Add((T)o);
-            return l.ToArray();
-        }
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static Object[] LoadAll(string path, Type type)
-        {
-            var l = new List<Object>();
-            string dir = Path.Combine(EngineStandIn.ResourcesRoot, path ?? "");
-            if (!Directory.Exists(dir)) return l.ToArray();
-            foreach (string f in Directory.GetFiles(dir))
-            {
-                Object o = Load(Path.Combine(path ?? "", Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'), type);
-                if (o != null && type.IsInstanceOfType(o)) l.Add(o);
-            }
-            return l.ToArray();
-        }
-
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            ResourceRequest r = new ResourceRequest { m_asset = Load(path, type) };
-            r.Finish();
-            return r;
-        }
-
         // Forgets loaded assets that nothing in the scene holds; the next Load reads them again.
         public static AsyncOperation UnloadUnusedAssets()
         {
@@ -124,17 +95,5 @@ namespace UnityEngine
             op.Finish();
             return op;
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            foreach (var kv in new List<KeyValuePair<string, Object>>(s_cache))
-                if (ReferenceEquals(kv.Value, assetToUnload)) s_cache.Remove(kv.Key);
-        }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        public Object asset { get { return m_asset; } }
     }
 }

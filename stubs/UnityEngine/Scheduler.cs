@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal enum Phase { Update, EndOfFrame, Fixed }
 
-        sealed class InvokeEntry { public MonoBehaviour owner; public string name; public float time, rate; public bool dead; }
+        sealed class InvokeEntry { public MonoBehaviour owner; public string name; public float time; public bool dead; }
 
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
@@ -121,22 +121,15 @@ namespace UnityEngine
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string name, float delay)
         {
-            s_invokes.Add(new InvokeEntry { owner = owner, name = name, time = Time.time + delay, rate = rate });
+            s_invokes.Add(new InvokeEntry { owner = owner, name = name, time = Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string name)
         {
             foreach (InvokeEntry e in s_invokes)
                 if (ReferenceEquals(e.owner, owner) && (name == null || e.name == name)) e.dead = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (InvokeEntry e in s_invokes)
-                if (!e.dead && ReferenceEquals(e.owner, owner) && (name == null || e.name == name)) return true;
-            return false;
         }
 
         internal static void RunInvokes()
@@ -146,8 +139,7 @@ namespace UnityEngine
                 if (e.dead) continue;
                 if (e.owner == null) { e.dead = true; continue; }
                 if (Time.time < e.time) continue;
-                if (e.rate < 0f) e.dead = true;
-                else e.time += e.rate > 0f ? e.rate : 1e-4f;
+                e.dead = true;
                 EngineStandIn.Call(e.owner, e.name, null, false);
             }
             s_invokes.RemoveAll(e => e.dead);

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public static float time { get { return s_time; } }
         public static float deltaTime { get { return s_inFixedUpdate ? fixedDeltaTime : s_deltaTime; } }
-        public static float unscaledTime { get { return s_unscaledTime; } }
         public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
         public static float realtimeSinceStartup { get { return s_unscaledTime; } }
         public static float fixedDeltaTime { get; set; }

@@ -41,18 +41,7 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            List<Transform> l = m_parent.m_children;
-            l.Remove(this);
-            l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
         public Transform Find(string path) { return FindPath(path, gameObject.m_placeholder); }
@@ -105,7 +94,6 @@ namespace UnityEngine
                 return new Vector3(p.x * m_localScale.x, p.y * m_localScale.y, p.z * m_localScale.z);
             }
         }
-        public Vector3 right { get { return Rotate(rotation, new Vector3(1f, 0f, 0f)); } }
         public Vector3 up
         {
             get { return Rotate(rotation, new Vector3(0f, 1f, 0f)); }
@@ -126,26 +114,9 @@ namespace UnityEngine
             Vector3 r = Rotate(Inv(rotation), new Vector3(p.x - o.x, p.y - o.y, p.z - o.z));
             return new Vector3(Div(r.x, s.x), Div(r.y, s.y), Div(r.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return Rotate(rotation, d); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Rotate(Inv(rotation), d); }
-
-        public void Translate(Vector3 t) { Translate(t, Space.Self); }
-        public void Translate(Vector3 t, Space relativeTo)
-        {
-            Vector3 d = relativeTo == Space.Self ? Rotate(rotation, t) : t;
-            Vector3 p = position;
-            position = new Vector3(p.x + d.x, p.y + d.y, p.z + d.z);
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = FromEuler(eulers);
-            if (relativeTo == Space.Self) localRotation = Mul(m_localRotation, q);
-            else rotation = Mul(q, rotation);
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void LookAt(Transform target) { LookAt(target.position); }
+        // Turns by the given angles about the object's own axes.
+        public void Rotate(Vector3 eulers) { localRotation = Mul(m_localRotation, FromEuler(eulers)); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, new Vector3(0f, 1f, 0f)); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

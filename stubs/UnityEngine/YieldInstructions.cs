@@ -41,12 +41,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_isDone;
-        internal float m_progress;
         public bool isDone { get { return m_isDone; } }
-        public float progress { get { return m_isDone ? 1f : m_progress; } }
-        public bool allowSceneActivation { get; set; }
-        public int priority { get; set; }
-        internal void Finish() { m_progress = 1f; m_isDone = true; }
-        internal AsyncOperation() { allowSceneActivation = true; }
+        internal void Finish() { m_isDone = true; }
+        internal AsyncOperation() { }
     }
 }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public class UnityEvent
     {
@@ -14,14 +13,5 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
         public void RemoveAllListeners() { m_listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in m_listeners.ToArray()) a(); }
-    }
-
-    public class UnityEvent<T0>
-    {
-        readonly List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_listeners.Remove(call); }
-        public void RemoveAllListeners() { m_listeners.Clear(); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_listeners.ToArray()) a(arg0); }
     }
 }

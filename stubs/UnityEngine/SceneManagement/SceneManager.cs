@@ -5,24 +5,8 @@
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
-    public struct Scene
-    {
-        internal string m_name;
-        public string name { get { return m_name; } }
-        public bool IsValid() { return m_name != null; }
-    }
-
     public static class SceneManager
     {
-        static string s_active = "";
-
-        internal static void SetActive(string name) { s_active = name; }
-        public static Scene GetActiveScene() { return new Scene { m_name = s_active }; }
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineStandIn.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return EngineStandIn.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
+        public static void LoadScene(string sceneName) { EngineStandIn.RequestScene(sceneName); }
     }
 }
