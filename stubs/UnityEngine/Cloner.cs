@@ -51,8 +51,8 @@ namespace UnityEngine
             return g;
         }
 
-        // Stand-in components (this assembly) keep their state in private fields: all of them are copied.
-        // The game's components copy what Unity serializes: public or [SerializeField] fields.
+        // Stand-in components (this assembly) keep their state in private fields: all of them but delegates
+        // are copied. The game's components copy what Unity serializes: public or [SerializeField] fields.
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
             bool stub = src.GetType().Assembly == typeof(Object).Assembly;
@@ -60,7 +60,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
                     if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                    if (!stub && !(IsSerializedField(f) && IsSerializable(f.FieldType))) continue;
+                    if (stub ? typeof(Delegate).IsAssignableFrom(f.FieldType) : !(IsSerializedField(f) && IsSerializable(f.FieldType))) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
                 }
         }
@@ -78,10 +78,12 @@ namespace UnityEngine
             return IsPlainSerializableClass(t);
         }
 
+        // [Serializable] classes, and the other stand-ins' plain classes (NGUI's EventDelegate), are copied deeply.
         static bool IsPlainSerializableClass(Type t)
         {
-            return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType
-                && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+            if (!t.IsClass || t.IsGenericType || typeof(Delegate).IsAssignableFrom(t) || typeof(Object).IsAssignableFrom(t)) return false;
+            if (t.Assembly == typeof(Object).Assembly) return t.Namespace == null || !t.Namespace.StartsWith("UnityEngine");
+            return t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
@@ -91,6 +93,19 @@ namespace UnityEngine
             if (!ReferenceEquals(o, null)) { Object m; return map.TryGetValue(o, out m) ? m : o; }
             Type t = v.GetType();
             if (t.IsValueType || v is string) return v;
+            Delegate d = v as Delegate;
+            if (d != null)
+            {
+                // A callback on an object of the copied hierarchy is pointed at its copy.
+                Delegate result = null;
+                foreach (Delegate part in d.GetInvocationList())
+                {
+                    Object target = part.Target as Object, copy;
+                    result = Delegate.Combine(result, !ReferenceEquals(target, null) && map.TryGetValue(target, out copy)
+                        ? Delegate.CreateDelegate(part.GetType(), copy, part.Method) : part);
+                }
+                return result;
+            }
             Array a = v as Array;
             if (a != null && a.Rank == 1)
             {

@@ -83,7 +83,7 @@ namespace UnityEngine
         Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var l = new List<Component>();
-            Collect(type, includeInactive, l);
+            Collect(type, includeInactive || m_placeholder, l);
             if (l.Count > 0) return l[0];
             if (m_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
                 return EngineStandIn.AddComponent(this, type, true);

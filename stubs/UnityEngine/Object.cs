@@ -73,7 +73,6 @@ namespace UnityEngine
             EngineStandIn.ScheduleDestroy(obj, t);
         }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineStandIn.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
@@ -87,7 +86,14 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(EngineStandIn.FindAll(type, false)).ToArray(); }
+        // The array's element type is the asked type, so callers may cast it to T[].
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var l = new List<Object>(EngineStandIn.FindAll(type, false));
+            Object[] a = (Object[])Array.CreateInstance(type, l.Count);
+            l.CopyTo(a);
+            return a;
+        }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
