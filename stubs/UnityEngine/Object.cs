@@ -15,7 +15,6 @@ namespace UnityEngine
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_name; }
         internal virtual void SetName(string value) { m_name = value ?? ""; }
-        public int GetInstanceID() { return m_id; }
         public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && IsNull(this)); }
         public override int GetHashCode() { return m_id; }

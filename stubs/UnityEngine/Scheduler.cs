@@ -23,7 +23,7 @@ namespace UnityEngine
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (owner.gameObject == null || !owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started: the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             Coroutine co = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
