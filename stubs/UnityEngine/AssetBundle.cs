@@ -70,7 +70,7 @@ namespace UnityEngine
             if (m_loaded.TryGetValue(cacheKey, out o) && o != null) return o;
             KeyValuePair<string, byte[]> entry;
             if (m_entries.TryGetValue(key, out entry) && type.IsAssignableFrom(typeof(TextAsset)))
-                o = new TextAsset(key, entry.Value);
+                o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
                 o = Resources.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, key);
             if (o != null) m_loaded[cacheKey] = o;
