@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<string, string> s_folderKinds = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
             { "AniCtrl", "RuntimeAnimatorController" }, { "Sound", "AudioClip" }, { "SpeechBalloon", "Texture" },
-            { "MatCap", "Texture" }, { "Font", "Font" }, { "Fonts", "Font" },
+            { "MatCap", "Texture" }, { "Font", "Font" },
         };
 
         static readonly Dictionary<string, string[]> s_dirs = new Dictionary<string, string[]>();
