@@ -342,12 +342,13 @@ namespace UnityEngine
                 if (wantResult) Debug.LogError("Method '" + name + "' not found on " + target.GetType().Name);
                 return null;
             }
+            // Without a value the method without parameters is preferred; with one, the method that takes it.
             MethodInfo pick = null;
             foreach (MethodInfo m in ms)
             {
                 ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType || ps[0].ParameterType.IsGenericType : ps[0].ParameterType.IsInstanceOfType(value))) { pick = m; break; }
-                if (ps.Length == 0 && pick == null) pick = m;
+                bool fits = value == null ? ps.Length == 0 : ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(value);
+                if (fits) { pick = m; break; }
             }
             if (pick == null) pick = ms[0];
             object[] args = pick.GetParameters().Length == 0 ? null : new object[] { Convert(value, pick.GetParameters()[0].ParameterType) };
