@@ -1,0 +1,8 @@
+// Stand-in for NGUI: the inventory example's item template, written from the callers in src/.
+
+using System.Collections.Generic;
+using UnityEngine;
+
+public class InvBaseItem
+{
+}

@@ -1,0 +1,124 @@
+// Stand-in for NGUI: the UI event camera's statics (current touch, last positions, press delegate) and the tap dispatch the player uses; written from the callers in src/.
+
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public delegate void BoolDelegate(GameObject go, bool state);
+
+	/// <summary>One finger or the mouse: where it is and what it is over.</summary>
+	public class MouseOrTouch
+	{
+		public Vector2 pos;
+		public GameObject current;
+		public GameObject pressed;
+
+		/// <summary>True when the touch is over a UI object.</summary>
+		public bool isOverUI { get { return current != null; } }
+	}
+
+	/// <summary>The UI cameras, in the order they woke.</summary>
+	public static List<UICamera> list = new List<UICamera>();
+
+	public static List<MouseOrTouch> activeTouches = new List<MouseOrTouch>();
+
+	/// <summary>The UI camera sending the current event.</summary>
+	public static UICamera current;
+
+	/// <summary>The touch of the current event; null between events.</summary>
+	public static MouseOrTouch currentTouch;
+
+	public static Vector2 lastEventPosition;
+	public static Vector3 lastWorldPosition;
+
+	/// <summary>Called for every press (true) and release (false), before the object's own OnPress.</summary>
+	public static BoolDelegate onPress;
+
+	static Camera mCurrentCamera;
+
+	public static UICamera first { get { return list.Count > 0 ? list[0] : null; } }
+
+	public static Camera mainCamera
+	{
+		get
+		{
+			UICamera cam = first;
+			return cam != null ? cam.cachedCamera : null;
+		}
+	}
+
+	/// <summary>The camera of the current (or last) event; the main UI camera before any event.</summary>
+	public static Camera currentCamera
+	{
+		get { return mCurrentCamera != null ? mCurrentCamera : mainCamera; }
+	}
+
+	public static bool isOverUI { get { return currentTouch != null && currentTouch.isOverUI; } }
+
+	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
+
+	void Awake()
+	{
+		if (!list.Contains(this)) list.Add(this);
+	}
+
+	void OnDestroy()
+	{
+		list.Remove(this);
+	}
+
+	/// <summary>Sends the message to the object, as NGUI does for every event; nothing is sent to an inactive object.</summary>
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (go == null || !go.activeInHierarchy) return;
+		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
+		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>
+	/// A tap on the object, as a finger would make it: press, release, then click. The object gets OnPress(true),
+	/// OnPress(false) and OnClick, so its UIButton runs onClick (when enabled) and its UIEventListener its delegates.
+	/// currentTouch, current and the last positions are set while it runs. False when the object is missing or inactive.
+	/// </summary>
+	public static bool StandInClick(GameObject go)
+	{
+		if (go == null || !go.activeInHierarchy) return false;
+
+		MouseOrTouch touch = new MouseOrTouch();
+		touch.current = go;
+		touch.pressed = go;
+		touch.pos = ScreenPositionOf(go);
+
+		current = first;
+		mCurrentCamera = mainCamera;
+		currentTouch = touch;
+		activeTouches.Add(touch);
+		lastEventPosition = touch.pos;
+		lastWorldPosition = go.transform.position;
+		try
+		{
+			if (onPress != null) onPress(go, true);
+			Notify(go, "OnPress", true);
+			if (onPress != null) onPress(go, false);
+			Notify(go, "OnPress", false);
+			Notify(go, "OnClick", null);
+		}
+		finally
+		{
+			activeTouches.Remove(touch);
+			currentTouch = null;
+			current = null;
+		}
+		return true;
+	}
+
+	/// <summary>Screen position of an object under a UI root (one UI unit a pixel, the root at the screen's centre).</summary>
+	static Vector2 ScreenPositionOf(GameObject go)
+	{
+		Vector3 p = go.transform.position;
+		UIRoot root = NGUITools.FindInParents<UIRoot>(go);
+		if (root != null) p = root.transform.InverseTransformPoint(p);
+		return new Vector2(Screen.width * 0.5f + p.x, Screen.height * 0.5f + p.y);
+	}
+}
