@@ -1,4 +1,4 @@
-// Stand-in for NGUI: a button's state (normal, hover, pressed, disabled) tinting its target widget; written from the callers in src/.
+// Stand-in for NGUI: a button's state (normal, hover, pressed, disabled) tinting its widget; written from the callers in src/.
 
 using UnityEngine;
 
@@ -6,7 +6,6 @@ public class UIButtonColor : MonoBehaviour
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
 
-	public GameObject tweenTarget;
 	public Color hover = new Color(0.88f, 0.88f, 0.88f, 1f);
 	public Color pressed = new Color(0.72f, 0.72f, 0.72f, 1f);
 	public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
@@ -25,8 +24,7 @@ public class UIButtonColor : MonoBehaviour
 	protected virtual void OnInit()
 	{
 		mInitDone = true;
-		if (tweenTarget == null) tweenTarget = gameObject;
-		mWidget = tweenTarget.GetComponent<UIWidget>();
+		mWidget = GetComponent<UIWidget>();
 		if (mWidget != null) mDefaultColor = mWidget.color;
 	}
 
@@ -35,7 +33,7 @@ public class UIButtonColor : MonoBehaviour
 		if (!mInitDone) OnInit();
 	}
 
-	/// <summary>Puts the button in the state and tints the target widget with that state's colour.</summary>
+	/// <summary>Puts the button in the state and tints the widget with that state's colour.</summary>
 	public virtual void SetState(State s, bool instant)
 	{
 		EnsureInit();
