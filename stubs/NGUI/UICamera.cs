@@ -114,7 +114,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>Screen position of an object under a UI root (one UI unit a pixel, the root at the screen's centre).</summary>
-	static Vector2 ScreenPositionOf(GameObject go)
+	internal static Vector2 ScreenPositionOf(GameObject go)
 	{
 		Vector3 p = go.transform.position;
 		UIRoot root = NGUITools.FindInParents<UIRoot>(go);

@@ -1,8 +1,27 @@
-// Stand-in for NGUI: forwards drags to a scroll view, written from the callers in src/.
+// Stand-in for NGUI: hands the presses and drags its object receives to the scroll view above it; written from the callers in src/.
 
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIDragScrollView : MonoBehaviour
 {
+	UIScrollView mScroll;
+
+	UIScrollView scrollView
+	{
+		get
+		{
+			if (mScroll == null) mScroll = NGUITools.FindInParents<UIScrollView>(gameObject);
+			return mScroll;
+		}
+	}
+
+	void OnPress(bool pressed)
+	{
+		if (scrollView != null && enabled) scrollView.Press(pressed);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (scrollView != null && enabled) scrollView.Drag(delta);
+	}
 }
