@@ -59,8 +59,9 @@ public class UIButton : UIButtonColor
 
 	protected override void OnInit()
 	{
+		// The sprite first, so that the widget the colours go to is that sprite.
+		mSprite = GetComponent<UISprite>();
 		base.OnInit();
-		mSprite = mWidget as UISprite;
 		if (mSprite != null && string.IsNullOrEmpty(mNormalSprite)) mNormalSprite = mSprite.spriteName;
 	}
 
