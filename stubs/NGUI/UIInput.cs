@@ -71,7 +71,7 @@ public class UIInput : MonoBehaviour
 		if (selection == this) selection = null;
 	}
 
-	/// <summary>What pressing Enter does: runs onSubmit with current set to this input.</summary>
+	/// <summary>What pressing Enter in the field does: runs onSubmit with current set to this input.</summary>
 	public void Submit()
 	{
 		Run(onSubmit);

@@ -116,11 +116,6 @@ public abstract class UITweener : MonoBehaviour
 		return 7.5625f * t * t + 0.984375f;
 	}
 
-	public void Play()
-	{
-		Play(true);
-	}
-
 	/// <summary>Plays towards to (forward) or back towards from, from where the tween is now.</summary>
 	public void Play(bool forward)
 	{
