@@ -74,15 +74,22 @@ public static class NGUITools
 		return go == null ? null : FindInParents<T>(go.transform);
 	}
 
-	/// <summary>The component on trans or the nearest parent that has it (active or not).</summary>
+	/// <summary>The component on trans or the nearest parent that has it (active or not). Only looks: nothing is added.</summary>
 	public static T FindInParents<T>(Transform trans) where T : Component
 	{
 		for (Transform t = trans; t != null; t = t.parent)
 		{
-			T comp = t.GetComponent<T>();
+			T comp = Existing<T>(t.gameObject);
 			if (comp != null) return comp;
 		}
 		return null;
+	}
+
+	/// <summary>The object's component of type T if it has one (GetComponent would give a prefab placeholder a new one).</summary>
+	internal static T Existing<T>(GameObject go) where T : Component
+	{
+		T[] found = go.GetComponents<T>();
+		return found.Length > 0 ? found[0] : null;
 	}
 
 	public static bool GetActive(GameObject go)

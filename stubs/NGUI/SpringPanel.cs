@@ -19,8 +19,8 @@ public class SpringPanel : MonoBehaviour
 
 	void Start()
 	{
-		mPanel = GetComponent<UIPanel>();
-		mDrag = GetComponent<UIScrollView>();
+		mPanel = NGUITools.Existing<UIPanel>(gameObject);
+		mDrag = NGUITools.Existing<UIScrollView>(gameObject);
 		mTrans = transform;
 	}
 

@@ -22,13 +22,13 @@ public class UIButton : UIButtonColor
 		get
 		{
 			if (!enabled || !mIsEnabled) return false;
-			BoxCollider col = GetComponent<BoxCollider>();
+			BoxCollider col = NGUITools.Existing<BoxCollider>(gameObject);
 			return col == null || col.enabled;
 		}
 		set
 		{
 			mIsEnabled = value;
-			BoxCollider col = GetComponent<BoxCollider>();
+			BoxCollider col = NGUITools.Existing<BoxCollider>(gameObject);
 			if (col != null) col.enabled = value;
 			SetState(value ? State.Normal : State.Disabled, false);
 		}

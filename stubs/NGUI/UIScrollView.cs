@@ -52,7 +52,7 @@ public class UIScrollView : MonoBehaviour
 	/// <summary>Stops a spring that is moving the content.</summary>
 	public void DisableSpring()
 	{
-		SpringPanel sp = GetComponent<SpringPanel>();
+		SpringPanel sp = NGUITools.Existing<SpringPanel>(gameObject);
 		if (sp != null) sp.enabled = false;
 	}
 

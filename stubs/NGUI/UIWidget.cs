@@ -79,7 +79,7 @@ public class UIWidget : UIRect
 	public void SetAnchor(GameObject target, int left, int bottom, int right, int top)
 	{
 		if (target == null) return;
-		UIWidget tw = target.GetComponent<UIWidget>();
+		UIWidget tw = NGUITools.Existing<UIWidget>(target);
 		float tx0 = 0f, ty0 = 0f, tx1 = 0f, ty1 = 0f;
 		if (tw != null)
 		{
