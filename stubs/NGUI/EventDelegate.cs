@@ -2,6 +2,7 @@
 
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 public class EventDelegate
@@ -12,8 +13,6 @@ public class EventDelegate
 	string mMethodName;
 	Callback mCachedCallback;
 
-	public EventDelegate() { }
-
 	public EventDelegate(Callback call) { Set(call); }
 
 	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
@@ -21,10 +20,7 @@ public class EventDelegate
 	public void Set(Callback call)
 	{
 		Clear();
-		if (call == null) return;
 		mCachedCallback = call;
-		mTarget = call.Target as MonoBehaviour;
-		mMethodName = call.Method.Name;
 	}
 
 	public void Set(MonoBehaviour target, string methodName)
@@ -59,7 +55,8 @@ public class EventDelegate
 			MethodInfo mi = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
 			if (mi != null)
 			{
-				mi.Invoke(mi.IsStatic ? null : mTarget, null);
+				try { mi.Invoke(mi.IsStatic ? null : mTarget, null); }
+				catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }
 				return true;
 			}
 		}
