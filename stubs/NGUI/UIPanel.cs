@@ -20,6 +20,8 @@ public class UIPanel : UIRect
 	internal OnClippingMoved onClipMove;
 
 	readonly List<UIDrawCall> mDrawCalls = new List<UIDrawCall>();
+	// Widgets asked about that have no panel above them: this panel draws them.
+	readonly List<UIWidget> mAdopted = new List<UIWidget>();
 	bool mRebuild = true;
 
 	public override float alpha
@@ -95,11 +97,17 @@ public class UIPanel : UIRect
 		mRebuild = true;
 	}
 
-	/// <summary>The draw call that holds the widget, or null when the widget is not drawn by this panel.</summary>
+	/// <summary>The draw call that holds the widget, or null when another panel draws it. A widget with no panel above it is drawn by this one.</summary>
 	public UIDrawCall FindDrawCall(UIWidget w)
 	{
 		if (w == null) return null;
-		if (mRebuild || !Contains(w)) RebuildDrawCalls();
+		if (mRebuild || !Contains(w))
+		{
+			UIPanel owner = w.panel;
+			if (owner != null && owner != this) return null;
+			if (owner == null && !mAdopted.Contains(w)) mAdopted.Add(w);
+			RebuildDrawCalls();
+		}
 		for (int i = 0; i < mDrawCalls.Count; ++i)
 			if (mDrawCalls[i].widgets.Contains(w)) return mDrawCalls[i];
 		return null;
@@ -123,6 +131,8 @@ public class UIPanel : UIRect
 		UIWidget[] all = GetComponentsInChildren<UIWidget>(true);
 		for (int i = 0; i < all.Length; ++i)
 			if (all[i].panel == this) mine.Add(all[i]);
+		mAdopted.RemoveAll(delegate(UIWidget a) { return a == null || a.panel != null; });
+		mine.AddRange(mAdopted);
 		mine.Sort(delegate(UIWidget a, UIWidget b) { return a.depth.CompareTo(b.depth); });
 
 		UIDrawCall current = null;
