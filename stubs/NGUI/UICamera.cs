@@ -19,7 +19,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>The UI cameras, in the order they woke.</summary>
-	public static List<UICamera> list = new List<UICamera>();
+	static readonly List<UICamera> mList = new List<UICamera>();
 
 	public static List<MouseOrTouch> activeTouches = new List<MouseOrTouch>();
 
@@ -37,7 +37,7 @@ public class UICamera : MonoBehaviour
 
 	static Camera mCurrentCamera;
 
-	public static UICamera first { get { return list.Count > 0 ? list[0] : null; } }
+	public static UICamera first { get { return mList.Count > 0 ? mList[0] : null; } }
 
 	public static Camera mainCamera
 	{
@@ -60,12 +60,12 @@ public class UICamera : MonoBehaviour
 
 	void Awake()
 	{
-		if (!list.Contains(this)) list.Add(this);
+		if (!mList.Contains(this)) mList.Add(this);
 	}
 
 	void OnDestroy()
 	{
-		list.Remove(this);
+		mList.Remove(this);
 	}
 
 	/// <summary>Sends the message to the object, as NGUI does for every event; nothing is sent to an inactive object.</summary>
