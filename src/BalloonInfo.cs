@@ -1,5 +1,4 @@
 using System;
-using Resources;
 using Beebyte.Obfuscator;
 
 [Serializable]

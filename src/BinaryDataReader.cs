@@ -663,7 +663,7 @@ public class BinaryDataReader : Singleton<BinaryDataReader>
 
 	public static void SetServerIP( string ip )
 	{
-		binPath = "http::/" + ip + "/LoveBeatem/table_bin/";
+		binPath = "http://" + ip + "/LoveBeatem/table_bin/";
 	}
 
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using SPlugins;
 
 //인원수에 맞는 자리 하나씩 미리 설정함.
 //테이블도 생성.

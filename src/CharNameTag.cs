@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Protocols;
-using Protocols.Friends;
-using Protocols.Enemy;
 
 /// <summary>
 /// Name tag for one character: follows the head bone each frame, faces the active camera and

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Protocols;
-using Protocols.Friends;
-using Protocols.Enemy;
 
 /// <summary>
 /// Sorts overlapping tags: a larger parent z gives a lower depth, e.g. z 2.5 gives depth -250.

@@ -1,10 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDB;
-using GameStruct;
-using GameDefine;
-using GameUtil;
-using GameEvent;
 
 public partial class EventHub : MonoBehaviour
 {

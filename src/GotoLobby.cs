@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GameDefine;
-using GameUtil;
-using GameEvent;
 
 /// <summary>
 /// Reconnects to the login server, checks for updates, rejoins the current game server and loads

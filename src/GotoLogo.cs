@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameDefine;
 
 public class GotoLogo : MonoBehaviour
 {

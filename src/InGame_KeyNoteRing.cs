@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Velteria_Rhythm;
 
 /// <summary>
 /// Ring that shrinks toward the hit time, drawn 320 wide at start and 135 wide at the hit.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using EnumeratorEx;
 
 /// <summary>
 /// Group meeting variant: same flow as classic but with meeting screens, the team spotlight and the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using EnumeratorEx;
 
 /// <summary>
 /// Quiz survival scene: the stage id comes from the room option reply, so the stage loads only

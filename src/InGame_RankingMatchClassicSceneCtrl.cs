@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using EnumeratorEx;
 
 /// <summary>
 /// Ranked match variant of classic: always loads win effects, solo rank and the ranked result

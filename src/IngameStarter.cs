@@ -1,9 +1,6 @@
 using UnityEngine;
 using UniLinq;
 using System.Collections.Generic;
-using GameDefine;
-using GameEvent;
-using GameMessage;
 
 /// <summary>
 /// Builds the character manager and the ingame net scenario for the chosen mode, then loads the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ENUM_PLAYMODE;
 
 public class Ingamemanager_TitleClassic : InGameManager_Classic
 {

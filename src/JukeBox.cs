@@ -1,4 +1,3 @@
-using _99;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Protocols;
 
 /// <summary>
 /// Captures a bone's local pose at construction so it can be restored later. The bone must have a

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ResourceBinaryData;
-using LegendCore;
 
 /// <summary>
 /// Preview screen for profile poses, skins and backgrounds. Art loads on demand through

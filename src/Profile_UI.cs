@@ -1,5 +1,4 @@
 using UnityEngine;
-using ResourceBinaryData;
 using System;
 
 public class Profile_UI : MonoBehaviour

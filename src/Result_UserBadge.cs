@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CustomDefine;
 
 /// <summary>
 /// Lights badge sprites from result flags; each child of this object is one badge, in flag order.

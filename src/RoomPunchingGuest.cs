@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Network;
 using System.Text;
 
 public class RoomPunchingGuest : MonoBehaviour

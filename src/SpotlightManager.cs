@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Dorlera.Games.TapGun.Common;
-using Dorlera.Games.TapGun.Ingame;
-using KB.Common;
-using KB.Player;
 
 public class SpotlightManager : MonoBehaviour
 {

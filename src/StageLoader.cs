@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 using System;
-using RandomBox.Common;
 
 
 /// <summary>

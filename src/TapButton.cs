@@ -1,30 +1,5 @@
 using UnityEngine;
 
-public enum TAPTYPE
-{
-	RANDOM,
-
-	NORMAL,
-	HIJACK,
-	BATTLE,
-	BOSS,
-
-	MUSIC,
-	STAGE,
-
-	COMMUNITY,
-	UONE,
-	OPTION,
-
-	LEFT,
-	RIGHT,
-
-	VICTORY,
-	LOSE,
-
-	MAX
-}
-
 /// <summary>
 /// Sends its tab type to ModeSetting on click; ModeSetting is looked up in Start, so clicks before
 /// Start are not handled.

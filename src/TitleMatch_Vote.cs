@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Message;
 
 public class TitleMatch_Vote : MonoBehaviour {
 

@@ -215,7 +215,7 @@ public enum ServerType
     Normal,
     Novice,
     Quiz = 101,
-};
+}
 
 public enum TAPTYPE
 {

@@ -9,7 +9,6 @@ using UnityEngine;
 using System.Runtime.InteropServices;
 using Kooky.EmailComposer;
 #endif
-using SimpleTCP;
 
 
 namespace RecordLog
