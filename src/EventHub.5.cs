@@ -190,43 +190,43 @@ public partial class EventHub : MonoBehaviour {
 			// Reading the field and then invoking it are two separate steps, so this check
 			// protects against an empty delegate only while all subscription and raising happen on
 			// one thread, as Unity's main loop does.
-			if(m_instance.m_OnSelectAllDay != null){
+			if(m_instance.OnSelectAllDay != null){
 				// A multicast delegate calls its handlers in subscription order, and an exception
 				// thrown by one handler stops the rest from running and propagates to whoever
 				// raised the event.
-				m_instance.m_OnSelectAllDay(_day);
+				m_instance.OnSelectAllDay(_day);
 			}
 		}
 	}
 
 	public static void SelectMaterial(int _selectSlot){
 		if(m_instance != null){
-			if(m_instance.m_OnSelectMaterial != null){
-				m_instance.m_OnSelectMaterial(_selectSlot);
+			if(m_instance.OnSelectMaterial != null){
+				m_instance.OnSelectMaterial(_selectSlot);
 			}
 		}
 	}
 
 	public static void SelectItemInfo(int _selectSlot, CreateItemInfo _info){
 		if(m_instance != null){
-			if(m_instance.m_OnSelectItemInfo != null){
-				m_instance.m_OnSelectItemInfo(_selectSlot, _info);
+			if(m_instance.OnSelectItemInfo != null){
+				m_instance.OnSelectItemInfo(_selectSlot, _info);
 			}
 		}
 	}
 
 	public static void ForcedQuit(){
 		if(m_instance != null){
-			if(m_instance.m_OnForcedQuit != null){
-				m_instance.m_OnForcedQuit();
+			if(m_instance.OnForcedQuit != null){
+				m_instance.OnForcedQuit();
 			}
 		}
 	}
 
 	public static void HideKeynote(bool _hide){	
 		if(m_instance != null){
-			if(m_instance.m_OnHideKeynote != null){
-				m_instance.m_OnHideKeynote(_hide);
+			if(m_instance.OnHideKeynote != null){
+				m_instance.OnHideKeynote(_hide);
 			}
 		}
 	}
@@ -236,24 +236,24 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void SendScore_Observer(uint _mission, uint _score, MISSION_JUDGE _judge, int _feverCount, uint _comboCount){
 		if(m_instance != null){
-			if(m_instance.m_OnSendScore_Observer != null){
-				m_instance.m_OnSendScore_Observer(_mission, _score, _judge, _feverCount, _comboCount);
+			if(m_instance.OnSendScore_Observer != null){
+				m_instance.OnSendScore_Observer(_mission, _score, _judge, _feverCount, _comboCount);
 			}
 		}
 	}
 
 	public static void ChangeTeamCamera(TEAM _team){
 		if(m_instance != null){
-			if(m_instance.m_OnChangeTeamCamera != null){
-				m_instance.m_OnChangeTeamCamera(_team);
+			if(m_instance.OnChangeTeamCamera != null){
+				m_instance.OnChangeTeamCamera(_team);
 			}
 		}
 	}
 
 	public static void IngameMusicStart(){
 		if(m_instance != null){
-			if(m_instance.m_OnIngameMusicStart != null){
-				m_instance.m_OnIngameMusicStart();
+			if(m_instance.OnIngameMusicStart != null){
+				m_instance.OnIngameMusicStart();
 			}
 		}
 	}
@@ -264,48 +264,48 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RandomSeed(int _seed){
 		if(m_instance != null){
-			if(m_instance.m_OnRandomSeed != null){
-				m_instance.m_OnRandomSeed(_seed);
+			if(m_instance.OnRandomSeed != null){
+				m_instance.OnRandomSeed(_seed);
 			}
 		}
 	}
 
 	public static void SetRankingMatchResult(RankingMatchResultInfo[] infoList) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetRankingMatchResult != null) {
-				m_instance.m_OnSetRankingMatchResult(infoList);
+			if(m_instance.OnSetRankingMatchResult != null) {
+				m_instance.OnSetRankingMatchResult(infoList);
 			}
 		}
 	}
 
 	public static void SetChallengeResult(int _result) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetChallengeResult != null) {
-				m_instance.m_OnSetChallengeResult(_result);
+			if(m_instance.OnSetChallengeResult != null) {
+				m_instance.OnSetChallengeResult(_result);
 			}
 		}
 	}
 
 	public static void SetKid(bool isKid) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetKid != null) {
-				m_instance.m_OnSetKid(isKid);
+			if(m_instance.OnSetKid != null) {
+				m_instance.OnSetKid(isKid);
 			}
 		}
 	}
 
 	public static void SetFOV(int fov) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetFOV != null) {
-				m_instance.m_OnSetFOV(fov);
+			if(m_instance.OnSetFOV != null) {
+				m_instance.OnSetFOV(fov);
 			}
 		}
 	}
 
 	public static void SetOwnSlotNumber(int slot) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetOwnSlotNumber != null) {
-				m_instance.m_OnSetOwnSlotNumber(slot);
+			if(m_instance.OnSetOwnSlotNumber != null) {
+				m_instance.OnSetOwnSlotNumber(slot);
 			}
 		}
 	}
@@ -316,8 +316,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void SetOwnSlotNumbers(int slot, int slot2) {
 		if (m_instance != null) {
-			if (m_instance.m_OnSetOwnSlotNumbers != null) {
-				m_instance.m_OnSetOwnSlotNumbers(slot, slot2);
+			if (m_instance.OnSetOwnSlotNumbers != null) {
+				m_instance.OnSetOwnSlotNumbers(slot, slot2);
 			}
 		}
 	}
@@ -327,48 +327,48 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void SetEnemySlotNumber(int slot) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetEnemySlotNumber != null) {
-				m_instance.m_OnSetEnemySlotNumber(slot);
+			if(m_instance.OnSetEnemySlotNumber != null) {
+				m_instance.OnSetEnemySlotNumber(slot);
 			}
 		}
 	}
 
 	public static void Judge_Wow() {
 		if(m_instance != null) {
-			if(m_instance.m_OnJudge_Wow != null) {
-				m_instance.m_OnJudge_Wow();
+			if(m_instance.OnJudge_Wow != null) {
+				m_instance.OnJudge_Wow();
 			}
 		}
 	}
 
 	public static void LuckyCoin(uint uid) {
 		if(m_instance != null) {
-			if(m_instance.m_OnLuckyCoin != null) {
-				m_instance.m_OnLuckyCoin(uid);
+			if(m_instance.OnLuckyCoin != null) {
+				m_instance.OnLuckyCoin(uid);
 			}
 		}
 	}
 
 	public static void InputCtrl(INGAMECTRL_CLASSIC _ctrl){
 		if(m_instance != null){
-			if(m_instance.m_OnInputCtrl != null){
-				m_instance.m_OnInputCtrl(_ctrl);
+			if(m_instance.OnInputCtrl != null){
+				m_instance.OnInputCtrl(_ctrl);
 			}
 		}
 	}
 
 	public static void InputSuccess(uint _combo){
 		if(m_instance != null){
-			if(m_instance.m_OnInputSuccess != null){
-				m_instance.m_OnInputSuccess(_combo);
+			if(m_instance.OnInputSuccess != null){
+				m_instance.OnInputSuccess(_combo);
 			}
 		}
 	}	
 
 	public static void InputFailure(){
 		if(m_instance != null){
-			if(m_instance.m_OnInputFailure != null){
-				m_instance.m_OnInputFailure();
+			if(m_instance.OnInputFailure != null){
+				m_instance.OnInputFailure();
 			}
 		}
 	}
@@ -378,8 +378,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvScore(uint _mission, uint _score, int _slot, MISSION_JUDGE _judge, int _feverCount, uint _combo){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvScore != null){
-				m_instance.m_OnRecvScore(_mission, _score, _slot, _judge, _feverCount, _combo);
+			if(m_instance.OnRecvScore != null){
+				m_instance.OnRecvScore(_mission, _score, _slot, _judge, _feverCount, _combo);
 			}
 		}
 	}
@@ -390,32 +390,32 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvPartnerScore(uint targetUID, uint _mission, uint _score, int _slot, MISSION_JUDGE _judge) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRecvPartnerScore != null) {
-				m_instance.m_OnRecvPartnerScore(targetUID, _mission, _score, _slot, _judge);
+			if(m_instance.OnRecvPartnerScore != null) {
+				m_instance.OnRecvPartnerScore(targetUID, _mission, _score, _slot, _judge);
 			}
 		}
 	}
 
 	public static void ScoreUpdate(){
 		if(m_instance != null){
-			if(m_instance.m_OnScoreUpdate != null){
-				m_instance.m_OnScoreUpdate();
+			if(m_instance.OnScoreUpdate != null){
+				m_instance.OnScoreUpdate();
 			}
 		}
 	}
 
 	public static void MeetingMode_CharacterDraw(bool _isAll){
 		if(m_instance != null){
-			if(m_instance.m_OnMeetingMode_CharacterDraw != null){
-				m_instance.m_OnMeetingMode_CharacterDraw(_isAll);
+			if(m_instance.OnMeetingMode_CharacterDraw != null){
+				m_instance.OnMeetingMode_CharacterDraw(_isAll);
 			}
 		}
 	}
 
 	public static void RecvSelectPartner(int _slot, uint _selectPartnerUID){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvSelectPartner != null){
-				m_instance.m_OnRecvSelectPartner(_slot, _selectPartnerUID);
+			if(m_instance.OnRecvSelectPartner != null){
+				m_instance.OnRecvSelectPartner(_slot, _selectPartnerUID);
 			}
 		}
 	}
@@ -426,24 +426,24 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvMeetingInit(uint male1, uint male2, uint male3, uint female1, uint female2, uint female3) {
 		if(m_instance != null){
-			if(m_instance.m_OnRecvMeetingInit != null){
-				m_instance.m_OnRecvMeetingInit(male1, male2, male3, female1, female2, female3);
+			if(m_instance.OnRecvMeetingInit != null){
+				m_instance.OnRecvMeetingInit(male1, male2, male3, female1, female2, female3);
 			}
 		}
 	}
 
 	public static void RecvMeetingInitComplete() {
 		if(m_instance != null) {
-			if(m_instance.m_OnRecvMeetingInitComplete != null) {
-				m_instance.m_OnRecvMeetingInitComplete();
+			if(m_instance.OnRecvMeetingInitComplete != null) {
+				m_instance.OnRecvMeetingInitComplete();
 			}
 		}
 	}
 
 	public static void RecvMeetingChangePartner(MeetingGenderType _type) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRecvMeetingChangePartner != null) {
-				m_instance.m_OnRecvMeetingChangePartner(_type);
+			if(m_instance.OnRecvMeetingChangePartner != null) {
+				m_instance.OnRecvMeetingChangePartner(_type);
 			}
 		}
 	}
@@ -454,8 +454,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvScore_Bead(uint _mission, uint _score, int _slot, MISSION_JUDGE _judge, int _feverCount, uint _combo, uint _beadCount){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvScore_Bead != null){
-				m_instance.m_OnRecvScore_Bead(_mission, _score, _slot, _judge, _feverCount, _combo, _beadCount);
+			if(m_instance.OnRecvScore_Bead != null){
+				m_instance.OnRecvScore_Bead(_mission, _score, _slot, _judge, _feverCount, _combo, _beadCount);
 			}
 		}
 	}
@@ -466,16 +466,16 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvPersonalScore_SMTB(int[] slot, uint[] mission, int[] score, MISSION_JUDGE[] judge, int[] comboCount, bool[] isJudged){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvPersonalScore_SMTB != null){
-				m_instance.m_OnRecvPersonalScore_SMTB(slot, mission, score, judge, comboCount, isJudged);
+			if(m_instance.OnRecvPersonalScore_SMTB != null){
+				m_instance.OnRecvPersonalScore_SMTB(slot, mission, score, judge, comboCount, isJudged);
 			}
 		}
 	}
 
 	public static void RecvScoreBoardData_SMTB(int teamAScore, int teamBScore, int teamCScore, int teamABeat, int teamBBeat, int teamCBeat){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvScoreBoardData_SMTB != null){
-				m_instance.m_OnRecvScoreBoardData_SMTB(teamAScore, teamBScore, teamCScore, teamABeat, teamBBeat, teamCBeat);
+			if(m_instance.OnRecvScoreBoardData_SMTB != null){
+				m_instance.OnRecvScoreBoardData_SMTB(teamAScore, teamBScore, teamCScore, teamABeat, teamBBeat, teamCBeat);
 			}
 		}
 	}
@@ -486,8 +486,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvCrazyCount_SMTB(TEAM winTeam, int teamACrazyCount, int teamBCrazyCount, int teamCCrazyCount){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvCrazyCount_SMTB != null){
-				m_instance.m_OnRecvCrazyCount_SMTB(winTeam, teamACrazyCount, teamBCrazyCount, teamCCrazyCount);
+			if(m_instance.OnRecvCrazyCount_SMTB != null){
+				m_instance.OnRecvCrazyCount_SMTB(winTeam, teamACrazyCount, teamBCrazyCount, teamCCrazyCount);
 			}
 		}
 	}
@@ -497,16 +497,16 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvTeamJudge(bool _teamA, bool _teamB, bool _teamC){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvTeamJudge != null){
-				m_instance.m_OnRecvTeamJudge(_teamA, _teamB, _teamC);
+			if(m_instance.OnRecvTeamJudge != null){
+				m_instance.OnRecvTeamJudge(_teamA, _teamB, _teamC);
 			}
 		}
 	}
 
 	public static void RecvTotalBeat_SMTB(int totalBeat){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvTotalBeat_SMTB != null){
-				m_instance.m_OnRecvTotalBeat_SMTB(totalBeat);
+			if(m_instance.OnRecvTotalBeat_SMTB != null){
+				m_instance.OnRecvTotalBeat_SMTB(totalBeat);
 			}
 		}
 	}
@@ -517,8 +517,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvWinTeam_SMTB(TEAM team, int beat){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvWinTeam_SMTB != null){
-				m_instance.m_OnRecvWinTeam_SMTB(team, beat);
+			if(m_instance.OnRecvWinTeam_SMTB != null){
+				m_instance.OnRecvWinTeam_SMTB(team, beat);
 			}
 		}
 	}	
@@ -529,8 +529,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvPersonalScore_Bomb(byte[] slot, uint[] mission, uint[] score, MISSION_JUDGE[] judge, uint[] comboCount, bool[] isJudged){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvPersonalScore_Bomb != null){
-				m_instance.m_OnRecvPersonalScore_Bomb(slot, mission, score, judge, comboCount, isJudged);
+			if(m_instance.OnRecvPersonalScore_Bomb != null){
+				m_instance.OnRecvPersonalScore_Bomb(slot, mission, score, judge, comboCount, isJudged);
 			}
 		}
 	}
@@ -542,8 +542,8 @@ public partial class EventHub : MonoBehaviour {
 	public static void RecvScoreBoardData_Bomb(byte result, uint _nowBombUser, TEAM _nowBombTeam, byte _nowBombPower, uint _nextBombUser, TEAM _nextBombTeam, byte _nextBombPower, 
 												uint teamALife, uint teamBLife){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvScoreBoardData_Bomb != null){
-				m_instance.m_OnRecvScoreBoardData_Bomb(result, _nowBombUser, _nowBombTeam, _nowBombPower, _nextBombUser, _nextBombTeam, _nextBombPower,
+			if(m_instance.OnRecvScoreBoardData_Bomb != null){
+				m_instance.OnRecvScoreBoardData_Bomb(result, _nowBombUser, _nowBombTeam, _nowBombPower, _nextBombUser, _nextBombTeam, _nextBombPower,
 				teamALife, teamBLife);
 			}
 		}
@@ -554,42 +554,41 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvInit_Bomb(TEAM _bombTeam, TEAM[] _team, uint[] _life, uint[] _user1, uint[] _user2, uint[] _user3, uint[] _win, uint[] _draw, uint[] lose){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvInit_Bomb != null){
-				m_instance.m_OnRecvInit_Bomb(_bombTeam, _team, _life, _user1, _user2, _user3, _win, _draw, lose);
+			if(m_instance.OnRecvInit_Bomb != null){
+				m_instance.OnRecvInit_Bomb(_bombTeam, _team, _life, _user1, _user2, _user3, _win, _draw, lose);
 			}
 		}
 	}
 
 	/// <summary>
-	/// Raises m_OnReqSendShadowPlayerScore; the method name drops the "Send" part.
+	/// Raises OnReqShadowPlayerScore.
 	/// </summary>
 	public static void ReqShadowPlayerScore(uint _mission, uint _score){
 		if(m_instance != null){
-			if(m_instance.m_OnReqSendShadowPlayerScore != null){
-				m_instance.m_OnReqSendShadowPlayerScore(_mission, _score);
+			if(m_instance.OnReqShadowPlayerScore != null){
+				m_instance.OnReqShadowPlayerScore(_mission, _score);
 			}
 		}
 	}
 
 	/// <summary>
-	/// The public name ChangeTop differs from the field it raises, m_OnChangeTopCharacter, so a
-	/// search by event name will not find it.
+	/// Raises OnChangeTop.
 	/// </summary>
 	public static void ChangeTop(int _slot1, int _slot2){
 		if(m_instance != null){
-			if(m_instance.m_OnChangeTopCharacter != null){
-				m_instance.m_OnChangeTopCharacter(_slot1, _slot2);
+			if(m_instance.OnChangeTop != null){
+				m_instance.OnChangeTop(_slot1, _slot2);
 			}
 		}
 	}
 
 	/// <summary>
-	/// Raises m_OnMoveTopChar rather than a field named after MoveTop.
+	/// Raises OnMoveTop.
 	/// </summary>
 	public static void MoveTop(int _slot1, bool _isReturn) {
 		if(m_instance != null) {
-			if(m_instance.m_OnMoveTopChar != null) {
-				m_instance.m_OnMoveTopChar(_slot1, _isReturn);
+			if(m_instance.OnMoveTop != null) {
+				m_instance.OnMoveTop(_slot1, _isReturn);
 			}
 		}
 	}
@@ -599,10 +598,10 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void FeverTime(bool _isFever){
 		if(m_instance != null){
-			if(m_instance.m_OnFeverTime != null){
+			if(m_instance.OnFeverTime != null){
 				// Invoke(...) and a direct call behave the same; both throw if the delegate is
 				// null, which the check above prevents.
-				m_instance.m_OnFeverTime.Invoke(_isFever);
+				m_instance.OnFeverTime.Invoke(_isFever);
 			}
 		}
 	}
@@ -612,48 +611,48 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void DanceTime(bool _isDanceTime) {
 		if(m_instance != null) {
-			if(m_instance.m_OnDanceTime != null) {
-				m_instance.m_OnDanceTime.Invoke(_isDanceTime);
+			if(m_instance.OnDanceTime != null) {
+				m_instance.OnDanceTime.Invoke(_isDanceTime);
 			}
 		}
 	}
 
 	public static void DisconnectUser(int _slotNum){
 		if(m_instance != null){
-			if(m_instance.m_OnDisconnectUser != null){
-				m_instance.m_OnDisconnectUser(_slotNum);
+			if(m_instance.OnDisconnectUser != null){
+				m_instance.OnDisconnectUser(_slotNum);
 			}
 		}
 	}
 
 	public static void IngameEnd(){	
 		if(m_instance != null){
-			if(m_instance.m_OnIngameEnd != null){
-				m_instance.m_OnIngameEnd();
+			if(m_instance.OnIngameEnd != null){
+				m_instance.OnIngameEnd();
 			}
 		}
 	}
 
 	public static void BeatJudgeHide(){
 		if(m_instance != null){
-			if(m_instance.m_OnBeatJudgeHide != null){
-				m_instance.m_OnBeatJudgeHide();
+			if(m_instance.OnBeatJudgeHide != null){
+				m_instance.OnBeatJudgeHide();
 			}
 		}
 	}
 
 	public static void BeatJudge(int _slot, SPACE_JUDGE _judge, bool _isHide){		
 		if(m_instance != null){
-			if(m_instance.m_OnBeatJudge != null){				
-				m_instance.m_OnBeatJudge(_slot, _judge, _isHide);
+			if(m_instance.OnBeatJudge != null){				
+				m_instance.OnBeatJudge(_slot, _judge, _isHide);
 			}
 		}
 	}
 
 	public static void MissionJudge(MISSION_JUDGE _judge){
 		if(m_instance != null){
-			if(m_instance.m_OnMissionJudge != null){
-				m_instance.m_OnMissionJudge(_judge);
+			if(m_instance.OnMissionJudge != null){
+				m_instance.OnMissionJudge(_judge);
 			}
 		}
 	}
@@ -663,56 +662,56 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void SetBPM(float _bpm, float _bpmLevel){
 		if(m_instance != null){
-			if(m_instance.m_OnSetBPM != null){
-				m_instance.m_OnSetBPM(_bpm, _bpmLevel);
+			if(m_instance.OnSetBPM != null){
+				m_instance.OnSetBPM(_bpm, _bpmLevel);
 			}
 		}
 	}
 
 	public static void EndMission(){
 		if(m_instance != null){
-			if(m_instance.m_OnEndMission != null){
-				m_instance.m_OnEndMission();
+			if(m_instance.OnEndMission != null){
+				m_instance.OnEndMission();
 			}
 		}
 	}
 
 	public static void SkipMission(bool _skipStart){
 		if(m_instance != null){
-			if(m_instance.m_OnSkipMission != null){
-				m_instance.m_OnSkipMission(_skipStart);
+			if(m_instance.OnSkipMission != null){
+				m_instance.OnSkipMission(_skipStart);
 			}
 		}
 	}	
 
 	public static void RecvStop(uint _uid){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvStop != null){
-				m_instance.m_OnRecvStop(_uid);
+			if(m_instance.OnRecvStop != null){
+				m_instance.OnRecvStop(_uid);
 			}
 		}
 	}
 
 	public static void RecvIngameQuit(){
 		if(m_instance != null){
-			if(m_instance.m_OnRecvIngameQuit != null){
-				m_instance.m_OnRecvIngameQuit();
+			if(m_instance.OnRecvIngameQuit != null){
+				m_instance.OnRecvIngameQuit();
 			}
 		}
 	}
 
 	public static void CheckTop() {
 		if(m_instance != null) {
-			if(m_instance.m_OnCheckTop != null) {
-				m_instance.m_OnCheckTop();
+			if(m_instance.OnCheckTop != null) {
+				m_instance.OnCheckTop();
 			}
 		}
 	}
 
 	public static void Zombie(int _slot, bool _isZombie){
 		if(m_instance != null){
-			if(m_instance.m_OnZombie != null){
-				m_instance.m_OnZombie(_slot, _isZombie);
+			if(m_instance.OnZombie != null){
+				m_instance.OnZombie(_slot, _isZombie);
 			}
 		}
 	}
@@ -723,9 +722,9 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public int GetAddedMethodCountInRecvQuit() {
 		// 등록된 함수가 없으면 return
-		if(m_OnRecvIngameQuit == null) return 0;
+		if(OnRecvIngameQuit == null) return 0;
 
-		int count = m_OnRecvIngameQuit.GetInvocationList().Length;
+		int count = OnRecvIngameQuit.GetInvocationList().Length;
 
 		return count;
 	}
@@ -736,20 +735,20 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public void RemoveAllRecvQuit() {
 		// 등록된 함수가 없으면 return
-		if(m_OnRecvIngameQuit == null) return;
+		if(OnRecvIngameQuit == null) return;
 
 		// The count comes from a separate call to GetInvocationList, so it matches the length of
 		// delArray only as long as nothing subscribes between the two calls.
-		int count = m_OnRecvIngameQuit.GetInvocationList().Length;
+		int count = OnRecvIngameQuit.GetInvocationList().Length;
 		
 		// The invocation list is a snapshot taken before any removal, so subtracting entries
 		// inside the loop does not change the array being walked.
-		System.Delegate[] delArray = m_OnRecvIngameQuit.GetInvocationList();
+		System.Delegate[] delArray = OnRecvIngameQuit.GetInvocationList();
 		for(int i = 0; i < count; i++) {
 			// Each element is cast back to the concrete delegate type because -= on the field
 			// needs a _OnRecvIngameQuit, not a System.Delegate. Removing the same handler twice is
 			// harmless; the second removal finds nothing and leaves the field as it is.
-			m_OnRecvIngameQuit -= (_OnRecvIngameQuit)delArray[i];
+			OnRecvIngameQuit -= (_OnRecvIngameQuit)delArray[i];
 		}
 	}
 
@@ -759,8 +758,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvTeamScore_TS(bool _isComplete, params int[] score) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRecvTeamScore_TS != null) {
-				m_instance.m_OnRecvTeamScore_TS(_isComplete, score);
+			if(m_instance.OnRecvTeamScore_TS != null) {
+				m_instance.OnRecvTeamScore_TS(_isComplete, score);
 			}
 		}
 	}
@@ -771,8 +770,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvScore_TS(bool _isComplete, int _count, uint[] _mission, uint[] _score, byte[] _slot, MISSION_JUDGE[] _judge, uint[] _combo, bool[] _isOut, bool[] _isJudged) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRecvScore_TS != null) {
-				m_instance.m_OnRecvScore_TS(_isComplete, _count, _mission, _score, _slot, _judge, _combo, _isOut, _isJudged);
+			if(m_instance.OnRecvScore_TS != null) {
+				m_instance.OnRecvScore_TS(_isComplete, _count, _mission, _score, _slot, _judge, _combo, _isOut, _isJudged);
 			}
 		}
 	}
@@ -782,8 +781,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void InitCrazyCount() {
 		if(m_instance != null) {
-			if(m_instance.m_OnInitCrazyCount != null) {
-				m_instance.m_OnInitCrazyCount();
+			if(m_instance.OnInitCrazyCount != null) {
+				m_instance.OnInitCrazyCount();
 			}
 		}
 	}
@@ -793,16 +792,16 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void IncreaseCrazyCount(int slot) {
 		if(m_instance != null) {
-			if(m_instance.m_OnIncreaseCrazyCount != null) {
-				m_instance.m_OnIncreaseCrazyCount(slot);
+			if(m_instance.OnIncreaseCrazyCount != null) {
+				m_instance.OnIncreaseCrazyCount(slot);
 			}
 		}
 	}
 
 	public static void RoundComplete() {
 		if(m_instance != null) {
-			if(m_instance.m_OnRoundComplete != null) {
-				m_instance.m_OnRoundComplete();
+			if(m_instance.OnRoundComplete != null) {
+				m_instance.OnRoundComplete();
 			}
 		}
 	}
@@ -812,8 +811,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void NewRound(bool _nextMission) {
 		if(m_instance != null) {
-			if(m_instance.m_OnNewRound != null) {
-				m_instance.m_OnNewRound(_nextMission);
+			if(m_instance.OnNewRound != null) {
+				m_instance.OnNewRound(_nextMission);
 			}
 		}
 	}
@@ -823,8 +822,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void WinnerTeam(TEAM _team) {
 		if(m_instance != null) {
-			if(m_instance.m_OnWinnerTeam != null) {
-				m_instance.m_OnWinnerTeam(_team);
+			if(m_instance.OnWinnerTeam != null) {
+				m_instance.OnWinnerTeam(_team);
 			}
 		}
 	}
@@ -834,8 +833,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void LoserTeam(TEAM _team) {
 		if(m_instance != null) {
-			if(m_instance.m_OnLoserTeam != null) {
-				m_instance.m_OnLoserTeam(_team);
+			if(m_instance.OnLoserTeam != null) {
+				m_instance.OnLoserTeam(_team);
 			}
 		}
 	}
@@ -845,8 +844,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void OutChar(int _slot) {
 		if(m_instance != null) {
-			if(m_instance.m_OnOutChar != null) {
-				m_instance.m_OnOutChar(_slot);
+			if(m_instance.OnOutChar != null) {
+				m_instance.OnOutChar(_slot);
 			}
 		}
 	}
@@ -856,16 +855,16 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void OutPlayer() {
 		if(m_instance != null) {
-			if(m_instance.m_OnOutPlayer != null) {
-				m_instance.m_OnOutPlayer();
+			if(m_instance.OnOutPlayer != null) {
+				m_instance.OnOutPlayer();
 			}
 		}
 	}
 
 	public static void TeamWow(TEAM _team) {
 		if(m_instance != null) {
-			if(m_instance.m_OnTeamWow != null) {
-				m_instance.m_OnTeamWow(_team);
+			if(m_instance.OnTeamWow != null) {
+				m_instance.OnTeamWow(_team);
 			}
 		}
 	}
@@ -875,8 +874,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void TeamCrazy(int crazyCountTeamA, int crazyCountTeamB) {
 		if(m_instance != null) {
-			if(m_instance.m_OnTeamCrazy != null) {
-				m_instance.m_OnTeamCrazy(crazyCountTeamA, crazyCountTeamB);
+			if(m_instance.OnTeamCrazy != null) {
+				m_instance.OnTeamCrazy(crazyCountTeamA, crazyCountTeamB);
 			}
 		}
 	}
@@ -886,8 +885,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void ReturnOwnPosition() {
 		if(m_instance != null) {
-			if(m_instance.m_OnReturnOwnPosition != null) {
-				m_instance.m_OnReturnOwnPosition();
+			if(m_instance.OnReturnOwnPosition != null) {
+				m_instance.OnReturnOwnPosition();
 			}
 		}
 	}
@@ -897,8 +896,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RecvBombActiveOn(uint uid, byte bombLevel) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRecvBombActiveOn != null) {
-				m_instance.m_OnRecvBombActiveOn(uid, bombLevel);
+			if(m_instance.OnRecvBombActiveOn != null) {
+				m_instance.OnRecvBombActiveOn(uid, bombLevel);
 			}
 		}
 	}
@@ -909,64 +908,64 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void WinnerTeamSameLife() {
 		if(m_instance != null) {
-			if(m_instance.m_OnWinnerTeamSameLife != null) {
-				m_instance.m_OnWinnerTeamSameLife();
+			if(m_instance.OnWinnerTeamSameLife != null) {
+				m_instance.OnWinnerTeamSameLife();
 			}
 		}
 	}
 
 	public static void ChallengeTimeOver() {
 		if(m_instance != null) {
-			if(m_instance.m_OnChallengeTimeOver != null) {
-				m_instance.m_OnChallengeTimeOver();
+			if(m_instance.OnChallengeTimeOver != null) {
+				m_instance.OnChallengeTimeOver();
 			}
 		}
 	}
 
 	public static void RefreshDailyChallengeUI() {
 		if(m_instance != null) {
-			if(m_instance.m_OnRefreshDailyChallengeUI != null) {
-				m_instance.m_OnRefreshDailyChallengeUI();
+			if(m_instance.OnRefreshDailyChallengeUI != null) {
+				m_instance.OnRefreshDailyChallengeUI();
 			}
 		}
 	}
 
 	public static void ChallengeContinue_Ok() {
 		if(m_instance != null) {
-			if(m_instance.m_OnChallengeContinue_Ok != null) {
-				m_instance.m_OnChallengeContinue_Ok();
+			if(m_instance.OnChallengeContinue_Ok != null) {
+				m_instance.OnChallengeContinue_Ok();
 			}
 		}
 	}
 
 	public static void ChallengeContinue_Cancel() {
 		if(m_instance != null) {
-			if(m_instance.m_OnChallengeContinue_Cancel != null) {
-				m_instance.m_OnChallengeContinue_Cancel();
+			if(m_instance.OnChallengeContinue_Cancel != null) {
+				m_instance.OnChallengeContinue_Cancel();
 			}
 		}
 	}
 
 	public static void DailyFreePass(bool _isSuccess) {
 		if(m_instance != null) {
-			if(m_instance.m_OnDailyFreePass != null) {
-				m_instance.m_OnDailyFreePass(_isSuccess);
+			if(m_instance.OnDailyFreePass != null) {
+				m_instance.OnDailyFreePass(_isSuccess);
 			}
 		}
 	}
 
 	public static void SetFreeBBSTextData(FreeBBSTextData data) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetFreeBBSTextData != null) {
-				m_instance.m_OnSetFreeBBSTextData(data);
+			if(m_instance.OnSetFreeBBSTextData != null) {
+				m_instance.OnSetFreeBBSTextData(data);
 			}
 		}
 	}
 
 	public static void SetFreeBBSCommentData(FreeBBSCommentData data) {
 		if(m_instance != null) {
-			if(m_instance.m_OnSetFreeBBSCommentData != null) {
-				m_instance.m_OnSetFreeBBSCommentData(data);
+			if(m_instance.OnSetFreeBBSCommentData != null) {
+				m_instance.OnSetFreeBBSCommentData(data);
 			}
 		}
 	}
@@ -977,32 +976,32 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void PurchaseIAP(bool isSuccess, string result) {
 		if(m_instance != null) {
-			if(m_instance.m_OnPurchaseIAP != null) {
-				m_instance.m_OnPurchaseIAP(isSuccess, result);
+			if(m_instance.OnPurchaseIAP != null) {
+				m_instance.OnPurchaseIAP(isSuccess, result);
 			}
 		}
 	}
 
 	public static void RevCouple(uint uid, string name) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRevCouple != null) {
-				m_instance.m_OnRevCouple(uid, name);
+			if(m_instance.OnRevCouple != null) {
+				m_instance.OnRevCouple(uid, name);
 			}
 		}
 	}
 
 	public static void RevCoupleData() {
 		if(m_instance != null) {
-			if(m_instance.m_OnRevCoupleData != null) {
-				m_instance.m_OnRevCoupleData();
+			if(m_instance.OnRevCoupleData != null) {
+				m_instance.OnRevCoupleData();
 			}
 		}
 	}
 
 	public static void CoupleAccept(bool _isYes) {
 		if(m_instance != null) {
-			if(m_instance.m_OnCoupleAccept != null) {
-				m_instance.m_OnCoupleAccept(_isYes);
+			if(m_instance.OnCoupleAccept != null) {
+				m_instance.OnCoupleAccept(_isYes);
 			}
 		}
 	}
@@ -1012,16 +1011,16 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RevIsCouple(uint userUID, uint coupleUID) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRevIsCouple != null) {
-				m_instance.m_OnRevIsCouple(userUID, coupleUID);
+			if(m_instance.OnRevIsCouple != null) {
+				m_instance.OnRevIsCouple(userUID, coupleUID);
 			}
 		}
 	}
 
 	public static void AddCoupleTalk(TalkInfo _info) {
 		if(m_instance != null) {
-			if(m_instance.m_OnAddCoupleTalk != null) {
-				m_instance.m_OnAddCoupleTalk(_info);
+			if(m_instance.OnAddCoupleTalk != null) {
+				m_instance.OnAddCoupleTalk(_info);
 			}
 		}
 	}
@@ -1031,8 +1030,8 @@ public partial class EventHub : MonoBehaviour {
 	/// </summary>
 	public static void RemoveCoupleTalk(ulong _talkUID) {
 		if(m_instance != null) {
-			if(m_instance.m_OnRemoveCoupleTalk != null) {
-				m_instance.m_OnRemoveCoupleTalk(_talkUID);
+			if(m_instance.OnRemoveCoupleTalk != null) {
+				m_instance.OnRemoveCoupleTalk(_talkUID);
 			}
 		}
 	}
