@@ -3,6 +3,8 @@ using UnityEngine;
 
 public partial class EventHub : MonoBehaviour
 {
+    private static EventHub m_instance;
+
     /// <summary>
     /// Only assigned in Awake, so reads before the component wakes, or after it is destroyed, give
     /// null; always null-check before dereferencing.
@@ -45,8 +47,8 @@ public partial class EventHub : MonoBehaviour
     {
         if (m_instance != null)
         {
-            if (m_instance.OnPackageBox != null)
-                m_instance.OnPackageBox(_isSuccess);
+            if (m_instance.OnPackageBoxSuccess != null)
+                m_instance.OnPackageBoxSuccess(_isSuccess);
         }
     }
 
@@ -57,8 +59,8 @@ public partial class EventHub : MonoBehaviour
         {
             // Arguments are forwarded unchanged and in the same order to every subscriber;
             // reordering the delegate's parameters breaks all handlers at once.
-            if (m_instance.OnRandomBox != null)
-                m_instance.OnRandomBox(_isSuccess, _num, _isRecv, _type, ID, _day);
+            if (m_instance.OnRandomBoxSuccess != null)
+                m_instance.OnRandomBoxSuccess(_isSuccess, _num, _isRecv, _type, ID, _day);
         }
     }
 
@@ -67,8 +69,8 @@ public partial class EventHub : MonoBehaviour
     {
         if (m_instance != null)
         {
-            if (m_instance.OnSelectBox != null)
-                m_instance.OnSelectBox(_id, _isSuccess);
+            if (m_instance.OnSelectBoxSuccess != null)
+                m_instance.OnSelectBoxSuccess(_id, _isSuccess);
         }
     }
 
@@ -77,8 +79,8 @@ public partial class EventHub : MonoBehaviour
     {
         if (m_instance != null)
         {
-            if (m_instance.OnUseParticle != null)
-                m_instance.OnUseParticle(_isSuccess);
+            if (m_instance.OnMagicClosetUseSuccess != null)
+                m_instance.OnMagicClosetUseSuccess(_isSuccess);
         }
     }
 
@@ -201,8 +203,8 @@ public partial class EventHub : MonoBehaviour
         {
             // Same guard pattern as the other raisers, so playing with no jukebox listener is a
             // no-op rather than an error.
-            if (m_instance.OnJukeBox_Play != null)
-                m_instance.OnJukeBox_Play(_musicInfo);
+            if (m_instance.OnPlayJukeBox != null)
+                m_instance.OnPlayJukeBox(_musicInfo);
         }
     }
 
@@ -211,8 +213,8 @@ public partial class EventHub : MonoBehaviour
     {
         if(m_instance != null)
         {
-            if (m_instance.OnJukeBox_ButtonUpdate != null)
-                m_instance.OnJukeBox_ButtonUpdate();
+            if (m_instance.OnUpdateJukeBoxButton != null)
+                m_instance.OnUpdateJukeBoxButton();
         }
     }
 
@@ -233,8 +235,8 @@ public partial class EventHub : MonoBehaviour
     {
         if(m_instance != null)
         {
-            if (m_instance.OnEndLoading != null)
-                m_instance.OnEndLoading();
+            if (m_instance.OnEndLoadingObject != null)
+                m_instance.OnEndLoadingObject();
         }
     }
 
@@ -243,8 +245,8 @@ public partial class EventHub : MonoBehaviour
     {
         if (m_instance != null)
         {
-            if (m_instance.OnChangeCollectionFocus != null)
-                m_instance.OnChangeCollectionFocus(_collUID, _slot);
+            if (m_instance.OnCollectionFocusUpdate != null)
+                m_instance.OnCollectionFocusUpdate(_collUID, _slot);
         }
     }
 
@@ -277,8 +279,8 @@ public partial class EventHub : MonoBehaviour
         {
             // Reaching the lobby depends entirely on a subscriber; if none is registered, nothing
             // happens and no error is reported.
-            if (m_instance.OnGotoLobby != null)
-                m_instance.OnGotoLobby();
+            if (m_instance.OnGotoLobby_Func != null)
+                m_instance.OnGotoLobby_Func();
         }
     }
 
@@ -359,8 +361,8 @@ public partial class EventHub : MonoBehaviour
     {
         if(m_instance != null)
         {
-            if (m_instance.OnNickChange != null)
-                m_instance.OnNickChange(_uid, _newName);
+            if (m_instance.OnChangeNickName != null)
+                m_instance.OnChangeNickName(_uid, _newName);
         }
     }
 
@@ -379,8 +381,8 @@ public partial class EventHub : MonoBehaviour
     {
         if(m_instance != null)
         {
-            if (m_instance.OnAssetBundleDownload != null)
-                m_instance.OnAssetBundleDownload(_info);
+            if (m_instance.OnDownloadAsset != null)
+                m_instance.OnDownloadAsset(_info);
         }
     }
 
@@ -391,8 +393,8 @@ public partial class EventHub : MonoBehaviour
         {
             // Animation and apply are separate notices for the same uid; callers choose the order,
             // and a screen needing both must subscribe to both.
-            if (m_instance.OnMusicDownLoad_Ani != null)
-                m_instance.OnMusicDownLoad_Ani(_uid, _isStart);
+            if (m_instance.OnDownloadMusic_Ani != null)
+                m_instance.OnDownloadMusic_Ani(_uid, _isStart);
         }
     }
 
@@ -401,8 +403,8 @@ public partial class EventHub : MonoBehaviour
     {
         if (m_instance != null)
         {
-            if (m_instance.OnMusicDownLoad_Apply != null)
-                m_instance.OnMusicDownLoad_Apply(_uid, _isStart);
+            if (m_instance.OnDownloadMusic_Apply != null)
+                m_instance.OnDownloadMusic_Apply(_uid, _isStart);
         }
     }
 
@@ -413,8 +415,8 @@ public partial class EventHub : MonoBehaviour
         {
             // The member name starts with "ON" in capitals, unlike the rest; subscribers must use
             // this exact spelling.
-            if (m_instance.ONKeyboardClose != null)
-                m_instance.ONKeyboardClose();
+            if (m_instance.OnKeyboardClose != null)
+                m_instance.OnKeyboardClose();
         }
     }
 
@@ -423,8 +425,8 @@ public partial class EventHub : MonoBehaviour
     {
         if (m_instance != null)
         {
-            if (m_instance.ONKeyboardOpen != null)
-                m_instance.ONKeyboardOpen();
+            if (m_instance.OnKeyboardOpen != null)
+                m_instance.OnKeyboardOpen();
         }
     }
 

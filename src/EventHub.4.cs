@@ -81,8 +81,8 @@ public partial class EventHub : MonoBehaviour
     /// </summary>
     public static void MacroButtonImage_Off()
     {
-        if (m_instance != null && m_instance.OnMacroButtonImageOff != null)
-            m_instance.OnMacroButtonImageOff();
+        if (m_instance != null && m_instance.OnMacroButtonImage_Off != null)
+            m_instance.OnMacroButtonImage_Off();
     }
     #endregion
 
@@ -267,7 +267,7 @@ public partial class EventHub : MonoBehaviour
             {
                 // The cast matches the delegate type of the event, so each removal takes out
                 // exactly one registered handler.
-                m_instance.OnYesOrNoSquence -= _squences[i] as _YesOrNoFunction;
+                m_instance.OnYesOrNoSquence -= _squences[i] as _OnYesOrNoSquence;
             }
         }
     }
@@ -291,8 +291,8 @@ public partial class EventHub : MonoBehaviour
     /// <param name="_isSuccess"></param>
     public static void SuccessSquence_Popup(bool _isSuccess)
     {
-        if (m_instance != null && m_instance.OnSuccessSquence != null)
-            m_instance.OnSuccessSquence(_isSuccess);
+        if (m_instance != null && m_instance.OnSuccessSquence_Popup != null)
+            m_instance.OnSuccessSquence_Popup(_isSuccess);
     }
 
     /// <summary>
@@ -300,8 +300,8 @@ public partial class EventHub : MonoBehaviour
     /// </summary>
     public static void Squence_PopupOK()
     {
-        if (m_instance != null && m_instance.OnPopupOK != null)
-            m_instance.OnPopupOK();
+        if (m_instance != null && m_instance.OnSquence_PopupOK != null)
+            m_instance.OnSquence_PopupOK();
     }
 
     /// <summary>
@@ -311,7 +311,7 @@ public partial class EventHub : MonoBehaviour
     {
         // Clears the success and yes/no chains in one step. The OK-button chain and the
         // popup-closed chain are left intact.
-        OnSuccessSquence = null;
+        OnSuccessSquence_Popup = null;
         OnYesOrNoSquence = null;
     }
 
@@ -491,8 +491,8 @@ public partial class EventHub : MonoBehaviour
     /// <param name="_total"></param>
     public static void Observer_Count(int _total)
     {
-        if (m_instance != null && m_instance.OnObserverCount != null)
-            m_instance.OnObserverCount(_total);
+        if (m_instance != null && m_instance.OnObserver_Count != null)
+            m_instance.OnObserver_Count(_total);
     }
 
     /// <summary>
@@ -501,8 +501,8 @@ public partial class EventHub : MonoBehaviour
     /// <param name="_isEnd"></param>
     public static void Observer_Down(bool _isEnd)
     {
-        if (m_instance != null && m_instance.OnObserverDown != null)
-            m_instance.OnObserverDown(_isEnd);
+        if (m_instance != null && m_instance.OnObserver_Down != null)
+            m_instance.OnObserver_Down(_isEnd);
     }
 
     /// <summary>
@@ -540,8 +540,8 @@ public partial class EventHub : MonoBehaviour
     /// </summary>
     public static void ZoomPlay_Waitingroom()
     {
-        if (m_instance != null && m_instance.OnZoomPlayWaitingroom != null)
-            m_instance.OnZoomPlayWaitingroom();
+        if (m_instance != null && m_instance.OnZoomPlay_Waitingroom != null)
+            m_instance.OnZoomPlay_Waitingroom();
     }
     #endregion
 
@@ -757,8 +757,8 @@ public partial class EventHub : MonoBehaviour
     /// </summary>
     public static void NextMaster_Ingame(uint _uid)
     {
-        if (m_instance != null && m_instance.OnNextMasterIngame != null)
-            m_instance.OnNextMasterIngame(_uid);
+        if (m_instance != null && m_instance.OnNextMaster_Ingame != null)
+            m_instance.OnNextMaster_Ingame(_uid);
     }
 
     /// <summary>
@@ -1224,9 +1224,9 @@ public partial class EventHub : MonoBehaviour
     /// </summary>
     public static void LeaveRoom_AllUser()
     {
-        if (m_instance != null && m_instance.OnLeaveRoomAllUser != null)
+        if (m_instance != null && m_instance.OnLeaveRoom_AllUser != null)
         {
-            m_instance.OnLeaveRoomAllUser();
+            m_instance.OnLeaveRoom_AllUser();
         }
     }
     #endregion
@@ -1343,28 +1343,28 @@ public partial class EventHub : MonoBehaviour
     #region - 풍선 뽑기
     public static void Balloon_Shop(int _id)
     {
-        if (m_instance != null && m_instance.OnBalloonShop != null)
-            m_instance.OnBalloonShop(_id);
+        if (m_instance != null && m_instance.OnBalloon_Shop != null)
+            m_instance.OnBalloon_Shop(_id);
     }
 
     public static void Balloon_ShopClose()
     {
-        if (m_instance != null && m_instance.OnBalloonShopClose != null)
-            m_instance.OnBalloonShopClose();
+        if (m_instance != null && m_instance.OnBalloon_ShopClose != null)
+            m_instance.OnBalloon_ShopClose();
     }
 
     #endregion
     #region - 브로치 뽑기
     public static void Brooch_Shop(int _id)
     {
-        if (m_instance != null && m_instance.OnBroochShop != null)
-            m_instance.OnBroochShop(_id);
+        if (m_instance != null && m_instance.OnBrooch_Shop != null)
+            m_instance.OnBrooch_Shop(_id);
     }
 
     public static void Brooch_ShopClose()
     {
-        if (m_instance != null && m_instance.OnBroochShopClose != null)
-            m_instance.OnBroochShopClose();
+        if (m_instance != null && m_instance.OnBrooch_ShopClose != null)
+            m_instance.OnBrooch_ShopClose();
     }
 
     #endregion
@@ -1443,8 +1443,8 @@ public partial class EventHub : MonoBehaviour
 
     public static void ReloadItem_Shop()
     {
-        if (m_instance != null && m_instance.OnReloadItemShop != null)
-            m_instance.OnReloadItemShop();
+        if (m_instance != null && m_instance.OnReloadItem_Shop != null)
+            m_instance.OnReloadItem_Shop();
     }
 
     /// <summary>

@@ -133,5 +133,6 @@ public partial class EventHub : MonoBehaviour
 	public delegate void _OnYesOrNoSquence(bool _isYes);
 	public delegate void _OnZombie(int _slot, bool _isZombie);
 	public delegate void _OnZoomPlay_Waitingroom();
+	public delegate void _OnRoomReqAnsStrength();
 
 }

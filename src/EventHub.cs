@@ -150,4 +150,52 @@ public partial class EventHub : MonoBehaviour
     public event _OnRemoveRotationRoomUser OnRemoveRotationRoomUser; // 대기실 소환해서 돌려주기
 
     public event _OnReactiveSlot OnReactiveSlot;
+
+    public event _OnAddFamMessage OnAddFamMessage;
+    public event _OnCollectionFocusUpdate OnCollectionFocusUpdate;
+    public event _OnChangeFamMaster OnChangeFamMaster;
+    public event _OnChangeFamName OnChangeFamName;
+    public event _OnChangeNickName OnChangeNickName;
+    public event _OnChangeUILayer OnChangeUILayer;
+    public event _OnCharPreview OnCharPreview;
+    public event _OnChat OnChat;
+    public event _OnDownloadAsset OnDownloadAsset;
+    public event _OnDownloadMusic_Ani OnDownloadMusic_Ani;
+    public event _OnDownloadMusic_Apply OnDownloadMusic_Apply;
+    public event _OnEndLoadingObject OnEndLoadingObject;
+    public event _OnFamButtonUpdate OnFamButtonUpdate;
+    public event _OnFamDonation OnFamDonation;
+    public event _OnFamEventCalculate OnFamEventCalculate;
+    public event _OnFamEventInfo OnFamEventInfo;
+    public event _OnFamEventOpen OnFamEventOpen;
+    public event _OnFamNoticeUpdate OnFamNoticeUpdate;
+    public event _OnFixedNameTag OnFixedNameTag;
+    public event _OnFocusDiscount OnFocusDiscount;
+    public event _OnGotoLobby_Func OnGotoLobby_Func;
+    public event _OnHideNameTag OnHideNameTag;
+    public event _OnIQUp OnIQUp;
+    public event _OnItemNotice OnItemNotice;
+    public event _OnItemUseResult OnItemUseResult;
+    public event _OnUpdateJukeBoxButton OnUpdateJukeBoxButton;
+    public event _OnKeyboardClose OnKeyboardClose;
+    public event _OnKeyboardOpen OnKeyboardOpen;
+    public event _OnLevelUp OnLevelUp;
+    public event _OnLoginFam OnLoginFam;
+    public event _OnLoginPlatform OnLoginPlatform;
+    public event _OnNextFunction OnNextFunction;
+    public event _OnNoticeMessage OnNoticeMessage;
+    public event _OnPackageBoxSuccess OnPackageBoxSuccess;
+    public event _OnPing OnPing;
+    public event _OnPlayJukeBox OnPlayJukeBox;
+    public event _OnRandomBoxSuccess OnRandomBoxSuccess;
+    public event _OnReconnect OnReconnect;
+    public event _OnRewardList OnRewardList;
+    public event _OnRoomReqAnsStrength OnRoomReqAnsStrength;
+    public event _OnSecurityKeyUpdate OnSecurityKeyUpdate;
+    public event _OnSelectBoxSuccess OnSelectBoxSuccess;
+    public event _OnShoutChat OnShoutChat;
+    public event _OnSystemMessage OnSystemMessage;
+    public event _OnMagicClosetUseSuccess OnMagicClosetUseSuccess;
+    public event _OnWearChange OnWearChange;
+    public event _OnWhisper OnWhisper;
 }
