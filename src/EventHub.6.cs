@@ -1,10 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDB;
-using GameStruct;
-using GameDefine;
-using GameUtil;
-using GameEvent;
 
 public partial class EventHub : MonoBehaviour
 {
@@ -138,5 +133,6 @@ public partial class EventHub : MonoBehaviour
 	public delegate void _OnYesOrNoSquence(bool _isYes);
 	public delegate void _OnZombie(int _slot, bool _isZombie);
 	public delegate void _OnZoomPlay_Waitingroom();
+	public delegate void _OnRoomReqAnsStrength();
 
 }
