@@ -48,7 +48,7 @@ public class NetComponent_SecurityKey : EventComponent_SuccessOrFailure
 
 		Packet pac = new Packet();
 		pac.Refresh();
-		pac.Type = (int)PacketType.CS_ANS_KEY;
+		pac.Type = (int)PacketType.CS_REQ_INTERIMKEY;
 		pac.Write( Iterimkey );
 		pac.Write( NetworkManager.Inst.GetSecurityHash() );
 		pac.Send();
