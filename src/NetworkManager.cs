@@ -29,6 +29,12 @@ public class NetworkManager : MonoBehaviour
 
 	public static string ServerName = string.Empty;
 
+	/// <summary>
+	/// Setting that keeps the game-server session's key beside Network_LastLiveTime, so a session
+	/// left behind can be ended at the next start (NetScenario_DisconnectGameServer).
+	/// </summary>
+	public const string LastKeyPref = "Network_LastKey";
+
 	// Seconds between the alive packets sent once the lobby is reached.
 	const float AlivePacketInterval = 30f;
 	// Seconds between the stamps of the last time the game server was seen alive.
@@ -123,13 +129,17 @@ public class NetworkManager : MonoBehaviour
 	public void Disconnect()
 	{
 		if (m_isConnectGameServer)
+		{
 			PlayerPrefs.DeleteKey("Network_LastLiveTime");
+			PlayerPrefs.DeleteKey(LastKeyPref);
+		}
 		Close();
 	}
 
 	private void Close()
 	{
 		m_isConnectGameServer = false;
+		m_LiveTime = 0f;
 		m_isAlive = false;
 		m_isConnecting = false;
 		if (m_client != null)
@@ -328,6 +338,7 @@ public class NetworkManager : MonoBehaviour
 			{
 				m_LiveTime = LiveTimeInterval;
 				PlayerPrefs.SetString("Network_LastLiveTime", DateTime.Now.ToBinary().ToString());
+				PlayerPrefs.SetString(LastKeyPref, Network_Key.ToString());
 			}
 		}
 
