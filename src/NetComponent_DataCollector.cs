@@ -1,5 +1,5 @@
 /// <summary>
-/// All three sends use CS_TAKE_DATA. A sub-type byte after the network key selects the payload: 1
+/// All three sends use CS_GIVE_DATA. A sub-type byte after the network key selects the payload: 1
 /// device data, 2 gender, 3 lucky coin.
 /// </summary>
 public class NetComponent_DataCollector : EventComponent_SuccessOrFailure
@@ -14,7 +14,7 @@ public class NetComponent_DataCollector : EventComponent_SuccessOrFailure
         Packet pac = new Packet();
         pac.Refresh();
 
-        pac.Type = (int)PacketType.CS_TAKE_DATA;
+        pac.Type = (int)PacketType.CS_GIVE_DATA;
         pac.Write(NetworkManager.Network_Key);
         pac.Write((byte)1);
         pac.Write(_deviceData, 200);
@@ -28,7 +28,7 @@ public class NetComponent_DataCollector : EventComponent_SuccessOrFailure
         Packet pac = new Packet();
         pac.Refresh();
 
-        pac.Type = (int)PacketType.CS_TAKE_DATA;
+        pac.Type = (int)PacketType.CS_GIVE_DATA;
         pac.Write(NetworkManager.Network_Key);
         pac.Write((byte)2);
         // Girl is sent whenever isMale is false.
@@ -42,7 +42,7 @@ public class NetComponent_DataCollector : EventComponent_SuccessOrFailure
         Packet pac = new Packet();
         pac.Refresh();
 
-        pac.Type = (int)PacketType.CS_TAKE_DATA;
+        pac.Type = (int)PacketType.CS_GIVE_DATA;
         pac.Write(NetworkManager.Network_Key);
         pac.Write((byte)3);
 

@@ -110,7 +110,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 			base.OnComponent();
 			Packet packet = new Packet();
 			packet.Refresh();
-			packet.Type = PacketType.CS_RPT_GAMEMODE;
+			packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 			packet.Write(NetworkManager.Network_Key);
 			packet.Write((ushort)this.m_gameMode);
 			packet.Write((byte)2);
@@ -134,7 +134,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)2);
@@ -146,7 +146,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)3);
@@ -158,7 +158,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)1);
@@ -176,7 +176,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)2);
@@ -192,7 +192,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)1);
@@ -208,7 +208,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)1);
@@ -226,7 +226,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)1);
@@ -242,7 +242,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)2);
@@ -259,7 +259,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)2);
@@ -275,7 +275,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)2);
@@ -291,7 +291,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)2);
@@ -307,7 +307,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)1);
@@ -333,7 +333,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)1);
@@ -345,7 +345,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)2);
@@ -362,7 +362,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)1);
@@ -374,7 +374,7 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 		base.OnComponent();
 		Packet packet = new Packet();
 		packet.Refresh();
-		packet.Type = PacketType.CS_RPT_GAMEMODE;
+		packet.Type = (ushort)PacketType.CS_REQ_GAMEMODE;
 		packet.Write(NetworkManager.Network_Key);
 		packet.Write((ushort)this.m_gameMode);
 		packet.Write((byte)3);

@@ -15,7 +15,7 @@ public class NetComponent_MSN : EventComponent_SuccessOrFailure
 
 	public NetComponent_MSN()
 	{
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_ANS_MSN, RecvMSN);
+		m_PacketListner.AddPacketProc(PacketType.SC_ANS_MSN, RecvMSN);
 	}
 
 	#region 클라이언트->서버 요청

@@ -33,7 +33,7 @@ public class NetComponent_MailSystem : EventComponent_SuccessOrFailure
 
 	public NetComponent_MailSystem()
 	{
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_ANS_MAIL, RecvMail );	
+		m_PacketListner.AddPacketProc(PacketType.SC_ANS_MAIL, RecvMail );	
 	}
 
 	//=====================================================================================

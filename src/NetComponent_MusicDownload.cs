@@ -4,7 +4,7 @@ public class NetComponent_MusicDownload : EventComponent_OneWay
 {
 	public NetComponent_MusicDownload()
 	{
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_ANS_DOWNLOAD, RecvDownload);	
+		m_PacketListner.AddPacketProc(PacketType.SC_ANS_DOWNLOAD, RecvDownload);	
 	}
 
 	//==================================================================

@@ -8,8 +8,8 @@ public class NetComponent_Notice : EventComponent_OneWay
 {
 	public NetComponent_Notice()
 	{
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_BROADCAST_NOTICE, RecvNotice);
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_ANS_IQTOWER, RecvIQTower );
+		m_PacketListner.AddPacketProc(PacketType.SC_BROADCAST_NOTICE, RecvNotice);
+		m_PacketListner.AddPacketProc(PacketType.SC_ANS_IQTOWER, RecvIQTower );
 	}
 
     // ------------------

@@ -7,7 +7,7 @@ public class NetComponent_NotifyRoomList : EventComponent_OneWay
 
 	public NetComponent_NotifyRoomList()
 	{
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_NOTIFY_ROOMLIST, RecvRoomInfo);
+		m_PacketListner.AddPacketProc(PacketType.SC_NOTIFY_ROOMLIST, RecvRoomInfo);
 	}
 
 	//==================================================================

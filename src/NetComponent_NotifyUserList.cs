@@ -54,7 +54,7 @@ public class NetComponent_NotifyUserList : EventComponent_OneWay
     {
         Packet pac = new Packet();
         pac.Refresh();
-        pac.Type = PacketType.CS_REQ_USERLIST;
+        pac.Type = (ushort)PacketType.CS_NOTIFY_USERINFO;
         pac.Write(NetworkManager.Network_Key);
         pac.Send();
     }
@@ -69,7 +69,7 @@ public class NetComponent_NotifyUserList : EventComponent_OneWay
 
         Packet pac = new Packet();
         pac.Refresh();
-        pac.Type = PacketType.CS_ALTERROOM;
+        pac.Type = (ushort)PacketType.CS_REQ_ALTERROOM;
         pac.Write(NetworkManager.Network_Key);
         // Wire codes are 1 player, 2 observer, 3 hidden.
         switch (_type)

@@ -14,7 +14,7 @@ public class NetComponent_PenaltyFamname : EventComponent_SuccessOrFailure
     {
         Packet pac = new Packet();
         pac.Refresh();
-        pac.Type = PacketType.CS_REQ_GUILD;
+        pac.Type = (ushort)PacketType.CS_REQ_GUILD;
         pac.Write(NetworkManager.Network_Key);
         pac.Write((byte)GUILDMASTER_TYPE.CHANGE_PENALTY_FAMNAME);
         pac.Write(famName, 60);

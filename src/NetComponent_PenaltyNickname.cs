@@ -18,7 +18,7 @@ public class NetComponent_PenaltyNickname : EventComponent_SuccessOrFailure
 	{
 		Packet pac	= new Packet();
 		pac.Refresh();
-		pac.Type = PacketType.CS_REQ_PENALTYNICKNAME;
+		pac.Type = (ushort)PacketType.CS_REQ_PENALTYNICKNAME;
 		pac.Write( NetworkManager.Network_Key );
 		pac.Write( nickName, 60 );
 		pac.Send();

@@ -42,7 +42,7 @@ public class NetComponent_Ping : EventComponent_OneWay
 
         Packet pac = new Packet();
         pac.Refresh();
-        pac.Type = PacketType.CS_REQ_PING;
+        pac.Type = (ushort)PacketType.CS_REQ_PING;
         _tick = TimeManager.GetTick();
         pac.Send();
     }

@@ -22,7 +22,7 @@ public class NetComponent_QuestComplete : EventComponent_SuccessOrFailure
 
         Packet pac = new Packet();
         pac.Refresh();
-        pac.Type = PacketType.CS_REQ_QUEST;
+        pac.Type = (ushort)PacketType.CS_REQ_QUEST;
         pac.Write(NetworkManager.Network_Key);
         pac.Write((byte)PROTOCOL_MISSION.CS_END_MISSION);
         pac.Write((int)m_SlotID);

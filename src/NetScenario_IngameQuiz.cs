@@ -231,7 +231,7 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
         Packet pac = new Packet();
 
         pac.Refresh();									// 패킷 초기화
-        pac.Type = PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
+        pac.Type = (ushort)PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
         // Every request starts with the network key, then the mode as ushort, then the sub-type
         // byte; the server parses in this order.
         pac.Write(NetworkManager.Network_Key);        // 인증키 쓰기
@@ -247,7 +247,7 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
         Packet pac = new Packet();
 
         pac.Refresh();									// 패킷 초기화
-        pac.Type = PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
+        pac.Type = (ushort)PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
         pac.Write(NetworkManager.Network_Key);        // 인증키 쓰기
         pac.Write((ushort)mode);
         pac.Write((byte)QuizDataType.QUIZ_START);
@@ -266,7 +266,7 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
         Packet pac = new Packet();
 
         pac.Refresh();									// 패킷 초기화
-        pac.Type = PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
+        pac.Type = (ushort)PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
         pac.Write(NetworkManager.Network_Key);        // 인증키 쓰기
         pac.Write((ushort)mode);
         pac.Write(((byte)QuizDataType.QUIZ_DECISION));
@@ -287,7 +287,7 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
         Packet pac = new Packet();
 
         pac.Refresh();									// 패킷 초기화
-        pac.Type = PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
+        pac.Type = (ushort)PacketType.CS_REQ_GAMEMODE;			// 패킷분류(필수!!)
         pac.Write(NetworkManager.Network_Key);        // 인증키 쓰기
         pac.Write((ushort)mode);
         pac.Write(((byte)QuizDataType.QUIZ_SPIN));

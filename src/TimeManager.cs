@@ -124,7 +124,12 @@ public class TimeManager
 	/// </summary>
 	public static float CorrectPlayTime(string _time, float _addSecond = 0f)
 	{
-		return (float)(GetDateTime() - ConvertDateTime(_time).AddSeconds(_addSecond)).TotalSeconds;
+		return CorrectPlayTime(ConvertDateTime(_time), _addSecond);
+	}
+
+	public static float CorrectPlayTime(DateTime _time, float _addSecond = 0f)
+	{
+		return (float)(GetDateTime() - _time.AddSeconds(_addSecond)).TotalSeconds;
 	}
 
 	/// <summary>
