@@ -46,7 +46,9 @@ public class NetworkManager : MonoBehaviour
 	public bool m_isConnecting = false;
 	public bool m_isConnectGameServer = false;
 
-	private Dictionary<PacketType, List<PacketListener>> m_Listeners = new Dictionary<PacketType, List<PacketListener>>();
+	// Kept across managers: a manager made again (a new login scene) serves the components that
+	// registered with the one before.
+	private static Dictionary<PacketType, List<PacketListener>> m_Listeners = new Dictionary<PacketType, List<PacketListener>>();
 
 	private bool m_isConnectReported = false;
 	private bool m_isClosing = false;
@@ -363,8 +365,15 @@ public class NetworkManager : MonoBehaviour
 		PacketListener[] listeners = list.ToArray();
 		for (int i = 0; i < listeners.Length; i++)
 		{
-			_packet.Refresh();
-			listeners[i].ProcessPacket(_packet);
+			// One handler that fails does not keep the packet from the others.
+			try
+			{
+				listeners[i].ProcessPacket(_packet);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 	}
 
