@@ -1,0 +1,30 @@
+/// <summary>
+/// The sub-code byte of the fam-information answers on SC_ANS_GUILD2: each request's own code,
+/// and the notices the server sends on its own (members logging in and out, the member list, the
+/// fam's level).
+/// </summary>
+public enum GUILDINFO_ANS
+{
+	GUILDINFO_LOGIN = 1,
+	GUILDINFO_LOGOUT = 2,
+	GUILDINFO_USERINFO = 3,
+	GUILDINFO_INFO = 4,
+	GUILDINFO_MEMBER_LIST = 5,
+	GUILDINFO_JOIN = 7,
+	GUILDINFO_JOIN_CANCEL = 8,
+	GUILDINFO_JOIN_LIST = 9,
+	GUILDINFO_JOIN_ACCEPT = 10,
+	GUILDINFO_JOIN_DENY = 11,
+	GUILDINFO_LEAVE = 12,
+	GUILDINFO_BAN = 13,
+	GUILDINFO_LEVEL_UP = 14,
+	GUILDINFO_LEVEL_DN = 15,
+	GUILDINFO_MODIFY_INTRODUCTION = 16,
+	GUILDINFO_MODIFY_NOTICE = 17,
+	GUILDINFO_LVL_UP = 18,
+	GUILDINFO_AUTO_JOIN = 19,
+	GUILDINFO_AUTO_JOIN_SUCCESS = 20,
+	FAM_EVENT_DONATE_INFO = 21,
+	ITEM_FAM_INVENTORY = 22,
+	ITEM_FAM_CHANGE_PROFILE = 23,
+}
