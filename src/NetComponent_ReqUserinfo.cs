@@ -498,7 +498,7 @@ public class NetComponent_ReqUserinfo : EventComponent_SuccessOrFailure
 
 			// Completion and the yearly-limit flag are each one byte compared against an enum
 			// value; any other value means false.
-			if( _pac.ReadAsUInt08() == (byte)Result.Success )
+			if( _pac.ReadAsUInt08() == (byte)eResult.SUCCESS )
 				info.IsComplete		= true;
 			else
 				info.IsComplete		= false;
@@ -703,9 +703,9 @@ public class NetComponent_ReqUserinfo : EventComponent_SuccessOrFailure
 			info.Slot			= (int)_pac.ReadAsUInt32();
 			info.ID				= (int)_pac.ReadAsUInt32();
 			info.UID			= _pac.ReadAsUInt64();
-			info.Used			= ( _pac.ReadAsUInt08() == (byte)Result.Success ) ? true : false;
+			info.Used			= ( _pac.ReadAsUInt08() == (byte)eResult.SUCCESS ) ? true : false;
 			// The limited flag is inverted: a Success byte means the coupon is not limited.
-			info.IsLimited		= ( _pac.ReadAsUInt08() == (byte)Result.Success ) ? false : true;
+			info.IsLimited		= ( _pac.ReadAsUInt08() == (byte)eResult.SUCCESS ) ? false : true;
 			info.Expiration		= _pac.ReadAsString( 60 ); 
 
 			ItemManager.Inventory.AddDiscountCoupon( info );

@@ -43,11 +43,11 @@ public class NetComponent_Secession : EventComponent_SuccessOrFailure
 		NetLoading.Inst.EndLoadingImmediately( false );
 
 		int result = _pac.ReadAsUInt08();
-		if( result == (byte)Result.Success )
+		if( result == (byte)eResult.SUCCESS )
 		{
 			SuccessCallback.Invoke();
 		}
-		else if( result == (byte)Result.Failure )
+		else if( result == (byte)eResult.FAILURE )
 		{
 			FailureCallbackResult.Invoke( result );
 		}

@@ -67,7 +67,7 @@ public class NetComponent_Shout : EventComponent_SuccessOrFailure
 
 		NetLoading.Inst.EndLoadingImmediately(false);
 
-		if (result == (byte)Result.Success)
+		if (result == (byte)eResult.SUCCESS)
 		{
 			Success();
 		}

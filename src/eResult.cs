@@ -1,5 +1,5 @@
 /// <summary>
-/// The result byte of the player-lookup answers (SC_ANS_FELLOWSHIP and kin): 1 found, 0 not.
+/// The plain result byte of many answers (a lookup, a shout, a secession ...): 1 done, 0 not.
 /// </summary>
 public enum eResult
 {
