@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// A CustomButtonSingle inside a scroll list: dragging on it scrolls the list and runs its drag
+/// events instead of tapping.
+/// </summary>
+public class CustomButtonSingle_Drag : CustomButtonSingle
+{
+    private List<EventDelegate> m_Drag = new List<EventDelegate>();
+    private bool m_isDragged;
+
+    public void AddDragEvent(EventDelegate _event)
+    {
+        m_Drag.Add(_event);
+    }
+
+    protected override void OnPress(bool _isPressed)
+    {
+        if (_isPressed)
+            m_isDragged = false;
+        base.OnPress(_isPressed);
+    }
+    protected override void OnClick()
+    {
+        if (!m_isDragged)
+            base.OnClick();
+    }
+    void OnDrag(Vector2 _delta)
+    {
+        if (!m_isDragged)
+        {
+            m_isDragged = true;
+            EventDelegate.Execute(m_Drag);
+        }
+        UIScrollView view = GetComponentInParent<UIScrollView>();
+        if (view != null)
+            view.Drag();
+    }
+}

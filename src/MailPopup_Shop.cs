@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class MailPopup_Shop : MailPopup
+{
+}
