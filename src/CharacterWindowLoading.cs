@@ -2,4 +2,5 @@ using UnityEngine;
 
 public class CharacterWindowLoading : MonoBehaviour
 {
+    public static CharacterWindowLoading Inst;
 }

@@ -2,4 +2,5 @@ using UnityEngine;
 
 public class CoordinationManager : MonoBehaviour
 {
+    public static CoordinationManager Inst;
 }

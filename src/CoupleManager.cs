@@ -2,4 +2,5 @@ using UnityEngine;
 
 public class CoupleManager : MonoBehaviour
 {
+    public static CoupleManager Inst;
 }

@@ -7,6 +7,5 @@ using UnityEngine;
 public class CustomGrayscale : MonoBehaviour
 {
     public Shader shader;
-    [Range(-1f, 1f)]
     public float rampOffset;
 }

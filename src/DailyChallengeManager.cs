@@ -2,4 +2,5 @@ using UnityEngine;
 
 public class DailyChallengeManager : MonoBehaviour
 {
+    public static DailyChallengeManager Inst;
 }

@@ -2,4 +2,5 @@ using UnityEngine;
 
 public class FamManager : MonoBehaviour
 {
+    public static FamManager Inst;
 }

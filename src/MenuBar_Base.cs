@@ -98,13 +98,13 @@ public class MenuBar_Base : MonoBehaviour
     {
         if (UIManager.Inst.m_State != MenuState.NONE)
             UIManager.Inst.CloseSlideMenu();
-        RankingManager.Inst.Open();
+        RankingManager.Inst.RefreshRankings();
     }
     public virtual void FamButton()
     {
         if (UIManager.Inst.m_State != MenuState.NONE)
             UIManager.Inst.CloseSlideMenu();
-        FamManager.Inst.Open();
+        FamManager.Inst.OpenFamWindow(PlayerInfo.Inst.FamName, null);
     }
     public virtual void CoordiButton()
     {
