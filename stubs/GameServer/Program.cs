@@ -1,0 +1,24 @@
+// Stand-in for the game's servers (master, login and game server over TCP, update and asset server over HTTP),
+// all on 127.0.0.1. Start: dotnet run --project stubs/GameServer [-- --port BASE]
+using System;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            int basePort = GameServerHost.DefaultBasePort;
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--port") basePort = int.Parse(args[i + 1]);
+            using (var host = new GameServerHost(basePort))
+            {
+                host.Start();
+                Console.WriteLine("GameServer: master {0}, login {1}, game {2}, http {3} on 127.0.0.1",
+                    host.MasterPort, host.LoginPort, host.GamePort, host.HttpPort);
+                Console.WriteLine("Enter or end of input stops it.");
+                Console.ReadLine();
+            }
+        }
+    }
+}
