@@ -1,0 +1,174 @@
+// Stand-in for the game's servers: the accounts kept in memory, each with its character, money, items, quests
+// and scores, from which every answer is computed. One store a host; the host's lock guards it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+
+namespace GameServer
+{
+	public class AccountStore
+	{
+		// Account ids start here, like the numbers the client shows as its UID.
+		private const uint FirstUid = 10001;
+
+		private readonly List<Account> m_Accounts = new List<Account>();
+		private ulong m_NextSerial = 1;
+
+		/// <summary> The account of a device (guest) or of a sign-in id; made on first sight when asked to. </summary>
+		public Account Find(string _login, bool _create)
+		{
+			if (string.IsNullOrEmpty(_login))
+				return null;
+			Account account = m_Accounts.FirstOrDefault(a => a.Login == _login);
+			if (account == null && _create)
+			{
+				account = new Account((uint)(FirstUid + m_Accounts.Count), _login);
+				m_Accounts.Add(account);
+			}
+			return account;
+		}
+
+		public Account Find(uint _uid)
+		{
+			return m_Accounts.FirstOrDefault(a => a.Uid == _uid);
+		}
+
+		public Account FindByKey(ulong _key)
+		{
+			return _key == 0 ? null : m_Accounts.FirstOrDefault(a => a.NetworkKey == _key);
+		}
+
+		public bool NickNameTaken(string _nickName)
+		{
+			return m_Accounts.Any(a => a.Character != null && string.Equals(a.Character.NickName, _nickName, StringComparison.OrdinalIgnoreCase));
+		}
+
+		/// <summary> Serial numbers of items, unique in the store. </summary>
+		public ulong NewSerial()
+		{
+			return m_NextSerial++;
+		}
+
+		public static ulong NewKey()
+		{
+			byte[] bytes = new byte[8];
+			using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+				rng.GetBytes(bytes);
+			return BitConverter.ToUInt64(bytes, 0) | 1;
+		}
+	}
+
+	public class Account
+	{
+		public readonly uint Uid;
+		/// <summary> The guest's device id, or the sign-in id. </summary>
+		public readonly string Login;
+		/// <summary> Handed out at each login; every later request carries it. </summary>
+		public ulong NetworkKey;
+		public Character Character;
+		public Connection GameConnection;
+
+		public Account(uint _uid, string _login)
+		{
+			Uid = _uid;
+			Login = _login;
+		}
+	}
+
+	public class Character
+	{
+		public const uint StartLevel = 1;
+		public const uint StartGameMoney = 10000;
+
+		public string NickName;
+		/// <summary> On the wire numbers of GENDER: 2 male, 3 female. </summary>
+		public byte Gender;
+		public uint Level = StartLevel;
+		public uint Exp;
+		public uint Cash;
+		public uint GameMoney = StartGameMoney;
+		public uint Gold;
+		public uint Mileage;
+		public uint Stamp;
+		public uint InApp;
+		public uint InventoryLevel;
+		public uint MacroLevel;
+		public uint CoordiSlotLevel;
+		public uint MaxIQ;
+		public uint CurrentIQ;
+		public uint TodayPlayTime;
+		public uint SeasonPlayTime;
+		public uint CouponGauge;
+		public uint LadderGrade;
+		public uint LadderPoint;
+		/// <summary> 0 none, 1 in progress, 2 succeeded, 3 failed. </summary>
+		public uint DailyState;
+		public byte DailyStage;
+		public uint TitlePrefix, TitleName, TitleSuffix;
+		public readonly List<Item> Items = new List<Item>();
+		public readonly List<Quest> Quests = new List<Quest>();
+		public readonly List<Coupon> Coupons = new List<Coupon>();
+		/// <summary> High scores by music id, of the single classic mode and of the bubble mode. </summary>
+		public readonly Dictionary<uint, Score> ClassicScores = new Dictionary<uint, Score>();
+		public readonly Dictionary<uint, Score> BubbleScores = new Dictionary<uint, Score>();
+
+		public Character(string _nickName, byte _gender)
+		{
+			NickName = _nickName;
+			Gender = _gender;
+		}
+
+		public IEnumerable<Item> ItemsOf(USERINFO_TYPE _kind)
+		{
+			return Items.Where(i => i.Kind == _kind).OrderBy(i => i.Slot);
+		}
+	}
+
+	/// <summary> An owned item; Kind is the inventory it is listed in (PARTS_INVEN, ACC_INVEN, ...). </summary>
+	public class Item
+	{
+		public USERINFO_TYPE Kind;
+		public uint Slot;
+		public uint Id;
+		public ulong Serial;
+		public bool Worn;
+		/// <summary> EXPIRE_TYPE: 0 default, 1 no limit (or counted), 2 until Expires. </summary>
+		public byte ExpireType;
+		/// <summary> Days, or how many for counted items (general, material, profile). </summary>
+		public uint Count;
+		public DateTime Expires;
+		public readonly uint[] Abilities = new uint[5];
+		public uint EnchantLevel;
+		/// <summary> When the weaving of a blueprint ends. </summary>
+		public DateTime WeaveEnds;
+	}
+
+	public class Quest
+	{
+		public uint Slot;
+		public uint Id;
+		public ulong Serial;
+		public bool Complete;
+		public bool YearLimit;
+		public uint Count;
+		public DateTime LimitTime;
+		public DateTime CompleteTime;
+	}
+
+	public class Coupon
+	{
+		public uint Slot;
+		public uint Id;
+		public ulong Uid;
+		public bool Used;
+		public bool Limited;
+		public DateTime Expires;
+	}
+
+	public class Score
+	{
+		public string MusicName;
+		public uint HighScore;
+	}
+}
