@@ -33,10 +33,10 @@ public class Server : MonoBehaviour
 	public int MasterServerPort { get { return PlayerPrefs.GetInt(MasterServerPortKey, 0); } }
 
 	/// <summary>
-	/// The login server stands at the address the master server gives, on the port of the
-	/// settings.
+	/// The login server stands at the host of the address the master server gives (which may
+	/// carry the asset server's port), on the port of the settings.
 	/// </summary>
-	public string LoginServerIP { get { return UpdateInfoDefine.IP; } }
+	public string LoginServerIP { get { return (UpdateInfoDefine.IP ?? string.Empty).Split(':')[0]; } }
 	public int LoginServerPort { get { return PlayerPrefs.GetInt(LoginServerPortKey, 0); } }
 
 	/// <summary>
