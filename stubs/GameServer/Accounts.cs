@@ -68,6 +68,8 @@ namespace GameServer
 		public ulong NetworkKey;
 		public Character Character;
 		public Connection GameConnection;
+		/// <summary> The room the player is in on the game server: 0 the lobby, -1 none. </summary>
+		public int RoomNum = -1;
 
 		public Account(uint _uid, string _login)
 		{
@@ -112,6 +114,17 @@ namespace GameServer
 		/// <summary> High scores by music id, of the single classic mode and of the bubble mode. </summary>
 		public readonly Dictionary<uint, Score> ClassicScores = new Dictionary<uint, Score>();
 		public readonly Dictionary<uint, Score> BubbleScores = new Dictionary<uint, Score>();
+		/// <summary> Collection uid to the bits of its filled slots. </summary>
+		public readonly Dictionary<uint, uint> Collections = new Dictionary<uint, uint>();
+		public readonly List<uint> CoupleItems = new List<uint>();
+		public Fam Fam;
+		/// <summary> Account uids: friends, players asking to be friends, blocked players. </summary>
+		public readonly List<uint> Friends = new List<uint>();
+		public readonly List<uint> FriendRequests = new List<uint>();
+		public readonly List<uint> Blocks = new List<uint>();
+		public readonly List<Mail> Mails = new List<Mail>();
+		/// <summary> The days the player checked in on (the attendance event). </summary>
+		public readonly HashSet<DateTime> Attended = new HashSet<DateTime>();
 
 		public Character(string _nickName, byte _gender)
 		{
@@ -170,5 +183,31 @@ namespace GameServer
 	{
 		public string MusicName;
 		public uint HighScore;
+	}
+
+	public class Fam
+	{
+		public uint Uid;
+		public string Name;
+		public uint Level;
+	}
+
+	public class Mail
+	{
+		public long Index;
+		/// <summary> eMailType. </summary>
+		public byte Type;
+		public string Sender;
+		public DateTime Sent;
+		public string Title;
+		public string Message;
+		/// <summary> An attached item (eItemType, id, DAY), 0 for none. </summary>
+		public byte ItemType;
+		public uint ItemId;
+		public byte Days;
+		public long EndTime;
+		public bool Read;
+		public string GroomUid = string.Empty;
+		public string GroomName = string.Empty;
 	}
 }

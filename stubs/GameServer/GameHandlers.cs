@@ -121,6 +121,9 @@ namespace GameServer
 					.Write(RestrictNone).Write(string.Empty, 1000);
 			}
 			_conn.Send(PacketType.SC_ANS_NETWORKKEY, answer);
+			// The messenger's login notice comes first of the player's messenger answers (sub-type 1, name, 1 in).
+			if (result == LoginIn)
+				_conn.Send(PacketType.SC_ANS_MSN, new PacketWriter().Write((byte)1).Write(account.Character.NickName, 60).Write((byte)1));
 		}
 
 		/// <summary> Network key, gender (2 male, 3 female), nickname (60 bytes). The answer: result, then nickname and gender. </summary>

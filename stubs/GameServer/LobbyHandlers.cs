@@ -1,5 +1,6 @@
-// Stand-in for the game's servers: what the lobby asks for on entering, the player's data one category at a
-// time (NetComponent_ReqUserinfo), read from the account's character.
+// Stand-in for the game's servers: what the lobby asks for on entering, read from the account's character:
+// the player's data one category at a time (NetComponent_ReqUserinfo), collections, couple, fam, friends and
+// blocks, mail, attendance, and entering the lobby (room 0).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,9 +13,19 @@ namespace GameServer
 		const int EntriesPerAnswer = 100;
 		const string DateFormat = "yyyy/MM/dd-HH:mm:ss:fff";
 
+		readonly GameServerHost m_Host;
+
 		public LobbyHandlers(GameServerHost _host)
 		{
+			m_Host = _host;
 			_host.On(ServerRole.Game, PacketType.CS_REQ_USERINFO, UserInfo);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_ENTERROOM, EnterRoom);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_COLLECTION, Collection);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_COUPLE, Couple);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_GUILD2, Fam);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_MSN, Messenger);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_MAIL, Mail);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_EVENT_ATTENDANCE, Attendance);
 		}
 
 		static string Date(DateTime _time)
@@ -129,6 +140,177 @@ namespace GameServer
 				Send(_conn, answer);
 			}
 			Send(_conn, Head(_type).Write((byte)0));
+		}
+	
+		/// <summary> Network key, room number, password (20 bytes), entry type; answers RESULT and the room. Room 0 is the lobby. </summary>
+		void EnterRoom(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null) return;
+			uint room = _pac.ReadUInt32();
+			// No game rooms are kept yet: only the lobby takes players (1 SUCCESS, 3 ENTER_ROOM_HALT).
+			bool ok = room == 0 && account.Character != null;
+			if (ok)
+				account.RoomNum = 0;
+			_conn.Send(PacketType.SC_ANS_ENTERROOM, new PacketWriter().Write((byte)(ok ? 1 : 3)).Write(room));
+		}
+
+		/// <summary> Sub-type 1 and a player's uid: that player's collections, each with the bits of its filled slots. </summary>
+		void Collection(Connection _conn, PacketReader _pac)
+		{
+			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
+			byte sub = _pac.ReadByte();
+			if (sub != 1)
+			{
+				Console.WriteLine("GameServer: collection request {0} ignored", sub);
+				return;
+			}
+			uint uid = _pac.ReadUInt32();
+			Account owner = m_Host.Accounts.Find(uid);
+			Dictionary<uint, uint> states = owner != null && owner.Character != null ? owner.Character.Collections : new Dictionary<uint, uint>();
+			PacketWriter answer = new PacketWriter().Write(sub).Write((byte)(owner != null ? 1 : 0)).Write(uid).Write((short)states.Count);
+			foreach (KeyValuePair<uint, uint> state in states)
+				answer.Write(state.Key).Write(state.Value);
+			_conn.Send(PacketType.SC_ANS_COLLECTION, answer);
+		}
+
+		/// <summary> Kind (NetComponent_Couple.COUPLE_REQ): 4 a player's couple, 5 the couple items owned. </summary>
+		void Couple(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			byte kind = _pac.ReadByte();
+			switch (kind)
+			{
+				case 4:
+					// No couples are made here yet, so every player is single.
+					_conn.Send(PacketType.SC_ANS_COUPLE, new PacketWriter().Write(kind).Write((byte)1).Write(false));
+					break;
+				case 5:
+					{
+						List<uint> items = account.Character.CoupleItems;
+						PacketWriter answer = new PacketWriter().Write(kind).Write((byte)1).Write((byte)items.Count);
+						foreach (uint id in items)
+							answer.Write(id);
+						_conn.Send(PacketType.SC_ANS_COUPLE, answer);
+					}
+					break;
+				default:
+					Console.WriteLine("GameServer: couple request {0} ignored", kind);
+					break;
+			}
+		}
+
+		/// <summary> Sub-type 3 (GUILDINFO_USERINFO): whether the player is in a fam, its uid, name and level. </summary>
+		void Fam(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			byte sub = _pac.ReadByte();
+			if (sub != 3)
+			{
+				Console.WriteLine("GameServer: fam request {0} ignored", sub);
+				return;
+			}
+			Fam fam = account.Character.Fam;
+			_conn.Send(PacketType.SC_ANS_GUILD2, new PacketWriter().Write(sub).Write((byte)1).Write(fam != null)
+				.Write(fam != null ? fam.Uid : 0).Write(fam != null ? fam.Name : string.Empty, 60).Write(fam != null ? fam.Level : 0));
+		}
+
+		/// <summary> Sub-type (MSNSubType) 2 the friends (group 1) and the players asking (group 2), 3 the blocked players. </summary>
+		void Messenger(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			byte sub = _pac.ReadByte();
+			Character ch = account.Character;
+			switch (sub)
+			{
+				case 2:
+					{
+						List<KeyValuePair<Account, uint>> list = Players(ch.Friends).Select(a => new KeyValuePair<Account, uint>(a, 1))
+							.Concat(Players(ch.FriendRequests).Select(a => new KeyValuePair<Account, uint>(a, 2))).ToList();
+						PacketWriter answer = new PacketWriter().Write(sub).Write((byte)list.Count);
+						foreach (KeyValuePair<Account, uint> entry in list)
+							answer.Write(entry.Key.Uid).Write(entry.Key.Character.NickName, 60).Write(entry.Key.Character.Gender).Write(entry.Value);
+						_conn.Send(PacketType.SC_ANS_MSN, answer);
+					}
+					break;
+				case 3:
+					{
+						List<Account> list = Players(ch.Blocks).ToList();
+						PacketWriter answer = new PacketWriter().Write(sub).Write((byte)list.Count);
+						foreach (Account entry in list)
+							answer.Write(entry.Uid).Write(entry.Character.NickName, 60).Write(entry.Character.Gender);
+						_conn.Send(PacketType.SC_ANS_MSN, answer);
+					}
+					break;
+				default:
+					Console.WriteLine("GameServer: messenger request {0} ignored", sub);
+					break;
+			}
+		}
+
+		IEnumerable<Account> Players(IEnumerable<uint> _uids)
+		{
+			return _uids.Select(m_Host.Accounts.Find).Where(a => a != null && a.Character != null);
+		}
+
+		/// <summary> Sub-type 1: each mail of the box comes as its own notice (answer 2); an empty box sends nothing. </summary>
+		void Mail(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			byte sub = _pac.ReadByte();
+			if (sub != 1)
+			{
+				Console.WriteLine("GameServer: mail request {0} ignored", sub);
+				return;
+			}
+			foreach (Mail mail in account.Character.Mails)
+			{
+				string message = mail.Message ?? string.Empty;
+				_conn.Send(PacketType.SC_ANS_MAIL, new PacketWriter().Write((byte)2).Write(mail.Index).Write(mail.Type)
+					.Write(mail.Sender, 60).Write(Date(mail.Sent), 60).Write(mail.Title, 100).Write((ushort)message.Length).Write(message, message.Length * 2)
+					.Write((byte)(mail.ItemId != 0 ? 1 : 0)).Write(mail.ItemType).Write(mail.ItemId).Write(mail.Days).Write(mail.EndTime)
+					.Write((byte)(mail.Read ? 1 : 0)).Write(mail.GroomUid, 60).Write(mail.GroomName, 60));
+			}
+		}
+
+		/// <summary>
+		/// Type (eAttendanceType) 1: this week's check-ins, Sunday first, and the stamps held; 2 and a day: checks in
+		/// today (another day is refused).
+		/// </summary>
+		void Attendance(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			Character ch = account.Character;
+			byte type = _pac.ReadByte();
+			DateTime today = DateTime.Now.Date;
+			switch (type)
+			{
+				case 1:
+					{
+						DateTime sunday = today.AddDays(-(int)today.DayOfWeek);
+						PacketWriter answer = new PacketWriter().Write(type).Write((byte)1);
+						for (int day = 0; day < 7; day++)
+							answer.Write(ch.Attended.Contains(sunday.AddDays(day)));
+						_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, answer.Write(ch.Stamp));
+					}
+					break;
+				case 2:
+					{
+						byte day = _pac.ReadByte();
+						bool ok = day == (byte)today.DayOfWeek && ch.Attended.Add(today);
+						PacketWriter answer = new PacketWriter().Write(type).Write((byte)(ok ? 1 : 2));
+						_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, ok ? answer.Write(day) : answer);
+					}
+					break;
+				default:
+					Console.WriteLine("GameServer: attendance request {0} ignored", type);
+					break;
+			}
 		}
 	}
 }
