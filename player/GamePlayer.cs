@@ -1,0 +1,152 @@
+// The start: does the Unity player's part for the game. It points every server setting at 127.0.0.1,
+// builds the first scene's objects with the game's own classes (SceneManager's Awake loads the login
+// scene), runs frames in real time and carries out a player's typed commands.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+    public class GamePlayer
+    {
+        public const int DefaultBasePort = 15100;
+
+        readonly TextWriter m_Out;
+        readonly Stopwatch m_Clock = new Stopwatch();
+        double m_GameSeconds;
+
+        public GamePlayer(TextWriter output)
+        {
+            m_Out = output;
+        }
+
+        public bool QuitRequested { get { return EngineStandIn.QuitRequested; } }
+
+        /// <summary>The settings, then the first scene: UI Root with its camera, the background, and SceneManager.</summary>
+        public void Boot(int basePort, string dataFolder)
+        {
+            Directory.CreateDirectory(dataFolder);
+            EngineStandIn.PersistentDataPath = dataFolder;
+            PlayerPrefs.SetString(Server.MasterServerIPKey, "127.0.0.1");
+            PlayerPrefs.SetInt(Server.MasterServerPortKey, basePort);
+            PlayerPrefs.SetInt(Server.LoginServerPortKey, basePort + 1);
+            PlayerPrefs.SetString(Server.AssetURLKey, "http://127.0.0.1:" + (basePort + 3));
+
+            GameObject uiRoot = new GameObject("UI Root");
+            uiRoot.AddComponent<UIRoot>();
+            uiRoot.AddComponent<UIPanel>();
+            GameObject uiCamera = new GameObject("UICamera");
+            uiCamera.transform.parent = uiRoot.transform;
+            uiCamera.AddComponent<Camera>();
+            uiCamera.AddComponent<UICamera>();
+            GameObject bg = new GameObject("BG");
+            bg.transform.parent = uiRoot.transform;
+            bg.AddComponent<UITexture>();
+            GameObject upper = new GameObject("UpperUI Root");
+            upper.AddComponent<UIRoot>();
+            new GameObject("BGCam").AddComponent<Camera>();
+            GameObject mainCamera = new GameObject("Main Camera");
+            mainCamera.AddComponent<Camera>();
+            mainCamera.tag = "MainCamera";
+            new GameObject("SceneManager").AddComponent<SceneManager>();
+            m_Clock.Start();
+        }
+
+        /// <summary>One frame, no sooner than the wall clock allows, so the game's waits last as long as they say.</summary>
+        public void RunFrame()
+        {
+            double ahead = m_GameSeconds - m_Clock.Elapsed.TotalSeconds;
+            if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            EngineStandIn.RunFrame();
+            m_GameSeconds += EngineStandIn.FrameStep;
+        }
+
+        public void Wait(double seconds)
+        {
+            for (double end = m_GameSeconds + seconds; m_GameSeconds < end && !QuitRequested;) RunFrame();
+        }
+
+        /// <summary>Carries out one typed command; false on quit.</summary>
+        public bool Execute(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+            switch (parts[0].ToLowerInvariant())
+            {
+                case "": break;
+                case "quit": EngineStandIn.Quit(); return false;
+                case "wait": Wait(double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "screen": m_Out.Write(Screen()); break;
+                case "key": EngineStandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); RunFrame(); break;
+                case "click":
+                    if (!UICamera.StandInClick(FindActive(arg))) m_Out.WriteLine("player: no active object " + arg);
+                    RunFrame();
+                    break;
+                case "type":
+                    string[] nameText = arg.Split(new[] { ' ' }, 2);
+                    GameObject field = FindActive(nameText[0]);
+                    UIInput input = field == null ? null : field.GetComponentInChildren<UIInput>();
+                    if (input == null) m_Out.WriteLine("player: no input " + nameText[0]);
+                    else input.value = nameText.Length > 1 ? nameText[1] : string.Empty;
+                    RunFrame();
+                    break;
+                default: m_Out.WriteLine("player: unknown command " + parts[0]); break;
+            }
+            return !QuitRequested;
+        }
+
+        /// <summary>An active object by path ("UI Root/LoginWindow/Button") or, failing that, by name.</summary>
+        static GameObject FindActive(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            if (go != null && go.activeInHierarchy) return go;
+            foreach (GameObject root in EngineStandIn.AllRootObjects)
+            {
+                Transform found = FindByName(root.transform, name);
+                if (found != null) return found.gameObject;
+            }
+            return null;
+        }
+
+        static Transform FindByName(Transform t, string name)
+        {
+            if (!t.gameObject.activeInHierarchy) return null;
+            if (t.name == name || PathOf(t).EndsWith("/" + name)) return t;
+            for (int i = 0; i < t.childCount; i++)
+            {
+                Transform found = FindByName(t.GetChild(i), name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        /// <summary>What a person would see: each active label, input and button under UI Root, by path, with its text.</summary>
+        public static string Screen()
+        {
+            var sb = new StringBuilder();
+            foreach (GameObject root in EngineStandIn.AllRootObjects)
+                if (root.GetComponent<UIRoot>() != null && root.activeInHierarchy) Describe(root.transform, sb);
+            return sb.ToString();
+        }
+
+        static void Describe(Transform t, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            UIInput input = t.GetComponent<UIInput>();
+            UILabel label = t.GetComponent<UILabel>();
+            if (input != null) sb.AppendLine("input  " + PathOf(t) + ": " + input.value);
+            else if (label != null && label.enabled) sb.AppendLine("label  " + PathOf(t) + ": " + label.text);
+            if (t.GetComponent<UIButton>() != null) sb.AppendLine("button " + PathOf(t));
+            for (int i = 0; i < t.childCount; i++) Describe(t.GetChild(i), sb);
+        }
+    }
+}
