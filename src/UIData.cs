@@ -244,6 +244,7 @@ public enum SlotGender
     None = 0,
     Male,
     Female,
+    ENUM_END,
 };
 
 /// <summary>
@@ -369,7 +370,8 @@ public enum GS_Flag
 public enum StageType
 {
     NORMAL,
-    ZOMBIE
+    ZOMBIE,
+    INGAME = NORMAL, // a playable stage of the game rooms (not a zombie one)
 }
 
 

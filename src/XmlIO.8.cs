@@ -854,4 +854,61 @@ public partial class XmlIO : MonoBehaviour
             return true;
         return false;
     }
+
+    /*
+     * Codes that spell a member's name
+     */
+    private static PARTS_CATEGORY StringToCategory_Parts(string _categoryString)
+    {
+        return StringToEnumByName(_categoryString, PARTS_CATEGORY.NONE);
+    }
+
+    private static ACCESSORY_CATEGORY StringToCategory_Acc(string _categoryString)
+    {
+        return StringToEnumByName(_categoryString, default(ACCESSORY_CATEGORY));
+    }
+
+    private static SET_CATEGORY StringToCategory_Set(string _categoryString)
+    {
+        return StringToEnumByName(_categoryString, SET_CATEGORY.NONE);
+    }
+
+    private static eEvent_State StringToEventState(string _eventString)
+    {
+        return StringToEnumByName(_eventString, eEvent_State.NONE);
+    }
+
+    /// <summary>
+    /// A ride animation row with no role ("", unknown) is the solo one.
+    /// </summary>
+    private static DualRideAniType StringToDualRideAniType(string _typeString)
+    {
+        return StringToEnumByName(_typeString, DualRideAniType.SOLO);
+    }
+
+    /// <summary>
+    /// The member whose name the text spells, compared without case or underscores, so
+    /// "Master_Kid", "MASTER_KID" and "MasterKid" all give MASTER_KID. Empty or unknown text gives
+    /// _default.
+    /// </summary>
+    private static T StringToEnumByName<T>(string _str, T _default) where T : struct
+    {
+        string key = NormalizeEnumName(_str);
+        if (key.Length == 0)
+            return _default;
+
+        foreach (string name in Enum.GetNames(typeof(T)))
+        {
+            if (NormalizeEnumName(name) == key)
+                return (T)Enum.Parse(typeof(T), name);
+        }
+        return _default;
+    }
+
+    private static string NormalizeEnumName(string _str)
+    {
+        if (_str == null)
+            return string.Empty;
+        return _str.Trim().Replace("_", string.Empty).ToUpperInvariant();
+    }
 }
