@@ -1,5 +1,4 @@
 using UnityEngine;
-using RalsaRa.Event;
 
 //==================================================================
 // 서버->클라이언트 공지
@@ -8,8 +7,8 @@ public class NetComponent_Notice : EventComponent_OneWay
 {
 	public NetComponent_Notice()
 	{
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_BROADCAST_NOTICE, RecvNotice);
-		m_PacketListner.AddPacketProc((ushort)PacketType.SC_ANS_IQTOWER, RecvIQTower );
+		m_PacketListner.AddPacketProc(PacketType.SC_BROADCAST_NOTICE, RecvNotice);
+		m_PacketListner.AddPacketProc(PacketType.SC_ANS_IQTOWER, RecvIQTower );
 	}
 
     // ------------------
