@@ -991,7 +991,7 @@ public class Blueprint : MonoBehaviour
 		Blacksmith.CloseBlacksmith();
 
 		// 지금 상점에서 재료 팔고 있으면 다시켜
-		if (SceneManager.NowScene == SCENE.SHOP && MenuBar_Shop.GetShopState() == SHOP_STATE.NORMAL)
+		if (SceneManager.NowScene == SCENE.SHOP && MenuBar_Shop.GetShopState() == NOWSHOPSTATE.NORMAL)
 		{
 			ShopUI shopUI = FindObjectOfType<ShopUI>();
 			if (shopUI.GetFilterType() == FILTER_TYPE.MATERIAL)

@@ -367,7 +367,7 @@ public class BuyingOption : MonoBehaviour
                 m_PriceLabel.text = Helper.GetRealPrice(m_Info, m_SelectDay, m_CouponInfo).ToString();
             }
 
-			if (m_Info.Gender == GenderTypes.Common ||
+			if (m_Info.Gender == GENDER.NONE ||
 				m_Info.Gender == PlayerInfo.Inst.Gender)
 			{
 				switch (m_Info.TableType)

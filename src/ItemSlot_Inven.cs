@@ -184,7 +184,7 @@ public class ItemSlot_Inven : ItemSlot
         {
             // An item tied to a figure the player does not own cannot be focused; items with no
             // figure always pass.
-            if (!ItemManager.Inventory.isHavingFigure(m_Item.Figure) && m_Item.Figure != FIGURE_TYPE.NONE)
+            if (!ItemManager.Inventory.isHavingFigure(m_Item.Figure) && m_Item.Figure != FIGURE.NONE)
             {
                 // "이 아이템의 체형에 맞는 체형을 구매하지 않았습니다."
                 UIManager.Inst.Popup_Message(TextEnum.Shop_Error_NotExistFigure);
@@ -398,7 +398,7 @@ public class ItemSlot_Inven : ItemSlot
                 NGUITools.SetActive(m_DeleteButton, true);
             // General items with a figure behave like wearable items; those without one are either
             // premium room backgrounds or counted consumables.
-            if (gen.Figure != FIGURE_TYPE.NONE)
+            if (gen.Figure != FIGURE.NONE)
             {
                 SetExpiration(_item.Expiration);
 

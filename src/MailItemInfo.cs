@@ -109,7 +109,7 @@ public class MailItemInfo
 											  PriceType  = general.PriceType;
                                               // Permanent general items are priced as Day1 rather
                                               // than by the mail's DayType.
-                                              if( general.BuyDate != DATE_TYPE.PERMANENT )
+                                              if( general.BuyDate != BUY_DATE.D )
                                               {
 											      Price      = Helper.GetRealPrice(general, DayType);
                                               }

@@ -32,7 +32,7 @@ public class NetComponent_DataCollector : EventComponent_SuccessOrFailure
         pac.Write(NetworkManager.Network_Key);
         pac.Write((byte)2);
         // Girl is sent whenever isMale is false.
-        pac.Write(!isMale ? (int)Gender.Girl : (int)Gender.Boy);
+        pac.Write(!isMale ? (int)GENDER.FEMALE : (int)GENDER.MALE);
 
         pac.Send();
     }
