@@ -883,7 +883,7 @@ public class Preview : MonoBehaviour
         {
             // A balloon is looked up by accessory ID. Its own ID is what the balloon preview event
             // takes.
-            AccessoryItem balloon = TableManager.Inst.GetBalloonInfo_AccID(_item.ID);
+            BalloonInfo balloon = TableManager.Inst.GetBalloonInfo_AccID(_item.ID);
 
             EventHub.Balloon_Shop(balloon.ID);
         }
@@ -952,7 +952,7 @@ public class Preview : MonoBehaviour
 
         if (_item.Type == ACCESSORY_TYPE.BALLOON)
         {
-            AccessoryItem balloon = TableManager.Inst.GetBalloonInfo_AccID(_item.ID);
+            BalloonInfo balloon = TableManager.Inst.GetBalloonInfo_AccID(_item.ID);
 
             EventHub.Balloon_Shop(balloon.ID);
             return;

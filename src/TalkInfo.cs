@@ -14,4 +14,5 @@ public class TalkInfo
     public string Writer_Name;
     public string Day;
     public string Talk;
+    public enum TalkViewType { FROM_MAIN = 1 }  // the view an entry is shown on: 1 the character screen, 0 the guestbook
 }
