@@ -150,6 +150,8 @@ public enum TEAM
     TEAM_A,     // blue
     TEAM_B,     // red
     TEAM_C,     // green
+    TEAM_NONE = NONE,   // no team; a two-team draw
+    NONE2,      // a round no team won (a draw)
 }
 
 public enum ScaleType
