@@ -5,9 +5,9 @@
 /// </summary>
 public static class ResourcesFileDefine
 {
-	private static string Digit(string _prefix, int _digit)
+	private static string Digit(string _prefix, long _digit)
 	{
-		return _prefix + UnityEngine.Mathf.Clamp(_digit, 0, 9);
+		return _prefix + (_digit < 0 ? 0 : _digit > 9 ? 9 : _digit);
 	}
 
 	public static class Chatting
@@ -24,6 +24,22 @@ public static class ResourcesFileDefine
 				case eTextColorType.GREEN: return "6cf05a";
 				case eTextColorType.BLUE: return "4ab4ff";
 				case eTextColorType.PURPLE: return "c880ff";
+				default: return "ffffff";
+			}
+		}
+
+		/// <summary>
+		/// The colour of a chat line of that channel, RRGGBB: room chat white, fam green, couple
+		/// pink, whisper purple, DJ yellow.
+		/// </summary>
+		public static string GetTextColor(ChatType _type)
+		{
+			switch (_type)
+			{
+				case ChatType.Fam: return "6cf05a";
+				case ChatType.Couple: return "ff8cc8";
+				case ChatType.Whisper: return "c880ff";
+				case ChatType.DJ: return "ffe13c";
 				default: return "ffffff";
 			}
 		}
@@ -85,7 +101,7 @@ public static class ResourcesFileDefine
 	{
 		public static string GetLevelNumString(int _digit) { return Digit("result_level_num", _digit); }
 
-		public static string GetScoreNumString(int _digit) { return Digit("result_score_num", _digit); }
+		public static string GetScoreNumString(uint _digit) { return Digit("result_score_num", _digit); }
 
 		/// <summary>
 		/// The song's difficulty step, 1 to 10.
@@ -169,9 +185,9 @@ public static class ResourcesFileDefine
 
 	public static class Quiz_Survival
 	{
-		public static string GetRewordString(int _digit) { return Digit("quiz_survival_reward_num", _digit); }
+		public static string GetRewordString(uint _digit) { return Digit("quiz_survival_reward_num", _digit); }
 
-		public static string GetUserString(int _digit) { return Digit("quiz_survival_user_num", _digit); }
+		public static string GetUserString(uint _digit) { return Digit("quiz_survival_user_num", _digit); }
 	}
 
 	public static class RankingMatch
@@ -190,7 +206,7 @@ public static class ResourcesFileDefine
 
 	public static class TitleMatch
 	{
-		public static string GetNumberSprite(int _digit) { return Digit("titlematch_vote_num", _digit); }
+		public static string GetNumberSprite(uint _digit) { return Digit("titlematch_vote_num", _digit); }
 	}
 
 	/// <summary>
