@@ -88,7 +88,7 @@ public class CouponListWrap : CustomWrap
                         // one scores 10e9, so every usable coupon outranks every unusable one.
                         m_ItemInfoList[i].SortingRate += 30000000000;
 
-                        if (BUY_DATE.NONE != m_ItemInfoList[i].TableInfo.Day)
+                        if (DAY.NONE != m_ItemInfoList[i].TableInfo.Day)
                         {
                             m_ItemInfoList[i].SortingRate += 10000000000;
                         }

@@ -127,7 +127,7 @@ public class CouponSlot : MonoBehaviour
             return;
         }
 
-        if (BUY_DATE.NONE == m_Info.TableInfo.Day)
+        if (DAY.NONE == m_Info.TableInfo.Day)
         {
             m_Base.normalSprite = "item_popup_coupon_slot_base";
         }
