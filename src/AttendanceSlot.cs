@@ -86,7 +86,7 @@ public class AttendanceSlot : MonoBehaviour
 		}
 		else
 		{
-			m_ItemInfo = ItemManager.Item.GetItemInfo(_itemType.ConvertTableType(), _itemSeq);
+			m_ItemInfo = ItemManager.Item.GetItemInfo(CustomFunction.ConvertTableType(_itemType), _itemSeq);
 			m_IconABInfo = ItemManager.Item.GetIconABInfo(_itemType, _itemSeq);
 			m_LoadingIconID = AssetBundleLoader.Inst.ID;
 			AssetBundleLoader.Inst.LoadTexture(m_IconABInfo, m_IconABInfo.Path, m_LoadingIconID, LoadIcon);

@@ -1,8 +1,8 @@
 /// <summary>
 /// The kind byte that leads a compose answer (SC_ANS_COMPOSE), echoing the request's kind: 1 is a
-/// brooch compose.
+/// brooch compose. Constants, as the answer's handler switches on the raw byte.
 /// </summary>
-public enum NetResult
+public static class NetResult
 {
-	COMPOSE = 1,
+	public const byte COMPOSE = 1;
 }
