@@ -8,7 +8,25 @@ namespace UnityEngine
 {
     public class Animation : Behaviour
     {
-        readonly List<AnimationState> m_States = new List<AnimationState>();
+        List<AnimationState> m_List = new List<AnimationState>();
+        object m_ListOwner;
+        readonly object m_Self = new object();
+
+        // The states of this animation; a copied Animation first makes its own copies of the states.
+        List<AnimationState> States
+        {
+            get
+            {
+                if (!ReferenceEquals(m_ListOwner, m_Self))
+                {
+                    List<AnimationState> own = new List<AnimationState>();
+                    foreach (AnimationState s in m_List) own.Add(s.Copy());
+                    m_List = own;
+                    m_ListOwner = m_Self;
+                }
+                return m_List;
+            }
+        }
         WrapMode m_WrapMode;
 
         public AnimationClip clip { get; set; }
@@ -16,14 +34,14 @@ namespace UnityEngine
         public WrapMode wrapMode
         {
             get { return m_WrapMode; }
-            set { m_WrapMode = value; foreach (AnimationState s in m_States) s.ownerWrapMode = value; }
+            set { m_WrapMode = value; foreach (AnimationState s in States) s.ownerWrapMode = value; }
         }
 
         public AnimationState this[string name] { get { return Find(name); } }
 
         AnimationState Find(string name)
         {
-            foreach (AnimationState s in m_States) if (s.name == name) return s;
+            foreach (AnimationState s in States) if (s.name == name) return s;
             return null;
         }
 
@@ -31,10 +49,10 @@ namespace UnityEngine
         {
             if (clip == null) return;
             AnimationState old = Find(newName);
-            if (old != null) m_States.Remove(old);
+            if (old != null) States.Remove(old);
             AnimationState s = new AnimationState(newName, clip);
             s.ownerWrapMode = m_WrapMode;
-            m_States.Add(s);
+            States.Add(s);
             if (this.clip == null) this.clip = clip;
         }
 
@@ -44,14 +62,14 @@ namespace UnityEngine
         AnimationState DefaultState()
         {
             if (clip == null) return null;
-            foreach (AnimationState s in m_States) if (s.clip == clip) return s;
+            foreach (AnimationState s in States) if (s.clip == clip) return s;
             AddClip(clip, clip.name);
             return Find(clip.name);
         }
 
         public bool isPlaying
         {
-            get { foreach (AnimationState s in m_States) if (s.enabled) return true; return false; }
+            get { foreach (AnimationState s in States) if (s.enabled) return true; return false; }
         }
 
         public bool IsPlaying(string name) { AnimationState s = Find(name); return s != null && s.enabled; }
@@ -63,7 +81,7 @@ namespace UnityEngine
         {
             AnimationState s = Find(animation);
             if (s == null) return false;
-            foreach (AnimationState o in m_States) if (o != s) o.Halt();
+            foreach (AnimationState o in States) if (o != s) o.Halt();
             if (!s.enabled) s.Start(0f);
             return true;
         }
@@ -71,11 +89,11 @@ namespace UnityEngine
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
-        public void Stop() { foreach (AnimationState s in m_States) s.Halt(); }
+        public void Stop() { foreach (AnimationState s in States) s.Halt(); }
         public void Stop(string name) { AnimationState s = Find(name); if (s != null) s.Halt(); }
 
         // Back to the start of every state, playing or not.
-        public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
+        public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
         public void Rewind(string name) { AnimationState s = Find(name); if (s != null) s.time = 0f; }
     }
 }

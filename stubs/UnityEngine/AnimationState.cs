@@ -70,6 +70,8 @@ namespace UnityEngine
             set { time = value * length; }
         }
 
+        internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
+
         internal void Start(float from) { m_Enabled = true; Seek(from); weight = 1f; }
         internal void Halt() { m_Enabled = false; m_Time = 0f; weight = 0f; }
     }

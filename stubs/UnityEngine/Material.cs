@@ -12,6 +12,7 @@ namespace UnityEngine
         Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         int m_RenderQueue = -1;
+        internal object m_InstanceOwner;     // the renderer that made this copy for itself, if any
 
         public Material(Shader shader)
         {
@@ -32,7 +33,7 @@ namespace UnityEngine
         }
 
         // A blank material, as a placeholder asset or a renderer's default.
-        internal Material() : this(Shader.Find("Standard")) { }
+        internal Material() : this(Shader.Find("Standard")) { name = "Default-Material"; }
 
         public Shader shader { get; set; }
 

@@ -9,6 +9,7 @@ namespace UnityEngine
         Vector2[] m_Uv = new Vector2[0];
         Color[] m_Colors = new Color[0];
         int[] m_Triangles = new int[0];
+        internal object m_Owner;     // the MeshFilter whose own mesh this is, if any
 
         public Mesh() { }
 

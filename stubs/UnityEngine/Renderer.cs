@@ -7,7 +7,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Materials;
-        bool[] m_Instanced;
+        readonly object m_Self = new object();     // marks the materials this renderer made for itself
         bool m_Enabled = true;
         MaterialPropertyBlock m_Block;
 
@@ -16,14 +16,14 @@ namespace UnityEngine
         // A renderer whose materials were never set has one blank material.
         Material[] Slots()
         {
-            if (m_Materials == null) { m_Materials = new Material[] { new Material() }; m_Instanced = new bool[1]; }
+            if (m_Materials == null) m_Materials = new Material[] { new Material() };
             return m_Materials;
         }
 
         public Material[] sharedMaterials
         {
             get { return (Material[])Slots().Clone(); }
-            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; m_Instanced = new bool[m_Materials.Length]; }
+            set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; }
         }
 
         public Material sharedMaterial
@@ -32,17 +32,16 @@ namespace UnityEngine
             set
             {
                 Material[] s = (Material[])Slots().Clone();
-                bool[] inst = (bool[])m_Instanced.Clone();
-                if (s.Length == 0) { s = new Material[1]; inst = new bool[1]; }
-                s[0] = value; inst[0] = false;
-                m_Materials = s; m_Instanced = inst;
+                if (s.Length == 0) s = new Material[1];
+                s[0] = value;
+                m_Materials = s;
             }
         }
 
         public Material material
         {
             get { return Slots().Length > 0 ? Instance(0) : null; }
-            set { sharedMaterial = value; m_Instanced[0] = true; }
+            set { sharedMaterial = value; if (value != null) value.m_InstanceOwner = m_Self; }
         }
 
         public Material[] materials
@@ -54,20 +53,21 @@ namespace UnityEngine
                 for (int i = 0; i < s.Length; i++) result[i] = Instance(i);
                 return result;
             }
-            set { sharedMaterials = value; for (int i = 0; i < m_Instanced.Length; i++) m_Instanced[i] = true; }
+            set { sharedMaterials = value; foreach (Material m in m_Materials) if (m != null) m.m_InstanceOwner = m_Self; }
         }
 
-        // The arrays are replaced, not written in place, so a copied renderer keeps its own slots.
+        // The array is replaced, not written in place, so a copied renderer keeps its own slots; a copied
+        // renderer makes its own instances too.
         Material Instance(int i)
         {
             Material[] s = Slots();
-            if (m_Instanced[i] || s[i] == null) return s[i];
+            if (s[i] == null || ReferenceEquals(s[i].m_InstanceOwner, m_Self)) return s[i];
             Material copy = new Material(s[i]);
-            copy.name = s[i].name + " (Instance)";
+            copy.name = s[i].name.EndsWith(" (Instance)") ? s[i].name : s[i].name + " (Instance)";
+            copy.m_InstanceOwner = m_Self;
             Material[] ns = (Material[])s.Clone();
-            bool[] ni = (bool[])m_Instanced.Clone();
-            ns[i] = copy; ni[i] = true;
-            m_Materials = ns; m_Instanced = ni;
+            ns[i] = copy;
+            m_Materials = ns;
             return copy;
         }
 
