@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): plays clips silently, keeping the play state in game time (Time.time).
+// Stand-in for the Unity engine (UnityEngine): plays clips silently, keeping the play state in unscaled game time
+// (Time.realtimeSinceStartup: sound goes on while timeScale is 0).
 // Written from the callers in src/, not from Unity. A clip plays from time until its length has passed
 // (or for ever when loop is set), unless Stop or Pause comes first; Stop rewinds to 0, Pause keeps the
 // place and Play goes on from it. PlayOneShot clips count as playing until their lengths have passed.
@@ -9,7 +10,7 @@ namespace UnityEngine
     {
         AudioClip m_Clip;
         bool m_Playing;
-        float m_StartTime;      // Time.time when the clip would have been at 0
+        float m_StartTime;      // Time.realtimeSinceStartup when the clip would have been at 0
         float m_Offset;         // place in the clip while not playing
         float m_OneShotsEnd = float.NegativeInfinity;
         float m_Volume = 1f;
@@ -32,17 +33,17 @@ namespace UnityEngine
         void Refresh()
         {
             if (!m_Playing || loop) return;
-            if ((Time.time - m_StartTime) >= ClipLength) { m_Playing = false; m_Offset = 0f; }
+            if ((Time.realtimeSinceStartup - m_StartTime) >= ClipLength) { m_Playing = false; m_Offset = 0f; }
         }
 
-        void Seek(float t) { m_StartTime = Time.time - t; }
+        void Seek(float t) { m_StartTime = Time.realtimeSinceStartup - t; }
 
         public bool isPlaying
         {
             get
             {
                 Refresh();
-                return m_Playing || Time.time < m_OneShotsEnd;
+                return m_Playing || Time.realtimeSinceStartup < m_OneShotsEnd;
             }
         }
 
@@ -53,7 +54,7 @@ namespace UnityEngine
             {
                 Refresh();
                 if (!m_Playing) return m_Offset;
-                float t = (Time.time - m_StartTime);
+                float t = (Time.realtimeSinceStartup - m_StartTime);
                 float len = ClipLength;
                 return loop && len > 0f ? t % len : Mathf.Min(t, len);
             }
@@ -91,7 +92,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip)
         {
             if (clip == null) return;
-            float end = Time.time + clip.length;
+            float end = Time.realtimeSinceStartup + clip.length;
             if (end > m_OneShotsEnd) m_OneShotsEnd = end;
         }
     }
