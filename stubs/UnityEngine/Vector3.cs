@@ -57,6 +57,13 @@ namespace UnityEngine
             Vector3 d = target - current; float m = d.magnitude;
             return (m <= maxDelta || m == 0f) ? target : current + d / m * maxDelta;
         }
+        // The vector shortened to maxLength if it is longer.
+        public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
+        {
+            float sq = v.sqrMagnitude;
+            return sq > maxLength * maxLength ? v * (maxLength / (float)Math.Sqrt(sq)) : v;
+        }
+
         public static Vector3 Project(Vector3 v, Vector3 onNormal)
         {
             float sq = onNormal.sqrMagnitude;
