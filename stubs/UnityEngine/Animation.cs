@@ -56,8 +56,6 @@ namespace UnityEngine
             if (this.clip == null) this.clip = clip;
         }
 
-        public AnimationClip GetClip(string name) { AnimationState s = Find(name); return s != null ? s.clip : null; }
-
         // The default clip's state, made on first use.
         AnimationState DefaultState()
         {
@@ -72,8 +70,6 @@ namespace UnityEngine
             get { foreach (AnimationState s in States) if (s.enabled) return true; return false; }
         }
 
-        public bool IsPlaying(string name) { AnimationState s = Find(name); return s != null && s.enabled; }
-
         public bool Play() { AnimationState s = DefaultState(); return s != null && Play(s.name); }
 
         // Stops the other states and plays this one from its start (or goes on if it is playing).
@@ -85,9 +81,6 @@ namespace UnityEngine
             if (!s.enabled) s.Start(0f);
             return true;
         }
-
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
         public void Stop() { foreach (AnimationState s in States) s.Halt(); }
         public void Stop(string name) { AnimationState s = Find(name); if (s != null) s.Halt(); }

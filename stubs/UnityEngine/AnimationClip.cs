@@ -12,8 +12,6 @@ namespace UnityEngine
         public AnimationClip() { }
 
         public float length { get { return m_Length; } set { m_Length = value < 0f ? 0f : value; } }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
     }
 }

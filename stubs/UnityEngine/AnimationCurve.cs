@@ -29,18 +29,6 @@ namespace UnityEngine
         public int length { get { return m_Keys.Length; } }
         public Keyframe this[int index] { get { return m_Keys[index]; } }
 
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            List<Keyframe> l = new List<Keyframe>(m_Keys);
-            for (int i = 0; i < l.Count; i++) if (l[i].time == key.time) return -1;
-            int at = 0;
-            while (at < l.Count && l[at].time < key.time) at++;
-            l.Insert(at, key);
-            m_Keys = l.ToArray();
-            return at;
-        }
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Length;
@@ -60,17 +48,6 @@ namespace UnityEngine
             float h01 = -2f * t3 + 3f * t2;
             float h11 = t3 - t2;
             return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
     }
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
         public string name { get; set; }
         public AnimationClip clip { get; private set; }
         public WrapMode wrapMode { get; set; }
-        public float weight { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
 
         WrapMode Effective { get { return wrapMode != WrapMode.Default ? wrapMode : ownerWrapMode; } }
@@ -72,7 +71,7 @@ namespace UnityEngine
 
         internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 
-        internal void Start(float from) { m_Enabled = true; Seek(from); weight = 1f; }
-        internal void Halt() { m_Enabled = false; m_Time = 0f; weight = 0f; }
+        internal void Start(float from) { m_Enabled = true; Seek(from); }
+        internal void Halt() { m_Enabled = false; m_Time = 0f; }
     }
 }

@@ -108,8 +108,6 @@ namespace UnityEngine
         public bool GetBool(string name) { Param p; return m_Params.TryGetValue(name, out p) && p.b; }
         public void SetFloat(string name, float value) { Get(name, AnimatorControllerParameterType.Float).f = value; }
         public float GetFloat(string name) { Param p; return m_Params.TryGetValue(name, out p) ? p.f : 0f; }
-        public void SetInteger(string name, int value) { Get(name, AnimatorControllerParameterType.Int).i = value; }
-        public int GetInteger(string name) { Param p; return m_Params.TryGetValue(name, out p) ? p.i : 0; }
 
         // The parameters known so far: those that were set.
         public AnimatorControllerParameter[] parameters

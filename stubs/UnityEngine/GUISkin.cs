@@ -5,6 +5,5 @@ namespace UnityEngine
     public class GUISkin
     {
         public GUIStyle button { get; set; } = new GUIStyle();
-        public GUIStyle label { get; set; } = new GUIStyle();
     }
 }

@@ -6,12 +6,6 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = new Vector3[] { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { System.Array.Resize(ref m_Positions, value < 0 ? 0 : value); }
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= m_Positions.Length) throw new System.IndexOutOfRangeException("LineRenderer position " + index);

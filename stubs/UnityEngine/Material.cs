@@ -51,21 +51,14 @@ namespace UnityEngine
         {
             return m_Colors.ContainsKey(name) || m_Floats.ContainsKey(name) || m_Textures.ContainsKey(name);
         }
-        public bool HasProperty(int nameID) { string n = Shader.IDToName(nameID); return n != null && HasProperty(n); }
 
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.IDToName(nameID), value); }
         public Color GetColor(string name) { Color c; return m_Colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f); }
-        public Color GetColor(int nameID) { return GetColor(Shader.IDToName(nameID)); }
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToName(nameID), value); }
         public float GetFloat(string name) { float f; return m_Floats.TryGetValue(name, out f) ? f : 0f; }
-        public float GetFloat(int nameID) { return GetFloat(Shader.IDToName(nameID)); }
 
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IDToName(nameID), value); }
         public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.IDToName(nameID)); }
     }
 }

@@ -8,12 +8,8 @@ namespace UnityEngine
     {
         readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
 
-        public bool isEmpty { get { return m_Values.Count == 0; } }
-
         public void SetColor(int nameID, Color value) { m_Values[nameID] = value; }
         public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
-        public Color GetColor(int nameID) { object v; return m_Values.TryGetValue(nameID, out v) && v is Color ? (Color)v : new Color(0f, 0f, 0f, 0f); }
-        public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
 
         public void Clear() { m_Values.Clear(); }
 

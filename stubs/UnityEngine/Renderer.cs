@@ -78,10 +78,5 @@ namespace UnityEngine
             b.CopyFrom(properties);
             m_Block = b;
         }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            if (m_Block != null) dest.CopyFrom(m_Block); else dest.Clear();
-        }
     }
 }

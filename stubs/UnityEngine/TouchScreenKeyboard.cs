@@ -18,8 +18,6 @@ namespace UnityEngine
         // The keyboard opened last, while it is open.
         public static TouchScreenKeyboard current { get; private set; }
 
-        public static bool isSupported { get { return true; } }
-        public static bool hideInput { get; set; }
 
         public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default, true, false, false, false, ""); }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return Open(text, keyboardType, true, false, false, false, ""); }

@@ -6,6 +6,5 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product, string payload);
-        void InitiatePurchase(string productId);
     }
 }

@@ -4,18 +4,15 @@ namespace UnityEngine.Purchasing
 {
     public class Product
     {
-        internal Product(ProductDefinition definition, ProductMetadata metadata)
+        internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            this.metadata = metadata;
             availableToPurchase = true;
         }
 
         public ProductDefinition definition { get; private set; }
-        public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; internal set; }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.Purchasing
 
         internal ProductCollection(List<Product> products) { m_Products = products; }
 
-        public Product[] all { get { return m_Products.ToArray(); } }
-
         // The product with that id, or null.
         public Product WithID(string id)
         {

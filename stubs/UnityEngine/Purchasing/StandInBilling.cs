@@ -13,7 +13,6 @@ namespace UnityEngine.Purchasing
         static int s_NextTransaction;
 
         public static void SetPaid(bool paid) { s_Paid = paid; }
-        public static bool IsPaid { get { return s_Paid; } }
 
         // Marks receipts made here, so the validator knows them for what they are.
         internal const string ReceiptStore = "StandInBilling";
@@ -28,13 +27,11 @@ namespace UnityEngine.Purchasing
                 m_Listener = listener;
                 List<Product> products = new List<Product>();
                 foreach (ProductDefinition d in definitions)
-                    products.Add(new Product(d, new ProductMetadata("", d.id, "", "", 0m)));
+                    products.Add(new Product(d));
                 m_Products = new ProductCollection(products);
             }
 
             public ProductCollection products { get { return m_Products; } }
-
-            public void InitiatePurchase(string productId) { InitiatePurchase(m_Products.WithID(productId), ""); }
 
             public void InitiatePurchase(Product product, string payload)
             {

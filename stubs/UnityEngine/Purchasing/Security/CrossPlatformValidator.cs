@@ -13,10 +13,7 @@ namespace UnityEngine.Purchasing.Security
         {
             m_GooglePublicKey = googlePublicKey ?? new byte[0];
             m_AppleRootCert = appleRootCert ?? new byte[0];
-            this.appBundleId = appBundleId;
         }
-
-        public string appBundleId { get; private set; }
 
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
         {
