@@ -9,7 +9,6 @@ namespace UnityEngine
         readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
 
         public void SetColor(int nameID, Color value) { m_Values[nameID] = value; }
-        public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 
         public void Clear() { m_Values.Clear(); }
 

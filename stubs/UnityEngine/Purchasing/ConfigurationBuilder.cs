@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the list of products to ask the store for. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): the list of products to ask the store for. Written from the callers in src/, not from Unity.
 
 using System.Collections.Generic;
 

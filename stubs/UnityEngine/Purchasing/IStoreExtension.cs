@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): marker of the store-specific extensions. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): marker of the store-specific extensions. Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing
 {

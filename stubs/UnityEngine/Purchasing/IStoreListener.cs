@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): what the game gives the store to hear from it. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): what the game gives the store to hear from it. Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing
 {

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): why the store could not be reached. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): why the store could not be reached. Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing
 {

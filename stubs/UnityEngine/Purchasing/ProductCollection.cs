@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the products the store knows. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): the products the store knows. Written from the callers in src/, not from Unity.
 
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the kind of a store product. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): the kind of a store product. Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing
 {

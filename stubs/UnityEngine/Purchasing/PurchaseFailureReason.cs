@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): why a purchase did not go through. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): why a purchase did not go through. Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing
 {

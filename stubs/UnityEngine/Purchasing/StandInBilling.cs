@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the billing stand-in behind UnityPurchasing. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): the billing stand-in behind UnityPurchasing. Written from the callers in src/, not from Unity.
 // It answers unpaid: a purchase ends in OnPurchaseFailed (PaymentDeclined). Only a test's own call to
 // SetPaid(true) makes it answer paid; then the listener gets ProcessPurchase with a stand-in receipt,
 // which no receipt validator accepts.

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): connects the game to the store (here: the billing stand-in). Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): connects the game to the store (here: the billing stand-in). Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing
 {

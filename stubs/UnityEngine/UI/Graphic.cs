@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UI (UnityEngine.UI): base of the drawn UI parts; keeps its color, nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine.UI): base of the drawn UI parts; keeps its color, nothing is drawn.
 // Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.UI

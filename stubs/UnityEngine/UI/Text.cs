@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UI (UnityEngine.UI): a text label; keeps its text and font.
+// Stand-in for the Unity engine (UnityEngine.UI): a text label; keeps its text and font.
 // Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.UI

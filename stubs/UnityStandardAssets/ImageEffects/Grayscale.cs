@@ -1,4 +1,4 @@
-// Stand-in for Unity's standard image effects (UnityStandardAssets.ImageEffects): the grayscale camera
+// Stand-in for the Unity engine (UnityStandardAssets.ImageEffects, the standard assets' image effects): the grayscale camera
 // effect; keeps its ramp texture and offset. Nothing is drawn.
 // Written from the callers in src/, not from Unity.
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's standard image effects (UnityStandardAssets.ImageEffects): base of a camera
+// Stand-in for the Unity engine (UnityStandardAssets.ImageEffects, the standard assets' image effects): base of a camera
 // effect; keeps its shader and makes its material from it. Nothing is drawn.
 // Written from the callers in src/, not from Unity.
 

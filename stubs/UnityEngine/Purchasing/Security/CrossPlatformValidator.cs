@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): checks a store receipt against the store keys. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing.Security, Unity IAP): checks a store receipt against the store keys. Written from the callers in src/, not from Unity.
 // Without a store key or certificate no signature can be proven, so no receipt validates: Validate
 // always throws IAPSecurityException (the purchase check stays in force).
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): a receipt that failed validation. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing.Security, Unity IAP): a receipt that failed validation. Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing.Security
 {

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): one validated purchase in a receipt. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing.Security, Unity IAP): one validated purchase in a receipt. Written from the callers in src/, not from Unity.
 
 namespace UnityEngine.Purchasing.Security
 {
