@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing.Security): checks a store receipt against the store keys. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing.Security, Unity IAP): checks a store receipt against the store keys. Written from the callers in src/, not from Unity.
 // Without a store key or certificate no signature can be proven, so no receipt validates: Validate
 // always throws IAPSecurityException (the purchase check stays in force).
 
@@ -13,10 +13,7 @@ namespace UnityEngine.Purchasing.Security
         {
             m_GooglePublicKey = googlePublicKey ?? new byte[0];
             m_AppleRootCert = appleRootCert ?? new byte[0];
-            this.appBundleId = appBundleId;
         }
-
-        public string appBundleId { get; private set; }
 
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
         {
