@@ -11,6 +11,8 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
+		/// <summary>Movement since the last event.</summary>
+		public Vector2 delta;
 		public GameObject current;
 		public GameObject pressed;
 

@@ -22,6 +22,6 @@ public class UIDragScrollView : MonoBehaviour
 
 	void OnDrag(Vector2 delta)
 	{
-		if (scrollView != null && enabled) scrollView.Drag(delta);
+		if (scrollView != null && enabled) scrollView.Drag();
 	}
 }

@@ -114,7 +114,8 @@ public class UIScrollView : MonoBehaviour
 		return 0f;
 	}
 
-	internal void Press(bool pressed)
+	/// <summary>A press (true) or release (false) on the content: a release lets the content glide on or settle within bounds.</summary>
+	public void Press(bool pressed)
 	{
 		if (!enabled) return;
 		mPressed = pressed;
@@ -131,9 +132,11 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-	internal void Drag(Vector2 delta)
+	/// <summary>Moves the content by the current touch's movement (times the drag power), along the scroll view's movement.</summary>
+	public void Drag()
 	{
-		if (!enabled || !mPressed) return;
+		if (!enabled || !mPressed || UICamera.currentTouch == null) return;
+		Vector2 delta = UICamera.currentTouch.delta;
 		Vector3 rel = new Vector3(delta.x * mDragPower, delta.y * mDragPower, 0f);
 		if (movement == Movement.Horizontal) rel.y = 0f;
 		else if (movement == Movement.Vertical) rel.x = 0f;
