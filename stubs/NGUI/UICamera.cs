@@ -14,7 +14,6 @@ public class UICamera : MonoBehaviour
 		/// <summary>Movement since the last event.</summary>
 		public Vector2 delta;
 		public GameObject current;
-		public GameObject pressed;
 
 		/// <summary>True when the touch is over a UI object.</summary>
 		public bool isOverUI { get { return current != null; } }
@@ -89,7 +88,6 @@ public class UICamera : MonoBehaviour
 
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
-		touch.pressed = go;
 		touch.pos = ScreenPositionOf(go);
 
 		current = first;
