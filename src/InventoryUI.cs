@@ -314,7 +314,7 @@ public class InventoryUI : ShopUI_Base
         {
             string[] field = lines[0].Split(',');
             ItemTableClass item = new ItemTableClass((TABLE_TYPE)int.Parse(field[0]), int.Parse(field[1]));
-            shop.BuyItem(item);
+            shop.BuyItem(item, 0);
             while (PlayerInfo.Inst.NowBuying)
                 yield return null;
             lines.RemoveAt(0);
