@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// A CustomButtonSingle inside a scroll list: dragging on it scrolls the list and runs its drag
-/// events instead of tapping.
+/// A CustomButtonSingle inside a scroll list: a drag that starts on it runs its drag events and is
+/// not taken as a tap.
 /// </summary>
 public class CustomButtonSingle_Drag : CustomButtonSingle
 {
@@ -33,8 +33,5 @@ public class CustomButtonSingle_Drag : CustomButtonSingle
             m_isDragged = true;
             EventDelegate.Execute(m_Drag);
         }
-        UIScrollView view = GetComponentInParent<UIScrollView>();
-        if (view != null)
-            view.Drag();
     }
 }

@@ -144,7 +144,7 @@ public class LoginUI : MonoBehaviour
         PlayerInfo.Inst.m_UniqueStr = udid;
         PlayerInfo.Inst.m_LoginPlatform = "Guest";
         if (string.IsNullOrEmpty(PlayerInfo.Inst.m_DeviceUDID))
-            PlayerInfo.Inst.m_DeviceUDID = SystemInfo.deviceUniqueIdentifier;
+            PlayerInfo.Inst.m_DeviceUDID = udid;
         StartCoroutine(Co_Login());
     }
     /// <summary> Signs in through Facebook; the login goes on only when Facebook reports signed in. </summary>

@@ -56,7 +56,10 @@ public class PopJoystic : MonoBehaviour
     {
         if (Lock || !m_isHeld)
             return;
-        m_Offset = Vector3.ClampMagnitude(_pos - m_Center, m_Radius);
+        m_Offset = _pos - m_Center;
+        float length = m_Offset.magnitude;
+        if (length > m_Radius)
+            m_Offset = m_Offset * (m_Radius / length);
         m_Stick.localPosition = m_Center + m_Offset;
     }
     /// <summary> Lets the stick go; immediately or easing back to the centre. </summary>
