@@ -31,9 +31,9 @@ public class LoginUI : MonoBehaviour
     #region monobehaviour
     void Awake()
     {
-        // The login texts must be there before the scene controller's first label.
-        if (m_LoginText == null)
-            m_LoginText = GetComponent<LoginText>();
+        // The login texts sit on the window itself (the scene controller reads them there) and must
+        // be read before the scene controller's first label.
+        m_LoginText = GetComponent<LoginText>();
         if (m_LoginText == null)
             m_LoginText = gameObject.AddComponent<LoginText>();
         m_LoginText.Init();

@@ -63,7 +63,9 @@ public class MusicItem : MonoBehaviour
     {
         if (m_Info == null)
             return;
-        SendMessageUpwards("SelectMusic", m_Info, SendMessageOptions.DontRequireReceiver);
+        // The list holding the row takes the choice (the engine's SendMessageUpwards, parent by parent).
+        for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+            parent.SendMessage("SelectMusic", m_Info, SendMessageOptions.DontRequireReceiver);
         if (m_Info.ID != 0 && !MyAssetBundleManager.Inst.CheckDownloaded(m_Info.ABInfo))
             m_DownIcon.DownStart();
     }
