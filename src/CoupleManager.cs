@@ -18,7 +18,6 @@ public class CoupleManager : MonoBehaviour
     private CoupleData m_Data;
     private CoupleData m_OwnData;
     private uint m_RequestUID;
-    private bool m_WaitForInventory;
 
     public NetComponent_Couple Net
     {
@@ -69,13 +68,12 @@ public class CoupleManager : MonoBehaviour
     /// <summary> Asks again for the couple items owned. </summary>
     public void RefreshInventory()
     {
-        m_WaitForInventory = true;
         m_Net.ReqCoupleInventory();
     }
     /// <summary> True until the couple items asked for have arrived. </summary>
     public bool GetWaitForInventory()
     {
-        return m_WaitForInventory;
+        return m_Net.WaitingInventory;
     }
 
     #region answers
@@ -97,7 +95,6 @@ public class CoupleManager : MonoBehaviour
         ItemManager.Inventory.RemoveInven(TABLE_TYPE.COUPLE);
         for (int i = 0; i < _items.Count; i++)
             ItemManager.Inventory.AddInven(new ItemTableClass(TABLE_TYPE.COUPLE, _items[i]), i);
-        m_WaitForInventory = false;
     }
     public void RecvFailure(NetComponent_Couple.COUPLE_REQ _kind, int _result)
     {
@@ -105,9 +102,6 @@ public class CoupleManager : MonoBehaviour
         {
             case NetComponent_Couple.COUPLE_REQ.COUPLE_DATA:
                 RecvCoupleData(null);
-                break;
-            case NetComponent_Couple.COUPLE_REQ.INVENTORY:
-                m_WaitForInventory = false;
                 break;
             case NetComponent_Couple.COUPLE_REQ.PROPOSE:
                 UIManager.Inst.Popup_Message(TextEnum.Couple_Request_Failed1);

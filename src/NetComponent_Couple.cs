@@ -27,6 +27,9 @@ public class NetComponent_Couple : EventComponent_SuccessOrFailure
         CHAT = 15,              // text to the partner
     }
 
+    /// <summary> The couple items asked for have not arrived yet. </summary>
+    public bool WaitingInventory { get; private set; }
+
     private const int NAME = 60;
     private const int TEXT = 400;
 
@@ -39,7 +42,11 @@ public class NetComponent_Couple : EventComponent_SuccessOrFailure
     public void ReqCouple(uint _uid) { Send(COUPLE_REQ.PROPOSE, p => p.Write(_uid)); }
     public void AnswerCouple(uint _uid, bool _isYes) { Send(COUPLE_REQ.ANSWER, p => { p.Write(_uid); p.Write(_isYes); }); }
     public void ReqCoupleData(uint _uid) { Send(COUPLE_REQ.COUPLE_DATA, p => p.Write(_uid)); }
-    public void ReqCoupleInventory() { Send(COUPLE_REQ.INVENTORY, null); }
+    public void ReqCoupleInventory()
+    {
+        WaitingInventory = true;
+        Send(COUPLE_REQ.INVENTORY, null);
+    }
     public void ReadGuestBook(uint _coupleUID, ulong _fromUID) { Send(COUPLE_REQ.READ_GUESTBOOK, p => { p.Write(_coupleUID); p.Write(_fromUID); }); }
     public void WriteGuestBook(uint _coupleUID, string _text) { Send(COUPLE_REQ.WRITE_GUESTBOOK, p => { p.Write(_coupleUID); p.Write(_text, TEXT); }); }
     public void DeleteGuestBook(ulong _talkUID) { Send(COUPLE_REQ.DELETE_GUESTBOOK, p => p.Write(_talkUID)); }
@@ -79,6 +86,8 @@ public class NetComponent_Couple : EventComponent_SuccessOrFailure
             return;
         }
         byte result = _pac.ReadAsUInt08();
+        if (kind == COUPLE_REQ.INVENTORY)
+            WaitingInventory = false;
         if (result != 1)
         {
             CoupleManager.Inst.RecvFailure(kind, result);
