@@ -10,6 +10,8 @@ public class MSNManager : MonoBehaviour
 {
     public static MSNManager Inst;
 
+    private const float ANSWER_WAIT = 10f;
+
     /// <summary> Set by NetComponent_MSN when a friend or block list has arrived. </summary>
     [HideInInspector]
     public bool UpdateFriend;
@@ -51,12 +53,17 @@ public class MSNManager : MonoBehaviour
     {
         UpdateFriend = false;
         m_Net.ReqUserList();
-        while (!UpdateFriend)
+        float wait = ANSWER_WAIT;
+        while (!UpdateFriend && (wait -= Time.deltaTime) > 0f)
             yield return null;
         UpdateBlock = false;
         m_Net.ReqBlockList();
-        while (!UpdateBlock)
+        wait = ANSWER_WAIT;
+        while (!UpdateBlock && (wait -= Time.deltaTime) > 0f)
             yield return null;
+        // Without an answer the lists stay empty and the lobby goes on.
+        if (!UpdateFriend || !UpdateBlock)
+            DEBUG.Log("MSNManager : no answer for the friend or block list");
         m_isInit = true;
     }
 

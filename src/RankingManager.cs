@@ -83,7 +83,9 @@ public class RankingManager : MonoBehaviour
         req.FailureCallback += () => done = true;
         req.MusicData(_mode, _musicID, _isTop);
         req.OnEvent();
-        while (!done)
+        // Without an answer the record counts as missing.
+        float wait = 10f;
+        while (!done && (wait -= Time.deltaTime) > 0f)
             yield return null;
         PlayData data = req.PlayData;
         _result(data != null && data.IsAvailable ? data : null);
