@@ -31,9 +31,9 @@ public class LoginUI : MonoBehaviour
     #region monobehaviour
     void Awake()
     {
-        // The login texts must be there before the scene controller's first label.
-        if (m_LoginText == null)
-            m_LoginText = GetComponent<LoginText>();
+        // The login texts sit on the window itself (the scene controller reads them there) and must
+        // be read before the scene controller's first label.
+        m_LoginText = GetComponent<LoginText>();
         if (m_LoginText == null)
             m_LoginText = gameObject.AddComponent<LoginText>();
         m_LoginText.Init();
@@ -144,7 +144,7 @@ public class LoginUI : MonoBehaviour
         PlayerInfo.Inst.m_UniqueStr = udid;
         PlayerInfo.Inst.m_LoginPlatform = "Guest";
         if (string.IsNullOrEmpty(PlayerInfo.Inst.m_DeviceUDID))
-            PlayerInfo.Inst.m_DeviceUDID = SystemInfo.deviceUniqueIdentifier;
+            PlayerInfo.Inst.m_DeviceUDID = udid;
         StartCoroutine(Co_Login());
     }
     /// <summary> Signs in through Facebook; the login goes on only when Facebook reports signed in. </summary>
