@@ -1,0 +1,171 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UniLinq;
+
+/// <summary>
+/// Score board of the team modes (team, bomb): two team boards (TS_Score_Team children, team A
+/// then team B) fed with the room's users. It keeps every player's score from
+/// EventHub.RecvScore_TS, takes the winning team from EventHub.WinnerTeam (or, until that comes,
+/// the team with the higher total), and splits the end-of-game result per team.
+/// </summary>
+public class ScoreManager_Classic_TS : MonoBehaviour
+{
+    public bool m_isRecvResult = false;
+    public ResultSlot[] m_TeamAResult = null;
+    public ResultSlot[] m_TeamBResult = null;
+
+    Dictionary<int, UserInfo> m_User = new Dictionary<int, UserInfo>();
+    Dictionary<int, uint> m_SlotScore = new Dictionary<int, uint>();
+    TEAM m_RecvWinner = TEAM.NONE;
+
+    void Start()
+    {
+        EventHub.Inst.OnRecvScore_TS += RecvScore_TS;
+        EventHub.Inst.OnDisconnectUser += Disconnect;
+        EventHub.Inst.OnWinnerTeam += WinnerTeam;
+
+        CharManager_Ingame charManager = FindObjectOfType<CharManager_Ingame>();
+        if (charManager == null)
+        {
+            return;
+        }
+        UserInfo[] users = charManager.GetUserInfo();
+        List<UserInfo> teamA = new List<UserInfo>();
+        List<UserInfo> teamB = new List<UserInfo>();
+        for (int i = 0; i < users.Length; i++)
+        {
+            if (m_User.ContainsKey(users[i].m_SlotNum))
+            {
+                continue;
+            }
+            m_User.Add(users[i].m_SlotNum, users[i]);
+            m_SlotScore.Add(users[i].m_SlotNum, 0);
+            if (users[i].m_Team == TEAM.TEAM_A)
+            {
+                teamA.Add(users[i]);
+            }
+            else if (users[i].m_Team == TEAM.TEAM_B)
+            {
+                teamB.Add(users[i]);
+            }
+        }
+        int[] disconnected = charManager.DisconnectArray;
+        for (int i = 0; i < disconnected.Length; i++)
+        {
+            Disconnect(disconnected[i]);
+        }
+
+        TS_Score_Team[] boards = GetComponentsInChildren<TS_Score_Team>(true);
+        if (boards.Length > 0)
+        {
+            boards[0].SetUserInfo(teamA);
+        }
+        if (boards.Length > 1)
+        {
+            boards[1].SetUserInfo(teamB);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (EventHub.Inst != null)
+        {
+            EventHub.Inst.OnRecvScore_TS -= RecvScore_TS;
+            EventHub.Inst.OnDisconnectUser -= Disconnect;
+            EventHub.Inst.OnWinnerTeam -= WinnerTeam;
+        }
+    }
+
+    void RecvScore_TS(bool _isComplete, int _count, uint[] _mission, uint[] _score, byte[] _slot, MISSION_JUDGE[] _judge, uint[] _combo, bool[] _isOut, bool[] _isJudged)
+    {
+        for (int i = 0; i < _count; i++)
+        {
+            if (m_SlotScore.ContainsKey(_slot[i]))
+            {
+                m_SlotScore[_slot[i]] = _score[i];
+            }
+        }
+    }
+
+    void Disconnect(int _slotNum)
+    {
+        m_SlotScore.Remove(_slotNum);
+    }
+
+    void WinnerTeam(TEAM _team)
+    {
+        m_RecvWinner = _team;
+    }
+
+    /// <summary>
+    /// The team the server named, or else the one with the higher total (team A on a tie).
+    /// </summary>
+    public TEAM m_WinnerTeam
+    {
+        get
+        {
+            if (m_RecvWinner == TEAM.TEAM_A || m_RecvWinner == TEAM.TEAM_B)
+            {
+                return m_RecvWinner;
+            }
+            return GetTeamScore(TEAM.TEAM_B) > GetTeamScore(TEAM.TEAM_A) ? TEAM.TEAM_B : TEAM.TEAM_A;
+        }
+    }
+
+    uint GetTeamScore(TEAM _team)
+    {
+        uint score = 0;
+        foreach (KeyValuePair<int, uint> pair in m_SlotScore)
+        {
+            if (m_User[pair.Key].m_Team == _team)
+            {
+                score += pair.Value;
+            }
+        }
+        return score;
+    }
+
+    public int[] GetWinnerSlot()
+    {
+        return GetWinnerSlot(m_WinnerTeam);
+    }
+
+    /// <summary>
+    /// Slots of the team's players still in the game, best score first.
+    /// </summary>
+    public int[] GetWinnerSlot(TEAM _team)
+    {
+        return m_SlotScore.Where(x => m_User[x.Key].m_Team == _team)
+            .OrderByDescending(x => x.Value).ThenBy(x => x.Key)
+            .Select(x => x.Key).ToArray();
+    }
+
+    public void SetResult(ResultSlot[] _result)
+    {
+        List<ResultSlot> teamA = new List<ResultSlot>();
+        List<ResultSlot> teamB = new List<ResultSlot>();
+        for (int i = 0; i < _result.Length; i++)
+        {
+            UserInfo info;
+            if (!m_User.TryGetValue(_result[i].Slot, out info))
+            {
+                continue;
+            }
+            _result[i].Name = info.NickName;
+            _result[i].Level = info.Level;
+            _result[i].IsPlayer = info.IsPlayer;
+            if (info.m_Team == TEAM.TEAM_A)
+            {
+                teamA.Add(_result[i]);
+            }
+            else if (info.m_Team == TEAM.TEAM_B)
+            {
+                teamB.Add(_result[i]);
+            }
+        }
+        m_TeamAResult = teamA.OrderBy(x => x.Rank).ToArray();
+        m_TeamBResult = teamB.OrderBy(x => x.Rank).ToArray();
+        // Set last, so readers see both complete arrays.
+        m_isRecvResult = true;
+    }
+}
