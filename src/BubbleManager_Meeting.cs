@@ -1,0 +1,104 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Bubble manager of the meeting mode: before the song it asks the server for the meeting
+/// (who stands where and who is partnered with whom) and reports InitedMeetingMode once the
+/// server has answered. The meeting board (ScoreManager_Meeting) ranks the couples and gives
+/// the result.
+/// </summary>
+public class BubbleManager_Meeting : BubbleManager
+{
+    ScoreManager_Meeting m_ScoreManager_Meeting = null;
+
+    public bool InitedMeetingMode { get; private set; }
+
+    protected override void Awake()
+    {
+        base.Awake();
+        EventHub.Inst.OnRecvMeetingInitComplete += RecvMeetingInitComplete;
+    }
+
+    protected override void OnDestroy()
+    {
+        if (EventHub.Inst != null)
+        {
+            EventHub.Inst.OnRecvMeetingInitComplete -= RecvMeetingInitComplete;
+        }
+        base.OnDestroy();
+    }
+
+    public override void ReadyBubbleMode(object[] objs)
+    {
+        m_CharManager = (CharManager_Bubble)objs[0];
+        m_NetScenario = (NetScenario_Ingame)objs[1];
+        m_CameraCtrl = (CameraCtrl_Base)objs[2];
+        m_GameMode = (GAMEMODE)objs[3];
+
+        SetLuckyCoin();
+        GameObject board = UIManager.Inst.UIObj(UITYPE.MEETING_SCORE);
+        m_ScoreManager_Meeting = board != null ? board.GetComponent<ScoreManager_Meeting>() : null;
+        TestBackgroundTouchArea.Inst.SetTouchable(true);
+
+        InitedMeetingMode = false;
+        m_NetScenario.ReqMeetingInit();
+    }
+
+    void RecvMeetingInitComplete()
+    {
+        InitedMeetingMode = true;
+        if (m_ScoreManager_Meeting != null && SpotlightManager.Inst is SpotlightManager_Meeting)
+        {
+            ((SpotlightManager_Meeting)SpotlightManager.Inst).SetMeetingMode(m_ScoreManager_Meeting);
+        }
+    }
+
+    /// <summary>
+    /// The leading couple is the top of the stage.
+    /// </summary>
+    public override void WaitForRecvScore()
+    {
+        UpdateTopSlot();
+    }
+
+    public override void UpdateTopSlot()
+    {
+        if (m_ScoreManager_Meeting == null)
+        {
+            return;
+        }
+        int[] winners = m_ScoreManager_Meeting.GetWinnerSlot();
+        if (winners.Length > 0 && SpotlightManager.Inst != null)
+        {
+            SpotlightManager.Inst.SetTopUserSlot(winners[0]);
+        }
+    }
+
+    protected override IEnumerator Quit()
+    {
+        UIManager.Inst.CreateUI(UITYPE.GAMERESULT);
+        while (!UIManager.Inst.Loaded(UITYPE.GAMERESULT))
+        {
+            yield return Yielders.EndOfFrame;
+        }
+
+        GameResult gameResult = UIManager.Inst.UIObj(UITYPE.GAMERESULT).GetComponent<GameResult>();
+        gameResult.SetMode(m_GameMode);
+        while (!gameResult.IsActive)
+        {
+            yield return Yielders.EndOfFrame;
+        }
+
+        while (!m_ScoreManager_Meeting.m_isRecvResult)
+        {
+            yield return Yielders.EndOfFrame;
+        }
+
+        uint[] result = ComboManager.Inst.GetNoteResult();
+        gameResult.Setting(m_ScoreManager_Meeting.m_Result, result[1], result[2], result[3], result[4], result[5], result[6]);
+        GotoNextScene();
+
+        Destroy(m_NetScenario);
+        m_NetScenario = null;
+    }
+}
