@@ -4,11 +4,48 @@ using System.Collections;
 /// <summary>
 /// Bubble manager of the team modes: the team board (ScoreManager_Classic_TS) takes the place of
 /// the classic board, ranks itself as each team score comes in, and gives the result split per
-/// team, with the winning team on the result screen.
+/// team, with the winning team on the result screen. A completed round is followed by a new one
+/// (EventHub.NewRound) at the next mission.
 /// </summary>
 public class BubbleManager_TS : BubbleManager
 {
     protected ScoreManager_Classic_TS m_ScoreManager_TS = null;
+
+    bool m_isRoundComplete = false;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        EventHub.Inst.OnRoundComplete += RoundComplete;
+    }
+
+    protected override void OnDestroy()
+    {
+        if (EventHub.Inst != null)
+        {
+            EventHub.Inst.OnRoundComplete -= RoundComplete;
+        }
+        base.OnDestroy();
+    }
+
+    void RoundComplete()
+    {
+        m_isRoundComplete = true;
+    }
+
+    /// <summary>
+    /// The first mission after a completed round starts the new round: the players who were out
+    /// come back in.
+    /// </summary>
+    protected override void StartMission(uint mission)
+    {
+        if (m_isRoundComplete)
+        {
+            m_isRoundComplete = false;
+            EventHub.NewRound(true);
+        }
+        base.StartMission(mission);
+    }
 
     public override void ReadyBubbleMode(object[] objs)
     {

@@ -4,13 +4,14 @@ using UnityEngine;
 
 /// <summary>
 /// Camera of the quiz mode: the opening move over OpeningTime seconds, the play view, a close-up
-/// on the player who has the chance, and the ending shot. The emotion view (the camera that shows
-/// the players' emotions, m_EmotionObj) is switched on and off by the quiz.
+/// on the player who has the chance, the ranking shots and the ending shot. The emotion view (the
+/// camera that shows the players' emotions, m_EmotionObj) is switched on and off by the quiz.
 /// </summary>
 public class CameraCtrl_Quiz : CameraCtrl_Base
 {
     static readonly Vector3 CHANCE_OFFSET = new Vector3(0f, 1.2f, -2.5f);
     static readonly Vector3 ENDING_OFFSET = new Vector3(0f, 1.5f, -3f);
+    static readonly Vector3 RANKING_OFFSET = new Vector3(0f, 1.2f, -2.5f);
 
     public GameObject m_EmotionObj;
     public float OpeningTime = START_TIME;
@@ -50,6 +51,41 @@ public class CameraCtrl_Quiz : CameraCtrl_Base
             return;
         }
         FeverCamera(0, true, _target);
+    }
+
+    /// <summary>
+    /// The king mode's ranking: the camera frames the first two players' tables from between
+    /// them, a little higher when a male figure (taller) is among them.
+    /// </summary>
+    public void SetRanking(Transform _first, Transform _second, FIGURE _firstFigure, FIGURE _secondFigure)
+    {
+        StopAllCoroutines();
+        if (_first == null || _second == null)
+        {
+            SetTeamRanking();
+            return;
+        }
+        Vector3 center = (_first.position + _second.position) * 0.5f;
+        Vector3 pos = center + RANKING_OFFSET;
+        if (((int)_firstFigure % 2) == 1 || ((int)_secondFigure % 2) == 1)
+        {
+            pos.y += 0.1f;
+        }
+        if (m_CamTR.parent != null)
+        {
+            pos = m_CamTR.parent.InverseTransformPoint(pos);
+        }
+        m_State = CAMSTATE.RANK;
+        MoveTo(pos, m_DefaultAngle, MOVE_TIME);
+    }
+
+    /// <summary>
+    /// The team modes' ranking: the play view pulled back over both teams.
+    /// </summary>
+    public void SetTeamRanking()
+    {
+        StopAllCoroutines();
+        MoveShot(CAMSTATE.RANK, ENDING_OFFSET, MOVE_TIME);
     }
 
     public void SetEnding()

@@ -560,14 +560,26 @@ public class CharRnd : MonoBehaviour
         {
             return;
         }
-        m_PaCon.RemoveAll(x => x == null || x.transform.IsChildOf(obj.transform));
-        m_MeshAniCon.RemoveAll(x => x == null || x.transform.IsChildOf(obj.transform));
+        m_PaCon.RemoveAll(x => x == null || IsUnder(x.transform, obj.transform));
+        m_MeshAniCon.RemoveAll(x => x == null || IsUnder(x.transform, obj.transform));
         if (obj == m_RideBody)
         {
             m_RideBody = null;
             UpdateHeight();
         }
         Destroy(obj);
+    }
+
+    static bool IsUnder(Transform _tr, Transform _root)
+    {
+        for (Transform t = _tr; t != null; t = t.parent)
+        {
+            if (t == _root)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     public void HideAcc(int _type, bool _isHide)

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// The classic score board: up to six rows (its children, each a Score_Classic), one per player,

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Score board of the team modes (team, bomb): two team boards (TS_Score_Team children, team A

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UniLinq;
+using System.Linq;
 
 /// <summary>
 /// Score board of the meeting mode. Each meeting score names a player's slot and score and, when
