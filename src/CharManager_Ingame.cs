@@ -24,6 +24,11 @@ public class CharManager_Ingame : MonoBehaviour
 	protected Dictionary<int, CharInfo> m_CharInfo = new Dictionary<int, CharInfo>();
 
 	protected Dictionary<int, CharCtrl_Ingame> m_CharCtrl = new Dictionary<int, CharCtrl_Ingame>();
+	// Other names the mode managers use for m_CharCtrl.
+	protected Dictionary<int, CharCtrl_Ingame> bcx { get { return m_CharCtrl; } }
+	protected Dictionary<int, CharCtrl_Ingame> m_CharCtrlDic { get { return m_CharCtrl; } }
+	protected Dictionary<int, CharCtrl_Ingame> m_CtrlIngameList { get { return m_CharCtrl; } }
+	protected Dictionary<int, CharCtrl_Ingame> m_Chars { get { return m_CharCtrl; } }
 
 	protected NetComponent_NotifyUserList m_NotifyUser;
 

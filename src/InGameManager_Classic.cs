@@ -122,6 +122,11 @@ public class InGameManager_Classic : MonoBehaviour
 
     protected uint m_DanceMissionIndex = 1;
 
+    // Other names the mode managers use for the character manager and the judged-mission count.
+    protected CharManager_Classic bcy { get { return m_CharMgr; } }
+    protected CharManager_Classic m_CharManager { get { return m_CharMgr; } set { m_CharMgr = value; } }
+    protected uint bda { get { return m_DanceMissionIndex; } set { m_DanceMissionIndex = value; } }
+
     protected bool m_NowDouble
     {
         get
