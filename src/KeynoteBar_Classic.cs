@@ -3,7 +3,9 @@ using UnityEngine;
 /// <summary>
 /// The classic keynote bar: eight slots (4 and, in a double mission, 4 more) whose keys are shown
 /// while the mission runs. The manager hands in each slot's pattern, starts a line toward a slot
-/// ahead of its window, opens and closes the window, and marks each key hit or missed.
+/// ahead of its window, opens and closes the window, and marks each key hit or missed. The keys
+/// A and D stand for the left and right halves of the screen, S for a tap on the space beat;
+/// they reach the manager as EventHub.InputCtrl.
 /// </summary>
 public class KeynoteBar_Classic : MonoBehaviour
 {
@@ -49,6 +51,18 @@ public class KeynoteBar_Classic : MonoBehaviour
             m_Line[i] = line != null ? line.gameObject : null;
             Transform beat = m_Slot[i].Find("Beat");
             m_Beat[i] = beat != null ? beat.gameObject : null;
+        }
+    }
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.A) || Input.GetKeyDown(KeyCode.S))
+        {
+            EventHub.InputCtrl(INGAMECTRL_CLASSIC.LEFT);
+        }
+        if (Input.GetKeyDown(KeyCode.D))
+        {
+            EventHub.InputCtrl(INGAMECTRL_CLASSIC.RIGHT);
         }
     }
 

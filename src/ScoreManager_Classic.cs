@@ -50,10 +50,27 @@ public class ScoreManager_Classic : MonoBehaviour
         Transform scoreTr = transform;
         m_Score = new Transform[ROW_COUNT];
         m_ScoreScript = new Score_Classic[ROW_COUNT];
-        for (int i = 0; i < ROW_COUNT && i < scoreTr.childCount; i++)
+        for (int i = 0; i < ROW_COUNT; i++)
         {
-            m_Score[i] = scoreTr.GetChild(i);
+            if (i < scoreTr.childCount)
+            {
+                m_Score[i] = scoreTr.GetChild(i);
+            }
+            else if (i < userArray.Length)
+            {
+                // A board laid out for fewer players gets a row for each further player.
+                m_Score[i] = new GameObject("Score" + i).transform;
+                m_Score[i].parent = scoreTr;
+            }
+            else
+            {
+                continue;
+            }
             m_ScoreScript[i] = m_Score[i].GetComponent<Score_Classic>();
+            if (m_ScoreScript[i] == null)
+            {
+                m_ScoreScript[i] = m_Score[i].gameObject.AddComponent<Score_Classic>();
+            }
         }
         for (int i = 0; i < ROW_COUNT; i++)
         {
