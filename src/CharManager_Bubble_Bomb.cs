@@ -951,7 +951,7 @@ public class CharManager_Bubble_Bomb : CharManager_Bubble
 
 
         // A draw is shown as a TEAM_A win.
-        if (winner == TEAM.TEAM_NONE)
+        if (winner == TEAM.NONE)
             winner = TEAM.TEAM_A;
 
         int winnerTeamCount = 0;

@@ -7,6 +7,7 @@ public class InGameManager_Quiz : MonoBehaviour
 {
     public enum QuizStartNetState
     {
+        None,
         RandomSeed,
         Latendcy,
         StartTime,

@@ -20,7 +20,8 @@ public class IngameQuizUI : QuizUIBase
         RightAnswer,
         Chance,
         RankingView,
-        Ending
+        Ending,
+        Opening,
     }
     private bool isRightAnswer;
     private bool isLoadingRightAnswer;
