@@ -6,7 +6,9 @@ using UnityEngine;
 /// ahead of its window, opens and closes the window, and marks each key hit or missed. The keys
 /// A and D stand for the left and right halves of the screen, S for a tap on the space beat;
 /// they reach the manager as EventHub.InputCtrl.
+/// The bar's window also carries the ready count shown before each mission (Ready_Classic).
 /// </summary>
+[RequireComponent(typeof(Ready_Classic))]
 public class KeynoteBar_Classic : MonoBehaviour
 {
     enum KEY_STATE
