@@ -72,13 +72,22 @@ namespace AndroidKeyboard
         // When true the keyboard shows no edit line of its own; the caller draws the text and the composition.
         public static bool hideInput;
 
+        // The keyboard on screen, or null when none is open.
+        public static TouchScreenKeyboard instance
+        {
+            get { return s_open != null && s_open.active ? s_open : null; }
+        }
+
         public string text { get; private set; }
+
+        // Height in screen pixels; this stand-in keyboard covers the lower two fifths of the screen.
+        public int Height { get; private set; }
 
         // True while this keyboard is the one on screen.
         public bool active { get; private set; }
 
         // One keyboard is on screen at a time: opening a new one closes the last.
-        public static TouchScreenKeyboard Open(string text, Enum keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
+        public static TouchScreenKeyboard Open(string text, UnityEngine.TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
         {
             if (s_open != null)
                 s_open.active = false;
@@ -86,6 +95,7 @@ namespace AndroidKeyboard
             s_open = new TouchScreenKeyboard();
             s_open.text = text ?? string.Empty;
             s_open.active = true;
+            s_open.Height = UnityEngine.Screen.height * 2 / 5;
             AndroidKeyboardManager.Log("open " + keyboardType + (secure ? " secure" : "") + (multiline ? " multiline" : "") + ", placeholder \"" + textPlaceholder + "\"");
             return s_open;
         }
