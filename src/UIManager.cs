@@ -616,7 +616,7 @@ public class UIManager : MonoBehaviour
     #endregion
 
     #region /* SLIDE MENUS */
-    /// <summary> Closes the open slide menu (character info, observers, couple, events, full chat). </summary>
+    /// <summary> Closes the open slide menu (character info, observers, couple, events, full chat, free board, fam). </summary>
     public void CloseSlideMenu()
     {
         switch (m_State)
@@ -643,6 +643,13 @@ public class UIManager : MonoBehaviour
             case MenuState.FULLSCREEN_CHAT:
                 if (Loaded(UITYPE.FULLCHAT_WINDOW))
                     m_UI[UITYPE.FULLCHAT_WINDOW].GetComponent<FullChatWindow>().Close();
+                break;
+            case MenuState.FREEBOARD:
+                if (Loaded(UITYPE.COMMUNITY_BOARD))
+                    m_UI[UITYPE.COMMUNITY_BOARD].GetComponent<CommunityBoard>().Close();
+                break;
+            case MenuState.FAM:
+                EventHub.FullSlideMenu(false);
                 break;
         }
         m_State = MenuState.NONE;
