@@ -57,18 +57,11 @@ namespace UnityEngine
             Vector3 d = target - current; float m = d.magnitude;
             return (m <= maxDelta || m == 0f) ? target : current + d / m * maxDelta;
         }
-        public static Vector3 Project(Vector3 v, Vector3 onNormal)
+        // The vector shortened to maxLength if it is longer.
+        public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
         {
-            float sq = onNormal.sqrMagnitude;
-            return sq < 1e-15f ? zero : onNormal * (Dot(v, onNormal) / sq);
-        }
-
-        // Unsigned angle in degrees between the two directions.
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float den = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (den < 1e-15f) return 0f;
-            return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg;
+            float sq = v.sqrMagnitude;
+            return sq > maxLength * maxLength ? v * (maxLength / (float)Math.Sqrt(sq)) : v;
         }
 
         // Critically damped spring towards target (per component, like Mathf.SmoothDamp).
