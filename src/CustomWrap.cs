@@ -106,6 +106,15 @@ public class CustomWrap : UIWrapContent
     }
 
     /// <summary>
+    /// Refreshes every child's content for the slot it stands in now, without moving the panel.
+    /// </summary>
+    public void DataUpdate()
+    {
+        for (int i = 0, imax = mChildren.Count; i < imax; ++i)
+            UpdateItem(mChildren[i], i);
+    }
+
+    /// <summary>
     /// Climbs the parents until a UIPanel is found. m_Panel stays null at the root.
     /// </summary>
     protected void FindPanel(Transform _tr)
