@@ -11,7 +11,7 @@ public class BeadCount_Slot : MonoBehaviour
     [HideInInspector]
     public int m_Slot = -1;
 
-    public void SetCount(int _count)
+    public void SetCount(uint _count)
     {
         m_Count.text = _count.ToString();
         gameObject.SetActive(true);

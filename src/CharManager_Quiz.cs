@@ -705,7 +705,7 @@ public class CharManager_Quiz : MonoBehaviour
 
 				if (type == EQuizType.OBJECTIVE && rightAnswerIndex != string.Empty)
 				{
-					rightAnswerIndex = CustomFunction.GetQuizIndexToString(rightAnswer.GetObjectiveIndex(answer, rightAnswerIndex), false);
+					rightAnswerIndex = CustomFunction.GetQuizIndexToString(rightAnswer.GetObjectiveIndex(answer, rightAnswerIndex));
 				}
 			}
 			else

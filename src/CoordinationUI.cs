@@ -416,6 +416,11 @@ public partial class CoordinationUI : MonoBehaviour {
 		NetLoading.Inst.EndLoadingImmediately();
 	}
 
+	/// <summary> Shows the saved outfits again from the manager's list. </summary>
+	public void RefreshUI(bool _isInit = false){
+		RenderingUpdate();
+	}
+
 	public void RenderingUpdate(){
 		m_InfoList = m_Manager.GetInfoList();
 		SetInfo();

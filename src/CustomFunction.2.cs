@@ -346,7 +346,7 @@ public class CustomFunction : MonoBehaviour
     /// Nametag fields are copied only when _isNametag is true. The costume is re-equipped only when
     /// it differs, which avoids a needless reload.
     /// </summary>
-    public static void InputCharInfo(CharInfo _CharInfo, UserInfo _UserInfo, bool _isNametag, bool _isRare)
+    public static void InputCharInfo(CharInfo _CharInfo, UserInfo _UserInfo, bool _isNametag, bool _isRare = false)
     {
         if (_isNametag == true)
         {

@@ -106,6 +106,15 @@ public class CustomWrap : UIWrapContent
     }
 
     /// <summary>
+    /// Shows the current data on every item where it stands, without moving the list.
+    /// </summary>
+    public void DataUpdate()
+    {
+        for (int i = 0, imax = mChildren.Count; i < imax; ++i)
+            UpdateItem(mChildren[i], i);
+    }
+
+    /// <summary>
     /// Climbs the parents until a UIPanel is found. m_Panel stays null at the root.
     /// </summary>
     protected void FindPanel(Transform _tr)

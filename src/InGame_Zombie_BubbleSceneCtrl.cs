@@ -19,7 +19,7 @@ public class InGame_Zombie_BubbleSceneCtrl : InGame_BubbleSceneCtrl
         {
             // Each user counts their loading items plus one. For example, two users with 3 and 0
             // items give (3+1)+(0+1)=5.
-            itemLoadingCount += userInfo[i].GetLoadingItemCount() + 1;
+            itemLoadingCount += CustomFunction.GetLoadingItemCount(userInfo[i]) + 1;
         }
 
         m_itemLoadingCount = itemLoadingCount;

@@ -359,7 +359,7 @@ public class MailList : MonoBehaviour
 		}
 	}
 
-	public void OpenItem(long _mailIndex, bool _noneParent)
+	public void OpenItem(long _mailIndex, bool _noneParent = false)
 	{
 		List<MailItemInfo> tmpList = null;
 

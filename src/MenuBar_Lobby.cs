@@ -45,6 +45,12 @@ public class MenuBar_Lobby : MenuBar_Base
         SceneManager.Inst.LoadScene(SCENE.SHOP);
     }
 
+    /// <summary> A tap on the lobby's notice banner opens the events, where the notices are told. </summary>
+    public void NoticeTap(int _index)
+    {
+        EventButton();
+    }
+
     public void ServerChange()
     {
         NetLoading.Inst.StartLoading();

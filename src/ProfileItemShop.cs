@@ -296,7 +296,7 @@ public class ProfileItemShop : MonoBehaviour
                 if (info.ID != 1)
                 {
                     CharacterInfo_UI.Inst.m_CharWin.CurrentCharCtrl.m_AniCtrl.StopRareAni();
-                    CharacterInfo_UI.Inst.m_CharWin.CurrentCharCtrl.m_AniCtrl.PlayEmotion(info.FileName, -1, 0.95f, true, clearanimMotion: true, allowGroup: true);
+                    CharacterInfo_UI.Inst.m_CharWin.CurrentCharCtrl.m_AniCtrl.PlayEmotion(info.FileName, -1, 0.95f, true);
                 }
                 else
                 {

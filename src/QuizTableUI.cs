@@ -157,7 +157,7 @@ public class QuizTableUI : MonoBehaviour
             rightanswerTeam.GetComponent<UIPanel>().depth = depth;
     }
 
-    public void RightanswerShow(uint id, EQuizType type, string rightanswer, bool isSuccess, bool isChance)
+    public void RightanswerShow(uint id, EQuizType type, string rightanswer, bool isSuccess, bool isChance = false)
     {
         if (!rightanswers.ContainsKey(id))
             return;

@@ -77,7 +77,7 @@ public class Quiz_IQTowerSceneCtrl : SceneCtrl
         CharInfo charInfo = charObj.AddComponent<CharInfo>();
         CharCtrl charCtrl = charObj.AddComponent<CharCtrl>();
 
-        CustomFunction.InputCharInfo(charInfo, userInfo, isMainChar: true, isWingOption: false);
+        CustomFunction.InputCharInfo(charInfo, userInfo, true, false);
 
         // Waits until CharInfo finishes loading its parts before handing it to the manager.
         while (charInfo.NowLoading == true)

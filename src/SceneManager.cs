@@ -347,7 +347,7 @@ public class SceneManager : MonoBehaviour
         m_PopupText = _text;
     }
     /// <summary> 로딩을 동시에 하거나 / 로딩만 하거나</summary>
-    public void LoadScene(SCENE _scene, bool _isLoading, bool Duplication = false)
+    public void LoadScene(SCENE _scene, bool _isLoading = true, bool Duplication = false)
     {
         // Bundle unloading is kept off only when returning to the waiting room from a match, so
         // bundles from the match stay loaded.

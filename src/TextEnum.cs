@@ -885,5 +885,7 @@ public enum TextEnum
     /// A new member added after this one takes 831 unless it is given a value. Any number between
     /// 831 and 4999 must stay clear of the explicit values above to avoid sharing a text.
     /// </summary>
-    Ranking_Inspection
+    Ranking_Inspection,
+    FamEvent_EventTap_Cash,
+    FamEvent_EventTap_Beat
 }

@@ -43,6 +43,12 @@ public class TextManager : MonoBehaviour
         return string.Format(str, _args);
     }
 
+    /// <summary> The text of the row _id of the table. </summary>
+    public string GetText(int _id)
+    {
+        return Find(_id);
+    }
+
     /// <summary> True when the text holds a word of the abuse list. </summary>
     public bool CheckFiltering(string _str)
     {
