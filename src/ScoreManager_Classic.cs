@@ -37,6 +37,10 @@ public class ScoreManager_Classic : MonoBehaviour
         EventHub.Inst.OnDisconnectUser += Disconnect;
         EventHub.Inst.OnRecvScore += ChangeScore;
         CharManager_Ingame charManager = FindObjectOfType<CharManager_Ingame>();
+        if (charManager == null)
+        {
+            return;
+        }
         UserInfo[] userArray = charManager.GetUserInfo();
         m_TopSlot = userArray.Length > 0 ? userArray[0].m_SlotNum : 0;
         for (int i = 0; i < userArray.Length; i++)
