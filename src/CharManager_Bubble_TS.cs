@@ -263,7 +263,7 @@ public class CharManager_Bubble_TS : CharManager_Bubble
 
         _charInfo.m_SlotNum = _info.m_SlotNum;
         m_CharInfo.Add(_info.m_SlotNum, _charInfo);
-        CustomFunction.InputCharInfo(_charInfo, _info, true);
+        CustomFunction.InputCharInfo(_charInfo, _info, true, false);
 
         CharCtrl_Bubble_TS _charControl = pl.AddComponent<CharCtrl_Bubble_TS>();
         _charControl.m_Slot = _info.m_SlotNum;

@@ -255,7 +255,7 @@ public class CharManager_MeetingBubble : CharManager_Bubble
 
         m_CharInfo.Add(_info.m_SlotNum, C_Info);
 
-        CustomFunction.InputCharInfo(C_Info, _info);
+        CustomFunction.InputCharInfo(C_Info, _info, true, false);
 
         CharCtrl_Meeting Char_Ctrl = Char.AddComponent<CharCtrl_Meeting>();
         Char_Ctrl.m_Slot = _info.m_SlotNum;

@@ -119,7 +119,7 @@ public class CharManager_Zombie_Classic : CharManager_Classic
         charinfo.m_SlotNum = info.m_SlotNum;
         // All four dictionaries are keyed by slot, so Add throws if slot 99 is already present.
         m_CharInfo.Add(info.m_SlotNum, charinfo);
-        CustomFunction.InputCharInfo(charinfo, info, isNew: true);
+        CustomFunction.InputCharInfo(charinfo, info, true, false);
 
         CharCtrl_Zombie zombie = obj.AddComponent<CharCtrl_Zombie>();
         zombie.SetCharInfo(charinfo);
@@ -148,7 +148,7 @@ public class CharManager_Zombie_Classic : CharManager_Classic
         rnd.SetTransformObj(GetZombie(_info.Figure));
         charinfo.m_SlotNum = _info.m_SlotNum;
         m_CharInfo.Add(_info.m_SlotNum, charinfo);
-        CustomFunction.InputCharInfo(charinfo, _info, isNew: true);
+        CustomFunction.InputCharInfo(charinfo, _info, true, false);
 
         CharCtrl_Zombie ctrl = obj.AddComponent<CharCtrl_Zombie>();
         ctrl.m_Slot = _info.m_SlotNum;
