@@ -11,8 +11,9 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
+		/// <summary>Movement since the last event.</summary>
+		public Vector2 delta;
 		public GameObject current;
-		public GameObject pressed;
 
 		/// <summary>True when the touch is over a UI object.</summary>
 		public bool isOverUI { get { return current != null; } }
@@ -87,7 +88,6 @@ public class UICamera : MonoBehaviour
 
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
-		touch.pressed = go;
 		touch.pos = ScreenPositionOf(go);
 
 		current = first;
