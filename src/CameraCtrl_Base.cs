@@ -65,7 +65,24 @@ public class CameraCtrl_Base : MonoBehaviour
 
     static Vector3 LerpAngle(Vector3 _from, Vector3 _to, float _t)
     {
-        return new Vector3(Mathf.LerpAngle(_from.x, _to.x, _t), Mathf.LerpAngle(_from.y, _to.y, _t), Mathf.LerpAngle(_from.z, _to.z, _t));
+        return new Vector3(LerpAngle(_from.x, _to.x, _t), LerpAngle(_from.y, _to.y, _t), LerpAngle(_from.z, _to.z, _t));
+    }
+
+    /// <summary>
+    /// Turns the short way round: 350 to 10 degrees passes through 0, not 180.
+    /// </summary>
+    static float LerpAngle(float _from, float _to, float _t)
+    {
+        float delta = (_to - _from) % 360f;
+        if (delta > 180f)
+        {
+            delta -= 360f;
+        }
+        else if (delta < -180f)
+        {
+            delta += 360f;
+        }
+        return _from + delta * _t;
     }
 
     /// <summary>
