@@ -705,7 +705,7 @@ public class CharManager_Quiz : MonoBehaviour
 
 				if (type == EQuizType.OBJECTIVE && rightAnswerIndex != string.Empty)
 				{
-					rightAnswerIndex = CustomFunction.GetQuizIndexToString(rightAnswer.GetObjectiveIndex(answer, rightAnswerIndex), false);
+					rightAnswerIndex = CustomFunction.GetQuizIndexToString(rightAnswer.GetObjectiveIndex(answer, rightAnswerIndex));
 				}
 			}
 			else
@@ -718,7 +718,7 @@ public class CharManager_Quiz : MonoBehaviour
 			charData.tableUI.SetAccumulateScore(charData.amountGold);
 			if (chanceUID == 0)
 			{
-				charData.tableUI.RightanswerShow(data.UID, type, rightAnswerIndex, data.rank > 0);
+				charData.tableUI.RightanswerShow(data.UID, type, rightAnswerIndex, data.rank > 0, false);
 				charData.tableUI.SetResult(data.rank, data.increaseGold, string.Empty);
 
 				ResultEmotion(charData.charCtrl.m_AniCtrl, data.rank > 0);
