@@ -718,7 +718,7 @@ public class CharManager_Quiz : MonoBehaviour
 			charData.tableUI.SetAccumulateScore(charData.amountGold);
 			if (chanceUID == 0)
 			{
-				charData.tableUI.RightanswerShow(data.UID, type, rightAnswerIndex, data.rank > 0);
+				charData.tableUI.RightanswerShow(data.UID, type, rightAnswerIndex, data.rank > 0, false);
 				charData.tableUI.SetResult(data.rank, data.increaseGold, string.Empty);
 
 				ResultEmotion(charData.charCtrl.m_AniCtrl, data.rank > 0);
