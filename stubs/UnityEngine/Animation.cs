@@ -56,6 +56,8 @@ namespace UnityEngine
             if (this.clip == null) this.clip = clip;
         }
 
+        public AnimationClip GetClip(string name) { AnimationState s = Find(name); return s != null ? s.clip : null; }
+
         // The default clip's state, made on first use.
         AnimationState DefaultState()
         {

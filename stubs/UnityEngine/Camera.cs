@@ -2,19 +2,10 @@
 // Written from the callers in src/, not from Unity. The camera looks along its transform's forward (+z)
 // with y up; scale is ignored. Viewport (0,0)-(1,1) is the camera's rect on the screen.
 
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        static readonly List<Camera> s_Cameras = new List<Camera>();
-
-        public Camera()
-        {
-            lock (s_Cameras) s_Cameras.Add(this);
-        }
-
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
@@ -40,30 +31,20 @@ namespace UnityEngine
             get { Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; }
         }
 
-        static bool Live(Camera c) { return c != null && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy; }
-
-        static Camera[] LiveCameras()
-        {
-            List<Camera> live = new List<Camera>();
-            lock (s_Cameras)
-            {
-                s_Cameras.RemoveAll(c => c == null);
-                foreach (Camera c in s_Cameras) if (Live(c)) live.Add(c);
-            }
-            live.Sort((a, b) => a.depth.CompareTo(b.depth));
-            return live.ToArray();
-        }
-
-        // The first enabled camera tagged "MainCamera".
+        // The enabled camera tagged "MainCamera" in the scene (the lowest depth first).
         public static Camera main
         {
             get
             {
-                foreach (Camera c in LiveCameras()) if (c.gameObject.CompareTag("MainCamera")) return c;
-                return null;
+                Camera best = null;
+                foreach (Object o in FindObjectsOfType(typeof(Camera)))
+                {
+                    Camera c = (Camera)o;
+                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.CompareTag("MainCamera") && (best == null || c.depth < best.depth)) best = c;
+                }
+                return best;
             }
         }
-
 
         // Half the view's height and width at one unit in front of the camera (perspective),
         // or the half sizes of the box (orthographic).
@@ -107,6 +88,14 @@ namespace UnityEngine
             return new Vector3(p.width != 0f ? (position.x - p.x) / p.width : 0f, p.height != 0f ? (position.y - p.y) / p.height : 0f, position.z);
         }
 
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            Rect p = pixelRect;
+            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
         public Ray ViewportPointToRay(Vector3 position)
         {
