@@ -4,10 +4,10 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        // A blank placeholder asset.
-        public Texture() { }
+        // A blank placeholder asset, 2 x 2 pixels.
+        public Texture() { width = 2; height = 2; }
 
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
     }
 }

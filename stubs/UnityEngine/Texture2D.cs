@@ -10,7 +10,7 @@ namespace UnityEngine
             this.height = height;
         }
 
-        // A blank placeholder asset.
-        internal Texture2D() : this(2, 2) { }
+        // A blank placeholder asset (see Texture).
+        internal Texture2D() { }
     }
 }
