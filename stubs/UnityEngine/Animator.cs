@@ -14,7 +14,6 @@ namespace UnityEngine
         {
             public AnimatorControllerParameterType type;
             public float f;
-            public int i;
             public bool b;
         }
 
@@ -119,7 +118,7 @@ namespace UnityEngine
                 {
                     Param p = m_Params[n];
                     AnimatorControllerParameter a = new AnimatorControllerParameter();
-                    a.name = n; a.type = p.type; a.defaultFloat = p.f; a.defaultInt = p.i; a.defaultBool = p.b;
+                    a.name = n; a.type = p.type;
                     l.Add(a);
                 }
                 return l.ToArray();

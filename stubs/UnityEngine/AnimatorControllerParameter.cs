@@ -6,9 +6,5 @@ namespace UnityEngine
     {
         public string name { get; set; }
         public AnimatorControllerParameterType type { get; set; }
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
-        public int nameHash { get { return Animator.StringToHash(name); } }
     }
 }
