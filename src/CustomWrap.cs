@@ -106,7 +106,7 @@ public class CustomWrap : UIWrapContent
     }
 
     /// <summary>
-    /// Shows the current data on every item where it stands, without moving the list.
+    /// Refreshes every child's content for the slot it stands in now, without moving the panel.
     /// </summary>
     public void DataUpdate()
     {
