@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the products the store knows. Written from the callers in src/, not from Unity.
+// Stand-in for the Unity engine (UnityEngine.Purchasing, Unity IAP): the products the store knows. Written from the callers in src/, not from Unity.
 
 using System.Collections.Generic;
 
@@ -9,8 +9,6 @@ namespace UnityEngine.Purchasing
         readonly List<Product> m_Products;
 
         internal ProductCollection(List<Product> products) { m_Products = products; }
-
-        public Product[] all { get { return m_Products.ToArray(); } }
 
         // The product with that id, or null.
         public Product WithID(string id)
