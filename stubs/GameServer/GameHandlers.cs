@@ -79,10 +79,20 @@ namespace GameServer
 					}
 					break;
 				case KeyLogout:
-					if (KeyedAccount(_conn, _pac) == null) return;
-					_conn.Send(PacketType.SC_ANS_NETWORKKEY, new PacketWriter().Write(KeyLogout).Write((byte)1));
-					_conn.Account.GameConnection = null;
-					_conn.Account = null;
+					{
+						// Also sent on a fresh connection at the next start, to end a session left behind
+						// (NetScenario_DisconnectGameServer): the key alone names the account.
+						Account account = m_Host.Accounts.FindByKey(_pac.ReadUInt64());
+						if (account != null)
+						{
+							if (account.GameConnection != null && account.GameConnection != _conn)
+								account.GameConnection.Close();
+							account.GameConnection = null;
+							account.RoomNum = -1;
+						}
+						_conn.Account = null;
+						_conn.Send(PacketType.SC_ANS_NETWORKKEY, new PacketWriter().Write(KeyLogout).Write((byte)(account != null ? 1 : 2)));
+					}
 					break;
 				default:
 					Console.WriteLine("GameServer: network-key request of sub-type {0} ignored", sub);

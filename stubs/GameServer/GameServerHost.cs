@@ -108,7 +108,10 @@ namespace GameServer
 			lock (Sync)
 			{
 				if (m_Handlers[_conn.Role].TryGetValue(_type, out handler))
-					handler(_conn, _pac);
+				{
+					try { handler(_conn, _pac); }
+					catch (Exception e) { Console.WriteLine("GameServer: {0} failed on {1}", TypeName(_type), e); }
+				}
 				else
 					Console.WriteLine("GameServer: {0} server ignores {1} ({2} bytes)", _conn.Role, TypeName(_type), _pac.Length);
 			}
@@ -120,7 +123,10 @@ namespace GameServer
 			{
 				m_Connections.Remove(_conn);
 				if (_conn.Account != null && _conn.Role == ServerRole.Game && _conn.Account.GameConnection == _conn)
+				{
 					_conn.Account.GameConnection = null;
+					_conn.Account.RoomNum = -1;
+				}
 			}
 		}
 
