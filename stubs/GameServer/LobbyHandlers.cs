@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: what the lobby asks for on entering, read from the account's character:
 // the player's data one category at a time (NetComponent_ReqUserinfo), collections, couple, fam, friends and
-// blocks, mail, attendance, and entering the lobby (room 0).
+// blocks, mail, attendance, the outfit worn, and entering the lobby (room 0).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,7 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_MSN, Messenger);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_MAIL, Mail);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_EVENT_ATTENDANCE, Attendance);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMWEAR, Wear);
 		}
 
 		static string Date(DateTime _time)
@@ -311,6 +312,36 @@ namespace GameServer
 					Console.WriteLine("GameServer: attendance request {0} ignored", type);
 					break;
 			}
+		}
+	
+		/// <summary>
+		/// Inventory slots of the figure (a general item), hair, face, tunic, pants, shoes, the set, then a byte count
+		/// of accessory slots. 0 or -1 is nothing of one's own in that place (the figure's default); any other slot
+		/// must be an owned item of that kind, or the whole outfit is refused (2).
+		/// </summary>
+		void Wear(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			Character ch = account.Character;
+			List<KeyValuePair<USERINFO_TYPE, uint>> outfit = new List<KeyValuePair<USERINFO_TYPE, uint>>();
+			USERINFO_TYPE[] kinds = { USERINFO_TYPE.GENERAL_INVEN, USERINFO_TYPE.PARTS_INVEN, USERINFO_TYPE.PARTS_INVEN,
+				USERINFO_TYPE.PARTS_INVEN, USERINFO_TYPE.PARTS_INVEN, USERINFO_TYPE.PARTS_INVEN, USERINFO_TYPE.SET_INVEN };
+			foreach (USERINFO_TYPE kind in kinds)
+				outfit.Add(new KeyValuePair<USERINFO_TYPE, uint>(kind, _pac.ReadUInt32()));
+			int accCount = _pac.ReadByte();
+			for (int i = 0; i < accCount; i++)
+				outfit.Add(new KeyValuePair<USERINFO_TYPE, uint>(USERINFO_TYPE.ACC_INVEN, _pac.ReadUInt32()));
+
+			List<KeyValuePair<USERINFO_TYPE, uint>> owned = outfit.Where(o => o.Value != 0 && o.Value != uint.MaxValue).ToList();
+			bool ok = owned.All(o => ch.Items.Any(i => i.Kind == o.Key && i.Slot == o.Value));
+			if (ok)
+			{
+				// A general item is worn only as the figure.
+				foreach (Item item in ch.Items.Where(i => kinds.Contains(i.Kind) || i.Kind == USERINFO_TYPE.ACC_INVEN))
+					item.Worn = owned.Any(o => o.Key == item.Kind && o.Value == item.Slot);
+			}
+			_conn.Send(PacketType.SC_ANS_ITEMWEAR, new PacketWriter().Write((byte)(ok ? 1 : 2)));
 		}
 	}
 }
