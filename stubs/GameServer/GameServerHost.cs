@@ -135,19 +135,26 @@ namespace GameServer
 			return Enum.IsDefined(typeof(PacketType), (PacketType)_type) ? ((PacketType)_type).ToString() : _type.ToString();
 		}
 
-		public void Dispose()
+		/// <summary> Closes every client connection and keeps listening: to the game, a lost connection. </summary>
+		public void CloseClients()
 		{
 			List<Connection> open;
+			lock (Sync)
+				open = new List<Connection>(m_Connections);
+			foreach (Connection conn in open)
+				conn.Close();
+		}
+
+		public void Dispose()
+		{
 			lock (Sync)
 			{
 				if (m_Disposed) return;
 				m_Disposed = true;
-				open = new List<Connection>(m_Connections);
 			}
 			foreach (TcpListener listener in m_Listeners)
 				listener.Stop();
-			foreach (Connection conn in open)
-				conn.Close();
+			CloseClients();
 			if (m_Assets != null)
 				m_Assets.Stop();
 		}
