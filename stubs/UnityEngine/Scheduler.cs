@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal enum Phase { Update, EndOfFrame, Fixed }
 
-        sealed class InvokeEntry { public MonoBehaviour owner; public string name; public float time; public bool dead; }
+        sealed class InvokeEntry { public MonoBehaviour owner; public string name; public float time; public float repeat; public bool dead; }
 
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
@@ -121,9 +121,9 @@ namespace UnityEngine
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour owner, string name, float delay)
+        internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float repeat = 0f)
         {
-            s_invokes.Add(new InvokeEntry { owner = owner, name = name, time = Time.time + delay });
+            s_invokes.Add(new InvokeEntry { owner = owner, name = name, time = Time.time + delay, repeat = repeat });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string name)
@@ -139,7 +139,7 @@ namespace UnityEngine
                 if (e.dead) continue;
                 if (e.owner == null) { e.dead = true; continue; }
                 if (Time.time < e.time) continue;
-                e.dead = true;
+                if (e.repeat > 0f) e.time += e.repeat; else e.dead = true;
                 EngineStandIn.Call(e.owner, e.name, null, false);
             }
             s_invokes.RemoveAll(e => e.dead);
