@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -89,7 +90,7 @@ namespace Player
                 case "type":
                     string[] nameText = arg.Split(new[] { ' ' }, 2);
                     GameObject field = FindActive(nameText[0]);
-                    UIInput input = field == null ? null : field.GetComponentInChildren<UIInput>();
+                    UIInput input = field == null ? null : field.GetComponentsInChildren<UIInput>().FirstOrDefault();
                     if (input == null) m_Out.WriteLine("player: no input " + nameText[0]);
                     else input.value = nameText.Length > 1 ? nameText[1] : string.Empty;
                     RunFrame();
@@ -124,6 +125,13 @@ namespace Player
             return null;
         }
 
+        /// <summary>A component the object has (GetComponent would add one to a placeholder prefab's object).</summary>
+        static T Get<T>(Transform t) where T : Component
+        {
+            T[] found = t.gameObject.GetComponents<T>();
+            return found.Length > 0 ? found[0] : null;
+        }
+
         static string PathOf(Transform t)
         {
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
@@ -141,11 +149,11 @@ namespace Player
         static void Describe(Transform t, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            UIInput input = t.GetComponent<UIInput>();
-            UILabel label = t.GetComponent<UILabel>();
+            UIInput input = Get<UIInput>(t);
+            UILabel label = Get<UILabel>(t);
             if (input != null) sb.AppendLine("input  " + PathOf(t) + ": " + input.value);
             else if (label != null && label.enabled) sb.AppendLine("label  " + PathOf(t) + ": " + label.text);
-            if (t.GetComponent<UIButton>() != null) sb.AppendLine("button " + PathOf(t));
+            if (Get<UIButton>(t) != null) sb.AppendLine("button " + PathOf(t));
             for (int i = 0; i < t.childCount; i++) Describe(t.GetChild(i), sb);
         }
     }
