@@ -132,6 +132,14 @@ namespace UnityEngine
 
         // A component added to a placeholder object: its null serialized GameObject/Component fields get
         // blank placeholder children named after the field.
+        static Component FindInPrefab(Transform t, Type type)
+        {
+            while (t.parent != null && t.parent.gameObject.m_placeholder) t = t.parent;
+            var found = new List<Component>();
+            t.gameObject.Collect(type, true, found);
+            return found.Count > 0 ? found[0] : null;
+        }
+
         internal static void FillPlaceholderFields(Component c)
         {
             if (s_fillDepth >= 3) return;
@@ -146,6 +154,10 @@ namespace UnityEngine
                         bool isGo = ft == typeof(GameObject);
                         if (!isGo && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
                         if ((Object)f.GetValue(c) != null) continue;
+                        // A field of one of the game's own scripts refers to that script where the prefab holds it
+                        // (a window's back-reference to its owner), so the script does not run twice.
+                        Component own = isGo || ft.Assembly == typeof(Component).Assembly ? null : FindInPrefab(c.transform, ft);
+                        if (own != null) { f.SetValue(c, own); continue; }
                         Transform child = c.transform.FindPath(f.Name, true);
                         f.SetValue(c, isGo ? (object)child.gameObject : child.gameObject.GetComponent(ft));
                     }

@@ -105,7 +105,7 @@ namespace UnityEngine
         }
 
         // Depth first from this object.
-        void Collect<T>(Type type, bool includeInactive, List<T> into)
+        internal void Collect<T>(Type type, bool includeInactive, List<T> into)
         {
             if (!includeInactive && !activeInHierarchy) return;
             foreach (Component c in m_components.ToArray())
