@@ -13,7 +13,6 @@ namespace GameServer
 		private const uint FirstUid = 10001;
 
 		private readonly List<Account> m_Accounts = new List<Account>();
-		private ulong m_NextSerial = 1;
 
 		/// <summary> The account of a device (guest) or of a sign-in id; made on first sight when asked to. </summary>
 		public Account Find(string _login, bool _create)
@@ -42,12 +41,6 @@ namespace GameServer
 		public bool NickNameTaken(string _nickName)
 		{
 			return m_Accounts.Any(a => a.Character != null && string.Equals(a.Character.NickName, _nickName, StringComparison.OrdinalIgnoreCase));
-		}
-
-		/// <summary> Serial numbers of items, unique in the store. </summary>
-		public ulong NewSerial()
-		{
-			return m_NextSerial++;
 		}
 
 		public static ulong NewKey()

@@ -396,7 +396,6 @@ namespace GameServer
 			return Write(field);
 		}
 
-		public int Length { get { return (int)m_Data.Length; } }
 		public byte[] ToArray() { return m_Data.ToArray(); }
 	}
 }
