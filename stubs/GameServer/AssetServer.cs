@@ -1,0 +1,187 @@
+// Stand-in for the game's servers: the update and asset server, HTTP on 127.0.0.1 only.
+// What it serves is built at Start from the data folder, and a request is answered by its file name
+// (the last part of the path, any case), whatever folders come before it:
+//   Data/*                      served as they are (updateinfo.txt, updatetable.xml)
+//   Data/Lists/NAME.txt         NAME.bytes: a TableFile serialized with BinaryFormatter (the bundle lists);
+//                               a BundleInfo with crc 0 gets the CRC-32 of the bundle it names, as served
+//   Data/Bundles/NAME/          NAME.unity3d: an asset bundle in the engine stand-in's format (a zip);
+//                               each TableFile FILE.txt becomes the entry FILE, other files go in as they are
+// Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders).
+// Anything else is 404.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+    public class AssetServer
+    {
+        readonly int m_port;
+        readonly string m_dataDir;
+        readonly Dictionary<string, byte[]> m_files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+        HttpListener m_listener;
+
+        public AssetServer(int port, string dataDir)
+        {
+            m_port = port;
+            m_dataDir = dataDir;
+        }
+
+        public void Start()
+        {
+            Build();
+            m_listener = new HttpListener();
+            m_listener.Prefixes.Add("http://127.0.0.1:" + m_port + "/");
+            m_listener.Start();
+            Task.Run(() => Serve(m_listener));
+        }
+
+        public void Stop()
+        {
+            HttpListener l = m_listener;
+            m_listener = null;
+            if (l != null) l.Close();
+        }
+
+        // ---- what is served ----
+        void Build()
+        {
+            m_files.Clear();
+            foreach (string f in Directory.GetFiles(m_dataDir))
+                m_files[Path.GetFileName(f)] = File.ReadAllBytes(f);
+            string bundles = Path.Combine(m_dataDir, "Bundles");
+            if (Directory.Exists(bundles))
+                foreach (string d in Directory.GetDirectories(bundles))
+                    m_files[Path.GetFileName(d) + ".unity3d"] = BuildBundle(d);
+            string lists = Path.Combine(m_dataDir, "Lists");
+            if (Directory.Exists(lists))
+                foreach (string f in Directory.GetFiles(lists, "*.txt"))
+                {
+                    TableFile t = TableFile.Read(f);
+                    foreach (object o in t.Objects) FillCrcs(o);
+                    m_files[Path.GetFileNameWithoutExtension(f) + ".bytes"] = t.Serialize();
+                }
+        }
+
+        static byte[] BuildBundle(string dir)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+            {
+                zip.Comment = Path.GetFileName(dir);
+                string[] files = Directory.GetFiles(dir);
+                Array.Sort(files, StringComparer.Ordinal);
+                foreach (string f in files)
+                {
+                    byte[] data;
+                    string entry = Path.GetFileName(f);
+                    if (Path.GetExtension(f) == ".txt")
+                    {
+                        entry = Path.GetFileNameWithoutExtension(f);
+                        try { data = TableFile.Read(f).Serialize(); }
+                        catch (Exception e) when (e is TypeLoadException || e is InvalidDataException)
+                        {
+                            Console.WriteLine("AssetServer: table '" + entry + "' left out: " + e.Message);
+                            continue;
+                        }
+                    }
+                    else data = File.ReadAllBytes(f);
+                    ZipArchiveEntry ze = zip.CreateEntry(entry, CompressionLevel.Fastest);
+                    ze.LastWriteTime = File.GetLastWriteTime(f);     // the same bytes, and CRC, while the data stay the same
+                    using (Stream s = ze.Open()) s.Write(data, 0, data.Length);
+                }
+            }
+            return ms.ToArray();
+        }
+
+        static byte[] BlankBundle(string name)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) zip.Comment = Path.GetFileNameWithoutExtension(name);
+            return ms.ToArray();
+        }
+
+        byte[] Find(string name)
+        {
+            byte[] data;
+            if (m_files.TryGetValue(name, out data)) return data;
+            return name.EndsWith(".unity3d", StringComparison.OrdinalIgnoreCase) ? BlankBundle(name) : null;
+        }
+
+        void FillCrcs(object o)
+        {
+            var dict = o as IDictionary;
+            if (dict == null) return;
+            foreach (object v in dict.Values)
+            {
+                var info = v as BundleInfo;
+                if (info == null || info.crc != 0) continue;
+                byte[] data = Find(Path.GetFileName(info.path ?? ""));
+                if (data != null) info.crc = Crc32(data);
+            }
+        }
+
+        static uint[] s_crcTable;
+        internal static uint Crc32(byte[] data)
+        {
+            if (s_crcTable == null)
+            {
+                var table = new uint[256];
+                for (uint n = 0; n < 256; n++)
+                {
+                    uint c = n;
+                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                    table[n] = c;
+                }
+                s_crcTable = table;
+            }
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in data) crc = s_crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
+            return crc ^ 0xFFFFFFFFu;
+        }
+
+        // ---- HTTP ----
+        async Task Serve(HttpListener listener)
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await listener.GetContextAsync(); }
+                catch (Exception) { return; }
+                Task.Run(() => Answer(ctx));
+            }
+        }
+
+        void Answer(HttpListenerContext ctx)
+        {
+            HttpListenerResponse resp = ctx.Response;
+            try
+            {
+                string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
+                string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
+                byte[] data = ctx.Request.HttpMethod == "GET" || ctx.Request.HttpMethod == "HEAD" ? Find(name) : null;
+                if (data == null)
+                {
+                    Console.WriteLine("AssetServer: 404 " + ctx.Request.HttpMethod + " " + path);
+                    resp.StatusCode = 404;
+                    resp.Close();
+                    return;
+                }
+                resp.StatusCode = 200;
+                resp.ContentType = "application/octet-stream";
+                resp.ContentLength64 = data.Length;
+                if (ctx.Request.HttpMethod == "GET") resp.OutputStream.Write(data, 0, data.Length);
+                resp.Close();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("AssetServer: " + e.Message);
+                try { resp.Abort(); } catch (Exception) { }
+            }
+        }
+    }
+}
