@@ -150,6 +150,8 @@ public enum TEAM
     TEAM_A,     // blue
     TEAM_B,     // red
     TEAM_C,     // green
+    TEAM_NONE = NONE,   // no team; a two-team draw
+    NONE2,      // a round no team won (a draw)
 }
 
 public enum ScaleType
@@ -244,6 +246,7 @@ public enum SlotGender
     None = 0,
     Male,
     Female,
+    ENUM_END,
 };
 
 /// <summary>
@@ -369,7 +372,8 @@ public enum GS_Flag
 public enum StageType
 {
     NORMAL,
-    ZOMBIE
+    ZOMBIE,
+    INGAME = NORMAL, // a playable stage of the game rooms (not a zombie one)
 }
 
 

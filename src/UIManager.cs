@@ -60,97 +60,101 @@ public class UIManager : MonoBehaviour
     private bool m_HalfSizeMenu;
     private bool m_Subscribed;
 
-    /// <summary> Script each window carries; the prefab's own copy is used when it has one. </summary>
-    private static readonly Dictionary<UITYPE, Type> s_Script = new Dictionary<UITYPE, Type>
+    /// <summary>
+    /// Script each window carries, by class name (looked up when the window is built, so the
+    /// manager does not depend on every window's class); the prefab's own copy is used when it has
+    /// one.
+    /// </summary>
+    private static readonly Dictionary<UITYPE, string> s_Script = new Dictionary<UITYPE, string>
     {
-        { UITYPE.POPUP_MESSAGE, typeof(PopupMessage) },
-        { UITYPE.POPUP_OK, typeof(OkPopup) },
-        { UITYPE.POPUP_YESORNO, typeof(YesOrNoPopup) },
-        { UITYPE.NOTICE, typeof(NoticePopup) },
-        { UITYPE.ITEM_NOTICE_POPUP, typeof(ItemNoticePopup) },
-        { UITYPE.POPUP_LEVELUP, typeof(LevelUp_Popup) },
-        { UITYPE.POPUP_USERTOOLTIP, typeof(UserTooltipPopup) },
-        { UITYPE.POPUP_ITEMSELECT, typeof(PopupItemSelect) },
-        { UITYPE.POPUP_PASSWORD, typeof(Popup_Password) },
-        { UITYPE.POPUP_CHPTCHA, typeof(Popup_Captcha) },
-        { UITYPE.POPUP_ADDFRIEND, typeof(AddFirendPopup) },
-        { UITYPE.POPUP_ADDBLOCK, typeof(AddBlockPopup) },
-        { UITYPE.POPUP_INVITE, typeof(InvitePopup) },
-        { UITYPE.POPUP_NUMBERJOIN, typeof(NumberJoinPopup) },
-        { UITYPE.POPUP_DAILY_CHALLENGE_RETRY, typeof(Popup_DailyChallengeRetry) },
-        { UITYPE.BREAKUP_POPUP, typeof(BreakupPopup) },
-        { UITYPE.SHOUT_POPUP, typeof(ShoutPopup) },
-        { UITYPE.BOAST_POPUP, typeof(BoastPopup) },
-        { UITYPE.MEDIA_POPUP, typeof(MediaManager) },
-        { UITYPE.MAIL_SYSTEM, typeof(MailSystem) },
-        { UITYPE.MAIL_POPUP, typeof(MailPopup) },
-        { UITYPE.COUPLE_MAIL_POPUP, typeof(CoupleMailPopup) },
-        { UITYPE.MAIL_ALERT, typeof(MailAlert) },
-        { UITYPE.CHARACTERINFO, typeof(CharacterInfo_UI) },
-        { UITYPE.CHARACTER_WINDOW, typeof(CharacterWindowUI) },
-        { UITYPE.CHARACTER_WINDOW_LOADING, typeof(CharacterWindowLoading) },
-        { UITYPE.FULLCHAT_WINDOW, typeof(FullChatWindow) },
-        { UITYPE.MENU_BAR_LOBBY, typeof(MenuBar_Lobby) },
-        { UITYPE.MENU_BAR_WAITINGROOM, typeof(MenuBar_Waitingroom) },
-        { UITYPE.MENUBAR_SHOP, typeof(MenuBar_Shop) },
-        { UITYPE.ROOM_LIST, typeof(RoomListUI) },
-        { UITYPE.LOBBY_TAG, typeof(LobbyTag) },
-        { UITYPE.ATTENDANCE_REWORD, typeof(AttendanceRewardUI) },
-        { UITYPE.PING, typeof(PingRendering) },
-        { UITYPE.SHOP, typeof(ShopUI) },
-        { UITYPE.SHOP_TAG, typeof(ShopTag) },
-        { UITYPE.SHOP_CAMERA, typeof(ShopCamera) },
-        { UITYPE.CART, typeof(CartUI) },
-        { UITYPE.BUYINGOPTION, typeof(BuyingOption) },
-        { UITYPE.BUYINGOPTION_COMMON, typeof(BuyingOptionCommon) },
-        { UITYPE.INVENTORY, typeof(InventoryUI) },
-        { UITYPE.ITEM_WINDOW, typeof(ItemWindow) },
-        { UITYPE.COORDINATION, typeof(CoordinationUI) },
-        { UITYPE.COUPLE_UI, typeof(CoupleUI) },
-        { UITYPE.COMMUNITY_BOARD, typeof(CommunityBoard) },
-        { UITYPE.EVENTUI, typeof(EventUI) },
-        { UITYPE.EMOTION, typeof(EmotionUI) },
-        { UITYPE.MACRO_WINDOW, typeof(MacroPopup) },
-        { UITYPE.SHOUT_WINDOW, typeof(ShoutWindow) },
-        { UITYPE.CHARGE_CASH, typeof(ChargeCashUI) },
-        { UITYPE.ACCOUNT_UI, typeof(AccountChanger) },
-        { UITYPE.BLUEPRINT_POPUP, typeof(Blueprint) },
-        { UITYPE.BLUEPRINT_MANAGER, typeof(BlueprintManager) },
-        { UITYPE.RANDOMBOX, typeof(RandomBoxUI) },
-        { UITYPE.PACKAGEBOX, typeof(PackageBoxUI) },
-        { UITYPE.TRADE_BUY_WINDOW, typeof(TradeBuyWindow) },
-        { UITYPE.TRADE_SELL_WINDOW, typeof(TradeSellWindow) },
-        { UITYPE.STAFF_ROLL, typeof(StaffRoll) },
-        { UITYPE.STAFF_ROLL2, typeof(StaffRoll2) },
-        { UITYPE.ROOM_PUNCHING_GUEST, typeof(RoomPunchingGuest) },
-        { UITYPE.ROOM_PUNCHING_HOST, typeof(RoomPunchingHost) },
-        { UITYPE.OPTION_SLECET_POPUP, typeof(OptionSelectWindow) },
-        { UITYPE.PLAYLIST_UI, typeof(PlayListWindow) },
-        { UITYPE.START_BUTTON, typeof(StartButtonUI) },
-        { UITYPE.SLOT_SIDE, typeof(SlotUI_Side) },
-        { UITYPE.ROTATION_ROOM_UI, typeof(RotationRoomUI) },
-        { UITYPE.TUTORIAL_UI, typeof(TutorialManager) },
-        { UITYPE.RANKING_MATCH_POPUP, typeof(RankingMatchPopup) },
-        { UITYPE.RANKING_MATCH_MODE, typeof(RankingMatch_ModeSelect) },
-        { UITYPE.RANKING_MATCH_RESULT, typeof(RankingMatchResult) },
-        { UITYPE.DAILY_CHALLENGE_RESULT, typeof(DailyChallengeResult) },
-        { UITYPE.GAMERESULT, typeof(GameResult) },
-        { UITYPE.INGAME_SHORTCUT, typeof(Ingame_Shortcut) },
-        { UITYPE.SHORTCHAT_WINDOW, typeof(ShortChat) },
-        { UITYPE.CLASSIC_MUSICINFO, typeof(MusicInfo_Classic) },
-        { UITYPE.CLASSIC_SCORE, typeof(ScoreManager_Classic) },
-        { UITYPE.CLASSIC_JUDGEEFFECT, typeof(JudgeRnd_Classic) },
-        { UITYPE.SOLO_RANK, typeof(SoloRank) },
-        { UITYPE.MEETING_SCORE, typeof(ScoreManager_Meeting) },
-        { UITYPE.TITLEMATCH_WINDOW, typeof(Ingame_TitleModeManager) },
-        { UITYPE.SMTB_UI, typeof(SMTB_UI) },
-        { UITYPE.BOMB_UI, typeof(BombManager) },
-        { UITYPE.BOMB_INTRO, typeof(BombIntro) },
-        { UITYPE.ZOMBIE_INGAME_UI, typeof(ZombieIngameUI) },
-        { UITYPE.IQTOWER_UI, typeof(IQTowerUI) },
-        { UITYPE.INGAMEQUIZ_UI, typeof(IngameQuizUI) },
-        { UITYPE.INGAMEQUIZSURVIVAL_UI, typeof(QuizSurvival_UI) },
-        { UITYPE.SET_VISIBLE_KEYNOTEBUTTON, typeof(HideKeynoteButton) },
+        { UITYPE.POPUP_MESSAGE, "PopupMessage" },
+        { UITYPE.POPUP_OK, "OkPopup" },
+        { UITYPE.POPUP_YESORNO, "YesOrNoPopup" },
+        { UITYPE.NOTICE, "NoticePopup" },
+        { UITYPE.ITEM_NOTICE_POPUP, "ItemNoticePopup" },
+        { UITYPE.POPUP_LEVELUP, "LevelUp_Popup" },
+        { UITYPE.POPUP_USERTOOLTIP, "UserTooltipPopup" },
+        { UITYPE.POPUP_ITEMSELECT, "PopupItemSelect" },
+        { UITYPE.POPUP_PASSWORD, "Popup_Password" },
+        { UITYPE.POPUP_CHPTCHA, "Popup_Captcha" },
+        { UITYPE.POPUP_ADDFRIEND, "AddFirendPopup" },
+        { UITYPE.POPUP_ADDBLOCK, "AddBlockPopup" },
+        { UITYPE.POPUP_INVITE, "InvitePopup" },
+        { UITYPE.POPUP_NUMBERJOIN, "NumberJoinPopup" },
+        { UITYPE.POPUP_DAILY_CHALLENGE_RETRY, "Popup_DailyChallengeRetry" },
+        { UITYPE.BREAKUP_POPUP, "BreakupPopup" },
+        { UITYPE.SHOUT_POPUP, "ShoutPopup" },
+        { UITYPE.BOAST_POPUP, "BoastPopup" },
+        { UITYPE.MEDIA_POPUP, "MediaManager" },
+        { UITYPE.MAIL_SYSTEM, "MailSystem" },
+        { UITYPE.MAIL_POPUP, "MailPopup" },
+        { UITYPE.COUPLE_MAIL_POPUP, "CoupleMailPopup" },
+        { UITYPE.MAIL_ALERT, "MailAlert" },
+        { UITYPE.CHARACTERINFO, "CharacterInfo_UI" },
+        { UITYPE.CHARACTER_WINDOW, "CharacterWindowUI" },
+        { UITYPE.CHARACTER_WINDOW_LOADING, "CharacterWindowLoading" },
+        { UITYPE.FULLCHAT_WINDOW, "FullChatWindow" },
+        { UITYPE.MENU_BAR_LOBBY, "MenuBar_Lobby" },
+        { UITYPE.MENU_BAR_WAITINGROOM, "MenuBar_Waitingroom" },
+        { UITYPE.MENUBAR_SHOP, "MenuBar_Shop" },
+        { UITYPE.ROOM_LIST, "RoomListUI" },
+        { UITYPE.LOBBY_TAG, "LobbyTag" },
+        { UITYPE.ATTENDANCE_REWORD, "AttendanceRewardUI" },
+        { UITYPE.PING, "PingRendering" },
+        { UITYPE.SHOP, "ShopUI" },
+        { UITYPE.SHOP_TAG, "ShopTag" },
+        { UITYPE.SHOP_CAMERA, "ShopCamera" },
+        { UITYPE.CART, "CartUI" },
+        { UITYPE.BUYINGOPTION, "BuyingOption" },
+        { UITYPE.BUYINGOPTION_COMMON, "BuyingOptionCommon" },
+        { UITYPE.INVENTORY, "InventoryUI" },
+        { UITYPE.ITEM_WINDOW, "ItemWindow" },
+        { UITYPE.COORDINATION, "CoordinationUI" },
+        { UITYPE.COUPLE_UI, "CoupleUI" },
+        { UITYPE.COMMUNITY_BOARD, "CommunityBoard" },
+        { UITYPE.EVENTUI, "EventUI" },
+        { UITYPE.EMOTION, "EmotionUI" },
+        { UITYPE.MACRO_WINDOW, "MacroPopup" },
+        { UITYPE.SHOUT_WINDOW, "ShoutWindow" },
+        { UITYPE.CHARGE_CASH, "ChargeCashUI" },
+        { UITYPE.ACCOUNT_UI, "AccountChanger" },
+        { UITYPE.BLUEPRINT_POPUP, "Blueprint" },
+        { UITYPE.BLUEPRINT_MANAGER, "BlueprintManager" },
+        { UITYPE.RANDOMBOX, "RandomBoxUI" },
+        { UITYPE.PACKAGEBOX, "PackageBoxUI" },
+        { UITYPE.TRADE_BUY_WINDOW, "TradeBuyWindow" },
+        { UITYPE.TRADE_SELL_WINDOW, "TradeSellWindow" },
+        { UITYPE.STAFF_ROLL, "StaffRoll" },
+        { UITYPE.STAFF_ROLL2, "StaffRoll2" },
+        { UITYPE.ROOM_PUNCHING_GUEST, "RoomPunchingGuest" },
+        { UITYPE.ROOM_PUNCHING_HOST, "RoomPunchingHost" },
+        { UITYPE.OPTION_SLECET_POPUP, "OptionSelectWindow" },
+        { UITYPE.PLAYLIST_UI, "PlayListWindow" },
+        { UITYPE.START_BUTTON, "StartButtonUI" },
+        { UITYPE.SLOT_SIDE, "SlotUI_Side" },
+        { UITYPE.ROTATION_ROOM_UI, "RotationRoomUI" },
+        { UITYPE.TUTORIAL_UI, "TutorialManager" },
+        { UITYPE.RANKING_MATCH_POPUP, "RankingMatchPopup" },
+        { UITYPE.RANKING_MATCH_MODE, "RankingMatch_ModeSelect" },
+        { UITYPE.RANKING_MATCH_RESULT, "RankingMatchResult" },
+        { UITYPE.DAILY_CHALLENGE_RESULT, "DailyChallengeResult" },
+        { UITYPE.GAMERESULT, "GameResult" },
+        { UITYPE.INGAME_SHORTCUT, "Ingame_Shortcut" },
+        { UITYPE.SHORTCHAT_WINDOW, "ShortChat" },
+        { UITYPE.CLASSIC_MUSICINFO, "MusicInfo_Classic" },
+        { UITYPE.CLASSIC_SCORE, "ScoreManager_Classic" },
+        { UITYPE.CLASSIC_JUDGEEFFECT, "JudgeRnd_Classic" },
+        { UITYPE.SOLO_RANK, "SoloRank" },
+        { UITYPE.MEETING_SCORE, "ScoreManager_Meeting" },
+        { UITYPE.TITLEMATCH_WINDOW, "Ingame_TitleModeManager" },
+        { UITYPE.SMTB_UI, "SMTB_UI" },
+        { UITYPE.BOMB_UI, "BombManager" },
+        { UITYPE.BOMB_INTRO, "BombIntro" },
+        { UITYPE.ZOMBIE_INGAME_UI, "ZombieIngameUI" },
+        { UITYPE.IQTOWER_UI, "IQTowerUI" },
+        { UITYPE.INGAMEQUIZ_UI, "IngameQuizUI" },
+        { UITYPE.INGAMEQUIZSURVIVAL_UI, "QuizSurvival_UI" },
+        { UITYPE.SET_VISIBLE_KEYNOTEBUTTON, "HideKeynoteButton" },
     };
     #endregion
 
@@ -369,9 +373,15 @@ public class UIManager : MonoBehaviour
         }
         m_UI[_type] = obj;
 
-        Type script;
-        if (s_Script.TryGetValue(_type, out script) && obj.GetComponentInChildren(script) == null)
-            obj.AddComponent(script);
+        string scriptName;
+        if (s_Script.TryGetValue(_type, out scriptName))
+        {
+            Type script = Type.GetType(scriptName);
+            if (script == null)
+                DEBUG.Log("UIManager : no script " + scriptName + " for " + _type);
+            else if (obj.GetComponentInChildren(script) == null)
+                obj.AddComponent(script);
+        }
         if (_type == UITYPE.EMOTION)
             m_Emotion = obj.GetComponent<EmotionUI>();
         return obj;
@@ -606,7 +616,7 @@ public class UIManager : MonoBehaviour
     #endregion
 
     #region /* SLIDE MENUS */
-    /// <summary> Closes the open slide menu (character info, observers, couple, events, full chat). </summary>
+    /// <summary> Closes the open slide menu (character info, observers, couple, events, full chat, free board, fam). </summary>
     public void CloseSlideMenu()
     {
         switch (m_State)
@@ -633,6 +643,13 @@ public class UIManager : MonoBehaviour
             case MenuState.FULLSCREEN_CHAT:
                 if (Loaded(UITYPE.FULLCHAT_WINDOW))
                     m_UI[UITYPE.FULLCHAT_WINDOW].GetComponent<FullChatWindow>().Close();
+                break;
+            case MenuState.FREEBOARD:
+                if (Loaded(UITYPE.COMMUNITY_BOARD))
+                    m_UI[UITYPE.COMMUNITY_BOARD].GetComponent<CommunityBoard>().Close();
+                break;
+            case MenuState.FAM:
+                EventHub.FullSlideMenu(false);
                 break;
         }
         m_State = MenuState.NONE;

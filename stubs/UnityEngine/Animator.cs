@@ -14,7 +14,6 @@ namespace UnityEngine
         {
             public AnimatorControllerParameterType type;
             public float f;
-            public int i;
             public bool b;
         }
 
@@ -108,8 +107,6 @@ namespace UnityEngine
         public bool GetBool(string name) { Param p; return m_Params.TryGetValue(name, out p) && p.b; }
         public void SetFloat(string name, float value) { Get(name, AnimatorControllerParameterType.Float).f = value; }
         public float GetFloat(string name) { Param p; return m_Params.TryGetValue(name, out p) ? p.f : 0f; }
-        public void SetInteger(string name, int value) { Get(name, AnimatorControllerParameterType.Int).i = value; }
-        public int GetInteger(string name) { Param p; return m_Params.TryGetValue(name, out p) ? p.i : 0; }
 
         // The parameters known so far: those that were set.
         public AnimatorControllerParameter[] parameters
@@ -121,7 +118,7 @@ namespace UnityEngine
                 {
                     Param p = m_Params[n];
                     AnimatorControllerParameter a = new AnimatorControllerParameter();
-                    a.name = n; a.type = p.type; a.defaultFloat = p.f; a.defaultInt = p.i; a.defaultBool = p.b;
+                    a.name = n; a.type = p.type;
                     l.Add(a);
                 }
                 return l.ToArray();
