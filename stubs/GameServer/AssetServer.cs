@@ -5,12 +5,14 @@
 //   Data/Lists/NAME.txt         NAME.bytes: a TableFile serialized with BinaryFormatter (the bundle lists);
 //                               a BundleInfo with crc 0 gets the CRC-32 of the bundle it names, as served
 //   Data/Bundles/NAME/          NAME.unity3d: an asset bundle in the engine stand-in's format (a zip);
-//                               each TableFile FILE.txt becomes the entry FILE, other files go in as they are
+//                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
+//                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders).
 // Anything else is 404.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -82,7 +84,7 @@ namespace GameServer
                     if (Path.GetExtension(f) == ".txt")
                     {
                         entry = Path.GetFileNameWithoutExtension(f);
-                        try { data = TableFile.Read(f).Serialize(); }
+                        try { data = Path.GetExtension(entry) != "" ? WriteValues(f) : TableFile.Read(f).Serialize(); }
                         catch (Exception e) when (e is TypeLoadException || e is InvalidDataException)
                         {
                             Console.WriteLine("AssetServer: table '" + entry + "' left out: " + e.Message);
@@ -95,6 +97,39 @@ namespace GameServer
                     using (Stream s = ze.Open()) s.Write(data, 0, data.Length);
                 }
             }
+            return ms.ToArray();
+        }
+
+        // A binary file the client reads back with a BinaryReader, kept readable: each line is a type
+        // (int, float, bool, string) and the values written in that type; '#' starts a comment.
+        static byte[] WriteValues(string path)
+        {
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            int lineNo = 0;
+            foreach (string raw in File.ReadAllLines(path))
+            {
+                lineNo++;
+                int hash = raw.IndexOf('#');
+                string[] parts = (hash >= 0 ? raw.Substring(0, hash) : raw).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    string v = parts[i];
+                    try
+                    {
+                        switch (parts[0])
+                        {
+                            case "int": w.Write(int.Parse(v, CultureInfo.InvariantCulture)); break;
+                            case "float": w.Write(float.Parse(v, CultureInfo.InvariantCulture)); break;
+                            case "bool": w.Write(bool.Parse(v)); break;
+                            case "string": w.Write(v); break;
+                            default: throw new FormatException("unknown type '" + parts[0] + "'");
+                        }
+                    }
+                    catch (FormatException e) { throw new InvalidDataException(Path.GetFileName(path) + ":" + lineNo + ": " + e.Message); }
+                }
+            }
+            w.Flush();
             return ms.ToArray();
         }
 
