@@ -36,10 +36,11 @@ namespace GameServer
         public void Start()
         {
             Build();
-            m_listener = new HttpListener();
-            m_listener.Prefixes.Add("http://127.0.0.1:" + m_port + "/");
-            m_listener.Start();
-            Task.Run(() => Serve(m_listener));
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + m_port + "/");
+            listener.Start();
+            m_listener = listener;
+            Task.Run(() => Serve(listener));
         }
 
         public void Stop()
@@ -206,6 +207,7 @@ namespace GameServer
                     resp.Close();
                     return;
                 }
+                if (!m_files.ContainsKey(name)) Console.WriteLine("AssetServer: " + name + " is a bundle with no entries");
                 resp.StatusCode = 200;
                 resp.ContentType = "application/octet-stream";
                 resp.ContentLength64 = data.Length;
