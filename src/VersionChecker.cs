@@ -34,8 +34,18 @@ public class VersionChecker : Singleton<VersionChecker>
 
     IEnumerator ServerCheck()
     {
-        // The update information lies on the asset server of the settings (no fixed address).
-        string updateurl = Server.Inst.AssetURL + "/updateinfo.txt";
+        string updateurl;
+        // Bundle code 10000 selects a different update address from the release one.
+        if (Version.NowBundleCode == 10000)
+        {
+            updateurl = "http://203.0.113.10/updateinfo.txt";
+        }
+        else
+        {
+            updateurl = "https://updates.example/updateinfo.txt";
+        }
+        // A setting points the update information at the asset server of this machine.
+        if (PlayerPrefs.HasKey(Server.AssetURLKey)) updateurl = Server.Inst.AssetURL + "/updateinfo.txt";
         WWW www = new WWW(updateurl);     // 서버에서 작성한 text 파일을 긁어온다.
         while (!www.isDone)     // 다운로드가 완료될 때 까지 기다려준다.
             yield return null;
