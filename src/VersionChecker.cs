@@ -44,6 +44,8 @@ public class VersionChecker : Singleton<VersionChecker>
         {
             updateurl = "https://updates.example/updateinfo.txt";
         }
+        // A setting points the update information at the asset server of this machine.
+        if (PlayerPrefs.HasKey(Server.AssetURLKey)) updateurl = Server.Inst.AssetURL + "/updateinfo.txt";
         WWW www = new WWW(updateurl);     // 서버에서 작성한 text 파일을 긁어온다.
         while (!www.isDone)     // 다운로드가 완료될 때 까지 기다려준다.
             yield return null;
