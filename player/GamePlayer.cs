@@ -153,7 +153,7 @@ namespace Player
             UILabel label = Get<UILabel>(t);
             if (input != null) sb.AppendLine("input  " + PathOf(t) + ": " + input.value);
             else if (label != null && label.enabled) sb.AppendLine("label  " + PathOf(t) + ": " + label.text);
-            if (Get<UIButton>(t) != null) sb.AppendLine("button " + PathOf(t));
+            if (Get<UIButton>(t) != null || Get<ViewButton>(t) != null) sb.AppendLine("button " + PathOf(t));
             for (int i = 0; i < t.childCount; i++) Describe(t.GetChild(i), sb);
         }
     }

@@ -143,6 +143,8 @@ public class LoginUI : MonoBehaviour
         PlayerInfo.Inst.m_Email = string.Empty;
         PlayerInfo.Inst.m_UniqueStr = udid;
         PlayerInfo.Inst.m_LoginPlatform = "Guest";
+        PlayerInfo.Inst.LoginType = LOGIN_TYPE.GUEST;
+        PlayerPrefs.SetInt("LoginType", (int)LOGIN_TYPE.GUEST);
         if (string.IsNullOrEmpty(PlayerInfo.Inst.m_DeviceUDID))
             PlayerInfo.Inst.m_DeviceUDID = udid;
         StartCoroutine(Co_Login());

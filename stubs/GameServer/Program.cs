@@ -16,8 +16,9 @@ namespace GameServer
                 host.Start();
                 Console.WriteLine("GameServer: master {0}, login {1}, game {2}, http {3} on 127.0.0.1",
                     host.MasterPort, host.LoginPort, host.GamePort, host.HttpPort);
-                Console.WriteLine("Enter or end of input stops it.");
-                Console.ReadLine();
+                Console.WriteLine("Enter stops it (with its input redirected it runs until it is ended).");
+                if (Console.IsInputRedirected) System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+                else Console.ReadLine();
             }
         }
     }

@@ -35,7 +35,9 @@ namespace UnityEngine
             path = path.Replace('\\', '/').Trim('/');
             string file = FindFile(path);
             bool text = file != null && Array.IndexOf(s_textExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0;
+            bool view = file != null && Path.GetExtension(file) == ".view";
             if (text && type.IsAssignableFrom(typeof(TextAsset))) type = typeof(TextAsset);
+            else if (view && type == typeof(Object)) type = typeof(GameObject);
             else if (type == typeof(Object))
             {
                 int slash = path.IndexOf('/');
@@ -50,6 +52,7 @@ namespace UnityEngine
             if (s_cache.TryGetValue(key, out cached) && cached != null) return cached;
             string name = Path.GetFileName(path);
             Object result = type == typeof(TextAsset) && text ? new TextAsset(name, File.ReadAllBytes(file)) : Placeholder(type, name);
+            if (view && result is GameObject) ViewButton.Apply((GameObject)result, file);
             if (result != null) s_cache[key] = result;
             return result;
         }

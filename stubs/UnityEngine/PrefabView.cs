@@ -1,0 +1,70 @@
+// Stand-in for the Unity engine (UnityEngine): the buttons of a prefab. Prefabs are not here, so a GameObject asked
+// of Resources stands in for the prefab's contents (a placeholder). Where src/Resources holds PATH.view, the
+// placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
+// makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
+// on TARGET ("." is the prefab itself), with the optional argument. Lines starting with # are comments.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class ViewButton : MonoBehaviour
+    {
+        public GameObject m_Target;
+        public string m_Script;
+        public string m_Method;
+        public string m_Argument;
+
+        static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+
+        void OnClick()
+        {
+            Type type = ScriptType(m_Script);
+            Component script = type == null || m_Target == null ? null : m_Target.GetComponent(type);
+            MethodInfo method = null;
+            for (Type t = type; method == null && t != null; t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == m_Method && m.GetParameters().Length == (string.IsNullOrEmpty(m_Argument) ? 0 : 1)) { method = m; break; }
+            if (script == null || method == null)
+            {
+                Debug.LogError("ViewButton " + name + ": no " + m_Script + "." + m_Method + " on " + (m_Target == null ? "null" : m_Target.name));
+                return;
+            }
+            object[] args = null;
+            if (!string.IsNullOrEmpty(m_Argument))
+            {
+                Type p = method.GetParameters()[0].ParameterType;
+                args = new object[] { p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
+            }
+            method.Invoke(script, args);
+        }
+
+        static Type ScriptType(string typeName)
+        {
+            Type type;
+            if (s_types.TryGetValue(typeName, out type)) return type;
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                if ((type = a.GetType(typeName)) != null) break;
+            return s_types[typeName] = type;
+        }
+
+        internal static void Apply(GameObject prefab, string viewFile)
+        {
+            foreach (string raw in File.ReadAllLines(viewFile))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line[0] == '#') continue;
+                int eq = line.IndexOf('=');
+                string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                string target = right[0], call = right[1];
+                ViewButton button = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject.AddComponent<ViewButton>();
+                button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
+                button.m_Script = call.Substring(0, call.LastIndexOf('.'));
+                button.m_Method = call.Substring(call.LastIndexOf('.') + 1);
+                button.m_Argument = right.Length > 2 ? right[2] : null;
+            }
+        }
+    }
+}
