@@ -81,7 +81,7 @@ namespace Player
                 case "": break;
                 case "quit": EngineStandIn.Quit(); return false;
                 case "wait": Wait(double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
-                case "screen": m_Out.Write(Screen()); break;
+                case "screen": m_Out.Write(Screen() + "--" + Environment.NewLine); break;
                 case "key": EngineStandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); RunFrame(); break;
                 case "click":
                     if (!UICamera.StandInClick(FindActive(arg))) m_Out.WriteLine("player: no active object " + arg);
@@ -137,7 +137,7 @@ namespace Player
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        /// <summary>What a person would see: each active label, input and button under UI Root, by path, with its text.</summary>
+        /// <summary>What a person would see: each active label, input and button under UI Root, by path, with its text (the command ends it with a line "--").</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();

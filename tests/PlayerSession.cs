@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using GameServer;
+
+// Runs the game as a player does: the server stand-in in-process on free ports, and the player (player/) as a
+// child process fed typed commands, its output gathered for the test to read.
+public sealed class PlayerSession : IDisposable
+{
+    static readonly object s_portLock = new object();
+    static int s_nextBase = 20000 + new Random().Next(0, 400) * 10;
+
+    public readonly GameServerHost Server;
+    readonly List<Process> m_Players = new List<Process>();
+    readonly List<string> m_DataFolders = new List<string>();
+
+    public PlayerSession()
+    {
+        lock (s_portLock)
+        {
+            for (;; s_nextBase += 10)
+            {
+                if (!PortsFree(s_nextBase, 4)) continue;
+                Server = new GameServerHost(s_nextBase);
+                s_nextBase += 10;
+                break;
+            }
+        }
+        Server.Start();
+    }
+
+    static bool PortsFree(int basePort, int count)
+    {
+        for (int p = basePort; p < basePort + count; p++)
+        {
+            try { var l = new TcpListener(IPAddress.Loopback, p); l.Start(); l.Stop(); }
+            catch (SocketException) { return false; }
+        }
+        return true;
+    }
+
+    /// <summary>Starts a player (a new device, unless dataFolder is the one of an earlier player).</summary>
+    public Player StartPlayer(string dataFolder = null)
+    {
+        if (dataFolder == null)
+        {
+            dataFolder = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            m_DataFolders.Add(dataFolder);
+        }
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" --port " + Server.MasterPort + " --data \"" + dataFolder + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        var process = Process.Start(start);
+        m_Players.Add(process);
+        return new Player(process, dataFolder);
+    }
+
+    public void Dispose()
+    {
+        foreach (Process p in m_Players)
+        {
+            try { if (!p.HasExited) p.Kill(true); } catch (InvalidOperationException) { }
+            p.Dispose();
+        }
+        Server.Dispose();
+        foreach (string d in m_DataFolders)
+            try { Directory.Delete(d, true); } catch (IOException) { }
+    }
+
+    public sealed class Player
+    {
+        readonly Process m_Process;
+        readonly StringBuilder m_Output = new StringBuilder();
+        public readonly string DataFolder;
+
+        internal Player(Process process, string dataFolder)
+        {
+            m_Process = process;
+            DataFolder = dataFolder;
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_Output) m_Output.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_Output) m_Output.AppendLine(e.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+        }
+
+        /// <summary>All the player printed so far.</summary>
+        public string Output { get { lock (m_Output) return m_Output.ToString(); } }
+
+        public void Send(string command)
+        {
+            m_Process.StandardInput.WriteLine(command);
+            m_Process.StandardInput.Flush();
+        }
+
+        /// <summary>Runs the game until the output holds the text (checking each second of game time); false on timeout.</summary>
+        public bool WaitFor(string text, int seconds = 60)
+        {
+            for (int i = 0; i < seconds; i++)
+            {
+                if (Output.Contains(text)) return true;
+                Send("wait 1");
+                Thread.Sleep(1000);
+            }
+            return Output.Contains(text);
+        }
+
+        /// <summary>Runs the game until the screen shows the text (looking each second of game time); the screen on timeout.</summary>
+        public string WaitForScreen(string text, int seconds = 60)
+        {
+            string screen = Screen();
+            for (int i = 0; i < seconds && !screen.Contains(text); i++)
+            {
+                Send("wait 1");
+                screen = Screen();
+            }
+            return screen;
+        }
+
+        /// <summary>What the screen shows now (the output of a `screen` command, which ends with a line "--").</summary>
+        public string Screen()
+        {
+            int start = Output.Length;
+            Send("screen");
+            for (int i = 0; i < 300; i++)
+            {
+                string all = Output;
+                int end = all.IndexOf("\n--", start, StringComparison.Ordinal);
+                if (end >= 0) return all.Substring(start, end - start + 1);
+                Thread.Sleep(100);
+            }
+            return Output.Substring(start);
+        }
+
+        public void Quit()
+        {
+            Send("quit");
+            m_Process.WaitForExit(10000);
+        }
+    }
+}
