@@ -87,6 +87,7 @@ namespace GameServer
 						{
 							if (account.GameConnection != null && account.GameConnection != _conn)
 								account.GameConnection.Close();
+							m_Host.Rooms.Leave(account);
 							account.GameConnection = null;
 							account.RoomNum = -1;
 						}

@@ -26,6 +26,7 @@ namespace GameServer
 		public readonly object Sync = new object();
 		public readonly AccountStore Accounts = new AccountStore();
 		public readonly string DataDir;
+		public readonly RoomHandlers Rooms;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
@@ -51,6 +52,7 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
+			Rooms = new RoomHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)
@@ -124,6 +126,7 @@ namespace GameServer
 				m_Connections.Remove(_conn);
 				if (_conn.Account != null && _conn.Role == ServerRole.Game && _conn.Account.GameConnection == _conn)
 				{
+					Rooms.Leave(_conn.Account);
 					_conn.Account.GameConnection = null;
 					_conn.Account.RoomNum = -1;
 				}

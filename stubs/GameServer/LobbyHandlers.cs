@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: what the lobby asks for on entering, read from the account's character:
 // the player's data one category at a time (NetComponent_ReqUserinfo), collections, couple, fam, friends and
-// blocks, mail, attendance, the outfit worn, and entering the lobby (room 0).
+// blocks, mail, attendance and the outfit worn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +19,6 @@ namespace GameServer
 		{
 			m_Host = _host;
 			_host.On(ServerRole.Game, PacketType.CS_REQ_USERINFO, UserInfo);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_ENTERROOM, EnterRoom);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_COLLECTION, Collection);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_COUPLE, Couple);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_GUILD2, Fam);
@@ -143,19 +142,6 @@ namespace GameServer
 			Send(_conn, Head(_type).Write((byte)0));
 		}
 	
-		/// <summary> Network key, room number, password (20 bytes), entry type; answers RESULT and the room. Room 0 is the lobby. </summary>
-		void EnterRoom(Connection _conn, PacketReader _pac)
-		{
-			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (account == null) return;
-			uint room = _pac.ReadUInt32();
-			// No game rooms are kept yet: only the lobby takes players (1 SUCCESS, 3 ENTER_ROOM_HALT).
-			bool ok = room == 0 && account.Character != null;
-			if (ok)
-				account.RoomNum = 0;
-			_conn.Send(PacketType.SC_ANS_ENTERROOM, new PacketWriter().Write((byte)(ok ? 1 : 3)).Write(room));
-		}
-
 		/// <summary> Sub-type 1 and a player's uid: that player's collections, each with the bits of its filled slots. </summary>
 		void Collection(Connection _conn, PacketReader _pac)
 		{
