@@ -47,6 +47,7 @@ public class GameInfoBar : MonoBehaviour
 	void Awake()
 	{
 		m_randomText = TextManager.Inst.GetText (TextEnum.Text_Random);
+		EventHub.Inst.OnUpdateGameRoomOption += ShowRoomOption;
 
 			// On the quiz server, the song info area is replaced by the quiz music controller as
 			// soon as the object wakes.
@@ -88,6 +89,7 @@ public class GameInfoBar : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
+        EventHub.Inst.OnUpdateGameRoomOption -= ShowRoomOption;
         if (m_StageABInfo != null)
         { AssetBundleLoader.Inst.UnloadAsset(m_StageABInfo); m_StageABInfo = null; }
 
@@ -99,6 +101,23 @@ public class GameInfoBar : MonoBehaviour
 
         if (m_StageLoadingID != -1)
         { AssetBundleLoader.Inst.SetUnload(m_StageLoadingID); }
+    }
+
+    /// <summary>
+    /// Shows the room's options as the server last told them: mode, stage, and the song (or the random sections).
+    /// </summary>
+    void ShowRoomOption()
+    {
+        Waitingroom_State room = Waitingroom_State.Inst;
+        if (room == null || room.m_RoomOption == null)
+            return;
+        SetMode(room.m_SelectMode);
+        SetStageSprite(room.m_SelectStage);
+        MusicInfo music = room.m_isRandomMusic ? null : room.m_SelectMusic;
+        if (music == null)
+            SetMusicRandom(room.m_RandomBPMSection, room.m_RandomLevelSection);
+        else
+            SetMusicInfo(music.Singer, music.Title, music.Level);
     }
 
     public void SetModeSetting(ModeSetting _setting)
