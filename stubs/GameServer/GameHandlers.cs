@@ -87,7 +87,7 @@ namespace GameServer
 						{
 							if (account.GameConnection != null && account.GameConnection != _conn)
 								account.GameConnection.Close();
-							m_Host.Rooms.Leave(account);
+							m_Host.Rooms.Dropped(account);
 							account.GameConnection = null;
 							account.RoomNum = -1;
 						}

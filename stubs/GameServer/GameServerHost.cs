@@ -126,7 +126,7 @@ namespace GameServer
 				m_Connections.Remove(_conn);
 				if (_conn.Account != null && _conn.Role == ServerRole.Game && _conn.Account.GameConnection == _conn)
 				{
-					Rooms.Leave(_conn.Account);
+					Rooms.Dropped(_conn.Account);
 					_conn.Account.GameConnection = null;
 					_conn.Account.RoomNum = -1;
 				}

@@ -288,13 +288,19 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_LEAVEROOM, new PacketWriter().Write(Ok));
 		}
 
-		/// <summary>
-		/// Takes the account out of its room and out of the list's news: the others are told, the next user becomes
-		/// master when the master leaves, an empty room is gone.
-		/// </summary>
-		public void Leave(Account _account)
+		/// <summary> The player is gone from the game server: out of its room and of the list's news. </summary>
+		public void Dropped(Account _account)
 		{
 			m_Subscribers.Remove(_account);
+			Leave(_account);
+		}
+
+		/// <summary>
+		/// Takes the account out of its room: the others are told, the next user becomes master when the master
+		/// leaves, an empty room is gone.
+		/// </summary>
+		void Leave(Account _account)
+		{
 			Room room;
 			Member member = MemberOf(_account, out room);
 			if (member == null) return;
