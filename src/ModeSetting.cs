@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The waiting room's game setting window, with a tab each for the song, the mode, the stage and
-/// the waiting room decoration (premium). Opening it copies the room's current options into the
+/// the waiting room decoration (premium), and the room's title and password. Opening it copies the room's current options into the
 /// Temp selections; the tabs change those; confirming sends them as the room's new options, and
 /// closing drops them. It registers itself with the waiting room's info bar, whose buttons open it.
 /// </summary>
@@ -14,6 +14,9 @@ public class ModeSetting : MonoBehaviour
 	public GameObject m_ModeTap;
 	public GameObject m_StageTap;
 	public GameObject m_PremiumTap;
+	/// <summary> The room's title and password, filled with the room's own on opening. </summary>
+	public UIInput m_RoomNameInput;
+	public UIInput m_PasswordInput;
 
 	public bool m_isOpen;
 
@@ -52,6 +55,8 @@ public class ModeSetting : MonoBehaviour
 			m_TempBPMSection = room.m_RoomOption.m_MusicBPMSection;
 		}
 
+		m_RoomNameInput.value = Server.Inst.m_RoomName;
+		m_PasswordInput.value = Server.Inst.m_RoomPassword;
 		m_isOpen = true;
 		SetWindow(true);
 		TapButton(_tap);
@@ -103,6 +108,15 @@ public class ModeSetting : MonoBehaviour
 		room.ChangeRoomOption(_mode, m_TempSelectStage, m_TempIsRandomStage, music, isRandomMusic,
 			m_TempLevelSection, m_TempBPMSection, m_TempSelectPremium);
 
+		Close();
+	}
+
+	/// <summary>
+	/// The typed title and password become the room's; an empty password opens the room to all.
+	/// </summary>
+	public void ChangeRoomName()
+	{
+		Waitingroom_State.Inst.ChangeRoomOption(m_RoomNameInput.value, m_PasswordInput.value);
 		Close();
 	}
 
