@@ -101,8 +101,15 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_NOTIFYROOM, NotifyRoom);
 		}
 
+		/// <summary> The room of that number, or null. </summary>
+		public Room Find(int _number)
+		{
+			Room room;
+			return m_Rooms.TryGetValue(_number, out room) ? room : null;
+		}
+
 		/// <summary> The room the account is in (not the lobby), or null. </summary>
-		public Room RoomOf(Account _account)
+		Room RoomOf(Account _account)
 		{
 			Room room;
 			return _account != null && m_Rooms.TryGetValue(_account.RoomNum, out room) ? room : null;
