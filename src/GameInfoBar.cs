@@ -113,6 +113,9 @@ public class GameInfoBar : MonoBehaviour
             return;
         SetMode(room.m_SelectMode);
         SetStageSprite(room.m_SelectStage);
+        // The quiz server's bar has the quiz music controller in place of the song.
+        if (Server.Inst.currentServer == ServerType.Quiz)
+            return;
         MusicInfo music = room.m_isRandomMusic ? null : room.m_SelectMusic;
         if (music == null)
             SetMusicRandom(room.m_RandomBPMSection, room.m_RandomLevelSection);
