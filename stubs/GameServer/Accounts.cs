@@ -28,6 +28,18 @@ namespace GameServer
 			return account;
 		}
 
+		public IEnumerable<Account> All()
+		{
+			return m_Accounts;
+		}
+
+		/// <summary> The account whose character has this nickname. </summary>
+		public Account FindByNickName(string _nickName)
+		{
+			return string.IsNullOrEmpty(_nickName) ? null
+				: m_Accounts.FirstOrDefault(a => a.Character != null && string.Equals(a.Character.NickName, _nickName, StringComparison.OrdinalIgnoreCase));
+		}
+
 		public Account Find(uint _uid)
 		{
 			return m_Accounts.FirstOrDefault(a => a.Uid == _uid);
@@ -111,6 +123,12 @@ namespace GameServer
 		public readonly Dictionary<uint, uint> Collections = new Dictionary<uint, uint>();
 		public readonly List<uint> CoupleItems = new List<uint>();
 		public Fam Fam;
+		/// <summary> The fam the player asked to join, waiting for its master's answer. </summary>
+		public Fam FamAsked;
+		public Couple Couple;
+		/// <summary> The uid of the player whose couple proposal waits for this player's answer. </summary>
+		public uint ProposalFrom;
+		public readonly List<Post> GuestBook = new List<Post>();
 		/// <summary> Account uids: friends, players asking to be friends, blocked players. </summary>
 		public readonly List<uint> Friends = new List<uint>();
 		public readonly List<uint> FriendRequests = new List<uint>();
@@ -182,7 +200,44 @@ namespace GameServer
 	{
 		public uint Uid;
 		public string Name;
-		public uint Level;
+		public uint Level = 1;
+		public uint Master;
+		public DateTime Founded;
+		public string Introduction = string.Empty;
+		public string Notice = string.Empty;
+		/// <summary> Set by the operators: the master must give the fam a new name. </summary>
+		public bool NamePenalty;
+		/// <summary> Account uids of the members and of the players asking to join. </summary>
+		public readonly List<uint> Members = new List<uint>();
+		public readonly List<uint> Waiting = new List<uint>();
+		public readonly List<Post> Board = new List<Post>();
+	}
+
+	public class Couple
+	{
+		public uint Uid;
+		/// <summary> The proposer and the one who said yes. </summary>
+		public uint Sender, Receiver;
+		public DateTime Since;
+		public string Introduction = string.Empty;
+		public uint BreakupSuggester;
+		public DateTime BreakupSuggested;
+		public readonly List<Post> LoveTalk = new List<Post>();
+		public readonly List<Post> GuestBook = new List<Post>();
+	}
+
+	/// <summary> A written entry: of a board, a guest book, a couple's talk, or a comment (Parent the text's uid). </summary>
+	public class Post
+	{
+		public ulong Uid;
+		public ulong Parent;
+		public uint Owner;
+		public uint Writer;
+		public string WriterName;
+		public DateTime Written;
+		public string Title = string.Empty;
+		public string Text;
+		public uint Kind;
 	}
 
 	public class Mail

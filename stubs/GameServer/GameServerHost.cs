@@ -51,6 +51,7 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
+			new SocialHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: what the lobby asks for on entering, read from the account's character:
-// the player's data one category at a time (NetComponent_ReqUserinfo), collections, couple, fam, friends and
-// blocks, mail, attendance, the outfit worn, and entering the lobby (room 0).
+// the player's data one category at a time (NetComponent_ReqUserinfo), collections, attendance, the outfit worn,
+// and entering the lobby (room 0). Couple, fam, friends and mail answer in SocialHandlers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,10 +21,6 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_USERINFO, UserInfo);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ENTERROOM, EnterRoom);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_COLLECTION, Collection);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_COUPLE, Couple);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_GUILD2, Fam);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_MSN, Messenger);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_MAIL, Mail);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_EVENT_ATTENDANCE, Attendance);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMWEAR, Wear);
 		}
@@ -173,109 +169,6 @@ namespace GameServer
 			foreach (KeyValuePair<uint, uint> state in states)
 				answer.Write(state.Key).Write(state.Value);
 			_conn.Send(PacketType.SC_ANS_COLLECTION, answer);
-		}
-
-		/// <summary> Kind (NetComponent_Couple.COUPLE_REQ): 4 a player's couple, 5 the couple items owned. </summary>
-		void Couple(Connection _conn, PacketReader _pac)
-		{
-			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (account == null || account.Character == null) return;
-			byte kind = _pac.ReadByte();
-			switch (kind)
-			{
-				case 4:
-					// No couples are made here yet, so every player is single.
-					_conn.Send(PacketType.SC_ANS_COUPLE, new PacketWriter().Write(kind).Write((byte)1).Write(false));
-					break;
-				case 5:
-					{
-						List<uint> items = account.Character.CoupleItems;
-						PacketWriter answer = new PacketWriter().Write(kind).Write((byte)1).Write((byte)items.Count);
-						foreach (uint id in items)
-							answer.Write(id);
-						_conn.Send(PacketType.SC_ANS_COUPLE, answer);
-					}
-					break;
-				default:
-					Console.WriteLine("GameServer: couple request {0} ignored", kind);
-					break;
-			}
-		}
-
-		/// <summary> Sub-type 3 (GUILDINFO_USERINFO): whether the player is in a fam, its uid, name and level. </summary>
-		void Fam(Connection _conn, PacketReader _pac)
-		{
-			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (account == null || account.Character == null) return;
-			byte sub = _pac.ReadByte();
-			if (sub != 3)
-			{
-				Console.WriteLine("GameServer: fam request {0} ignored", sub);
-				return;
-			}
-			Fam fam = account.Character.Fam;
-			_conn.Send(PacketType.SC_ANS_GUILD2, new PacketWriter().Write(sub).Write((byte)1).Write(fam != null)
-				.Write(fam != null ? fam.Uid : 0).Write(fam != null ? fam.Name : string.Empty, 60).Write(fam != null ? fam.Level : 0));
-		}
-
-		/// <summary> Sub-type (MSNSubType) 2 the friends (group 1) and the players asking (group 2), 3 the blocked players. </summary>
-		void Messenger(Connection _conn, PacketReader _pac)
-		{
-			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (account == null || account.Character == null) return;
-			byte sub = _pac.ReadByte();
-			Character ch = account.Character;
-			switch (sub)
-			{
-				case 2:
-					{
-						List<KeyValuePair<Account, uint>> list = Players(ch.Friends).Select(a => new KeyValuePair<Account, uint>(a, 1))
-							.Concat(Players(ch.FriendRequests).Select(a => new KeyValuePair<Account, uint>(a, 2))).ToList();
-						PacketWriter answer = new PacketWriter().Write(sub).Write((byte)list.Count);
-						foreach (KeyValuePair<Account, uint> entry in list)
-							answer.Write(entry.Key.Uid).Write(entry.Key.Character.NickName, 60).Write(entry.Key.Character.Gender).Write(entry.Value);
-						_conn.Send(PacketType.SC_ANS_MSN, answer);
-					}
-					break;
-				case 3:
-					{
-						List<Account> list = Players(ch.Blocks).ToList();
-						PacketWriter answer = new PacketWriter().Write(sub).Write((byte)list.Count);
-						foreach (Account entry in list)
-							answer.Write(entry.Uid).Write(entry.Character.NickName, 60).Write(entry.Character.Gender);
-						_conn.Send(PacketType.SC_ANS_MSN, answer);
-					}
-					break;
-				default:
-					Console.WriteLine("GameServer: messenger request {0} ignored", sub);
-					break;
-			}
-		}
-
-		IEnumerable<Account> Players(IEnumerable<uint> _uids)
-		{
-			return _uids.Select(m_Host.Accounts.Find).Where(a => a != null && a.Character != null);
-		}
-
-		/// <summary> Sub-type 1: each mail of the box comes as its own notice (answer 2); an empty box sends nothing. </summary>
-		void Mail(Connection _conn, PacketReader _pac)
-		{
-			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (account == null || account.Character == null) return;
-			byte sub = _pac.ReadByte();
-			if (sub != 1)
-			{
-				Console.WriteLine("GameServer: mail request {0} ignored", sub);
-				return;
-			}
-			foreach (Mail mail in account.Character.Mails)
-			{
-				string message = mail.Message ?? string.Empty;
-				_conn.Send(PacketType.SC_ANS_MAIL, new PacketWriter().Write((byte)2).Write(mail.Index).Write(mail.Type)
-					.Write(mail.Sender, 60).Write(Date(mail.Sent), 60).Write(mail.Title, 100).Write((ushort)message.Length).Write(message, message.Length * 2)
-					.Write((byte)(mail.ItemId != 0 ? 1 : 0)).Write(mail.ItemType).Write(mail.ItemId).Write(mail.Days).Write(mail.EndTime)
-					.Write((byte)(mail.Read ? 1 : 0)).Write(mail.GroomUid, 60).Write(mail.GroomName, 60));
-			}
 		}
 
 		/// <summary>
