@@ -13,8 +13,8 @@ public abstract class Chatting : MonoBehaviour
         m_NetShout = new NetComponent_BroadcastShout();
         m_NetShout.OnAddShoutInfo = null;
         m_NetShout.OnChat = new NetComponent_BroadcastShout._OnChat(Chat);
-        EventHub.Inst.OnChat += Chat;
-        EventHub.Inst.OnWhisper += Whisper;
+        EventHub.Inst.OnChat += Heard;
+        EventHub.Inst.OnWhisper += HeardWhisper;
         EventHub.Inst.OnLoginFriend += LoginFriend;
         EventHub.Inst.OnMacroChat += MacroChat;
     }
@@ -23,12 +23,22 @@ public abstract class Chatting : MonoBehaviour
     {
         if (EventHub.Inst != null)
         {
-            EventHub.Inst.OnChat -= Chat;
-            EventHub.Inst.OnWhisper -= Whisper;
+            EventHub.Inst.OnChat -= Heard;
+            EventHub.Inst.OnWhisper -= HeardWhisper;
             EventHub.Inst.OnLoginFriend -= LoginFriend;
             EventHub.Inst.OnMacroChat -= MacroChat;
         }
         m_NetShout.Dispose();
+    }
+
+    /// <summary> Lines heard show with the words of the abuse list masked. </summary>
+    private void Heard(string _name, string _chat, ChatType _type)
+    {
+        Chat(_name, TextManager.Inst.CheckFiltering_ToChange(_chat), _type);
+    }
+    private void HeardWhisper(string _receiver, string _sender, string _chat, ChatType _type)
+    {
+        Whisper(_receiver, _sender, TextManager.Inst.CheckFiltering_ToChange(_chat), _type);
     }
 
     /// <summary> A macro line the player sent shows under the player's name. </summary>

@@ -121,10 +121,11 @@ public class FullChatWindow : MonoBehaviour
 
     private void Chat(string _name, string _chat, ChatType _type)
     {
-        Add(string.Format("[{0}] {1}", _name, _chat), _type);
+        Add(string.Format("[{0}] {1}", _name, TextManager.Inst.CheckFiltering_ToChange(_chat)), _type);
     }
     private void Whisper(string _receiver, string _sender, string _chat, ChatType _type)
     {
+        _chat = TextManager.Inst.CheckFiltering_ToChange(_chat);
         string line = _sender == PlayerInfo.Inst.NickName
             ? string.Format("[{0}] {1}", _receiver, TextManager.Inst.GetText(TextEnum.WhisperTo, _chat))
             : string.Format("[{0}] {1}", _sender, TextManager.Inst.GetText(TextEnum.WhisperFrom, _chat));

@@ -54,6 +54,11 @@ public class TextManager : MonoBehaviour
     {
         return GetFiltering().CheckFiltering(_str);
     }
+    /// <summary> The text with each word of the abuse list masked ('*'), as chat shows what others say. </summary>
+    public string CheckFiltering_ToChange(string _str)
+    {
+        return string.IsNullOrEmpty(_str) ? _str : GetFiltering().CheckFiltering_ToChange(_str);
+    }
     /// <summary> True when a name holds a word that names may not use. </summary>
     public bool CheckCreate(string _str)
     {
