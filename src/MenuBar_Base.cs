@@ -66,7 +66,10 @@ public class MenuBar_Base : MonoBehaviour
     }
     public virtual void CommunityButton()
     {
-        OpenWindow(UITYPE.COMMUNITY_BOARD).GetComponent<CommunityBoard>().Open();
+        CommunityBoard board = OpenWindow(UITYPE.COMMUNITY_BOARD).GetComponent<CommunityBoard>();
+        if (!board.IsInited)
+            board.SetInit();
+        board.Open();
     }
     public virtual void EventButton()
     {

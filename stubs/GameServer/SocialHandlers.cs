@@ -1026,7 +1026,7 @@ namespace GameServer
 
 		#region boards
 		/// <summary>
-		/// The free board: request type, board type, then 1 write a text (uid 0, title, length, text), 2 delete one's
+		/// The free board: request type, board type, then 1 write a text (uid 0, or one's own to edit; title, length, text), 2 delete one's
 		/// text, 3 the texts before a uid (0 the newest) with the board's number, one answer a text; 4 comment on a
 		/// text, 5 delete one's comment, 6 a text's comments, one answer each.
 		/// </summary>
@@ -1046,13 +1046,20 @@ namespace GameServer
 			{
 				case 1:
 					{
-						_pac.ReadUInt64();
+						// Uid 0 writes a new text, another uid edits one's own text.
+						ulong uid = _pac.ReadUInt64();
 						string title = _pac.ReadString(200);
 						int length = _pac.ReadUInt16();
 						string text = _pac.ReadString(1000);
 						if (text.Length > length) text = text.Remove(length);
-						bool ok = title.Trim().Length > 0 && text.Trim().Length > 0;
-						if (ok)
+						Post edited = uid == 0 ? null : texts.FirstOrDefault(p => p.Uid == uid && p.Writer == account.Uid);
+						bool ok = title.Trim().Length > 0 && text.Trim().Length > 0 && (uid == 0 || edited != null);
+						if (ok && edited != null)
+						{
+							edited.Title = title;
+							edited.Text = text;
+						}
+						else if (ok)
 							texts.Add(new Post { Uid = NextId(), Owner = board, Writer = account.Uid, WriterName = ch.NickName, Written = DateTime.Now, Title = title, Text = text });
 						answer.Write((byte)(ok ? 1 : 2));
 					}
