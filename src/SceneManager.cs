@@ -520,6 +520,12 @@ public class SceneManager : MonoBehaviour
                 m_SceneCtrl.Add(SCENE.LOGIN, SceneCtrl);
                 SceneCtrl.StartScene();
                 break;
+            case SCENE.SERVER_SELECT:
+                SceneCtrl = SceneCtrl_obj.AddComponent<ServerSelectSceneCtrl>(); SceneCtrl_obj.name = "ServerSelectSceneCtrl";
+                SetUIBG("BGTexture/default_background");
+                m_SceneCtrl.Add( SCENE.SERVER_SELECT, SceneCtrl );
+                SceneCtrl.StartScene();
+                break;
             case SCENE.SELECTGENDER:
                 SceneCtrl = SceneCtrl_obj.AddComponent<SelectGenderSceneCtrl>(); SceneCtrl_obj.name = "SelectGenderSceneCtrl";
                 SetUIBG("BGTexture/default_background");

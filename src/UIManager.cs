@@ -97,6 +97,8 @@ public class UIManager : MonoBehaviour
         { UITYPE.MENU_BAR_LOBBY, "MenuBar_Lobby" },
         { UITYPE.MENU_BAR_WAITINGROOM, "MenuBar_Waitingroom" },
         { UITYPE.MENUBAR_SHOP, "MenuBar_Shop" },
+        { UITYPE.SERVER_LIST, "ServerListUI" },
+        { UITYPE.CREATE_CHARACTER, "CreateCharacterUI" },
         { UITYPE.ROOM_LIST, "RoomListUI" },
         { UITYPE.LOBBY_TAG, "LobbyTag" },
         { UITYPE.ATTENDANCE_REWORD, "AttendanceRewardUI" },

@@ -151,6 +151,12 @@ namespace UnityEngine
                     {
                         if (f.IsInitOnly || !IsSerializedField(f) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                         Type ft = f.FieldType;
+                        // Unity never leaves a serialized array or list null: the prefab gives an empty one.
+                        if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && IsSerializable(ft))
+                        {
+                            if (f.GetValue(c) == null) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                            continue;
+                        }
                         bool isGo = ft == typeof(GameObject);
                         if (!isGo && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
                         if ((Object)f.GetValue(c) != null) continue;
