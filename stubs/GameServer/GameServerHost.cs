@@ -26,6 +26,8 @@ namespace GameServer
 		public readonly object Sync = new object();
 		public readonly AccountStore Accounts = new AccountStore();
 		public readonly string DataDir;
+		/// <summary> The dance games of the started rooms. </summary>
+		public readonly IngameHandlers Ingame;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
@@ -51,6 +53,7 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
+			Ingame = new IngameHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)

@@ -1,0 +1,261 @@
+// Stand-in for the game's servers: a dance game once its room has started (NetScenario_Ingame): the seed the
+// master picks passed on to all, each player's judged score passed on to all with the player's slot, the stop
+// of each player, and when all have stopped the result (ranks by score, experience, beat, level up) computed
+// from the scores the players sent, then the quit that sends them back to the waiting room.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace GameServer
+{
+	public class IngameHandlers
+	{
+		// Kinds of the in-game reports (eInfoType): the client's score comes as 1 or 2 depending on the mode,
+		// every relayed score goes out as Judge.
+		const byte KindJudge = 2;
+		const byte NoItem = 0xFF;
+		const int LevelUpFlag = 0;
+		const int TopScoreFlag = 1;
+		const int PersonalBestFlag = 2;
+
+		public class Seat
+		{
+			public Account Account;
+			public byte Slot;
+			public uint Score;
+			public uint Mission;
+			public MISSION_JUDGE Judge;
+			public uint Combo;
+			public bool Stopped;
+		}
+
+		public class Game
+		{
+			public int Room;
+			public GAMEMODE Mode;
+			public uint MusicId;
+			public readonly List<Seat> Seats = new List<Seat>();
+			public bool HasSeed;
+			public int Seed;
+			public bool Ended;
+		}
+
+		readonly GameServerHost m_Host;
+		readonly Dictionary<int, Game> m_Games = new Dictionary<int, Game>();
+		SortedDictionary<uint, uint> m_LevelExp;
+
+		public IngameHandlers(GameServerHost _host)
+		{
+			m_Host = _host;
+			_host.On(ServerRole.Game, PacketType.CS_REQ_DANCESEED, DanceSeed);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_GAMEMODE, GameMode);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_STOP, Stop);
+		}
+
+		/// <summary>
+		/// A room's game begins (called by the room's start): its mode, song and the players by slot. Each
+		/// player's account is in the room.
+		/// </summary>
+		public Game Start(int _room, GAMEMODE _mode, uint _musicId, IEnumerable<KeyValuePair<Account, byte>> _seats)
+		{
+			Game game = new Game { Room = _room, Mode = _mode, MusicId = _musicId };
+			foreach (KeyValuePair<Account, byte> seat in _seats)
+				game.Seats.Add(new Seat { Account = seat.Key, Slot = seat.Value });
+			m_Games[_room] = game;
+			return game;
+		}
+
+		/// <summary> The running game of the room, or null. </summary>
+		public Game GameOf(int _room)
+		{
+			Game game;
+			return m_Games.TryGetValue(_room, out game) && !game.Ended ? game : null;
+		}
+
+		Seat SeatOf(Account _account, out Game _game)
+		{
+			_game = _account == null ? null : GameOf(_account.RoomNum);
+			return _game == null ? null : _game.Seats.FirstOrDefault(s => s.Account == _account);
+		}
+
+		void SendAll(Game _game, PacketType _type, PacketWriter _body)
+		{
+			foreach (Seat seat in _game.Seats)
+				if (seat.Account.GameConnection != null && seat.Account.RoomNum == _game.Room)
+					seat.Account.GameConnection.Send(_type, new PacketWriter().Write(_body.ToArray()));
+		}
+
+		/// <summary> Network key, seed. The first seed of the game is the game's; everyone gets it. </summary>
+		void DanceSeed(Connection _conn, PacketReader _pac)
+		{
+			Game game;
+			Seat seat = SeatOf(GameHandlers.KeyedAccount(_conn, _pac), out game);
+			if (seat == null) return;
+			int seed = _pac.ReadInt32();
+			if (!game.HasSeed)
+			{
+				game.Seed = seed;
+				game.HasSeed = true;
+			}
+			SendAll(game, PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
+		}
+
+		/// <summary> Network key, mode, kind, then the mode's report (NetComponent_IngameScore's senders). </summary>
+		void GameMode(Connection _conn, PacketReader _pac)
+		{
+			Game game;
+			Seat seat = SeatOf(GameHandlers.KeyedAccount(_conn, _pac), out game);
+			if (seat == null) return;
+			GAMEMODE mode = (GAMEMODE)_pac.ReadUInt16();
+			byte kind = _pac.ReadByte();
+			if (mode != game.Mode)
+			{
+				Console.WriteLine("GameServer: a {0} report in a {1} game", mode, game.Mode);
+				return;
+			}
+			switch (mode)
+			{
+				case GAMEMODE.INDIVIDUAL_CLASSIC:
+				case GAMEMODE.ROTATION_INDIVIDUAL_CLASSIC:
+				case GAMEMODE.RANK_INDIVIDUAL_CLASSIC:
+					if (kind != 1) return;
+					ReadScore(seat, _pac, true);
+					break;
+				case GAMEMODE.INDIVIDUAL_BUBBLE:
+				case GAMEMODE.ROTATION_INDIVIDUAL_BUBBLE:
+				case GAMEMODE.RANK_INDIVIDUAL_BUBBLE:
+					// Kind 3 is a crazy judgement, which the individual bubble board does not show.
+					if (kind != 1) return;
+					ReadScore(seat, _pac, false);
+					break;
+				default:
+					Console.WriteLine("GameServer: no in-game rules for {0} (kind {1})", mode, kind);
+					break;
+			}
+		}
+
+		/// <summary>
+		/// Mission, score, judge, [fever], combo: kept as the player's, and passed on to every player with the
+		/// sender's slot.
+		/// </summary>
+		void ReadScore(Seat _seat, PacketReader _pac, bool _withFever)
+		{
+			Game game;
+			SeatOf(_seat.Account, out game);
+			_seat.Mission = _pac.ReadUInt32();
+			_seat.Score = _pac.ReadUInt32();
+			_seat.Judge = (MISSION_JUDGE)_pac.ReadByte();
+			byte fever = _withFever ? _pac.ReadByte() : (byte)0;
+			_seat.Combo = _pac.ReadUInt32();
+			PacketWriter relay = new PacketWriter().Write((ushort)game.Mode).Write(KindJudge).Write(_seat.Slot)
+				.Write(_seat.Mission).Write(_seat.Score).Write((byte)_seat.Judge);
+			if (_withFever)
+				relay.Write(fever);
+			relay.Write(_seat.Combo);
+			SendAll(game, PacketType.SC_ANS_GAMEMODE, relay);
+		}
+
+		/// <summary> Network key: the player's song is over. Everyone hears of it; the last one ends the game. </summary>
+		void Stop(Connection _conn, PacketReader _pac)
+		{
+			Game game;
+			Seat seat = SeatOf(GameHandlers.KeyedAccount(_conn, _pac), out game);
+			if (seat == null || seat.Stopped) return;
+			seat.Stopped = true;
+			SendAll(game, PacketType.SC_NOTIFY_STOP, new PacketWriter().Write(seat.Account.Uid));
+			if (game.Seats.All(s => s.Stopped || s.Account.GameConnection == null || s.Account.RoomNum != game.Room))
+				End(game);
+		}
+
+		/// <summary>
+		/// Ranks by score (equal scores share a rank), gives each player experience (a tenth of the score) and
+		/// beat (a hundredth, and 100 more for each place above the last), raises levels from the level table,
+		/// keeps personal bests, then sends the result, the level ups and the quit.
+		/// </summary>
+		void End(Game _game)
+		{
+			_game.Ended = true;
+			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null).OrderByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();
+			uint top = seats.Count > 0 ? seats[0].Score : 0;
+			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode).Write((byte)seats.Count);
+			List<Seat> levelUps = new List<Seat>();
+			int rank = 0;
+			uint previous = uint.MaxValue;
+			int ranks = seats.Select(s => s.Score).Distinct().Count();
+			foreach (Seat seat in seats)
+			{
+				if (seat.Score < previous)
+				{
+					rank++;
+					previous = seat.Score;
+				}
+				Character ch = seat.Account.Character;
+				uint exp = seat.Score / 10;
+				uint beat = seat.Score / 100 + (uint)(ranks - rank) * 100;
+				ch.Exp += exp;
+				ch.GameMoney += beat;
+				uint flags = 0;
+				if (RaiseLevel(ch))
+				{
+					flags |= 1u << LevelUpFlag;
+					levelUps.Add(seat);
+				}
+				if (seat.Score > 0 && seat.Score == top)
+					flags |= 1u << TopScoreFlag;
+				if (KeepBest(ch, _game, seat.Score))
+					flags |= 1u << PersonalBestFlag;
+				result.Write(seat.Slot).Write((byte)rank).Write(seat.Score).Write(exp).Write(beat).Write(0u)
+					.Write(NoItem).Write(0u).Write((byte)0).Write(flags);
+			}
+			SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, result);
+			foreach (Seat seat in levelUps)
+				SendAll(_game, PacketType.SC_NOTIFY_LEVELUP, new PacketWriter().Write(seat.Account.Uid)
+					.Write(seat.Account.Character.NickName, 60).Write(seat.Account.Character.Level));
+			SendAll(_game, PacketType.SC_NOTIFY_QUIT, new PacketWriter());
+		}
+
+		bool KeepBest(Character _ch, Game _game, uint _score)
+		{
+			Dictionary<uint, Score> scores = CustomFunction.GetModeType(_game.Mode) == GAMEMODE_TYPE.BUBBLE ? _ch.BubbleScores : _ch.ClassicScores;
+			Score best;
+			if (!scores.TryGetValue(_game.MusicId, out best))
+			{
+				best = new Score();
+				scores.Add(_game.MusicId, best);
+			}
+			if (_score <= best.HighScore) return false;
+			best.HighScore = _score;
+			return true;
+		}
+
+		/// <summary> Raises the level while the experience reaches the next level's (leveltable); true when it rose. </summary>
+		bool RaiseLevel(Character _ch)
+		{
+			if (m_LevelExp == null)
+				m_LevelExp = ReadLevelTable();
+			bool raised = false;
+			uint next;
+			while (m_LevelExp.TryGetValue(_ch.Level + 1, out next) && _ch.Exp >= next)
+			{
+				_ch.Level++;
+				raised = true;
+			}
+			return raised;
+		}
+
+		SortedDictionary<uint, uint> ReadLevelTable()
+		{
+			SortedDictionary<uint, uint> levels = new SortedDictionary<uint, uint>();
+			string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "leveltable.txt");
+			foreach (string line in File.ReadAllLines(path))
+			{
+				string[] cells = line.Split('\t');
+				uint level, exp;
+				if (cells.Length >= 2 && uint.TryParse(cells[0], out level) && uint.TryParse(cells[1], out exp))
+					levels[level] = exp;
+			}
+			return levels;
+		}
+	}
+}
