@@ -1,0 +1,150 @@
+using UnityEngine;
+using Xunit;
+
+// The rules the dance modes rest on, on the game's own classes run in the engine stand-in in-process:
+// how the classic manager judges the keys typed into a slot's window and counts score and combo.
+[Collection("Engine")]
+public class DanceRulesTests
+{
+    const float Beat = 60f / 128f;
+
+    // A classic manager without its scene: the test sets each slot's keys and opens and closes its window.
+    class Classic : InGameManager_Classic
+    {
+        protected override void Awake()
+        {
+            m_Keynote = new GameObject("Bar").AddComponent<KeynoteBar_Classic>();
+            m_BeatTerm = Beat;
+        }
+
+        public void Open(params KEYNOTETYPE_CLASSIC[] keys)
+        {
+            KeyPattern_Classic p = new KeyPattern_Classic();
+            p.Count = keys.Length;
+            for (int i = 0; i < keys.Length; i++) p.Key[i] = keys[i];
+            p.IsSpace = keys[0] == KEYNOTETYPE_CLASSIC.SPACE;
+            for (int i = 0; i < 8; i++) m_KeyPattern[i] = p;
+            m_NowSlot = 0;
+            m_NowKey = 0;
+            m_isInputEnd = false;
+            m_isJudgeComplete = false;
+        }
+
+        /// <summary> Opens a space slot whose line started so that a tap now is off the beat by the offset. </summary>
+        public void OpenSpace(float offset)
+        {
+            Open(KEYNOTETYPE_CLASSIC.SPACE);
+            m_SpaceTime1_Check = Time.realtimeSinceStartup - (m_BeatTerm + offset);
+        }
+
+        public void Close() { EndBeat(); }
+        public bool Fever { set { m_FeverTime = value ? 2 : 0; } }
+        public uint Score { get { return PlayerScore; } }
+        public uint Combo { get { return m_Combo; } }
+    }
+
+    static Classic NewClassic()
+    {
+        EngineStandIn.Reset();
+        new GameObject("EventHub").AddComponent<EventHub>();
+        new GameObject("Server").AddComponent<Server>();
+        new GameObject("SoundManager").AddComponent<SoundManager>();
+        Classic c = new GameObject("Classic").AddComponent<Classic>();
+        EngineStandIn.RunFrame();
+        return c;
+    }
+
+    static void Press(params INGAMECTRL_CLASSIC[] keys)
+    {
+        foreach (INGAMECTRL_CLASSIC k in keys) EventHub.InputCtrl(k);
+    }
+
+    const INGAMECTRL_CLASSIC L = INGAMECTRL_CLASSIC.LEFT;
+    const INGAMECTRL_CLASSIC R = INGAMECTRL_CLASSIC.RIGHT;
+
+    // The combo bonus of the n-th hit in a row.
+    static uint Bonus(uint n) { return (n - 1) * 2000 / (n + 50); }
+
+    [Fact]
+    public void KeysHitInOrderScoreByTheirCountWithTheComboBonus()
+    {
+        Classic c = NewClassic();
+        c.Open(KEYNOTETYPE_CLASSIC.UP);
+        Press(L);
+        Assert.Equal(1000u, c.Score);
+        c.Close();
+        c.Open(KEYNOTETYPE_CLASSIC.LEFT, KEYNOTETYPE_CLASSIC.RIGHT);
+        Press(L, R);
+        c.Close();
+        c.Open(KEYNOTETYPE_CLASSIC.DOWN, KEYNOTETYPE_CLASSIC.UP, KEYNOTETYPE_CLASSIC.RIGHT);
+        Press(R, L, R);
+        Assert.Equal(6u, c.Combo);
+        // 1 key 1000, 2 keys 2000 x 1.1, 3 keys 3000 x 1.2.
+        Assert.Equal(1000u + 2200 + 3600 + Bonus(2) + Bonus(3) + Bonus(4) + Bonus(5) + Bonus(6), c.Score);
+        // The slot is done: more keys in its window count nothing.
+        Press(L, R);
+        Assert.Equal(6u, c.Combo);
+    }
+
+    [Fact]
+    public void AWrongKeyEndsTheSlotWithTheKeysHitBeforeItAndBreaksTheCombo()
+    {
+        Classic c = NewClassic();
+        c.Open(KEYNOTETYPE_CLASSIC.LEFT, KEYNOTETYPE_CLASSIC.RIGHT, KEYNOTETYPE_CLASSIC.UP);
+        Press(L, L);
+        Assert.Equal(0u, c.Combo);
+        // One key hit, no weight for an unfinished slot.
+        Assert.Equal(1000u, c.Score);
+        Press(R, L);
+        Assert.Equal(1000u, c.Score);
+        c.Close();
+        Assert.Equal(1000u, c.Score);
+    }
+
+    [Fact]
+    public void ASlotLeftUntouchedIsMissedAndKeysOutsideAWindowAreNotJudged()
+    {
+        Classic c = NewClassic();
+        c.Open(KEYNOTETYPE_CLASSIC.UP);
+        Press(L);
+        c.Close();
+        Press(L, L, R);
+        Assert.Equal(1u, c.Combo);
+        c.Open(KEYNOTETYPE_CLASSIC.UP, KEYNOTETYPE_CLASSIC.DOWN);
+        c.Close();
+        Assert.Equal(0u, c.Combo);
+        Assert.Equal(1000u, c.Score);
+    }
+
+    [Theory]
+    [InlineData(0.01f, 4000u)]
+    [InlineData(-0.015f, 4000u)]
+    [InlineData(0.04f, 3000u)]
+    [InlineData(-0.09f, 2000u)]
+    [InlineData(0.14f, 1000u)]
+    [InlineData(-0.14f, 1000u)]
+    [InlineData(0.2f, 0u)]
+    [InlineData(-0.3f, 0u)]
+    public void ASpaceTapScoresByHowNearTheBeatItLands(float offset, uint score)
+    {
+        Classic c = NewClassic();
+        c.OpenSpace(offset);
+        Press(L);
+        Assert.Equal(score, c.Score);
+        Assert.Equal(score > 0 ? 1u : 0u, c.Combo);
+    }
+
+    [Fact]
+    public void FeverDoublesWhatAHitScores()
+    {
+        Classic c = NewClassic();
+        c.Fever = true;
+        c.Open(KEYNOTETYPE_CLASSIC.LEFT, KEYNOTETYPE_CLASSIC.RIGHT);
+        Press(L, R);
+        Assert.Equal(4400u + Bonus(2), c.Score);
+        c.Close();
+        c.OpenSpace(0f);
+        Press(R);
+        Assert.Equal(4400u + Bonus(2) + 8000 + Bonus(3), c.Score);
+    }
+}
