@@ -71,6 +71,18 @@ namespace Player
             for (double end = m_GameSeconds + seconds; m_GameSeconds < end && !QuitRequested;) RunFrame();
         }
 
+        /// <summary>`until NAME SECONDS`: runs frames until an active object of that name or path is there (at most SECONDS).</summary>
+        void Until(string arg)
+        {
+            string[] nameTime = arg.Split(' ');
+            double end = m_GameSeconds + (nameTime.Length > 1 ? double.Parse(nameTime[1], System.Globalization.CultureInfo.InvariantCulture) : 60);
+            while (FindActive(nameTime[0]) == null && !QuitRequested)
+            {
+                if (m_GameSeconds >= end) { m_Out.WriteLine("player: no active object " + nameTime[0] + " in time"); return; }
+                RunFrame();
+            }
+        }
+
         /// <summary>Carries out one typed command; false on quit.</summary>
         public bool Execute(string line)
         {
@@ -82,6 +94,7 @@ namespace Player
                 case "quit": EngineStandIn.Quit(); return false;
                 case "wait": Wait(double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "screen": m_Out.Write(Screen() + "--" + Environment.NewLine); break;
+                case "until": Until(arg); break;
                 case "key": EngineStandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); RunFrame(); break;
                 case "click":
                     if (!UICamera.StandInClick(FindActive(arg))) m_Out.WriteLine("player: no active object " + arg);

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: a dance game once its room has started (NetScenario_Ingame): the seed the
 // master picks passed on to all, each player's judged score passed on to all with the player's slot, the stop
 // of each player, and when all have stopped the result (ranks by score, experience, beat, level up) computed
-// from the scores the players sent, then the quit that sends them back to the waiting room.
+// from the scores the players sent, then the quit that sends them back to the waiting room; and the play records
+// asked for before a game (none kept).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +52,18 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_DANCESEED, DanceSeed);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_GAMEMODE, GameMode);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_STOP, Stop);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_PLAYDATA, PlayData);
+		}
+
+		/// <summary>
+		/// Network key, kind (1 the player's record, 2 the top one), mode, music: a game's replay is not kept, so
+		/// the answer is result 2, no record, and the game starts without a ghost.
+		/// </summary>
+		void PlayData(Connection _conn, PacketReader _pac)
+		{
+			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
+			byte kind = _pac.ReadByte();
+			_conn.Send(PacketType.SC_ANS_PLAYDATA, new PacketWriter().Write(kind).Write((byte)2));
 		}
 
 		/// <summary>
