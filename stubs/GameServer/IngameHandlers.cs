@@ -40,6 +40,7 @@ namespace GameServer
 			public bool HasSeed;
 			public int Seed;
 			public bool Ended;
+			public Action OnEnd;
 		}
 
 		readonly GameServerHost m_Host;
@@ -67,12 +68,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A room's game begins (called by the room's start): its mode, song and the players by slot. Each
-		/// player's account is in the room.
+		/// A room's game begins (called by the room's start): its mode, song and the players by slot, each
+		/// player's account in the room; _onEnd runs when the result has gone out.
 		/// </summary>
-		public Game Start(int _room, GAMEMODE _mode, uint _musicId, IEnumerable<KeyValuePair<Account, byte>> _seats)
+		public Game Start(int _room, GAMEMODE _mode, uint _musicId, IEnumerable<KeyValuePair<Account, byte>> _seats, Action _onEnd)
 		{
-			Game game = new Game { Room = _room, Mode = _mode, MusicId = _musicId };
+			Game game = new Game { Room = _room, Mode = _mode, MusicId = _musicId, OnEnd = _onEnd };
 			foreach (KeyValuePair<Account, byte> seat in _seats)
 				game.Seats.Add(new Seat { Account = seat.Key, Slot = seat.Value });
 			m_Games[_room] = game;
@@ -226,6 +227,8 @@ namespace GameServer
 				SendAll(_game, PacketType.SC_NOTIFY_LEVELUP, new PacketWriter().Write(seat.Account.Uid)
 					.Write(seat.Account.Character.NickName, 60).Write(seat.Account.Character.Level));
 			SendAll(_game, PacketType.SC_NOTIFY_QUIT, new PacketWriter());
+			if (_game.OnEnd != null)
+				_game.OnEnd();
 		}
 
 		bool KeepBest(Character _ch, Game _game, uint _score)
