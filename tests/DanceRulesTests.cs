@@ -148,3 +148,50 @@ public class DanceRulesTests
         Assert.Equal(4400u + Bonus(2) + 8000 + Bonus(3), c.Score);
     }
 }
+
+// The bubble mode's counting (ComboManager): what each judgement of a bubble scores, and the combo bonus.
+[Collection("Engine")]
+public class BubbleComboRulesTests
+{
+    static ComboManager NewCombo()
+    {
+        EngineStandIn.Reset();
+        new GameObject("EventHub").AddComponent<EventHub>();
+        GameObject ui = (GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/BUBBLE_COMBO"));
+        ComboManager combo = ui.AddComponent<ComboManager>();
+        combo.SetNextBeat(0);
+        return combo;
+    }
+
+    // The combo bonus of the n-th hit in a row.
+    static uint Bonus(uint n) { return 1500 * (n - 1) / (n + 50); }
+
+    [Fact]
+    public void TapsScoreByJudgementAndDragsHalf()
+    {
+        ComboManager c = NewCombo();
+        c.ShowCombo(eInGameJudgeType.Wow, 0, 1, c.transform, false);
+        c.ShowCombo(eInGameJudgeType.Cool, 1, 2, c.transform, false);
+        c.ShowCombo(eInGameJudgeType.Wow, 2, 3, c.transform, true);
+        c.ShowCombo(eInGameJudgeType.Cool, 3, 4, c.transform, true);
+        Assert.Equal(4u, c.GetCombo());
+        Assert.Equal(800u + 400 + 400 + 200 + Bonus(2) + Bonus(3) + Bonus(4), c.GetScore());
+    }
+
+    [Fact]
+    public void BadAndMissBreakTheComboAndOnlyBadScores()
+    {
+        ComboManager c = NewCombo();
+        c.ShowCombo(eInGameJudgeType.Wow, 0, 1, c.transform, false);
+        c.InitCombo(eInGameJudgeType.Bad, 1, 2, false);
+        Assert.Equal(0u, c.GetCombo());
+        Assert.Equal(1000u, c.GetScore());
+        c.InitCombo(eInGameJudgeType.Miss, 2, 3, false);
+        c.InitCombo(eInGameJudgeType.Bad, 3, 4, true);
+        Assert.Equal(1100u, c.GetScore());
+        c.ShowCombo(eInGameJudgeType.Cool, 4, 5, c.transform, false);
+        Assert.Equal(1u, c.GetCombo());
+        uint[] notes = c.GetNoteResult();
+        Assert.Equal(new uint[] { 1, 1, 2, 1 }, new[] { notes[2], notes[3], notes[4], notes[5] });
+    }
+}
