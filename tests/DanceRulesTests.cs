@@ -195,3 +195,44 @@ public class BubbleComboRulesTests
         Assert.Equal(new uint[] { 1, 1, 2, 1 }, new[] { notes[2], notes[3], notes[4], notes[5] });
     }
 }
+
+// The bomb mode's board (BombManager): the lives the server tells, and who wins.
+[Collection("Engine")]
+public class BombRulesTests
+{
+    static BombManager NewBoard()
+    {
+        EngineStandIn.Reset();
+        new GameObject("EventHub").AddComponent<EventHub>();
+        return ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/BOMB_UI"))).AddComponent<BombManager>();
+    }
+
+    static void Board(TEAM bombTeam, uint lifeA, uint lifeB)
+    {
+        EventHub.RecvScoreBoardData_Bomb(1, 7, bombTeam, 1, 8, bombTeam == TEAM.TEAM_A ? TEAM.TEAM_B : TEAM.TEAM_A, 1, lifeA, lifeB);
+    }
+
+    [Fact]
+    public void TheTeamWithMoreLivesWinsAndATieGoesAgainstTheBomb()
+    {
+        BombManager b = NewBoard();
+        Board(TEAM.TEAM_A, 3, 2);
+        Assert.Equal(TEAM.TEAM_A, b.GetWinner());
+        Assert.Equal("3", b.m_TeamALife.text);
+        Board(TEAM.TEAM_A, 1, 2);
+        Assert.Equal(TEAM.TEAM_B, b.GetWinner());
+        Board(TEAM.TEAM_A, 2, 2);
+        Assert.Equal(TEAM.TEAM_B, b.GetWinner());
+        Board(TEAM.TEAM_B, 2, 2);
+        Assert.Equal(TEAM.TEAM_A, b.GetWinner());
+    }
+
+    [Fact]
+    public void TheWinnerTheServerNamesStands()
+    {
+        BombManager b = NewBoard();
+        Board(TEAM.TEAM_B, 1, 5);
+        EventHub.WinnerTeam(TEAM.TEAM_A);
+        Assert.Equal(TEAM.TEAM_A, b.GetWinner());
+    }
+}
