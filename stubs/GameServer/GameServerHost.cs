@@ -27,6 +27,8 @@ namespace GameServer
 		public readonly AccountStore Accounts = new AccountStore();
 		public readonly string DataDir;
 		public readonly RoomHandlers Rooms;
+		/// <summary> The dance games of the started rooms. </summary>
+		public readonly IngameHandlers Ingame;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
@@ -54,6 +56,7 @@ namespace GameServer
 			new LobbyHandlers(this);
 			new SocialHandlers(this);
 			Rooms = new RoomHandlers(this);
+			Ingame = new IngameHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)
