@@ -28,6 +28,8 @@ namespace GameServer
 			return account;
 		}
 
+		public IEnumerable<Account> All { get { return m_Accounts; } }
+
 		public Account Find(uint _uid)
 		{
 			return m_Accounts.FirstOrDefault(a => a.Uid == _uid);

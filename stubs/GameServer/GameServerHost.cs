@@ -51,11 +51,20 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
+			// Last: it hands on the requests of other areas that share a packet type with the quiz modes.
+			new QuizHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)
 		{
 			m_Handlers[_role][(ushort)_type] = _handler;
+		}
+
+		/// <summary> The handler now registered for a type, or null: a later area may hand on what is not its own. </summary>
+		public PacketHandler Handler(ServerRole _role, PacketType _type)
+		{
+			PacketHandler handler;
+			return m_Handlers[_role].TryGetValue((ushort)_type, out handler) ? handler : null;
 		}
 
 		public void Start()
@@ -342,6 +351,11 @@ namespace GameServer
 		public PacketReader(byte[] _data) { m_Data = _data; }
 
 		public int Length { get { return m_Data.Length; } }
+		/// <summary> The bytes not read yet. </summary>
+		public int Remaining { get { return Math.Max(0, m_Data.Length - m_Pos); } }
+
+		/// <summary> A reader at the same place, to look ahead without moving this one. </summary>
+		public PacketReader Copy() { return new PacketReader(m_Data) { m_Pos = m_Pos }; }
 
 		public byte[] ReadBytes(int _size)
 		{
