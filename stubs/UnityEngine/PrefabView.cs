@@ -3,6 +3,8 @@
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. Lines starting with # are comments.
+// OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
+// button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,9 +38,21 @@ namespace UnityEngine
             if (!string.IsNullOrEmpty(m_Argument))
             {
                 Type p = method.GetParameters()[0].ParameterType;
-                args = new object[] { p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
+                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
             }
             method.Invoke(script, args);
+        }
+
+        Component OwnScript(Type type)
+        {
+            Component script = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
+            int eq = m_Argument.IndexOf('=');
+            if (eq > 0)
+            {
+                FieldInfo field = type.GetField(m_Argument.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                field.SetValue(script, Convert.ChangeType(m_Argument.Substring(eq + 1), field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            return script;
         }
 
         static Type ScriptType(string typeName)
@@ -59,7 +73,9 @@ namespace UnityEngine
                 int eq = line.IndexOf('=');
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 string target = right[0], call = right[1];
-                ViewButton button = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject.AddComponent<ViewButton>();
+                GameObject go = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject;
+                if (go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
+                ViewButton button = go.AddComponent<ViewButton>();
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
                 button.m_Script = call.Substring(0, call.LastIndexOf('.'));
                 button.m_Method = call.Substring(call.LastIndexOf('.') + 1);
