@@ -134,16 +134,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The gold of a quiz king answer: the right answers in the order they came get the places of the reward row for
-		/// the players and the difficulty (the nearest row with no more players), wrong answers nothing.
+		/// The gold of a right quiz king answer, as the client shows it (IngameQuizUI.SetPrizeMoney): the reward rows of
+		/// this many players in table order, the row of the question's difficulty (1 up), the place of the answer's order
+		/// (0 first); the team mode gives a fifth more.
 		/// </summary>
-		public static int KingGold(Dictionary<int, QUIZ_REWARD_DATA> _rewards, int _players, int _difficulty, int _place)
+		public static int KingGold(Dictionary<int, QUIZ_REWARD_DATA> _rewards, int _players, int _difficulty, int _order, bool _team)
 		{
-			QUIZ_REWARD_DATA row = _rewards.Values.Where(r => r.Player <= Math.Max(_players, 1))
-				.OrderByDescending(r => r.Difficulty == _difficulty).ThenByDescending(r => r.Player).FirstOrDefault();
-			if (row == null || _place < 1 || _place > row.Rewards.Length)
+			QUIZ_REWARD_DATA[] rows = _rewards.OrderBy(r => r.Key).Select(r => r.Value).Where(r => r.Player == _players).ToArray();
+			if (_difficulty < 1 || _difficulty > rows.Length || _order < 0 || _order >= rows[_difficulty - 1].Rewards.Length)
 				return 0;
-			return row.Rewards[_place - 1];
+			int amount = rows[_difficulty - 1].Rewards[_order];
+			return _team ? (int)Math.Round(amount * 1.2) : amount;
 		}
 
 		/// <summary> The coupon gauge after a right answer; a full gauge gives a coupon and starts again. </summary>
@@ -377,6 +378,10 @@ namespace GameServer
 					{
 						string answer = _pac.ReadString(100);
 						if (game.Index == 0 || game.Answers.Any(a => a.Key == _account)) return;
+						// Everyone sees the order the answers came in (QUIZ_ORDER_USER, 0 first).
+						if (answer.Length > 0)
+							Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_ORDER_USER).Write(_account.Uid)
+								.Write((byte)game.Answers.Count(a => a.Value.Length > 0)));
 						game.Answers.Add(new KeyValuePair<Account, string>(_account, answer));
 						if (game.Players.Where(Connected).All(p => game.Answers.Any(a => a.Key == p)))
 							JudgeKing(game);
@@ -396,26 +401,25 @@ namespace GameServer
 			return new PacketWriter().Write((ushort)_mode).Write((byte)_type);
 		}
 
-		/// <summary> The right answers in the order they came take the places 1, 2, ... and their gold; a wrong answer has place 0. </summary>
+		/// <summary> A right answer's place is its order among the answers (1 first) and earns that order's gold; a wrong answer has place 0. </summary>
 		void JudgeKing(KingGame _game)
 		{
 			QUIZDATA quiz = _game.Quizzes[_game.Index - 1];
 			PacketWriter result = KingHead(_game.Mode, QuizDataType.QUIZ_DECISION).Write(Sent(quiz.Wrongs[0]), 200)
 				.Write((byte)0).Write(0u).Write((byte)_game.Players.Count);
-			int place = 0;
 			foreach (Account player in _game.Players)
 			{
 				string answer = _game.Answers.Where(a => a.Key == player).Select(a => a.Value).FirstOrDefault() ?? string.Empty;
 				int rank = 0, gold = 0;
 				if (IsRight(quiz, answer))
 				{
-					rank = 1 + _game.Answers.TakeWhile(a => a.Key != player).Count(a => IsRight(quiz, a.Value));
-					gold = KingGold(m_KingRewards, _game.Players.Count, quiz.Difficulty, rank);
+					int order = _game.Answers.TakeWhile(a => a.Key != player).Count(a => a.Value.Length > 0);
+					rank = order + 1;
+					gold = KingGold(m_KingRewards, _game.Players.Count, quiz.Difficulty, order, _game.Mode == GAMEMODE.QUIZ_TEAM);
 					_game.Right[player]++;
 				}
 				_game.Gold[player] += gold;
 				player.Character.Gold += (uint)gold;
-				place = Math.Max(place, rank);
 				result.Write(player.Uid).Write(player.Character.Gold).Write(answer, 200).Write((byte)rank).Write(gold);
 			}
 			Send(_game.Players, PacketType.SC_ANS_GAMEMODE, result);
