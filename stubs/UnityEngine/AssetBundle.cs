@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): AssetBundle, read from downloaded bytes in the stand-in's
 // own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case).
-// An asset the bundle lacks comes back as a blank placeholder of the asked type.
+// An asset the bundle lacks comes back as a blank placeholder of the asked type; an entry NAME.view gives the
+// GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs).
 // Written from the callers in src/, not from Unity.
 using System;
 using System.Collections.Generic;
@@ -69,10 +70,14 @@ namespace UnityEngine
             Object o;
             if (m_loaded.TryGetValue(cacheKey, out o) && o != null) return o;
             KeyValuePair<string, byte[]> entry;
-            if (m_entries.TryGetValue(key, out entry) && type.IsAssignableFrom(typeof(TextAsset)))
+            bool found = m_entries.TryGetValue(key, out entry);
+            bool view = found && entry.Key.EndsWith(".view", StringComparison.OrdinalIgnoreCase);
+            if (found && !view && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
                 o = Resources.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, key);
+            if (view && o is GameObject)
+                ViewButton.Apply((GameObject)o, System.Text.Encoding.UTF8.GetString(entry.Value).Split('\n'));
             if (o != null) m_loaded[cacheKey] = o;
             return o;
         }

@@ -3,6 +3,8 @@
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. Lines starting with # are comments.
+// A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
+// An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
 using System;
@@ -66,11 +68,21 @@ namespace UnityEngine
 
         internal static void Apply(GameObject prefab, string viewFile)
         {
-            foreach (string raw in File.ReadAllLines(viewFile))
+            Apply(prefab, File.ReadAllLines(viewFile));
+        }
+
+        internal static void Apply(GameObject prefab, string[] lines)
+        {
+            foreach (string raw in lines)
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line[0] == '#') continue;
                 int eq = line.IndexOf('=');
+                if (eq < 0)
+                {
+                    prefab.transform.FindPath(line, true);
+                    continue;
+                }
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 string target = right[0], call = right[1];
                 GameObject go = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject;
