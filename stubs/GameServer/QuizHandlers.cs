@@ -618,7 +618,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A wrong (or no) answer puts a player still in out; a right one fills the coupon gauge. Each player hears its
-		/// verdict, the answers' count, then the turn (the first three right by speed); after the last the survivors share
+		/// verdict, the answers' count, then the turn (the first three right by speed); at the end the survivors share
 		/// the prize.
 		/// </summary>
 		void JudgeSurvival(SurvivalGame _g)
@@ -656,7 +656,8 @@ namespace GameServer
 				.Write(fastest[0], 60).Write(fastest[1], 60).Write(fastest[2], 60));
 
 			_g.Answers.Clear();
-			if (_g.Index < _g.Quizzes.Length && survivors.Count > 0)
+			// The event ends after the last question, when nobody is left, or with one player left of several.
+			if (_g.Index < _g.Quizzes.Length && survivors.Count > (_g.Total > 1 ? 1 : 0))
 			{
 				_g.Index++;
 				return;

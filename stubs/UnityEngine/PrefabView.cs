@@ -2,8 +2,8 @@
 // of Resources stands in for the prefab's contents (a placeholder). Where src/Resources holds PATH.view, the
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
-// on TARGET ("." is the prefab itself), with the optional argument. Lines starting with # are comments.
-// A line "OBJECT = Script" puts a script where the prefab held it (one the code looks up among the children).
+// on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
+// on OBJECT (a list's rows, which the code only finds). Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
@@ -58,13 +58,6 @@ namespace UnityEngine
             return script;
         }
 
-        static bool HasComponent(GameObject go, Type type)
-        {
-            foreach (Component c in go.GetComponents<Component>())
-                if (type.IsInstanceOfType(c)) return true;
-            return false;
-        }
-
         static Type ScriptType(string typeName)
         {
             Type type;
@@ -86,19 +79,22 @@ namespace UnityEngine
                 string line = raw.Trim();
                 if (line.Length == 0 || line[0] == '#') continue;
                 int eq = line.IndexOf('=');
+                int colon = line.IndexOf(':');
+                if (eq < 0 && colon > 0)
+                {
+                    // "OBJECT : Script Script ...": the scripts the prefab put on OBJECT, in order.
+                    string path = line.Substring(0, colon).Trim();
+                    Transform holder = path == "." ? prefab.transform : prefab.transform.FindPath(path, true);
+                    foreach (string script in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                        holder.gameObject.GetComponent(ScriptType(script));
+                    continue;
+                }
                 if (eq < 0)
                 {
                     prefab.transform.FindPath(line, true);
                     continue;
                 }
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-                if (right.Length == 1)
-                {
-                    Type script = ScriptType(right[0]);
-                    GameObject holder = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject;
-                    if (script != null && !HasComponent(holder, script)) holder.AddComponent(script);
-                    continue;
-                }
                 string target = right[0], call = right[1];
                 GameObject go = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject;
                 if (go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
