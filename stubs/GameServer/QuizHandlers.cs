@@ -229,7 +229,7 @@ namespace GameServer
 			peek.ReadUInt64();
 			if (peek.ReadByte() != 4 && HandOn(m_NextRank, _conn, _pac)) return;
 			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
-			List<Account> players = m_Host.Accounts.All.Where(a => a.Character != null && a.Character.MaxIQ > 0)
+			List<Account> players = m_Host.Accounts.All().Where(a => a.Character != null && a.Character.MaxIQ > 0)
 				.OrderByDescending(a => a.Character.MaxIQ).ThenBy(a => a.Uid).Take(100).ToList();
 			PacketWriter answer = new PacketWriter().Write((byte)4).Write((byte)1).Write((byte)players.Count);
 			for (int i = 0; i < players.Count; i++)
