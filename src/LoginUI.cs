@@ -42,6 +42,12 @@ public class LoginUI : MonoBehaviour
         m_FacebookButton.onClick.Add(new EventDelegate(FacebookLogin));
         m_LoginButtons.SetActive(false);
         m_Contract.gameObject.SetActive(false);
+        EventHub.Inst.OnLoginPlatform += LoginPlatform;
+    }
+    void OnDestroy()
+    {
+        if (EventHub.Inst != null)
+            EventHub.Inst.OnLoginPlatform -= LoginPlatform;
     }
     #endregion
 
@@ -155,6 +161,21 @@ public class LoginUI : MonoBehaviour
         if (m_isLogin)
             return;
         Singleton<FacebookLogin>.Inst.FBlogin();
+    }
+
+    /// <summary> Facebook's answer: signed in goes on to the login server; otherwise the game's message. </summary>
+    private void LoginPlatform(bool _isSuccess)
+    {
+        if (!_isSuccess)
+        {
+            PlayerInfo.Inst.LoginType = LOGIN_TYPE.FAIL;
+            UIManager.Inst.Popup_Message(TextEnum.Login_Error01);
+            return;
+        }
+        PlayerInfo.Inst.m_LoginPlatform = "Facebook";
+        PlayerInfo.Inst.LoginType = LOGIN_TYPE.FACEBOOK;
+        PlayerPrefs.SetInt("LoginType", (int)LOGIN_TYPE.FACEBOOK);
+        StartCoroutine(Co_Login());
     }
 
     private IEnumerator Co_Login()

@@ -232,11 +232,13 @@ public class UIManager : MonoBehaviour
     {
         m_instance = this;
         DontDestroyOnLoad(gameObject);
-        // The messenger and the rankings live as long as the UI and answer the server from login on.
+        // The messenger, the rankings and the mail live as long as the UI and answer the server from login on.
         if (GetComponent<MSNManager>() == null)
             gameObject.AddComponent<MSNManager>();
         if (GetComponent<RankingManager>() == null)
             gameObject.AddComponent<RankingManager>();
+        if (GetComponent<MailManager>() == null)
+            gameObject.AddComponent<MailManager>();
     }
     void Start()
     {

@@ -4,18 +4,83 @@ using Xunit;
 public class LoginTests
 {
     [Fact]
-    public void GuestLoginReachesTheServerSelection()
+    public void GuestAccountIsKeptForTheNextStartAndFacebookIsRefused()
+    {
+        using (var session = new PlayerSession())
+        {
+            var first = session.LoginNewCharacter("Kept1");
+            first.Quit();
+            var again = session.StartPlayer(first.DataFolder);
+            Assert.Contains("m_FacebookButton", again.WaitForScreen("m_FacebookButton", 60));
+            again.Send("click m_FacebookButton");
+            Assert.Contains("Login failed. Please try again.", again.WaitForScreen("Login failed", 10));
+            again.Send("click m_GuestButton");
+            again.ClickServer();
+            Assert.Contains("NameLabel: Kept1", again.WaitForScreen("NameLabel: Kept1", 60));
+            again.Quit();
+        }
+    }
+
+    [Fact]
+    public void ChoosingAServerConnectsAndANewAccountCreatesItsCharacter()
     {
         using (var session = new PlayerSession())
         {
             var player = session.StartPlayer();
-            Assert.True(player.WaitFor("SC_ANS_MASTERSERVER", 30), player.Output);
-            Assert.Contains("2 / 2", player.WaitForScreen("2 / 2", 30));
+            Assert.Contains("GameCheckButton", player.WaitForScreen("GameCheckButton", 60));
             player.Send("click GameCheckButton");
             player.Send("click CollectCheckButton");
             player.Send("click m_GuestButton");
-            player.Send("wait 5");
-            Assert.Contains("COUPLE_MAIL_POPUP", player.Screen());
+            player.ClickServer();
+            string screen = player.WaitForScreen("CREATE_CHARACTER/NameInput", 30);
+            Assert.Contains("CREATE_CHARACTER/MaleButton", screen);
+            Assert.DoesNotContain("COUPLE_MAIL_POPUP", screen);
+            Assert.Equal(1, session.Server.GameConnections().Count);
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void AnUnfitNicknameIsRefusedThenTheLobbyShowsTheNewCharacter()
+    {
+        using (var session = new PlayerSession())
+        {
+            session.LoginNewCharacter("Taken1").Quit();
+            var player = session.StartPlayer();
+            Assert.Contains("GameCheckButton", player.WaitForScreen("GameCheckButton", 60));
+            player.Send("click GameCheckButton");
+            player.Send("click CollectCheckButton");
+            player.Send("click m_GuestButton");
+            player.ClickServer();
+            Assert.Contains("NameInput", player.WaitForScreen("CREATE_CHARACTER/NameInput", 30));
+            player.Send("click MaleButton");
+            player.Send("type NameInput Bad!Name");
+            player.Send("click ConfirmButton");
+            Assert.Contains("That nickname cannot be used.", player.WaitForScreen("cannot be used", 10));
+            player.Send("type NameInput Taken1");
+            player.Send("click ConfirmButton");
+            Assert.Contains("That nickname is already taken.", player.WaitForScreen("already taken", 10));
+            player.Send("type NameInput Dancer7");
+            player.Send("click ConfirmButton");
+            string lobby = player.WaitForScreen("NameLabel: Dancer7", 60);
+            Assert.Contains("NameLabel: Dancer7", lobby);
+            Assert.Contains("m_Level: 1", lobby);
+            Assert.Contains("GameMoneyLabel: 10,000", lobby);
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void ALostConnectionTakesTheGameBackToLogin()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Lost1");
+            Assert.True(player.WaitFor("SC_ANS_STANDARDTIME", 10), player.Output);
+            session.Server.CloseClients();
+            Assert.Contains("The connection to the server was lost.", player.WaitForScreen("connection to the server was lost", 20));
+            player.Send("click POPUP_OK/Close");
+            Assert.Contains("m_GuestButton", player.WaitForScreen("m_GuestButton", 60));
             player.Quit();
         }
     }

@@ -65,6 +65,27 @@ public sealed class PlayerSession : IDisposable
         return new Player(process, dataFolder);
     }
 
+    /// <summary>
+    /// Starts a player on a new device and runs it as a person would to the lobby: the terms, guest login, the
+    /// first server of the list, a female character with this nickname. Fails the test where a step is not reached.
+    /// </summary>
+    public Player LoginNewCharacter(string nickname)
+    {
+        Player player = StartPlayer();
+        string screen = player.WaitForScreen("GameCheckButton", 60);
+        Xunit.Assert.Contains("GameCheckButton", screen);
+        player.Send("click GameCheckButton");
+        player.Send("click CollectCheckButton");
+        player.Send("click m_GuestButton");
+        player.ClickServer();
+        Xunit.Assert.Contains("CREATE_CHARACTER/NameInput", player.WaitForScreen("CREATE_CHARACTER/NameInput", 30));
+        player.Send("click FemaleButton");
+        player.Send("type NameInput " + nickname);
+        player.Send("click ConfirmButton");
+        Xunit.Assert.Contains("NameLabel: " + nickname, player.WaitForScreen("NameLabel: " + nickname, 60));
+        return player;
+    }
+
     public void Dispose()
     {
         foreach (Process p in m_Players)
@@ -139,6 +160,16 @@ public sealed class PlayerSession : IDisposable
                 Thread.Sleep(100);
             }
             return Output.Substring(start);
+        }
+
+        /// <summary>Waits for the server list and taps its first server.</summary>
+        public void ClickServer()
+        {
+            const string list = "button UI Root/SERVER_LIST/m_Grid/";
+            string screen = WaitForScreen(list, 30);
+            int at = screen.IndexOf(list, StringComparison.Ordinal);
+            Xunit.Assert.True(at >= 0, screen);
+            Send("click " + screen.Substring(at + 7, screen.IndexOf('\n', at) - at - 7).TrimEnd('\r'));
         }
 
         public void Quit()

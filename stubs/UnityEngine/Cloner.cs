@@ -146,6 +146,7 @@ namespace UnityEngine
             s_fillDepth++;
             try
             {
+                bool ownPanel = false;
                 for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(Fields))
                     {
@@ -164,6 +165,14 @@ namespace UnityEngine
                         // (a window's back-reference to its owner), so the script does not run twice.
                         Component own = isGo || ft.Assembly == typeof(Component).Assembly ? null : FindInPrefab(c.transform, ft);
                         if (own != null) { f.SetValue(c, own); continue; }
+                        // A window's first panel field is the panel on its own object, where an NGUI window keeps it
+                        // (hiding the window by that panel's alpha hides all of it).
+                        if (ft == typeof(UIPanel) && !ownPanel)
+                        {
+                            ownPanel = true;
+                            f.SetValue(c, c.gameObject.GetComponent(ft));
+                            continue;
+                        }
                         Transform child = c.transform.FindPath(f.Name, true);
                         f.SetValue(c, isGo ? (object)child.gameObject : child.gameObject.GetComponent(ft));
                     }
