@@ -40,7 +40,7 @@ public class LoginUI : MonoBehaviour
 
         m_GuestButton.onClick.Add(new EventDelegate(GuestLogin));
         m_FacebookButton.onClick.Add(new EventDelegate(FacebookLogin));
-        m_LoginButtons.SetActive(false);
+        ShowLoginButtons(false);
         m_Contract.gameObject.SetActive(false);
         EventHub.Inst.OnLoginPlatform += LoginPlatform;
     }
@@ -92,9 +92,16 @@ public class LoginUI : MonoBehaviour
                 yield return null;
         }
 
-        m_LoginButtons.SetActive(true);
+        ShowLoginButtons(true);
     }
 
+    /// <summary> The sign-in buttons are offered only once the tables are in and no login is under way. </summary>
+    private void ShowLoginButtons(bool _show)
+    {
+        m_LoginButtons.SetActive(_show);
+        m_GuestButton.gameObject.SetActive(_show);
+        m_FacebookButton.gameObject.SetActive(_show);
+    }
     /// <summary> The progress message of the current step. </summary>
     public void SetLabel(string _text)
     {
@@ -182,7 +189,7 @@ public class LoginUI : MonoBehaviour
     {
         m_isLogin = true;
         m_isConnected = false;
-        m_LoginButtons.SetActive(false);
+        ShowLoginButtons(false);
         SetLabel(m_LoginText.GetText(LoginTextEnum.MasterServer_Process));
 
         GameObject obj = new GameObject(typeof(NetScenario_ConnectLoginServer).ToString());
@@ -221,7 +228,7 @@ public class LoginUI : MonoBehaviour
             return;
         }
         m_isLogin = false;
-        m_LoginButtons.SetActive(true);
+        ShowLoginButtons(true);
         SetLabel(m_LoginText.GetText(LoginTextEnum.Now_ServerCheck));
     }
 
@@ -234,7 +241,7 @@ public class LoginUI : MonoBehaviour
         else
         {
             m_isLogin = false;
-            m_LoginButtons.SetActive(true);
+            ShowLoginButtons(true);
         }
     }
     #endregion

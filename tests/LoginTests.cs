@@ -16,7 +16,7 @@ public class LoginTests
             Assert.Contains("Login failed. Please try again.", again.WaitForScreen("Login failed", 10));
             again.Send("click m_GuestButton");
             again.ClickServer();
-            Assert.Contains("NameLabel: Kept1", again.WaitForScreen("NameLabel: Kept1", 60));
+            Assert.True(again.WaitForScreen("NameLabel: Kept1", 60).Contains("NameLabel: Kept1"), again.Output);
             again.Quit();
         }
     }
