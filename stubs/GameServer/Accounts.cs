@@ -38,6 +38,11 @@ namespace GameServer
 			return _key == 0 ? null : m_Accounts.FirstOrDefault(a => a.NetworkKey == _key);
 		}
 
+		public Account FindByNickName(string _nickName)
+		{
+			return m_Accounts.FirstOrDefault(a => a.Character != null && string.Equals(a.Character.NickName, _nickName, StringComparison.OrdinalIgnoreCase));
+		}
+
 		public bool NickNameTaken(string _nickName)
 		{
 			return m_Accounts.Any(a => a.Character != null && string.Equals(a.Character.NickName, _nickName, StringComparison.OrdinalIgnoreCase));

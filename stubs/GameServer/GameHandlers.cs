@@ -162,6 +162,7 @@ namespace GameServer
 			if (result == CreateOk)
 			{
 				account.Character = new Character(nickName, gender);
+				m_Host.Shop.GiveStartingOutfit(account.Character);
 				answer.Write(nickName, 60).Write(gender);
 			}
 			_conn.Send(PacketType.SC_ANS_CREATECHARACTER, answer);

@@ -26,6 +26,7 @@ namespace GameServer
 		public readonly object Sync = new object();
 		public readonly AccountStore Accounts = new AccountStore();
 		public readonly string DataDir;
+		public readonly ShopHandlers Shop;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
@@ -51,6 +52,7 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
+			Shop = new ShopHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)
