@@ -165,7 +165,7 @@ namespace GameServer
 			return item;
 		}
 
-		/// <summary> A reward of a box: an item of a table, or beat, exp, cash or gold counted. </summary>
+		/// <summary> A reward of a box: an item of a table, beat, exp, cash or gold counted, or a discount coupon. </summary>
 		void Give(Character _ch, BoxItemInfo _reward)
 		{
 			switch (_reward.ItemType)
@@ -174,6 +174,13 @@ namespace GameServer
 				case eItemType.Item_Exp: _ch.Exp += (uint)_reward.ItemCount; break;
 				case eItemType.Item_Cash: _ch.Cash += (uint)_reward.ItemCount; break;
 				case eItemType.Item_Gold: _ch.Gold += (uint)_reward.ItemCount; break;
+				case eItemType.Item_Coupon:
+					{
+						int days = _reward.Day == DAY.Day1 ? 1 : _reward.Day == DAY.Day7 ? 7 : 30;
+						_ch.Coupons.Add(new Coupon { Slot = _ch.Coupons.Select(c => c.Slot).DefaultIfEmpty(0u).Max() + 1, Id = (uint)_reward.ItemSeq,
+							Uid = m_NextSerial++, Limited = true, Expires = DateTime.Now.AddDays(days) });
+					}
+					break;
 				default:
 					Give(_ch, (TABLE_TYPE)_reward.ItemType, _reward.ItemSeq, _reward.Day, (uint)Math.Max(1, _reward.ItemCount));
 					break;

@@ -6,7 +6,8 @@
 //   ID  StageType  ABInfo.Path ...          header: field or property names ("A.B" fills a nested record)
 //   1   Normal     stage/stage01 ...        rows, cells separated by tabs
 // Rows sharing a key fill a List or array value; a scalar value comes from the column "Value".
-// An array or list field takes its items from one cell split on '|'. An empty cell leaves the default.
+// An array or list field takes its items from one cell split on '|', a dictionary field "key:value|key:value", a
+// record in a cell "Name=value;Name=value". An empty cell leaves the default.
 // '#' starts a comment line; in text cells \n and \t stand for a line break and a tab.
 using System;
 using System.Collections;
@@ -280,6 +281,30 @@ namespace GameServer
                 if (type == typeof(string)) return cell.Replace("\\n", "\n").Replace("\\t", "\t");
                 if (type.IsEnum) return Enum.Parse(type, cell.Replace('|', ','), true);
                 if (type == typeof(bool)) return cell == "1" || bool.Parse(cell == "0" ? "false" : cell);
+                if (IsDictionary(type))
+                {
+                    // "key:value|key:value"
+                    Type[] kv = type.GetGenericArguments();
+                    var dict = (IDictionary)Activator.CreateInstance(type);
+                    foreach (string pair in cell.Split('|'))
+                    {
+                        int colon = pair.IndexOf(':');
+                        dict[Convert(pair.Substring(0, colon).Trim(), kv[0], line)] = Convert(pair.Substring(colon + 1).Trim(), kv[1], line);
+                    }
+                    return dict;
+                }
+                if (!IsScalar(type) && ElementType(type) == null)
+                {
+                    // A record in one cell: "Name=value;Name=value".
+                    object o = New(type, line);
+                    foreach (string member in cell.Split(';'))
+                    {
+                        int eq = member.IndexOf('=');
+                        if (eq < 0 || !SetPath(o, member.Substring(0, eq).Trim(), member.Substring(eq + 1).Trim(), line))
+                            throw Error(line, type.Name + " can't take '" + member + "'");
+                    }
+                    return o;
+                }
                 Type element = ElementType(type);
                 if (element != null)
                 {
