@@ -2,7 +2,8 @@
 // of Resources stands in for the prefab's contents (a placeholder). Where src/Resources holds PATH.view, the
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
-// on TARGET ("." is the prefab itself), with the optional argument. Lines starting with # are comments.
+// on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script" gives OBJECT that script
+// (a list's rows and slots, which the prefab held). Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,6 +58,15 @@ namespace UnityEngine
                 string line = raw.Trim();
                 if (line.Length == 0 || line[0] == '#') continue;
                 int eq = line.IndexOf('=');
+                int colon = line.IndexOf(':');
+                if (eq < 0 && colon > 0)
+                {
+                    // "OBJECT : Script": a part of the prefab holding a script (the rows and slots of a list).
+                    Type script = ScriptType(line.Substring(colon + 1).Trim());
+                    GameObject part = prefab.transform.FindPath(line.Substring(0, colon).Trim(), true).gameObject;
+                    if (script != null && part.GetComponent(script) == null) part.AddComponent(script);
+                    continue;
+                }
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 string target = right[0], call = right[1];
                 ViewButton button = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject.AddComponent<ViewButton>();
