@@ -633,7 +633,8 @@ public class MenuBar_Shop : MenuBar_Base
 
 	public static GENDER GetNowGender()
 	{
-		return m_NowGender;
+		// The shop's list may ask before the bar's Awake has set the gender: the player's own then.
+		return m_NowGender != GENDER.NONE ? m_NowGender : PlayerInfo.Inst.Gender;
 	}
 
 	public static void InitNowGenger()
