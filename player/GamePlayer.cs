@@ -36,6 +36,8 @@ namespace Player
             PlayerPrefs.SetInt(Server.MasterServerPortKey, basePort);
             PlayerPrefs.SetInt(Server.LoginServerPortKey, basePort + 1);
             PlayerPrefs.SetString(Server.AssetURLKey, "http://127.0.0.1:" + (basePort + 3));
+            PlayerPrefs.SetString(Server.LogServerIPKey, "127.0.0.1");
+            PlayerPrefs.SetInt(Server.LogServerPortKey, basePort + 4);
 
             GameObject uiRoot = new GameObject("UI Root");
             uiRoot.AddComponent<UIRoot>();

@@ -16,6 +16,8 @@ public class Server : MonoBehaviour
 	public const string MasterServerPortKey = "MasterServerPort";
 	public const string LoginServerPortKey = "LoginServerPort";
 	public const string AssetURLKey = "AssetURL";
+	public const string LogServerIPKey = "LogServerIP";
+	public const string LogServerPortKey = "LogServerPort";
 
 	public ServerInfo m_NowServer = null;
 	public int m_RoomNum = -1;

@@ -25,7 +25,7 @@ public sealed class PlayerSession : IDisposable
         {
             for (;; s_nextBase += 10)
             {
-                if (!PortsFree(s_nextBase, 4)) continue;
+                if (!PortsFree(s_nextBase, 5)) continue;
                 Server = new GameServerHost(s_nextBase);
                 s_nextBase += 10;
                 break;

@@ -29,6 +29,7 @@ namespace RecordLog
 
         private const string sNetIP = "203.0.113.12";       // 로그저장서버 IP
         private const int PORT_NUM = 11001;                 // 포트
+        // Settings (Server.LogServerIPKey, LogServerPortKey) point the log server at this machine.
 
         private const int HEAD_SIZE = 4;                    // 데이터 헤더사이즈
         private const int READ_BUFFER_SIZE = 4;             // 읽기 버퍼크기
@@ -62,7 +63,7 @@ namespace RecordLog
                 // opening a socket.
                 SendLog(path);
 
-                client = new TcpClient(sNetIP, PORT_NUM);
+                client = new TcpClient(PlayerPrefs.GetString(Server.LogServerIPKey, sNetIP), PlayerPrefs.GetInt(Server.LogServerPortKey, PORT_NUM));
             }
             catch (Exception e)
             {
@@ -79,7 +80,7 @@ namespace RecordLog
             {
                 SendLog2(text);
 
-                client = new TcpClient(sNetIP, PORT_NUM);
+                client = new TcpClient(PlayerPrefs.GetString(Server.LogServerIPKey, sNetIP), PlayerPrefs.GetInt(Server.LogServerPortKey, PORT_NUM));
             }
             catch (Exception e)
             {

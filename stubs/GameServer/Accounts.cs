@@ -28,6 +28,11 @@ namespace GameServer
 			return account;
 		}
 
+		public IEnumerable<Account> All()
+		{
+			return m_Accounts;
+		}
+
 		public Account Find(uint _uid)
 		{
 			return m_Accounts.FirstOrDefault(a => a.Uid == _uid);

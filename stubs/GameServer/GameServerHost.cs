@@ -32,17 +32,21 @@ namespace GameServer
 		private readonly List<TcpListener> m_Listeners = new List<TcpListener>();
 		private readonly List<Connection> m_Connections = new List<Connection>();
 		private AssetServer m_Assets;
+		private LogServer m_Log;
 		private bool m_Disposed;
 
 		public int MasterPort { get { return m_BasePort; } }
 		public int LoginPort { get { return m_BasePort + 1; } }
 		public int GamePort { get { return m_BasePort + 2; } }
 		public int HttpPort { get { return m_BasePort + 3; } }
+		public int LogPort { get { return m_BasePort + 4; } }
+		/// <summary> The play logs the log server received. </summary>
+		public List<PlayLog> PlayLogs { get { return m_Log != null ? m_Log.Logs : new List<PlayLog>(); } }
 
 		public GameServerHost(int basePort)
 		{
 			// The server list carries the game port as a signed 16-bit number (NetComponent_ReqServerList).
-			if (basePort < 1 || basePort + 3 > short.MaxValue)
+			if (basePort < 1 || basePort + 4 > short.MaxValue)
 				throw new ArgumentOutOfRangeException("basePort", "the ports must stay below 32768");
 			m_BasePort = basePort;
 			DataDir = Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "Data");
@@ -51,6 +55,7 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
+			new RewardHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)
@@ -65,6 +70,8 @@ namespace GameServer
 			Listen(ServerRole.Game, GamePort);
 			m_Assets = new AssetServer(HttpPort, DataDir);
 			m_Assets.Start();
+			m_Log = new LogServer(LogPort);
+			m_Log.Start();
 		}
 
 		private void Listen(ServerRole _role, int _port)
@@ -157,6 +164,8 @@ namespace GameServer
 			CloseClients();
 			if (m_Assets != null)
 				m_Assets.Stop();
+			if (m_Log != null)
+				m_Log.Stop();
 		}
 	}
 

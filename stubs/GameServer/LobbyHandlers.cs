@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: what the lobby asks for on entering, read from the account's character:
 // the player's data one category at a time (NetComponent_ReqUserinfo), collections, couple, fam, friends and
-// blocks, mail, attendance, the outfit worn, and entering the lobby (room 0).
+// blocks, mail, the outfit worn, and entering the lobby (room 0).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,6 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_GUILD2, Fam);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_MSN, Messenger);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_MAIL, Mail);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_EVENT_ATTENDANCE, Attendance);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMWEAR, Wear);
 		}
 
@@ -278,42 +277,6 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// Type (eAttendanceType) 1: this week's check-ins, Sunday first, and the stamps held; 2 and a day: checks in
-		/// today (another day is refused).
-		/// </summary>
-		void Attendance(Connection _conn, PacketReader _pac)
-		{
-			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (account == null || account.Character == null) return;
-			Character ch = account.Character;
-			byte type = _pac.ReadByte();
-			DateTime today = DateTime.Now.Date;
-			switch (type)
-			{
-				case 1:
-					{
-						DateTime sunday = today.AddDays(-(int)today.DayOfWeek);
-						PacketWriter answer = new PacketWriter().Write(type).Write((byte)1);
-						for (int day = 0; day < 7; day++)
-							answer.Write(ch.Attended.Contains(sunday.AddDays(day)));
-						_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, answer.Write(ch.Stamp));
-					}
-					break;
-				case 2:
-					{
-						byte day = _pac.ReadByte();
-						bool ok = day == (byte)today.DayOfWeek && ch.Attended.Add(today);
-						PacketWriter answer = new PacketWriter().Write(type).Write((byte)(ok ? 1 : 2));
-						_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, ok ? answer.Write(day) : answer);
-					}
-					break;
-				default:
-					Console.WriteLine("GameServer: attendance request {0} ignored", type);
-					break;
-			}
-		}
-	
 		/// <summary>
 		/// Inventory slots of the figure (a general item), hair, face, tunic, pants, shoes, the set, then a byte count
 		/// of accessory slots. 0 or -1 is nothing of one's own in that place (the figure's default); any other slot

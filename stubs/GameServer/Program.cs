@@ -14,8 +14,8 @@ namespace GameServer
             using (var host = new GameServerHost(basePort))
             {
                 host.Start();
-                Console.WriteLine("GameServer: master {0}, login {1}, game {2}, http {3} on 127.0.0.1",
-                    host.MasterPort, host.LoginPort, host.GamePort, host.HttpPort);
+                Console.WriteLine("GameServer: master {0}, login {1}, game {2}, http {3}, log {4} on 127.0.0.1",
+                    host.MasterPort, host.LoginPort, host.GamePort, host.HttpPort, host.LogPort);
                 Console.WriteLine("Enter stops it (with its input redirected it runs until it is ended).");
                 if (Console.IsInputRedirected) System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
                 else Console.ReadLine();

@@ -1,0 +1,324 @@
+// Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the rewards
+// of the attendance event's days, the rankings (level, fam, couple, IQ) computed from every character, the daily
+// challenge's reset and continue, the nickname change after a penalty and leaving the game for good.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace GameServer
+{
+	public class RewardHandlers
+	{
+		// Sub-types of CS_REQ_QUEST (PROTOCOL_MISSION) and the answers (QUEST_END_RESULT: 1 done, 2 refused).
+		const byte QuestCount = 1;
+		const byte QuestEnd = 2;
+		const byte Ok = 1;
+		const byte Refused = 2;
+
+		// Kinds of CS_REQ_RANK (NetComponent_ReqRanking).
+		const byte RankLevel = 1;
+		const byte RankFam = 2;
+		const byte RankCouple = 3;
+		const byte RankIQ = 4;
+		const int RankEntries = 100;
+
+		// NetComponent_Challenge.CHALLENGE_REQ and DailyChallenge_State on the wire.
+		const byte ChallengeReset = 2;
+		const byte ChallengeContinue = 3;
+		const uint DailyProgress = 1;
+		const uint DailyFailure = 3;
+
+		const int NickNameMaxLength = 12;
+
+		readonly GameServerHost m_Host;
+		Dictionary<int, QuestInfo> m_Quests;
+		Dictionary<DayOfWeek, AttendanceInfo> m_Attendance;
+
+		public RewardHandlers(GameServerHost _host)
+		{
+			m_Host = _host;
+			_host.On(ServerRole.Game, PacketType.CS_REQ_EVENT_ATTENDANCE, AttendanceEvent);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_QUEST, Quest);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_RANK, Rank);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_CHALLENGE, Challenge);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_PENALTYNICKNAME, PenaltyNickname);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_SECESSION, Secession);
+		}
+
+		T Table<T>(string _name) where T : class
+		{
+			string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", _name + ".txt");
+			return File.Exists(path) ? TableFile.Read(path).Objects.FirstOrDefault() as T : null;
+		}
+
+		Dictionary<int, QuestInfo> Quests
+		{
+			get { return m_Quests ?? (m_Quests = Table<Dictionary<int, QuestInfo>>("questtable") ?? new Dictionary<int, QuestInfo>()); }
+		}
+
+		Dictionary<DayOfWeek, AttendanceInfo> Attendance
+		{
+			get { return m_Attendance ?? (m_Attendance = Table<Dictionary<DayOfWeek, AttendanceInfo>>("attendancetable") ?? new Dictionary<DayOfWeek, AttendanceInfo>()); }
+		}
+
+		/// <summary>
+		/// Type (eAttendanceType) 1: this week's check-ins, Sunday first, and the stamps held; 2 and a day: checks in
+		/// today (another day is refused); 3 and a day: buys a missed day of this week for its price; 4 and a count:
+		/// spends that many stamps. A check-in gives the day's reward; a full week earns a stamp.
+		/// </summary>
+		void AttendanceEvent(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			Character ch = account.Character;
+			byte type = _pac.ReadByte();
+			DateTime today = DateTime.Now.Date;
+			DateTime sunday = today.AddDays(-(int)today.DayOfWeek);
+			PacketWriter answer = new PacketWriter().Write(type);
+			switch (type)
+			{
+				case 1:
+					answer.Write(Ok);
+					for (int day = 0; day < 7; day++)
+						answer.Write(ch.Attended.Contains(sunday.AddDays(day)));
+					answer.Write(ch.Stamp);
+					break;
+				case 2:
+				case 3:
+					{
+						byte day = _pac.ReadByte();
+						DateTime date = sunday.AddDays(day);
+						bool ok = day < 7 && !ch.Attended.Contains(date)
+							&& (type == 2 ? date == today : date < today && PayAttendance(ch, day));
+						if (ok)
+						{
+							ch.Attended.Add(date);
+							GiveAttendance(ch, day);
+							if (Enumerable.Range(0, 7).All(d => ch.Attended.Contains(sunday.AddDays(d))))
+								ch.Stamp++;
+						}
+						answer.Write(ok ? Ok : Refused);
+						if (ok) answer.Write(day);
+					}
+					break;
+				case 4:
+					{
+						uint count = _pac.ReadUInt32();
+						bool ok = count > 0 && ch.Stamp >= count;
+						if (ok) ch.Stamp -= count;
+						answer.Write(ok ? Ok : Refused);
+						if (ok) answer.Write(ch.Stamp);
+					}
+					break;
+				default:
+					Console.WriteLine("GameServer: attendance request {0} ignored", type);
+					return;
+			}
+			_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, answer);
+		}
+
+		/// <summary> Gives a reward of the tables (a currency or experience) to the character; items are not handed out here. </summary>
+		public static bool Give(Character _ch, eItemType _type, int _count)
+		{
+			uint count = (uint)Math.Max(0, _count);
+			switch (_type)
+			{
+				case eItemType.Item_Beat: _ch.GameMoney += count; return true;
+				case eItemType.Item_Cash: _ch.Cash += count; return true;
+				case eItemType.Item_Gold: _ch.Gold += count; return true;
+				case eItemType.Item_Exp: _ch.Exp += count; return true;
+				default:
+					Console.WriteLine("GameServer: reward {0} x{1} not handed out", _type, _count);
+					return false;
+			}
+		}
+
+		/// <summary> The reward of an attendance day (Sunday 0 .. Saturday 6) by the character's gender. </summary>
+		public void GiveAttendance(Character _ch, int _day)
+		{
+			AttendanceInfo info;
+			if (!Attendance.TryGetValue((DayOfWeek)_day, out info))
+				return;
+			if (_ch.Gender == (byte)GENDER.FEMALE)
+				Give(_ch, info.Female_ItemType, info.Female_ItemCount);
+			else
+				Give(_ch, info.Male_ItemType, info.Male_ItemCount);
+		}
+
+		/// <summary> The price of buying a missed attendance day; false when the purse is short or the day unknown. </summary>
+		public bool PayAttendance(Character _ch, int _day)
+		{
+			AttendanceInfo info;
+			if (!Attendance.TryGetValue((DayOfWeek)_day, out info))
+				return false;
+			uint price = (uint)Math.Max(0, info.Price);
+			if (info.PriceType == PRICE_TYPE.CASH)
+			{
+				if (_ch.Cash < price) return false;
+				_ch.Cash -= price;
+			}
+			else
+			{
+				if (_ch.GameMoney < price) return false;
+				_ch.GameMoney -= price;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Count (1): slot, quest id, steps; the quest is taken into that slot on its first count, counts stop at
+		/// its maximum. End (2): slot; a quest counted to its maximum is handed in once and gives its reward.
+		/// </summary>
+		void Quest(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			Character ch = account.Character;
+			byte sub = _pac.ReadByte();
+			uint slot = (uint)_pac.ReadInt32();
+			Quest quest = ch.Quests.FirstOrDefault(q => q.Slot == slot);
+			QuestInfo info;
+			switch (sub)
+			{
+				case QuestCount:
+					{
+						int id = _pac.ReadInt32();
+						int steps = _pac.ReadInt32();
+						bool ok = Quests.TryGetValue(id, out info) && steps > 0 && (quest == null || (quest.Id == id && !quest.Complete))
+							&& !ch.Quests.Any(q => q.Id == id && q.Slot != slot);
+						if (ok)
+						{
+							if (quest == null)
+							{
+								quest = new Quest { Slot = slot, Id = (uint)id, Serial = AccountStore.NewKey() };
+								ch.Quests.Add(quest);
+							}
+							quest.Count = (uint)Math.Min(info.MaxCount, (long)quest.Count + steps);
+						}
+						_conn.Send(PacketType.SC_ANS_QUEST, new PacketWriter().Write(sub).Write(ok ? Ok : Refused));
+					}
+					break;
+				case QuestEnd:
+					{
+						bool ok = quest != null && !quest.Complete && Quests.TryGetValue((int)quest.Id, out info) && quest.Count >= info.MaxCount;
+						if (ok)
+						{
+							quest.Complete = true;
+							quest.CompleteTime = DateTime.Now;
+							info = Quests[(int)quest.Id];
+							if (ch.Gender == (byte)GENDER.FEMALE)
+								Give(ch, info.Female_ItemType, info.Female_Owner);
+							else
+								Give(ch, info.Male_ItemType, info.Male_Owner);
+						}
+						_conn.Send(PacketType.SC_ANS_QUEST, new PacketWriter().Write(sub).Write(ok ? Ok : Refused));
+					}
+					break;
+				default:
+					Console.WriteLine("GameServer: quest request {0} ignored", sub);
+					break;
+			}
+		}
+
+		/// <summary> A ranking list in pages of at most RankEntries, then an empty page that ends it. </summary>
+		void Rank(Connection _conn, PacketReader _pac)
+		{
+			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
+			byte kind = _pac.ReadByte();
+			List<Character> players = m_Host.Accounts.All().Where(a => a.Character != null).Select(a => a.Character).ToList();
+			Dictionary<Character, uint> uids = m_Host.Accounts.All().Where(a => a.Character != null).ToDictionary(a => a.Character, a => a.Uid);
+			switch (kind)
+			{
+				case RankLevel:
+					SendRank(_conn, kind, players.OrderByDescending(c => c.Level).ThenByDescending(c => c.Exp).ThenBy(c => uids[c]).ToList(),
+						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Level).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.LadderPoint));
+					break;
+				case RankIQ:
+					SendRank(_conn, kind, players.Where(c => c.MaxIQ > 0).OrderByDescending(c => c.MaxIQ).ThenBy(c => uids[c]).ToList(),
+						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.MaxIQ));
+					break;
+				case RankFam:
+					{
+						// A fam's points are its members' levels; its master the first member to have joined.
+						var fams = players.Where(c => c.Fam != null).GroupBy(c => c.Fam.Uid)
+							.Select(g => new { Fam = g.First().Fam, Points = (uint)g.Sum(c => c.Level), Master = uids[g.First()] })
+							.OrderByDescending(f => f.Fam.Level).ThenByDescending(f => f.Points).ToList();
+						SendRank(_conn, kind, fams, (w, f, rank) => w.Write(rank).Write(rank).Write(f.Fam.Level).Write(f.Fam.Uid)
+							.Write(f.Fam.Name, 60).Write(f.Points).Write(f.Master));
+					}
+					break;
+				case RankCouple:
+					// No couples are made here (LobbyHandlers.Couple): the list is empty.
+					SendRank(_conn, kind, new List<Character>(), (w, c, rank) => { });
+					break;
+				default:
+					Console.WriteLine("GameServer: ranking {0} ignored", kind);
+					break;
+			}
+		}
+
+		static void SendRank<T>(Connection _conn, byte _kind, List<T> _entries, Action<PacketWriter, T, uint> _write)
+		{
+			for (int start = 0; start < _entries.Count; start += RankEntries)
+			{
+				List<T> part = _entries.Skip(start).Take(RankEntries).ToList();
+				PacketWriter page = new PacketWriter().Write(_kind).Write(Ok).Write((byte)part.Count);
+				for (int i = 0; i < part.Count; i++)
+					_write(page, part[i], (uint)(start + i + 1));
+				_conn.Send(PacketType.SC_ANS_RANK, page);
+			}
+			_conn.Send(PacketType.SC_ANS_RANK, new PacketWriter().Write(_kind).Write(Ok).Write((byte)0));
+		}
+
+		/// <summary> Reset (2): the challenge starts again from stage 1; continue (3): a lost stage is played again. </summary>
+		void Challenge(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			Character ch = account.Character;
+			byte kind = _pac.ReadByte();
+			bool ok;
+			switch (kind)
+			{
+				case ChallengeReset:
+					ch.DailyStage = 1;
+					ch.DailyState = DailyProgress;
+					ok = true;
+					break;
+				case ChallengeContinue:
+					ok = ch.DailyState == DailyFailure;
+					if (ok) ch.DailyState = DailyProgress;
+					break;
+				default:
+					// Starting a stage needs the DJs of tbl_challenge_dj, which has none yet.
+					ok = false;
+					break;
+			}
+			_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(ok ? Ok : Refused));
+		}
+
+		/// <summary> A new nickname (60 bytes) after a penalty: 1 and the name, or 2 when it is empty, too long or taken. </summary>
+		void PenaltyNickname(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			string name = _pac.ReadString(60).Trim();
+			bool ok = name.Length > 0 && name.Length <= NickNameMaxLength && !m_Host.Accounts.NickNameTaken(name);
+			if (ok)
+				account.Character.NickName = name;
+			PacketWriter answer = new PacketWriter().Write(ok ? Ok : Refused);
+			_conn.Send(PacketType.SC_ANS_PENALTYNICKNAME, ok ? answer.Write(name, 60) : answer);
+		}
+
+		/// <summary> Leaving the game for good: the character is gone (its nickname free again); the account may make a new one. </summary>
+		void Secession(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null) return;
+			bool ok = account.Character != null;
+			account.Character = null;
+			_conn.Send(PacketType.SC_ANS_SECESSION, new PacketWriter().Write((byte)(ok ? eResult.SUCCESS : eResult.FAILURE)));
+		}
+	}
+}
