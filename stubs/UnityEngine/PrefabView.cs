@@ -2,7 +2,8 @@
 // of Resources stands in for the prefab's contents (a placeholder). Where src/Resources holds PATH.view, the
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
-// on TARGET ("." is the prefab itself), with the optional argument. Lines starting with # are comments.
+// on TARGET ("." is the prefab itself), with the optional argument. A line "FIELD[] = TARGET Component PATH..." fills
+// an array field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +51,22 @@ namespace UnityEngine
             return s_types[typeName] = type;
         }
 
+        static void FillArray(GameObject prefab, string target, string script, string field, string[] right)
+        {
+            GameObject owner = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
+            Type type = ScriptType(script);
+            FieldInfo f = type == null ? null : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f == null || !f.FieldType.IsArray) { Debug.LogError("view: no array " + script + "." + field); return; }
+            Type element = f.FieldType.GetElementType();
+            Array items = Array.CreateInstance(element, right.Length - 2);
+            for (int i = 2; i < right.Length; i++)
+            {
+                GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
+                items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
+            }
+            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), items);
+        }
+
         internal static void Apply(GameObject prefab, string viewFile)
         {
             foreach (string raw in File.ReadAllLines(viewFile))
@@ -59,6 +76,12 @@ namespace UnityEngine
                 int eq = line.IndexOf('=');
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 string target = right[0], call = right[1];
+                string left = line.Substring(0, eq).Trim();
+                if (left.EndsWith("[]"))
+                {
+                    FillArray(prefab, target, call, left.Substring(0, left.Length - 2), line.Substring(eq + 1).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    continue;
+                }
                 ViewButton button = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject.AddComponent<ViewButton>();
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
                 button.m_Script = call.Substring(0, call.LastIndexOf('.'));
