@@ -121,6 +121,8 @@ namespace GameServer
 		public readonly Dictionary<uint, Score> BubbleScores = new Dictionary<uint, Score>();
 		/// <summary> Collection uid to the bits of its filled slots. </summary>
 		public readonly Dictionary<uint, uint> Collections = new Dictionary<uint, uint>();
+		/// <summary> The outfit (CustomFunction.CostumeConverter's text) registered with each collection slot. </summary>
+		public readonly Dictionary<KeyValuePair<uint, byte>, string> CollectionOutfits = new Dictionary<KeyValuePair<uint, byte>, string>();
 		public readonly List<uint> CoupleItems = new List<uint>();
 		public Fam Fam;
 		/// <summary> The fam the player asked to join, waiting for its master's answer. </summary>

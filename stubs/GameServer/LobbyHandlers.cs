@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: what the lobby asks for on entering, read from the account's character:
-// the player's data one category at a time (NetComponent_ReqUserinfo), collections and the outfit worn. Couple,
-// fam, friends and mail answer in SocialHandlers, attendance in RewardHandlers.
+// the player's data one category at a time (NetComponent_ReqUserinfo) and the outfit worn. Couple, fam,
+// friends and mail answer in SocialHandlers, collections and attendance in RewardHandlers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +19,6 @@ namespace GameServer
 		{
 			m_Host = _host;
 			_host.On(ServerRole.Game, PacketType.CS_REQ_USERINFO, UserInfo);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_COLLECTION, Collection);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMWEAR, Wear);
 		}
 
@@ -137,25 +136,6 @@ namespace GameServer
 			Send(_conn, Head(_type).Write((byte)0));
 		}
 	
-		/// <summary> Sub-type 1 and a player's uid: that player's collections, each with the bits of its filled slots. </summary>
-		void Collection(Connection _conn, PacketReader _pac)
-		{
-			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
-			byte sub = _pac.ReadByte();
-			if (sub != 1)
-			{
-				Console.WriteLine("GameServer: collection request {0} ignored", sub);
-				return;
-			}
-			uint uid = _pac.ReadUInt32();
-			Account owner = m_Host.Accounts.Find(uid);
-			Dictionary<uint, uint> states = owner != null && owner.Character != null ? owner.Character.Collections : new Dictionary<uint, uint>();
-			PacketWriter answer = new PacketWriter().Write(sub).Write((byte)(owner != null ? 1 : 0)).Write(uid).Write((short)states.Count);
-			foreach (KeyValuePair<uint, uint> state in states)
-				answer.Write(state.Key).Write(state.Value);
-			_conn.Send(PacketType.SC_ANS_COLLECTION, answer);
-		}
-
 		/// <summary>
 		/// Inventory slots of the figure (a general item), hair, face, tunic, pants, shoes, the set, then a byte count
 		/// of accessory slots. 0 or -1 is nothing of one's own in that place (the figure's default); any other slot

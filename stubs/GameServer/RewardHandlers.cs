@@ -34,12 +34,14 @@ namespace GameServer
 		readonly GameServerHost m_Host;
 		Dictionary<int, QuestInfo> m_Quests;
 		Dictionary<DayOfWeek, AttendanceInfo> m_Attendance;
+		Dictionary<uint, CollectionData> m_Collections;
 
 		public RewardHandlers(GameServerHost _host)
 		{
 			m_Host = _host;
 			_host.On(ServerRole.Game, PacketType.CS_REQ_EVENT_ATTENDANCE, AttendanceEvent);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_QUEST, Quest);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_COLLECTION, Collection);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_RANK, Rank);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_CHALLENGE, Challenge);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_PENALTYNICKNAME, PenaltyNickname);
@@ -116,6 +118,98 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, answer);
+		}
+
+		Dictionary<uint, CollectionData> CollectionTable
+		{
+			get { return m_Collections ?? (m_Collections = Table<Dictionary<uint, CollectionData>>("collection_info") ?? new Dictionary<uint, CollectionData>()); }
+		}
+
+		/// <summary>
+		/// Sub-type 1 and a player's uid: that player's collections, each with the bits of its filled slots. 2: a
+		/// collection, its slot, the item's kind (TABLE_TYPE) and inventory slot, and the outfit worn with it; the item
+		/// must be owned and be the one of that slot for the player's figure; it stays in the inventory. 3: a player's
+		/// uid, a collection and a slot: the outfit registered there.
+		/// </summary>
+		void Collection(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null) return;
+			byte sub = _pac.ReadByte();
+			PacketWriter answer = new PacketWriter().Write(sub);
+			switch (sub)
+			{
+				case 1:
+					{
+						uint uid = _pac.ReadUInt32();
+						Account owner = m_Host.Accounts.Find(uid);
+						Dictionary<uint, uint> states = owner != null && owner.Character != null ? owner.Character.Collections : new Dictionary<uint, uint>();
+						answer.Write((byte)(owner != null ? 1 : 0)).Write(uid).Write((short)states.Count);
+						foreach (KeyValuePair<uint, uint> state in states)
+							answer.Write(state.Key).Write(state.Value);
+					}
+					break;
+				case 2:
+					{
+						Character ch = account.Character;
+						uint coll = _pac.ReadUInt32();
+						byte slot = _pac.ReadByte();
+						TABLE_TYPE kind = (TABLE_TYPE)_pac.ReadByte();
+						uint invenSlot = _pac.ReadUInt32();
+						string outfit = _pac.ReadString(_pac.ReadInt16() * 2);
+						CollectionData data;
+						uint state = 0;
+						bool ok = ch != null && CollectionTable.TryGetValue(coll, out data) && slot < data.ItemCount
+							&& ch.Items.Any(i => i.Kind == InventoryOf(kind) && i.Slot == invenSlot && SlotItem(data, slot, ch.Gender, kind) == i.Id)
+							&& ((ch.Collections.TryGetValue(coll, out state) ? state : 0) & (1u << slot)) == 0;
+						if (ok)
+						{
+							ch.Collections[coll] = state | (1u << slot);
+							ch.CollectionOutfits[new KeyValuePair<uint, byte>(coll, slot)] = outfit;
+							answer.Write(Ok).Write(coll).Write(ch.Collections[coll]);
+						}
+						else
+							answer.Write(Refused).Write(coll);
+					}
+					break;
+				case 3:
+					{
+						Account owner = m_Host.Accounts.Find(_pac.ReadUInt32());
+						uint coll = _pac.ReadUInt32();
+						byte slot = _pac.ReadByte();
+						string outfit;
+						if (owner != null && owner.Character != null && owner.Character.CollectionOutfits.TryGetValue(new KeyValuePair<uint, byte>(coll, slot), out outfit))
+							answer.Write(Ok).Write(owner.Uid).Write(coll).Write(slot).Write((ushort)outfit.Length).Write(outfit, outfit.Length * 2);
+						else
+							answer.Write(Refused);
+					}
+					break;
+				default:
+					Console.WriteLine("GameServer: collection request {0} ignored", sub);
+					return;
+			}
+			_conn.Send(PacketType.SC_ANS_COLLECTION, answer);
+		}
+
+		static USERINFO_TYPE InventoryOf(TABLE_TYPE _kind)
+		{
+			switch (_kind)
+			{
+				case TABLE_TYPE.PARTS: return USERINFO_TYPE.PARTS_INVEN;
+				case TABLE_TYPE.ACCESSORY: return USERINFO_TYPE.ACC_INVEN;
+				case TABLE_TYPE.SET: return USERINFO_TYPE.SET_INVEN;
+				default: return USERINFO_TYPE.GENERAL_INVEN;
+			}
+		}
+
+		/// <summary> The item id a collection asks for in a slot, for the figure of that gender, when its kind matches; 0 otherwise. </summary>
+		static uint SlotItem(CollectionData _data, int _slot, byte _gender, TABLE_TYPE _kind)
+		{
+			const System.Reflection.BindingFlags Fields = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			string side = _gender == (byte)GENDER.FEMALE ? "Female" : "Male";
+			int[] ids = (int[])typeof(CollectionData).GetField("m_" + side + "ItemID", Fields).GetValue(_data);
+			TABLE_TYPE[] kinds = (TABLE_TYPE[])typeof(CollectionData).GetField("m_" + side + "ItemType", Fields).GetValue(_data);
+			return _slot < ids.Length && _slot < kinds.Length && kinds[_slot] == _kind ? (uint)ids[_slot] : 0;
 		}
 
 		/// <summary> Gives a reward of the tables (a currency or experience) to the character; items are not handed out here. </summary>
