@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: what the lobby asks for on entering, read from the account's character:
-// the player's data one category at a time (NetComponent_ReqUserinfo), collections, attendance and the outfit
-// worn. Couple, fam, friends and mail answer in SocialHandlers.
+// the player's data one category at a time (NetComponent_ReqUserinfo) and the outfit worn. Couple, fam,
+// friends and mail answer in SocialHandlers, collections and attendance in RewardHandlers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,8 +19,6 @@ namespace GameServer
 		{
 			m_Host = _host;
 			_host.On(ServerRole.Game, PacketType.CS_REQ_USERINFO, UserInfo);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_COLLECTION, Collection);
-			_host.On(ServerRole.Game, PacketType.CS_REQ_EVENT_ATTENDANCE, Attendance);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMWEAR, Wear);
 		}
 
@@ -136,61 +134,6 @@ namespace GameServer
 				Send(_conn, answer);
 			}
 			Send(_conn, Head(_type).Write((byte)0));
-		}
-	
-		/// <summary> Sub-type 1 and a player's uid: that player's collections, each with the bits of its filled slots. </summary>
-		void Collection(Connection _conn, PacketReader _pac)
-		{
-			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
-			byte sub = _pac.ReadByte();
-			if (sub != 1)
-			{
-				Console.WriteLine("GameServer: collection request {0} ignored", sub);
-				return;
-			}
-			uint uid = _pac.ReadUInt32();
-			Account owner = m_Host.Accounts.Find(uid);
-			Dictionary<uint, uint> states = owner != null && owner.Character != null ? owner.Character.Collections : new Dictionary<uint, uint>();
-			PacketWriter answer = new PacketWriter().Write(sub).Write((byte)(owner != null ? 1 : 0)).Write(uid).Write((short)states.Count);
-			foreach (KeyValuePair<uint, uint> state in states)
-				answer.Write(state.Key).Write(state.Value);
-			_conn.Send(PacketType.SC_ANS_COLLECTION, answer);
-		}
-
-		/// <summary>
-		/// Type (eAttendanceType) 1: this week's check-ins, Sunday first, and the stamps held; 2 and a day: checks in
-		/// today (another day is refused).
-		/// </summary>
-		void Attendance(Connection _conn, PacketReader _pac)
-		{
-			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (account == null || account.Character == null) return;
-			Character ch = account.Character;
-			byte type = _pac.ReadByte();
-			DateTime today = DateTime.Now.Date;
-			switch (type)
-			{
-				case 1:
-					{
-						DateTime sunday = today.AddDays(-(int)today.DayOfWeek);
-						PacketWriter answer = new PacketWriter().Write(type).Write((byte)1);
-						for (int day = 0; day < 7; day++)
-							answer.Write(ch.Attended.Contains(sunday.AddDays(day)));
-						_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, answer.Write(ch.Stamp));
-					}
-					break;
-				case 2:
-					{
-						byte day = _pac.ReadByte();
-						bool ok = day == (byte)today.DayOfWeek && ch.Attended.Add(today);
-						PacketWriter answer = new PacketWriter().Write(type).Write((byte)(ok ? 1 : 2));
-						_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, ok ? answer.Write(day) : answer);
-					}
-					break;
-				default:
-					Console.WriteLine("GameServer: attendance request {0} ignored", type);
-					break;
-			}
 		}
 	
 		/// <summary>

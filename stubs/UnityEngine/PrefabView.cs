@@ -3,7 +3,8 @@
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
-// on OBJECT (a list's rows, which the code only finds). Lines starting with # are comments.
+// on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
+// field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
@@ -67,6 +68,22 @@ namespace UnityEngine
             return s_types[typeName] = type;
         }
 
+        static void FillArray(GameObject prefab, string target, string script, string field, string[] right)
+        {
+            GameObject owner = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
+            Type type = ScriptType(script);
+            FieldInfo f = type == null ? null : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f == null || !f.FieldType.IsArray) { Debug.LogError("view: no array " + script + "." + field); return; }
+            Type element = f.FieldType.GetElementType();
+            Array items = Array.CreateInstance(element, right.Length - 2);
+            for (int i = 2; i < right.Length; i++)
+            {
+                GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
+                items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
+            }
+            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), items);
+        }
+
         internal static void Apply(GameObject prefab, string viewFile)
         {
             Apply(prefab, File.ReadAllLines(viewFile));
@@ -96,7 +113,13 @@ namespace UnityEngine
                 }
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 string target = right[0], call = right[1];
-                GameObject go = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject;
+                string left = line.Substring(0, eq).Trim();
+                if (left.EndsWith("[]"))
+                {
+                    FillArray(prefab, target, call, left.Substring(0, left.Length - 2), line.Substring(eq + 1).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    continue;
+                }
+                GameObject go = prefab.transform.FindPath(left, true).gameObject;
                 if (go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
                 ViewButton button = go.AddComponent<ViewButton>();
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
