@@ -7,7 +7,9 @@
 //   Data/Bundles/NAME/          NAME.unity3d: an asset bundle in the engine stand-in's format (a zip);
 //                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
-// Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders).
+// Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
+// an animation folder holds its one (encrypted) entry, itself a bundle with no entries; one under an icon folder
+// holds one blank image.
 // Anything else is 404.
 using System;
 using System.Collections;
@@ -141,6 +143,40 @@ namespace GameServer
             return ms.ToArray();
         }
 
+        // An animation is fetched as a bundle of its own holding one TextAsset named after it: the bundle of the
+        // clip in the layout BundleDataManager.DecryptMethod reads (filler bytes, twice as many as the name has
+        // letters, then the inner bundle from a point set by its length, then its start). The inner bundle is blank.
+        static byte[] EncryptedBlankBundle(string name)
+        {
+            string asset = Path.GetFileNameWithoutExtension(name);
+            byte[] inner = BlankBundle(name);
+            int n = asset.Length, filler = n * 2;
+            int split = n < 2 ? 0 : inner.Length / 10 / (n / 2) * (n * 2 + 1);
+            if (split > inner.Length) split = inner.Length;
+            byte[] layout = new byte[filler + inner.Length];
+            Array.Copy(inner, split, layout, filler, inner.Length - split);
+            Array.Copy(inner, 0, layout, filler + inner.Length - split, split);
+            var ms = new MemoryStream();
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+            {
+                zip.Comment = asset;
+                using (Stream s = zip.CreateEntry(asset, CompressionLevel.Fastest).Open()) s.Write(layout, 0, layout.Length);
+            }
+            return ms.ToArray();
+        }
+
+        // An icon is a bundle of its own holding one blank image, named after the bundle without "_icon".
+        static byte[] IconBundle(string name)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+            {
+                zip.Comment = Path.GetFileNameWithoutExtension(name);
+                zip.CreateEntry(zip.Comment.Replace("_icon", string.Empty) + ".png", CompressionLevel.Fastest).Open().Dispose();
+            }
+            return ms.ToArray();
+        }
+
         byte[] Find(string name)
         {
             byte[] data;
@@ -199,7 +235,10 @@ namespace GameServer
             {
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
-                byte[] data = ctx.Request.HttpMethod == "GET" || ctx.Request.HttpMethod == "HEAD" ? Find(name) : null;
+                byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
+                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/animation/") && name.EndsWith(".unity3d") ? EncryptedBlankBundle(name)
+                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/icon/") && name.EndsWith(".unity3d") ? IconBundle(name)
+                    : Find(name);
                 if (data == null)
                 {
                     Console.WriteLine("AssetServer: 404 " + ctx.Request.HttpMethod + " " + path);

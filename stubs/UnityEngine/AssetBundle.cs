@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): AssetBundle, read from downloaded bytes in the stand-in's
-// own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case).
+// own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case); an entry
+// NAME.png is the texture NAME (a blank one: no image is read).
 // An asset the bundle lacks comes back as a blank placeholder of the asked type; an entry NAME.view gives the
 // GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs).
 // Written from the callers in src/, not from Unity.
@@ -72,7 +73,10 @@ namespace UnityEngine
             KeyValuePair<string, byte[]> entry;
             bool found = m_entries.TryGetValue(key, out entry);
             bool view = found && entry.Key.EndsWith(".view", StringComparison.OrdinalIgnoreCase);
-            if (found && !view && type.IsAssignableFrom(typeof(TextAsset)))
+            bool image = found && entry.Key.EndsWith(".png", StringComparison.OrdinalIgnoreCase);
+            if (image && (type.IsAssignableFrom(typeof(Texture2D))))
+                o = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(entry.Key) };
+            else if (found && !view && !image && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
                 o = Resources.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, key);
