@@ -29,6 +29,9 @@ namespace GameServer
 			public MISSION_JUDGE Judge;
 			public uint Combo;
 			public bool Stopped;
+			public TEAM Team;
+			/// <summary> Team survival: out of the round, and reported the mission being judged. </summary>
+			public bool Out, Reported;
 		}
 
 		public class Game
@@ -41,6 +44,9 @@ namespace GameServer
 			public int Seed;
 			public bool Ended;
 			public Action OnEnd;
+			/// <summary> Team survival: the rounds each team won, and the rounds played. </summary>
+			public readonly Dictionary<TEAM, int> RoundWins = new Dictionary<TEAM, int>();
+			public int Rounds;
 		}
 
 		readonly GameServerHost m_Host;
@@ -71,11 +77,10 @@ namespace GameServer
 		/// A room's game begins (called by the room's start): its mode, song and the players by slot, each
 		/// player's account in the room; _onEnd runs when the result has gone out.
 		/// </summary>
-		public Game Start(int _room, GAMEMODE _mode, uint _musicId, IEnumerable<KeyValuePair<Account, byte>> _seats, Action _onEnd)
+		public Game Start(int _room, GAMEMODE _mode, uint _musicId, IEnumerable<Seat> _seats, Action _onEnd)
 		{
 			Game game = new Game { Room = _room, Mode = _mode, MusicId = _musicId, OnEnd = _onEnd };
-			foreach (KeyValuePair<Account, byte> seat in _seats)
-				game.Seats.Add(new Seat { Account = seat.Key, Slot = seat.Value });
+			game.Seats.AddRange(_seats);
 			m_Games[_room] = game;
 			return game;
 		}
@@ -143,6 +148,15 @@ namespace GameServer
 					if (kind != 1) return;
 					ReadScore(seat, _pac, false);
 					break;
+				case GAMEMODE.TEAM_CLASSIC:
+				case GAMEMODE.ROTATION_TEAM_CLASSIC:
+				case GAMEMODE.TEAM_BUBBLE:
+				case GAMEMODE.ROTATION_TEAM_BUBBLE:
+					if (kind == 1)
+						TeamSurvival(game, seat, _pac);
+					else if (kind == 3 && CustomFunction.GetModeType(mode) == GAMEMODE_TYPE.BUBBLE)
+						SendAll(game, PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)mode).Write((byte)3).Write((byte)1));
+					break;
 				default:
 					Console.WriteLine("GameServer: no in-game rules for {0} (kind {1})", mode, kind);
 					break;
@@ -170,6 +184,72 @@ namespace GameServer
 			SendAll(game, PacketType.SC_ANS_GAMEMODE, relay);
 		}
 
+		bool InGame(Game _game, Seat _seat)
+		{
+			return _seat.Account.GameConnection != null && _seat.Account.RoomNum == _game.Room && !_seat.Stopped;
+		}
+
+		/// <summary>
+		/// Team survival: mission, score, judge, combo. When every player still in the game has reported the
+		/// mission, those judged below NORMAL are out of the round; a team with no one left in loses the round
+		/// (the other team, if it has anyone in, wins it) and everyone comes back for the next. Each judged
+		/// mission goes to all: round end or not, the teams' values (classic: rounds won by A, B, C and rounds
+		/// played; bubble: rounds won by A, B, C, then the score of A, B, C), and every player's report.
+		/// </summary>
+		void TeamSurvival(Game _game, Seat _seat, PacketReader _pac)
+		{
+			_seat.Mission = _pac.ReadUInt32();
+			_seat.Score = _pac.ReadUInt32();
+			_seat.Judge = (MISSION_JUDGE)_pac.ReadByte();
+			_seat.Combo = _pac.ReadUInt32();
+			_seat.Reported = true;
+			List<Seat> playing = _game.Seats.Where(s => InGame(_game, s)).ToList();
+			if (playing.Any(s => !s.Reported)) return;
+
+			foreach (Seat s in playing)
+				if (!s.Out && s.Judge < MISSION_JUDGE.NORMAL)
+					s.Out = true;
+			TEAM[] teams = playing.Select(s => s.Team).Distinct().ToArray();
+			TEAM[] standing = teams.Where(t => playing.Any(s => s.Team == t && !s.Out)).ToArray();
+			bool roundEnd = teams.Length > 0 && standing.Length < teams.Length;
+			if (roundEnd)
+			{
+				_game.Rounds++;
+				if (standing.Length == 1)
+					_game.RoundWins[standing[0]] = Wins(_game, standing[0]) + 1;
+			}
+
+			PacketWriter board = new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge).Write((byte)(roundEnd ? 2 : 1))
+				.Write((uint)Wins(_game, TEAM.TEAM_A)).Write((uint)Wins(_game, TEAM.TEAM_B)).Write((uint)Wins(_game, TEAM.TEAM_C));
+			if (CustomFunction.GetModeType(_game.Mode) == GAMEMODE_TYPE.BUBBLE)
+				board.Write(TeamScore(_game, TEAM.TEAM_A)).Write(TeamScore(_game, TEAM.TEAM_B)).Write(TeamScore(_game, TEAM.TEAM_C));
+			else
+				board.Write((uint)_game.Rounds);
+			board.Write((byte)playing.Count);
+			foreach (Seat s in playing)
+				board.Write(s.Slot).Write(s.Mission).Write(s.Score).Write((byte)s.Judge).Write(s.Combo)
+					.Write((byte)(s.Out ? 2 : 1)).Write(true);
+			SendAll(_game, PacketType.SC_ANS_GAMEMODE, board);
+
+			foreach (Seat s in playing)
+			{
+				s.Reported = false;
+				if (roundEnd)
+					s.Out = false;
+			}
+		}
+
+		static int Wins(Game _game, TEAM _team)
+		{
+			int wins;
+			return _game.RoundWins.TryGetValue(_team, out wins) ? wins : 0;
+		}
+
+		static uint TeamScore(Game _game, TEAM _team)
+		{
+			return (uint)_game.Seats.Where(s => s.Team == _team).Sum(s => (long)s.Score);
+		}
+
 		/// <summary> Network key: the player's song is over. Everyone hears of it; the last one ends the game. </summary>
 		void Stop(Connection _conn, PacketReader _pac)
 		{
@@ -183,26 +263,30 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Ranks by score (equal scores share a rank), gives each player experience (a tenth of the score) and
-		/// beat (a hundredth, and 100 more for each place above the last), raises levels from the level table,
-		/// keeps personal bests, then sends the result, the level ups and the quit.
+		/// Ranks by score, equal scores sharing a rank (in a team mode by team: the team with more rounds won,
+		/// then more score, first); gives each player experience (a tenth of the score) and beat (a hundredth,
+		/// and 100 more for each place above the last); raises levels from the level table, keeps personal
+		/// bests, then sends the result, the level ups and the quit.
 		/// </summary>
 		void End(Game _game)
 		{
 			_game.Ended = true;
-			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null).OrderByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();
-			uint top = seats.Count > 0 ? seats[0].Score : 0;
+			bool teams = CustomFunction.GetModeTeam(_game.Mode) != GAMEMODE_TEAM.INDIVIDUAL;
+			Func<Seat, long> standing = s => teams ? (long)Wins(_game, s.Team) << 40 | TeamScore(_game, s.Team) : s.Score;
+			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null)
+				.OrderByDescending(standing).ThenByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();
+			uint top = seats.Count > 0 ? seats.Max(s => s.Score) : 0;
 			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode).Write((byte)seats.Count);
 			List<Seat> levelUps = new List<Seat>();
 			int rank = 0;
-			uint previous = uint.MaxValue;
-			int ranks = seats.Select(s => s.Score).Distinct().Count();
+			long previous = long.MaxValue;
+			int ranks = seats.Select(standing).Distinct().Count();
 			foreach (Seat seat in seats)
 			{
-				if (seat.Score < previous)
+				if (standing(seat) < previous)
 				{
 					rank++;
-					previous = seat.Score;
+					previous = standing(seat);
 				}
 				Character ch = seat.Account.Character;
 				uint exp = seat.Score / 10;
