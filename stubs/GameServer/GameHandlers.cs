@@ -87,6 +87,7 @@ namespace GameServer
 						{
 							if (account.GameConnection != null && account.GameConnection != _conn)
 								account.GameConnection.Close();
+							m_Host.Rooms.Dropped(account);
 							account.GameConnection = null;
 							account.RoomNum = -1;
 						}
@@ -162,6 +163,7 @@ namespace GameServer
 			if (result == CreateOk)
 			{
 				account.Character = new Character(nickName, gender);
+				m_Host.Shop.GiveStartingOutfit(account.Character);
 				answer.Write(nickName, 60).Write(gender);
 			}
 			_conn.Send(PacketType.SC_ANS_CREATECHARACTER, answer);
