@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// The rules the dance modes rest on, on the game's own classes run in the engine stand-in in-process:
+// The rules the dance modes rest on, on the game's own classes run in the engine stand-in in-process (each test makes
+// its own objects; the newest EventHub is the one raised):
 // how the classic manager judges the keys typed into a slot's window and counts score and combo.
 [Collection("Engine")]
 public class DanceRulesTests
@@ -45,7 +46,6 @@ public class DanceRulesTests
 
     static Classic NewClassic()
     {
-        EngineStandIn.Reset();
         new GameObject("EventHub").AddComponent<EventHub>();
         new GameObject("Server").AddComponent<Server>();
         new GameObject("SoundManager").AddComponent<SoundManager>();
@@ -155,7 +155,6 @@ public class BubbleComboRulesTests
 {
     static ComboManager NewCombo()
     {
-        EngineStandIn.Reset();
         new GameObject("EventHub").AddComponent<EventHub>();
         GameObject ui = (GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/BUBBLE_COMBO"));
         ComboManager combo = ui.AddComponent<ComboManager>();
@@ -202,7 +201,6 @@ public class BombRulesTests
 {
     static BombManager NewBoard()
     {
-        EngineStandIn.Reset();
         new GameObject("EventHub").AddComponent<EventHub>();
         return ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/BOMB_UI"))).AddComponent<BombManager>();
     }

@@ -471,6 +471,8 @@ namespace GameServer
 			foreach (Member m in room.Members)
 				m.Ready = false;
 			SendAll(room, PacketType.SC_NOTIFY_START, new PacketWriter());
+			m_Host.Ingame.Start(room.Number, room.Mode, room.MusicId, players.Select(m => new IngameHandlers.Seat { Account = m.Account, Slot = (byte)m.Seat, Team = m.Team }),
+				() => { room.Playing = false; ListChanged(room); });
 			ListChanged(room);
 		}
 
