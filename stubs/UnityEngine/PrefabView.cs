@@ -39,7 +39,9 @@ namespace UnityEngine
                 Type p = method.GetParameters()[0].ParameterType;
                 args = new object[] { p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
             }
-            method.Invoke(script, args);
+            // The script's own exception, not the reflection wrapper, is what shows.
+            try { method.Invoke(script, args); }
+            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
 
         static Type ScriptType(string typeName)
