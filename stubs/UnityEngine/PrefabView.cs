@@ -3,7 +3,7 @@
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script" gives OBJECT that script
-// (a list's rows and slots, which the prefab held). Lines starting with # are comments.
+// (a list's rows and slots, which the prefab held; "." the prefab's own script, first, for the slots to refer to). Lines starting with # are comments.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,7 +65,8 @@ namespace UnityEngine
                 {
                     // "OBJECT : Script": a part of the prefab holding a script (the rows and slots of a list).
                     Type script = ScriptType(line.Substring(colon + 1).Trim());
-                    GameObject part = prefab.transform.FindPath(line.Substring(0, colon).Trim(), true).gameObject;
+                    string path = line.Substring(0, colon).Trim();
+                    GameObject part = path == "." ? prefab : prefab.transform.FindPath(path, true).gameObject;
                     if (script != null && part.GetComponent(script) == null) part.AddComponent(script);
                     continue;
                 }
