@@ -75,9 +75,6 @@ namespace UnityEngine
                 button.m_Script = call.Substring(0, call.LastIndexOf('.'));
                 button.m_Method = call.Substring(call.LastIndexOf('.') + 1);
                 button.m_Argument = right.Length > 2 ? right[2] : null;
-                // The script is on its object from the start, as in the prefab (a button's own script then hears its tap too).
-                Type script = ScriptType(button.m_Script);
-                if (script != null) button.m_Target.GetComponent(script);
             }
         }
     }
