@@ -106,6 +106,11 @@ public class MSNManager : MonoBehaviour
     }
     #endregion
 
+    /// <summary> The friends, the players asking to be friends, the blocked players. </summary>
+    public IEnumerable<MSNInfo> Friends { get { return m_Friend.Values; } }
+    public IEnumerable<MSNInfo> Requests { get { return m_Request.Values; } }
+    public IEnumerable<MSNInfo> Blocks { get { return m_Block.Values; } }
+
     #region checks
     public bool CheckIsFriend(string _name)
     {

@@ -81,6 +81,13 @@ public class MenuBar_Base : MonoBehaviour
             UIManager.Inst.CloseSlideMenu();
         MailManager.Inst.MailListScript.OpenMailSystem();
     }
+    /// <summary> The messenger: friends, requests and blocked players. </summary>
+    public virtual void FriendButton()
+    {
+        if (UIManager.Inst.m_State != MenuState.NONE)
+            UIManager.Inst.CloseSlideMenu();
+        UIManager.Inst.PopupUI(UITYPE.FRIEND_WINDOW);
+    }
     public virtual void OptionButton()
     {
         if (UIManager.Inst.m_State != MenuState.NONE)

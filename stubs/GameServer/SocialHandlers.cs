@@ -238,9 +238,10 @@ namespace GameServer
 						}
 						if (ch.FriendRequests.Contains(other.Uid))
 						{
-							// Asking someone who already asked is saying yes.
+							// Asking someone who already asked is saying yes; the other hears it as an acceptance.
 							MakeFriends(account, other);
 							answer = Entry(answer.Write((byte)1), other, 1);
+							SendTo(other, PacketType.SC_ANS_MSN, Entry(new PacketWriter().Write((byte)8).Write((byte)1), account, 1));
 							break;
 						}
 						other.Character.FriendRequests.Add(account.Uid);
