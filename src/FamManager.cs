@@ -127,6 +127,45 @@ public class FamManager : MonoBehaviour
     }
 
     /// <summary> Breaking up the fam: every waiting user is refused first, then the fam is broken up. </summary>
+    /// <summary> Founds a fam of the name; the player's fam is asked for again once it stands. </summary>
+    public void CreateFam(string _famName)
+    {
+        if (string.IsNullOrEmpty(_famName) || PlayerInfo.Inst.IsFam)
+            return;
+        NetComponent_FamCreate create = new NetComponent_FamCreate();
+        create.SetFamName(_famName);
+        create.SuccessCallback = () => { create.Dispose(); EventHub.FamButtonUpdate(); };
+        create.FailureCallback = () => { create.Dispose(); UIManager.Inst.Popup_Message(TextEnum.Fam_Error_CreatePopup_Unknown); };
+        create.OnEvent();
+    }
+    /// <summary> Asks to join the fam of the name (its master answers). </summary>
+    public void AskToJoin(string _famName)
+    {
+        if (string.IsNullOrEmpty(_famName) || PlayerInfo.Inst.IsFam)
+            return;
+        StartCoroutine(Co_AskToJoin(_famName));
+    }
+    private IEnumerator Co_AskToJoin(string _famName)
+    {
+        Request(() => m_Net.ReqFamInfo(_famName));
+        while (m_isNowUpdating)
+            yield return null;
+        if (m_FamInfo.FamName == _famName)
+            m_Net.JoinFam(m_FamInfo.FamUID);
+    }
+    /// <summary> The master takes in the player of the name who asked to join. </summary>
+    public void AcceptJoin(string _nickName)
+    {
+        WaitingUserInfo user = m_FamInfo.WaitingUser.Find(w => w.NickName == _nickName);
+        if (user != null)
+            m_Net.AcceptJoin(user.UID);
+    }
+    public void LeaveFam()
+    {
+        if (PlayerInfo.Inst.IsFam)
+            m_Net.Leave(PlayerInfo.Inst.m_UID);
+    }
+
     public void BreakUp()
     {
         m_DefuseRemain = m_FamInfo.WaitingUser.Count;
@@ -164,6 +203,10 @@ public class FamManager : MonoBehaviour
     public void ReadOldTalk()
     {
         m_Board.Read(m_FamInfo.FamUID, LastMessageUID);
+    }
+    public void WriteBoard(string _text)
+    {
+        m_Board.Wirte(_text, m_FamInfo.FamUID);
     }
     public void BoardDelete(ulong _messageUID)
     {

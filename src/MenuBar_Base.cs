@@ -114,7 +114,7 @@ public class MenuBar_Base : MonoBehaviour
     {
         if (UIManager.Inst.m_State != MenuState.NONE)
             UIManager.Inst.CloseSlideMenu();
-        FamManager.Inst.OpenFamWindow(PlayerInfo.Inst.FamName, null);
+        UIManager.Inst.PopupUI(UITYPE.FAM_WINDOW);
     }
     public virtual void CoordiButton()
     {

@@ -80,6 +80,7 @@ public class UIManager : MonoBehaviour
         { UITYPE.POPUP_ADDFRIEND, "AddFirendPopup" },
         { UITYPE.POPUP_ADDBLOCK, "AddBlockPopup" },
         { UITYPE.FRIEND_WINDOW, "FriendWindow" },
+        { UITYPE.FAM_WINDOW, "FamWindow" },
         { UITYPE.POPUP_INVITE, "InvitePopup" },
         { UITYPE.POPUP_NUMBERJOIN, "NumberJoinPopup" },
         { UITYPE.POPUP_DAILY_CHALLENGE_RETRY, "Popup_DailyChallengeRetry" },
