@@ -3,8 +3,12 @@
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
-// on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
-// field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
+// on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array field wired
+// in the inspector with that script's element type on each PATH. Lines starting with # are comments.
+// A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
+// An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
+// OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
+// button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,9 +42,21 @@ namespace UnityEngine
             if (!string.IsNullOrEmpty(m_Argument))
             {
                 Type p = method.GetParameters()[0].ParameterType;
-                args = new object[] { p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
+                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
             }
             method.Invoke(script, args);
+        }
+
+        Component OwnScript(Type type)
+        {
+            Component script = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
+            int eq = m_Argument.IndexOf('=');
+            if (eq > 0)
+            {
+                FieldInfo field = type.GetField(m_Argument.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                field.SetValue(script, Convert.ChangeType(m_Argument.Substring(eq + 1), field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            return script;
         }
 
         static Type ScriptType(string typeName)
@@ -70,7 +86,12 @@ namespace UnityEngine
 
         internal static void Apply(GameObject prefab, string viewFile)
         {
-            foreach (string raw in File.ReadAllLines(viewFile))
+            Apply(prefab, File.ReadAllLines(viewFile));
+        }
+
+        internal static void Apply(GameObject prefab, string[] lines)
+        {
+            foreach (string raw in lines)
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line[0] == '#') continue;
@@ -85,6 +106,11 @@ namespace UnityEngine
                         holder.gameObject.GetComponent(ScriptType(script));
                     continue;
                 }
+                if (eq < 0)
+                {
+                    prefab.transform.FindPath(line, true);
+                    continue;
+                }
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 string target = right[0], call = right[1];
                 string left = line.Substring(0, eq).Trim();
@@ -93,14 +119,16 @@ namespace UnityEngine
                     FillArray(prefab, target, call, left.Substring(0, left.Length - 2), line.Substring(eq + 1).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     continue;
                 }
-                ViewButton button = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject.AddComponent<ViewButton>();
+                GameObject go = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject;
+                if (go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
+                ViewButton button = go.AddComponent<ViewButton>();
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
                 button.m_Script = call.Substring(0, call.LastIndexOf('.'));
                 button.m_Method = call.Substring(call.LastIndexOf('.') + 1);
                 button.m_Argument = right.Length > 2 ? right[2] : null;
                 // The script is on its object from the start, as in the prefab (a button's own script then hears its tap too).
-                Type buttonScript = ScriptType(button.m_Script);
-                if (buttonScript != null) button.m_Target.GetComponent(buttonScript);
+                Type held = ScriptType(button.m_Script);
+                if (held != null) button.m_Target.GetComponent(held);
             }
         }
     }
