@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the rewards
-// of the attendance event's days, the rankings (level, fam, couple, IQ) computed from every character, the daily
+// of the attendance event's days, the rankings (level, fam, couple) computed from every character, the daily
 // challenge's reset and continue, the nickname change after a penalty and leaving the game for good.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,6 @@ namespace GameServer
 		const byte RankLevel = 1;
 		const byte RankFam = 2;
 		const byte RankCouple = 3;
-		const byte RankIQ = 4;
 		const int RankEntries = 100;
 
 		// NetComponent_Challenge.CHALLENGE_REQ and DailyChallenge_State on the wire.
@@ -315,7 +314,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary> A ranking list in pages of at most RankEntries, then an empty page that ends it. </summary>
+		/// <summary> A ranking list in pages of at most RankEntries, then an empty page that ends it (the IQ ranking, kind 4, is QuizHandlers'). </summary>
 		void Rank(Connection _conn, PacketReader _pac)
 		{
 			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
@@ -327,10 +326,6 @@ namespace GameServer
 				case RankLevel:
 					SendRank(_conn, kind, players.OrderByDescending(c => c.Level).ThenByDescending(c => c.Exp).ThenBy(c => uids[c]).ToList(),
 						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Level).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.LadderPoint));
-					break;
-				case RankIQ:
-					SendRank(_conn, kind, players.Where(c => c.MaxIQ > 0).OrderByDescending(c => c.MaxIQ).ThenBy(c => uids[c]).ToList(),
-						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.MaxIQ));
 					break;
 				case RankFam:
 					{
