@@ -99,9 +99,8 @@ public class MenuBar_Base : MonoBehaviour
     }
     public virtual void RankingButton()
     {
-        if (UIManager.Inst.m_State != MenuState.NONE)
-            UIManager.Inst.CloseSlideMenu();
-        RankingManager.Inst.RefreshRankings();
+        // The ranking window asks for the rankings again each time it shows.
+        OpenWindow(UITYPE.RANKING_UI);
     }
     public virtual void FamButton()
     {

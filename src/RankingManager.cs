@@ -116,6 +116,10 @@ public class RankingManager : MonoBehaviour
         return string.Empty;
     }
 
+    public Dictionary<uint, LevelRankingInfo> LevelRanking { get { return m_LevelRanking; } }
+    public Dictionary<uint, FamRankingInfo> FamRanking { get { return m_FamRanking; } }
+    public Dictionary<uint, CoupleRankingInfo> CoupleRanking { get { return m_CoupleRanking; } }
+
     public void ResetTopRanking() { m_TopRanking.Clear(); }
     public void ResetGroupRanking() { m_GroupRanking.Clear(); }
     public void ResetLevelRanking() { m_LevelRanking.Clear(); }

@@ -143,6 +143,7 @@ public class UIManager : MonoBehaviour
         { UITYPE.RANKING_MATCH_POPUP, "RankingMatchPopup" },
         { UITYPE.RANKING_MATCH_MODE, "RankingMatch_ModeSelect" },
         { UITYPE.RANKING_MATCH_RESULT, "RankingMatchResult" },
+        { UITYPE.RANKING_UI, "RankingUI" },
         { UITYPE.DAILY_CHALLENGE_RESULT, "DailyChallengeResult" },
         { UITYPE.GAMERESULT, "GameResult" },
         { UITYPE.INGAME_SHORTCUT, "Ingame_Shortcut" },
