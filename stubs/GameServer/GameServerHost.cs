@@ -29,6 +29,7 @@ namespace GameServer
 		public readonly RoomHandlers Rooms;
 		/// <summary> The dance games of the started rooms. </summary>
 		public readonly IngameHandlers Ingame;
+		public readonly ShopHandlers Shop;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
@@ -60,10 +61,12 @@ namespace GameServer
 			new LobbyHandlers(this);
 			new SocialHandlers(this);
 			Rooms = new RoomHandlers(this);
-			new RewardHandlers(this);
 			Ingame = new IngameHandlers(this);
+			// Before QuizHandlers, which hands on the rankings it does not answer.
+			new RewardHandlers(this);
 			// Last: it hands on the requests of other areas that share a packet type with the quiz modes.
 			new QuizHandlers(this);
+			Shop = new ShopHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)

@@ -3,8 +3,8 @@
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
-// on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array field wired
-// in the inspector with that script's element type on each PATH. Lines starting with # are comments.
+// on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
+// field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
@@ -119,7 +119,7 @@ namespace UnityEngine
                     FillArray(prefab, target, call, left.Substring(0, left.Length - 2), line.Substring(eq + 1).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     continue;
                 }
-                GameObject go = prefab.transform.FindPath(line.Substring(0, eq).Trim(), true).gameObject;
+                GameObject go = prefab.transform.FindPath(left, true).gameObject;
                 if (go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
                 ViewButton button = go.AddComponent<ViewButton>();
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
