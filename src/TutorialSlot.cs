@@ -18,6 +18,9 @@ public class TutorialSlot : MonoBehaviour
     /// <summary> Shows the quest's title and whether it is done. </summary>
     public void Refresh()
     {
+        // A slot of the tab shows the quest of its mode's tutorial.
+        if (m_info == null && QuestManager.Inst != null && m_Mode != eTutorialMode.SYNC)
+            m_info = QuestManager.Inst.GetQuest(m_Mode == eTutorialMode.CLASSIC ? eEventQuest.QUEST_Tutorial_Classicmode : eEventQuest.QUEST_Tutorial_Bubblemode);
         if (m_info == null)
             return;
         if (m_Title != null)

@@ -41,7 +41,8 @@ public class TutorialTap : MonoBehaviour
         while (!UIManager.Inst.Loaded(UITYPE.TUTORIAL_UI))
             yield return Yielders.EndOfFrame;
         TutorialManager mgr = UIManager.Inst.UIObj(UITYPE.TUTORIAL_UI).GetComponent<TutorialManager>();
-        mgr.SetTutorialMode(_slot.m_Mode, true, _slot.m_info);
+        // A tutorial whose quest is not done yet is no replay: finishing it completes the quest.
+        mgr.SetTutorialMode(_slot.m_Mode, _slot.m_info == null || _slot.m_info.IsComplete, _slot.m_info);
         while (!mgr.IsCompleteTutorialSetting)
             yield return Yielders.EndOfFrame;
         NetLoading.Inst.EndLoadingImmediately(false);

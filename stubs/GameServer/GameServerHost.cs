@@ -30,6 +30,7 @@ namespace GameServer
 		/// <summary> The dance games of the started rooms. </summary>
 		public readonly IngameHandlers Ingame;
 		public readonly ShopHandlers Shop;
+		public readonly RewardHandlers Rewards;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
@@ -63,7 +64,7 @@ namespace GameServer
 			Rooms = new RoomHandlers(this);
 			Ingame = new IngameHandlers(this);
 			// Before QuizHandlers, which hands on the rankings it does not answer.
-			new RewardHandlers(this);
+			Rewards = new RewardHandlers(this);
 			// Last: it hands on the requests of other areas that share a packet type with the quiz modes.
 			new QuizHandlers(this);
 			Shop = new ShopHandlers(this);

@@ -73,6 +73,7 @@ namespace GameServer
 						.Write(i.ExpireType).Write(i.Count).Write(Date(i.Expires), 60));
 					break;
 				case USERINFO_TYPE.QUEST_INVEN:
+					m_Host.Rewards.HandOutQuests(ch);
 					SendList(_conn, type, ch.Quests.OrderBy(q => q.Slot), (w, q) => w.Write(q.Slot).Write(q.Id).Write(q.Serial)
 						.Write((byte)(q.Complete ? 1 : 0)).Write((byte)(q.YearLimit ? 1 : 0)).Write(q.Count)
 						.Write(Date(q.LimitTime), 60).Write(Date(q.CompleteTime), 60));

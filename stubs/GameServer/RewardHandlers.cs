@@ -259,9 +259,25 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary> The tutorials of the quest table are every character's quests from the start, each in a slot of its own. </summary>
+		public void HandOutQuests(Character _ch)
+		{
+			foreach (QuestInfo info in Quests.Values.Where(q => q.Type == QUEST_TYPE.TUTORIAL).OrderBy(q => q.ID))
+				if (!_ch.Quests.Any(q => q.Id == info.ID))
+					_ch.Quests.Add(new Quest { Slot = FreeSlot(_ch), Id = (uint)info.ID, Serial = AccountStore.NewKey() });
+		}
+
+		static uint FreeSlot(Character _ch)
+		{
+			uint slot = 0;
+			while (_ch.Quests.Any(q => q.Slot == slot)) slot++;
+			return slot;
+		}
+
 		/// <summary>
 		/// Count (1): slot, quest id, steps; the quest is taken into that slot on its first count, counts stop at
-		/// its maximum. End (2): slot; a quest counted to its maximum is handed in once and gives its reward.
+		/// its maximum. End (2): slot; a quest counted to its maximum, or a tutorial (played to its end), is
+		/// handed in once and gives its reward.
 		/// </summary>
 		void Quest(Connection _conn, PacketReader _pac)
 		{
@@ -284,7 +300,8 @@ namespace GameServer
 						{
 							if (quest == null)
 							{
-								quest = new Quest { Slot = slot, Id = (uint)id, Serial = AccountStore.NewKey() };
+								// A quest not held yet (slot -1) takes the first free slot.
+								quest = new Quest { Slot = slot == uint.MaxValue ? FreeSlot(ch) : slot, Id = (uint)id, Serial = AccountStore.NewKey() };
 								ch.Quests.Add(quest);
 							}
 							quest.Count = (uint)Math.Min(info.MaxCount, (long)quest.Count + steps);
@@ -294,7 +311,8 @@ namespace GameServer
 					break;
 				case QuestEnd:
 					{
-						bool ok = quest != null && !quest.Complete && Quests.TryGetValue((int)quest.Id, out info) && quest.Count >= info.MaxCount;
+						bool ok = quest != null && !quest.Complete && Quests.TryGetValue((int)quest.Id, out info)
+							&& (quest.Count >= info.MaxCount || info.Type == QUEST_TYPE.TUTORIAL);
 						if (ok)
 						{
 							quest.Complete = true;
