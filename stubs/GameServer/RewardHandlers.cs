@@ -23,9 +23,11 @@ namespace GameServer
 		const int RankEntries = 100;
 
 		// NetComponent_Challenge.CHALLENGE_REQ and DailyChallenge_State on the wire.
+		const byte ChallengeStart = 1;
 		const byte ChallengeReset = 2;
 		const byte ChallengeContinue = 3;
 		const uint DailyProgress = 1;
+		const uint DailySuccess = 2;
 		const uint DailyFailure = 3;
 
 		const int NickNameMaxLength = 12;
@@ -378,16 +380,35 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_RANK, new PacketWriter().Write(_kind).Write(Ok).Write((byte)0));
 		}
 
-		/// <summary> Reset (2): the challenge starts again from stage 1; continue (3): a lost stage is played again. </summary>
+		/// <summary>
+		/// Start (1) and a stage: the stage reached (from 1) is played while the challenge is neither lost nor won, to the
+		/// bubble song of that place in the song list; reset (2): the challenge starts again from stage 1; continue (3):
+		/// a lost stage is played again.
+		/// </summary>
 		void Challenge(Connection _conn, PacketReader _pac)
 		{
 			Account account = GameHandlers.KeyedAccount(_conn, _pac);
 			if (account == null || account.Character == null) return;
 			Character ch = account.Character;
 			byte kind = _pac.ReadByte();
+			byte value = _pac.ReadByte();
 			bool ok;
 			switch (kind)
 			{
+				case ChallengeStart:
+					{
+						List<int> songs = (Table<Dictionary<int, MusicInfo>>("musiclisttable_bubble") ?? new Dictionary<int, MusicInfo>()).Keys.OrderBy(k => k).ToList();
+						ok = value == Math.Max((byte)1, ch.DailyStage) && ch.DailyState != DailyFailure && ch.DailyState != DailySuccess && songs.Count > 0;
+						if (ok)
+						{
+							ch.DailyStage = value;
+							ch.DailyState = DailyProgress;
+							_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(Ok)
+								.Write((uint)GAMEMODE.CHALLENGE_BUBBLE).Write((uint)songs[(value - 1) % songs.Count]));
+							return;
+						}
+					}
+					break;
 				case ChallengeReset:
 					ch.DailyStage = 1;
 					ch.DailyState = DailyProgress;
@@ -398,9 +419,8 @@ namespace GameServer
 					if (ok) ch.DailyState = DailyProgress;
 					break;
 				default:
-					// Starting a stage needs the DJs of tbl_challenge_dj, which has none yet.
-					ok = false;
-					break;
+					Console.WriteLine("GameServer: challenge request {0} ignored", kind);
+					return;
 			}
 			_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(ok ? Ok : Refused));
 		}
