@@ -1,6 +1,6 @@
-// Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the rewards
-// of the attendance event's days, the rankings (level, fam, couple) computed from every character, the daily
-// challenge's reset and continue, the nickname change after a penalty and leaving the game for good.
+// Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the attendance
+// event (days, rewards, stamps), collections, the rankings (level, fam, couple) computed from every character, the
+// daily challenge's stages, the nickname change after a penalty and leaving the game for good.
 using System;
 using System.Collections.Generic;
 using System.IO;
