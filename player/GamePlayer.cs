@@ -37,6 +37,15 @@ namespace Player
             PlayerPrefs.SetInt(Server.LoginServerPortKey, basePort + 1);
             PlayerPrefs.SetString(Server.AssetURLKey, "http://127.0.0.1:" + (basePort + 3));
 
+            // The game loads its first scene again (SceneManager.LoadScene) to start over, e.g. after a lost connection.
+            EngineStandIn.SceneBuilder = sceneName => BuildFirstScene();
+            BuildFirstScene();
+            m_Clock.Start();
+        }
+
+        /// <summary>The first scene's objects: UI Root with its camera, the background, and SceneManager (whose Awake loads the login).</summary>
+        static void BuildFirstScene()
+        {
             GameObject uiRoot = new GameObject("UI Root");
             uiRoot.AddComponent<UIRoot>();
             uiRoot.AddComponent<UIPanel>();
@@ -54,7 +63,6 @@ namespace Player
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
             new GameObject("SceneManager").AddComponent<SceneManager>();
-            m_Clock.Start();
         }
 
         /// <summary>One frame, no sooner than the wall clock allows, so the game's waits last as long as they say.</summary>

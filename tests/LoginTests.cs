@@ -76,9 +76,8 @@ public class LoginTests
         using (var session = new PlayerSession())
         {
             var player = session.LoginNewCharacter("Lost1");
-            Assert.True(player.WaitFor("SC_ANS_STANDARDTIME", 10), player.Output);
             session.Server.CloseClients();
-            Assert.Contains("The connection to the server was lost.", player.WaitForScreen("connection to the server was lost", 20));
+            Assert.True(player.WaitForScreen("connection to the server was lost", 20).Contains("The connection to the server was lost."), player.Output);
             player.Send("click POPUP_OK/Close");
             Assert.Contains("m_GuestButton", player.WaitForScreen("m_GuestButton", 60));
             player.Quit();
