@@ -66,7 +66,10 @@ public class MenuBar_Base : MonoBehaviour
     }
     public virtual void CommunityButton()
     {
-        OpenWindow(UITYPE.COMMUNITY_BOARD).GetComponent<CommunityBoard>().Open();
+        CommunityBoard board = OpenWindow(UITYPE.COMMUNITY_BOARD).GetComponent<CommunityBoard>();
+        if (!board.IsInited)
+            board.SetInit();
+        board.Open();
     }
     public virtual void EventButton()
     {
@@ -77,6 +80,13 @@ public class MenuBar_Base : MonoBehaviour
         if (UIManager.Inst.m_State != MenuState.NONE)
             UIManager.Inst.CloseSlideMenu();
         MailManager.Inst.MailListScript.OpenMailSystem();
+    }
+    /// <summary> The messenger: friends, requests and blocked players. </summary>
+    public virtual void FriendButton()
+    {
+        if (UIManager.Inst.m_State != MenuState.NONE)
+            UIManager.Inst.CloseSlideMenu();
+        UIManager.Inst.PopupUI(UITYPE.FRIEND_WINDOW);
     }
     public virtual void OptionButton()
     {
@@ -96,15 +106,14 @@ public class MenuBar_Base : MonoBehaviour
     }
     public virtual void RankingButton()
     {
-        if (UIManager.Inst.m_State != MenuState.NONE)
-            UIManager.Inst.CloseSlideMenu();
-        RankingManager.Inst.RefreshRankings();
+        // The ranking window asks for the rankings again each time it shows.
+        OpenWindow(UITYPE.RANKING_UI);
     }
     public virtual void FamButton()
     {
         if (UIManager.Inst.m_State != MenuState.NONE)
             UIManager.Inst.CloseSlideMenu();
-        FamManager.Inst.OpenFamWindow(PlayerInfo.Inst.FamName, null);
+        UIManager.Inst.PopupUI(UITYPE.FAM_WINDOW);
     }
     public virtual void CoordiButton()
     {
