@@ -53,7 +53,6 @@ namespace Player
             GameObject mainCamera = new GameObject("Main Camera");
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
-            new GameObject("SoundManager").AddComponent<SoundManager>();
             new GameObject("SceneManager").AddComponent<SceneManager>();
             m_Clock.Start();
         }

@@ -168,7 +168,7 @@ public class SoundManager : MonoBehaviour
         {
             // Mute handling depends on context. On the Quiz server or in the shop, mute leaves the
             // volume untouched. In the lobby, mute forces 0. Elsewhere mute is ignored.
-            if (Server.Inst != null && Server.Inst.currentServer == ServerType.Quiz)
+            if (Server.Inst.currentServer == ServerType.Quiz)
             {
                 if (m_isMute) return;
             }
