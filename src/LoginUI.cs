@@ -74,6 +74,14 @@ public class LoginUI : MonoBehaviour
         while (TableManager.Inst.Updating)
             yield return null;
 
+        // The sound manager keeps the song tables, so it is made once they are in.
+        if (SoundManager.Inst == null)
+        {
+            GameObject sound = new GameObject("SoundManager");
+            DontDestroyOnLoad(sound);
+            sound.AddComponent<SoundManager>();
+        }
+
         SetLabel(string.Empty, 1f);
         TouchCtrl.setTouchUI(true);
 
