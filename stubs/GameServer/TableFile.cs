@@ -7,7 +7,7 @@
 //   1   Normal     stage/stage01 ...        rows, cells separated by tabs
 // Rows sharing a key fill a List or array value; a scalar value comes from the column "Value".
 // An array or list field takes its items from one cell split on '|', a dictionary field "key:value|key:value", a
-// record in a cell "Name=value;Name=value". An empty cell leaves the default.
+// record in a cell "Name=value;Name=value". An empty cell leaves the default; a text cell "" is the empty text.
 // '#' starts a comment line; in text cells \n and \t stand for a line break and a tab.
 using System;
 using System.Collections;
@@ -278,7 +278,7 @@ namespace GameServer
         {
             try
             {
-                if (type == typeof(string)) return cell.Replace("\\n", "\n").Replace("\\t", "\t");
+                if (type == typeof(string)) return cell == "\"\"" ? string.Empty : cell.Replace("\\n", "\n").Replace("\\t", "\t");
                 if (type.IsEnum) return Enum.Parse(type, cell.Replace('|', ','), true);
                 if (type == typeof(bool)) return cell == "1" || bool.Parse(cell == "0" ? "false" : cell);
                 if (IsDictionary(type))
