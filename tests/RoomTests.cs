@@ -1,0 +1,110 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// Issue 11's jobs, run as players run them against the server stand-in: the lobby's rooms and the waiting room.
+public class RoomTests
+{
+    /// <summary>A new character's player, once its lobby has loaded (the attendance window is its last step) and that window is closed.</summary>
+    static PlayerSession.Player InLobby(PlayerSession session, string nickname)
+    {
+        var player = session.LoginNewCharacter(nickname);
+        Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+        player.Send("click ATTENDANCE_REWORD/CloseButton");
+        return player;
+    }
+
+    /// <summary>The player makes a room from the lobby's list and waits until its waiting room is up.</summary>
+    static void CreateRoom(PlayerSession.Player host)
+    {
+        host.Send("click RoomCreateButton");
+        Assert.Contains("START_BUTTON/StartButton", host.WaitForScreen("START_BUTTON/StartButton", 60));
+    }
+
+    /// <summary>The player types the room's number into the lobby's number join popup.</summary>
+    static void JoinByNumber(PlayerSession.Player guest, int room)
+    {
+        guest.Send("click EnterNumButton");
+        guest.Send("type POPUP_NUMBERJOIN/m_Label " + room);
+        guest.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+    }
+
+    static RoomHandlers.Room Room(PlayerSession session, int number)
+    {
+        lock (session.Server.Sync)
+            return session.Server.Rooms.Find(number);
+    }
+
+    [Fact]
+    public void TheRoomListShowsARoomMadeByAnother()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = InLobby(session, "Listhost");
+            var guest = InLobby(session, "Listguest");
+            CreateRoom(host);
+            Assert.Contains("RoomLabel: 1. " + Room(session, 1).Name, guest.WaitForScreen("RoomLabel: 1. ", 30));
+        }
+    }
+
+    [Fact]
+    public void ASecretRoomIsJoinedByNumberWithItsPasswordAndLeft()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = InLobby(session, "Lockhost");
+            var guest = InLobby(session, "Lockguest");
+            CreateRoom(host);
+            host.Send("click ModeButton");
+            host.Send("type MODE_SETTING/m_PasswordInput 1234");
+            host.Send("click RoomNameButton");
+
+            JoinByNumber(guest, 1);
+            Assert.Contains("POPUP_PASSWORD", guest.WaitForScreen("POPUP_PASSWORD", 10));
+            guest.Send("type POPUP_PASSWORD/Input 9999");
+            guest.Send("click POPUP_PASSWORD/ConfirmButton");
+            Assert.Contains("The password is wrong.", guest.WaitForScreen("The password is wrong.", 10));
+            guest.Send("type POPUP_PASSWORD/Input 1234");
+            guest.Send("click POPUP_PASSWORD/ConfirmButton");
+            Assert.Contains("m_NameLabel: Lockhost", guest.WaitForScreen("m_NameLabel: Lockhost", 60));
+            Assert.Contains("m_NameLabel: Lockguest", host.WaitForScreen("m_NameLabel: Lockguest", 20));
+
+            guest.Send("click ExitButton");
+            Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
+            host.Send("wait 2");
+            Assert.DoesNotContain("Lockguest", host.Screen());
+        }
+    }
+
+    [Fact]
+    public void TwoPlayersShareARoomItsModeAndTeamsThenTheMasterStarts()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = InLobby(session, "Teamhost");
+            var guest = InLobby(session, "Teamguest");
+            CreateRoom(host);
+            JoinByNumber(guest, 1);
+            Assert.Contains("m_NameLabel: Teamhost", guest.WaitForScreen("m_NameLabel: Teamhost", 60));
+            Assert.Contains("m_NameLabel: Teamguest", host.WaitForScreen("m_NameLabel: Teamguest", 20));
+
+            host.Send("click ModeButton");
+            host.Send("click TeamClassic");
+            guest.Send("wait 2");
+            guest.Send("click m_TeamAButton");
+            guest.Send("wait 2");
+            RoomHandlers.Room room = Room(session, 1);
+            Assert.Equal(GAMEMODE.TEAM_CLASSIC, room.Mode);
+            Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_A }, room.Members.Select(m => m.Team));
+            guest.Send("click m_TeamBButton");
+            guest.Send("click StartButton");
+            host.Send("wait 2");
+            Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_B }, room.Members.Select(m => m.Team));
+
+            host.Send("click StartButton");
+            host.Send("wait 5");
+            Assert.True(room.Playing);
+            Assert.DoesNotContain("START_BUTTON/StartButton", host.Screen());
+        }
+    }
+}
