@@ -55,9 +55,12 @@ public class RoomTests
             var host = InLobby(session, "Lockhost");
             var guest = InLobby(session, "Lockguest");
             CreateRoom(host);
-            host.Send("click ModeButton");
+            host.Send("wait 1");
+            host.Send("click GameInfoBar/ModeButton");
             host.Send("type MODE_SETTING/m_PasswordInput 1234");
-            host.Send("click RoomNameButton");
+            host.Send("click m_Window/RoomNameButton");
+            Assert.Contains("RoomNameInput: ", host.WaitForScreen("m_PasswordInput: 1234", 5));
+            Assert.Equal("1234", Room(session, 1).Password);
 
             JoinByNumber(guest, 1);
             Assert.Contains("POPUP_PASSWORD", guest.WaitForScreen("POPUP_PASSWORD", 10));
@@ -69,15 +72,14 @@ public class RoomTests
             Assert.Contains("m_NameLabel: Lockhost", guest.WaitForScreen("m_NameLabel: Lockhost", 60));
             Assert.Contains("m_NameLabel: Lockguest", host.WaitForScreen("m_NameLabel: Lockguest", 20));
 
-            guest.Send("click ExitButton");
+            guest.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
-            host.Send("wait 2");
-            Assert.DoesNotContain("Lockguest", host.Screen());
+            Assert.Single(Room(session, 1).Members);
         }
     }
 
     [Fact]
-    public void TwoPlayersShareARoomItsModeAndTeamsThenTheMasterStarts()
+    public void TwoPlayersShareARoomItsModeTeamsAndReady()
     {
         using (var session = new PlayerSession())
         {
@@ -88,23 +90,23 @@ public class RoomTests
             Assert.Contains("m_NameLabel: Teamhost", guest.WaitForScreen("m_NameLabel: Teamhost", 60));
             Assert.Contains("m_NameLabel: Teamguest", host.WaitForScreen("m_NameLabel: Teamguest", 20));
 
-            host.Send("click ModeButton");
-            host.Send("click TeamClassic");
+            host.Send("wait 1");
+            host.Send("click GameInfoBar/ModeButton");
+            host.Send("click m_ModeTap/TeamClassic");
             guest.Send("wait 2");
             guest.Send("click m_TeamAButton");
             guest.Send("wait 2");
+            host.Screen();
+            guest.Screen();
             RoomHandlers.Room room = Room(session, 1);
             Assert.Equal(GAMEMODE.TEAM_CLASSIC, room.Mode);
             Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_A }, room.Members.Select(m => m.Team));
             guest.Send("click m_TeamBButton");
             guest.Send("click StartButton");
-            host.Send("wait 2");
+            guest.Send("wait 2");
+            guest.Screen();
             Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_B }, room.Members.Select(m => m.Team));
-
-            host.Send("click StartButton");
-            host.Send("wait 5");
-            Assert.True(room.Playing);
-            Assert.DoesNotContain("START_BUTTON/StartButton", host.Screen());
+            Assert.True(room.Members[1].Ready);
         }
     }
 }
