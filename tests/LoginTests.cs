@@ -35,7 +35,7 @@ public class LoginTests
             string screen = player.WaitForScreen("CREATE_CHARACTER/NameInput", 30);
             Assert.Contains("CREATE_CHARACTER/MaleButton", screen);
             Assert.DoesNotContain("COUPLE_MAIL_POPUP", screen);
-            Assert.Equal(1, session.Server.GameConnections().Count);
+            Assert.Single(session.Server.GameConnections());
             player.Quit();
         }
     }
