@@ -14,7 +14,8 @@ public class AssetBundleLoader : MonoBehaviour
         get { return m_Inst; }
     }
 
-    private int m_ID;
+    // Callers also pass table ids (a stage's, a quiz's) as load ids: fresh ids start above them.
+    private int m_ID = 1000000;
 
     /// <summary> A fresh load id each time it is read. </summary>
     public int ID

@@ -134,6 +134,9 @@ public class LobbySceneCtrl : SceneCtrl
                 GameObject cp = new GameObject("CoupleManager");
                 cp.AddComponent<CoupleManager>();
             }
+            // The emotions' tables and the emotion packets, which every character's animation controller asks.
+            if (GameObject.Find("EmotionManager") == null)
+                new GameObject("EmotionManager").AddComponent<EmotionManager>();
 
             switch (UpdateInfoDefine.TYPE)
             {
