@@ -150,6 +150,9 @@ public class UIManager : MonoBehaviour
         { UITYPE.CLASSIC_MUSICINFO, "MusicInfo_Classic" },
         { UITYPE.CLASSIC_SCORE, "ScoreManager_Classic" },
         { UITYPE.CLASSIC_JUDGEEFFECT, "JudgeRnd_Classic" },
+        { UITYPE.CLASSIC_KEYNOTEBAR, "KeynoteBar_Classic" },
+        { UITYPE.SPOTLIGHT, "SpotlightManager" },
+        { UITYPE.SPOTLIGHT_TS, "SpotlightManager_TS" },
         { UITYPE.SOLO_RANK, "SoloRank" },
         { UITYPE.MEETING_SCORE, "ScoreManager_Meeting" },
         { UITYPE.TITLEMATCH_WINDOW, "Ingame_TitleModeManager" },
@@ -236,11 +239,13 @@ public class UIManager : MonoBehaviour
     {
         m_instance = this;
         DontDestroyOnLoad(gameObject);
-        // The messenger and the rankings live as long as the UI and answer the server from login on.
+        // The messenger, the rankings and the mail live as long as the UI and answer the server from login on.
         if (GetComponent<MSNManager>() == null)
             gameObject.AddComponent<MSNManager>();
         if (GetComponent<RankingManager>() == null)
             gameObject.AddComponent<RankingManager>();
+        if (GetComponent<MailManager>() == null)
+            gameObject.AddComponent<MailManager>();
     }
     void Start()
     {
