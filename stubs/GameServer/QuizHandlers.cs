@@ -1,13 +1,13 @@
 // Stand-in for the game's servers: the quiz modes. Questions come from the quiz table rows of the data folder
 // (quizTable.txt: the first entry of Wrongs is the right answer) and every answer a client sends is judged
 // against it. The IQ tower (CS_REQ_IQTOWER): floors climbed by right answers, a fall or the day's resurrection on a
-// wrong one, the gold of each floor reached (tbl_reward_iq.txt), a new best announced to the others and its ranking
-// (CS_REQ_RANK kind 4). Quiz king and team (CS_REQ_GAMEMODE): the room's twelve questions, gold for the right answers
+// wrong one, the gold of each floor reached (tbl_reward_iq.txt), a new best announced to the others (the ranking of
+// best floors is RewardHandlers' CS_REQ_RANK kind 4). Quiz king and team (CS_REQ_GAMEMODE): the room's twelve questions, gold for the right answers
 // by order (tbl_quiz_gameresult_gold.txt), the game's result. Quiz survival (room 301, CS_REQ_GAMEMODE): the event
 // announced in the lobby (SC_ANS_EVENT), rounds of twelve questions, a wrong answer eliminates, lucky numbers,
 // the coupon gauge filled by right answers and the prize shared by the survivors.
 // Requests of other areas that share a packet type (entering a room, room options, leaving, the game's end,
-// rankings, other game modes) go on to the handler registered before.
+// other game modes) go on to the handler registered before.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,14 +36,12 @@ namespace GameServer
 		readonly Dictionary<int, QUIZ_REWARD_DATA> m_KingRewards;
 		readonly Dictionary<int, QUIZ_CHANCE_DATA> m_Chances;
 		readonly Random m_Random = new Random();
-		readonly PacketHandler m_NextGameMode, m_NextEnterRoom, m_NextRoomOption, m_NextLeave, m_NextStop, m_NextRank;
+		readonly PacketHandler m_NextGameMode, m_NextEnterRoom, m_NextRoomOption, m_NextLeave, m_NextStop;
 
 		/// <summary> The IQ tower question each player was given and not answered yet, by uid. </summary>
 		readonly Dictionary<uint, QUIZDATA> m_TowerQuiz = new Dictionary<uint, QUIZDATA>();
 		/// <summary> The day each player's resurrection was used on, by uid. </summary>
 		readonly Dictionary<uint, DateTime> m_Resurrected = new Dictionary<uint, DateTime>();
-		/// <summary> The rank each player had in the last IQ ranking given out, by uid. </summary>
-		readonly Dictionary<uint, int> m_LastIQRank = new Dictionary<uint, int>();
 		readonly Dictionary<int, KingGame> m_KingGames = new Dictionary<int, KingGame>();
 		SurvivalGame m_Survival = new SurvivalGame();
 		SurvivalGame m_LastSurvival = new SurvivalGame();
@@ -63,7 +61,6 @@ namespace GameServer
 			m_NextRoomOption = Chain(PacketType.CS_REQ_GAMEROOMOPTION, RoomOption);
 			m_NextLeave = Chain(PacketType.CS_REQ_LEAVEROOM, LeaveRoom);
 			m_NextStop = Chain(PacketType.CS_REQ_STOP, Stop);
-			m_NextRank = Chain(PacketType.CS_REQ_RANK, Rank);
 		}
 
 		Dictionary<int, T> Table<T>(string _name)
@@ -220,29 +217,6 @@ namespace GameServer
 						.Write(account.Uid).Write(ch.MaxIQ).Write(ch.NickName, 60));
 			}
 			_conn.Send(PacketType.SC_ANS_IQTOWER, new PacketWriter().Write(sub).Write((byte)result));
-		}
-
-		/// <summary> Kind 4: the IQ ranking, best floor first (then the earlier account), then an empty answer that ends it. </summary>
-		void Rank(Connection _conn, PacketReader _pac)
-		{
-			PacketReader peek = _pac.Copy();
-			peek.ReadUInt64();
-			if (peek.ReadByte() != 4 && HandOn(m_NextRank, _conn, _pac)) return;
-			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
-			List<Account> players = m_Host.Accounts.All().Where(a => a.Character != null && a.Character.MaxIQ > 0)
-				.OrderByDescending(a => a.Character.MaxIQ).ThenBy(a => a.Uid).Take(100).ToList();
-			PacketWriter answer = new PacketWriter().Write((byte)4).Write((byte)1).Write((byte)players.Count);
-			for (int i = 0; i < players.Count; i++)
-			{
-				Account a = players[i];
-				int before;
-				answer.Write((uint)(i + 1)).Write((uint)(m_LastIQRank.TryGetValue(a.Uid, out before) ? before : 0)).Write(a.Character.Gender)
-					.Write(a.Uid).Write(a.Character.NickName, 60).Write(a.Character.MaxIQ);
-				m_LastIQRank[a.Uid] = i + 1;
-			}
-			if (players.Count > 0)
-				_conn.Send(PacketType.SC_ANS_RANK, answer);
-			_conn.Send(PacketType.SC_ANS_RANK, new PacketWriter().Write((byte)4).Write((byte)1).Write((byte)0));
 		}
 
 		// ---------------------------------------------------------------- the game-mode requests
