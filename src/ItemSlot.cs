@@ -43,6 +43,9 @@ public class ItemSlot : MonoBehaviour
     public virtual void SetInfo(ItemTableClass _item)
     {
         gameObject.SetActive(true);
+        // A list may fill its slots before their Start.
+        if (m_Preview == null)
+            m_Preview = FindObjectOfType<Preview>();
         ItemInfo info = ItemManager.Item.GetItemInfo(_item.TableType, _item.ID);
         ABInfo icon = info != null ? info.IconABInfo : null;
         if (icon == m_IconInfo && m_Icon.mainTexture != null)

@@ -74,7 +74,10 @@ public class Preview : MonoBehaviour
 
     private void Awake()
     {
-        m_CharInfo = Object.FindObjectOfType<CharInfo>();
+        // The preview sits on the shop's character; another (the character window's) may be in the scene too.
+        m_CharInfo = GetComponent<CharInfo>();
+        if (m_CharInfo == null)
+            m_CharInfo = Object.FindObjectOfType<CharInfo>();
         m_CharAni = Object.FindObjectOfType<CharAni>();
         m_ShopCamera = Object.FindObjectOfType<ShopCamera>();
         // The scene objects are looked up once here. SetInitInfo below expects PlayerInfo and
