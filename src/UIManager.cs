@@ -79,6 +79,8 @@ public class UIManager : MonoBehaviour
         { UITYPE.POPUP_CHPTCHA, "Popup_Captcha" },
         { UITYPE.POPUP_ADDFRIEND, "AddFirendPopup" },
         { UITYPE.POPUP_ADDBLOCK, "AddBlockPopup" },
+        { UITYPE.FRIEND_WINDOW, "FriendWindow" },
+        { UITYPE.FAM_WINDOW, "FamWindow" },
         { UITYPE.POPUP_INVITE, "InvitePopup" },
         { UITYPE.POPUP_NUMBERJOIN, "NumberJoinPopup" },
         { UITYPE.POPUP_DAILY_CHALLENGE_RETRY, "Popup_DailyChallengeRetry" },
@@ -94,9 +96,12 @@ public class UIManager : MonoBehaviour
         { UITYPE.CHARACTER_WINDOW, "CharacterWindowUI" },
         { UITYPE.CHARACTER_WINDOW_LOADING, "CharacterWindowLoading" },
         { UITYPE.FULLCHAT_WINDOW, "FullChatWindow" },
+        { UITYPE.CHAT_WINDOW, "ChatWindow" },
         { UITYPE.MENU_BAR_LOBBY, "MenuBar_Lobby" },
         { UITYPE.MENU_BAR_WAITINGROOM, "MenuBar_Waitingroom" },
         { UITYPE.MENUBAR_SHOP, "MenuBar_Shop" },
+        { UITYPE.SERVER_LIST, "ServerListUI" },
+        { UITYPE.CREATE_CHARACTER, "CreateCharacterUI" },
         { UITYPE.ROOM_LIST, "RoomListUI" },
         { UITYPE.LOBBY_TAG, "LobbyTag" },
         { UITYPE.ATTENDANCE_REWORD, "AttendanceRewardUI" },
@@ -131,12 +136,16 @@ public class UIManager : MonoBehaviour
         { UITYPE.OPTION_SLECET_POPUP, "OptionSelectWindow" },
         { UITYPE.PLAYLIST_UI, "PlayListWindow" },
         { UITYPE.START_BUTTON, "StartButtonUI" },
+        { UITYPE.MODE_SETTING, "ModeSetting" },
+        { UITYPE.JOYSTICK, "Joystick" },
+        { UITYPE.POPUP_QUICKJOIN, "QuickJoinPopup" },
         { UITYPE.SLOT_SIDE, "SlotUI_Side" },
         { UITYPE.ROTATION_ROOM_UI, "RotationRoomUI" },
         { UITYPE.TUTORIAL_UI, "TutorialManager" },
         { UITYPE.RANKING_MATCH_POPUP, "RankingMatchPopup" },
         { UITYPE.RANKING_MATCH_MODE, "RankingMatch_ModeSelect" },
         { UITYPE.RANKING_MATCH_RESULT, "RankingMatchResult" },
+        { UITYPE.RANKING_UI, "RankingUI" },
         { UITYPE.DAILY_CHALLENGE_RESULT, "DailyChallengeResult" },
         { UITYPE.GAMERESULT, "GameResult" },
         { UITYPE.INGAME_SHORTCUT, "Ingame_Shortcut" },
@@ -144,6 +153,9 @@ public class UIManager : MonoBehaviour
         { UITYPE.CLASSIC_MUSICINFO, "MusicInfo_Classic" },
         { UITYPE.CLASSIC_SCORE, "ScoreManager_Classic" },
         { UITYPE.CLASSIC_JUDGEEFFECT, "JudgeRnd_Classic" },
+        { UITYPE.CLASSIC_KEYNOTEBAR, "KeynoteBar_Classic" },
+        { UITYPE.SPOTLIGHT, "SpotlightManager" },
+        { UITYPE.SPOTLIGHT_TS, "SpotlightManager_TS" },
         { UITYPE.SOLO_RANK, "SoloRank" },
         { UITYPE.MEETING_SCORE, "ScoreManager_Meeting" },
         { UITYPE.TITLEMATCH_WINDOW, "Ingame_TitleModeManager" },
@@ -230,11 +242,13 @@ public class UIManager : MonoBehaviour
     {
         m_instance = this;
         DontDestroyOnLoad(gameObject);
-        // The messenger and the rankings live as long as the UI and answer the server from login on.
+        // The messenger, the rankings and the mail live as long as the UI and answer the server from login on.
         if (GetComponent<MSNManager>() == null)
             gameObject.AddComponent<MSNManager>();
         if (GetComponent<RankingManager>() == null)
             gameObject.AddComponent<RankingManager>();
+        if (GetComponent<MailManager>() == null)
+            gameObject.AddComponent<MailManager>();
     }
     void Start()
     {

@@ -26,24 +26,32 @@ namespace GameServer
 		public readonly object Sync = new object();
 		public readonly AccountStore Accounts = new AccountStore();
 		public readonly string DataDir;
+		public readonly RoomHandlers Rooms;
+		/// <summary> The dance games of the started rooms. </summary>
+		public readonly IngameHandlers Ingame;
 		public readonly ShopHandlers Shop;
+		public readonly RewardHandlers Rewards;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
 		private readonly List<TcpListener> m_Listeners = new List<TcpListener>();
 		private readonly List<Connection> m_Connections = new List<Connection>();
 		private AssetServer m_Assets;
+		private LogServer m_Log;
 		private bool m_Disposed;
 
 		public int MasterPort { get { return m_BasePort; } }
 		public int LoginPort { get { return m_BasePort + 1; } }
 		public int GamePort { get { return m_BasePort + 2; } }
 		public int HttpPort { get { return m_BasePort + 3; } }
+		public int LogPort { get { return m_BasePort + 4; } }
+		/// <summary> The play logs the log server received. </summary>
+		public List<PlayLog> PlayLogs { get { return m_Log != null ? m_Log.Logs : new List<PlayLog>(); } }
 
 		public GameServerHost(int basePort)
 		{
 			// The server list carries the game port as a signed 16-bit number (NetComponent_ReqServerList).
-			if (basePort < 1 || basePort + 3 > short.MaxValue)
+			if (basePort < 1 || basePort + 4 > short.MaxValue)
 				throw new ArgumentOutOfRangeException("basePort", "the ports must stay below 32768");
 			m_BasePort = basePort;
 			DataDir = Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "Data");
@@ -52,12 +60,26 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
+			new SocialHandlers(this);
+			Rooms = new RoomHandlers(this);
+			Ingame = new IngameHandlers(this);
+			// Before QuizHandlers, which hands on the rankings it does not answer.
+			Rewards = new RewardHandlers(this);
+			// Last: it hands on the requests of other areas that share a packet type with the quiz modes.
+			new QuizHandlers(this);
 			Shop = new ShopHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)
 		{
 			m_Handlers[_role][(ushort)_type] = _handler;
+		}
+
+		/// <summary> The handler now registered for a type, or null: a later area may hand on what is not its own. </summary>
+		public PacketHandler Handler(ServerRole _role, PacketType _type)
+		{
+			PacketHandler handler;
+			return m_Handlers[_role].TryGetValue((ushort)_type, out handler) ? handler : null;
 		}
 
 		public void Start()
@@ -67,6 +89,8 @@ namespace GameServer
 			Listen(ServerRole.Game, GamePort);
 			m_Assets = new AssetServer(HttpPort, DataDir);
 			m_Assets.Start();
+			m_Log = new LogServer(LogPort);
+			m_Log.Start();
 		}
 
 		private void Listen(ServerRole _role, int _port)
@@ -126,6 +150,7 @@ namespace GameServer
 				m_Connections.Remove(_conn);
 				if (_conn.Account != null && _conn.Role == ServerRole.Game && _conn.Account.GameConnection == _conn)
 				{
+					Rooms.Dropped(_conn.Account);
 					_conn.Account.GameConnection = null;
 					_conn.Account.RoomNum = -1;
 				}
@@ -159,6 +184,8 @@ namespace GameServer
 			CloseClients();
 			if (m_Assets != null)
 				m_Assets.Stop();
+			if (m_Log != null)
+				m_Log.Stop();
 		}
 	}
 
@@ -344,6 +371,11 @@ namespace GameServer
 		public PacketReader(byte[] _data) { m_Data = _data; }
 
 		public int Length { get { return m_Data.Length; } }
+		/// <summary> The bytes not read yet. </summary>
+		public int Remaining { get { return Math.Max(0, m_Data.Length - m_Pos); } }
+
+		/// <summary> A reader at the same place, to look ahead without moving this one. </summary>
+		public PacketReader Copy() { return new PacketReader(m_Data) { m_Pos = m_Pos }; }
 
 		public byte[] ReadBytes(int _size)
 		{

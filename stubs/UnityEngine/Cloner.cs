@@ -146,11 +146,18 @@ namespace UnityEngine
             s_fillDepth++;
             try
             {
+                bool ownPanel = false;
                 for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(Fields))
                     {
                         if (f.IsInitOnly || !IsSerializedField(f) || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                         Type ft = f.FieldType;
+                        // Unity never leaves a serialized array or list null: the prefab gives an empty one.
+                        if ((ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) && IsSerializable(ft))
+                        {
+                            if (f.GetValue(c) == null) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                            continue;
+                        }
                         bool isGo = ft == typeof(GameObject);
                         if (!isGo && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
                         if ((Object)f.GetValue(c) != null) continue;
@@ -158,6 +165,14 @@ namespace UnityEngine
                         // (a window's back-reference to its owner), so the script does not run twice.
                         Component own = isGo || ft.Assembly == typeof(Component).Assembly ? null : FindInPrefab(c.transform, ft);
                         if (own != null) { f.SetValue(c, own); continue; }
+                        // A window's first panel field is the panel on its own object, where an NGUI window keeps it
+                        // (hiding the window by that panel's alpha hides all of it).
+                        if (ft == typeof(UIPanel) && !ownPanel)
+                        {
+                            ownPanel = true;
+                            f.SetValue(c, c.gameObject.GetComponent(ft));
+                            continue;
+                        }
                         Transform child = c.transform.FindPath(f.Name, true);
                         f.SetValue(c, isGo ? (object)child.gameObject : child.gameObject.GetComponent(ft));
                     }
