@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// The player's inventory in the shop: owned items by category; a tap tries an item on and Confirm
-/// wears what the preview shows. In wardrobe mode (magic closet) and in the brooch lab, taps pick
+/// The player's inventory in the shop: owned items by category; a tap tries an item on (a box opens
+/// in its window) and Confirm wears what the preview shows. In wardrobe mode (magic closet) and in the brooch lab, taps pick
 /// items for them instead. Also the bulk buying of the test tools (AutoBuyingManager).
 /// </summary>
 public class InventoryUI : ShopUI_Base
@@ -163,9 +163,35 @@ public class InventoryUI : ShopUI_Base
                 _slot.MagicClosetFocus(true);
             ReloadItem();
         }
-        else
+        else if (!OpenBox(item))
         {
             SelectItem((ItemSlot)_slot, _isFocus);
+        }
+    }
+    /// <summary>
+    /// A box (a general item whose kind is randombox, packagebox or selectbox) opens in its window instead of
+    /// being tried on; false for any other item.
+    /// </summary>
+    private bool OpenBox(ItemTableClass _item)
+    {
+        GeneralInfo info = _item.TableType == TABLE_TYPE.GENERAL ? ItemManager.Item.GetGeneralItem(_item.ID) : null;
+        if (info == null)
+            return false;
+        switch (info.GeneralItemType)
+        {
+            case "randombox":
+                RandomBoxUI random = UIManager.Inst.UIObj(UITYPE.RANDOMBOX).GetComponent<RandomBoxUI>();
+                random.Popup(info.ID, info.ItemName);
+                random.SetRandomBox_AddInfo(info.RandomBox_LuckyCoin, info.RandomBox_MaxDraw);
+                return true;
+            case "packagebox":
+                UIManager.Inst.UIObj(UITYPE.PACKAGEBOX).GetComponent<PackageBoxUI>().Popup(info.ID, info.ItemName);
+                return true;
+            case "selectbox":
+                new GameObject("SelectBox").AddComponent<SelectBoxUI>().Popup(info.ID, info.ItemName);
+                return true;
+            default:
+                return false;
         }
     }
     /// <summary> Wears what the preview character shows. </summary>
