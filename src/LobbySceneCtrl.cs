@@ -106,6 +106,10 @@ public class LobbySceneCtrl : SceneCtrl
             UIManager.Inst.IncreaseProgress();
             yield return Yielders.EndOfFrame;
 
+            // The options the option window and the waiting room read (nothing else makes it).
+            if (GameObject.Find("OptionManager") == null)
+                new GameObject("OptionManager").AddComponent<OptionManager>();
+
             if (GameObject.Find("FamManager") == null)
             {
                 GameObject fam = new GameObject("FamManager");
