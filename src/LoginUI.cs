@@ -40,8 +40,14 @@ public class LoginUI : MonoBehaviour
 
         m_GuestButton.onClick.Add(new EventDelegate(GuestLogin));
         m_FacebookButton.onClick.Add(new EventDelegate(FacebookLogin));
-        m_LoginButtons.SetActive(false);
+        ShowLoginButtons(false);
         m_Contract.gameObject.SetActive(false);
+        EventHub.Inst.OnLoginPlatform += LoginPlatform;
+    }
+    void OnDestroy()
+    {
+        if (EventHub.Inst != null)
+            EventHub.Inst.OnLoginPlatform -= LoginPlatform;
     }
     #endregion
 
@@ -86,9 +92,16 @@ public class LoginUI : MonoBehaviour
                 yield return null;
         }
 
-        m_LoginButtons.SetActive(true);
+        ShowLoginButtons(true);
     }
 
+    /// <summary> The sign-in buttons are offered only once the tables are in and no login is under way. </summary>
+    private void ShowLoginButtons(bool _show)
+    {
+        m_LoginButtons.SetActive(_show);
+        m_GuestButton.gameObject.SetActive(_show);
+        m_FacebookButton.gameObject.SetActive(_show);
+    }
     /// <summary> The progress message of the current step. </summary>
     public void SetLabel(string _text)
     {
@@ -157,11 +170,26 @@ public class LoginUI : MonoBehaviour
         Singleton<FacebookLogin>.Inst.FBlogin();
     }
 
+    /// <summary> Facebook's answer: signed in goes on to the login server; otherwise the game's message. </summary>
+    private void LoginPlatform(bool _isSuccess)
+    {
+        if (!_isSuccess)
+        {
+            PlayerInfo.Inst.LoginType = LOGIN_TYPE.FAIL;
+            UIManager.Inst.Popup_Message(TextEnum.Login_Error01);
+            return;
+        }
+        PlayerInfo.Inst.m_LoginPlatform = "Facebook";
+        PlayerInfo.Inst.LoginType = LOGIN_TYPE.FACEBOOK;
+        PlayerPrefs.SetInt("LoginType", (int)LOGIN_TYPE.FACEBOOK);
+        StartCoroutine(Co_Login());
+    }
+
     private IEnumerator Co_Login()
     {
         m_isLogin = true;
         m_isConnected = false;
-        m_LoginButtons.SetActive(false);
+        ShowLoginButtons(false);
         SetLabel(m_LoginText.GetText(LoginTextEnum.MasterServer_Process));
 
         GameObject obj = new GameObject(typeof(NetScenario_ConnectLoginServer).ToString());
@@ -200,7 +228,7 @@ public class LoginUI : MonoBehaviour
             return;
         }
         m_isLogin = false;
-        m_LoginButtons.SetActive(true);
+        ShowLoginButtons(true);
         SetLabel(m_LoginText.GetText(LoginTextEnum.Now_ServerCheck));
     }
 
@@ -213,7 +241,7 @@ public class LoginUI : MonoBehaviour
         else
         {
             m_isLogin = false;
-            m_LoginButtons.SetActive(true);
+            ShowLoginButtons(true);
         }
     }
     #endregion
