@@ -1,0 +1,64 @@
+using System.IO;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// Issue 16's jobs, run as a player runs them against the server stand-in.
+public class RewardTests
+{
+    [Fact]
+    public void TheRankingWindowShowsThePlayerFirst()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Ranker");
+            player.Send("click RankingButton");
+            Assert.Contains("RANKING_UI/Row1: 1. Ranker Lv.1", player.WaitForScreen("Row1: 1. Ranker", 20));
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheTutorialTabPlaysTheStepsAndCompletesTheTutorialQuest()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Learner");
+            player.Send("click EventButton");
+            Assert.Contains("BubbleTutorial/m_Title: Bubble tutorial", player.WaitForScreen("Bubble tutorial", 20));
+            player.Send("click BubbleTutorial");
+            Assert.Contains("TUTORIAL_UI/m_NextButton", player.WaitForScreen("m_NextButton", 20));
+            player.Send("click m_NextButton");
+            Assert.Contains("m_Comment: Tap a bubble as its ring closes on it.", player.WaitForScreen("Tap a bubble", 10));
+            player.Send("click m_NextButton");
+            Assert.Contains("m_Comment: Well done!", player.WaitForScreen("Well done!", 10));
+            player.Send("click m_NextButton");
+            Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
+            for (int i = 0; i < 20 && !ch.Quests.Any(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode && q.Complete); i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            Assert.True(ch.Quests.Single(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode).Complete);
+            Assert.Equal(Character.StartGameMoney + 500, ch.GameMoney);
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void AnOptionChangedIsKeptAcrossARestart()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Tuner");
+            player.Send("click OptionButton");
+            player.Send("click EffectOffButton");
+            player.Send("click OkButton");
+            Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
+            player.Quit();
+            string prefs = Path.Combine(player.DataFolder, "PlayerPrefs.txt");
+            Assert.Contains("ON_PARTICLE\t0", File.ReadAllText(prefs));
+
+            var again = session.StartPlayer(player.DataFolder);
+            Assert.Contains("m_GuestButton", again.WaitForScreen("m_GuestButton", 60));
+            again.Quit();
+            Assert.Contains("ON_PARTICLE\t0", File.ReadAllText(prefs));
+        }
+    }
+}
