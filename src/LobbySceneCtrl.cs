@@ -106,6 +106,10 @@ public class LobbySceneCtrl : SceneCtrl
             UIManager.Inst.IncreaseProgress();
             yield return Yielders.EndOfFrame;
 
+            // The options the option window and the waiting room read (nothing else makes it).
+            if (GameObject.Find("OptionManager") == null)
+                new GameObject("OptionManager").AddComponent<OptionManager>();
+
             if (GameObject.Find("FamManager") == null)
             {
                 GameObject fam = new GameObject("FamManager");
@@ -134,6 +138,9 @@ public class LobbySceneCtrl : SceneCtrl
                 GameObject cp = new GameObject("CoupleManager");
                 cp.AddComponent<CoupleManager>();
             }
+            // The emotions' tables and the emotion packets, which every character's animation controller asks.
+            if (GameObject.Find("EmotionManager") == null)
+                new GameObject("EmotionManager").AddComponent<EmotionManager>();
 
             switch (UpdateInfoDefine.TYPE)
             {
