@@ -55,6 +55,7 @@ public class InventoryUI : ShopUI_Base
         m_AutoBuying.Inven = this;
         EventHub.Inst.OnMagicClosetButton += MagicClosetMode;
         EventHub.Inst.OnBroochLabButton += BroochLabMode;
+        EventHub.Inst.OnUpdateInven += UpdateItem;
     }
     void OnDestroy()
     {
@@ -62,6 +63,7 @@ public class InventoryUI : ShopUI_Base
             return;
         EventHub.Inst.OnMagicClosetButton -= MagicClosetMode;
         EventHub.Inst.OnBroochLabButton -= BroochLabMode;
+        EventHub.Inst.OnUpdateInven -= UpdateItem;
     }
     void OnEnable()
     {

@@ -69,6 +69,9 @@ public class ItemSlot : MonoBehaviour
         EquipInfo equip = m_ItemInfo as EquipInfo;
         if (m_Preview == null)
             m_Preview = FindObjectOfType<Preview>();
+        // A general item that is no figure (a box, a megaphone) is not worn.
+        if (equip is GeneralInfo && equip.Figure == FIGURE.NONE)
+            equip = null;
         if (equip != null && m_Preview != null && m_Item != null)
         {
             if (m_isFocus)
