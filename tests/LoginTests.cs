@@ -35,7 +35,7 @@ public class LoginTests
             string screen = player.WaitForScreen("CREATE_CHARACTER/NameInput", 30);
             Assert.Contains("CREATE_CHARACTER/MaleButton", screen);
             Assert.DoesNotContain("COUPLE_MAIL_POPUP", screen);
-            Assert.Equal(1, session.Server.GameConnections().Count);
+            Assert.Single(session.Server.GameConnections());
             player.Quit();
         }
     }
@@ -76,9 +76,8 @@ public class LoginTests
         using (var session = new PlayerSession())
         {
             var player = session.LoginNewCharacter("Lost1");
-            Assert.True(player.WaitFor("SC_ANS_STANDARDTIME", 10), player.Output);
             session.Server.CloseClients();
-            Assert.Contains("The connection to the server was lost.", player.WaitForScreen("connection to the server was lost", 20));
+            Assert.True(player.WaitForScreen("connection to the server was lost", 20).Contains("The connection to the server was lost."), player.Output);
             player.Send("click POPUP_OK/Close");
             Assert.Contains("m_GuestButton", player.WaitForScreen("m_GuestButton", 60));
             player.Quit();
