@@ -14,8 +14,8 @@ public class MailSystem : MonoBehaviour
     void Awake()
     {
         m_Panel.alpha = 0f;
-        if (MailListScript.MailSystemScript == null)
-            MailListScript.MailSystemScript = this;
+        // The list opens and shuts this window.
+        MailListScript.MailSystemScript = this;
     }
 
     public void Init()

@@ -248,16 +248,19 @@ namespace GameServer
 		/// <summary> eMailType. </summary>
 		public byte Type;
 		public string Sender;
+		public string Receiver;
 		public DateTime Sent;
+		/// <summary> When the mail leaves the box. </summary>
+		public DateTime Expires;
 		public string Title;
 		public string Message;
-		/// <summary> An attached item (eItemType, id, DAY), 0 for none. </summary>
+		/// <summary> An attached item (eItemType, id, DAY), 0 for none; Taken once it went to the inventory. </summary>
 		public byte ItemType;
 		public uint ItemId;
 		public byte Days;
-		public long EndTime;
+		public bool Taken;
 		public bool Read;
-		public string GroomUid = string.Empty;
-		public string GroomName = string.Empty;
+		/// <summary> The couple a break-up mail is of. </summary>
+		public long CoupleUid;
 	}
 }

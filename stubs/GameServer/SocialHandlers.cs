@@ -309,13 +309,20 @@ namespace GameServer
 		#endregion
 
 		#region mail
-		/// <summary> A mail as the box lists it (answer 2, one mail each). </summary>
+		// How long a mail stays in the box.
+		const int MailKeptDays = 30;
+
+		/// <summary>
+		/// A mail as the box lists it (answer 2, one mail each), in the order MailItemInfo's constructor takes it from
+		/// NetComponent_MailSystem: index, type, sender, receiver, title, text, read, the item (type, id, DAY), the
+		/// couple's uid, the item taken, the day sent and the day it leaves the box.
+		/// </summary>
 		static PacketWriter MailNotice(Mail _mail)
 		{
 			return Text(new PacketWriter().Write((byte)2).Write(_mail.Index).Write(_mail.Type).Write(_mail.Sender, Name)
-				.Write(Date(_mail.Sent), Name).Write(_mail.Title, 100), _mail.Message ?? string.Empty)
-				.Write((byte)(_mail.ItemId != 0 ? 1 : 0)).Write(_mail.ItemType).Write(_mail.ItemId).Write(_mail.Days).Write(_mail.EndTime)
-				.Write((byte)(_mail.Read ? 1 : 0)).Write(_mail.GroomUid, Name).Write(_mail.GroomName, Name);
+				.Write(_mail.Receiver, Name).Write(_mail.Title, 100), _mail.Message ?? string.Empty)
+				.Write((byte)(_mail.Read ? 1 : 0)).Write(_mail.ItemType).Write(_mail.ItemId).Write(_mail.Days).Write(_mail.CoupleUid)
+				.Write((byte)(_mail.Taken ? 1 : 0)).Write(Date(_mail.Sent), Name).Write(Date(_mail.Expires), Name);
 		}
 
 		/// <summary>
@@ -332,6 +339,7 @@ namespace GameServer
 			switch (sub)
 			{
 				case 1:
+					ch.Mails.RemoveAll(m => m.Expires <= DateTime.Now);
 					foreach (Mail mail in ch.Mails)
 						_conn.Send(PacketType.SC_ANS_MAIL, MailNotice(mail));
 					return;
@@ -367,14 +375,14 @@ namespace GameServer
 						long index = _pac.ReadInt64();
 						Mail mail = ch.Mails.FirstOrDefault(m => m.Index == index);
 						USERINFO_TYPE kind;
-						if (mail == null || mail.ItemId == 0 || !Inventories.TryGetValue(mail.ItemType, out kind))
+						if (mail == null || mail.ItemId == 0 || mail.Taken || !Inventories.TryGetValue(mail.ItemType, out kind))
 						{
 							_conn.Send(PacketType.SC_ANS_MAIL, new PacketWriter().Write(sub).Write((byte)4));
 							return;
 						}
 						GiveItem(ch, kind, mail.ItemId, (DAY)mail.Days);
 						PacketWriter answer = new PacketWriter().Write(sub).Write((byte)1).Write(mail.ItemType).Write(mail.ItemId).Write(mail.Days);
-						mail.ItemId = 0;
+						mail.Taken = true;
 						mail.Read = true;
 						_conn.Send(PacketType.SC_ANS_MAIL, answer);
 					}
@@ -980,7 +988,7 @@ namespace GameServer
 							own.BreakupSuggester = account.Uid;
 							own.BreakupSuggested = DateTime.Now;
 							if (Ch(partner) != null)
-								Deliver(partner, new Mail { Index = (long)NextId(), Type = (byte)eMailType.Mail_SuggestBreakup, Sender = ch.NickName,
+								Deliver(partner, new Mail { Index = (long)NextId(), Type = (byte)eMailType.Mail_SuggestBreakup, Sender = ch.NickName, CoupleUid = own.Uid,
 									Sent = DateTime.Now, Title = string.Empty, Message = string.Empty });
 						}
 					}
@@ -997,7 +1005,7 @@ namespace GameServer
 							EndCouple(own);
 							if (Ch(partner) != null)
 							{
-								Deliver(partner, new Mail { Index = (long)NextId(), Type = (byte)eMailType.Mail_NoticeBreakup, Sender = ch.NickName,
+								Deliver(partner, new Mail { Index = (long)NextId(), Type = (byte)eMailType.Mail_NoticeBreakup, Sender = ch.NickName, CoupleUid = own.Uid,
 									Sent = DateTime.Now, Title = string.Empty, Message = string.Empty });
 								SendTo(partner, PacketType.SC_ANS_COUPLE, answer);
 							}
@@ -1020,6 +1028,8 @@ namespace GameServer
 
 		void Deliver(Account _to, Mail _mail)
 		{
+			_mail.Receiver = _to.Character.NickName;
+			_mail.Expires = _mail.Sent.AddDays(MailKeptDays);
 			_to.Character.Mails.Add(_mail);
 			SendTo(_to, PacketType.SC_ANS_MAIL, MailNotice(_mail));
 		}

@@ -134,8 +134,11 @@ namespace UnityEngine
         // blank placeholder children named after the field.
         static Component FindInPrefab(Transform t, Type type)
         {
-            while (t.parent != null && t.parent.gameObject.m_placeholder) t = t.parent;
             var found = new List<Component>();
+            // The nearest first: one on the object or under it (a list row's own slot button), then the prefab's.
+            t.gameObject.Collect(type, true, found);
+            if (found.Count > 0) return found[0];
+            while (t.parent != null && t.parent.gameObject.m_placeholder) t = t.parent;
             t.gameObject.Collect(type, true, found);
             return found.Count > 0 ? found[0] : null;
         }

@@ -102,8 +102,16 @@ namespace UnityEngine
                     // "OBJECT : Script Script ...": the scripts the prefab put on OBJECT, in order.
                     string path = line.Substring(0, colon).Trim();
                     Transform holder = path == "." ? prefab.transform : prefab.transform.FindPath(path, true);
+                    // All are on it before their fields are filled, so they find each other (a row's item and its button).
+                    GameObject holderGo = holder.gameObject;
+                    var added = new List<Component>();
+                    bool placeholder = holderGo.m_placeholder;
+                    holderGo.m_placeholder = false;
                     foreach (string script in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                        holder.gameObject.GetComponent(ScriptType(script));
+                        added.Add(holderGo.GetComponent(ScriptType(script)) ?? holderGo.AddComponent(ScriptType(script)));
+                    holderGo.m_placeholder = placeholder;
+                    if (placeholder)
+                        foreach (Component c in added) Cloner.FillPlaceholderFields(c);
                     continue;
                 }
                 if (eq < 0)
