@@ -1,6 +1,6 @@
-// Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the rewards
-// of the attendance event's days, the rankings (level, fam, couple, IQ) computed from every character, the daily
-// challenge's reset and continue, the nickname change after a penalty and leaving the game for good.
+// Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the attendance
+// event (days, rewards, stamps), collections, the rankings (level, fam, couple) computed from every character, the
+// daily challenge's stages, the nickname change after a penalty and leaving the game for good.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,13 +20,14 @@ namespace GameServer
 		const byte RankLevel = 1;
 		const byte RankFam = 2;
 		const byte RankCouple = 3;
-		const byte RankIQ = 4;
 		const int RankEntries = 100;
 
 		// NetComponent_Challenge.CHALLENGE_REQ and DailyChallenge_State on the wire.
+		const byte ChallengeStart = 1;
 		const byte ChallengeReset = 2;
 		const byte ChallengeContinue = 3;
 		const uint DailyProgress = 1;
+		const uint DailySuccess = 2;
 		const uint DailyFailure = 3;
 
 		const int NickNameMaxLength = 12;
@@ -260,9 +261,25 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary> The tutorials of the quest table are every character's quests from the start, each in a slot of its own. </summary>
+		public void HandOutQuests(Character _ch)
+		{
+			foreach (QuestInfo info in Quests.Values.Where(q => q.Type == QUEST_TYPE.TUTORIAL).OrderBy(q => q.ID))
+				if (!_ch.Quests.Any(q => q.Id == info.ID))
+					_ch.Quests.Add(new Quest { Slot = FreeSlot(_ch), Id = (uint)info.ID, Serial = AccountStore.NewKey() });
+		}
+
+		static uint FreeSlot(Character _ch)
+		{
+			uint slot = 0;
+			while (_ch.Quests.Any(q => q.Slot == slot)) slot++;
+			return slot;
+		}
+
 		/// <summary>
 		/// Count (1): slot, quest id, steps; the quest is taken into that slot on its first count, counts stop at
-		/// its maximum. End (2): slot; a quest counted to its maximum is handed in once and gives its reward.
+		/// its maximum. End (2): slot; a quest counted to its maximum, or a tutorial (played to its end), is
+		/// handed in once and gives its reward.
 		/// </summary>
 		void Quest(Connection _conn, PacketReader _pac)
 		{
@@ -285,7 +302,8 @@ namespace GameServer
 						{
 							if (quest == null)
 							{
-								quest = new Quest { Slot = slot, Id = (uint)id, Serial = AccountStore.NewKey() };
+								// A quest not held yet (slot -1) takes the first free slot.
+								quest = new Quest { Slot = slot == uint.MaxValue ? FreeSlot(ch) : slot, Id = (uint)id, Serial = AccountStore.NewKey() };
 								ch.Quests.Add(quest);
 							}
 							quest.Count = (uint)Math.Min(info.MaxCount, (long)quest.Count + steps);
@@ -295,7 +313,8 @@ namespace GameServer
 					break;
 				case QuestEnd:
 					{
-						bool ok = quest != null && !quest.Complete && Quests.TryGetValue((int)quest.Id, out info) && quest.Count >= info.MaxCount;
+						bool ok = quest != null && !quest.Complete && Quests.TryGetValue((int)quest.Id, out info)
+							&& (quest.Count >= info.MaxCount || info.Type == QUEST_TYPE.TUTORIAL);
 						if (ok)
 						{
 							quest.Complete = true;
@@ -315,7 +334,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary> A ranking list in pages of at most RankEntries, then an empty page that ends it. </summary>
+		/// <summary> A ranking list in pages of at most RankEntries, then an empty page that ends it (the IQ ranking, kind 4, is QuizHandlers'). </summary>
 		void Rank(Connection _conn, PacketReader _pac)
 		{
 			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
@@ -327,10 +346,6 @@ namespace GameServer
 				case RankLevel:
 					SendRank(_conn, kind, players.OrderByDescending(c => c.Level).ThenByDescending(c => c.Exp).ThenBy(c => uids[c]).ToList(),
 						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Level).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.LadderPoint));
-					break;
-				case RankIQ:
-					SendRank(_conn, kind, players.Where(c => c.MaxIQ > 0).OrderByDescending(c => c.MaxIQ).ThenBy(c => uids[c]).ToList(),
-						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.MaxIQ));
 					break;
 				case RankFam:
 					{
@@ -365,16 +380,35 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_RANK, new PacketWriter().Write(_kind).Write(Ok).Write((byte)0));
 		}
 
-		/// <summary> Reset (2): the challenge starts again from stage 1; continue (3): a lost stage is played again. </summary>
+		/// <summary>
+		/// Start (1) and a stage: the stage reached (from 1) is played while the challenge is neither lost nor won, to the
+		/// bubble song of that place in the song list; reset (2): the challenge starts again from stage 1; continue (3):
+		/// a lost stage is played again.
+		/// </summary>
 		void Challenge(Connection _conn, PacketReader _pac)
 		{
 			Account account = GameHandlers.KeyedAccount(_conn, _pac);
 			if (account == null || account.Character == null) return;
 			Character ch = account.Character;
 			byte kind = _pac.ReadByte();
+			byte value = _pac.ReadByte();
 			bool ok;
 			switch (kind)
 			{
+				case ChallengeStart:
+					{
+						List<int> songs = (Table<Dictionary<int, MusicInfo>>("musiclisttable_bubble") ?? new Dictionary<int, MusicInfo>()).Keys.OrderBy(k => k).ToList();
+						ok = value == Math.Max((byte)1, ch.DailyStage) && ch.DailyState != DailyFailure && ch.DailyState != DailySuccess && songs.Count > 0;
+						if (ok)
+						{
+							ch.DailyStage = value;
+							ch.DailyState = DailyProgress;
+							_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(Ok)
+								.Write((uint)GAMEMODE.CHALLENGE_BUBBLE).Write((uint)songs[(value - 1) % songs.Count]));
+							return;
+						}
+					}
+					break;
 				case ChallengeReset:
 					ch.DailyStage = 1;
 					ch.DailyState = DailyProgress;
@@ -385,9 +419,8 @@ namespace GameServer
 					if (ok) ch.DailyState = DailyProgress;
 					break;
 				default:
-					// Starting a stage needs the DJs of tbl_challenge_dj, which has none yet.
-					ok = false;
-					break;
+					Console.WriteLine("GameServer: challenge request {0} ignored", kind);
+					return;
 			}
 			_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(ok ? Ok : Refused));
 		}
