@@ -1,0 +1,95 @@
+using Xunit;
+
+// Issue 15's jobs, run by two players against the server stand-in: each thing one does is read off the other's screen.
+public class SocialTests
+{
+    [Fact]
+    public void AWhisperReachesTheNamedPlayerWithListedWordsMaskedAndGuestsMayNotChatInTheLobby()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice1");
+            var bob = session.LoginNewCharacter("Bob1");
+            alice.Send("click ChatButton");
+            alice.Send("type FULLCHAT_WINDOW/m_Input hello all");
+            alice.Send("click FULLCHAT_WINDOW/m_SendButton");
+            Assert.Contains("Guests cannot chat in the lobby.", alice.WaitForScreen("Guests cannot chat", 10));
+            alice.Send("click WhisperTab");
+            alice.Send("type FULLCHAT_WINDOW/m_TargetInput Bob1");
+            alice.Send("type FULLCHAT_WINDOW/m_Input you idiot");
+            alice.Send("click FULLCHAT_WINDOW/m_SendButton");
+            Assert.Contains("you *****", bob.WaitForScreen("you *****", 10));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+
+    [Fact]
+    public void AskingAndAskingBackMakesFriends()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice2");
+            var bob = session.LoginNewCharacter("Bob2");
+            AddFriend(alice, "Bob2");
+            bob.Send("click FriendButton");
+            Assert.Contains("m_RequestLabel: Alice2", bob.WaitForScreen("m_RequestLabel: Alice2", 10));
+            AddFriend(bob, "Alice2");
+            Assert.Contains("m_FriendLabel: Alice2", bob.WaitForScreen("m_FriendLabel: Alice2", 10));
+            Assert.Contains("m_FriendLabel: Bob2", alice.WaitForScreen("m_FriendLabel: Bob2", 10));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+
+    static void AddFriend(PlayerSession.Player player, string name)
+    {
+        player.Send("click FriendButton");
+        player.Send("click m_AddFriendButton");
+        player.Send("type POPUP_ADDFRIEND/NameInput " + name);
+        player.Send("click POPUP_ADDFRIEND/ConfirmButton");
+    }
+
+    [Fact]
+    public void ALetterSentArrivesInTheOthersMailBox()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice3");
+            var bob = session.LoginNewCharacter("Bob3");
+            alice.Send("click MailButton");
+            alice.Send("click MAIL_SYSTEM/WriteButton");
+            alice.Send("type MAIL_POPUP/UserNameInput Bob3");
+            alice.Send("type MAIL_POPUP/ContextInput see you at the dance");
+            alice.Send("click MAIL_POPUP/m_SendButton");
+            bob.Send("wait 3");
+            bob.Send("click MailButton");
+            bob.Send("click MAIL_SYSTEM/LetterTab");
+            Assert.Contains("ContextLabel: see you at the dance", bob.WaitForScreen("see you at the dance", 10));
+            bob.Send("click Row3");
+            Assert.Contains("m_ReadContext: see you at the dance", bob.WaitForScreen("m_ReadContext: see", 10));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+
+    [Fact]
+    public void APostOnTheFreeBoardIsListedForTheOther()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice4");
+            var bob = session.LoginNewCharacter("Bob4");
+            alice.Send("click CommunityButton");
+            alice.Send("click COMMUNITY_BOARD/WriteButton");
+            alice.Send("type COMMUNITY_BOARD/TitleInput New steps");
+            alice.Send("type COMMUNITY_BOARD/ContextInput Who wants to practise?");
+            alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+            bob.Send("wait 3");
+            bob.Send("click CommunityButton");
+            Assert.Contains("m_TitleLabel: New steps", bob.WaitForScreen("m_TitleLabel: New steps", 10));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+}
