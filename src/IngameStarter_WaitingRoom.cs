@@ -135,7 +135,7 @@ public class IngameStarter_WaitingRoom : IngameStarter
         if (PlayerPrefs.GetInt("ShadowPlayer") == 1)
         {
             var data = CheckShadow(_topRecord, _yourRecord);
-            if (data.IsAvailable)
+            if (data != null && data.IsAvailable)
             {
                 var userInfo = CustomFunction.PlayDataToUserInfo(data);
                 // The ghost is built from a stored record and can carry the local player's own
@@ -190,7 +190,7 @@ public class IngameStarter_WaitingRoom : IngameStarter
         if (PlayerPrefs.GetInt("ShadowPlayer") == 1)
         {
             var data = CheckShadow(_topRecord, _yourRecord);
-            if (data.IsAvailable)
+            if (data != null && data.IsAvailable)
             {
                 var userInfo = CustomFunction.PlayDataToUserInfo(data);
                 if (userInfo.m_UID == PlayerInfo.Inst.m_UID)
@@ -232,7 +232,7 @@ public class IngameStarter_WaitingRoom : IngameStarter
     /// </summary>
     PlayData CheckShadow(PlayData _topRecord, PlayData _yourRecord)
     {
-        if (!_yourRecord.IsAvailable)
+        if (_yourRecord == null || !_yourRecord.IsAvailable)
         {
             return _topRecord;
         }
