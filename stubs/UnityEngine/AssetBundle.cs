@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): AssetBundle, read from downloaded bytes in the stand-in's
 // own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case).
 // An asset the bundle lacks comes back as a blank placeholder of the asked type; an entry NAME.view gives the
-// GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs).
+// GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs); an entry of a sound
+// file (NAME.ogg, .wav, .mp3) gives an AudioClip as long as the seconds its text holds.
 // Written from the callers in src/, not from Unity.
 using System;
 using System.Collections.Generic;
@@ -72,7 +73,15 @@ namespace UnityEngine
             KeyValuePair<string, byte[]> entry;
             bool found = m_entries.TryGetValue(key, out entry);
             bool view = found && entry.Key.EndsWith(".view", StringComparison.OrdinalIgnoreCase);
-            if (found && !view && type.IsAssignableFrom(typeof(TextAsset)))
+            string ext = found ? Path.GetExtension(entry.Key).ToLowerInvariant() : "";
+            if (found && (ext == ".ogg" || ext == ".wav" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
+            {
+                AudioClip clip = new AudioClip();
+                clip.name = Path.GetFileNameWithoutExtension(entry.Key);
+                clip.length = float.Parse(System.Text.Encoding.UTF8.GetString(entry.Value).Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                o = clip;
+            }
+            else if (found && !view && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
                 o = Resources.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, key);
