@@ -36,7 +36,18 @@ namespace Player
             PlayerPrefs.SetInt(Server.MasterServerPortKey, basePort);
             PlayerPrefs.SetInt(Server.LoginServerPortKey, basePort + 1);
             PlayerPrefs.SetString(Server.AssetURLKey, "http://127.0.0.1:" + (basePort + 3));
+            PlayerPrefs.SetString(Server.LogServerIPKey, "127.0.0.1");
+            PlayerPrefs.SetInt(Server.LogServerPortKey, basePort + 4);
 
+            // The game loads its first scene again (SceneManager.LoadScene) to start over, e.g. after a lost connection.
+            EngineStandIn.SceneBuilder = sceneName => BuildFirstScene();
+            BuildFirstScene();
+            m_Clock.Start();
+        }
+
+        /// <summary>The first scene's objects: UI Root with its camera, the background, and SceneManager (whose Awake loads the login).</summary>
+        static void BuildFirstScene()
+        {
             GameObject uiRoot = new GameObject("UI Root");
             uiRoot.AddComponent<UIRoot>();
             uiRoot.AddComponent<UIPanel>();
@@ -54,7 +65,6 @@ namespace Player
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
             new GameObject("SceneManager").AddComponent<SceneManager>();
-            m_Clock.Start();
         }
 
         /// <summary>One frame, no sooner than the wall clock allows, so the game's waits last as long as they say.</summary>
@@ -162,6 +172,8 @@ namespace Player
         static void Describe(Transform t, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
+            UIPanel panel = Get<UIPanel>(t);
+            if (panel != null && panel.alpha <= 0f) return;
             UIInput input = Get<UIInput>(t);
             UILabel label = Get<UILabel>(t);
             if (input != null) sb.AppendLine("input  " + PathOf(t) + ": " + input.value);

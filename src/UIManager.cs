@@ -79,6 +79,8 @@ public class UIManager : MonoBehaviour
         { UITYPE.POPUP_CHPTCHA, "Popup_Captcha" },
         { UITYPE.POPUP_ADDFRIEND, "AddFirendPopup" },
         { UITYPE.POPUP_ADDBLOCK, "AddBlockPopup" },
+        { UITYPE.FRIEND_WINDOW, "FriendWindow" },
+        { UITYPE.FAM_WINDOW, "FamWindow" },
         { UITYPE.POPUP_INVITE, "InvitePopup" },
         { UITYPE.POPUP_NUMBERJOIN, "NumberJoinPopup" },
         { UITYPE.POPUP_DAILY_CHALLENGE_RETRY, "Popup_DailyChallengeRetry" },
@@ -143,6 +145,7 @@ public class UIManager : MonoBehaviour
         { UITYPE.RANKING_MATCH_POPUP, "RankingMatchPopup" },
         { UITYPE.RANKING_MATCH_MODE, "RankingMatch_ModeSelect" },
         { UITYPE.RANKING_MATCH_RESULT, "RankingMatchResult" },
+        { UITYPE.RANKING_UI, "RankingUI" },
         { UITYPE.DAILY_CHALLENGE_RESULT, "DailyChallengeResult" },
         { UITYPE.GAMERESULT, "GameResult" },
         { UITYPE.INGAME_SHORTCUT, "Ingame_Shortcut" },
@@ -239,11 +242,13 @@ public class UIManager : MonoBehaviour
     {
         m_instance = this;
         DontDestroyOnLoad(gameObject);
-        // The messenger and the rankings live as long as the UI and answer the server from login on.
+        // The messenger, the rankings and the mail live as long as the UI and answer the server from login on.
         if (GetComponent<MSNManager>() == null)
             gameObject.AddComponent<MSNManager>();
         if (GetComponent<RankingManager>() == null)
             gameObject.AddComponent<RankingManager>();
+        if (GetComponent<MailManager>() == null)
+            gameObject.AddComponent<MailManager>();
     }
     void Start()
     {

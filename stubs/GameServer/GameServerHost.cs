@@ -30,23 +30,28 @@ namespace GameServer
 		/// <summary> The dance games of the started rooms. </summary>
 		public readonly IngameHandlers Ingame;
 		public readonly ShopHandlers Shop;
+		public readonly RewardHandlers Rewards;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
 		private readonly List<TcpListener> m_Listeners = new List<TcpListener>();
 		private readonly List<Connection> m_Connections = new List<Connection>();
 		private AssetServer m_Assets;
+		private LogServer m_Log;
 		private bool m_Disposed;
 
 		public int MasterPort { get { return m_BasePort; } }
 		public int LoginPort { get { return m_BasePort + 1; } }
 		public int GamePort { get { return m_BasePort + 2; } }
 		public int HttpPort { get { return m_BasePort + 3; } }
+		public int LogPort { get { return m_BasePort + 4; } }
+		/// <summary> The play logs the log server received. </summary>
+		public List<PlayLog> PlayLogs { get { return m_Log != null ? m_Log.Logs : new List<PlayLog>(); } }
 
 		public GameServerHost(int basePort)
 		{
 			// The server list carries the game port as a signed 16-bit number (NetComponent_ReqServerList).
-			if (basePort < 1 || basePort + 3 > short.MaxValue)
+			if (basePort < 1 || basePort + 4 > short.MaxValue)
 				throw new ArgumentOutOfRangeException("basePort", "the ports must stay below 32768");
 			m_BasePort = basePort;
 			DataDir = Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "Data");
@@ -58,6 +63,8 @@ namespace GameServer
 			new SocialHandlers(this);
 			Rooms = new RoomHandlers(this);
 			Ingame = new IngameHandlers(this);
+			// Before QuizHandlers, which hands on the rankings it does not answer.
+			Rewards = new RewardHandlers(this);
 			// Last: it hands on the requests of other areas that share a packet type with the quiz modes.
 			new QuizHandlers(this);
 			Shop = new ShopHandlers(this);
@@ -82,6 +89,8 @@ namespace GameServer
 			Listen(ServerRole.Game, GamePort);
 			m_Assets = new AssetServer(HttpPort, DataDir);
 			m_Assets.Start();
+			m_Log = new LogServer(LogPort);
+			m_Log.Start();
 		}
 
 		private void Listen(ServerRole _role, int _port)
@@ -175,6 +184,8 @@ namespace GameServer
 			CloseClients();
 			if (m_Assets != null)
 				m_Assets.Stop();
+			if (m_Log != null)
+				m_Log.Stop();
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): AssetBundle, read from downloaded bytes in the stand-in's
-// own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case).
+// own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case); an entry
+// NAME.png is the texture NAME (a blank one: no image is read).
 // An asset the bundle lacks comes back as a blank placeholder of the asked type; an entry NAME.view gives the
 // GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs); an entry of a sound
 // file (NAME.ogg, .wav, .mp3) gives an AudioClip as long as the seconds its text holds.
@@ -73,15 +74,18 @@ namespace UnityEngine
             KeyValuePair<string, byte[]> entry;
             bool found = m_entries.TryGetValue(key, out entry);
             bool view = found && entry.Key.EndsWith(".view", StringComparison.OrdinalIgnoreCase);
+            bool image = found && entry.Key.EndsWith(".png", StringComparison.OrdinalIgnoreCase);
             string ext = found ? Path.GetExtension(entry.Key).ToLowerInvariant() : "";
-            if (found && (ext == ".ogg" || ext == ".wav" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
+            if (image && (type.IsAssignableFrom(typeof(Texture2D))))
+                o = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(entry.Key) };
+            else if (found && (ext == ".ogg" || ext == ".wav" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
             {
                 AudioClip clip = new AudioClip();
                 clip.name = Path.GetFileNameWithoutExtension(entry.Key);
                 clip.length = float.Parse(System.Text.Encoding.UTF8.GetString(entry.Value).Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 o = clip;
             }
-            else if (found && !view && type.IsAssignableFrom(typeof(TextAsset)))
+            else if (found && !view && !image && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
                 o = Resources.Placeholder(type == typeof(Object) ? typeof(GameObject) : type, key);
