@@ -397,7 +397,8 @@ namespace GameServer
 			{
 				case ChallengeStart:
 					{
-						List<int> songs = (Table<Dictionary<int, MusicInfo>>("musiclisttable_bubble") ?? new Dictionary<int, MusicInfo>()).Keys.OrderBy(k => k).ToList();
+						List<int> songs = (Table<Dictionary<int, MusicInfo>>("musiclisttable_bubble") ?? new Dictionary<int, MusicInfo>())
+							.Where(m => !string.IsNullOrEmpty(m.Value.AssetName)).Select(m => m.Key).OrderBy(k => k).ToList();
 						ok = value == Math.Max((byte)1, ch.DailyStage) && ch.DailyState != DailyFailure && ch.DailyState != DailySuccess && songs.Count > 0;
 						if (ok)
 						{
