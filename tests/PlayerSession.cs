@@ -139,7 +139,8 @@ public sealed class PlayerSession : IDisposable
         public string WaitForScreen(string text, int seconds = 60)
         {
             string screen = Screen();
-            for (int i = 0; i < seconds && !screen.Contains(text); i++)
+            var clock = Stopwatch.StartNew();
+            for (int i = 0; i < seconds && !screen.Contains(text) && clock.Elapsed.TotalSeconds < seconds * 2 + 10; i++)
             {
                 Send("wait 1");
                 screen = Screen();
@@ -152,7 +153,7 @@ public sealed class PlayerSession : IDisposable
         {
             int start = Output.Length;
             Send("screen");
-            for (int i = 0; i < 300; i++)
+            for (int i = 0; i < 100; i++)
             {
                 string all = Output;
                 int end = all.IndexOf("\n--", start, StringComparison.Ordinal);

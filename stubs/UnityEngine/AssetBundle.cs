@@ -2,7 +2,8 @@
 // own format: a zip archive whose entries are TextAssets named after the entry (no extension, any case); an entry
 // NAME.png is the texture NAME (a blank one: no image is read).
 // An asset the bundle lacks comes back as a blank placeholder of the asked type; an entry NAME.view gives the
-// GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs).
+// GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs); an entry of a sound
+// file (NAME.ogg, .wav, .mp3) gives an AudioClip as long as the seconds its text holds.
 // Written from the callers in src/, not from Unity.
 using System;
 using System.Collections.Generic;
@@ -74,8 +75,16 @@ namespace UnityEngine
             bool found = m_entries.TryGetValue(key, out entry);
             bool view = found && entry.Key.EndsWith(".view", StringComparison.OrdinalIgnoreCase);
             bool image = found && entry.Key.EndsWith(".png", StringComparison.OrdinalIgnoreCase);
+            string ext = found ? Path.GetExtension(entry.Key).ToLowerInvariant() : "";
             if (image && (type.IsAssignableFrom(typeof(Texture2D))))
                 o = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(entry.Key) };
+            else if (found && (ext == ".ogg" || ext == ".wav" || ext == ".mp3") && type.IsAssignableFrom(typeof(AudioClip)))
+            {
+                AudioClip clip = new AudioClip();
+                clip.name = Path.GetFileNameWithoutExtension(entry.Key);
+                clip.length = float.Parse(System.Text.Encoding.UTF8.GetString(entry.Value).Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                o = clip;
+            }
             else if (found && !view && !image && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
