@@ -784,6 +784,31 @@ public class BubbleManager : MonoBehaviour
         m_isChallengeResult = _result;
     }
 
+    /// <summary>
+    /// Opens the result window and waits until it shows and the server's result has arrived, as the
+    /// default Quit does; the team and couple modes then fill it with their own results.
+    /// </summary>
+    protected IEnumerator OpenGameResult(System.Func<bool> _isRecvResult, System.Action<GameResult> _opened)
+    {
+        UIManager.Inst.CreateUI(UITYPE.GAMERESULT);
+        while (!UIManager.Inst.Loaded(UITYPE.GAMERESULT))
+        {
+            yield return Yielders.EndOfFrame;
+        }
+
+        GameResult gameResult = UIManager.Inst.UIObj(UITYPE.GAMERESULT).GetComponent<GameResult>();
+        gameResult.SetMode(m_GameMode);
+        while (!gameResult.IsActive)
+        {
+            yield return Yielders.EndOfFrame;
+        }
+        while (!_isRecvResult())
+        {
+            yield return Yielders.EndOfFrame;
+        }
+        _opened(gameResult);
+    }
+
     protected virtual IEnumerator Quit()
     {
         switch (m_GameMode)

@@ -76,23 +76,8 @@ public class BubbleManager_Meeting : BubbleManager
 
     protected override IEnumerator Quit()
     {
-        UIManager.Inst.CreateUI(UITYPE.GAMERESULT);
-        while (!UIManager.Inst.Loaded(UITYPE.GAMERESULT))
-        {
-            yield return Yielders.EndOfFrame;
-        }
-
-        GameResult gameResult = UIManager.Inst.UIObj(UITYPE.GAMERESULT).GetComponent<GameResult>();
-        gameResult.SetMode(m_GameMode);
-        while (!gameResult.IsActive)
-        {
-            yield return Yielders.EndOfFrame;
-        }
-
-        while (!m_ScoreManager_Meeting.m_isRecvResult)
-        {
-            yield return Yielders.EndOfFrame;
-        }
+        GameResult gameResult = null;
+        yield return StartCoroutine(OpenGameResult(() => m_ScoreManager_Meeting.m_isRecvResult, _result => gameResult = _result));
 
         uint[] result = ComboManager.Inst.GetNoteResult();
         gameResult.Setting(m_ScoreManager_Meeting.m_Result, result[1], result[2], result[3], result[4], result[5], result[6]);

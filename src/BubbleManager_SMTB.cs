@@ -55,23 +55,8 @@ public class BubbleManager_SMTB : BubbleManager
 
     protected override IEnumerator Quit()
     {
-        UIManager.Inst.CreateUI(UITYPE.GAMERESULT);
-        while (!UIManager.Inst.Loaded(UITYPE.GAMERESULT))
-        {
-            yield return Yielders.EndOfFrame;
-        }
-
-        GameResult gameResult = UIManager.Inst.UIObj(UITYPE.GAMERESULT).GetComponent<GameResult>();
-        gameResult.SetMode(m_GameMode);
-        while (!gameResult.IsActive)
-        {
-            yield return Yielders.EndOfFrame;
-        }
-
-        while (!m_SMTBScore.m_isRecvResult)
-        {
-            yield return Yielders.EndOfFrame;
-        }
+        GameResult gameResult = null;
+        yield return StartCoroutine(OpenGameResult(() => m_SMTBScore.m_isRecvResult, _result => gameResult = _result));
 
         uint[] result = ComboManager.Inst.GetNoteResult();
         gameResult.Setting(m_SMTBScore.m_TeamA, m_SMTBScore.m_TeamB, m_SMTBScore.m_TeamC,

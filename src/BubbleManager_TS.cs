@@ -90,24 +90,8 @@ public class BubbleManager_TS : BubbleManager
 
     protected override IEnumerator Quit()
     {
-        UIManager.Inst.CreateUI(UITYPE.GAMERESULT);
-        while (!UIManager.Inst.Loaded(UITYPE.GAMERESULT))
-        {
-            yield return Yielders.EndOfFrame;
-        }
-
-        GameResult gameResult = UIManager.Inst.UIObj(UITYPE.GAMERESULT).GetComponent<GameResult>();
-        gameResult.SetMode(m_GameMode);
-        while (!gameResult.IsActive)
-        {
-            yield return Yielders.EndOfFrame;
-        }
-
-        // The screen is filled only after the server result has arrived.
-        while (!m_ScoreManager_TS.m_isRecvResult)
-        {
-            yield return Yielders.EndOfFrame;
-        }
+        GameResult gameResult = null;
+        yield return StartCoroutine(OpenGameResult(() => m_ScoreManager_TS.m_isRecvResult, _result => gameResult = _result));
 
         uint[] result = ComboManager.Inst.GetNoteResult();
         gameResult.Setting(m_ScoreManager_TS.m_TeamAResult, m_ScoreManager_TS.m_TeamBResult,
