@@ -47,7 +47,7 @@ public class RoomTests
         }
     }
 
-    [Fact(Skip = "Open (issue 11): the host's room options no longer reach the server since the branches were joined")]
+    [Fact]
     public void ASecretRoomIsJoinedByNumberWithItsPasswordAndLeft()
     {
         using (var session = new PlayerSession())
@@ -78,7 +78,7 @@ public class RoomTests
         }
     }
 
-    [Fact(Skip = "Open (issue 11): the host's room options no longer reach the server since the branches were joined")]
+    [Fact]
     public void TwoPlayersShareARoomItsModeTeamsAndReady()
     {
         using (var session = new PlayerSession())
