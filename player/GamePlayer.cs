@@ -61,7 +61,8 @@ namespace Player
             GameObject upper = new GameObject("UpperUI Root");
             upper.AddComponent<UIRoot>();
             new GameObject("BGCam").AddComponent<Camera>();
-            GameObject mainCamera = new GameObject("Main Camera");
+            // Tagged the main camera; the name "Main Camera" is the waiting room's camera rig's, which TagetCamera finds by it.
+            GameObject mainCamera = new GameObject("Camera");
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
             new GameObject("SceneManager").AddComponent<SceneManager>();

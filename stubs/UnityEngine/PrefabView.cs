@@ -6,6 +6,7 @@
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
 // field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
+// A line "OBJECT @ TAG" gives OBJECT the tag it had in the prefab (the code finds it by that tag).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
@@ -114,6 +115,12 @@ namespace UnityEngine
                     holderGo.m_placeholder = placeholder;
                     if (placeholder)
                         foreach (Component c in added) Cloner.FillPlaceholderFields(c);
+                    continue;
+                }
+                int at = line.IndexOf('@');
+                if (eq < 0 && colon < 0 && at > 0)
+                {
+                    prefab.transform.FindPath(line.Substring(0, at).Trim(), true).gameObject.tag = line.Substring(at + 1).Trim();
                     continue;
                 }
                 if (eq < 0)
