@@ -79,7 +79,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void TwoPlayersShareARoomItsModeTeamsAndReady()
+    public void TwoPlayersShareARoomItsModeTeamsReadyAndTheHostStarts()
     {
         using (var session = new PlayerSession())
         {
@@ -107,6 +107,14 @@ public class RoomTests
             guest.Screen();
             Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_B }, room.Members.Select(m => m.Team));
             Assert.True(room.Members[1].Ready);
+
+            // The host's start: the room plays, and both load the in-game scene of its mode.
+            // (the host's game runs a moment first, so it has heard of the guest's ready)
+            host.Send("wait 1");
+            host.Send("click START_BUTTON/StartButton");
+            Assert.Contains("Loading_UI", host.WaitForScreen("Loading_UI", 20));
+            Assert.Contains("Loading_UI", guest.WaitForScreen("Loading_UI", 20));
+            Assert.True(Room(session, 1).Playing);
         }
     }
 }
