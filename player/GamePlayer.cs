@@ -61,14 +61,11 @@ namespace Player
             GameObject upper = new GameObject("UpperUI Root");
             upper.AddComponent<UIRoot>();
             new GameObject("BGCam").AddComponent<Camera>();
-            GameObject mainCamera = new GameObject("Main Camera");
+            // Tagged the main camera; the name "Main Camera" is the waiting room's camera rig's, which TagetCamera finds by it.
+            GameObject mainCamera = new GameObject("Camera");
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
             new GameObject("SceneManager").AddComponent<SceneManager>();
-            // The first scene's sound object (music and effects), which reads the settings and the scene in its Awake;
-            // it stays when the first scene is built again.
-            if (SoundManager.Inst == null)
-                new GameObject("SoundManager").AddComponent<SoundManager>();
         }
 
         /// <summary>One frame, no sooner than the wall clock allows, so the game's waits last as long as they say.</summary>
