@@ -8,7 +8,7 @@
 //                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
-// an animation folder holds its one (encrypted) entry, itself a bundle with no entries; one under an icon folder
+// an animation folder holds its one (encrypted) entry, itself a bundle with no entries; one named NAME_icon
 // holds one blank image.
 // Anything else is 404.
 using System;
@@ -237,7 +237,7 @@ namespace GameServer
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
                     : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/animation/") && name.EndsWith(".unity3d") ? EncryptedBlankBundle(name)
-                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/icon/") && name.EndsWith(".unity3d") ? IconBundle(name)
+                    : !m_files.ContainsKey(name) && name.EndsWith("_icon.unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)
                 {
