@@ -56,7 +56,7 @@ public class CharRnd : MonoBehaviour
 
     public bool NowLoading
     {
-        get { return m_Body == null || m_Loading.Count > 0; }
+        get { return m_Loading.Count > 0; }
     }
 
     public float ShoesHeight
