@@ -354,7 +354,8 @@ namespace GameServer
 				.Write(_room.Master == _m.Account).Write((byte)_m.Type).Write((uint)_m.Seat).Write((byte)_m.Team)
 				.Write((byte)(_m.Ready ? 1 : 0)).Write((byte)0)
 				.Write(ch.Fam != null ? ch.Fam.Uid : 0).Write(ch.Fam != null ? ch.Fam.Name : string.Empty, 60).Write(ch.LadderGrade)
-				.Write(figure != null ? figure.Id : 0u);
+				// With no figure item worn a player stands as its gender's first figure, as the client takes its own (M1 or F2).
+				.Write(figure != null ? figure.Id : m_Host.Shop.BoneOf(ch.Gender == (byte)GENDER.MALE ? FIGURE.M1 : FIGURE.F2));
 			for (int i = 0; i < 6; i++)
 				w.Write(uint.MaxValue);
 			List<Item> acc = ch.Items.Where(i => i.Kind == USERINFO_TYPE.ACC_INVEN && i.Worn).ToList();

@@ -80,6 +80,12 @@ namespace GameServer
 			return File.Exists(file) ? (T)TableFile.Read(file).Objects[0] : new T();
 		}
 
+		/// <summary> The general item that is that figure (its bone item), 0 when none is. </summary>
+		public uint BoneOf(FIGURE _figure)
+		{
+			return (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == _figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
+		}
+
 		public ItemInfo Row(TABLE_TYPE _type, int _id)
 		{
 			switch (_type)
