@@ -1076,10 +1076,12 @@ public class CharRnd : MonoBehaviour
             m_NameTag.name = "NameTag";
             Attach(m_NameTag.transform, m_TR);
         }
-        CharNameTag tag = m_NameTag.GetComponent<CharNameTag>();
+        // The tag sits under the prefab's panel, which CharNameTag_Depth sorts in the waiting room.
+        Transform holder = m_NameTag.transform.Find("Tag");
+        CharNameTag tag = holder.GetComponent<CharNameTag>();
         if (tag == null)
         {
-            tag = m_NameTag.AddComponent<CharNameTag>();
+            tag = holder.gameObject.AddComponent<CharNameTag>();
         }
         tag.SetPos(m_Body.transform, NAMETAG_HEIGHT);
         tag.Refresh(_info);
