@@ -5,7 +5,8 @@
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
 // field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
-// A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
+// A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
+// "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
@@ -118,7 +119,9 @@ namespace UnityEngine
                 }
                 if (eq < 0)
                 {
-                    prefab.transform.FindPath(line, true);
+                    int at = line.IndexOf('@');
+                    Transform found = prefab.transform.FindPath(at < 0 ? line : line.Substring(0, at).Trim(), true);
+                    if (at >= 0) found.gameObject.tag = line.Substring(at + 1).Trim();
                     continue;
                 }
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
