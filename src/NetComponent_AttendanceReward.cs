@@ -76,9 +76,8 @@ public class NetComponent_AttendanceReward : EventComponent_OneWay
 			case eAttendanceType.BuyOtherDay:
 				{
 					DayOfWeek day = (DayOfWeek)_pac.ReadAsUInt08();
-					// A bought day costs money, so the purse is fetched again.
-					if (type == eAttendanceType.BuyOtherDay)
-						ItemManager.UpdateUserInfo(USERINFO_TYPE.CASH_INFO, true);
+					// The day's reward, and a bought day's price, change the purse, so it is fetched again.
+					ItemManager.UpdateUserInfo(USERINFO_TYPE.CASH_INFO, true);
 					if (ui != null)
 						ui.SuccessAttendance(day);
 				}

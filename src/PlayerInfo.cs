@@ -514,6 +514,7 @@ public class PlayerInfo : MonoBehaviour
 		m_RoomPunching = new NetComponent_RoomPunching();
 
         m_EventInfo = new NetComponent_RecvQuizEventInfo();
+        m_Notice = new NetComponent_Notice();
 
 		m_RoomPunching.ResultCallback += new EventComponent_Result.CallbackResultPacket(RoomPunchingEventResult);
     }
@@ -534,6 +535,9 @@ public class PlayerInfo : MonoBehaviour
 
 		if (m_EventInfo != null)
 			m_EventInfo.Dispose();
+
+		if (m_Notice != null)
+			m_Notice.Dispose();
 
 		EventHub.Inst.OnLevelUp -= OnLevelUp;
     }
@@ -586,6 +590,7 @@ public class PlayerInfo : MonoBehaviour
 	private NetComponent_WaitingRoomSlot m_NetSlot = null;
     private NetComponent_DataCollector m_DataCollector = null;
     private NetComponent_RecvQuizEventInfo m_EventInfo = null;
+    private NetComponent_Notice m_Notice = null;
     public NetComponent_RoomPunching m_RoomPunching = null;
 
     public void InitWaitingRoomSlot()

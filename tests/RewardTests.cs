@@ -61,4 +61,32 @@ public class RewardTests
             Assert.Contains("ON_PARTICLE\t0", File.ReadAllText(prefs));
         }
     }
+
+    [Fact]
+    public void TodaysAttendanceIsTakenWithItsReward()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Visitor");
+            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 30));
+            Character ch = session.Server.Accounts.FindByNickName("Visitor").Character;
+            for (int i = 0; i < 20 && ch.Attended.Count == 0; i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            Assert.Contains(System.DateTime.Now.Date, ch.Attended);
+            string money = (Character.StartGameMoney + 100 * (1 + (int)System.DateTime.Now.DayOfWeek)).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Contains("GameMoneyLabel: " + money, player.WaitForScreen("GameMoneyLabel: " + money, 10));
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void AnOperatorsNoticeIsShown()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Reader");
+            session.Server.Rewards.Notice("GM", "The server rests at six.");
+            Assert.Contains("NOTICE/m_Label: The server rests at six.", player.WaitForScreen("The server rests at six.", 20));
+            player.Quit();
+        }
+    }
 }

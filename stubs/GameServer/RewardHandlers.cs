@@ -192,6 +192,14 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_COLLECTION, answer);
 		}
 
+		/// <summary> An operator's notice (SC_BROADCAST_NOTICE: sender, length, text) to every player online on the game server. </summary>
+		public void Notice(string _from, string _text)
+		{
+			PacketWriter notice = new PacketWriter().Write(_from, 100).Write((ushort)_text.Length).Write(_text, _text.Length * 2);
+			foreach (Connection conn in m_Host.GameConnections().Where(c => c.Account != null && c.Account.Character != null))
+				conn.Send(PacketType.SC_BROADCAST_NOTICE, notice);
+		}
+
 		static USERINFO_TYPE InventoryOf(TABLE_TYPE _kind)
 		{
 			switch (_kind)
