@@ -89,4 +89,18 @@ public class RewardTests
             player.Quit();
         }
     }
+
+    [Fact]
+    public void AGuestIsToldItCannotLeaveTheGameForGood()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Stayer");
+            player.Send("click OptionButton");
+            player.Send("click SecedeButton");
+            Assert.Contains("POPUP_MESSAGE/m_Label: A guest account cannot leave the game.", player.WaitForScreen("cannot leave the game", 10));
+            Assert.NotNull(session.Server.Accounts.FindByNickName("Stayer").Character);
+            player.Quit();
+        }
+    }
 }
