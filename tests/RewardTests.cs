@@ -103,4 +103,22 @@ public class RewardTests
             player.Quit();
         }
     }
+
+    [Fact]
+    public void TheChatMacrosOpenFromTheWaitingRoomAndAreKeptInTheSettings()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Macroer");
+            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+            player.Send("click ATTENDANCE_REWORD/CloseButton");
+            player.Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+            player.Send("click m_HideButton");
+            player.Send("click m_MacroButton");
+            Assert.Contains("MACRO_WINDOW/Macro1/Label: Nice to meet you.", player.WaitForScreen("Nice to meet you.", 10));
+            player.Quit();
+            Assert.Contains("Macro5\t", File.ReadAllText(Path.Combine(player.DataFolder, "PlayerPrefs.txt")));
+        }
+    }
 }
