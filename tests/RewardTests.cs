@@ -121,4 +121,16 @@ public class RewardTests
             Assert.Contains("Macro5\t", File.ReadAllText(Path.Combine(player.DataFolder, "PlayerPrefs.txt")));
         }
     }
+
+    [Fact]
+    public void AnInspectionIsAnnouncedAtTheStart()
+    {
+        using (var session = new PlayerSession())
+        {
+            session.Server.Assets.Inspection("The servers are being inspected until noon.");
+            var player = session.StartPlayer();
+            Assert.Contains("m_Label: The servers are being inspected until noon.", player.WaitForScreen("being inspected", 60));
+            player.Quit();
+        }
+    }
 }

@@ -52,6 +52,18 @@ namespace GameServer
             if (l != null) l.Close();
         }
 
+        /// <summary>An operator puts the servers under inspection with this notice (null ends it): updateinfo.txt says so.</summary>
+        public void Inspection(string notice)
+        {
+            string[] lines = File.ReadAllText(Path.Combine(m_dataDir, "updateinfo.txt")).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (lines[i].StartsWith("Server_Checkup=")) lines[i] = "Server_Checkup=" + (notice != null ? "true" : "false");
+                else if (notice != null && lines[i].StartsWith("Notice=")) lines[i] = "Notice=" + notice;
+            }
+            m_files["updateinfo.txt"] = System.Text.Encoding.UTF8.GetBytes(string.Join("\r\n", lines));
+        }
+
         // ---- what is served ----
         void Build()
         {

@@ -37,6 +37,7 @@ namespace GameServer
 		private readonly List<TcpListener> m_Listeners = new List<TcpListener>();
 		private readonly List<Connection> m_Connections = new List<Connection>();
 		private AssetServer m_Assets;
+		public AssetServer Assets { get { return m_Assets; } }
 		private LogServer m_Log;
 		private bool m_Disposed;
 
