@@ -116,6 +116,14 @@ namespace Player
                     break;
                 case "type":
                     string[] nameText = arg.Split(new[] { ' ' }, 2);
+                    // "type keyboard TEXT": types into the on-screen keyboard the game opened, and closes it with done.
+                    if (nameText[0] == "keyboard" && TouchScreenKeyboard.current != null)
+                    {
+                        TouchScreenKeyboard.current.text = nameText.Length > 1 ? nameText[1] : string.Empty;
+                        TouchScreenKeyboard.current.Finish(false);
+                        RunFrame();
+                        break;
+                    }
                     GameObject field = FindActive(nameText[0]);
                     UIInput input = field == null ? null : field.GetComponentsInChildren<UIInput>().FirstOrDefault();
                     if (input == null) m_Out.WriteLine("player: no input " + nameText[0]);

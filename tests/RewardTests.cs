@@ -105,7 +105,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void TheChatMacrosOpenFromTheWaitingRoomAndAreKeptInTheSettings()
+    public void AChatMacroEditedInTheWaitingRoomIsKeptInTheSettings()
     {
         using (var session = new PlayerSession())
         {
@@ -117,8 +117,11 @@ public class RewardTests
             player.Send("click m_HideButton");
             player.Send("click m_MacroButton");
             Assert.Contains("MACRO_WINDOW/Macro1/Label: Nice to meet you.", player.WaitForScreen("Nice to meet you.", 10));
+            player.Send("click Macro0/EditButton");
+            player.Send("type keyboard Shall we dance?");
+            Assert.Contains("MACRO_WINDOW/Macro0/Label: Shall we dance?", player.WaitForScreen("Shall we dance?", 10));
             player.Quit();
-            Assert.Contains("Macro5\t", File.ReadAllText(Path.Combine(player.DataFolder, "PlayerPrefs.txt")));
+            Assert.Contains("Macro0\tU2hhbGwgd2UgZGFuY2U", File.ReadAllText(Path.Combine(player.DataFolder, "PlayerPrefs.txt")));
         }
     }
 
