@@ -136,4 +136,20 @@ public class RewardTests
             player.Quit();
         }
     }
+
+    [Fact]
+    public void TheEventTabListsTheEventQuestsWithTheirCountAndReward()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Eventer");
+            player.Send("click EventButton");
+            player.Send("click m_EventTap_Button");
+            string screen = player.WaitForScreen("Wrap/0/TItle: First song", 20);
+            Assert.Contains("Wrap/0/CountLabel: 0 / 1", screen);
+            Assert.Contains("Wrap/0/State: In progress", screen);
+            Assert.Contains("Wrap/0/ItemCountLabel: 100", screen);
+            player.Quit();
+        }
+    }
 }

@@ -329,9 +329,9 @@ namespace GameServer
 							quest.CompleteTime = DateTime.Now;
 							info = Quests[(int)quest.Id];
 							if (ch.Gender == (byte)GENDER.FEMALE)
-								Give(ch, info.Female_ItemType, info.Female_Owner);
+								Give(ch, info.Female_ItemType, info.Female_ItemSeq);
 							else
-								Give(ch, info.Male_ItemType, info.Male_Owner);
+								Give(ch, info.Male_ItemType, info.Male_ItemSeq);
 						}
 						_conn.Send(PacketType.SC_ANS_QUEST, new PacketWriter().Write(sub).Write(ok ? Ok : Refused));
 					}
