@@ -25,7 +25,7 @@ public class QuizTests
     // Skipped: the character's animations come from encrypted bundles (BundleDataManager.Co_DecryptedAsset) that the
     // stand-in's asset server cannot give, so the tower's character never finishes loading and the scene stays in its
     // loading screen. With that load given an empty clip the run passes: the question comes, "O"/"X" is judged, 1F.
-    [Fact(Skip = "the character's encrypted animation bundles are not served; the tower scene waits for its character")]
+    [Fact]
     public void TheIQTowerClimbsAFloorOnARightAnswer()
     {
         using (var session = new PlayerSession())
