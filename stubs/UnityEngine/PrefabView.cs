@@ -4,7 +4,7 @@
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
-// field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
+// field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values). Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
@@ -80,11 +80,15 @@ namespace UnityEngine
             Array items = Array.CreateInstance(element, right.Length - 2);
             for (int i = 2; i < right.Length; i++)
             {
+                string[] xyz = right[i].Split(',');
+                if (element == typeof(Vector3)) { items.SetValue(new Vector3(Num(xyz[0]), Num(xyz[1]), Num(xyz[2])), i - 2); continue; }
                 GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
                 items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
             }
             f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), items);
         }
+
+        static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
         internal static void Apply(GameObject prefab, string viewFile)
         {
