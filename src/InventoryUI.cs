@@ -196,12 +196,19 @@ public class InventoryUI : ShopUI_Base
                 return false;
         }
     }
-    /// <summary> Wears what the preview character shows. </summary>
+    /// <summary> Wears what the preview character shows: its slots go to the server, its look to the player. </summary>
     public void Confirm()
     {
         Preview preview = FindObjectOfType<Preview>();
-        if (preview != null)
-            preview.ConfirmChar();
+        if (preview == null)
+            return;
+        FigureChar_Slot slot = preview.GetFigureSlot();
+        FindObjectOfType<NetScenario_Shop>().SetWear(ItemManager.Inventory.GetSlotNum(slot.m_Figure), slot.m_HairSlot, slot.m_FaceSlot,
+            slot.m_TunicSlot, slot.m_PantsSlot, slot.m_ShoesSlot, slot.m_SetSlot, new List<int>(slot.m_Acc.Values));
+        preview.ConfirmChar();
+        PlayerInfo.Inst.SetFigureCharSlot(slot);
+        ItemManager.Inventory.SetUsedItemSlot(slot);
+        UpdateItem();
     }
     /// <summary> Deletes the item on the server; _refreshMaterial reloads the materials a refund gives. </summary>
     public void DeleteItem(ItemTableClass _item, bool _refreshMaterial)
