@@ -20,6 +20,7 @@ public class NetComponent_ItemDelete : EventComponent_SuccessOrFailure
         : base()
     {
         m_PacketListner.AddPacketProc(PacketType.SC_ANS_ITEMDELETE, RecvBuyDelete);
+        m_ExistPacket = true;
     }
 
     protected override void OnComponent()

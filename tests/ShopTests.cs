@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using System.Threading;
+using GameServer;
 using Xunit;
 
 // Issue 14's jobs, run as a player runs them against the server stand-in.
@@ -39,6 +43,59 @@ public class ShopTests
 			screen = player.WaitForScreen("You don't have enough money.", 10);
 			Assert.Contains("You don't have enough money.", screen);
 			Assert.Contains("CashLabel: 0", screen);
+			player.Quit();
+		}
+	}
+
+	/// <summary> The path of the inventory slot that shows this item's name. </summary>
+	static string InvenSlot(PlayerSession.Player _player, string _name)
+	{
+		string line = null;
+		for (int i = 0; i < 15 && line == null; i++, _player.Send("wait 1"))
+			line = _player.Screen().Split('\n').FirstOrDefault(l => l.Contains("UI Root/INVENTORY/") && l.Contains("/m_ItemName: " + _name));
+		Assert.NotNull(line);
+		return line.Substring(line.IndexOf("UI Root/", StringComparison.Ordinal), line.IndexOf("/m_ItemName", StringComparison.Ordinal) - line.IndexOf("UI Root/", StringComparison.Ordinal));
+	}
+
+	static void Until(PlayerSession.Player _player, Func<bool> _done)
+	{
+		for (int i = 0; i < 20 && !_done(); i++) { _player.Send("wait 1"); Thread.Sleep(1000); }
+	}
+
+	[Fact]
+	public void ATopBoughtIsWornTakenOffAndDeleted()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = session.LoginNewCharacter("Wearer");
+			player.Send("click InvenButton");
+			Assert.Contains("SHOP/TunicButton", player.WaitForScreen("SHOP/TunicButton", 60));
+			player.Send("click UI Root/SHOP/TunicButton");
+			player.WaitForScreen("Slot1/m_ItemName: Blue dress top", 10);
+			player.Send("click " + Slot + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			string top = InvenSlot(player, "Blue dress top");
+			Character ch = session.Server.Accounts.FindByNickName("Wearer").Character;
+			Func<Item> owned = () => ch.Items.FirstOrDefault(i => i.Id == 212);
+
+			player.Send("click " + top);
+			player.Send("click UI Root/INVENTORY/ConfirmButton");
+			Until(player, () => owned().Worn);
+			Assert.True(owned().Worn);
+
+			player.Send("click " + top);
+			player.Send("click UI Root/INVENTORY/ConfirmButton");
+			Assert.Contains("You are wearing the new outfit.", player.WaitForScreen("You are wearing the new outfit.", 10));
+			Assert.False(owned().Worn);
+
+			player.Send("click " + top + "/m_DeleteButton");
+			Assert.Contains("Delete Blue dress top?", player.WaitForScreen("Delete Blue dress top?", 10));
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			Until(player, () => owned() == null);
+			Assert.Null(owned());
+			player.Send("wait 2");
+			Assert.DoesNotContain("m_ItemName: Blue dress top", string.Join("\n", player.Screen().Split('\n').Where(l => l.Contains("INVENTORY"))));
 			player.Quit();
 		}
 	}
