@@ -99,4 +99,21 @@ public class ShopTests
 			player.Quit();
 		}
 	}
+
+	[Fact]
+	public void ACashChargeGoesToBillingWhichDeclinesAndNoCashIsAdded()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = session.LoginNewCharacter("Charger");
+			player.Send("click LOBBY_TAG/Cash/ChargeButton");
+			Assert.Contains("CHARGE_CASH/Pack1/Price: 100", player.WaitForScreen("Pack1/Price: 100", 20));
+			player.Send("click CHARGE_CASH/Pack1");
+			string screen = player.WaitForScreen("POPUP_OK/Substance: PaymentDeclined", 20);
+			Assert.Contains("POPUP_OK/Substance: PaymentDeclined", screen);
+			Assert.Contains("LOBBY_TAG/Cash/CashLabel: 0", screen);
+			Assert.Equal(0u, session.Server.Accounts.FindByNickName("Charger").Character.Cash);
+			player.Quit();
+		}
+	}
 }
