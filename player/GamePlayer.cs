@@ -65,10 +65,6 @@ namespace Player
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
             new GameObject("SceneManager").AddComponent<SceneManager>();
-            // The first scene's sound object (music and effects), which reads the settings and the scene in its Awake;
-            // it stays when the first scene is built again.
-            if (SoundManager.Inst == null)
-                new GameObject("SoundManager").AddComponent<SoundManager>();
         }
 
         /// <summary>One frame, no sooner than the wall clock allows, so the game's waits last as long as they say.</summary>

@@ -836,7 +836,7 @@ public class BundleLoader : Singleton<BundleLoader>
             if (pair.Value.Keynote == string.Empty)
                 continue;
 
-            string path = string.Format("keynote/{0}_{1}.bytes", pair.Value.Keynote, pair.Value.Difficulty);
+            string path = string.Format("keynote/{0}_{1}.bytes", pair.Value.Keynote, GameDefine.LevelOfDifficultyString[(int)pair.Value.Difficulty]);
             if (!MobileSaveLoad.Exists(path))
             {
                 Debug.LogError(path + " NotFound!!!!!");
