@@ -463,14 +463,13 @@ public class CharRnd : MonoBehaviour
                 Attach(obj.transform, GetBipTransform(GetAccBip(_info.Type)));
             }
             m_AccObj[_info.Type] = obj;
-            PremiumAccessoryController paCon = obj.GetComponentInChildren<PremiumAccessoryController>();
-            if (paCon != null)
+            // The controllers the model brings, if any.
+            foreach (PremiumAccessoryController paCon in obj.GetComponentsInChildren<PremiumAccessoryController>())
             {
                 paCon.Init(this);
                 m_PaCon.Add(paCon);
             }
-            MeshAnimationController meshCon = obj.GetComponentInChildren<MeshAnimationController>();
-            if (meshCon != null)
+            foreach (MeshAnimationController meshCon in obj.GetComponentsInChildren<MeshAnimationController>())
             {
                 meshCon.Init(this);
                 m_MeshAniCon.Add(meshCon);
