@@ -8,7 +8,7 @@
 //                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
-// an animation folder holds its one (encrypted) entry, itself a bundle with no entries; one named NAME_icon
+// an animation or dance folder holds its one (encrypted) entry, itself a bundle holding a blank clip; one named NAME_icon
 // holds one blank image.
 // Anything else is 404.
 using System;
@@ -145,11 +145,18 @@ namespace GameServer
 
         // An animation is fetched as a bundle of its own holding one TextAsset named after it: the bundle of the
         // clip in the layout BundleDataManager.DecryptMethod reads (filler bytes, twice as many as the name has
-        // letters, then the inner bundle from a point set by its length, then its start). The inner bundle is blank.
-        static byte[] EncryptedBlankBundle(string name)
+        // letters, then the inner bundle from a point set by its length, then its start). The inner bundle holds
+        // the clip NAME.anim, blank.
+        static byte[] EncryptedClipBundle(string name)
         {
             string asset = Path.GetFileNameWithoutExtension(name);
-            byte[] inner = BlankBundle(name);
+            var clip = new MemoryStream();
+            using (var zip = new ZipArchive(clip, ZipArchiveMode.Create, true))
+            {
+                zip.Comment = asset;
+                zip.CreateEntry(asset + ".anim", CompressionLevel.Fastest).Open().Dispose();
+            }
+            byte[] inner = clip.ToArray();
             int n = asset.Length, filler = n * 2;
             int split = n < 2 ? 0 : inner.Length / 10 / (n / 2) * (n * 2 + 1);
             if (split > inner.Length) split = inner.Length;
@@ -236,7 +243,7 @@ namespace GameServer
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
-                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/animation/") && name.EndsWith(".unity3d") ? EncryptedBlankBundle(name)
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/animation/") || path.ToLowerInvariant().Contains("/dance/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name)
                     : !m_files.ContainsKey(name) && name.EndsWith("_icon.unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)

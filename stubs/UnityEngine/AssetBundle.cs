@@ -3,7 +3,8 @@
 // NAME.png is the texture NAME (a blank one: no image is read).
 // An asset the bundle lacks comes back as a blank placeholder of the asked type; an entry NAME.view gives the
 // GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs); an entry of a sound
-// file (NAME.ogg, .wav, .mp3) gives an AudioClip as long as the seconds its text holds.
+// file (NAME.ogg, .wav, .mp3) gives an AudioClip as long as the seconds its text holds; an entry NAME.anim a blank
+// AnimationClip.
 // Written from the callers in src/, not from Unity.
 using System;
 using System.Collections.Generic;
@@ -85,6 +86,8 @@ namespace UnityEngine
                 clip.length = float.Parse(System.Text.Encoding.UTF8.GetString(entry.Value).Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 o = clip;
             }
+            else if (found && ext == ".anim" && type.IsAssignableFrom(typeof(AnimationClip)))
+                o = new AnimationClip { name = Path.GetFileNameWithoutExtension(entry.Key) };
             else if (found && !view && !image && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
