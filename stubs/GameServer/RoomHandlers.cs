@@ -349,13 +349,11 @@ namespace GameServer
 		PacketWriter UserInfo(Room _room, Member _m)
 		{
 			Character ch = _m.Account.Character;
-			Item figure = ch.Items.FirstOrDefault(i => i.Kind == USERINFO_TYPE.GENERAL_INVEN && i.Worn);
 			PacketWriter w = new PacketWriter().Write(_m.Account.Uid).Write(ch.NickName, 60).Write(ch.Gender).Write(ch.Level)
 				.Write(_room.Master == _m.Account).Write((byte)_m.Type).Write((uint)_m.Seat).Write((byte)_m.Team)
 				.Write((byte)(_m.Ready ? 1 : 0)).Write((byte)0)
 				.Write(ch.Fam != null ? ch.Fam.Uid : 0).Write(ch.Fam != null ? ch.Fam.Name : string.Empty, 60).Write(ch.LadderGrade)
-				// With no figure item worn a player stands as its gender's first figure, as the client takes its own (M1 or F2).
-				.Write(figure != null ? figure.Id : m_Host.Shop.BoneOf(ch.Gender == (byte)GENDER.MALE ? FIGURE.M1 : FIGURE.F2));
+				.Write(m_Host.Shop.FigureItem(ch));
 			for (int i = 0; i < 6; i++)
 				w.Write(uint.MaxValue);
 			List<Item> acc = ch.Items.Where(i => i.Kind == USERINFO_TYPE.ACC_INVEN && i.Worn).ToList();

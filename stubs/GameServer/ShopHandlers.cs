@@ -80,10 +80,13 @@ namespace GameServer
 			return File.Exists(file) ? (T)TableFile.Read(file).Objects[0] : new T();
 		}
 
-		/// <summary> The general item that is that figure (its bone item), 0 when none is. </summary>
-		public uint BoneOf(FIGURE _figure)
+		/// <summary> The figure item a player wears; with none worn, the bone item of its gender's first figure, as the
+		/// client takes its own (M1 or F2); 0 when the table has none. </summary>
+		public uint FigureItem(Character _ch)
 		{
-			return (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == _figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
+			Item worn = _ch.Items.FirstOrDefault(i => i.Kind == USERINFO_TYPE.GENERAL_INVEN && i.Worn);
+			FIGURE figure = _ch.Gender == (byte)GENDER.MALE ? FIGURE.M1 : FIGURE.F2;
+			return worn != null ? worn.Id : (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
 		}
 
 		public ItemInfo Row(TABLE_TYPE _type, int _id)

@@ -814,15 +814,15 @@ namespace GameServer
 		const int TalksARead = 20;
 
 		/// <summary> The figure a player wears: the figure item, hair, face, tunic, pants, shoes (0 the default), the set, the accessories. </summary>
-		static string Figure(Character _ch)
+		string Figure(Character _ch)
 		{
 			Func<USERINFO_TYPE, IEnumerable<uint>> worn = k => _ch.ItemsOf(k).Where(i => i.Worn).Select(i => i.Id);
 			List<uint> accs = worn(USERINFO_TYPE.ACC_INVEN).ToList();
-			return string.Join(",", new[] { worn(USERINFO_TYPE.GENERAL_INVEN).FirstOrDefault(), 0u, 0u, 0u, 0u, 0u,
+			return string.Join(",", new[] { m_Host.Shop.FigureItem(_ch), 0u, 0u, 0u, 0u, 0u,
 				worn(USERINFO_TYPE.SET_INVEN).FirstOrDefault(), (uint)accs.Count }.Concat(accs));
 		}
 
-		static PacketWriter Partner(PacketWriter _w, Account _a)
+		PacketWriter Partner(PacketWriter _w, Account _a)
 		{
 			return _w.Write(_a.Uid).Write(_a.Character.NickName, Name).Write(_a.Character.Gender).Write(Figure(_a.Character), CoupleText).Write(0u);
 		}
