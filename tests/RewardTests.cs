@@ -42,12 +42,15 @@ public class RewardTests
     }
 
     [Fact]
-    public void AnOptionChangedIsKeptAcrossARestart()
+    public void AnOptionChangedIsKeptAcrossARestartAndAGuestCannotLeaveTheGameForGood()
     {
         using (var session = new PlayerSession())
         {
             var player = session.LoginNewCharacter("Tuner");
             player.Send("click OptionButton");
+            player.Send("click SecedeButton");
+            Assert.Contains("POPUP_MESSAGE/m_Label: A guest account cannot leave the game.", player.WaitForScreen("cannot leave the game", 10));
+            Assert.NotNull(session.Server.Accounts.FindByNickName("Tuner").Character);
             player.Send("click EffectOffButton");
             player.Send("click OkButton");
             Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
@@ -63,7 +66,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void TodaysAttendanceIsTakenWithItsReward()
+    public void TodaysAttendanceIsTakenWithItsRewardAndAnOperatorsNoticeIsShown()
     {
         using (var session = new PlayerSession())
         {
@@ -74,32 +77,8 @@ public class RewardTests
             Assert.Contains(System.DateTime.Now.Date, ch.Attended);
             string money = (Character.StartGameMoney + 100 * (1 + (int)System.DateTime.Now.DayOfWeek)).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
             Assert.Contains("GameMoneyLabel: " + money, player.WaitForScreen("GameMoneyLabel: " + money, 10));
-            player.Quit();
-        }
-    }
-
-    [Fact]
-    public void AnOperatorsNoticeIsShown()
-    {
-        using (var session = new PlayerSession())
-        {
-            var player = session.LoginNewCharacter("Reader");
             session.Server.Rewards.Notice("GM", "The server rests at six.");
             Assert.Contains("NOTICE/m_Label: The server rests at six.", player.WaitForScreen("The server rests at six.", 20));
-            player.Quit();
-        }
-    }
-
-    [Fact]
-    public void AGuestIsToldItCannotLeaveTheGameForGood()
-    {
-        using (var session = new PlayerSession())
-        {
-            var player = session.LoginNewCharacter("Stayer");
-            player.Send("click OptionButton");
-            player.Send("click SecedeButton");
-            Assert.Contains("POPUP_MESSAGE/m_Label: A guest account cannot leave the game.", player.WaitForScreen("cannot leave the game", 10));
-            Assert.NotNull(session.Server.Accounts.FindByNickName("Stayer").Character);
             player.Quit();
         }
     }
