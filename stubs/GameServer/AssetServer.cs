@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the update and asset server, HTTP on 127.0.0.1 only.
 // What it serves is built at Start from the data folder, and a request is answered by its file name
 // (the last part of the path, any case), whatever folders come before it:
-//   Data/*                      served as they are (updateinfo.txt, updatetable.xml)
+//   Data/*                      served as they are (updateinfo.txt, updatetable.xml; Inspection rewrites updateinfo.txt)
 //   Data/Lists/NAME.txt         NAME.bytes: a TableFile serialized with BinaryFormatter (the bundle lists);
 //                               a BundleInfo with crc 0 gets the CRC-32 of the bundle it names, as served
 //   Data/Bundles/NAME/          NAME.unity3d: an asset bundle in the engine stand-in's format (a zip);

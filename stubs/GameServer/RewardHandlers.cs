@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the attendance
 // event (days, rewards, stamps), collections, the rankings (level, fam, couple) computed from every character, the
-// daily challenge's stages, the nickname change after a penalty and leaving the game for good.
+// daily challenge's stages, the nickname change after a penalty, leaving the game for good, and an operator's notice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -196,8 +196,9 @@ namespace GameServer
 		public void Notice(string _from, string _text)
 		{
 			PacketWriter notice = new PacketWriter().Write(_from, 100).Write((ushort)_text.Length).Write(_text, _text.Length * 2);
-			foreach (Connection conn in m_Host.GameConnections().Where(c => c.Account != null && c.Account.Character != null))
-				conn.Send(PacketType.SC_BROADCAST_NOTICE, notice);
+			lock (m_Host.Sync)
+				foreach (Connection conn in m_Host.GameConnections().Where(c => c.Account != null && c.Account.Character != null))
+					conn.Send(PacketType.SC_BROADCAST_NOTICE, notice);
 		}
 
 		static USERINFO_TYPE InventoryOf(TABLE_TYPE _kind)
