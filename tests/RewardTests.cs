@@ -42,7 +42,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void AnOptionChangedIsKeptAcrossARestartAndAGuestCannotLeaveTheGameForGood()
+    public void TheEffectsAndTheMusicVolumeAreKeptAcrossARestartAndAGuestCannotLeaveTheGameForGood()
     {
         using (var session = new PlayerSession())
         {
@@ -52,6 +52,7 @@ public class RewardTests
             Assert.Contains("POPUP_MESSAGE/m_Label: A guest account cannot leave the game.", player.WaitForScreen("cannot leave the game", 10));
             Assert.NotNull(session.Server.Accounts.FindByNickName("Tuner").Character);
             player.Send("click EffectOffButton");
+            player.Send("click BGMVolumeDownButton");
             player.Send("click OkButton");
             Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
             player.Quit();
@@ -62,6 +63,7 @@ public class RewardTests
             Assert.Contains("m_GuestButton", again.WaitForScreen("m_GuestButton", 60));
             again.Quit();
             Assert.Contains("ON_PARTICLE\t0", File.ReadAllText(prefs));
+            Assert.Contains("SoundBGMVolume\t90", File.ReadAllText(prefs));
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: a bar holding a value from 0 to 1; onChange runs when it changes; written from the callers in src/.
+// Stand-in for NGUI: a bar holding a value from 0 to 1; onChange runs when it starts and when it changes; written from the callers in src/.
 
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,6 +11,15 @@ public class UIProgressBar : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] protected float mValue = 1f;
+
+	// A bar tells its listeners its value once when it starts (OptionSelectWindow swallows that first call).
+	void Start()
+	{
+		UIProgressBar before = current;
+		current = this;
+		try { EventDelegate.Execute(onChange); }
+		finally { current = before; }
+	}
 
 	public float value
 	{

@@ -132,6 +132,14 @@ namespace UnityEngine
 
         // A component added to a placeholder object: its null serialized GameObject/Component fields get
         // blank placeholder children named after the field.
+        static bool HeldByAField(Component c, Component value)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields))
+                    if (!f.IsStatic && ReferenceEquals(f.GetValue(c), value)) return true;
+            return false;
+        }
+
         static Component FindInPrefab(Transform t, Type type)
         {
             var found = new List<Component>();
@@ -167,7 +175,8 @@ namespace UnityEngine
                         // A field of one of the game's own scripts refers to that script where the prefab holds it
                         // (a window's back-reference to its owner), so the script does not run twice.
                         Component own = isGo || ft.Assembly == typeof(Component).Assembly ? null : FindInPrefab(c.transform, ft);
-                        if (own != null) { f.SetValue(c, own); continue; }
+                        // Two fields of one script are two objects (a window's four volume buttons): one already taken stays the other's.
+                        if (own != null && !HeldByAField(c, own)) { f.SetValue(c, own); continue; }
                         // A window's first panel field is the panel on its own object, where an NGUI window keeps it
                         // (hiding the window by that panel's alpha hides all of it).
                         if (ft == typeof(UIPanel) && !ownPanel)
