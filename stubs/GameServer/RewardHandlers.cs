@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the attendance
-// event (days, rewards, stamps), collections, the rankings (level, fam, couple) computed from every character, the
+// event (days, rewards, stamps), collections, the rankings (level, fam, couple, IQ tower) computed from every character, the
 // daily challenge's stages, the nickname change after a penalty, leaving the game for good, and an operator's notice.
 using System;
 using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace GameServer
 		const byte RankLevel = 1;
 		const byte RankFam = 2;
 		const byte RankCouple = 3;
+		const byte RankIQ = 4;
 		const int RankEntries = 100;
 
 		// NetComponent_Challenge.CHALLENGE_REQ and DailyChallenge_State on the wire.
@@ -369,6 +370,11 @@ namespace GameServer
 				case RankCouple:
 					// No couples are made here (LobbyHandlers.Couple): the list is empty.
 					SendRank(_conn, kind, new List<Character>(), (w, c, rank) => { });
+					break;
+				case RankIQ:
+					// The IQ tower: players by the highest floor reached.
+					SendRank(_conn, kind, players.OrderByDescending(c => c.MaxIQ).ThenBy(c => uids[c]).ToList(),
+						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.MaxIQ));
 					break;
 				default:
 					Console.WriteLine("GameServer: ranking {0} ignored", kind);
