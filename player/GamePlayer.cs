@@ -136,7 +136,7 @@ namespace Player
         static GameObject FindActive(string name)
         {
             GameObject go = GameObject.Find(name);
-            if (go != null && go.activeInHierarchy) return go;
+            if (go != null && go.activeInHierarchy && Reachable(go.transform)) return go;
             foreach (GameObject root in EngineStandIn.AllRootObjects)
             {
                 Transform found = FindByName(root.transform, name);
@@ -148,13 +148,20 @@ namespace Player
         static Transform FindByName(Transform t, string name)
         {
             if (!t.gameObject.activeInHierarchy) return null;
-            if (t.name == name || PathOf(t).EndsWith("/" + name)) return t;
+            if ((t.name == name || PathOf(t).EndsWith("/" + name)) && Reachable(t)) return t;
             for (int i = 0; i < t.childCount; i++)
             {
                 Transform found = FindByName(t.GetChild(i), name);
                 if (found != null) return found;
             }
             return null;
+        }
+
+        /// <summary>Of objects of one name, a tap finds one whose collider is on (bubbles waiting for their time have it off).</summary>
+        static bool Reachable(Transform t)
+        {
+            Collider collider = Get<Collider>(t);
+            return collider == null || collider.enabled;
         }
 
         /// <summary>A component the object has (GetComponent would add one to a placeholder prefab's object).</summary>
