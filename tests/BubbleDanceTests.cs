@@ -1,0 +1,57 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using GameServer;
+using Xunit;
+
+// Issue 12's bubble modes, played from the player against the server stand-in: the host picks the mode in the
+// waiting room, starts, taps the bubbles as they come and ends on the result screen over the waiting room.
+public class BubbleDanceTests
+{
+    /// <summary> A new character's player in a waiting room of its own set to the mode (its mode tab button). </summary>
+    static PlayerSession.Player InRoom(PlayerSession session, string nickname, string modeButton)
+    {
+        var player = session.LoginNewCharacter(nickname);
+        Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+        player.Send("click ATTENDANCE_REWORD/CloseButton");
+        player.Send("click RoomCreateButton");
+        Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+        player.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/" + modeButton + "\nwait 2");
+        return player;
+    }
+
+    /// <summary> Starts the game and taps the bubbles (a bubble's head takes a tap near its time) through the song. </summary>
+    static void Play(PlayerSession.Player player)
+    {
+        player.Send("click START_BUTTON/StartButton");
+        player.Send("until Head 120");
+        for (int i = 0; i < 500; i++)
+            player.Send("click Head\nwait 0.1");
+    }
+
+    /// <summary> The score that the result screen shows as the player's. </summary>
+    static uint ResultScore(PlayerSession.Player player)
+    {
+        string screen = player.WaitForScreen("m_RecordGauge/CurrentScore:", 180);
+        Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
+        Assert.True(m.Success, screen);
+        Assert.Contains("START_BUTTON/StartButton", screen);
+        return uint.Parse(m.Groups[1].Value.Replace(",", ""));
+    }
+
+    [Fact]
+    public void BubbleScoresTheTappedBubblesAndShowsTheResultInTheWaitingRoom()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = InRoom(session, "Bubble1", "IndividualBubble");
+            Play(player);
+            uint score = ResultScore(player);
+            Character ch;
+            lock (session.Server.Sync)
+                ch = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Bubble1").Character;
+            Assert.True(score > 0);
+            Assert.Equal(score, ch.BubbleScores.Values.Single().HighScore);
+            player.Quit();
+        }
+    }
+}
