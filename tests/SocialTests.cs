@@ -92,4 +92,32 @@ public class SocialTests
             bob.Quit();
         }
     }
+    [Fact]
+    public void AFamIsFoundedJoinedAndWrittenOn()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice5");
+            var bob = session.LoginNewCharacter("Bob5");
+            alice.Send("click FamButton");
+            alice.Send("type FAM_WINDOW/m_NameInput Steppers");
+            alice.Send("click FAM_WINDOW/m_CreateButton");
+            Assert.Contains("m_MemberLabel: Alice5 (MASTER)", alice.WaitForScreen("m_MemberLabel: Alice5", 15));
+            bob.Send("click FamButton");
+            bob.Send("type FAM_WINDOW/m_NameInput Steppers");
+            bob.Send("click FAM_WINDOW/m_JoinButton");
+            Assert.Contains("m_FamNameLabel: Steppers", bob.WaitForScreen("m_FamNameLabel: Steppers", 15));
+            alice.Send("click FAM_WINDOW/m_CloseButton");
+            alice.Send("click FamButton");
+            Assert.Contains("m_WaitingLabel: Bob5", alice.WaitForScreen("m_WaitingLabel: Bob5", 15));
+            alice.Send("type FAM_WINDOW/m_NameInput Bob5");
+            alice.Send("click FAM_WINDOW/m_AcceptButton");
+            Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", bob.WaitForScreen("(MASTER)\nBob5", 20).Replace("\r", ""));
+            alice.Send("type FAM_WINDOW/m_BoardInput practice at eight");
+            alice.Send("click FAM_WINDOW/m_WriteButton");
+            Assert.Contains("m_BoardList: Alice5:", alice.WaitForScreen("m_BoardList: Alice5:", 15));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
 }
