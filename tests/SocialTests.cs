@@ -93,7 +93,7 @@ public class SocialTests
         }
     }
     [Fact]
-    public void AFamIsFoundedJoinedAndWrittenOn()
+    public void AFamIsFoundedJoinedWrittenOnAndTalkedIn()
     {
         using (var session = new PlayerSession())
         {
@@ -113,9 +113,21 @@ public class SocialTests
             alice.Send("type FAM_WINDOW/m_NameInput Bob5");
             alice.Send("click FAM_WINDOW/m_AcceptButton");
             Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", bob.WaitForScreen("(MASTER)\nBob5", 20).Replace("\r", ""));
-            alice.Send("type FAM_WINDOW/m_BoardInput practice at eight");
+            alice.Send("type FAM_WINDOW/m_BoardInput tonight");
             alice.Send("click FAM_WINDOW/m_WriteButton");
             Assert.Contains("m_BoardList: Alice5:", alice.WaitForScreen("m_BoardList: Alice5:", 15));
+            bob.Send("click FAM_WINDOW/m_CloseButton");
+            bob.Send("click FamButton");
+            Assert.Contains("tonight", bob.WaitForScreen("tonight", 15));
+            bob.Send("click FAM_WINDOW/m_CloseButton");
+            bob.Send("click ChatButton");
+            bob.Send("click FamTab");
+            bob.Send("type FULLCHAT_WINDOW/m_Input ok");
+            bob.Send("click FULLCHAT_WINDOW/m_SendButton");
+            alice.Send("click FAM_WINDOW/m_CloseButton");
+            alice.Send("click ChatButton");
+            alice.Send("click FamTab");
+            Assert.Contains("[Bob5] ok", alice.WaitForScreen("[Bob5] ok", 15));
             alice.Quit();
             bob.Quit();
         }
