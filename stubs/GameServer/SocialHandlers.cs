@@ -97,6 +97,19 @@ namespace GameServer
 		{
 			return _uids.Select(m_Host.Accounts.Find).Where(a => a != null && a.Character != null);
 		}
+
+		/// <summary> One read of a list of posts: the newest first, before a uid (0 from the newest), so many a read. </summary>
+		static List<Post> Page(IEnumerable<Post> _posts, ulong _before, int _count)
+		{
+			return _posts.Where(p => _before == 0 || p.Uid < _before).OrderByDescending(p => p.Uid).Take(_count).ToList();
+		}
+
+		/// <summary> A message of the fam board or a guest book, one an answer: uid, owner, writer, name, date, length, text, a system line (0). </summary>
+		static PacketWriter Message(byte _sub, Post _post)
+		{
+			return Text(new PacketWriter().Write(_sub).Write(_post.Uid).Write(_post.Owner).Write(_post.Writer)
+				.Write(_post.WriterName, Name).Write(Date(_post.Written), Name), _post.Text).Write((byte)0);
+		}
 		#endregion
 
 		#region chat
@@ -796,9 +809,8 @@ namespace GameServer
 						_pac.ReadUInt32();
 						ulong before = _pac.ReadUInt64();
 						if (fam == null) return;
-						foreach (Post post in fam.Board.Where(p => before == 0 || p.Uid < before).OrderByDescending(p => p.Uid).Take(MessagesARead))
-							_conn.Send(PacketType.SC_ANS_GUILDBBS, Text(new PacketWriter().Write(sub).Write(post.Uid).Write(fam.Uid).Write(post.Writer)
-								.Write(post.WriterName, Name).Write(Date(post.Written), Name), post.Text).Write((byte)0));
+						foreach (Post post in Page(fam.Board, before, MessagesARead))
+							_conn.Send(PacketType.SC_ANS_GUILDBBS, Message(sub, post));
 					}
 					break;
 				default:
@@ -934,8 +946,7 @@ namespace GameServer
 							answer.Write((byte)2);
 							break;
 						}
-						List<Post> talks = (kind == 6 ? couple.GuestBook : couple.LoveTalk).Where(p => before == 0 || p.Uid < before)
-							.OrderByDescending(p => p.Uid).Take(TalksARead).ToList();
+						List<Post> talks = Page(kind == 6 ? couple.GuestBook : couple.LoveTalk, before, TalksARead);
 						answer.Write((byte)1).Write((byte)talks.Count);
 						foreach (Post talk in talks)
 							Talk(answer, talk);
@@ -1088,7 +1099,7 @@ namespace GameServer
 					{
 						ulong before = _pac.ReadUInt64();
 						uint number = _pac.ReadUInt32();
-						foreach (Post text in texts.Where(p => before == 0 || p.Uid < before).OrderByDescending(p => p.Uid).Take(TextsARead).ToList())
+						foreach (Post text in Page(texts, before, TextsARead))
 						{
 							Account writer = m_Host.Accounts.Find(text.Writer);
 							string figure = Ch(writer) != null ? Figure(writer.Character) : string.Empty;
@@ -1178,9 +1189,8 @@ namespace GameServer
 						Account owner = m_Host.Accounts.Find(_pac.ReadUInt32());
 						ulong before = _pac.ReadUInt64();
 						if (Ch(owner) == null) return;
-						foreach (Post post in owner.Character.GuestBook.Where(p => before == 0 || p.Uid < before).OrderByDescending(p => p.Uid).Take(EntriesARead))
-							_conn.Send(PacketType.SC_ANS_BBS, Text(new PacketWriter().Write(sub).Write(post.Uid).Write(post.Owner).Write(post.Writer)
-								.Write(post.WriterName, Name).Write(Date(post.Written), Name), post.Text).Write((byte)0));
+						foreach (Post post in Page(owner.Character.GuestBook, before, EntriesARead))
+							_conn.Send(PacketType.SC_ANS_BBS, Message(sub, post));
 					}
 					break;
 				case 4:
