@@ -53,10 +53,6 @@ public class FamWindow : Popup_Base
     }
     private System.Collections.IEnumerator Co_Reload()
     {
-        // A request the answer in hand starts after this one (a member taken in) is let finish first.
-        yield return null;
-        while (FamManager.Inst.m_isNowUpdating)
-            yield return null;
         FamManager.Inst.UpdatePlayerFam();
         while (FamManager.Inst.m_isNowUpdating)
             yield return null;
