@@ -93,7 +93,7 @@ public class SocialTests
         }
     }
     [Fact]
-    public void AFamIsFoundedJoinedWrittenOnAndTalkedIn()
+    public void AFamIsFoundedJoinedWrittenOnTalkedInAndLeft()
     {
         using (var session = new PlayerSession())
         {
@@ -128,6 +128,14 @@ public class SocialTests
             alice.Send("click ChatButton");
             alice.Send("click FamTab");
             Assert.Contains("[Bob5] ok", alice.WaitForScreen("[Bob5] ok", 15));
+            bob.Send("click FULLCHAT_WINDOW/CloseButton");
+            bob.Send("click FamButton");
+            bob.Send("click FAM_WINDOW/m_LeaveButton");
+            bob.Send("wait 2");
+            alice.Send("click FULLCHAT_WINDOW/CloseButton");
+            alice.Send("click FamButton");
+            const string alone = "(MASTER)\nlabel  UI Root/FAM_WINDOW/m_WaitingLabel";
+            Assert.Contains(alone, alice.WaitForScreen(alone, 15));
             alice.Quit();
             bob.Quit();
         }
