@@ -140,4 +140,31 @@ public class SocialTests
             bob.Quit();
         }
     }
+    [Fact]
+    public void AGuestsLineInARoomIsHeardByTheOtherInIt()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice6");
+            var bob = session.LoginNewCharacter("Bob6");
+            foreach (var player in new[] { alice, bob })
+            {
+                Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+                player.Send("click ATTENDANCE_REWORD/CloseButton");
+            }
+            alice.Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", alice.WaitForScreen("START_BUTTON/StartButton", 60));
+            bob.Send("click EnterNumButton");
+            bob.Send("type POPUP_NUMBERJOIN/m_Label 1");
+            bob.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            Assert.Contains("START_BUTTON/StartButton", bob.WaitForScreen("START_BUTTON/StartButton", 60));
+            bob.Send("click CHATWINDOW_WAITINGROOM/ChatButton");
+            bob.Send("type FULLCHAT_WINDOW/m_Input hey");
+            bob.Send("click FULLCHAT_WINDOW/m_SendButton");
+            string screen = alice.WaitForScreen("Bob6: hey", 15);
+            Assert.True(screen.Contains("Bob6: hey"), screen);
+            alice.Quit();
+            bob.Quit();
+        }
+    }
 }
