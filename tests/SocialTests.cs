@@ -140,6 +140,7 @@ public class SocialTests
             bob.Quit();
         }
     }
+
     [Fact]
     public void AGuestsLineInARoomIsHeardByTheOtherInIt()
     {
@@ -161,8 +162,7 @@ public class SocialTests
             bob.Send("click CHATWINDOW_WAITINGROOM/ChatButton");
             bob.Send("type FULLCHAT_WINDOW/m_Input hey");
             bob.Send("click FULLCHAT_WINDOW/m_SendButton");
-            string screen = alice.WaitForScreen("Bob6: hey", 15);
-            Assert.True(screen.Contains("Bob6: hey"), screen);
+            Assert.Contains("Bob6: hey", alice.WaitForScreen("Bob6: hey", 15));
             alice.Quit();
             bob.Quit();
         }
