@@ -31,6 +31,8 @@ public class InventoryTable : MonoBehaviour
 	public void RemoveInven(TABLE_TYPE _type)
 	{
 		Table(_type).Clear();
+		foreach (int id in new List<int>(Counts(_type).Keys))
+			SetItemCount(_type, id, 0);
 		Counts(_type).Clear();
 	}
 
@@ -92,9 +94,13 @@ public class InventoryTable : MonoBehaviour
 		return Counts(_type).TryGetValue(_id, out count) ? count : 0;
 	}
 
+	/// <summary> The stack count of a counted item, also kept on its table row (ItemInfo.InvenCount). </summary>
 	public void SetItemCount(TABLE_TYPE _type, int _id, int _count)
 	{
 		Counts(_type)[_id] = _count;
+		ItemInfo info = ItemManager.Item.GetItemInfo(_type, _id);
+		if (info != null)
+			info.InvenCount = _count;
 	}
 
 	public List<ItemTableClass> GetBlueprintItem()

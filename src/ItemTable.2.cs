@@ -189,6 +189,7 @@ public class ItemTable : MonoBehaviour
     public List<ItemTableClass> MaleSetItem { get { return ItemList(BinaryDataReader.SetInfos, TABLE_TYPE.SET, GENDER.MALE); } }
     public List<ItemTableClass> MaleNewItem { get { return NewItemList(GENDER.MALE); } }
 
+    public List<ItemTableClass> MaterialItem { get { return ItemList(BinaryDataReader.MaterialTable, TABLE_TYPE.MATERIAL, GENDER.NONE); } }
     public List<ItemTableClass> FemaleGeneralItem { get { return ItemList(BinaryDataReader.GeneralInfos, TABLE_TYPE.GENERAL, GENDER.FEMALE); } }
     public List<ItemTableClass> FemaleHairItem { get { return PartsList(PARTS_TYPE.PART_HAIR, GENDER.FEMALE); } }
     public List<ItemTableClass> FemaleFaceItem { get { return PartsList(PARTS_TYPE.PART_FACE, GENDER.FEMALE); } }

@@ -66,7 +66,7 @@ public class ShopUI : ShopUI_Base
             case FILTER_TYPE.GENERAL:
             case FILTER_TYPE.MATERIAL:
                 {
-                    List<ItemTableClass> general = male ? table.MaleGeneralItem : table.FemaleGeneralItem;
+                    List<ItemTableClass> general = m_FilterType == FILTER_TYPE.MATERIAL ? table.MaterialItem : male ? table.MaleGeneralItem : table.FemaleGeneralItem;
                     TABLE_TYPE wanted = m_FilterType == FILTER_TYPE.MATERIAL ? TABLE_TYPE.MATERIAL : TABLE_TYPE.GENERAL;
                     for (int i = 0; i < general.Count; i++)
                     {
