@@ -50,9 +50,15 @@ public class ShopTests
 	/// <summary> The path of the inventory slot that shows this item's name. </summary>
 	static string InvenSlot(PlayerSession.Player _player, string _name)
 	{
+		return ItemSlot(_player, "INVENTORY", _name);
+	}
+
+	/// <summary> The path of the slot of that window (SHOP, INVENTORY) that shows this item's name. </summary>
+	static string ItemSlot(PlayerSession.Player _player, string _window, string _name)
+	{
 		string line = null;
 		for (int i = 0; i < 15 && line == null; i++, _player.Send("wait 1"))
-			line = _player.Screen().Split('\n').FirstOrDefault(l => l.Contains("UI Root/INVENTORY/") && l.Contains("/m_ItemName: " + _name));
+			line = _player.Screen().Split('\n').FirstOrDefault(l => l.Contains("UI Root/" + _window + "/") && l.Contains("/m_ItemName: " + _name));
 		Assert.NotNull(line);
 		return line.Substring(line.IndexOf("UI Root/", StringComparison.Ordinal), line.IndexOf("/m_ItemName", StringComparison.Ordinal) - line.IndexOf("UI Root/", StringComparison.Ordinal));
 	}
@@ -113,6 +119,45 @@ public class ShopTests
 			Assert.Contains("POPUP_OK/Substance: PaymentDeclined", screen);
 			Assert.Contains("LOBBY_TAG/Cash/CashLabel: 0", screen);
 			Assert.Equal(0u, session.Server.Accounts.FindByNickName("Charger").Character.Cash);
+			player.Quit();
+		}
+	}
+
+	/// <summary> Buys the item of that name for good from the shop's list, and waits for the beat left. </summary>
+	static void Buy(PlayerSession.Player _player, string _name, string _beatLeft)
+	{
+		_player.Send("click " + ItemSlot(_player, "SHOP", _name) + "/m_BuyingButton");
+		_player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+		_player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+		Assert.Contains("GameMoneyLabel: " + _beatLeft, _player.WaitForScreen("GameMoneyLabel: " + _beatLeft, 20));
+	}
+
+	[Fact]
+	public void ThreeJewelsComposedIntoABroochRaiseItsBeat()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = session.LoginNewCharacter("Jeweller");
+			player.Send("click InvenButton");
+			Assert.Contains("SHOP/AccessoryButton", player.WaitForScreen("SHOP/AccessoryButton", 60));
+			player.Send("click UI Root/SHOP/AccessoryButton");
+			Buy(player, "Crystal brooch", "8,800");
+			player.Send("click UI Root/SHOP/MaterialButton");
+			Buy(player, "Beat jewel", "8,600");
+			Buy(player, "Beat jewel", "8,400");
+			Buy(player, "Beat jewel", "8,200");
+			player.Send("click MENUBAR_SHOP/BroochLabButton");
+			player.Send("click " + InvenSlot(player, "Crystal brooch"));
+			string jewel = InvenSlot(player, "Beat jewel");
+			for (int i = 0; i < 3; i++)
+				player.Send("click " + jewel);
+			player.Send("click UI Root/INVENTORY/m_BroochLab/FusionButton");
+			Assert.Contains("m_BroochLab/StateLabel: Beat +", player.WaitForScreen("StateLabel: Beat +", 20));
+			Character ch = session.Server.Accounts.FindByNickName("Jeweller").Character;
+			uint beat = ch.Items.Single(i => i.Id == 303).Abilities[(int)STATE_TYPE.BEAT - 1];
+			Assert.InRange(beat, 3u, 9u);
+			Assert.Contains("StateLabel: Beat +" + beat + "%", player.Screen());
+			Assert.DoesNotContain(ch.Items, i => i.Id == 601);
 			player.Quit();
 		}
 	}
