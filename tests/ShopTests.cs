@@ -161,4 +161,29 @@ public class ShopTests
 			player.Quit();
 		}
 	}
+
+	[Fact]
+	public void TwoItemsPutInTheCartAreBoughtTogether()
+	{
+		using (var session = new PlayerSession())
+		{
+			var player = OpenShop(session, "Carter");
+			player.Send("click UI Root/SHOP/TunicButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Blue dress top") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_30Days");
+			player.Send("click UI Root/BUYINGOPTION/m_CartButton");
+			player.Send("click UI Root/SHOP/HairButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Long curls") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_7Days");
+			player.Send("click UI Root/BUYINGOPTION/m_CartButton");
+			player.Send("click MENUBAR_SHOP/m_CartBSprite");
+			string screen = player.WaitForScreen("CART/GameMoneyCostLabel: 2500", 10);
+			Assert.Contains("m_ItemName: Long curls", screen);
+			Assert.Contains("CART/GameMoneyCostLabel: 2500", screen);
+			player.Send("click CART/PurchaseButton");
+			Assert.Contains("GameMoneyLabel: 7,500", player.WaitForScreen("GameMoneyLabel: 7,500", 20));
+			Assert.Equal(2, session.Server.Accounts.FindByNickName("Carter").Character.Items.Count(i => i.Id == 212 || i.Id == 211));
+			player.Quit();
+		}
+	}
 }
