@@ -56,6 +56,8 @@ public class InventoryUI : ShopUI_Base
         EventHub.Inst.OnMagicClosetButton += MagicClosetMode;
         EventHub.Inst.OnBroochLabButton += BroochLabMode;
         EventHub.Inst.OnUpdateInven += UpdateItem;
+        EventHub.Inst.OnPackageBoxSuccess += BoxOpened;
+        EventHub.Inst.OnSelectBoxSuccess += SelectBoxOpened;
     }
     void OnDestroy()
     {
@@ -64,6 +66,8 @@ public class InventoryUI : ShopUI_Base
         EventHub.Inst.OnMagicClosetButton -= MagicClosetMode;
         EventHub.Inst.OnBroochLabButton -= BroochLabMode;
         EventHub.Inst.OnUpdateInven -= UpdateItem;
+        EventHub.Inst.OnPackageBoxSuccess -= BoxOpened;
+        EventHub.Inst.OnSelectBoxSuccess -= SelectBoxOpened;
     }
     void OnEnable()
     {
@@ -169,6 +173,28 @@ public class InventoryUI : ShopUI_Base
         {
             SelectItem((ItemSlot)_slot, _isFocus);
         }
+    }
+    private void SelectBoxOpened(int _id, bool _isSuccess)
+    {
+        BoxOpened(_isSuccess);
+    }
+    /// <summary> What an opened package or select box gave: the items and money are loaded again, one kind at a time. </summary>
+    private void BoxOpened(bool _isSuccess)
+    {
+        if (_isSuccess)
+            StartCoroutine(ReloadBoxItems());
+    }
+    private IEnumerator ReloadBoxItems()
+    {
+        USERINFO_TYPE[] kinds = { USERINFO_TYPE.GENERAL_INVEN, USERINFO_TYPE.PARTS_INVEN, USERINFO_TYPE.ACC_INVEN, USERINFO_TYPE.SET_INVEN,
+            USERINFO_TYPE.MATERIAL_INVEN, USERINFO_TYPE.DISCOUNT_COUPON, USERINFO_TYPE.CASH_INFO };
+        foreach (USERINFO_TYPE kind in kinds)
+        {
+            ItemManager.UpdateUserInfo(kind, false);
+            while (ItemManager.m_isNowUpdating)
+                yield return null;
+        }
+        UpdateItem();
     }
     /// <summary>
     /// A box (a general item whose kind is randombox, packagebox or selectbox) opens in its window instead of

@@ -186,4 +186,23 @@ public class ShopTests
 			player.Quit();
 		}
 	}
+
+	[Fact]
+	public void APackageBoxOpenedGivesItsHairAndBeat()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = session.LoginNewCharacter("Opener");
+			player.Send("click InvenButton");
+			Assert.Contains("SHOP/GeneralButton", player.WaitForScreen("SHOP/GeneralButton", 60));
+			player.Send("click UI Root/SHOP/GeneralButton");
+			Buy(player, "Starter package", "9,200");
+			player.Send("click " + InvenSlot(player, "Starter package"));
+			player.Send("click PACKAGEBOX/OpenButton");
+			Assert.Contains("GameMoneyLabel: 10,200", player.WaitForScreen("GameMoneyLabel: 10,200", 20));
+			InvenSlot(player, "Long curls");
+			Assert.DoesNotContain(session.Server.Accounts.FindByNickName("Opener").Character.Items, i => i.Id == 512);
+			player.Quit();
+		}
+	}
 }
