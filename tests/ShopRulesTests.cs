@@ -41,7 +41,7 @@ public class ShopRulesTests
 		{
 			Character boy = new Character("Boy", (byte)GENDER.MALE);
 			host.Shop.GiveStartingOutfit(boy);
-			Assert.Equal(new uint[] { 101, 102, 103, 104, 105 }, boy.Items.Where(i => i.Worn).Select(i => i.Id));
+			Assert.Equal(new uint[] { 101, 102, 103, 104, 105, 601 }, boy.Items.Where(i => i.Worn).Select(i => i.Id));
 
 			Assert.Equal(1, host.Shop.Buy(boy, PRICE_TYPE.GAMEMONEY, TABLE_TYPE.PARTS, 112, DAY.Day7, 0));
 			Assert.Equal(Character.StartGameMoney - 700, boy.GameMoney);

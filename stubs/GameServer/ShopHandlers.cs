@@ -130,7 +130,12 @@ namespace GameServer
 			foreach (PartsInfo info in m_Parts.Values.Where(p => p.Condition == ITEM_CONDITION.DEFAULT && Fits(p.Gender, _ch.Gender) && p.Gender != GENDER.NONE))
 				Give(_ch, TABLE_TYPE.PARTS, info.ID, DAY.UNLIMITED, 1).Worn = true;
 			foreach (GeneralInfo info in m_Generals.Values.Where(g => g.Condition == ITEM_CONDITION.DEFAULT && g.Type == GENERAL_TYPE.BONE && Fits(g.Gender, _ch.Gender) && g.Gender != GENDER.NONE))
-				Give(_ch, TABLE_TYPE.GENERAL, info.ID, DAY.UNLIMITED, 1).Worn = true;
+			{
+				// The figure is the character's own for good (a default item, no count shown).
+				Item figure = Give(_ch, TABLE_TYPE.GENERAL, info.ID, DAY.UNLIMITED, 1);
+				figure.Worn = true;
+				figure.ExpireType = 0;
+			}
 		}
 
 		/// <summary>
