@@ -188,7 +188,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void APackageBoxOpenedGivesItsHairAndBeat()
+	public void APackageBoxGivesItsHairAndBeatAndAChoiceBoxTheItemChosen()
 	{
 		using (var session = new PlayerSession())
 		{
@@ -201,7 +201,13 @@ public class ShopTests
 			player.Send("click PACKAGEBOX/OpenButton");
 			Assert.Contains("GameMoneyLabel: 10,200", player.WaitForScreen("GameMoneyLabel: 10,200", 20));
 			InvenSlot(player, "Long curls");
-			Assert.DoesNotContain(session.Server.Accounts.FindByNickName("Opener").Character.Items, i => i.Id == 512);
+			Buy(player, "Choice box", "9,200");
+			player.Send("click " + InvenSlot(player, "Choice box"));
+			Assert.Contains("m_ItemSlot(Clone)/m_ItemLabel/m_Label: Star earrings", player.WaitForScreen("m_Label: Star earrings", 10));
+			player.Send("click POPUP_ITEMSELECT/m_Grid/m_ItemSlot(Clone)");
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			InvenSlot(player, "Star earrings");
+			Assert.DoesNotContain(session.Server.Accounts.FindByNickName("Opener").Character.Items, i => i.Id == 512 || i.Id == 513);
 			player.Quit();
 		}
 	}
