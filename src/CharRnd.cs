@@ -56,7 +56,7 @@ public class CharRnd : MonoBehaviour
 
     public bool NowLoading
     {
-        get { return m_Body == null || m_Loading.Count > 0; }
+        get { return m_Loading.Count > 0; }
     }
 
     public float ShoesHeight
@@ -463,14 +463,13 @@ public class CharRnd : MonoBehaviour
                 Attach(obj.transform, GetBipTransform(GetAccBip(_info.Type)));
             }
             m_AccObj[_info.Type] = obj;
-            PremiumAccessoryController paCon = obj.GetComponentInChildren<PremiumAccessoryController>();
-            if (paCon != null)
+            // The controllers the model brings, if any.
+            foreach (PremiumAccessoryController paCon in obj.GetComponentsInChildren<PremiumAccessoryController>())
             {
                 paCon.Init(this);
                 m_PaCon.Add(paCon);
             }
-            MeshAnimationController meshCon = obj.GetComponentInChildren<MeshAnimationController>();
-            if (meshCon != null)
+            foreach (MeshAnimationController meshCon in obj.GetComponentsInChildren<MeshAnimationController>())
             {
                 meshCon.Init(this);
                 m_MeshAniCon.Add(meshCon);
@@ -1076,10 +1075,12 @@ public class CharRnd : MonoBehaviour
             m_NameTag.name = "NameTag";
             Attach(m_NameTag.transform, m_TR);
         }
-        CharNameTag tag = m_NameTag.GetComponent<CharNameTag>();
+        // The tag sits under the prefab's panel, which CharNameTag_Depth sorts in the waiting room.
+        Transform holder = m_NameTag.transform.Find("Tag");
+        CharNameTag tag = holder.GetComponent<CharNameTag>();
         if (tag == null)
         {
-            tag = m_NameTag.AddComponent<CharNameTag>();
+            tag = holder.gameObject.AddComponent<CharNameTag>();
         }
         tag.SetPos(m_Body.transform, NAMETAG_HEIGHT);
         tag.Refresh(_info);

@@ -80,11 +80,10 @@ public class LoginUI : MonoBehaviour
         while (TableManager.Inst.Updating)
             yield return null;
 
-        // The sound manager keeps the song tables, so it is made once they are in.
+        // The sound manager keeps the song tables, so it is made once they are in (again after a restart of the first scene).
         if (SoundManager.Inst == null)
         {
             GameObject sound = new GameObject("SoundManager");
-            DontDestroyOnLoad(sound);
             sound.AddComponent<SoundManager>();
         }
 

@@ -42,13 +42,17 @@ public class RewardTests
     }
 
     [Fact]
-    public void AnOptionChangedIsKeptAcrossARestart()
+    public void TheEffectsAndTheMusicVolumeAreKeptAcrossARestartAndAGuestCannotLeaveTheGameForGood()
     {
         using (var session = new PlayerSession())
         {
             var player = session.LoginNewCharacter("Tuner");
             player.Send("click OptionButton");
+            player.Send("click SecedeButton");
+            Assert.Contains("POPUP_MESSAGE/m_Label: A guest account cannot leave the game.", player.WaitForScreen("cannot leave the game", 10));
+            Assert.NotNull(session.Server.Accounts.FindByNickName("Tuner").Character);
             player.Send("click EffectOffButton");
+            player.Send("click BGMVolumeDownButton");
             player.Send("click OkButton");
             Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
             player.Quit();
@@ -59,6 +63,74 @@ public class RewardTests
             Assert.Contains("m_GuestButton", again.WaitForScreen("m_GuestButton", 60));
             again.Quit();
             Assert.Contains("ON_PARTICLE\t0", File.ReadAllText(prefs));
+            Assert.Contains("SoundBGMVolume\t90", File.ReadAllText(prefs));
+        }
+    }
+
+    [Fact]
+    public void TodaysAttendanceIsTakenWithItsRewardAndAnOperatorsNoticeIsShown()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Visitor");
+            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 30));
+            Character ch = session.Server.Accounts.FindByNickName("Visitor").Character;
+            for (int i = 0; i < 20 && ch.Attended.Count == 0; i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            Assert.Contains(System.DateTime.Now.Date, ch.Attended);
+            string money = (Character.StartGameMoney + 100 * (1 + (int)System.DateTime.Now.DayOfWeek)).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Contains("GameMoneyLabel: " + money, player.WaitForScreen("GameMoneyLabel: " + money, 10));
+            session.Server.Rewards.Notice("GM", "The server rests at six.");
+            Assert.Contains("NOTICE/m_Label: The server rests at six.", player.WaitForScreen("The server rests at six.", 20));
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void AChatMacroEditedInTheWaitingRoomIsKeptInTheSettings()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Macroer");
+            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+            player.Send("click ATTENDANCE_REWORD/CloseButton");
+            player.Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+            player.Send("click m_HideButton");
+            player.Send("click m_MacroButton");
+            Assert.Contains("MACRO_WINDOW/Macro1/Label: Nice to meet you.", player.WaitForScreen("Nice to meet you.", 10));
+            player.Send("click Macro0/EditButton");
+            player.Send("type keyboard Shall we dance?");
+            Assert.Contains("MACRO_WINDOW/Macro0/Label: Shall we dance?", player.WaitForScreen("Shall we dance?", 10));
+            player.Quit();
+            Assert.Contains("Macro0\tU2hhbGwgd2UgZGFuY2U", File.ReadAllText(Path.Combine(player.DataFolder, "PlayerPrefs.txt")));
+        }
+    }
+
+    [Fact]
+    public void AnInspectionIsAnnouncedAtTheStart()
+    {
+        using (var session = new PlayerSession())
+        {
+            session.Server.Assets.Inspection("The servers are being inspected until noon.");
+            var player = session.StartPlayer();
+            Assert.Contains("m_Label: The servers are being inspected until noon.", player.WaitForScreen("being inspected", 60));
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheEventTabListsTheEventQuestsWithTheirCountAndReward()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Eventer");
+            player.Send("click EventButton");
+            player.Send("click m_EventTap_Button");
+            string screen = player.WaitForScreen("Wrap/0/TItle: First song", 20);
+            Assert.Contains("Wrap/0/CountLabel: 0 / 1", screen);
+            Assert.Contains("Wrap/0/State: In progress", screen);
+            Assert.Contains("Wrap/0/ItemCountLabel: 100", screen);
+            player.Quit();
         }
     }
 }

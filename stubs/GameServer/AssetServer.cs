@@ -1,15 +1,15 @@
 // Stand-in for the game's servers: the update and asset server, HTTP on 127.0.0.1 only.
 // What it serves is built at Start from the data folder, and a request is answered by its file name
 // (the last part of the path, any case), whatever folders come before it:
-//   Data/*                      served as they are (updateinfo.txt, updatetable.xml)
+//   Data/*                      served as they are (updateinfo.txt, updatetable.xml; Inspection rewrites updateinfo.txt)
 //   Data/Lists/NAME.txt         NAME.bytes: a TableFile serialized with BinaryFormatter (the bundle lists);
 //                               a BundleInfo with crc 0 gets the CRC-32 of the bundle it names, as served
 //   Data/Bundles/NAME/          NAME.unity3d: an asset bundle in the engine stand-in's format (a zip);
 //                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
-// an animation folder holds its one (encrypted) entry, itself a bundle with no entries; one under an icon folder
-// holds one blank image.
+// an animation or dance folder holds its one (encrypted) entry, itself a bundle holding a blank clip; one named NAME_icon
+// or one under an icon folder (icon, itemicon) holds one blank image.
 // Anything else is 404.
 using System;
 using System.Collections;
@@ -50,6 +50,18 @@ namespace GameServer
             HttpListener l = m_listener;
             m_listener = null;
             if (l != null) l.Close();
+        }
+
+        /// <summary>An operator puts the servers under inspection with this notice (null ends it): updateinfo.txt says so.</summary>
+        public void Inspection(string notice)
+        {
+            string[] lines = File.ReadAllText(Path.Combine(m_dataDir, "updateinfo.txt")).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (lines[i].StartsWith("Server_Checkup=")) lines[i] = "Server_Checkup=" + (notice != null ? "true" : "false");
+                else if (notice != null && lines[i].StartsWith("Notice=")) lines[i] = "Notice=" + notice;
+            }
+            m_files["updateinfo.txt"] = System.Text.Encoding.UTF8.GetBytes(string.Join("\r\n", lines));
         }
 
         // ---- what is served ----
@@ -145,11 +157,18 @@ namespace GameServer
 
         // An animation is fetched as a bundle of its own holding one TextAsset named after it: the bundle of the
         // clip in the layout BundleDataManager.DecryptMethod reads (filler bytes, twice as many as the name has
-        // letters, then the inner bundle from a point set by its length, then its start). The inner bundle is blank.
-        static byte[] EncryptedBlankBundle(string name)
+        // letters, then the inner bundle from a point set by its length, then its start). The inner bundle holds
+        // the clip NAME.anim, blank.
+        static byte[] EncryptedClipBundle(string name)
         {
             string asset = Path.GetFileNameWithoutExtension(name);
-            byte[] inner = BlankBundle(name);
+            var clip = new MemoryStream();
+            using (var zip = new ZipArchive(clip, ZipArchiveMode.Create, true))
+            {
+                zip.Comment = asset;
+                zip.CreateEntry(asset + ".anim", CompressionLevel.Fastest).Open().Dispose();
+            }
+            byte[] inner = clip.ToArray();
             int n = asset.Length, filler = n * 2;
             int split = n < 2 ? 0 : inner.Length / 10 / (n / 2) * (n * 2 + 1);
             if (split > inner.Length) split = inner.Length;
@@ -236,8 +255,8 @@ namespace GameServer
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
-                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/animation/") && name.EndsWith(".unity3d") ? EncryptedBlankBundle(name)
-                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/icon/") && name.EndsWith(".unity3d") ? IconBundle(name)
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/animation/") || path.ToLowerInvariant().Contains("/dance/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name)
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/icon/") || path.ToLowerInvariant().Contains("/itemicon/") || name.EndsWith("_icon.unity3d")) && name.EndsWith(".unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)
                 {

@@ -80,6 +80,15 @@ namespace GameServer
 			return File.Exists(file) ? (T)TableFile.Read(file).Objects[0] : new T();
 		}
 
+		/// <summary> The figure item a player wears; with none worn, the bone item of its gender's first figure, as the
+		/// client takes its own (M1 or F2); 0 when the table has none. </summary>
+		public uint FigureItem(Character _ch)
+		{
+			Item worn = _ch.Items.FirstOrDefault(i => i.Kind == USERINFO_TYPE.GENERAL_INVEN && i.Worn);
+			FIGURE figure = _ch.Gender == (byte)GENDER.MALE ? FIGURE.M1 : FIGURE.F2;
+			return worn != null ? worn.Id : (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
+		}
+
 		public ItemInfo Row(TABLE_TYPE _type, int _id)
 		{
 			switch (_type)
