@@ -13,7 +13,7 @@ public class ShopTests
 	{
 		PlayerSession.Player player = session.LoginNewCharacter(nickname);
 		player.Send("click ShopButton");
-		Assert.Contains("SHOP/AllButton", player.WaitForScreen("SHOP/AllButton", 60));
+		Assert.Contains("m_StateLabel: Shop", player.WaitForScreen("m_StateLabel: Shop", 90));
 		return player;
 	}
 
@@ -73,14 +73,14 @@ public class ShopTests
 	{
 		using (var session = new PlayerSession())
 		{
-			PlayerSession.Player player = session.LoginNewCharacter("Wearer");
-			player.Send("click InvenButton");
-			Assert.Contains("SHOP/TunicButton", player.WaitForScreen("SHOP/TunicButton", 60));
+			PlayerSession.Player player = OpenShop(session, "Wearer");
 			player.Send("click UI Root/SHOP/TunicButton");
 			player.WaitForScreen("Slot1/m_ItemName: Blue dress top", 10);
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			Assert.Contains("Purchase complete.", player.WaitForScreen("Purchase complete.", 20));
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
 			string top = InvenSlot(player, "Blue dress top");
 			Character ch = session.Server.Accounts.FindByNickName("Wearer").Character;
 			Func<Item> owned = () => ch.Items.FirstOrDefault(i => i.Id == 212);
@@ -137,15 +137,14 @@ public class ShopTests
 	{
 		using (var session = new PlayerSession())
 		{
-			PlayerSession.Player player = session.LoginNewCharacter("Jeweller");
-			player.Send("click InvenButton");
-			Assert.Contains("SHOP/AccessoryButton", player.WaitForScreen("SHOP/AccessoryButton", 60));
+			PlayerSession.Player player = OpenShop(session, "Jeweller");
 			player.Send("click UI Root/SHOP/AccessoryButton");
 			Buy(player, "Crystal brooch", "8,800");
 			player.Send("click UI Root/SHOP/MaterialButton");
 			Buy(player, "Beat jewel", "8,600");
 			Buy(player, "Beat jewel", "8,400");
 			Buy(player, "Beat jewel", "8,200");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
 			player.Send("click MENUBAR_SHOP/BroochLabButton");
 			player.Send("click " + InvenSlot(player, "Crystal brooch"));
 			string jewel = InvenSlot(player, "Beat jewel");
@@ -192,16 +191,15 @@ public class ShopTests
 	{
 		using (var session = new PlayerSession())
 		{
-			PlayerSession.Player player = session.LoginNewCharacter("Opener");
-			player.Send("click InvenButton");
-			Assert.Contains("SHOP/GeneralButton", player.WaitForScreen("SHOP/GeneralButton", 60));
+			PlayerSession.Player player = OpenShop(session, "Opener");
 			player.Send("click UI Root/SHOP/GeneralButton");
 			Buy(player, "Starter package", "9,200");
+			Buy(player, "Choice box", "8,200");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
 			player.Send("click " + InvenSlot(player, "Starter package"));
 			player.Send("click PACKAGEBOX/OpenButton");
-			Assert.Contains("GameMoneyLabel: 10,200", player.WaitForScreen("GameMoneyLabel: 10,200", 20));
+			Assert.Contains("GameMoneyLabel: 9,200", player.WaitForScreen("GameMoneyLabel: 9,200", 20));
 			InvenSlot(player, "Long curls");
-			Buy(player, "Choice box", "9,200");
 			player.Send("click " + InvenSlot(player, "Choice box"));
 			Assert.Contains("m_ItemSlot(Clone)/m_ItemLabel/m_Label: Star earrings", player.WaitForScreen("m_Label: Star earrings", 10));
 			player.Send("click POPUP_ITEMSELECT/m_Grid/m_ItemSlot(Clone)");
