@@ -68,7 +68,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void TodaysAttendanceIsTakenWithItsRewardAndAnOperatorsNoticeIsShown()
+    public void TodaysAttendanceIsTakenWithItsRewardAMissedDayBoughtAndAnOperatorsNoticeIsShown()
     {
         using (var session = new PlayerSession())
         {
@@ -79,6 +79,19 @@ public class RewardTests
             Assert.Contains(System.DateTime.Now.Date, ch.Attended);
             string money = (Character.StartGameMoney + 100 * (1 + (int)System.DateTime.Now.DayOfWeek)).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
             Assert.Contains("GameMoneyLabel: " + money, player.WaitForScreen("GameMoneyLabel: " + money, 10));
+            // Yesterday's slot buys that missed day for its price (100 Beat); on a Sunday it is Saturday, still to come.
+            int today = (int)System.DateTime.Now.DayOfWeek, day = (today + 6) % 7;
+            player.Send("click " + (System.DayOfWeek)day);
+            Assert.Contains("Check in on this missed day for 100 Beat?", player.WaitForScreen("missed day", 10));
+            player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+            if (today == 0)
+                Assert.Contains("You cannot check in on this day.", player.WaitForScreen("You cannot check in", 10));
+            else
+            {
+                for (int i = 0; i < 20 && ch.Attended.Count == 1; i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+                Assert.Contains(System.DateTime.Now.Date.AddDays(-1), ch.Attended);
+                Assert.Equal(Character.StartGameMoney + 100u * (uint)(today + day + 1), ch.GameMoney);
+            }
             session.Server.Rewards.Notice("GM", "The server rests at six.");
             Assert.Contains("NOTICE/m_Label: The server rests at six.", player.WaitForScreen("The server rests at six.", 20));
             player.Quit();
