@@ -138,6 +138,10 @@ namespace GameServer
 		public readonly List<Mail> Mails = new List<Mail>();
 		/// <summary> The days the player checked in on (the attendance event). </summary>
 		public readonly HashSet<DateTime> Attended = new HashSet<DateTime>();
+		/// <summary> The profile's introduction, the day the character was made, its profile skin, pose and background. </summary>
+		public string Introduce = string.Empty;
+		public readonly DateTime Created = DateTime.Now;
+		public readonly uint[] ProfileItems = new uint[3];
 
 		public Character(string _nickName, byte _gender)
 		{

@@ -48,6 +48,7 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_CHALLENGE, Challenge);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_PENALTYNICKNAME, PenaltyNickname);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_SECESSION, Secession);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_CHARACTERINFORMATION, CharacterInformation);
 		}
 
 		T Table<T>(string _name) where T : class
@@ -120,6 +121,52 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, answer);
+		}
+
+		/// <summary>
+		/// Type 1 and a uid: that character's profile (name, level, fam, IQ, introduction, the day it was made, the figure
+		/// it wears, its profile skin, pose and background); 2 and a text: the player's introduction; 3 and three ids:
+		/// the player's profile skin, pose and background.
+		/// </summary>
+		void CharacterInformation(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			byte type = _pac.ReadByte();
+			PacketWriter answer = new PacketWriter().Write(type);
+			Character own = account.Character;
+			switch (type)
+			{
+				case 1:
+					{
+						Account who = m_Host.Accounts.Find(_pac.ReadUInt32());
+						Character ch = who == null ? null : who.Character;
+						if (ch == null) { answer.Write(Refused); break; }
+						answer.Write(Ok).Write(who.Uid).Write(ch.NickName, 60).Write((int)ch.Level).Write((int)ch.Exp)
+							.Write(ch.Fam == null ? 0u : ch.Fam.Uid).Write(ch.Fam == null ? string.Empty : ch.Fam.Name, 60)
+							.Write((int)ch.LadderGrade).Write((int)ch.CurrentIQ)
+							.Write((ushort)ch.Introduce.Length).Write(ch.Introduce, ch.Introduce.Length * 2)
+							.Write(ch.Created.ToString("yyyy-MM-dd"), 60).Write(m_Host.Shop.FigureItem(ch));
+						List<uint> accs = ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).Where(i => i.Worn).Select(i => i.Id).ToList();
+						answer.Write(0).Write(0).Write(0).Write(0).Write(0)
+							.Write((int)ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault()).Write((byte)accs.Count);
+						foreach (uint acc in accs) answer.Write(acc);
+						answer.Write(ch.ProfileItems[0]).Write(ch.ProfileItems[1]).Write(ch.ProfileItems[2]);
+					}
+					break;
+				case 2:
+					own.Introduce = _pac.ReadString(_pac.ReadUInt16() * 2);
+					answer.Write(Ok);
+					break;
+				case 3:
+					for (int i = 0; i < 3; i++) own.ProfileItems[i] = _pac.ReadUInt32();
+					answer.Write(Ok);
+					break;
+				default:
+					Console.WriteLine("GameServer: character information request {0} ignored", type);
+					return;
+			}
+			_conn.Send(PacketType.SC_ANS_CHARACTERINFORMATION, answer);
 		}
 
 		Dictionary<uint, CollectionData> CollectionTable

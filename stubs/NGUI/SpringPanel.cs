@@ -19,7 +19,8 @@ public class SpringPanel : MonoBehaviour
 
 	void Start()
 	{
-		mPanel = NGUITools.Existing<UIPanel>(gameObject);
+		// A spring panel goes with the panel it moves (NGUI requires one on its object).
+		mPanel = NGUITools.Existing<UIPanel>(gameObject) ?? gameObject.AddComponent<UIPanel>();
 		mDrag = NGUITools.Existing<UIScrollView>(gameObject);
 		mTrans = transform;
 	}
