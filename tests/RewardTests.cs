@@ -146,4 +146,24 @@ public class RewardTests
             player.Quit();
         }
     }
+
+    [Fact]
+    public void TheNameTagOpensTheCharactersProfileAndItsCollections()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Collector");
+            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+            player.Send("click ATTENDANCE_REWORD/CloseButton");
+            player.Send("click LOBBY_TAG/NameTag");
+            string screen = player.WaitForScreen("m_ProfileScript/Name: Collector", 20);
+            Assert.Contains("m_ProfileScript/Level: Lv.1", screen);
+            Assert.Contains("m_ProfileScript/CreationDate: " + System.DateTime.Now.ToString("MM.dd"), screen);
+            player.Send("click m_CollectionButton");
+            screen = player.WaitForScreen("m_Grid/m_RowPrefab/m_Title: Street dancer (0/3)", 10);
+            Assert.Contains("m_Grid/m_RowPrefab/m_Effect: Complete bonus: Beat +5", screen);
+            Assert.Contains("m_Grid/m_RowPrefab/Item1/m_Name: Blue dress top", screen);
+            player.Quit();
+        }
+    }
 }
