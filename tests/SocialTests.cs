@@ -92,4 +92,79 @@ public class SocialTests
             bob.Quit();
         }
     }
+    [Fact]
+    public void AFamIsFoundedJoinedWrittenOnTalkedInAndLeft()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice5");
+            var bob = session.LoginNewCharacter("Bob5");
+            alice.Send("click FamButton");
+            alice.Send("type FAM_WINDOW/m_NameInput Steppers");
+            alice.Send("click FAM_WINDOW/m_CreateButton");
+            Assert.Contains("m_MemberLabel: Alice5 (MASTER)", alice.WaitForScreen("m_MemberLabel: Alice5", 15));
+            bob.Send("click FamButton");
+            bob.Send("type FAM_WINDOW/m_NameInput Steppers");
+            bob.Send("click FAM_WINDOW/m_JoinButton");
+            Assert.Contains("m_FamNameLabel: Steppers", bob.WaitForScreen("m_FamNameLabel: Steppers", 15));
+            alice.Send("click FAM_WINDOW/m_CloseButton");
+            alice.Send("click FamButton");
+            Assert.Contains("m_WaitingLabel: Bob5", alice.WaitForScreen("m_WaitingLabel: Bob5", 15));
+            alice.Send("type FAM_WINDOW/m_NameInput Bob5");
+            alice.Send("click FAM_WINDOW/m_AcceptButton");
+            Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", bob.WaitForScreen("(MASTER)\nBob5", 20).Replace("\r", ""));
+            alice.Send("type FAM_WINDOW/m_BoardInput tonight");
+            alice.Send("click FAM_WINDOW/m_WriteButton");
+            Assert.Contains("m_BoardList: Alice5:", alice.WaitForScreen("m_BoardList: Alice5:", 15));
+            bob.Send("click FAM_WINDOW/m_CloseButton");
+            bob.Send("click FamButton");
+            Assert.Contains("tonight", bob.WaitForScreen("tonight", 15));
+            bob.Send("click FAM_WINDOW/m_CloseButton");
+            bob.Send("click ChatButton");
+            bob.Send("click FamTab");
+            bob.Send("type FULLCHAT_WINDOW/m_Input ok");
+            bob.Send("click FULLCHAT_WINDOW/m_SendButton");
+            alice.Send("click FAM_WINDOW/m_CloseButton");
+            alice.Send("click ChatButton");
+            alice.Send("click FamTab");
+            Assert.Contains("[Bob5] ok", alice.WaitForScreen("[Bob5] ok", 15));
+            bob.Send("click FULLCHAT_WINDOW/CloseButton");
+            bob.Send("click FamButton");
+            bob.Send("click FAM_WINDOW/m_LeaveButton");
+            bob.Send("wait 2");
+            alice.Send("click FULLCHAT_WINDOW/CloseButton");
+            alice.Send("click FamButton");
+            const string alone = "(MASTER)\nlabel  UI Root/FAM_WINDOW/m_WaitingLabel";
+            Assert.Contains(alone, alice.WaitForScreen(alone, 15));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+
+    [Fact]
+    public void AGuestsLineInARoomIsHeardByTheOtherInIt()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice6");
+            var bob = session.LoginNewCharacter("Bob6");
+            foreach (var player in new[] { alice, bob })
+            {
+                Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+                player.Send("click ATTENDANCE_REWORD/CloseButton");
+            }
+            alice.Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", alice.WaitForScreen("START_BUTTON/StartButton", 60));
+            bob.Send("click EnterNumButton");
+            bob.Send("type POPUP_NUMBERJOIN/m_Label 1");
+            bob.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            Assert.Contains("START_BUTTON/StartButton", bob.WaitForScreen("START_BUTTON/StartButton", 60));
+            bob.Send("click CHATWINDOW_WAITINGROOM/ChatButton");
+            bob.Send("type FULLCHAT_WINDOW/m_Input hey");
+            bob.Send("click FULLCHAT_WINDOW/m_SendButton");
+            Assert.Contains("Bob6: hey", alice.WaitForScreen("Bob6: hey", 15));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
 }
