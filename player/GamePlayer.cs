@@ -137,27 +137,28 @@ namespace Player
         {
             GameObject go = GameObject.Find(name);
             if (go != null && go.activeInHierarchy && Reachable(go.transform)) return go;
-            foreach (GameObject root in EngineStandIn.AllRootObjects)
-            {
-                Transform found = FindByName(root.transform, name);
-                if (found != null) return found.gameObject;
-            }
-            return null;
+            for (int pass = 0; pass < 2; pass++)
+                foreach (GameObject root in EngineStandIn.AllRootObjects)
+                {
+                    Transform found = FindByName(root.transform, name, pass == 0);
+                    if (found != null) return found.gameObject;
+                }
+            return go != null && go.activeInHierarchy ? go : null;
         }
 
-        static Transform FindByName(Transform t, string name)
+        static Transform FindByName(Transform t, string name, bool reachable)
         {
             if (!t.gameObject.activeInHierarchy) return null;
-            if ((t.name == name || PathOf(t).EndsWith("/" + name)) && Reachable(t)) return t;
+            if ((t.name == name || PathOf(t).EndsWith("/" + name)) && (!reachable || Reachable(t))) return t;
             for (int i = 0; i < t.childCount; i++)
             {
-                Transform found = FindByName(t.GetChild(i), name);
+                Transform found = FindByName(t.GetChild(i), name, reachable);
                 if (found != null) return found;
             }
             return null;
         }
 
-        /// <summary>Of objects of one name, a tap finds one whose collider is on (bubbles waiting for their time have it off).</summary>
+        /// <summary>Of objects of one name, a tap finds first one whose collider is on (bubbles waiting for their time have it off).</summary>
         static bool Reachable(Transform t)
         {
             Collider collider = Get<Collider>(t);
