@@ -78,8 +78,6 @@ public class Server : MonoBehaviour
 			EventHub.Inst.OnServerList -= RecvServerList;
 		if (m_ReqServerList != null)
 			m_ReqServerList.Dispose();
-		if (m_instance == this)
-			m_instance = null;
 	}
 
 	/// <summary>

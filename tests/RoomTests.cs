@@ -36,7 +36,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void TheRoomListShowsARoomMadeByAnother()
+    public void TheRoomListShowsARoomMadeByAnotherAndQuickJoinEntersARoomOfTheMode()
     {
         using (var session = new PlayerSession())
         {
@@ -44,6 +44,18 @@ public class RoomTests
             var guest = InLobby(session, "Listguest");
             CreateRoom(host);
             Assert.Contains("RoomLabel: 1. " + Room(session, 1).Name, guest.WaitForScreen("RoomLabel: 1. ", 30));
+
+            host.Send("wait 1");
+            host.Send("click GameInfoBar/ModeButton");
+            host.Send("click m_ModeTap/IndividualClassic");
+            host.Send("wait 2");
+            for (int i = 0; i < 30 && Room(session, 1).Mode != GAMEMODE.INDIVIDUAL_CLASSIC; i++)
+                System.Threading.Thread.Sleep(500);
+            guest.Send("wait 2");
+            guest.Send("click EnterQuickButton");
+            guest.Send("click POPUP_QUICKJOIN/IndividualClassic");
+            Assert.Contains("m_NameLabel: Listhost", guest.WaitForScreen("m_NameLabel: Listhost", 60));
+            Assert.Equal(2, Room(session, 1).Members.Count);
         }
     }
 
