@@ -36,7 +36,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void TheRoomListShowsARoomMadeByAnotherAndQuickJoinEntersARoomOfTheMode()
+    public void TheRoomListShowsARoomMadeByAnotherQuickJoinEntersItAndTheHostPutsTheGuestOut()
     {
         using (var session = new PlayerSession())
         {
@@ -56,6 +56,11 @@ public class RoomTests
             guest.Send("click POPUP_QUICKJOIN/IndividualClassic");
             Assert.Contains("m_NameLabel: Listhost", guest.WaitForScreen("m_NameLabel: Listhost", 60));
             Assert.Equal(2, Room(session, 1).Members.Count);
+
+            Assert.Contains("m_NameLabel: Listguest", host.WaitForScreen("m_NameLabel: Listguest", 20));
+            host.Send("click SLOT_SIDE/Slot1/KickButton");
+            Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
+            Assert.Single(Room(session, 1).Members);
         }
     }
 
