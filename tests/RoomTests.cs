@@ -134,4 +134,27 @@ public class RoomTests
             Assert.True(Room(session, 1).Playing);
         }
     }
+
+    [Fact]
+    public void WithThePlayersSeatsClosedAGuestJoiningByNumberWatches()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = InLobby(session, "Seathost");
+            var guest = InLobby(session, "Seatguest");
+            CreateRoom(host);
+            for (int seat = 1; seat < 6; seat++)
+                host.Send("click SLOT_SIDE/Slot" + seat + "/CloseButton");
+            host.Send("click SLOT_SIDE/Slot5/OpenButton");
+            host.Send("click SLOT_SIDE/Slot5/CloseButton");
+            host.Send("wait 2");
+            host.Screen();
+            Assert.Equal(new[] { false, true, true, true, true, true }, Room(session, 1).Closed);
+
+            guest.Send("wait 2");
+            JoinByNumber(guest, 1);
+            Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
+            Assert.Equal(ENTER_TYPE.OBSERVER, Room(session, 1).Members[1].Type);
+        }
+    }
 }

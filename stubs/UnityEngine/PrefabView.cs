@@ -2,7 +2,7 @@
 // of Resources stands in for the prefab's contents (a placeholder). Where src/Resources holds PATH.view, the
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
-// on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
+// on TARGET ("." is the prefab itself), with the optional argument (words for as many parameters). A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
 // field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
@@ -31,23 +31,32 @@ namespace UnityEngine
             Type type = ScriptType(m_Script);
             Component script = type == null || m_Target == null ? null : m_Target.GetComponent(type);
             MethodInfo method = null;
+            // Words of the argument, for a method of as many parameters (NGUI's delegates keep several).
+            string[] words = string.IsNullOrEmpty(m_Argument) ? new string[0] : m_Argument.Split(' ');
             for (Type t = type; method == null && t != null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == m_Method && m.GetParameters().Length == (string.IsNullOrEmpty(m_Argument) ? 0 : 1)) { method = m; break; }
+                    if (m.Name == m_Method && (m.GetParameters().Length == Math.Min(words.Length, 1) || m.GetParameters().Length == words.Length)) { method = m; break; }
             if (script == null || method == null)
             {
                 Debug.LogError("ViewButton " + name + ": no " + m_Script + "." + m_Method + " on " + (m_Target == null ? "null" : m_Target.name));
                 return;
             }
             object[] args = null;
-            if (!string.IsNullOrEmpty(m_Argument))
+            if (method.GetParameters().Length == 1)
             {
                 Type p = method.GetParameters()[0].ParameterType;
-                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
+                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : Value(p, m_Argument) };
             }
+            else if (words.Length > 1)
+                args = Array.ConvertAll(method.GetParameters(), p => Value(p.ParameterType, words[p.Position]));
             // The script's own exception, not the reflection wrapper, is what shows.
             try { method.Invoke(script, args); }
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        }
+
+        static object Value(Type p, string text)
+        {
+            return p.IsEnum ? Enum.Parse(p, text) : Convert.ChangeType(text, p, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         Component OwnScript(Type type)
