@@ -108,6 +108,9 @@ public class RoomTests
             Assert.Contains("m_NameLabel: Teamguest", host.WaitForScreen("m_NameLabel: Teamguest", 20));
 
             host.Send("wait 1");
+            host.Send("click GameInfoBar/StageButton");
+            host.Send("click m_StageTap/Stage2");
+            host.Send("click m_Window/ConfirmButton");
             host.Send("click GameInfoBar/ModeButton");
             host.Send("click m_ModeTap/TeamClassic");
             guest.Send("wait 2");
@@ -117,6 +120,7 @@ public class RoomTests
             guest.Screen();
             RoomHandlers.Room room = Room(session, 1);
             Assert.Equal(GAMEMODE.TEAM_CLASSIC, room.Mode);
+            Assert.Equal(2u, room.Stage);
             Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_A }, room.Members.Select(m => m.Team));
             guest.Send("click m_TeamBButton");
             guest.Send("click StartButton");
