@@ -23,6 +23,8 @@ public class ModeSetting : MonoBehaviour
 	public GAMEMODE TempSelectMode { get; set; }
 	public int m_TempSelectStage;
 	public bool m_TempIsRandomStage;
+	public int m_TempSelectMusic;
+	public bool m_TempIsRandomMusic = true;
 	public uint m_TempSelectPremium;
 	public LevelSection m_TempLevelSection = LevelSection.RANDOM;
 	public MusicBPMSection m_TempBPMSection = MusicBPMSection.RANDOM;
@@ -50,6 +52,8 @@ public class ModeSetting : MonoBehaviour
 		{
 			m_TempSelectStage = room.m_RoomOption.m_Stage;
 			m_TempIsRandomStage = room.m_RoomOption.m_isRandomStage;
+			m_TempSelectMusic = room.m_RoomOption.m_MusicID;
+			m_TempIsRandomMusic = room.m_RoomOption.m_isRandomMusic;
 			m_TempSelectPremium = room.m_RoomOption.m_WRType;
 			m_TempLevelSection = room.m_RoomOption.m_LevelSection;
 			m_TempBPMSection = room.m_RoomOption.m_MusicBPMSection;
@@ -82,6 +86,15 @@ public class ModeSetting : MonoBehaviour
 		m_TempIsRandomStage = _id == 0;
 	}
 
+	/// <summary>
+	/// A song of the music tab (of the room's mode); 0 stands for a random song.
+	/// </summary>
+	public void SelectMusic(int _id)
+	{
+		m_TempSelectMusic = _id;
+		m_TempIsRandomMusic = _id == 0;
+	}
+
 	public void SelectWaitingRoom(uint _id)
 	{
 		m_TempSelectPremium = _id;
@@ -89,7 +102,7 @@ public class ModeSetting : MonoBehaviour
 
 	/// <summary>
 	/// Sends the chosen options with this mode as the room's new options and closes the window.
-	/// The room's song stays when the mode keeps its kind (classic or bubble); otherwise the song is
+	/// The chosen song stays when the mode keeps its kind (classic or bubble); otherwise the song is
 	/// left to be drawn from the chosen level and BPM sections.
 	/// </summary>
 	public void ChangeRoomInfo(GAMEMODE _mode)
@@ -101,8 +114,8 @@ public class ModeSetting : MonoBehaviour
 		bool isRandomMusic = true;
 		if (option != null && CustomFunction.GetModeType(option.m_Mode) == CustomFunction.GetModeType(_mode))
 		{
-			music = option.m_MusicID;
-			isRandomMusic = option.m_isRandomMusic;
+			music = m_TempSelectMusic;
+			isRandomMusic = m_TempIsRandomMusic;
 		}
 
 		room.ChangeRoomOption(_mode, m_TempSelectStage, m_TempIsRandomStage, music, isRandomMusic,

@@ -113,6 +113,10 @@ public class RoomTests
             host.Send("click m_Window/ConfirmButton");
             host.Send("click GameInfoBar/ModeButton");
             host.Send("click m_ModeTap/TeamClassic");
+            host.Send("wait 1");
+            host.Send("click GameInfoBar/MusicButton");
+            host.Send("click m_MusicTap/Music1");
+            host.Send("click m_Window/ConfirmButton");
             guest.Send("wait 2");
             guest.Send("click m_TeamAButton");
             guest.Send("wait 2");
@@ -121,6 +125,8 @@ public class RoomTests
             RoomHandlers.Room room = Room(session, 1);
             Assert.Equal(GAMEMODE.TEAM_CLASSIC, room.Mode);
             Assert.Equal(2u, room.Stage);
+            Assert.Equal(1u, room.MusicId);
+            Assert.False(room.RandomMusic);
             Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_A }, room.Members.Select(m => m.Team));
             guest.Send("click m_TeamBButton");
             guest.Send("click StartButton");
