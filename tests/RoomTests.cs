@@ -44,6 +44,11 @@ public class RoomTests
             var guest = InLobby(session, "Listguest");
             CreateRoom(host);
             Assert.Contains("RoomLabel: 1. " + Room(session, 1).Name, guest.WaitForScreen("RoomLabel: 1. ", 30));
+            guest.Send("click ROOM_LIST/TalkRoomTab");
+            Assert.DoesNotContain("RoomLabel: 1. ", guest.Screen());
+            guest.Send("click ROOM_LIST/GameRoomTab");
+            guest.Send("click Button/RefreshButton");
+            Assert.Contains("RoomLabel: 1. ", guest.WaitForScreen("RoomLabel: 1. ", 10));
 
             host.Send("wait 1");
             host.Send("click GameInfoBar/ModeButton");
