@@ -2,10 +2,11 @@
 // of Resources stands in for the prefab's contents (a placeholder). Where src/Resources holds PATH.view, the
 // placeholder also gets the buttons that were wired in the prefab: each line "OBJECT = TARGET Component.Method [ARG]"
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
-// on TARGET ("." is the prefab itself), with the optional argument (words for as many parameters). A line "OBJECT : Script ..." puts those scripts
+// on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
 // field wired in the inspector with that script's element type on each PATH. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage).
+// An argument of several words gives a method of as many parameters one word each.
 // A line "OBJECT @ TAG" gives OBJECT the tag it had in the prefab (the code finds it by that tag).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
