@@ -36,7 +36,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void TheRoomListShowsARoomMadeByAnother()
+    public void TheRoomListShowsARoomMadeByAnotherQuickJoinEntersItAndTheHostPutsTheGuestOut()
     {
         using (var session = new PlayerSession())
         {
@@ -44,6 +44,28 @@ public class RoomTests
             var guest = InLobby(session, "Listguest");
             CreateRoom(host);
             Assert.Contains("RoomLabel: 1. " + Room(session, 1).Name, guest.WaitForScreen("RoomLabel: 1. ", 30));
+            guest.Send("click ROOM_LIST/TalkRoomTab");
+            Assert.DoesNotContain("RoomLabel: 1. ", guest.Screen());
+            guest.Send("click ROOM_LIST/GameRoomTab");
+            guest.Send("click Button/RefreshButton");
+            Assert.Contains("RoomLabel: 1. ", guest.WaitForScreen("RoomLabel: 1. ", 10));
+
+            host.Send("wait 1");
+            host.Send("click GameInfoBar/ModeButton");
+            host.Send("click m_ModeTap/IndividualClassic");
+            host.Send("wait 2");
+            for (int i = 0; i < 30 && Room(session, 1).Mode != GAMEMODE.INDIVIDUAL_CLASSIC; i++)
+                System.Threading.Thread.Sleep(500);
+            guest.Send("wait 2");
+            guest.Send("click EnterQuickButton");
+            guest.Send("click POPUP_QUICKJOIN/IndividualClassic");
+            Assert.Contains("m_NameLabel: Listhost", guest.WaitForScreen("m_NameLabel: Listhost", 60));
+            Assert.Equal(2, Room(session, 1).Members.Count);
+
+            Assert.Contains("m_NameLabel: Listguest", host.WaitForScreen("m_NameLabel: Listguest", 20));
+            host.Send("click SLOT_SIDE/Slot1/KickButton");
+            Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
+            Assert.Single(Room(session, 1).Members);
         }
     }
 
@@ -91,8 +113,15 @@ public class RoomTests
             Assert.Contains("m_NameLabel: Teamguest", host.WaitForScreen("m_NameLabel: Teamguest", 20));
 
             host.Send("wait 1");
+            host.Send("click GameInfoBar/StageButton");
+            host.Send("click m_StageTap/Stage2");
+            host.Send("click m_Window/ConfirmButton");
             host.Send("click GameInfoBar/ModeButton");
             host.Send("click m_ModeTap/TeamClassic");
+            host.Send("wait 1");
+            host.Send("click GameInfoBar/MusicButton");
+            host.Send("click m_MusicTap/Music1");
+            host.Send("click m_Window/ConfirmButton");
             guest.Send("wait 2");
             guest.Send("click m_TeamAButton");
             guest.Send("wait 2");
@@ -100,6 +129,9 @@ public class RoomTests
             guest.Screen();
             RoomHandlers.Room room = Room(session, 1);
             Assert.Equal(GAMEMODE.TEAM_CLASSIC, room.Mode);
+            Assert.Equal(2u, room.Stage);
+            Assert.Equal(1u, room.MusicId);
+            Assert.False(room.RandomMusic);
             Assert.Equal(new[] { TEAM.TEAM_A, TEAM.TEAM_A }, room.Members.Select(m => m.Team));
             guest.Send("click m_TeamBButton");
             guest.Send("click StartButton");
@@ -115,6 +147,29 @@ public class RoomTests
             Assert.Contains("Loading_UI", host.WaitForScreen("Loading_UI", 20));
             Assert.Contains("Loading_UI", guest.WaitForScreen("Loading_UI", 20));
             Assert.True(Room(session, 1).Playing);
+        }
+    }
+
+    [Fact]
+    public void WithThePlayersSeatsClosedAGuestJoiningByNumberWatches()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = InLobby(session, "Seathost");
+            var guest = InLobby(session, "Seatguest");
+            CreateRoom(host);
+            for (int seat = 1; seat < 6; seat++)
+                host.Send("click SLOT_SIDE/Slot" + seat + "/CloseButton");
+            host.Send("click SLOT_SIDE/Slot5/OpenButton");
+            host.Send("click SLOT_SIDE/Slot5/CloseButton");
+            host.Send("wait 2");
+            host.Screen();
+            Assert.Equal(new[] { false, true, true, true, true, true }, Room(session, 1).Closed);
+
+            guest.Send("wait 2");
+            JoinByNumber(guest, 1);
+            Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
+            Assert.Equal(ENTER_TYPE.OBSERVER, Room(session, 1).Members[1].Type);
         }
     }
 }
