@@ -61,7 +61,8 @@ namespace Player
             GameObject upper = new GameObject("UpperUI Root");
             upper.AddComponent<UIRoot>();
             new GameObject("BGCam").AddComponent<Camera>();
-            GameObject mainCamera = new GameObject("Main Camera");
+            // Tagged the main camera; the name "Main Camera" is the waiting room's camera rig's, which TagetCamera finds by it.
+            GameObject mainCamera = new GameObject("Camera");
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
             new GameObject("SceneManager").AddComponent<SceneManager>();
@@ -112,6 +113,14 @@ namespace Player
                     break;
                 case "type":
                     string[] nameText = arg.Split(new[] { ' ' }, 2);
+                    // "type keyboard TEXT": types into the on-screen keyboard the game opened, and closes it with done.
+                    if (nameText[0] == "keyboard" && TouchScreenKeyboard.current != null)
+                    {
+                        TouchScreenKeyboard.current.text = nameText.Length > 1 ? nameText[1] : string.Empty;
+                        TouchScreenKeyboard.current.Finish(false);
+                        RunFrame();
+                        break;
+                    }
                     GameObject field = FindActive(nameText[0]);
                     UIInput input = field == null ? null : field.GetComponentsInChildren<UIInput>().FirstOrDefault();
                     if (input == null) m_Out.WriteLine("player: no input " + nameText[0]);
