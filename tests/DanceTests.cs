@@ -43,9 +43,7 @@ public class DanceTests
             return session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == nickname).Character;
     }
 
-    // Skipped until the characters load in a game (a body with its Animator, its parts and its dances from the
-    // bundles): with those loads stood in, the run passes.
-    [Fact(Skip = "the in-game characters never finish loading (CharCtrl_Ingame.Init, parts and dance bundles)")]
+    [Fact]
     public void ClassicScoresTheKeysTypedAndShowsTheResultInTheWaitingRoom()
     {
         using (var session = new PlayerSession())

@@ -8,7 +8,7 @@
 //                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
-// an animation folder holds its one (encrypted) entry, itself a bundle with no entries; one under an icon folder
+// an animation folder holds its one (encrypted) entry, itself a bundle of one blank clip; one under an icon folder
 // (icon, itemicon) or named NAME_icon holds one blank image.
 // Anything else is 404.
 using System;
@@ -157,11 +157,18 @@ namespace GameServer
 
         // An animation is fetched as a bundle of its own holding one TextAsset named after it: the bundle of the
         // clip in the layout BundleDataManager.DecryptMethod reads (filler bytes, twice as many as the name has
-        // letters, then the inner bundle from a point set by its length, then its start). The inner bundle is blank.
+        // letters, then the inner bundle from a point set by its length, then its start). The inner bundle holds
+        // the clip, an empty NAME.anim entry (a blank clip).
         static byte[] EncryptedBlankBundle(string name)
         {
             string asset = Path.GetFileNameWithoutExtension(name);
-            byte[] inner = BlankBundle(name);
+            var clip = new MemoryStream();
+            using (var zip = new ZipArchive(clip, ZipArchiveMode.Create, true))
+            {
+                zip.Comment = asset;
+                zip.CreateEntry(asset + ".anim");
+            }
+            byte[] inner = clip.ToArray();
             int n = asset.Length, filler = n * 2;
             int split = n < 2 ? 0 : inner.Length / 10 / (n / 2) * (n * 2 + 1);
             if (split > inner.Length) split = inner.Length;

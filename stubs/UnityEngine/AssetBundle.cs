@@ -85,6 +85,8 @@ namespace UnityEngine
                 clip.length = float.Parse(System.Text.Encoding.UTF8.GetString(entry.Value).Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 o = clip;
             }
+            else if (found && ext == ".anim" && type.IsAssignableFrom(typeof(AnimationClip)))
+                o = Resources.Placeholder(typeof(AnimationClip), Path.GetFileNameWithoutExtension(entry.Key));
             else if (found && !view && !image && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
