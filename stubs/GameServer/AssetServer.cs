@@ -1,15 +1,15 @@
 // Stand-in for the game's servers: the update and asset server, HTTP on 127.0.0.1 only.
 // What it serves is built at Start from the data folder, and a request is answered by its file name
 // (the last part of the path, any case), whatever folders come before it:
-//   Data/*                      served as they are (updateinfo.txt, updatetable.xml)
+//   Data/*                      served as they are (updateinfo.txt, updatetable.xml; Inspection rewrites updateinfo.txt)
 //   Data/Lists/NAME.txt         NAME.bytes: a TableFile serialized with BinaryFormatter (the bundle lists);
 //                               a BundleInfo with crc 0 gets the CRC-32 of the bundle it names, as served
 //   Data/Bundles/NAME/          NAME.unity3d: an asset bundle in the engine stand-in's format (a zip);
 //                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
-// an animation folder holds its one (encrypted) entry, itself a bundle of one blank clip; one under an icon folder
-// (icon, itemicon) or named NAME_icon holds one blank image.
+// an animation or dance folder holds its one (encrypted) entry, itself a bundle holding a blank clip; one named NAME_icon
+// or one under an icon folder (icon, itemicon) holds one blank image.
 // Anything else is 404.
 using System;
 using System.Collections;
@@ -158,15 +158,15 @@ namespace GameServer
         // An animation is fetched as a bundle of its own holding one TextAsset named after it: the bundle of the
         // clip in the layout BundleDataManager.DecryptMethod reads (filler bytes, twice as many as the name has
         // letters, then the inner bundle from a point set by its length, then its start). The inner bundle holds
-        // the clip, an empty NAME.anim entry (a blank clip).
-        static byte[] EncryptedBlankBundle(string name)
+        // the clip NAME.anim, blank.
+        static byte[] EncryptedClipBundle(string name)
         {
             string asset = Path.GetFileNameWithoutExtension(name);
             var clip = new MemoryStream();
             using (var zip = new ZipArchive(clip, ZipArchiveMode.Create, true))
             {
                 zip.Comment = asset;
-                zip.CreateEntry(asset + ".anim");
+                zip.CreateEntry(asset + ".anim", CompressionLevel.Fastest).Open().Dispose();
             }
             byte[] inner = clip.ToArray();
             int n = asset.Length, filler = n * 2;
@@ -255,7 +255,7 @@ namespace GameServer
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
-                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/animation/") && name.EndsWith(".unity3d") ? EncryptedBlankBundle(name)
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/animation/") || path.ToLowerInvariant().Contains("/dance/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name)
                     : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/icon/") || path.ToLowerInvariant().Contains("/itemicon/") || name.EndsWith("_icon.unity3d")) && name.EndsWith(".unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)

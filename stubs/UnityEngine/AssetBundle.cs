@@ -3,7 +3,8 @@
 // NAME.png is the texture NAME (a blank one: no image is read).
 // An asset the bundle lacks comes back as a blank placeholder of the asked type; an entry NAME.view gives the
 // GameObject NAME as a placeholder with the objects and buttons of that view (see PrefabView.cs); an entry of a sound
-// file (NAME.ogg, .wav, .mp3) gives an AudioClip as long as the seconds its text holds.
+// file (NAME.ogg, .wav, .mp3) gives an AudioClip as long as the seconds its text holds; an entry NAME.anim a blank
+// AnimationClip.
 // Written from the callers in src/, not from Unity.
 using System;
 using System.Collections.Generic;
@@ -86,7 +87,7 @@ namespace UnityEngine
                 o = clip;
             }
             else if (found && ext == ".anim" && type.IsAssignableFrom(typeof(AnimationClip)))
-                o = Resources.Placeholder(typeof(AnimationClip), Path.GetFileNameWithoutExtension(entry.Key));
+                o = new AnimationClip { name = Path.GetFileNameWithoutExtension(entry.Key) };
             else if (found && !view && !image && type.IsAssignableFrom(typeof(TextAsset)))
                 o = new TextAsset(Path.GetFileNameWithoutExtension(entry.Key), entry.Value);
             else
