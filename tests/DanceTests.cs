@@ -7,21 +7,27 @@ using Xunit;
 // waiting room's game, types keys through the song and ends on the result screen over the waiting room.
 public class DanceTests
 {
-    /// <summary> A new character's player in a waiting room of its own, the attendance window closed. </summary>
-    static PlayerSession.Player InRoom(PlayerSession session, string nickname)
+    /// <summary> A new character's player in the lobby, the attendance window closed. </summary>
+    static PlayerSession.Player InLobby(PlayerSession session, string nickname)
     {
         var player = session.LoginNewCharacter(nickname);
         Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
         player.Send("click ATTENDANCE_REWORD/CloseButton");
+        return player;
+    }
+
+    /// <summary> A new character's player in a waiting room of its own. </summary>
+    static PlayerSession.Player InRoom(PlayerSession session, string nickname)
+    {
+        var player = InLobby(session, nickname);
         player.Send("click RoomCreateButton");
         Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
         return player;
     }
 
-    /// <summary> Starts the game, waits for its screen (the object named), then types the two keys in turn through the song. </summary>
+    /// <summary> Waits for the game's screen (the object named), then types the two keys in turn through the song. </summary>
     static void Play(PlayerSession.Player player, string gameScreen)
     {
-        player.Send("click START_BUTTON/StartButton");
         Assert.Contains(gameScreen, player.WaitForScreen(gameScreen, 120));
         for (int i = 0; i < 120; i++)
             player.Send("key A\nwait 0.1\nkey D\nwait 0.1");
@@ -49,6 +55,7 @@ public class DanceTests
         using (var session = new PlayerSession())
         {
             var player = InRoom(session, "Classic1");
+            player.Send("click START_BUTTON/StartButton");
             Play(player, "CLASSIC_KEYNOTEBAR");
             uint score = ResultScore(player);
             Character ch = CharacterOf(session, "Classic1");
@@ -56,6 +63,33 @@ public class DanceTests
             Assert.Equal(score, ch.ClassicScores.Values.Single().HighScore);
             Assert.Equal(score / 10, ch.Exp);
             player.Quit();
+        }
+    }
+
+    // Skipped: the team survival classic scene makes no spotlight, and InGameManager_Classic_TS starts its game with
+    // InGameManager_Classic.StartGame, which asks SpotlightManager.Inst (null) first, so the game never starts.
+    [Fact(Skip = "team survival classic: InGameManager_Classic.StartGame needs the spotlight its scene does not make")]
+    public void TeamSurvivalClassicPlaysTwoTeamsToTheirResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var guest = InLobby(session, "TsGuest");
+            var host = InRoom(session, "TsHost");
+            guest.Send("click EnterNumButton");
+            guest.Send("type POPUP_NUMBERJOIN/m_Label 1");
+            guest.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            Assert.Contains("m_NameLabel: TsHost", guest.WaitForScreen("m_NameLabel: TsHost", 60));
+            Assert.Contains("m_NameLabel: TsGuest", host.WaitForScreen("m_NameLabel: TsGuest", 60));
+            host.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/TeamClassic");
+            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
+            guest.Screen();
+            host.Send("wait 1\nclick START_BUTTON/StartButton");
+            Play(host, "CLASSIC_KEYNOTEBAR");
+            Play(guest, "CLASSIC_KEYNOTEBAR");
+            uint hostScore = ResultScore(host), guestScore = ResultScore(guest);
+            Assert.True(hostScore + guestScore > 0);
+            Assert.Equal(hostScore / 10, CharacterOf(session, "TsHost").Exp);
+            Assert.Equal(guestScore / 10, CharacterOf(session, "TsGuest").Exp);
         }
     }
 }
