@@ -68,7 +68,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void TodaysAttendanceIsTakenWithItsRewardAndAnOperatorsNoticeIsShown()
+    public void TodaysAttendanceIsTakenWithItsRewardAMissedDayBoughtAndAnOperatorsNoticeIsShown()
     {
         using (var session = new PlayerSession())
         {
@@ -79,6 +79,19 @@ public class RewardTests
             Assert.Contains(System.DateTime.Now.Date, ch.Attended);
             string money = (Character.StartGameMoney + 100 * (1 + (int)System.DateTime.Now.DayOfWeek)).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
             Assert.Contains("GameMoneyLabel: " + money, player.WaitForScreen("GameMoneyLabel: " + money, 10));
+            // Yesterday's slot buys that missed day for its price (100 Beat); on a Sunday it is Saturday, still to come.
+            int today = (int)System.DateTime.Now.DayOfWeek, day = (today + 6) % 7;
+            player.Send("click " + (System.DayOfWeek)day);
+            Assert.Contains("Check in on this missed day for 100 Beat?", player.WaitForScreen("missed day", 10));
+            player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+            if (today == 0)
+                Assert.Contains("You cannot check in on this day.", player.WaitForScreen("You cannot check in", 10));
+            else
+            {
+                for (int i = 0; i < 20 && ch.Attended.Count == 1; i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+                Assert.Contains(System.DateTime.Now.Date.AddDays(-1), ch.Attended);
+                Assert.Equal(Character.StartGameMoney + 100u * (uint)(today + day + 1), ch.GameMoney);
+            }
             session.Server.Rewards.Notice("GM", "The server rests at six.");
             Assert.Contains("NOTICE/m_Label: The server rests at six.", player.WaitForScreen("The server rests at six.", 20));
             player.Quit();
@@ -130,6 +143,26 @@ public class RewardTests
             Assert.Contains("Wrap/0/CountLabel: 0 / 1", screen);
             Assert.Contains("Wrap/0/State: In progress", screen);
             Assert.Contains("Wrap/0/ItemCountLabel: 100", screen);
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheNameTagOpensTheCharactersProfileAndItsCollections()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.LoginNewCharacter("Collector");
+            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+            player.Send("click ATTENDANCE_REWORD/CloseButton");
+            player.Send("click LOBBY_TAG/NameTag");
+            string screen = player.WaitForScreen("m_ProfileScript/Name: Collector", 20);
+            Assert.Contains("m_ProfileScript/Level: Lv.1", screen);
+            Assert.Contains("m_ProfileScript/CreationDate: " + System.DateTime.Now.ToString("MM.dd"), screen);
+            player.Send("click m_CollectionButton");
+            screen = player.WaitForScreen("m_Grid/m_RowPrefab/m_Title: Street dancer (0/3)", 10);
+            Assert.Contains("m_Grid/m_RowPrefab/m_Effect: Complete bonus: Beat +5", screen);
+            Assert.Contains("m_Grid/m_RowPrefab/Item1/m_Name: Blue dress top", screen);
             player.Quit();
         }
     }

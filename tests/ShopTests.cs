@@ -13,7 +13,7 @@ public class ShopTests
 	{
 		PlayerSession.Player player = session.LoginNewCharacter(nickname);
 		player.Send("click ShopButton");
-		Assert.Contains("SHOP/AllButton", player.WaitForScreen("SHOP/AllButton", 60));
+		Assert.Contains("m_StateLabel: Shop", player.WaitForScreen("m_StateLabel: Shop", 90));
 		return player;
 	}
 
@@ -50,9 +50,15 @@ public class ShopTests
 	/// <summary> The path of the inventory slot that shows this item's name. </summary>
 	static string InvenSlot(PlayerSession.Player _player, string _name)
 	{
+		return ItemSlot(_player, "INVENTORY", _name);
+	}
+
+	/// <summary> The path of the slot of that window (SHOP, INVENTORY) that shows this item's name. </summary>
+	static string ItemSlot(PlayerSession.Player _player, string _window, string _name)
+	{
 		string line = null;
 		for (int i = 0; i < 15 && line == null; i++, _player.Send("wait 1"))
-			line = _player.Screen().Split('\n').FirstOrDefault(l => l.Contains("UI Root/INVENTORY/") && l.Contains("/m_ItemName: " + _name));
+			line = _player.Screen().Split('\n').FirstOrDefault(l => l.Contains("UI Root/" + _window + "/") && l.Contains("/m_ItemName: " + _name));
 		Assert.NotNull(line);
 		return line.Substring(line.IndexOf("UI Root/", StringComparison.Ordinal), line.IndexOf("/m_ItemName", StringComparison.Ordinal) - line.IndexOf("UI Root/", StringComparison.Ordinal));
 	}
@@ -67,14 +73,14 @@ public class ShopTests
 	{
 		using (var session = new PlayerSession())
 		{
-			PlayerSession.Player player = session.LoginNewCharacter("Wearer");
-			player.Send("click InvenButton");
-			Assert.Contains("SHOP/TunicButton", player.WaitForScreen("SHOP/TunicButton", 60));
+			PlayerSession.Player player = OpenShop(session, "Wearer");
 			player.Send("click UI Root/SHOP/TunicButton");
 			player.WaitForScreen("Slot1/m_ItemName: Blue dress top", 10);
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			Assert.Contains("Purchase complete.", player.WaitForScreen("Purchase complete.", 20));
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
 			string top = InvenSlot(player, "Blue dress top");
 			Character ch = session.Server.Accounts.FindByNickName("Wearer").Character;
 			Func<Item> owned = () => ch.Items.FirstOrDefault(i => i.Id == 212);
@@ -113,6 +119,93 @@ public class ShopTests
 			Assert.Contains("POPUP_OK/Substance: PaymentDeclined", screen);
 			Assert.Contains("LOBBY_TAG/Cash/CashLabel: 0", screen);
 			Assert.Equal(0u, session.Server.Accounts.FindByNickName("Charger").Character.Cash);
+			player.Quit();
+		}
+	}
+
+	/// <summary> Buys the item of that name for good from the shop's list, and waits for the beat left. </summary>
+	static void Buy(PlayerSession.Player _player, string _name, string _beatLeft)
+	{
+		_player.Send("click " + ItemSlot(_player, "SHOP", _name) + "/m_BuyingButton");
+		_player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+		_player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+		Assert.Contains("GameMoneyLabel: " + _beatLeft, _player.WaitForScreen("GameMoneyLabel: " + _beatLeft, 20));
+	}
+
+	[Fact]
+	public void ThreeJewelsComposedIntoABroochRaiseItsBeat()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Jeweller");
+			player.Send("click UI Root/SHOP/AccessoryButton");
+			Buy(player, "Crystal brooch", "8,800");
+			player.Send("click UI Root/SHOP/MaterialButton");
+			Buy(player, "Beat jewel", "8,600");
+			Buy(player, "Beat jewel", "8,400");
+			Buy(player, "Beat jewel", "8,200");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click MENUBAR_SHOP/BroochLabButton");
+			player.Send("click " + InvenSlot(player, "Crystal brooch"));
+			string jewel = InvenSlot(player, "Beat jewel");
+			for (int i = 0; i < 3; i++)
+				player.Send("click " + jewel);
+			player.Send("click UI Root/INVENTORY/m_BroochLab/FusionButton");
+			Assert.Contains("m_BroochLab/StateLabel: Beat +", player.WaitForScreen("StateLabel: Beat +", 20));
+			Character ch = session.Server.Accounts.FindByNickName("Jeweller").Character;
+			uint beat = ch.Items.Single(i => i.Id == 303).Abilities[(int)STATE_TYPE.BEAT - 1];
+			Assert.InRange(beat, 3u, 9u);
+			Assert.Contains("StateLabel: Beat +" + beat + "%", player.Screen());
+			Assert.DoesNotContain(ch.Items, i => i.Id == 601);
+			player.Quit();
+		}
+	}
+
+	[Fact]
+	public void TwoItemsPutInTheCartAreBoughtTogether()
+	{
+		using (var session = new PlayerSession())
+		{
+			var player = OpenShop(session, "Carter");
+			player.Send("click UI Root/SHOP/TunicButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Blue dress top") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_30Days");
+			player.Send("click UI Root/BUYINGOPTION/m_CartButton");
+			player.Send("click UI Root/SHOP/HairButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Long curls") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_7Days");
+			player.Send("click UI Root/BUYINGOPTION/m_CartButton");
+			player.Send("click MENUBAR_SHOP/m_CartBSprite");
+			string screen = player.WaitForScreen("CART/GameMoneyCostLabel: 2500", 10);
+			Assert.Contains("m_ItemName: Long curls", screen);
+			Assert.Contains("CART/GameMoneyCostLabel: 2500", screen);
+			player.Send("click CART/PurchaseButton");
+			Assert.Contains("GameMoneyLabel: 7,500", player.WaitForScreen("GameMoneyLabel: 7,500", 20));
+			Assert.Equal(2, session.Server.Accounts.FindByNickName("Carter").Character.Items.Count(i => i.Id == 212 || i.Id == 211));
+			player.Quit();
+		}
+	}
+
+	[Fact]
+	public void APackageBoxGivesItsHairAndBeatAndAChoiceBoxTheItemChosen()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Opener");
+			player.Send("click UI Root/SHOP/GeneralButton");
+			Buy(player, "Starter package", "9,200");
+			Buy(player, "Choice box", "8,200");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click " + InvenSlot(player, "Starter package"));
+			player.Send("click PACKAGEBOX/OpenButton");
+			Assert.Contains("GameMoneyLabel: 9,200", player.WaitForScreen("GameMoneyLabel: 9,200", 20));
+			InvenSlot(player, "Long curls");
+			player.Send("click " + InvenSlot(player, "Choice box"));
+			Assert.Contains("m_ItemSlot(Clone)/m_ItemLabel/m_Label: Star earrings", player.WaitForScreen("m_Label: Star earrings", 10));
+			player.Send("click POPUP_ITEMSELECT/m_Grid/m_ItemSlot(Clone)");
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			InvenSlot(player, "Star earrings");
+			Assert.DoesNotContain(session.Server.Accounts.FindByNickName("Opener").Character.Items, i => i.Id == 512 || i.Id == 513);
 			player.Quit();
 		}
 	}
