@@ -16,10 +16,61 @@ public class QuizTests
             .ToDictionary(c => c[3], c => c[4].Split('|')[0]);
     }
 
+    /// <summary> A new character's player, once its lobby has loaded (the attendance window is its last step) and that window is closed. </summary>
+    static PlayerSession.Player InLobby(PlayerSession session, string nickname)
+    {
+        var player = session.LoginNewCharacter(nickname);
+        Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+        player.Send("click ATTENDANCE_REWORD/CloseButton");
+        return player;
+    }
+
     static string Question(string screen)
     {
         Match m = Regex.Match(screen, @"lbQuestion: (.+)");
         return m.Success ? m.Groups[1].Value.Trim() : null;
+    }
+
+    /// <summary> Runs the game until a question of the table shows; the screen then. </summary>
+    static string WaitForQuestion(PlayerSession.Player player, Dictionary<string, string> answers, int seconds)
+    {
+        string screen = player.Screen();
+        for (int i = 0; i < seconds && !answers.ContainsKey(Question(screen) ?? ""); i++)
+        {
+            player.Send("wait 1");
+            screen = player.Screen();
+        }
+        Assert.True(answers.ContainsKey(Question(screen) ?? ""), screen);
+        return screen;
+    }
+
+    /// <summary> Taps the answer as a player would: O or X, the choice that reads it, or its letters and the accept button. </summary>
+    static void Answer(PlayerSession.Player player, string screen, string answer)
+    {
+        if (answer == "O" || answer == "X")
+        {
+            player.Send("click " + answer + "Button");
+            return;
+        }
+        List<string> choices = Labels(screen, "goObjectiveList/Button[^/]*/Content");
+        if (choices.Contains(answer))
+        {
+            player.Send("click Choice" + (choices.IndexOf(answer) + 1));
+            return;
+        }
+        List<string> letters = Labels(screen, "goSubjectiveList/Button[^/]*/Label");
+        foreach (char c in answer)
+        {
+            int i = letters.IndexOf(c.ToString());
+            letters[i] = null;
+            player.Send("click Letter" + (i + 1));
+        }
+        player.Send("click AcceptButton");
+    }
+
+    static List<string> Labels(string screen, string path)
+    {
+        return Regex.Matches(screen, path + @": (.*)").Cast<Match>().Select(m => m.Groups[1].Value.Trim()).ToList();
     }
 
     // Skipped: the character's animations come from encrypted bundles (BundleDataManager.Co_DecryptedAsset) that the
@@ -31,7 +82,7 @@ public class QuizTests
         using (var session = new PlayerSession())
         {
             Dictionary<string, string> answers = Answers(session);
-            var player = session.LoginNewCharacter("Tower1");
+            var player = InLobby(session, "Tower1");
             Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Tower1");
             player.Send("click IQTower");
             Assert.Contains("lbCurrntFloor: 0F", player.WaitForScreen("goMainLobby/ChallengeButton", 60));
@@ -44,6 +95,33 @@ public class QuizTests
             Assert.Contains("lbChallengeGold: 20", screen);
             Assert.Equal(1u, account.Character.MaxIQ);
             Assert.Equal(10u, account.Character.Gold);
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheQuizEventEliminatesOnAWrongAnswerAfterARightOne()
+    {
+        using (var session = new PlayerSession())
+        {
+            Dictionary<string, string> answers = Answers(session);
+            var player = InLobby(session, "Survivor1");
+            Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Survivor1");
+            player.Send("click QuizEvent");
+            player.WaitForScreen("m_LuckyPopup/LuckyNumber7", 60);
+            player.Send("click LuckyNumber7");
+
+            string screen = WaitForQuestion(player, answers, 60);
+            Answer(player, screen, answers[Question(screen)]);
+
+            // The second question is left unanswered: no answer in time is wrong, and the only player is out.
+            WaitForQuestion(player, answers, 60);
+            screen = player.WaitForScreen("POPUP_OK/Substance", 40);
+            Assert.Contains("you are out of the quiz event", screen);
+            // The right answer filled the coupon gauge by a tenth; the lucky number taken before the start stays shown.
+            Assert.Contains("m_Coupon/m_Label: 100[", player.WaitForScreen("m_Coupon/m_Label: 100[", 40));
+            Assert.Contains("m_LuckyNum: 7", screen);
+            Assert.Equal(100u, account.Character.CouponGauge);
             player.Quit();
         }
     }
