@@ -122,6 +122,8 @@ public class QuizTests
             Assert.Contains("m_Coupon/m_Label: 100[", player.WaitForScreen("m_Coupon/m_Label: 100[", 40));
             Assert.Contains("m_LuckyNum: 7", screen);
             Assert.Equal(100u, account.Character.CouponGauge);
+            // With nobody left the event ends: its result, no prize, and the way out.
+            Assert.Contains("m_EtcGroup/m_Reward/m_Label: 0", player.WaitForScreen("m_ProgressLabel: Leave in", 40));
             player.Quit();
         }
     }
