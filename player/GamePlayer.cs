@@ -61,14 +61,11 @@ namespace Player
             GameObject upper = new GameObject("UpperUI Root");
             upper.AddComponent<UIRoot>();
             new GameObject("BGCam").AddComponent<Camera>();
-            GameObject mainCamera = new GameObject("Main Camera");
+            // Tagged the main camera; the name "Main Camera" is the waiting room's camera rig's, which TagetCamera finds by it.
+            GameObject mainCamera = new GameObject("Camera");
             mainCamera.AddComponent<Camera>();
             mainCamera.tag = "MainCamera";
             new GameObject("SceneManager").AddComponent<SceneManager>();
-            // The first scene's sound object (music and effects), which reads the settings and the scene in its Awake;
-            // it stays when the first scene is built again.
-            if (SoundManager.Inst == null)
-                new GameObject("SoundManager").AddComponent<SoundManager>();
         }
 
         /// <summary>One frame, no sooner than the wall clock allows, so the game's waits last as long as they say.</summary>
@@ -116,6 +113,14 @@ namespace Player
                     break;
                 case "type":
                     string[] nameText = arg.Split(new[] { ' ' }, 2);
+                    // "type keyboard TEXT": types into the on-screen keyboard the game opened, and closes it with done.
+                    if (nameText[0] == "keyboard" && TouchScreenKeyboard.current != null)
+                    {
+                        TouchScreenKeyboard.current.text = nameText.Length > 1 ? nameText[1] : string.Empty;
+                        TouchScreenKeyboard.current.Finish(false);
+                        RunFrame();
+                        break;
+                    }
                     GameObject field = FindActive(nameText[0]);
                     UIInput input = field == null ? null : field.GetComponentsInChildren<UIInput>().FirstOrDefault();
                     if (input == null) m_Out.WriteLine("player: no input " + nameText[0]);

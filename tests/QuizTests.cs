@@ -73,9 +73,7 @@ public class QuizTests
         return Regex.Matches(screen, path + @": (.*)").Cast<Match>().Select(m => m.Groups[1].Value.Trim()).ToList();
     }
 
-    // Skipped: the character's animations come from encrypted bundles (BundleDataManager.Co_DecryptedAsset) that the
-    // stand-in's asset server cannot give, so the tower's character never finishes loading and the scene stays in its
-    // loading screen. With that load given an empty clip the run passes: the question comes, "O"/"X" is judged, 1F.
+    // The tower's character (and the examiner's) loads its body and its clips from the encrypted animation bundles.
     [Fact]
     public void TheIQTowerClimbsAFloorOnARightAnswer()
     {

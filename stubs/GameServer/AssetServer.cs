@@ -9,7 +9,7 @@
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
 // an animation folder holds its one (encrypted) entry, itself a bundle with no entries; one under an icon folder
-// holds one blank image.
+// (icon, itemicon) or named NAME_icon holds one blank image.
 // Anything else is 404.
 using System;
 using System.Collections;
@@ -50,6 +50,18 @@ namespace GameServer
             HttpListener l = m_listener;
             m_listener = null;
             if (l != null) l.Close();
+        }
+
+        /// <summary>An operator puts the servers under inspection with this notice (null ends it): updateinfo.txt says so.</summary>
+        public void Inspection(string notice)
+        {
+            string[] lines = File.ReadAllText(Path.Combine(m_dataDir, "updateinfo.txt")).Split(new[] { "\r\n" }, StringSplitOptions.None);
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (lines[i].StartsWith("Server_Checkup=")) lines[i] = "Server_Checkup=" + (notice != null ? "true" : "false");
+                else if (notice != null && lines[i].StartsWith("Notice=")) lines[i] = "Notice=" + notice;
+            }
+            m_files["updateinfo.txt"] = System.Text.Encoding.UTF8.GetBytes(string.Join("\r\n", lines));
         }
 
         // ---- what is served ----
@@ -237,7 +249,7 @@ namespace GameServer
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
                     : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/animation/") && name.EndsWith(".unity3d") ? EncryptedBlankBundle(name)
-                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/icon/") && name.EndsWith(".unity3d") ? IconBundle(name)
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/icon/") || path.ToLowerInvariant().Contains("/itemicon/") || name.EndsWith("_icon.unity3d")) && name.EndsWith(".unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)
                 {
