@@ -125,4 +125,35 @@ public class QuizTests
             player.Quit();
         }
     }
+
+    // Skipped: the quiz king scene waits for its players' desks, each an encrypted bundle (BundleLoader.Co_LoadEncryptedCache
+    // of the Table accessory) that the asset server stand-in gives only under an animation folder, and for the in-game
+    // characters' clips (the chars job). The room, its mode and the start run: the quiz window is loaded.
+    [Fact(Skip = "the quiz desks' encrypted bundles are not served and in-game characters do not load yet")]
+    public void QuizKingFromARoomJudgesTheTypedAnswerAndCountsItsGold()
+    {
+        using (var session = new PlayerSession())
+        {
+            Dictionary<string, string> answers = Answers(session);
+            var player = InLobby(session, "King1");
+            Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "King1");
+            player.Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+            player.Send("wait 1");
+            player.Send("click GameInfoBar/ModeButton");
+            player.Send("click m_ModeTap/QuizKing");
+            player.Send("wait 2");
+            player.Screen();
+            lock (session.Server.Sync)
+                Assert.Equal(GAMEMODE.QUIZ_KING, session.Server.Rooms.Find(1).Mode);
+
+            player.Send("click START_BUTTON/StartButton");
+            string screen = WaitForQuestion(player, answers, 120);
+            Answer(player, screen, answers[Question(screen)]);
+            WaitForQuestion(player, answers, 60);
+            // The right answer, the first of the room's one player, earned the gold of its row.
+            Assert.True(account.Character.Gold > 0);
+            player.Quit();
+        }
+    }
 }
