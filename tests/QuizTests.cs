@@ -75,7 +75,7 @@ public class QuizTests
 
     // The tower's character (and the examiner's) loads its body and its clips from the encrypted animation bundles.
     [Fact]
-    public void TheIQTowerClimbsAFloorOnARightAnswer()
+    public void TheIQTowerClimbsOnARightAnswerAndResurrectsOnAWrongOne()
     {
         using (var session = new PlayerSession())
         {
@@ -92,6 +92,15 @@ public class QuizTests
             Assert.Contains("lbCurrntFloor: 1F", screen);
             Assert.Contains("lbChallengeGold: 20", screen);
             Assert.Equal(1u, account.Character.MaxIQ);
+            Assert.Equal(10u, account.Character.Gold);
+
+            // A wrong answer is judged wrong: the day's resurrection keeps the floor.
+            player.Send("click ChallengeButton");
+            right = answers[Question(player.WaitForScreen("goChallenge/OButton", 20))];
+            player.Send("click " + (right == "O" ? "XButton" : "OButton"));
+            screen = player.WaitForScreen("goMainLobby/ChallengeButton", 90);
+            Assert.Contains("lbCurrntFloor: 1F", screen);
+            Assert.Equal(1u, account.Character.CurrentIQ);
             Assert.Equal(10u, account.Character.Gold);
             player.Quit();
         }
