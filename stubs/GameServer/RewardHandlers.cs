@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: quests (counting and handing in, with the quest table's reward), the attendance
-// event (days, rewards, stamps), collections, the rankings (level, fam, couple) computed from every character, the
-// daily challenge's stages, the nickname change after a penalty and leaving the game for good.
+// event (days, rewards, stamps), collections, the rankings (level, fam, couple, IQ tower) computed from every character, the
+// daily challenge's stages, the nickname change after a penalty, leaving the game for good, and an operator's notice.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,6 +20,7 @@ namespace GameServer
 		const byte RankLevel = 1;
 		const byte RankFam = 2;
 		const byte RankCouple = 3;
+		const byte RankIQ = 4;
 		const int RankEntries = 100;
 
 		// NetComponent_Challenge.CHALLENGE_REQ and DailyChallenge_State on the wire.
@@ -47,6 +48,7 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_CHALLENGE, Challenge);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_PENALTYNICKNAME, PenaltyNickname);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_SECESSION, Secession);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_CHARACTERINFORMATION, CharacterInformation);
 		}
 
 		T Table<T>(string _name) where T : class
@@ -119,6 +121,52 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_EVENT_ATTENDANCE, answer);
+		}
+
+		/// <summary>
+		/// Type 1 and a uid: that character's profile (name, level, fam, IQ, introduction, the day it was made, the figure
+		/// it wears, its profile skin, pose and background); 2 and a text: the player's introduction; 3 and three ids:
+		/// the player's profile skin, pose and background.
+		/// </summary>
+		void CharacterInformation(Connection _conn, PacketReader _pac)
+		{
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null || account.Character == null) return;
+			byte type = _pac.ReadByte();
+			PacketWriter answer = new PacketWriter().Write(type);
+			Character own = account.Character;
+			switch (type)
+			{
+				case 1:
+					{
+						Account who = m_Host.Accounts.Find(_pac.ReadUInt32());
+						Character ch = who == null ? null : who.Character;
+						if (ch == null) { answer.Write(Refused); break; }
+						answer.Write(Ok).Write(who.Uid).Write(ch.NickName, 60).Write((int)ch.Level).Write((int)ch.Exp)
+							.Write(ch.Fam == null ? 0u : ch.Fam.Uid).Write(ch.Fam == null ? string.Empty : ch.Fam.Name, 60)
+							.Write((int)ch.LadderGrade).Write((int)ch.CurrentIQ)
+							.Write((ushort)ch.Introduce.Length).Write(ch.Introduce, ch.Introduce.Length * 2)
+							.Write(ch.Created.ToString("yyyy-MM-dd"), 60).Write(m_Host.Shop.FigureItem(ch));
+						List<uint> accs = ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).Where(i => i.Worn).Select(i => i.Id).ToList();
+						answer.Write(0).Write(0).Write(0).Write(0).Write(0)
+							.Write((int)ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault()).Write((byte)accs.Count);
+						foreach (uint acc in accs) answer.Write(acc);
+						answer.Write(ch.ProfileItems[0]).Write(ch.ProfileItems[1]).Write(ch.ProfileItems[2]);
+					}
+					break;
+				case 2:
+					own.Introduce = _pac.ReadString(_pac.ReadUInt16() * 2);
+					answer.Write(Ok);
+					break;
+				case 3:
+					for (int i = 0; i < 3; i++) own.ProfileItems[i] = _pac.ReadUInt32();
+					answer.Write(Ok);
+					break;
+				default:
+					Console.WriteLine("GameServer: character information request {0} ignored", type);
+					return;
+			}
+			_conn.Send(PacketType.SC_ANS_CHARACTERINFORMATION, answer);
 		}
 
 		Dictionary<uint, CollectionData> CollectionTable
@@ -196,8 +244,9 @@ namespace GameServer
 		public void Notice(string _from, string _text)
 		{
 			PacketWriter notice = new PacketWriter().Write(_from, 100).Write((ushort)_text.Length).Write(_text, _text.Length * 2);
-			foreach (Connection conn in m_Host.GameConnections().Where(c => c.Account != null && c.Account.Character != null))
-				conn.Send(PacketType.SC_BROADCAST_NOTICE, notice);
+			lock (m_Host.Sync)
+				foreach (Connection conn in m_Host.GameConnections().Where(c => c.Account != null && c.Account.Character != null))
+					conn.Send(PacketType.SC_BROADCAST_NOTICE, notice);
 		}
 
 		static USERINFO_TYPE InventoryOf(TABLE_TYPE _kind)
@@ -368,6 +417,11 @@ namespace GameServer
 				case RankCouple:
 					// No couples are made here (LobbyHandlers.Couple): the list is empty.
 					SendRank(_conn, kind, new List<Character>(), (w, c, rank) => { });
+					break;
+				case RankIQ:
+					// The IQ tower: players by the highest floor reached.
+					SendRank(_conn, kind, players.OrderByDescending(c => c.MaxIQ).ThenBy(c => uids[c]).ToList(),
+						(w, c, rank) => w.Write(rank).Write(rank).Write(c.Gender).Write(uids[c]).Write(c.NickName, 60).Write(c.MaxIQ));
 					break;
 				default:
 					Console.WriteLine("GameServer: ranking {0} ignored", kind);

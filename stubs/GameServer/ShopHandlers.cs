@@ -80,10 +80,13 @@ namespace GameServer
 			return File.Exists(file) ? (T)TableFile.Read(file).Objects[0] : new T();
 		}
 
-		/// <summary> The general item that is that figure (its bone item), 0 when none is. </summary>
-		public uint BoneOf(FIGURE _figure)
+		/// <summary> The figure item a player wears; with none worn, the bone item of its gender's first figure, as the
+		/// client takes its own (M1 or F2); 0 when the table has none. </summary>
+		public uint FigureItem(Character _ch)
 		{
-			return (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == _figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
+			Item worn = _ch.Items.FirstOrDefault(i => i.Kind == USERINFO_TYPE.GENERAL_INVEN && i.Worn);
+			FIGURE figure = _ch.Gender == (byte)GENDER.MALE ? FIGURE.M1 : FIGURE.F2;
+			return worn != null ? worn.Id : (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
 		}
 
 		public ItemInfo Row(TABLE_TYPE _type, int _id)
@@ -136,7 +139,12 @@ namespace GameServer
 			foreach (PartsInfo info in m_Parts.Values.Where(p => p.Condition == ITEM_CONDITION.DEFAULT && Fits(p.Gender, _ch.Gender) && p.Gender != GENDER.NONE))
 				Give(_ch, TABLE_TYPE.PARTS, info.ID, DAY.UNLIMITED, 1).Worn = true;
 			foreach (GeneralInfo info in m_Generals.Values.Where(g => g.Condition == ITEM_CONDITION.DEFAULT && g.Type == GENERAL_TYPE.BONE && Fits(g.Gender, _ch.Gender) && g.Gender != GENDER.NONE))
-				Give(_ch, TABLE_TYPE.GENERAL, info.ID, DAY.UNLIMITED, 1).Worn = true;
+			{
+				// The figure is the character's own for good (a default item, no count shown).
+				Item figure = Give(_ch, TABLE_TYPE.GENERAL, info.ID, DAY.UNLIMITED, 1);
+				figure.Worn = true;
+				figure.ExpireType = 0;
+			}
 		}
 
 		/// <summary>
