@@ -119,6 +119,7 @@ public class RankingManager : MonoBehaviour
     public Dictionary<uint, LevelRankingInfo> LevelRanking { get { return m_LevelRanking; } }
     public Dictionary<uint, FamRankingInfo> FamRanking { get { return m_FamRanking; } }
     public Dictionary<uint, CoupleRankingInfo> CoupleRanking { get { return m_CoupleRanking; } }
+    public Dictionary<uint, IQRankingInfo> IQRanking { get { return m_IQRanking; } }
 
     public void ResetTopRanking() { m_TopRanking.Clear(); }
     public void ResetGroupRanking() { m_GroupRanking.Clear(); }

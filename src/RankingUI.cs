@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The ranking window of the menu bar: the level, fam and couple rankings RankingManager received,
+/// The ranking window of the menu bar: the level, fam, couple and IQ tower rankings RankingManager received,
 /// one list at a time, a row for each place from the first. Lists fill in as the server's pages
 /// arrive, so the rows are drawn again whenever the shown list changes in size.
 /// </summary>
@@ -13,6 +13,7 @@ public class RankingUI : MonoBehaviour
         LEVEL,
         FAM,
         COUPLE,
+        IQ,
     }
 
     public UILabel m_Title;
@@ -36,6 +37,7 @@ public class RankingUI : MonoBehaviour
     public void ShowLevel() { Show(RankingType.LEVEL); }
     public void ShowFam() { Show(RankingType.FAM); }
     public void ShowCouple() { Show(RankingType.COUPLE); }
+    public void ShowIQ() { Show(RankingType.IQ); }
 
     private void Show(RankingType _type)
     {
@@ -54,6 +56,7 @@ public class RankingUI : MonoBehaviour
         {
             case RankingType.FAM: return RankingManager.Inst.FamRanking.Count;
             case RankingType.COUPLE: return RankingManager.Inst.CoupleRanking.Count;
+            case RankingType.IQ: return RankingManager.Inst.IQRanking.Count;
             default: return RankingManager.Inst.LevelRanking.Count;
         }
     }
@@ -72,6 +75,11 @@ public class RankingUI : MonoBehaviour
                 m_Title.text = TextManager.Inst.GetText(TextEnum.Ranking_TypeList08_CouplePointRanking);
                 foreach (CoupleRankingInfo info in RankingManager.Inst.CoupleRanking.Values)
                     rows.Add(string.Format("{0}. {1} & {2} {3}", info.CurrentRank, info.User1Name, info.User2Name, info.CouplePoint));
+                break;
+            case RankingType.IQ:
+                m_Title.text = TextManager.Inst.GetText(TextEnum.Ranking_IQRanking);
+                foreach (IQRankingInfo info in RankingManager.Inst.IQRanking.Values)
+                    rows.Add(string.Format("{0}. {1} IQ.{2}", info.NowRank, info.NickName, info.IQ));
                 break;
             default:
                 m_Title.text = TextManager.Inst.GetText(TextEnum.Ranking_TypeList06_LevelRanking);

@@ -887,5 +887,6 @@ public enum TextEnum
     /// </summary>
     Ranking_Inspection,
     FamEvent_EventTap_Cash,
-    FamEvent_EventTap_Beat
+    FamEvent_EventTap_Beat,
+    Ranking_IQRanking
 }
