@@ -66,6 +66,8 @@ public class RoomTests
             host.Send("click SLOT_SIDE/Slot1/KickButton");
             Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
             Assert.Single(Room(session, 1).Members);
+            host.Send("wait 3");
+            Assert.DoesNotContain("m_NameLabel: Listguest", host.Screen());
         }
     }
 
@@ -97,6 +99,8 @@ public class RoomTests
             guest.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
             Assert.Single(Room(session, 1).Members);
+            host.Send("wait 3");
+            Assert.DoesNotContain("m_NameLabel: Lockguest", host.Screen());
         }
     }
 
