@@ -155,6 +155,34 @@ public class RoomTests
     }
 
     [Fact]
+    public void PlayTogetherFromAPostsWriterEntersTheWritersRoom()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = InLobby(session, "Posthost");
+            var guest = InLobby(session, "Postguest");
+            host.Send("click CommunityButton");
+            host.Send("click COMMUNITY_BOARD/WriteButton");
+            host.Send("type COMMUNITY_BOARD/TitleInput Come along");
+            host.Send("type COMMUNITY_BOARD/ContextInput My room");
+            host.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+            host.Send("wait 2");
+            host.Send("click COMMUNITY_BOARD/CloseButton");
+            host.Send("wait 2");
+            CreateRoom(host);
+
+            guest.Send("click CommunityButton");
+            Assert.Contains("m_WriterLabel: Posthost", guest.WaitForScreen("m_TitleLabel: Come along", 10));
+            guest.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
+            guest.Send("click COMMUNITY_BOARD/SlideNameLabel");
+            Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Posthost", guest.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10));
+            guest.Send("click POPUP_USERTOOLTIP/TogetherButton");
+            Assert.Contains("m_NameLabel: Posthost", guest.WaitForScreen("m_NameLabel: Posthost", 60));
+            Assert.Equal(2, Room(session, 1).Members.Count);
+        }
+    }
+
+    [Fact]
     public void WithThePlayersSeatsClosedAGuestJoiningByNumberWatches()
     {
         using (var session = new PlayerSession())

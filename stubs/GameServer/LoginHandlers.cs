@@ -13,7 +13,7 @@ namespace GameServer
 		const byte LoginNoAccount = 2;
 
 		// The server list accepts ids 1000 to 1099 only (NetComponent_ReqServerList).
-		const uint GameServerUid = 1000;
+		internal const uint GameServerUid = 1000;
 		const string GameServerName = "Stand-in 1";
 
 		readonly GameServerHost m_Host;

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the game rooms of a host. The lobby's room list (subscribed news of every room),
 // creating a room with a title, mode and password, entering one by number (password checked, player or watcher
-// seat), leaving it, and the waiting room: its options, the user list, teams, ready and start, slots opened,
+// seat), leaving it, finding a player to play together, and the waiting room: its options, the user list, teams, ready and start, slots opened,
 // closed or emptied, moves, emotions and the notices its users pass to each other, each told to everyone in it.
 using System;
 using System.Collections.Generic;
@@ -99,6 +99,21 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_MOVE, Move);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_EMOTION, Emotion);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_NOTIFYROOM, NotifyRoom);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_FELLOWSHIP, Fellowship);
+		}
+
+		/// <summary> Play together: where the named player is, its server and room (0: the lobby); a failure when it is not on. </summary>
+		void Fellowship(Connection _conn, PacketReader _pac)
+		{
+			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
+			Account other = m_Host.Accounts.FindByNickName(_pac.ReadString(MAX_BUFFER.NAME));
+			if (other == null || other.GameConnection == null)
+			{
+				_conn.Send(PacketType.SC_ANS_FELLOWSHIP, new PacketWriter().Write((byte)eResult.FAILURE));
+				return;
+			}
+			_conn.Send(PacketType.SC_ANS_FELLOWSHIP, new PacketWriter().Write((byte)eResult.SUCCESS).Write(other.Character.NickName, MAX_BUFFER.NAME)
+				.Write(LoginHandlers.GameServerUid).Write((uint)Math.Max(other.RoomNum, 0)));
 		}
 
 		/// <summary> The room of that number, or null. </summary>
