@@ -9,7 +9,7 @@ public class NetComponent_CharacterInfo : EventComponent_OneWay
 {
 	const byte INFO = 1;
 	const byte INTRODUCE = 2;
-	const byte PROFILE_ITEM = 3;
+	const byte PROFILE_ITEM = 4;
 
 	public Action deletageChangeProfileItem;
 

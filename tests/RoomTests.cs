@@ -116,6 +116,11 @@ public class RoomTests
             Assert.Contains("m_NameLabel: Teamhost", guest.WaitForScreen("m_NameLabel: Teamhost", 60));
             Assert.Contains("m_NameLabel: Teamguest", host.WaitForScreen("m_NameLabel: Teamguest", 20));
 
+            // The host's slot opens its popup (its uid asked by name), and that the emotion window aimed at the host.
+            guest.Send("click SLOT_SIDE/Slot0/InfoButton");
+            Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Teamhost", guest.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10));
+            guest.Send("click POPUP_USERTOOLTIP/EmotionButton");
+            Assert.Contains("EMOTION/UserLabel: Teamhost", guest.WaitForScreen("EMOTION/UserLabel", 10));
             host.Send("wait 1");
             host.Send("click GameInfoBar/StageButton");
             host.Send("click m_StageTap/Stage2");

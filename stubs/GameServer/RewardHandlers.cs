@@ -159,6 +159,13 @@ namespace GameServer
 					answer.Write(Ok);
 					break;
 				case 3:
+					{
+						// NetComponent_ReqUID: a player's uid by nickname.
+						Account who = m_Host.Accounts.FindByNickName(_pac.ReadString(60));
+						answer.Write(who == null || who.Character == null ? Refused : Ok).Write(who == null ? 0u : who.Uid);
+					}
+					break;
+				case 4:
 					for (int i = 0; i < 3; i++) own.ProfileItems[i] = _pac.ReadUInt32();
 					answer.Write(Ok);
 					break;
