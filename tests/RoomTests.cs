@@ -66,6 +66,8 @@ public class RoomTests
             host.Send("click SLOT_SIDE/Slot1/KickButton");
             Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
             Assert.Single(Room(session, 1).Members);
+            host.Send("wait 3");
+            Assert.DoesNotContain("m_NameLabel: Listguest", host.Screen());
         }
     }
 
@@ -97,6 +99,8 @@ public class RoomTests
             guest.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
             Assert.Single(Room(session, 1).Members);
+            host.Send("wait 3");
+            Assert.DoesNotContain("m_NameLabel: Lockguest", host.Screen());
         }
     }
 
@@ -112,6 +116,11 @@ public class RoomTests
             Assert.Contains("m_NameLabel: Teamhost", guest.WaitForScreen("m_NameLabel: Teamhost", 60));
             Assert.Contains("m_NameLabel: Teamguest", host.WaitForScreen("m_NameLabel: Teamguest", 20));
 
+            // The host's slot opens its popup (its uid asked by name), and that the emotion window aimed at the host.
+            guest.Send("click SLOT_SIDE/Slot0/InfoButton");
+            Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Teamhost", guest.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10));
+            guest.Send("click POPUP_USERTOOLTIP/EmotionButton");
+            Assert.Contains("EMOTION/UserLabel: Teamhost", guest.WaitForScreen("EMOTION/UserLabel", 10));
             host.Send("wait 1");
             host.Send("click GameInfoBar/StageButton");
             host.Send("click m_StageTap/Stage2");
@@ -147,6 +156,34 @@ public class RoomTests
             Assert.Contains("Loading_UI", host.WaitForScreen("Loading_UI", 20));
             Assert.Contains("Loading_UI", guest.WaitForScreen("Loading_UI", 20));
             Assert.True(Room(session, 1).Playing);
+        }
+    }
+
+    [Fact]
+    public void PlayTogetherFromAPostsWriterEntersTheWritersRoom()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = InLobby(session, "Posthost");
+            var guest = InLobby(session, "Postguest");
+            host.Send("click CommunityButton");
+            host.Send("click COMMUNITY_BOARD/WriteButton");
+            host.Send("type COMMUNITY_BOARD/TitleInput Come along");
+            host.Send("type COMMUNITY_BOARD/ContextInput My room");
+            host.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+            host.Send("wait 2");
+            host.Send("click COMMUNITY_BOARD/CloseButton");
+            host.Send("wait 2");
+            CreateRoom(host);
+
+            guest.Send("click CommunityButton");
+            Assert.Contains("m_WriterLabel: Posthost", guest.WaitForScreen("m_TitleLabel: Come along", 10));
+            guest.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
+            guest.Send("click COMMUNITY_BOARD/SlideNameLabel");
+            Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Posthost", guest.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10));
+            guest.Send("click POPUP_USERTOOLTIP/TogetherButton");
+            Assert.Contains("m_NameLabel: Posthost", guest.WaitForScreen("m_NameLabel: Posthost", 60));
+            Assert.Equal(2, Room(session, 1).Members.Count);
         }
     }
 
