@@ -149,6 +149,19 @@ public class InGameManager_Classic_TS : InGameManager_Classic
         Invoke("StartGame", 2f);
     }
 
+    /// <summary> The classic start without the spotlight, which the team scene does not make. </summary>
+    public override void StartGame()
+    {
+        m_NowLoading = false;
+        StartCamera();
+        SoundManager.Inst.PlayMusic_Ingame();
+        m_PlayStartTime = Time.realtimeSinceStartup;
+        m_keystartCoroutine = StartCoroutine(KeyStart());
+        m_timelineCoroutine = StartCoroutine(Timeline());
+        Invoke("EndGame", m_NowPlayMusic.Time);
+        m_isStartGame = true;
+    }
+
     /// <summary>
     /// The classic mission, danced by the team characters. The first mission after a completed
     /// round starts the new round.

@@ -66,9 +66,9 @@ public class DanceTests
         }
     }
 
-    // Skipped: the team survival classic scene makes no spotlight, and InGameManager_Classic_TS starts its game with
-    // InGameManager_Classic.StartGame, which asks SpotlightManager.Inst (null) first, so the game never starts.
-    [Fact(Skip = "team survival classic: InGameManager_Classic.StartGame needs the spotlight its scene does not make")]
+    // Skipped: the two players' game starts (the keynote bar came once, after two minutes of loading) but its
+    // loading does not end in time, so the play is not reached reliably.
+    [Fact(Skip = "team survival classic: the two-player game's loading does not end in time")]
     public void TeamSurvivalClassicPlaysTwoTeamsToTheirResult()
     {
         using (var session = new PlayerSession())
