@@ -102,6 +102,16 @@ public class QuizTests
             Assert.Contains("lbCurrntFloor: 1F", screen);
             Assert.Equal(1u, account.Character.CurrentIQ);
             Assert.Equal(10u, account.Character.Gold);
+
+            // Back in the lobby, the ranking's IQ tab shows the best floor.
+            player.Send("click IQTOWER_UI/ExitButton");
+            player.WaitForScreen("POPUP_YESORNO/m_YesButton", 10);
+            player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+            Assert.Contains("MENU_BAR_LOBBY/RankingButton", player.WaitForScreen("MENU_BAR_LOBBY/RankingButton", 60));
+            player.Send("click RankingButton");
+            player.Send("wait 2");
+            player.Send("click IQTab");
+            Assert.Contains("RANKING_UI/Row1: 1. Tower1 IQ.1", player.WaitForScreen("Row1: 1. Tower1 IQ.1", 20));
             player.Quit();
         }
     }
