@@ -209,4 +209,39 @@ public class ShopTests
 			player.Quit();
 		}
 	}
+
+	[Fact]
+	public void ABlueprintFromAPackageMakesItsItemFromTwoCloths()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Maker");
+			player.Send("click UI Root/SHOP/GeneralButton");
+			Buy(player, "Starter package", "9,200");
+			player.Send("click UI Root/SHOP/MaterialButton");
+			Buy(player, "Cloth", "9,150");
+			Buy(player, "Cloth", "9,100");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click " + InvenSlot(player, "Starter package"));
+			player.Send("click PACKAGEBOX/OpenButton");
+			Assert.Contains("GameMoneyLabel: 10,100", player.WaitForScreen("GameMoneyLabel: 10,100", 20));
+			player.Send("click MENUBAR_SHOP/BlueprintButton");
+			string screen = player.WaitForScreen("Name/m_Label: Hoodie pattern", 20);
+			Console.WriteLine(screen);
+			string line = screen.Split('\n').First(l => l.Contains("Name/m_Label: Hoodie pattern"));
+			player.Send("click " + line.Substring(line.IndexOf("UI Root/", StringComparison.Ordinal), line.IndexOf("/Name/m_Label", StringComparison.Ordinal) - line.IndexOf("UI Root/", StringComparison.Ordinal)));
+			screen = player.WaitForScreen("ItemName: Hoodie pattern", 20);
+			Console.WriteLine(screen);
+			player.Send("click BLUEPRINT_POPUP/MainContainer/Optional0/SlotButton");
+			player.Send("click BLUEPRINT_POPUP/CreateNowButton");
+			player.Send("click BLUEPRINT_POPUP/YesButton");
+			player.Send("click BLUEPRINT_POPUP/Blacksmith/ExitButton");
+			Character ch = session.Server.Accounts.FindByNickName("Maker").Character;
+			Until(player, () => ch.Items.Any(i => i.Id == 212));
+			Console.WriteLine(player.Output);
+			Assert.Contains(ch.Items, i => i.Id == 212);
+			Assert.DoesNotContain(ch.Items, i => i.Id == 701 || i.Id == 604);
+			player.Quit();
+		}
+	}
 }

@@ -139,8 +139,9 @@ namespace GameServer
 	
 		/// <summary>
 		/// Inventory slots of the figure (a general item), hair, face, tunic, pants, shoes, the set, then a byte count
-		/// of accessory slots. 0 or -1 is nothing of one's own in that place (the figure's default); any other slot
-		/// must be an owned item of that kind, or the whole outfit is refused (2).
+		/// of accessory slots. 0 or -1 is nothing of one's own in that place (the figure's default): a part so sent is
+		/// the owned DEFAULT part of that place, which is worn; any other slot must be an owned item of that kind, or
+		/// the whole outfit is refused (2).
 		/// </summary>
 		void Wear(Connection _conn, PacketReader _pac)
 		{
@@ -163,6 +164,16 @@ namespace GameServer
 				// A general item is worn only as the figure.
 				foreach (Item item in ch.Items.Where(i => kinds.Contains(i.Kind) || i.Kind == USERINFO_TYPE.ACC_INVEN))
 					item.Worn = owned.Any(o => o.Key == item.Kind && o.Value == item.Slot);
+				PARTS_TYPE[] places = { PARTS_TYPE.PART_HAIR, PARTS_TYPE.PART_FACE, PARTS_TYPE.PART_TUNIC, PARTS_TYPE.PART_PANTS, PARTS_TYPE.PART_SHOES };
+				for (int p = 0; p < places.Length; p++)
+				{
+					if (outfit[p + 1].Value != 0 && outfit[p + 1].Value != uint.MaxValue)
+						continue;
+					Item def = ch.ItemsOf(USERINFO_TYPE.PARTS_INVEN).FirstOrDefault(i => m_Host.Shop.Row(TABLE_TYPE.PARTS, (int)i.Id) is PartsInfo row
+						&& row.Condition == ITEM_CONDITION.DEFAULT && row.Type == places[p]);
+					if (def != null)
+						def.Worn = true;
+				}
 			}
 			_conn.Send(PacketType.SC_ANS_ITEMWEAR, new PacketWriter().Write((byte)(ok ? 1 : 2)));
 		}
