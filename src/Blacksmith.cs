@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The forge shown while a blueprint item is being made: the item's icon under the hammer until
-/// the making ends, then the exit button.
+/// The forge shown while a blueprint item is being made: the item's icon under the hammer; when the
+/// hammer's stroke ends, the exit button, whose tap sends the making (Blueprint.CloseBlackSmith).
 /// </summary>
 public class Blacksmith : MonoBehaviour
 {
@@ -20,6 +20,7 @@ public class Blacksmith : MonoBehaviour
         m_Icon = _icon;
         ExitButton.gameObject.SetActive(false);
         m_Hammer.ResetToBeginning();
+        EventDelegate.Set(m_Hammer.onFinished, () => ExitButton.gameObject.SetActive(true));
         m_Hammer.PlayForward();
         if (_icon == null)
             return;

@@ -94,6 +94,7 @@ public class ShopTests
 			player.Send("click UI Root/INVENTORY/ConfirmButton");
 			Assert.Contains("You are wearing the new outfit.", player.WaitForScreen("You are wearing the new outfit.", 10));
 			Assert.False(owned().Worn);
+			Assert.True(ch.Items.Single(i => i.Id == 203).Worn);
 
 			player.Send("click " + top + "/m_DeleteButton");
 			Assert.Contains("Delete Blue dress top?", player.WaitForScreen("Delete Blue dress top?", 10));
@@ -226,19 +227,17 @@ public class ShopTests
 			player.Send("click PACKAGEBOX/OpenButton");
 			Assert.Contains("GameMoneyLabel: 10,100", player.WaitForScreen("GameMoneyLabel: 10,100", 20));
 			player.Send("click MENUBAR_SHOP/BlueprintButton");
-			string screen = player.WaitForScreen("Name/m_Label: Hoodie pattern", 20);
-			Console.WriteLine(screen);
-			string line = screen.Split('\n').First(l => l.Contains("Name/m_Label: Hoodie pattern"));
-			player.Send("click " + line.Substring(line.IndexOf("UI Root/", StringComparison.Ordinal), line.IndexOf("/Name/m_Label", StringComparison.Ordinal) - line.IndexOf("UI Root/", StringComparison.Ordinal)));
-			screen = player.WaitForScreen("ItemName: Hoodie pattern", 20);
-			Console.WriteLine(screen);
+			const string Blueprint = "BLUEPRINT_MANAGER/Grid/OriginalSlot(Clone)/Slot0";
+			Assert.Contains(Blueprint + "/Name/m_Label: Hoodie pattern", player.WaitForScreen(Blueprint + "/Name/m_Label: Hoodie pattern", 20));
+			player.Send("click " + Blueprint);
+			Assert.Contains("CountLabel: 2 / 2", player.WaitForScreen("BLUEPRINT_POPUP/ItemName: Hoodie pattern", 20));
 			player.Send("click BLUEPRINT_POPUP/MainContainer/Optional0/SlotButton");
 			player.Send("click BLUEPRINT_POPUP/CreateNowButton");
 			player.Send("click BLUEPRINT_POPUP/YesButton");
+			player.Send("wait 3");
 			player.Send("click BLUEPRINT_POPUP/Blacksmith/ExitButton");
 			Character ch = session.Server.Accounts.FindByNickName("Maker").Character;
 			Until(player, () => ch.Items.Any(i => i.Id == 212));
-			Console.WriteLine(player.Output);
 			Assert.Contains(ch.Items, i => i.Id == 212);
 			Assert.DoesNotContain(ch.Items, i => i.Id == 701 || i.Id == 604);
 			player.Quit();

@@ -482,7 +482,7 @@ namespace GameServer
 						ch.Items.Remove(owned);
 				}
 				ch.Items.Remove(blueprint);
-				Give(owner, made.Type, made.ID, DAY.UNLIMITED, 1);
+				Give(owner, made.Type, made.ItemNum, DAY.UNLIMITED, 1);
 				result = CreateOk;
 			}
 			_conn.Send(PacketType.SC_ANS_DIYITEM, new PacketWriter().Write(kind).Write(result));

@@ -4,7 +4,9 @@
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
-// field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values). Lines starting with # are comments.
+// field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values; an asset
+// array such as Texture[]: the assets loaded by those names, blank where the art is missing). A line
+// "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
 // "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it).
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
@@ -76,17 +78,19 @@ namespace UnityEngine
             GameObject owner = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
             Type type = ScriptType(script);
             FieldInfo f = type == null ? null : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f == null || !f.FieldType.IsArray) { Debug.LogError("view: no array " + script + "." + field); return; }
-            Type element = f.FieldType.GetElementType();
+            if (f == null) { Debug.LogError("view: no field " + script + "." + field); return; }
+            bool single = !f.FieldType.IsArray;
+            Type element = single ? f.FieldType : f.FieldType.GetElementType();
             Array items = Array.CreateInstance(element, right.Length - 2);
             for (int i = 2; i < right.Length; i++)
             {
                 string[] xyz = right[i].Split(',');
                 if (element == typeof(Vector3)) { items.SetValue(new Vector3(Num(xyz[0]), Num(xyz[1]), Num(xyz[2])), i - 2); continue; }
+                if (!typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject)) { items.SetValue(Resources.Load(right[i], element), i - 2); continue; }
                 GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
                 items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
             }
-            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), items);
+            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), single ? items.GetValue(0) : items);
         }
 
         static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
@@ -134,6 +138,11 @@ namespace UnityEngine
                 if (left.EndsWith("[]"))
                 {
                     FillArray(prefab, target, call, left.Substring(0, left.Length - 2), line.Substring(eq + 1).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    continue;
+                }
+                if (call.IndexOf('.') < 0)
+                {
+                    FillArray(prefab, target, call, left, new[] { target, call, right[2] });
                     continue;
                 }
                 GameObject go = prefab.transform.FindPath(left, true).gameObject;
