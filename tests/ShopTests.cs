@@ -243,4 +243,31 @@ public class ShopTests
 			player.Quit();
 		}
 	}
+
+	[Fact]
+	public void ACouponFromAPackageTakesItsShareOffATop()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Saver");
+			player.Send("click UI Root/SHOP/GeneralButton");
+			Buy(player, "Starter package", "9,200");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click " + InvenSlot(player, "Starter package"));
+			player.Send("click PACKAGEBOX/OpenButton");
+			Assert.Contains("GameMoneyLabel: 10,200", player.WaitForScreen("GameMoneyLabel: 10,200", 20));
+			player.Send("click MENUBAR_SHOP/m_ShopBSprite");
+			player.Send("click UI Root/SHOP/TunicButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Blue dress top") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_7Days");
+			Assert.Contains("m_CouponList/0/m_ExpirationLabel: 6 days left", player.WaitForScreen("6 days left", 10));
+			player.Send("click UI Root/BUYINGOPTION/CouponScroll/m_CouponList/0");
+			Assert.Contains("m_PriceLabel: [00ffd4]630", player.WaitForScreen("m_PriceLabel: [00ffd4]630", 10));
+			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			Assert.Contains("GameMoneyLabel: 9,570", player.WaitForScreen("GameMoneyLabel: 9,570", 20));
+			Assert.True(session.Server.Accounts.FindByNickName("Saver").Character.Coupons.Single().Used);
+			player.Quit();
+		}
+	}
 }
