@@ -1,3 +1,4 @@
+using GameServer;
 using Xunit;
 
 // Issue 15's jobs, run by two players against the server stand-in: each thing one does is read off the other's screen.
@@ -163,6 +164,50 @@ public class SocialTests
             bob.Send("type FULLCHAT_WINDOW/m_Input hey");
             bob.Send("click FULLCHAT_WINDOW/m_SendButton");
             Assert.Contains("Bob6: hey", alice.WaitForScreen("Bob6: hey", 15));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+
+    [Fact]
+    public void AGiftBoughtInTheShopIsTakenFromTheMailBox()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice7");
+            var bob = session.LoginNewCharacter("Bob7");
+            // Gifts are for level 5 and up: the level the server holds is the one the next login brings.
+            lock (session.Server.Sync)
+                session.Server.Accounts.FindByNickName("Alice7").Character.Level = 5;
+            alice.Quit();
+            alice = session.StartPlayer(alice.DataFolder);
+            alice.Send("until m_GuestButton 60");
+            alice.Send("click m_GuestButton");
+            alice.ClickServer();
+            Assert.Contains("m_Level: 5", alice.WaitForScreen("m_Level: 5", 60));
+            alice.Send("click ShopButton");
+            Assert.Contains("m_StateLabel: Shop", alice.WaitForScreen("m_StateLabel: Shop", 90));
+            alice.Send("click UI Root/SHOP/TunicButton");
+            Assert.Contains("Blue dress top", alice.WaitForScreen("Blue dress top", 10));
+            alice.Send("click UI Root/SHOP/ScrollView/m_Wrap/0/Slot1/m_BuyingButton");
+            alice.Send("click UI Root/BUYINGOPTION/m_GiftButton");
+            alice.Send("type BUYINGOPTION/m_MailPopup/m_ReceiverInput Bob7");
+            alice.Send("click BUYINGOPTION/m_MailPopup/m_SendButton");
+            bob.Send("wait 3");
+            bob.Send("click MailButton");
+            bob.Send("click MAIL_SYSTEM/GiftTab");
+            Assert.Contains("Row3/UserNameLabel: Alice7", bob.WaitForScreen("Row3/UserNameLabel: Alice7", 10));
+            bob.Send("click Row3");
+            Assert.Contains("m_ItemName: Blue dress top", bob.WaitForScreen("MAIL_POPUP/m_ItemName: Blue dress top", 10));
+            bob.Send("click MAIL_POPUP/m_ReceiveButton");
+            bob.Send("wait 3");
+            bob.Screen();
+            lock (session.Server.Sync)
+            {
+                Character ch = session.Server.Accounts.FindByNickName("Bob7").Character;
+                Assert.True(ch.Mails[0].Taken);
+                Assert.Contains(ch.Items, i => i.Id == ch.Mails[0].ItemId && i.Kind == USERINFO_TYPE.PARTS_INVEN);
+            }
             alice.Quit();
             bob.Quit();
         }
