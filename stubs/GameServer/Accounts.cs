@@ -89,6 +89,7 @@ namespace GameServer
 		public const uint StartGameMoney = 10000;
 
 		public string NickName;
+		public readonly DateTime Created = DateTime.Now;
 		/// <summary> On the wire numbers of GENDER: 2 male, 3 female. </summary>
 		public byte Gender;
 		public uint Level = StartLevel;

@@ -43,6 +43,7 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_COUPLE, Couple);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_FREEBBS, FreeBoard);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_BBS, GuestBook);
+			_host.On(ServerRole.Game, PacketType.CS_REQ_CHARACTERINFORMATION, Profile);
 
 		}
 
@@ -1201,6 +1202,43 @@ namespace GameServer
 					Console.WriteLine("GameServer: guest book request {0} ignored", sub);
 					break;
 			}
+		}
+
+		/// <summary>
+		/// A player's profile: 1 by uid (NetComponent_CharacterInfo's reading: name, level, fam, IQ, introduction, the
+		/// figure worn); 3 with a name (60-wide) the uid of that player (NetComponent_ReqUID), 2 not found.
+		/// </summary>
+		void Profile(Connection _conn, PacketReader _pac)
+		{
+			if (Player(_conn, _pac) == null) return;
+			byte sub = _pac.ReadByte();
+			PacketWriter answer = new PacketWriter().Write(sub);
+			if (sub == 1)
+			{
+				Account a = m_Host.Accounts.Find(_pac.ReadUInt32());
+				Character ch = Ch(a);
+				answer.Write((byte)(ch != null ? 1 : 2));
+				if (ch != null)
+				{
+					answer.Write(a.Uid).Write(ch.NickName, Name).Write((int)ch.Level).Write((int)ch.Exp).Write(ch.Fam != null ? ch.Fam.Uid : 0u)
+						.Write(ch.Fam != null ? ch.Fam.Name : string.Empty, Name).Write(0).Write((int)ch.CurrentIQ).Write((ushort)0).Write(ch.Created.ToString("yyyy-MM-dd"), Name);
+					uint[] figure = Figure(ch).Split(',').Select(uint.Parse).ToArray();
+					for (int i = 0; i < figure.Length; i++)
+						if (i == 7) answer.Write((byte)figure[i]); else answer.Write(figure[i]);
+					answer.Write(0u).Write(0u).Write(0u);
+				}
+			}
+			else if (sub == 3 && _pac.Remaining >= Name)
+			{
+				Account a = m_Host.Accounts.FindByNickName(_pac.ReadString(Name));
+				answer.Write((byte)(Ch(a) != null ? 1 : 2)).Write(a != null ? a.Uid : 0u);
+			}
+			else
+			{
+				Console.WriteLine("GameServer: profile request {0} ignored", sub);
+				return;
+			}
+			_conn.Send(PacketType.SC_ANS_CHARACTERINFORMATION, answer);
 		}
 		#endregion
 	}
