@@ -212,4 +212,20 @@ public class SocialTests
             bob.Quit();
         }
     }
+
+    [Fact]
+    public void APostInTheGuestBookIsListedInTheProfile()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice8");
+            alice.Send("click LOBBY_TAG/Name/InfoButton");
+            Assert.Contains("m_ProfileScript/Name: Alice8", alice.WaitForScreen("m_ProfileScript/Name: Alice8", 15));
+            alice.Send("click CHARACTERINFO/m_GuestButton");
+            alice.Send("type CHARACTERINFO/CommentInput nice moves");
+            alice.Send("click CHARACTERINFO/CommentInput");
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: nice moves", alice.WaitForScreen("m_TalkLabel: nice moves", 15));
+            alice.Quit();
+        }
+    }
 }
