@@ -21,7 +21,7 @@ public class FreeBBSTextSlot : MonoBehaviour
     private bool m_isMore;
     private bool m_isSelected;
 
-    void Awake()
+    void Start()
     {
         m_Board = GetComponentInParent<CommunityBoard>();
     }

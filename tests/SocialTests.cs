@@ -214,18 +214,36 @@ public class SocialTests
     }
 
     [Fact]
-    public void APostInTheGuestBookIsListedInTheProfile()
+    public void AVisitorsPostInTheGuestBookIsListedInTheOwnersProfile()
     {
         using (var session = new PlayerSession())
         {
             var alice = session.LoginNewCharacter("Alice8");
+            var bob = session.LoginNewCharacter("Bob8");
+            alice.Send("click CommunityButton");
+            alice.Send("click COMMUNITY_BOARD/WriteButton");
+            alice.Send("type COMMUNITY_BOARD/TitleInput Hi");
+            alice.Send("type COMMUNITY_BOARD/ContextInput Visit me");
+            alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+            bob.Send("wait 3");
+            bob.Send("click CommunityButton");
+            Assert.Contains("TextItem(Clone)/m_TitleLabel: Hi", bob.WaitForScreen("m_TitleLabel: Hi", 15));
+            bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
+            bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
+            bob.Send("wait 2");
+            bob.Send("click POPUP_USERTOOLTIP/Button2");
+            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("m_ProfileScript/Name: Alice8", 15));
+            bob.Send("click CHARACTERINFO/m_GuestButton");
+            bob.Send("type CHARACTERINFO/CommentInput nice moves");
+            bob.Send("click CHARACTERINFO/CommentInput");
+            Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 15));
             alice.Send("click LOBBY_TAG/Name/InfoButton");
-            Assert.Contains("m_ProfileScript/Name: Alice8", alice.WaitForScreen("m_ProfileScript/Name: Alice8", 15));
             alice.Send("click CHARACTERINFO/m_GuestButton");
-            alice.Send("type CHARACTERINFO/CommentInput nice moves");
-            alice.Send("click CHARACTERINFO/CommentInput");
-            Assert.Contains("m_Obj(Clone)/m_TalkLabel: nice moves", alice.WaitForScreen("m_TalkLabel: nice moves", 15));
+            string book = alice.WaitForScreen("m_TalkLabel: nice moves", 15);
+            Assert.Contains("m_Obj(Clone)/m_NameLabel: Bob8", book);
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: nice moves", book);
             alice.Quit();
+            bob.Quit();
         }
     }
 }

@@ -1226,6 +1226,11 @@ namespace GameServer
 					for (int i = 0; i < figure.Length; i++)
 						if (i == 7) answer.Write((byte)figure[i]); else answer.Write(figure[i]);
 					answer.Write(0u).Write(0u).Write(0u);
+					// The profile opens on the newest page of its guest book (the client asks for older pages itself).
+					_conn.Send(PacketType.SC_ANS_CHARACTERINFORMATION, answer);
+					foreach (Post post in Page(ch.GuestBook, 0, 10))
+						_conn.Send(PacketType.SC_ANS_BBS, Message(3, post));
+					return;
 				}
 			}
 			else if (sub == 3 && _pac.Remaining >= Name)
