@@ -54,7 +54,7 @@ public class ShopTests
 	}
 
 	/// <summary> The path of the slot of that window (SHOP, INVENTORY) that shows this item's name. </summary>
-	static string ItemSlot(PlayerSession.Player _player, string _window, string _name)
+	internal static string ItemSlot(PlayerSession.Player _player, string _window, string _name)
 	{
 		string line = null;
 		for (int i = 0; i < 15 && line == null; i++, _player.Send("wait 1"))

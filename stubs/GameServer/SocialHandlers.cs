@@ -99,13 +99,13 @@ namespace GameServer
 		}
 
 		/// <summary> One read of a list of posts: the newest first, before a uid (0 from the newest), so many a read. </summary>
-		static List<Post> Page(IEnumerable<Post> _posts, ulong _before, int _count)
+		internal static List<Post> Page(IEnumerable<Post> _posts, ulong _before, int _count)
 		{
 			return _posts.Where(p => _before == 0 || p.Uid < _before).OrderByDescending(p => p.Uid).Take(_count).ToList();
 		}
 
 		/// <summary> A message of the fam board or a guest book, one an answer: uid, owner, writer, name, date, length, text, a system line (0). </summary>
-		static PacketWriter Message(byte _sub, Post _post)
+		internal static PacketWriter Message(byte _sub, Post _post)
 		{
 			return Text(new PacketWriter().Write(_sub).Write(_post.Uid).Write(_post.Owner).Write(_post.Writer)
 				.Write(_post.WriterName, Name).Write(Date(_post.Written), Name), _post.Text).Write((byte)0);
@@ -1202,6 +1202,7 @@ namespace GameServer
 					break;
 			}
 		}
+
 		#endregion
 	}
 }
