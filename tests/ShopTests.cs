@@ -54,7 +54,7 @@ public class ShopTests
 	}
 
 	/// <summary> The path of the slot of that window (SHOP, INVENTORY) that shows this item's name. </summary>
-	static string ItemSlot(PlayerSession.Player _player, string _window, string _name)
+	internal static string ItemSlot(PlayerSession.Player _player, string _window, string _name)
 	{
 		string line = null;
 		for (int i = 0; i < 15 && line == null; i++, _player.Send("wait 1"))
@@ -94,6 +94,7 @@ public class ShopTests
 			player.Send("click UI Root/INVENTORY/ConfirmButton");
 			Assert.Contains("You are wearing the new outfit.", player.WaitForScreen("You are wearing the new outfit.", 10));
 			Assert.False(owned().Worn);
+			Assert.True(ch.Items.Single(i => i.Id == 203).Worn);
 
 			player.Send("click " + top + "/m_DeleteButton");
 			Assert.Contains("Delete Blue dress top?", player.WaitForScreen("Delete Blue dress top?", 10));
@@ -206,6 +207,66 @@ public class ShopTests
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
 			InvenSlot(player, "Star earrings");
 			Assert.DoesNotContain(session.Server.Accounts.FindByNickName("Opener").Character.Items, i => i.Id == 512 || i.Id == 513);
+			player.Quit();
+		}
+	}
+
+	[Fact]
+	public void ABlueprintFromAPackageMakesItsItemFromTwoCloths()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Maker");
+			player.Send("click UI Root/SHOP/GeneralButton");
+			Buy(player, "Starter package", "9,200");
+			player.Send("click UI Root/SHOP/MaterialButton");
+			Buy(player, "Cloth", "9,150");
+			Buy(player, "Cloth", "9,100");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click " + InvenSlot(player, "Starter package"));
+			player.Send("click PACKAGEBOX/OpenButton");
+			Assert.Contains("GameMoneyLabel: 10,100", player.WaitForScreen("GameMoneyLabel: 10,100", 20));
+			player.Send("click MENUBAR_SHOP/BlueprintButton");
+			const string Blueprint = "BLUEPRINT_MANAGER/Grid/OriginalSlot(Clone)/Slot0";
+			Assert.Contains(Blueprint + "/Name/m_Label: Hoodie pattern", player.WaitForScreen(Blueprint + "/Name/m_Label: Hoodie pattern", 20));
+			player.Send("click " + Blueprint);
+			Assert.Contains("CountLabel: 2 / 2", player.WaitForScreen("BLUEPRINT_POPUP/ItemName: Hoodie pattern", 20));
+			player.Send("click BLUEPRINT_POPUP/MainContainer/Optional0/SlotButton");
+			player.Send("click BLUEPRINT_POPUP/CreateNowButton");
+			player.Send("click BLUEPRINT_POPUP/YesButton");
+			player.Send("wait 3");
+			player.Send("click BLUEPRINT_POPUP/Blacksmith/ExitButton");
+			Character ch = session.Server.Accounts.FindByNickName("Maker").Character;
+			Until(player, () => ch.Items.Any(i => i.Id == 212));
+			Assert.Contains(ch.Items, i => i.Id == 212);
+			Assert.DoesNotContain(ch.Items, i => i.Id == 701 || i.Id == 604);
+			player.Quit();
+		}
+	}
+
+	[Fact]
+	public void ACouponFromAPackageTakesItsShareOffATop()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Saver");
+			player.Send("click UI Root/SHOP/GeneralButton");
+			Buy(player, "Starter package", "9,200");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click " + InvenSlot(player, "Starter package"));
+			player.Send("click PACKAGEBOX/OpenButton");
+			Assert.Contains("GameMoneyLabel: 10,200", player.WaitForScreen("GameMoneyLabel: 10,200", 20));
+			player.Send("click MENUBAR_SHOP/m_ShopBSprite");
+			player.Send("click UI Root/SHOP/TunicButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Blue dress top") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_7Days");
+			Assert.Contains("m_CouponList/0/m_ExpirationLabel: 6 days left", player.WaitForScreen("6 days left", 10));
+			player.Send("click UI Root/BUYINGOPTION/CouponScroll/m_CouponList/0");
+			Assert.Contains("m_PriceLabel: [00ffd4]630", player.WaitForScreen("m_PriceLabel: [00ffd4]630", 10));
+			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			Assert.Contains("GameMoneyLabel: 9,570", player.WaitForScreen("GameMoneyLabel: 9,570", 20));
+			Assert.True(session.Server.Accounts.FindByNickName("Saver").Character.Coupons.Single().Used);
 			player.Quit();
 		}
 	}

@@ -1,3 +1,4 @@
+using GameServer;
 using Xunit;
 
 // Issue 15's jobs, run by two players against the server stand-in: each thing one does is read off the other's screen.
@@ -163,6 +164,87 @@ public class SocialTests
             bob.Send("type FULLCHAT_WINDOW/m_Input hey");
             bob.Send("click FULLCHAT_WINDOW/m_SendButton");
             Assert.Contains("Bob6: hey", alice.WaitForScreen("Bob6: hey", 15));
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+
+    [Fact]
+    public void AGiftBoughtInTheShopIsTakenFromTheMailBox()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice7");
+            var bob = session.LoginNewCharacter("Bob7");
+            // Gifts are for level 5 and up, and of items sold for cash: the level and cash the server holds are the ones
+            // the next login brings.
+            lock (session.Server.Sync)
+            {
+                session.Server.Accounts.FindByNickName("Alice7").Character.Level = 5;
+                session.Server.Accounts.FindByNickName("Alice7").Character.Cash = 100;
+            }
+            alice.Quit();
+            alice = session.StartPlayer(alice.DataFolder);
+            alice.Send("until m_GuestButton 60");
+            alice.Send("click m_GuestButton");
+            alice.ClickServer();
+            Assert.Contains("m_Level: 5", alice.WaitForScreen("m_Level: 5", 60));
+            alice.Send("click ShopButton");
+            Assert.Contains("m_StateLabel: Shop", alice.WaitForScreen("m_StateLabel: Shop", 90));
+            alice.Send("click UI Root/SHOP/AccessoryButton");
+            alice.Send("click " + ShopTests.ItemSlot(alice, "SHOP", "Angel wings") + "/m_BuyingButton");
+            alice.Send("click UI Root/BUYINGOPTION/m_GiftButton");
+            alice.Send("type BUYINGOPTION/m_MailPopup/m_ReceiverInput Bob7");
+            alice.Send("click BUYINGOPTION/m_MailPopup/m_SendButton");
+            bob.Send("wait 3");
+            bob.Send("click MailButton");
+            bob.Send("click MAIL_SYSTEM/GiftTab");
+            Assert.Contains("Row3/UserNameLabel: Alice7", bob.WaitForScreen("Row3/UserNameLabel: Alice7", 10));
+            bob.Send("click Row3");
+            Assert.Contains("m_ItemName: Angel wings", bob.WaitForScreen("MAIL_POPUP/m_ItemName: Angel wings", 10));
+            bob.Send("click MAIL_POPUP/m_ReceiveButton");
+            bob.Send("wait 3");
+            bob.Screen();
+            lock (session.Server.Sync)
+            {
+                Character ch = session.Server.Accounts.FindByNickName("Bob7").Character;
+                Assert.True(ch.Mails[0].Taken);
+                Assert.Contains(ch.Items, i => i.Id == ch.Mails[0].ItemId && i.Kind == USERINFO_TYPE.ACC_INVEN);
+            }
+            alice.Quit();
+            bob.Quit();
+        }
+    }
+
+    [Fact]
+    public void AVisitorsPostInTheGuestBookIsListedInTheOwnersProfile()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice8");
+            var bob = session.LoginNewCharacter("Bob8");
+            alice.Send("click CommunityButton");
+            alice.Send("click COMMUNITY_BOARD/WriteButton");
+            alice.Send("type COMMUNITY_BOARD/TitleInput Hi");
+            alice.Send("type COMMUNITY_BOARD/ContextInput Visit me");
+            alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+            bob.Send("wait 3");
+            bob.Send("click CommunityButton");
+            Assert.Contains("TextItem(Clone)/m_TitleLabel: Hi", bob.WaitForScreen("m_TitleLabel: Hi", 15));
+            bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
+            bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
+            bob.Send("wait 2");
+            bob.Send("click POPUP_USERTOOLTIP/InfoButton");
+            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("m_ProfileScript/Name: Alice8", 15));
+            bob.Send("click CHARACTERINFO/m_GuestButton");
+            bob.Send("type CHARACTERINFO/CommentInput nice moves");
+            bob.Send("click CHARACTERINFO/CommentInput");
+            Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 15));
+            alice.Send("click LOBBY_TAG/NameTag");
+            alice.Send("click CHARACTERINFO/m_GuestButton");
+            string book = alice.WaitForScreen("m_TalkLabel: nice moves", 15);
+            Assert.Contains("m_Obj(Clone)/m_NameLabel: Bob8", book);
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: nice moves", book);
             alice.Quit();
             bob.Quit();
         }

@@ -152,13 +152,24 @@ namespace GameServer
 							.Write((int)ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault()).Write((byte)accs.Count);
 						foreach (uint acc in accs) answer.Write(acc);
 						answer.Write(ch.ProfileItems[0]).Write(ch.ProfileItems[1]).Write(ch.ProfileItems[2]);
+						// The profile opens on the newest page of its guest book (the client asks for older pages itself).
+						_conn.Send(PacketType.SC_ANS_CHARACTERINFORMATION, answer);
+						foreach (Post post in SocialHandlers.Page(ch.GuestBook, 0, 10))
+							_conn.Send(PacketType.SC_ANS_BBS, SocialHandlers.Message(3, post));
 					}
-					break;
+					return;
 				case 2:
 					own.Introduce = _pac.ReadString(_pac.ReadUInt16() * 2);
 					answer.Write(Ok);
 					break;
 				case 3:
+					{
+						// NetComponent_ReqUID: a player's uid by nickname.
+						Account who = m_Host.Accounts.FindByNickName(_pac.ReadString(60));
+						answer.Write(who == null || who.Character == null ? Refused : Ok).Write(who == null ? 0u : who.Uid);
+					}
+					break;
+				case 4:
 					for (int i = 0; i < 3; i++) own.ProfileItems[i] = _pac.ReadUInt32();
 					answer.Write(Ok);
 					break;

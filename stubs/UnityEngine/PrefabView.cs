@@ -4,9 +4,12 @@
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
-// field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values). Lines starting with # are comments.
+// field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values; an asset
+// array such as Texture[]: the assets loaded by those names, blank where the art is missing). A line
+// "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
 // "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it).
+// An argument of several words gives a method of as many parameters one word each.
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
@@ -31,23 +34,32 @@ namespace UnityEngine
             Type type = ScriptType(m_Script);
             Component script = type == null || m_Target == null ? null : m_Target.GetComponent(type);
             MethodInfo method = null;
+            // Words of the argument, for a method of as many parameters (NGUI's delegates keep several).
+            string[] words = string.IsNullOrEmpty(m_Argument) ? new string[0] : m_Argument.Split(' ');
             for (Type t = type; method == null && t != null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == m_Method && m.GetParameters().Length == (string.IsNullOrEmpty(m_Argument) ? 0 : 1)) { method = m; break; }
+                    if (m.Name == m_Method && (m.GetParameters().Length == Math.Min(words.Length, 1) || m.GetParameters().Length == words.Length)) { method = m; break; }
             if (script == null || method == null)
             {
                 Debug.LogError("ViewButton " + name + ": no " + m_Script + "." + m_Method + " on " + (m_Target == null ? "null" : m_Target.name));
                 return;
             }
             object[] args = null;
-            if (!string.IsNullOrEmpty(m_Argument))
+            if (method.GetParameters().Length == 1)
             {
                 Type p = method.GetParameters()[0].ParameterType;
-                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : p.IsEnum ? Enum.Parse(p, m_Argument) : Convert.ChangeType(m_Argument, p, System.Globalization.CultureInfo.InvariantCulture) };
+                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : Value(p, m_Argument) };
             }
+            else if (words.Length > 1)
+                args = Array.ConvertAll(method.GetParameters(), p => Value(p.ParameterType, words[p.Position]));
             // The script's own exception, not the reflection wrapper, is what shows.
             try { method.Invoke(script, args); }
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        }
+
+        static object Value(Type p, string text)
+        {
+            return p.IsEnum ? Enum.Parse(p, text) : Convert.ChangeType(text, p, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         Component OwnScript(Type type)
@@ -76,17 +88,19 @@ namespace UnityEngine
             GameObject owner = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
             Type type = ScriptType(script);
             FieldInfo f = type == null ? null : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f == null || !f.FieldType.IsArray) { Debug.LogError("view: no array " + script + "." + field); return; }
-            Type element = f.FieldType.GetElementType();
+            if (f == null) { Debug.LogError("view: no field " + script + "." + field); return; }
+            bool single = !f.FieldType.IsArray;
+            Type element = single ? f.FieldType : f.FieldType.GetElementType();
             Array items = Array.CreateInstance(element, right.Length - 2);
             for (int i = 2; i < right.Length; i++)
             {
                 string[] xyz = right[i].Split(',');
                 if (element == typeof(Vector3)) { items.SetValue(new Vector3(Num(xyz[0]), Num(xyz[1]), Num(xyz[2])), i - 2); continue; }
+                if (!typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject)) { items.SetValue(Resources.Load(right[i], element), i - 2); continue; }
                 GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
                 items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
             }
-            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), items);
+            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), single ? items.GetValue(0) : items);
         }
 
         static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
@@ -134,6 +148,11 @@ namespace UnityEngine
                 if (left.EndsWith("[]"))
                 {
                     FillArray(prefab, target, call, left.Substring(0, left.Length - 2), line.Substring(eq + 1).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    continue;
+                }
+                if (call.IndexOf('.') < 0)
+                {
+                    FillArray(prefab, target, call, left, new[] { target, call, right[2] });
                     continue;
                 }
                 GameObject go = prefab.transform.FindPath(left, true).gameObject;
