@@ -85,6 +85,9 @@ public class UICamera : MonoBehaviour
 	public static bool StandInClick(GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy) return false;
+		// A tap reaches an object only through a collider that is on (one the game switched off is not hit).
+		foreach (Collider collider in go.GetComponents<Collider>())
+			if (!collider.enabled) return false;
 
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
