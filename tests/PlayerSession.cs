@@ -67,9 +67,9 @@ public sealed class PlayerSession : IDisposable
 
     /// <summary>
     /// Starts a player on a new device and runs it as a person would to the lobby: the terms, guest login, the
-    /// first server of the list, a female character with this nickname. Fails the test where a step is not reached.
+    /// first server of the list, a character with this nickname (female unless asked). Fails the test where a step is not reached.
     /// </summary>
-    public Player LoginNewCharacter(string nickname)
+    public Player LoginNewCharacter(string nickname, string gender = "Female")
     {
         Player player = StartPlayer();
         string screen = player.WaitForScreen("GameCheckButton", 60);
@@ -79,7 +79,7 @@ public sealed class PlayerSession : IDisposable
         player.Send("click m_GuestButton");
         player.ClickServer();
         Xunit.Assert.Contains("CREATE_CHARACTER/NameInput", player.WaitForScreen("CREATE_CHARACTER/NameInput", 30));
-        player.Send("click FemaleButton");
+        player.Send("click " + gender + "Button");
         player.Send("type NameInput " + nickname);
         player.Send("click ConfirmButton");
         Xunit.Assert.Contains("NameLabel: " + nickname, player.WaitForScreen("NameLabel: " + nickname, 60));

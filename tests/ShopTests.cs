@@ -9,9 +9,9 @@ public class ShopTests
 {
 	const string Slot = "UI Root/SHOP/ScrollView/m_Wrap/0/Slot1";
 
-	static PlayerSession.Player OpenShop(PlayerSession session, string nickname)
+	static PlayerSession.Player OpenShop(PlayerSession session, string nickname, string gender = "Female")
 	{
-		PlayerSession.Player player = session.LoginNewCharacter(nickname);
+		PlayerSession.Player player = session.LoginNewCharacter(nickname, gender);
 		player.Send("click ShopButton");
 		Assert.Contains("m_StateLabel: Shop", player.WaitForScreen("m_StateLabel: Shop", 90));
 		return player;
@@ -267,6 +267,24 @@ public class ShopTests
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
 			Assert.Contains("GameMoneyLabel: 9,570", player.WaitForScreen("GameMoneyLabel: 9,570", 20));
 			Assert.True(session.Server.Accounts.FindByNickName("Saver").Character.Coupons.Single().Used);
+			player.Quit();
+		}
+	}
+
+	[Fact]
+	public void TheWornOutfitIsSavedAsASetAndWornAgain()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Coordi", "Male");
+			player.Send("click MENUBAR_SHOP/CoordiButton");
+			Assert.Contains("COORDINATION/NowSlot/SaveButton", player.WaitForScreen("COORDINATION/NowSlot/SaveButton", 20));
+			player.Send("click UI Root/COORDINATION/NowSlot/SaveButton");
+			Assert.Contains("The outfit is saved as a set.", player.WaitForScreen("The outfit is saved as a set.", 10));
+			player.Send("click UI Root/COORDINATION/Slot0/m_WearButton");
+			Assert.Contains("You are wearing the new outfit.", player.WaitForScreen("You are wearing the new outfit.", 30));
+			Character ch = session.Server.Accounts.FindByNickName("Coordi").Character;
+			Assert.Equal(new uint[] { 101, 102, 103, 104, 105, 601 }, ch.Items.Where(i => i.Worn).Select(i => i.Id).OrderBy(i => i));
 			player.Quit();
 		}
 	}
