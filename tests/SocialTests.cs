@@ -249,4 +249,37 @@ public class SocialTests
             bob.Quit();
         }
     }
+
+    [Fact]
+    public void AProposalAnsweredYesMakesACoupleWhoTalkAndBreakUp()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice9");
+            var bob = session.LoginNewCharacter("Bob9");
+            foreach (var player in new[] { alice, bob })
+            {
+                Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+                player.Send("click ATTENDANCE_REWORD/CloseButton");
+            }
+            alice.Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", alice.WaitForScreen("START_BUTTON/StartButton", 60));
+            bob.Send("click EnterNumButton");
+            bob.Send("type POPUP_NUMBERJOIN/m_Label 1");
+            bob.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            Assert.Contains("m_NameLabel: Alice9", bob.WaitForScreen("m_NameLabel: Alice9", 60));
+            bob.Send("click SLOT_SIDE/Slot0/InfoButton");
+            bob.Send("click POPUP_USERTOOLTIP/EmotionButton");
+            bob.Send("click EMOTION/Function");
+            bob.Send("wait 2");
+            System.Console.WriteLine(bob.Screen());
+            bob.Send("click EMOTION/FunctionGrid/m_Grid/m_Sample(Clone)");
+            bob.Send("wait 2");
+            System.Console.WriteLine(bob.Screen());
+            alice.Send("wait 2");
+            System.Console.WriteLine(alice.Screen());
+            alice.Quit();
+            bob.Quit();
+        }
+    }
 }

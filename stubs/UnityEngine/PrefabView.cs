@@ -6,7 +6,8 @@
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
 // field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values; an asset
 // array such as Texture[]: the assets loaded by those names, blank where the art is missing). A line
-// "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script. Lines starting with # are comments.
+// "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script
+// (a number or enum field: to that value). Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
 // "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it).
 // An argument of several words gives a method of as many parameters one word each.
@@ -95,6 +96,7 @@ namespace UnityEngine
             for (int i = 2; i < right.Length; i++)
             {
                 string[] xyz = right[i].Split(',');
+                if (element.IsEnum || element.IsPrimitive) { items.SetValue(Value(element, right[i]), i - 2); continue; }
                 if (element == typeof(Vector3)) { items.SetValue(new Vector3(Num(xyz[0]), Num(xyz[1]), Num(xyz[2])), i - 2); continue; }
                 if (!typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject)) { items.SetValue(Resources.Load(right[i], element), i - 2); continue; }
                 GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
