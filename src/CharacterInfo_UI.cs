@@ -449,7 +449,8 @@ public class CharacterInfo_UI : MonoBehaviour
         }
 
         CoupleManager.Inst.RefreshInventory();
-        StartCoroutine(Co_LoadCoupleInventory());
+        // Run by the couple hub, which stays active: this window is inactive while closed (the menu bar opens it from the lobby).
+        CoupleManager.Inst.StartCoroutine(Co_LoadCoupleInventory());
     }
 
     public void OpenDecorationShop()

@@ -286,8 +286,7 @@ public class SocialTests
             alice.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", alice.WaitForScreen("RoomCreateButton", 30));
             alice.Send("click CoupleButton");
-            alice.Send("wait 5");
-            System.Console.WriteLine(alice.Screen());
+            Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30));
             alice.Quit();
             bob.Quit();
         }
