@@ -12,6 +12,7 @@ public class TalkSorting_Couple : TalkSorting
 	protected override void Start()
 	{
 		EventHub.Inst.OnRemoveCoupleTalk += RemoveInfo;
+		EventHub.Inst.OnAddCoupleTalk += AddTalk;
 		
 		Sp = m_ScrollTR.gameObject.GetComponent<CustomSpringPanel>();
 		if(null != Sp)
@@ -24,6 +25,7 @@ public class TalkSorting_Couple : TalkSorting
 	protected override void OnDestroy()
 	{
 		EventHub.Inst.OnRemoveCoupleTalk -= RemoveInfo;
+		EventHub.Inst.OnAddCoupleTalk -= AddTalk;
 		
 		if(null != Sp)
 		{
@@ -31,6 +33,15 @@ public class TalkSorting_Couple : TalkSorting
 		}
 	}
 	
+	/// <summary>
+	/// Raised for every couple talk read; only this list's type is added.
+	/// </summary>
+	private void AddTalk(TalkInfo _info)
+	{
+		if(_info.Type == TalkType)
+			AddInfo(_info);
+	}
+
 	/// <summary>
 	/// Raised for every removed couple entry; an unknown UID is only logged, which covers lists of
 	/// the other talk type.

@@ -287,6 +287,15 @@ public class SocialTests
             Assert.Contains("RoomCreateButton", alice.WaitForScreen("RoomCreateButton", 30));
             alice.Send("click CoupleButton");
             Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30));
+            alice.Send("click COUPLE_UI/CoupleTalkTabButton");
+            alice.Send("type COUPLE_UI/CoupleTalkInput love you");
+            alice.Send("click COUPLE_UI/CoupleTalkInput");
+            bob.Send("click MENU_BAR_WAITINGROOM/ExitButton");
+            Assert.Contains("RoomCreateButton", bob.WaitForScreen("RoomCreateButton", 30));
+            bob.Send("click CoupleButton");
+            bob.Send("wait 3");
+            bob.Send("click COUPLE_UI/CoupleTalkTabButton");
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: love you", bob.WaitForScreen("m_TalkLabel: love you", 20));
             alice.Quit();
             bob.Quit();
         }
