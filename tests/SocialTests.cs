@@ -296,6 +296,17 @@ public class SocialTests
             bob.Send("wait 3");
             bob.Send("click COUPLE_UI/CoupleTalkTabButton");
             Assert.Contains("m_Obj(Clone)/m_TalkLabel: love you", bob.WaitForScreen("m_TalkLabel: love you", 20));
+            bob.Send("click COUPLE_UI/BreakupButton");
+            bob.Send("wait 2");
+            bob.Send("click BREAKUP_POPUP/SuggestButton");
+            bob.Send("wait 1");
+            bob.Send("click POPUP_YESORNO/m_YesButton");
+            bob.Send("wait 2");
+            bob.Screen();
+            lock (session.Server.Sync)
+                Assert.NotEqual(0u, session.Server.Accounts.FindByNickName("Alice9").Character.Couple.BreakupSuggester);
+            alice.Send("click MailButton");
+            Assert.Contains("Row3/UserNameLabel: Bob9", alice.WaitForScreen("Row3/UserNameLabel: Bob9", 15));
             alice.Quit();
             bob.Quit();
         }
