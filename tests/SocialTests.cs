@@ -275,7 +275,7 @@ public class SocialTests
             bob.Send("click EMOTION/Function");
             bob.Send("wait 1");
             bob.Send("click EMOTION/FunctionGrid/m_Grid/m_Sample(Clone)");
-            System.Console.WriteLine(bob.WaitForScreen("POPUP_YESORNO/m_Substance", 15));
+            Assert.Contains("m_Substance: Propose to Alice9?", bob.WaitForScreen("POPUP_YESORNO/m_Substance", 15));
             bob.Send("click POPUP_YESORNO/m_YesButton");
             Assert.Contains("Bob9 proposes", alice.WaitForScreen("Bob9 proposes", 15));
             alice.Send("click POPUP_YESORNO/m_YesButton");
@@ -299,14 +299,15 @@ public class SocialTests
             bob.Send("click COUPLE_UI/BreakupButton");
             bob.Send("wait 2");
             bob.Send("click BREAKUP_POPUP/SuggestButton");
-            bob.Send("wait 1");
+            Assert.Contains("m_Substance: Suggest breaking up?", bob.WaitForScreen("m_Substance: Suggest", 15));
             bob.Send("click POPUP_YESORNO/m_YesButton");
             bob.Send("wait 2");
             bob.Screen();
             lock (session.Server.Sync)
                 Assert.NotEqual(0u, session.Server.Accounts.FindByNickName("Alice9").Character.Couple.BreakupSuggester);
             alice.Send("click MailButton");
-            Assert.Contains("Row3/UserNameLabel: Bob9", alice.WaitForScreen("Row3/UserNameLabel: Bob9", 15));
+            alice.Send("wait 3");
+            Assert.Contains("Row3/ContextLabel: Bob9 suggests breaki...", alice.Screen());
             alice.Quit();
             bob.Quit();
         }
