@@ -249,4 +249,67 @@ public class SocialTests
             bob.Quit();
         }
     }
+
+    [Fact]
+    public void AProposalAnsweredYesMakesACoupleWhoTalkAndBreakUp()
+    {
+        using (var session = new PlayerSession())
+        {
+            var alice = session.LoginNewCharacter("Alice9");
+            var bob = session.LoginNewCharacter("Bob9");
+            foreach (var player in new[] { alice, bob })
+            {
+                Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+                player.Send("click ATTENDANCE_REWORD/CloseButton");
+            }
+            alice.Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", alice.WaitForScreen("START_BUTTON/StartButton", 60));
+            bob.Send("click EnterNumButton");
+            bob.Send("type POPUP_NUMBERJOIN/m_Label 1");
+            bob.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            Assert.Contains("m_NameLabel: Alice9", bob.WaitForScreen("m_NameLabel: Alice9", 60));
+            bob.Send("click SLOT_SIDE/Slot0/InfoButton");
+            Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Alice9", bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10));
+            bob.Send("click POPUP_USERTOOLTIP/EmotionButton");
+            Assert.Contains("EMOTION/UserLabel: Alice9", bob.WaitForScreen("EMOTION/UserLabel", 10));
+            bob.Send("click EMOTION/Function");
+            bob.Send("wait 1");
+            bob.Send("click EMOTION/FunctionGrid/m_Grid/m_Sample(Clone)");
+            Assert.Contains("m_Substance: Propose to Alice9?", bob.WaitForScreen("POPUP_YESORNO/m_Substance", 15));
+            bob.Send("click POPUP_YESORNO/m_YesButton");
+            Assert.Contains("Bob9 proposes", alice.WaitForScreen("Bob9 proposes", 15));
+            alice.Send("click POPUP_YESORNO/m_YesButton");
+            alice.Send("wait 3");
+            alice.Screen();
+            lock (session.Server.Sync)
+                Assert.NotNull(session.Server.Accounts.FindByNickName("Bob9").Character.Couple);
+            alice.Send("click MENU_BAR_WAITINGROOM/ExitButton");
+            Assert.Contains("RoomCreateButton", alice.WaitForScreen("RoomCreateButton", 30));
+            alice.Send("click CoupleButton");
+            Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30));
+            alice.Send("click COUPLE_UI/CoupleTalkTabButton");
+            alice.Send("type COUPLE_UI/CoupleTalkInput love you");
+            alice.Send("click COUPLE_UI/CoupleTalkInput");
+            bob.Send("click MENU_BAR_WAITINGROOM/ExitButton");
+            Assert.Contains("RoomCreateButton", bob.WaitForScreen("RoomCreateButton", 30));
+            bob.Send("click CoupleButton");
+            bob.Send("wait 3");
+            bob.Send("click COUPLE_UI/CoupleTalkTabButton");
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: love you", bob.WaitForScreen("m_TalkLabel: love you", 20));
+            bob.Send("click COUPLE_UI/BreakupButton");
+            bob.Send("wait 2");
+            bob.Send("click BREAKUP_POPUP/SuggestButton");
+            Assert.Contains("m_Substance: Suggest breaking up?", bob.WaitForScreen("m_Substance: Suggest", 15));
+            bob.Send("click POPUP_YESORNO/m_YesButton");
+            bob.Send("wait 2");
+            bob.Screen();
+            lock (session.Server.Sync)
+                Assert.NotEqual(0u, session.Server.Accounts.FindByNickName("Alice9").Character.Couple.BreakupSuggester);
+            alice.Send("click MailButton");
+            alice.Send("wait 3");
+            Assert.Contains("Row3/ContextLabel: Bob9 suggests breaki...", alice.Screen());
+            alice.Quit();
+            bob.Quit();
+        }
+    }
 }
