@@ -24,6 +24,11 @@ public class RewardTests
         using (var session = new PlayerSession())
         {
             var player = session.LoginNewCharacter("Learner");
+            // The day's attendance reward comes first (its window is the lobby's last step).
+            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+            player.Send("click ATTENDANCE_REWORD/CloseButton");
+            Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
+            uint before = ch.GameMoney;
             player.Send("click EventButton");
             Assert.Contains("BubbleTutorial/m_Title: Bubble tutorial", player.WaitForScreen("Bubble tutorial", 20));
             player.Send("click BubbleTutorial");
@@ -33,10 +38,9 @@ public class RewardTests
             player.Send("click m_NextButton");
             Assert.Contains("m_Comment: Well done!", player.WaitForScreen("Well done!", 10));
             player.Send("click m_NextButton");
-            Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
             for (int i = 0; i < 20 && !ch.Quests.Any(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode && q.Complete); i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
             Assert.True(ch.Quests.Single(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode).Complete);
-            Assert.Equal(Character.StartGameMoney + 500, ch.GameMoney);
+            Assert.Equal(before + 500, ch.GameMoney);
             player.Quit();
         }
     }
