@@ -105,6 +105,7 @@ namespace Player
                 case "quit": EngineStandIn.Quit(); return false;
                 case "wait": Wait(double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "screen": m_Out.Write(Screen() + "--" + Environment.NewLine); break;
+                case "sprite": m_Out.WriteLine("sprite " + arg + ": " + SpriteShown(FindActive(arg))); break;
                 case "until": Until(arg); break;
                 case "key": EngineStandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); RunFrame(); break;
                 case "click":
@@ -169,6 +170,13 @@ namespace Player
         {
             T[] found = t.gameObject.GetComponents<T>();
             return found.Length > 0 ? found[0] : null;
+        }
+
+        /// <summary>The sprite an object shows (a judgement, a grade): its name, "-" when hidden or none.</summary>
+        static string SpriteShown(GameObject go)
+        {
+            UISprite sprite = go == null ? null : Get<UISprite>(go.transform);
+            return sprite != null && sprite.enabled && sprite.alpha > 0f && sprite.spriteName.Length > 0 ? sprite.spriteName : "-";
         }
 
         static string PathOf(Transform t)
