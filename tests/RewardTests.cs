@@ -24,19 +24,30 @@ public class RewardTests
         using (var session = new PlayerSession())
         {
             var player = session.LoginNewCharacter("Learner");
+            Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
+            player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60);
+            player.Send("click ATTENDANCE_REWORD/CloseButton");
             player.Send("click EventButton");
             Assert.Contains("BubbleTutorial/m_Title: Bubble tutorial", player.WaitForScreen("Bubble tutorial", 20));
             player.Send("click BubbleTutorial");
             Assert.Contains("TUTORIAL_UI/m_NextButton", player.WaitForScreen("m_NextButton", 20));
+            uint money = ch.GameMoney; // with the day's attendance paid
             player.Send("click m_NextButton");
             Assert.Contains("m_Comment: Tap a bubble as its ring closes on it.", player.WaitForScreen("Tap a bubble", 10));
             player.Send("click m_NextButton");
-            Assert.Contains("m_Comment: Well done!", player.WaitForScreen("Well done!", 10));
+            Assert.Contains("m_Comment: Here comes one: tap it!", player.WaitForScreen("Here comes one", 10));
+            // The bubble shows 0.7 s before its time; a tap half a second later is judged, not missed.
+            player.Send("until Bubble/Head 20");
+            player.Send("wait 0.5");
+            player.Send("click Bubble/Head");
+            player.Send("sprite Bubble/Judge");
+            Assert.True(player.WaitFor("sprite Bubble/Judge: Key_Judge_", 30), player.Output);
+            Assert.DoesNotContain("Key_Judge_MISS", player.Output);
+            Assert.Contains("m_Comment: Well done!", player.WaitForScreen("Well done!", 20));
             player.Send("click m_NextButton");
-            Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
             for (int i = 0; i < 20 && !ch.Quests.Any(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode && q.Complete); i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
             Assert.True(ch.Quests.Single(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode).Complete);
-            Assert.Equal(Character.StartGameMoney + 500, ch.GameMoney);
+            Assert.Equal(money + 500, ch.GameMoney);
             player.Quit();
         }
     }
