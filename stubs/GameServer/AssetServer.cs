@@ -8,8 +8,9 @@
 //                               each TableFile FILE.txt becomes the entry FILE, each FILE.EXT.txt the binary
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
-// an animation or dance folder holds its one (encrypted) entry, itself a bundle holding a blank clip; one named NAME_icon
-// or one under an icon folder (icon, itemicon) holds one blank image.
+// an animation or dance folder holds its one (encrypted) entry, itself a bundle holding a blank clip (under an acc
+// folder: a blank prefab, the accessory's GameObject); one named NAME_icon
+// or one under an icon or texture folder (icon, itemicon, texture) holds one blank image.
 // Anything else is 404.
 using System;
 using System.Collections;
@@ -158,15 +159,15 @@ namespace GameServer
         // An animation is fetched as a bundle of its own holding one TextAsset named after it: the bundle of the
         // clip in the layout BundleDataManager.DecryptMethod reads (filler bytes, twice as many as the name has
         // letters, then the inner bundle from a point set by its length, then its start). The inner bundle holds
-        // the clip NAME.anim, blank.
-        static byte[] EncryptedClipBundle(string name)
+        // the clip NAME.anim, blank (or another blank asset NAME.EXT: an accessory's prefab is NAME.view).
+        static byte[] EncryptedClipBundle(string name, string ext = ".anim")
         {
             string asset = Path.GetFileNameWithoutExtension(name);
             var clip = new MemoryStream();
             using (var zip = new ZipArchive(clip, ZipArchiveMode.Create, true))
             {
                 zip.Comment = asset;
-                zip.CreateEntry(asset + ".anim", CompressionLevel.Fastest).Open().Dispose();
+                zip.CreateEntry(asset + ext, CompressionLevel.Fastest).Open().Dispose();
             }
             byte[] inner = clip.ToArray();
             int n = asset.Length, filler = n * 2;
@@ -256,7 +257,8 @@ namespace GameServer
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
                     : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/animation/") || path.ToLowerInvariant().Contains("/dance/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name)
-                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/icon/") || path.ToLowerInvariant().Contains("/itemicon/") || name.EndsWith("_icon.unity3d")) && name.EndsWith(".unity3d") ? IconBundle(name)
+                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/acc/") && name.EndsWith(".unity3d") ? EncryptedClipBundle(name, ".view")
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/icon/") || path.ToLowerInvariant().Contains("/itemicon/") || path.ToLowerInvariant().Contains("/texture/") || name.EndsWith("_icon.unity3d")) && name.EndsWith(".unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)
                 {
