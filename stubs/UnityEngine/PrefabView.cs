@@ -4,7 +4,8 @@
 // makes OBJECT (a path under the prefab) a button whose tap (its OnClick message) calls that method of that script
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
-// field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values; an asset
+// field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values; a list or
+// array of a plain class: its fields' values in order, comma-separated; an asset
 // array such as Texture[]: the assets loaded by those names, blank where the art is missing). A line
 // "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script. Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
@@ -89,18 +90,30 @@ namespace UnityEngine
             Type type = ScriptType(script);
             FieldInfo f = type == null ? null : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (f == null) { Debug.LogError("view: no field " + script + "." + field); return; }
-            bool single = !f.FieldType.IsArray;
-            Type element = single ? f.FieldType : f.FieldType.GetElementType();
+            bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+            bool single = !f.FieldType.IsArray && !list;
+            Type element = list ? f.FieldType.GetGenericArguments()[0] : single ? f.FieldType : f.FieldType.GetElementType();
             Array items = Array.CreateInstance(element, right.Length - 2);
             for (int i = 2; i < right.Length; i++)
             {
                 string[] xyz = right[i].Split(',');
                 if (element == typeof(Vector3)) { items.SetValue(new Vector3(Num(xyz[0]), Num(xyz[1]), Num(xyz[2])), i - 2); continue; }
+                if (element.IsClass && !typeof(Object).IsAssignableFrom(element)) { items.SetValue(Values(element, xyz), i - 2); continue; }
                 if (!typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject)) { items.SetValue(Resources.Load(right[i], element), i - 2); continue; }
                 GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
                 items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
             }
-            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), single ? items.GetValue(0) : items);
+            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), single ? items.GetValue(0) : list ? Activator.CreateInstance(f.FieldType, items) : items);
+        }
+
+        // A plain serialized class (a list's entry) with its public fields set in order from the values.
+        static object Values(Type type, string[] values)
+        {
+            object o = Activator.CreateInstance(type);
+            FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+            for (int i = 0; i < values.Length; i++)
+                fields[i].SetValue(o, Convert.ChangeType(values[i], fields[i].FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            return o;
         }
 
         static float Num(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
