@@ -145,10 +145,8 @@ public class QuizTests
         }
     }
 
-    // Skipped: the quiz king scene waits for its players' desks, each an encrypted bundle (BundleLoader.Co_LoadEncryptedCache
-    // of the Table accessory) that the asset server stand-in gives only under an animation folder, and for the in-game
-    // characters' clips (the chars job). The room, its mode and the start run: the quiz window is loaded.
-    [Fact(Skip = "the quiz desks' encrypted bundles are not served and in-game characters do not load yet")]
+    // The desks load as encrypted accessory bundles; the answer is judged by the server, whose gold the desk shows.
+    [Fact]
     public void QuizKingFromARoomJudgesTheTypedAnswerAndCountsItsGold()
     {
         using (var session = new PlayerSession())
@@ -168,10 +166,11 @@ public class QuizTests
 
             player.Send("click START_BUTTON/StartButton");
             string screen = WaitForQuestion(player, answers, 120);
+            string prize = Regex.Match(screen, @"lbPrizeMoney: (\d+)").Groups[1].Value;
             Answer(player, screen, answers[Question(screen)]);
-            WaitForQuestion(player, answers, 60);
-            // The right answer, the first of the room's one player, earned the gold of its row.
-            Assert.True(account.Character.Gold > 0);
+            // The right answer, the first of the room's one player, earned the prize shown; the desk counts it.
+            Assert.Contains("lbAccumulateScore: " + prize, player.WaitForScreen("lbAccumulateScore: " + prize, 60));
+            Assert.Equal(uint.Parse(prize), account.Character.Gold);
             player.Quit();
         }
     }
