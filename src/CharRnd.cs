@@ -356,7 +356,7 @@ public class CharRnd : MonoBehaviour
         {
             return;
         }
-        Load(info.ABInfo, false, obj =>
+        Load(info.ABInfo, true, obj =>
         {
             int wanted;
             if (!m_PartsID.TryGetValue(_parts, out wanted) || wanted != _id || m_Body == null)
@@ -397,7 +397,7 @@ public class CharRnd : MonoBehaviour
         {
             return;
         }
-        Load(info.ABInfo, false, obj =>
+        Load(info.ABInfo, true, obj =>
         {
             if (m_SetID != _id || m_Body == null)
             {
@@ -443,7 +443,7 @@ public class CharRnd : MonoBehaviour
         {
             return;
         }
-        Load(_info.ABInfo, false, obj =>
+        Load(_info.ABInfo, true, obj =>
         {
             AccessoryInfo wanted;
             if (!m_AccInfo.TryGetValue(_info.Type, out wanted) || wanted.ID != _info.ID || m_Body == null)

@@ -257,7 +257,7 @@ namespace GameServer
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
                     : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/animation/") || path.ToLowerInvariant().Contains("/dance/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name)
-                    : !m_files.ContainsKey(name) && path.ToLowerInvariant().Contains("/acc/") && name.EndsWith(".unity3d") ? EncryptedClipBundle(name, ".view")
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/acc/") || path.ToLowerInvariant().Contains("/parts/") || path.ToLowerInvariant().Contains("/set/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name, ".view")
                     : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/icon/") || path.ToLowerInvariant().Contains("/itemicon/") || path.ToLowerInvariant().Contains("/texture/") || name.EndsWith("_icon.unity3d")) && name.EndsWith(".unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)
