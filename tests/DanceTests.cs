@@ -66,9 +66,7 @@ public class DanceTests
         }
     }
 
-    // Skipped: the two players' game starts (the keynote bar came once, after two minutes of loading) but its
-    // loading does not end in time, so the play is not reached reliably.
-    [Fact(Skip = "team survival classic: the two-player game's loading does not end in time")]
+    [Fact]
     public void TeamSurvivalClassicPlaysTwoTeamsToTheirResult()
     {
         using (var session = new PlayerSession())
@@ -84,8 +82,11 @@ public class DanceTests
             guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
             guest.Screen();
             host.Send("wait 1\nclick START_BUTTON/StartButton");
+            // A player runs its frames only on commands: the guest's run on by themselves while the host is driven.
+            guest.Send("until CLASSIC_KEYNOTEBAR 180");
             Play(host, "CLASSIC_KEYNOTEBAR");
             Play(guest, "CLASSIC_KEYNOTEBAR");
+            guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint hostScore = ResultScore(host), guestScore = ResultScore(guest);
             Assert.True(hostScore + guestScore > 0);
             Assert.Equal(hostScore / 10, CharacterOf(session, "TsHost").Exp);
