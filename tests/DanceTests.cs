@@ -93,4 +93,18 @@ public class DanceTests
             Assert.Equal(guestScore / 10, CharacterOf(session, "TsGuest").Exp);
         }
     }
+
+    [Fact(Skip = "SMTB classic: no keynote bar shows; within 60 s the result (score 0) is over the waiting room")]
+    public void ShowMeTheBeatClassicPlaysToItsResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = InRoom(session, "Smtb1");
+            player.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/SmtbClassic\nwait 2\nclick START_BUTTON/StartButton");
+            Play(player, "CLASSIC_KEYNOTEBAR");
+            uint score = ResultScore(player);
+            Assert.True(score > 0);
+            Assert.Equal(score / 10, CharacterOf(session, "Smtb1").Exp);
+        }
+    }
 }
