@@ -94,7 +94,7 @@ public class DanceTests
         }
     }
 
-    [Fact(Skip = "SMTB classic: no keynote bar shows; within 60 s the result (score 0) is over the waiting room")]
+    [Fact(Skip = "SMTB classic: its keynote bar shows no label; keys typed after it came give no result screen with a score")]
     public void ShowMeTheBeatClassicPlaysToItsResult()
     {
         using (var session = new PlayerSession())
