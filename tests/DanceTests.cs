@@ -66,9 +66,7 @@ public class DanceTests
         }
     }
 
-    // Skipped: the two players' game starts (the keynote bar came once, after two minutes of loading) but its
-    // loading does not end in time, so the play is not reached reliably.
-    [Fact(Skip = "team survival classic: the two-player game's loading does not end in time")]
+    [Fact]
     public void TeamSurvivalClassicPlaysTwoTeamsToTheirResult()
     {
         using (var session = new PlayerSession())
@@ -84,12 +82,29 @@ public class DanceTests
             guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
             guest.Screen();
             host.Send("wait 1\nclick START_BUTTON/StartButton");
+            // A player runs its frames only on commands: the guest's run on by themselves while the host is driven.
+            guest.Send("until CLASSIC_KEYNOTEBAR 180");
             Play(host, "CLASSIC_KEYNOTEBAR");
             Play(guest, "CLASSIC_KEYNOTEBAR");
+            guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint hostScore = ResultScore(host), guestScore = ResultScore(guest);
             Assert.True(hostScore + guestScore > 0);
             Assert.Equal(hostScore / 10, CharacterOf(session, "TsHost").Exp);
             Assert.Equal(guestScore / 10, CharacterOf(session, "TsGuest").Exp);
+        }
+    }
+
+    [Fact(Skip = "SMTB classic: its keynote bar shows no label; keys typed after it came give no result screen with a score")]
+    public void ShowMeTheBeatClassicPlaysToItsResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = InRoom(session, "Smtb1");
+            player.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/SmtbClassic\nwait 2\nclick START_BUTTON/StartButton");
+            Play(player, "CLASSIC_KEYNOTEBAR");
+            uint score = ResultScore(player);
+            Assert.True(score > 0);
+            Assert.Equal(score / 10, CharacterOf(session, "Smtb1").Exp);
         }
     }
 }
