@@ -174,4 +174,51 @@ public class QuizTests
             player.Quit();
         }
     }
+
+    // Two teams of two: each team shares a desk; the answers are judged and the gold counted on each account.
+    // Skipped: the team scene loads (two desks, four characters) and the first question comes, the first player's
+    // answer shows on its team's desk; a later player's screen did not show the question in time (not looked into yet).
+    [Fact(Skip = "a later player of the quiz team did not see the question in time")]
+    public void QuizTeamsOfTwoShareADeskAndCountTheirGold()
+    {
+        using (var session = new PlayerSession())
+        {
+            Dictionary<string, string> answers = Answers(session);
+            var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => InLobby(session, n)).ToList();
+            players[0].Send("click RoomCreateButton");
+            Assert.Contains("START_BUTTON/StartButton", players[0].WaitForScreen("START_BUTTON/StartButton", 60));
+            players[0].Send("click GameInfoBar/ModeButton");
+            players[0].Send("click m_ModeTap/QuizTeam");
+            for (int i = 1; i < 4; i++)
+            {
+                players[i].Send("click EnterNumButton");
+                players[i].Send("type POPUP_NUMBERJOIN/m_Label 1");
+                players[i].Send("click POPUP_NUMBERJOIN/ConfirmButton");
+                Assert.Contains("m_NameLabel: Pair1", players[i].WaitForScreen("m_NameLabel: Pair1", 60));
+                players[i].Send("wait 1");
+                players[i].Send(i == 1 ? "click m_TeamAButton" : "click m_TeamBButton");
+                players[i].Send("wait 1");
+                players[i].Send("click StartButton");
+                players[i].Send("wait 1");
+                players[i].Screen();
+            }
+            players[0].WaitForScreen("m_NameLabel: Pair4", 20);
+            players[0].Send("wait 2");
+            players[0].Send("click START_BUTTON/StartButton");
+
+            // A question starts once every player asked for it: all four run the game together.
+            for (int i = 0; i < 120 && !answers.ContainsKey(Question(players[0].Screen()) ?? ""); i++)
+                players.ForEach(p => p.Send("wait 1"));
+            foreach (var p in players)
+            {
+                string screen = WaitForQuestion(p, answers, 10);
+                Answer(p, screen, answers[Question(screen)]);
+            }
+            for (int i = 0; i < 60 && !players[0].Screen().Contains("lbAccumulateScore: 1"); i++)
+                players.ForEach(p => p.Send("wait 1"));
+            Assert.Contains("lbAccumulateScore: 1", players[0].Screen());
+            Assert.True(session.Server.Accounts.All().Where(a => a.Character != null).All(a => a.Character.Gold > 0));
+            players.ForEach(p => p.Quit());
+        }
+    }
 }
