@@ -10,11 +10,8 @@ public class BubbleDanceTests
     /// <summary> A new character's player in a waiting room of its own set to the mode (its mode tab button). </summary>
     static PlayerSession.Player InRoom(PlayerSession session, string nickname, string modeButton)
     {
-        var player = session.LoginNewCharacter(nickname);
-        Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-        player.Send("click ATTENDANCE_REWORD/CloseButton");
-        player.Send("click RoomCreateButton");
-        Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+        var player = session.InLobby(nickname);
+        player.CreateRoom();
         player.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/" + modeButton + "\nwait 2");
         return player;
     }

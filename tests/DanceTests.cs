@@ -7,21 +7,11 @@ using Xunit;
 // waiting room's game, types keys through the song and ends on the result screen over the waiting room.
 public class DanceTests
 {
-    /// <summary> A new character's player in the lobby, the attendance window closed. </summary>
-    static PlayerSession.Player InLobby(PlayerSession session, string nickname)
-    {
-        var player = session.LoginNewCharacter(nickname);
-        Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-        player.Send("click ATTENDANCE_REWORD/CloseButton");
-        return player;
-    }
-
     /// <summary> A new character's player in a waiting room of its own. </summary>
     static PlayerSession.Player InRoom(PlayerSession session, string nickname)
     {
-        var player = InLobby(session, nickname);
-        player.Send("click RoomCreateButton");
-        Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+        var player = session.InLobby(nickname);
+        player.CreateRoom();
         return player;
     }
 
@@ -71,11 +61,9 @@ public class DanceTests
     {
         using (var session = new PlayerSession())
         {
-            var guest = InLobby(session, "TsGuest");
+            var guest = session.InLobby("TsGuest");
             var host = InRoom(session, "TsHost");
-            guest.Send("click EnterNumButton");
-            guest.Send("type POPUP_NUMBERJOIN/m_Label 1");
-            guest.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            guest.JoinByNumber(1);
             Assert.Contains("m_NameLabel: TsHost", guest.WaitForScreen("m_NameLabel: TsHost", 60));
             Assert.Contains("m_NameLabel: TsGuest", host.WaitForScreen("m_NameLabel: TsGuest", 60));
             host.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/TeamClassic");

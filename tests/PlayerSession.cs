@@ -86,6 +86,15 @@ public sealed class PlayerSession : IDisposable
         return player;
     }
 
+    /// <summary>A new character's player once its lobby has loaded, the day's attendance window (its last step) closed.</summary>
+    public Player InLobby(string nickname, string gender = "Female")
+    {
+        Player player = LoginNewCharacter(nickname, gender);
+        Xunit.Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+        player.Send("click ATTENDANCE_REWORD/CloseButton");
+        return player;
+    }
+
     public void Dispose()
     {
         foreach (Process p in m_Players)
@@ -171,6 +180,21 @@ public sealed class PlayerSession : IDisposable
             int at = screen.IndexOf(list, StringComparison.Ordinal);
             Xunit.Assert.True(at >= 0, screen);
             Send("click " + screen.Substring(at + 7, screen.IndexOf('\n', at) - at - 7).TrimEnd('\r'));
+        }
+
+        /// <summary>Makes a room from the lobby's list and waits until its waiting room is up.</summary>
+        public void CreateRoom()
+        {
+            Send("click RoomCreateButton");
+            Xunit.Assert.Contains("START_BUTTON/StartButton", WaitForScreen("START_BUTTON/StartButton", 60));
+        }
+
+        /// <summary>Types the room's number into the lobby's number join popup.</summary>
+        public void JoinByNumber(int room)
+        {
+            Send("click EnterNumButton");
+            Send("type POPUP_NUMBERJOIN/m_Label " + room);
+            Send("click POPUP_NUMBERJOIN/ConfirmButton");
         }
 
         public void Quit()

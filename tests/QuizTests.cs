@@ -16,15 +16,6 @@ public class QuizTests
             .ToDictionary(c => c[3], c => c[4].Split('|')[0]);
     }
 
-    /// <summary> A new character's player, once its lobby has loaded (the attendance window is its last step) and that window is closed. </summary>
-    static PlayerSession.Player InLobby(PlayerSession session, string nickname)
-    {
-        var player = session.LoginNewCharacter(nickname);
-        Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-        player.Send("click ATTENDANCE_REWORD/CloseButton");
-        return player;
-    }
-
     static string Question(string screen)
     {
         Match m = Regex.Match(screen, @"lbQuestion: (.+)");
@@ -80,7 +71,7 @@ public class QuizTests
         using (var session = new PlayerSession())
         {
             Dictionary<string, string> answers = Answers(session);
-            var player = InLobby(session, "Tower1");
+            var player = session.InLobby("Tower1");
             Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Tower1");
             player.Send("click IQTower");
             Assert.Contains("lbCurrntFloor: 0F", player.WaitForScreen("goMainLobby/ChallengeButton", 60));
@@ -122,7 +113,7 @@ public class QuizTests
         using (var session = new PlayerSession())
         {
             Dictionary<string, string> answers = Answers(session);
-            var player = InLobby(session, "Survivor1");
+            var player = session.InLobby("Survivor1");
             Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Survivor1");
             player.Send("click QuizEvent");
             player.WaitForScreen("m_LuckyPopup/LuckyNumber7", 60);
@@ -152,10 +143,9 @@ public class QuizTests
         using (var session = new PlayerSession())
         {
             Dictionary<string, string> answers = Answers(session);
-            var player = InLobby(session, "King1");
+            var player = session.InLobby("King1");
             Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "King1");
-            player.Send("click RoomCreateButton");
-            Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+            player.CreateRoom();
             player.Send("wait 1");
             player.Send("click GameInfoBar/ModeButton");
             player.Send("click m_ModeTap/QuizKing");
@@ -184,16 +174,13 @@ public class QuizTests
         using (var session = new PlayerSession())
         {
             Dictionary<string, string> answers = Answers(session);
-            var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => InLobby(session, n)).ToList();
-            players[0].Send("click RoomCreateButton");
-            Assert.Contains("START_BUTTON/StartButton", players[0].WaitForScreen("START_BUTTON/StartButton", 60));
+            var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => session.InLobby(n)).ToList();
+            players[0].CreateRoom();
             players[0].Send("click GameInfoBar/ModeButton");
             players[0].Send("click m_ModeTap/QuizTeam");
             for (int i = 1; i < 4; i++)
             {
-                players[i].Send("click EnterNumButton");
-                players[i].Send("type POPUP_NUMBERJOIN/m_Label 1");
-                players[i].Send("click POPUP_NUMBERJOIN/ConfirmButton");
+                players[i].JoinByNumber(1);
                 Assert.Contains("m_NameLabel: Pair1", players[i].WaitForScreen("m_NameLabel: Pair1", 60));
                 players[i].Send("wait 1");
                 players[i].Send(i == 1 ? "click m_TeamAButton" : "click m_TeamBButton");

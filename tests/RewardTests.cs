@@ -23,10 +23,8 @@ public class RewardTests
     {
         using (var session = new PlayerSession())
         {
-            var player = session.LoginNewCharacter("Learner");
+            var player = session.InLobby("Learner");
             Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
-            player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60);
-            player.Send("click ATTENDANCE_REWORD/CloseButton");
             player.Send("click EventButton");
             Assert.Contains("BubbleTutorial/m_Title: Bubble tutorial", player.WaitForScreen("Bubble tutorial", 20));
             player.Send("click BubbleTutorial");
@@ -114,11 +112,8 @@ public class RewardTests
     {
         using (var session = new PlayerSession())
         {
-            var player = session.LoginNewCharacter("Macroer");
-            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-            player.Send("click ATTENDANCE_REWORD/CloseButton");
-            player.Send("click RoomCreateButton");
-            Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 60));
+            var player = session.InLobby("Macroer");
+            player.CreateRoom();
             player.Send("click m_HideButton");
             player.Send("click m_MacroButton");
             Assert.Contains("MACRO_WINDOW/Macro1/Label: Nice to meet you.", player.WaitForScreen("Nice to meet you.", 10));
@@ -163,9 +158,7 @@ public class RewardTests
     {
         using (var session = new PlayerSession())
         {
-            var player = session.LoginNewCharacter("Collector");
-            Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-            player.Send("click ATTENDANCE_REWORD/CloseButton");
+            var player = session.InLobby("Collector");
             player.Send("click LOBBY_TAG/NameTag");
             string screen = player.WaitForScreen("m_ProfileScript/Name: Collector", 20);
             Assert.Contains("m_ProfileScript/Level: Lv.1", screen);

@@ -5,30 +5,6 @@ using Xunit;
 // Issue 11's jobs, run as players run them against the server stand-in: the lobby's rooms and the waiting room.
 public class RoomTests
 {
-    /// <summary>A new character's player, once its lobby has loaded (the attendance window is its last step) and that window is closed.</summary>
-    static PlayerSession.Player InLobby(PlayerSession session, string nickname)
-    {
-        var player = session.LoginNewCharacter(nickname);
-        Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-        player.Send("click ATTENDANCE_REWORD/CloseButton");
-        return player;
-    }
-
-    /// <summary>The player makes a room from the lobby's list and waits until its waiting room is up.</summary>
-    static void CreateRoom(PlayerSession.Player host)
-    {
-        host.Send("click RoomCreateButton");
-        Assert.Contains("START_BUTTON/StartButton", host.WaitForScreen("START_BUTTON/StartButton", 60));
-    }
-
-    /// <summary>The player types the room's number into the lobby's number join popup.</summary>
-    static void JoinByNumber(PlayerSession.Player guest, int room)
-    {
-        guest.Send("click EnterNumButton");
-        guest.Send("type POPUP_NUMBERJOIN/m_Label " + room);
-        guest.Send("click POPUP_NUMBERJOIN/ConfirmButton");
-    }
-
     static RoomHandlers.Room Room(PlayerSession session, int number)
     {
         lock (session.Server.Sync)
@@ -40,9 +16,9 @@ public class RoomTests
     {
         using (var session = new PlayerSession())
         {
-            var host = InLobby(session, "Listhost");
-            var guest = InLobby(session, "Listguest");
-            CreateRoom(host);
+            var host = session.InLobby("Listhost");
+            var guest = session.InLobby("Listguest");
+            host.CreateRoom();
             Assert.Contains("RoomLabel: 1. " + Room(session, 1).Name, guest.WaitForScreen("RoomLabel: 1. ", 30));
             guest.Send("click ROOM_LIST/TalkRoomTab");
             Assert.DoesNotContain("RoomLabel: 1. ", guest.Screen());
@@ -76,9 +52,9 @@ public class RoomTests
     {
         using (var session = new PlayerSession())
         {
-            var host = InLobby(session, "Lockhost");
-            var guest = InLobby(session, "Lockguest");
-            CreateRoom(host);
+            var host = session.InLobby("Lockhost");
+            var guest = session.InLobby("Lockguest");
+            host.CreateRoom();
             host.Send("wait 1");
             host.Send("click GameInfoBar/ModeButton");
             host.Send("type MODE_SETTING/m_PasswordInput 1234");
@@ -86,7 +62,7 @@ public class RoomTests
             Assert.Contains("RoomNameInput: ", host.WaitForScreen("m_PasswordInput: 1234", 5));
             Assert.Equal("1234", Room(session, 1).Password);
 
-            JoinByNumber(guest, 1);
+            guest.JoinByNumber(1);
             Assert.Contains("POPUP_PASSWORD", guest.WaitForScreen("POPUP_PASSWORD", 10));
             guest.Send("type POPUP_PASSWORD/Input 9999");
             guest.Send("click POPUP_PASSWORD/ConfirmButton");
@@ -109,10 +85,10 @@ public class RoomTests
     {
         using (var session = new PlayerSession())
         {
-            var host = InLobby(session, "Teamhost");
-            var guest = InLobby(session, "Teamguest");
-            CreateRoom(host);
-            JoinByNumber(guest, 1);
+            var host = session.InLobby("Teamhost");
+            var guest = session.InLobby("Teamguest");
+            host.CreateRoom();
+            guest.JoinByNumber(1);
             Assert.Contains("m_NameLabel: Teamhost", guest.WaitForScreen("m_NameLabel: Teamhost", 60));
             Assert.Contains("m_NameLabel: Teamguest", host.WaitForScreen("m_NameLabel: Teamguest", 20));
 
@@ -164,8 +140,8 @@ public class RoomTests
     {
         using (var session = new PlayerSession())
         {
-            var host = InLobby(session, "Posthost");
-            var guest = InLobby(session, "Postguest");
+            var host = session.InLobby("Posthost");
+            var guest = session.InLobby("Postguest");
             host.Send("click CommunityButton");
             host.Send("click COMMUNITY_BOARD/WriteButton");
             host.Send("type COMMUNITY_BOARD/TitleInput Come along");
@@ -174,7 +150,7 @@ public class RoomTests
             host.Send("wait 2");
             host.Send("click COMMUNITY_BOARD/CloseButton");
             host.Send("wait 2");
-            CreateRoom(host);
+            host.CreateRoom();
 
             guest.Send("click CommunityButton");
             Assert.Contains("m_WriterLabel: Posthost", guest.WaitForScreen("m_TitleLabel: Come along", 10));
@@ -192,9 +168,9 @@ public class RoomTests
     {
         using (var session = new PlayerSession())
         {
-            var host = InLobby(session, "Seathost");
-            var guest = InLobby(session, "Seatguest");
-            CreateRoom(host);
+            var host = session.InLobby("Seathost");
+            var guest = session.InLobby("Seatguest");
+            host.CreateRoom();
             for (int seat = 1; seat < 6; seat++)
                 host.Send("click SLOT_SIDE/Slot" + seat + "/CloseButton");
             host.Send("click SLOT_SIDE/Slot5/OpenButton");
@@ -204,7 +180,7 @@ public class RoomTests
             Assert.Equal(new[] { false, true, true, true, true, true }, Room(session, 1).Closed);
 
             guest.Send("wait 2");
-            JoinByNumber(guest, 1);
+            guest.JoinByNumber(1);
             Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
             Assert.Equal(ENTER_TYPE.OBSERVER, Room(session, 1).Members[1].Type);
         }

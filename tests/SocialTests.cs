@@ -147,18 +147,10 @@ public class SocialTests
     {
         using (var session = new PlayerSession())
         {
-            var alice = session.LoginNewCharacter("Alice6");
-            var bob = session.LoginNewCharacter("Bob6");
-            foreach (var player in new[] { alice, bob })
-            {
-                Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-                player.Send("click ATTENDANCE_REWORD/CloseButton");
-            }
-            alice.Send("click RoomCreateButton");
-            Assert.Contains("START_BUTTON/StartButton", alice.WaitForScreen("START_BUTTON/StartButton", 60));
-            bob.Send("click EnterNumButton");
-            bob.Send("type POPUP_NUMBERJOIN/m_Label 1");
-            bob.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            var alice = session.InLobby("Alice6");
+            var bob = session.InLobby("Bob6");
+            alice.CreateRoom();
+            bob.JoinByNumber(1);
             Assert.Contains("START_BUTTON/StartButton", bob.WaitForScreen("START_BUTTON/StartButton", 60));
             bob.Send("click CHATWINDOW_WAITINGROOM/ChatButton");
             bob.Send("type FULLCHAT_WINDOW/m_Input hey");
@@ -255,18 +247,10 @@ public class SocialTests
     {
         using (var session = new PlayerSession())
         {
-            var alice = session.LoginNewCharacter("Alice9");
-            var bob = session.LoginNewCharacter("Bob9");
-            foreach (var player in new[] { alice, bob })
-            {
-                Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-                player.Send("click ATTENDANCE_REWORD/CloseButton");
-            }
-            alice.Send("click RoomCreateButton");
-            Assert.Contains("START_BUTTON/StartButton", alice.WaitForScreen("START_BUTTON/StartButton", 60));
-            bob.Send("click EnterNumButton");
-            bob.Send("type POPUP_NUMBERJOIN/m_Label 1");
-            bob.Send("click POPUP_NUMBERJOIN/ConfirmButton");
+            var alice = session.InLobby("Alice9");
+            var bob = session.InLobby("Bob9");
+            alice.CreateRoom();
+            bob.JoinByNumber(1);
             Assert.Contains("m_NameLabel: Alice9", bob.WaitForScreen("m_NameLabel: Alice9", 60));
             bob.Send("click SLOT_SIDE/Slot0/InfoButton");
             Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Alice9", bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10));
