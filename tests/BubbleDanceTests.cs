@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
 
@@ -25,16 +24,6 @@ public class BubbleDanceTests
             player.Send("click Head\nwait 0.1");
     }
 
-    /// <summary> The score that the result screen shows as the player's. </summary>
-    static uint ResultScore(PlayerSession.Player player)
-    {
-        string screen = player.WaitForScreen("m_RecordGauge/CurrentScore:", 180);
-        Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
-        Assert.True(m.Success, screen);
-        Assert.Contains("START_BUTTON/StartButton", screen);
-        return uint.Parse(m.Groups[1].Value.Replace(",", ""));
-    }
-
     [Fact]
     public void BubbleScoresTheTappedBubblesAndShowsTheResultInTheWaitingRoom()
     {
@@ -42,10 +31,10 @@ public class BubbleDanceTests
         {
             var player = InRoom(session, "Bubble1", "IndividualBubble");
             Play(player);
-            uint score = ResultScore(player);
+            uint score = DanceTests.ResultScore(player, 180);
             Character ch;
             lock (session.Server.Sync)
-                ch = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Bubble1").Character;
+                ch = session.Server.Accounts.FindByNickName("Bubble1").Character;
             Assert.True(score > 0);
             Assert.Equal(score, ch.BubbleScores.Values.Single().HighScore);
             player.Quit();

@@ -23,10 +23,10 @@ public class DanceTests
             player.Send("key A\nwait 0.1\nkey D\nwait 0.1");
     }
 
-    /// <summary> The score that the result screen shows as the player's. </summary>
-    static uint ResultScore(PlayerSession.Player player)
+    /// <summary> The score that the result screen shows as the player's (waiting for it at most that long). </summary>
+    internal static uint ResultScore(PlayerSession.Player player, int seconds = 120)
     {
-        string screen = player.WaitForScreen("m_RecordGauge/CurrentScore:", 120);
+        string screen = player.WaitForScreen("m_RecordGauge/CurrentScore:", seconds);
         Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
         Assert.True(m.Success, screen);
         Assert.Contains("START_BUTTON/StartButton", screen);
@@ -36,7 +36,7 @@ public class DanceTests
     static Character CharacterOf(PlayerSession session, string nickname)
     {
         lock (session.Server.Sync)
-            return session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == nickname).Character;
+            return session.Server.Accounts.FindByNickName(nickname).Character;
     }
 
     [Fact]

@@ -72,7 +72,7 @@ public class QuizTests
         {
             Dictionary<string, string> answers = Answers(session);
             var player = session.InLobby("Tower1");
-            Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Tower1");
+            Account account = session.Server.Accounts.FindByNickName("Tower1");
             player.Send("click IQTower");
             Assert.Contains("lbCurrntFloor: 0F", player.WaitForScreen("goMainLobby/ChallengeButton", 60));
 
@@ -114,7 +114,7 @@ public class QuizTests
         {
             Dictionary<string, string> answers = Answers(session);
             var player = session.InLobby("Survivor1");
-            Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "Survivor1");
+            Account account = session.Server.Accounts.FindByNickName("Survivor1");
             player.Send("click QuizEvent");
             player.WaitForScreen("m_LuckyPopup/LuckyNumber7", 60);
             player.Send("click LuckyNumber7");
@@ -144,7 +144,7 @@ public class QuizTests
         {
             Dictionary<string, string> answers = Answers(session);
             var player = session.InLobby("King1");
-            Account account = session.Server.Accounts.All().First(a => a.Character != null && a.Character.NickName == "King1");
+            Account account = session.Server.Accounts.FindByNickName("King1");
             player.CreateRoom();
             player.Send("wait 1");
             player.Send("click GameInfoBar/ModeButton");
