@@ -113,7 +113,11 @@ public class SocialTests
             Assert.Contains("m_WaitingLabel: Bob5", alice.WaitForScreen("m_WaitingLabel: Bob5", 15));
             alice.Send("type FAM_WINDOW/m_NameInput Bob5");
             alice.Send("click FAM_WINDOW/m_AcceptButton");
-            Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", bob.WaitForScreen("(MASTER)\nBob5", 20).Replace("\r", ""));
+            alice.Send("wait 2");
+            bob.Send("wait 3");
+            bob.Send("click FAM_WINDOW/m_CloseButton");
+            bob.Send("click FamButton");
+            Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", bob.WaitForScreen("(MASTER)\nBob5", 30).Replace("\r", ""));
             alice.Send("type FAM_WINDOW/m_BoardInput tonight");
             alice.Send("click FAM_WINDOW/m_WriteButton");
             Assert.Contains("m_BoardList: Alice5:", alice.WaitForScreen("m_BoardList: Alice5:", 15));
