@@ -288,4 +288,54 @@ public class ShopTests
 			player.Quit();
 		}
 	}
+
+	[Fact]
+	public void ClothPutUpForSaleIsBoughtByAnotherPlayer()
+	{
+		using (var session = new PlayerSession())
+		{
+			var buyer = session.InLobby("Clothbuyer");
+			var seller = session.LoginNewCharacter("Clothseller");
+			// Trading is for level 5 and up: the level and cloth the server holds are the ones the next login brings.
+			Character ch = session.Server.Accounts.FindByNickName("Clothseller").Character;
+			lock (session.Server.Sync)
+			{
+				ch.Level = 5;
+				session.Server.Shop.Give(ch, TABLE_TYPE.MATERIAL, 604, DAY.UNLIMITED, 3);
+			}
+			seller.Quit();
+			seller = session.StartPlayer(seller.DataFolder);
+			seller.Send("until m_GuestButton 60");
+			seller.Send("click m_GuestButton");
+			seller.ClickServer();
+			Assert.Contains("ATTENDANCE_REWORD/CloseButton", seller.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+			seller.Send("click ATTENDANCE_REWORD/CloseButton");
+			buyer.CreateRoom();
+			seller.JoinByNumber(1);
+			Assert.Contains("m_NameLabel: Clothbuyer", seller.WaitForScreen("m_NameLabel: Clothbuyer", 60));
+			seller.Send("click SLOT_SIDE/Slot0/InfoButton");
+			seller.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10);
+			seller.Send("click POPUP_USERTOOLTIP/TradeButton");
+			string screen = seller.WaitForScreen("TRADE_SELL_WINDOW/m_WrapContent/Slot0/m_ItemCount", 10);
+			Assert.Contains("m_TradeUserNameLabel: Trade with Clothbuyer", screen);
+			Assert.Contains("Slot0/m_ItemCount: 3 pieces", screen);
+			seller.Send("click TRADE_SELL_WINDOW/m_WrapContent/Slot0/m_Button");
+			seller.Send("type TRADE_SELL_WINDOW/m_ItemCountInput 2");
+			seller.Send("type TRADE_SELL_WINDOW/m_TradePriceInput 500");
+			seller.Send("click TRADE_SELL_WINDOW/TradeButton");
+			seller.Send("wait 2");
+			Assert.Contains("MAIL_ALERT/1/ButtonLabel: Clothseller", buyer.WaitForScreen("MAIL_ALERT/1", 20));
+			buyer.Send("click MAIL_ALERT/1");
+			Assert.Contains("m_ItemCountLabel: 2 pieces", buyer.WaitForScreen("TRADE_BUY_WINDOW/AcceptButton", 10));
+			uint sellerMoney = ch.GameMoney, buyerMoney = session.Server.Accounts.FindByNickName("Clothbuyer").Character.GameMoney;
+			buyer.Send("click TRADE_BUY_WINDOW/AcceptButton");
+			Assert.Contains("The trade is done.", buyer.WaitForScreen("The trade is done.", 20));
+			Assert.Contains("The trade is done.", seller.WaitForScreen("The trade is done.", 20));
+			Character bought = session.Server.Accounts.FindByNickName("Clothbuyer").Character;
+			Assert.Equal(sellerMoney + 500, ch.GameMoney);
+			Assert.Equal(buyerMoney - 500, bought.GameMoney);
+			Assert.Equal(1u, ch.Items.Single(i => i.Id == 604).Count);
+			Assert.Equal(2u, bought.Items.Single(i => i.Id == 604).Count);
+		}
+	}
 }

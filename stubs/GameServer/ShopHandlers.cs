@@ -38,8 +38,8 @@ namespace GameServer
 		ulong m_NextSerial = 1;
 		// A random box's draw waiting to be taken or drawn again, by its serial: the account and what was drawn.
 		readonly Dictionary<uint, KeyValuePair<uint, BoxItemInfo>> m_Draws = new Dictionary<uint, KeyValuePair<uint, BoxItemInfo>>();
-		// A trade offered, by the buyer's uid: the seller's uid and the item (kind, slot), count and price.
-		readonly Dictionary<uint, Offer> m_Offers = new Dictionary<uint, Offer>();
+		// A trade offered, by the buyer's and the seller's uid: the item (kind, slot), count and price.
+		readonly Dictionary<KeyValuePair<uint, uint>, Offer> m_Offers = new Dictionary<KeyValuePair<uint, uint>, Offer>();
 
 		class Offer
 		{
@@ -532,7 +532,7 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_ITEMDEAL, new PacketWriter().Write((byte)1).Write(result));
 			if (result != DealOk)
 				return;
-			m_Offers[buyer.Uid] = new Offer { Seller = _seller.Uid, Kind = KindOf(type), Slot = slot, Count = count, Price = price };
+			m_Offers[new KeyValuePair<uint, uint>(buyer.Uid, _seller.Uid)] = new Offer { Seller = _seller.Uid, Kind = KindOf(type), Slot = slot, Count = count, Price = price };
 			buyer.GameConnection.Send(PacketType.SC_ANS_ITEMDEAL, new PacketWriter().Write((byte)2).Write(_seller.Uid)
 				.Write(_seller.Character.NickName, 60).Write((byte)type).Write(item.Id).Write(count).Write(price));
 		}
@@ -556,19 +556,28 @@ namespace GameServer
 
 		void Reply(Connection _conn, Account _buyer, PacketReader _pac)
 		{
-			bool accept = _pac.ReadByte() == 1;
+			// 1 accepts, 2 refuses, 3 is the buyer's game turning down an offer while another one is open.
+			byte reply = _pac.ReadByte();
+			bool accept = reply == 1;
+			var key = new KeyValuePair<uint, uint>(_buyer.Uid, _pac.ReadUInt32());
 			Offer offer;
-			m_Offers.TryGetValue(_buyer.Uid, out offer);
-			m_Offers.Remove(_buyer.Uid);
+			m_Offers.TryGetValue(key, out offer);
+			m_Offers.Remove(key);
 			Account seller = offer != null ? m_Host.Accounts.Find(offer.Seller) : null;
+			if (!accept)
+			{
+				// A refusal always goes through (the buy window closes on it); the one the game sends by itself shows nothing (12).
+				_conn.Send(PacketType.SC_ANS_ITEMDEAL, new PacketWriter().Write((byte)3).Write(reply == 2 ? DealOk : (byte)12));
+				if (seller != null && seller.GameConnection != null)
+					seller.GameConnection.Send(PacketType.SC_ANS_ITEMDEAL, new PacketWriter().Write((byte)4).Write((byte)(reply == 2 ? 2 : 3)));
+				return;
+			}
 			Item item = seller != null && seller.Character != null
 				? seller.Character.Items.FirstOrDefault(i => i.Kind == offer.Kind && i.Slot == offer.Slot) : null;
 			Character ch = _buyer.Character;
 			byte result;
 			if (item == null)
 				result = DealNoUser;
-			else if (!accept)
-				result = DealFailed;
 			else if (ch.GameMoney < offer.Price)
 				result = DealNoBeat;
 			else
@@ -583,8 +592,7 @@ namespace GameServer
 				Give(ch, type, (int)item.Id, DAY.UNLIMITED, offer.Count);
 				result = DealOk;
 			}
-			// A refusal is not an error to the buyer, who chose it (12 shows nothing).
-			_conn.Send(PacketType.SC_ANS_ITEMDEAL, new PacketWriter().Write((byte)3).Write(accept || item == null ? result : (byte)12));
+			_conn.Send(PacketType.SC_ANS_ITEMDEAL, new PacketWriter().Write((byte)3).Write(result));
 			if (seller != null && seller.GameConnection != null)
 				seller.GameConnection.Send(PacketType.SC_ANS_ITEMDEAL, new PacketWriter().Write((byte)4).Write((byte)(result == DealOk ? 1 : 2)));
 		}

@@ -15,6 +15,8 @@
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
+// "OBJECT.onChange = TARGET Component.Method" (or .onSubmit) wires that event of OBJECT's UIInput instead: the method
+// gets the input's text.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,16 +30,21 @@ namespace UnityEngine
         public string m_Script;
         public string m_Method;
         public string m_Argument;
+        public bool m_Input;
 
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 
-        void OnClick()
+        void OnClick() { if (!m_Input) Call(m_Argument); }
+
+        void OnInput() { Call(GetComponent<UIInput>().value); }
+
+        void Call(string argument)
         {
             Type type = ScriptType(m_Script);
             Component script = type == null || m_Target == null ? null : m_Target.GetComponent(type);
             MethodInfo method = null;
             // Words of the argument, for a method of as many parameters (NGUI's delegates keep several).
-            string[] words = string.IsNullOrEmpty(m_Argument) ? new string[0] : m_Argument.Split(' ');
+            string[] words = argument == null ? new string[0] : argument.Split(' ');
             for (Type t = type; method == null && t != null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == m_Method && (m.GetParameters().Length == Math.Min(words.Length, 1) || m.GetParameters().Length == words.Length)) { method = m; break; }
@@ -50,7 +57,7 @@ namespace UnityEngine
             if (method.GetParameters().Length == 1)
             {
                 Type p = method.GetParameters()[0].ParameterType;
-                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : Value(p, m_Argument) };
+                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : Value(p, argument) };
             }
             else if (words.Length > 1)
                 args = Array.ConvertAll(method.GetParameters(), p => Value(p.ParameterType, words[p.Position]));
@@ -170,9 +177,12 @@ namespace UnityEngine
                     FillArray(prefab, target, call, left, new[] { target, call, right[2] });
                     continue;
                 }
-                GameObject go = prefab.transform.FindPath(left, true).gameObject;
-                if (go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
+                int ev = left.EndsWith(".onChange") || left.EndsWith(".onSubmit") ? left.LastIndexOf('.') : -1;
+                GameObject go = prefab.transform.FindPath(ev < 0 ? left : left.Substring(0, ev), true).gameObject;
+                if (ev < 0 && go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
                 ViewButton button = go.AddComponent<ViewButton>();
+                if (ev >= 0) (left.EndsWith(".onChange") ? go.GetComponent<UIInput>().onChange : go.GetComponent<UIInput>().onSubmit).Add(new EventDelegate(button.OnInput));
+                button.m_Input = ev >= 0;
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
                 button.m_Script = call.Substring(0, call.LastIndexOf('.'));
                 button.m_Method = call.Substring(call.LastIndexOf('.') + 1);
