@@ -15,8 +15,7 @@
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
-// "OBJECT.onChange = TARGET Component.Method" (or .onSubmit) wires that event of OBJECT's UIInput instead: the method
-// gets the input's text.
+// "OBJECT.onChange = TARGET Component.Method" wires OBJECT's UIInput's onChange instead: the method gets the input's text.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -177,11 +176,11 @@ namespace UnityEngine
                     FillArray(prefab, target, call, left, new[] { target, call, right[2] });
                     continue;
                 }
-                int ev = left.EndsWith(".onChange") || left.EndsWith(".onSubmit") ? left.LastIndexOf('.') : -1;
+                int ev = left.EndsWith(".onChange") ? left.LastIndexOf('.') : -1;
                 GameObject go = prefab.transform.FindPath(ev < 0 ? left : left.Substring(0, ev), true).gameObject;
                 if (ev < 0 && go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
                 ViewButton button = go.AddComponent<ViewButton>();
-                if (ev >= 0) (left.EndsWith(".onChange") ? go.GetComponent<UIInput>().onChange : go.GetComponent<UIInput>().onSubmit).Add(new EventDelegate(button.OnInput));
+                if (ev >= 0) go.GetComponent<UIInput>().onChange.Add(new EventDelegate(button.OnInput));
                 button.m_Input = ev >= 0;
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
                 button.m_Script = call.Substring(0, call.LastIndexOf('.'));
