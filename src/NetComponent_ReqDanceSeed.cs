@@ -1,6 +1,6 @@
 /// <summary>
-/// The seed every player of a game shares: the master sends one (CS_REQ_DANCESEED), the server
-/// tells it to all (SC_NOTIFY_DANCESEED), and callback gets it.
+/// The seed every player of a game shares: each player asks with one (CS_REQ_DANCESEED), the server
+/// answers with the master's (SC_NOTIFY_DANCESEED), and callback gets it.
 /// </summary>
 public class NetComponent_ReqDanceSeed : EventComponent_OneWay
 {

@@ -48,13 +48,12 @@ public class NetScenario_Ingame : NetScenario
 
 	#region Seed
 	/// <summary>
-	/// The master picks the game's seed; every player, the master too, takes it when the server
-	/// passes it on.
+	/// Every player asks with a seed of its own; the server answers each with the master's, which
+	/// every player, the master too, takes.
 	/// </summary>
 	public void SendSeed()
 	{
-		if (m_isMaster)
-			m_Seed.SendSeed(Random.Range(0, 50000));
+		m_Seed.SendSeed(Random.Range(0, 50000));
 	}
 
 	void SetSeed(int _seed)

@@ -40,4 +40,31 @@ public class BubbleDanceTests
             player.Quit();
         }
     }
+
+    [Fact]
+    public void TeamBubblePlaysTwoTeamsToTheirResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var guest = session.InLobby("TbGuest");
+            var host = InRoom(session, "TbHost", "TeamBubble");
+            guest.JoinByNumber(1);
+            Assert.Contains("m_NameLabel: TbHost", guest.WaitForScreen("m_NameLabel: TbHost", 60));
+            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
+            guest.Screen();
+            // The host is in its game (its seed sent) before the guest, slower, goes on loading.
+            host.Send("wait 1\nclick START_BUTTON/StartButton\nuntil Head 120");
+            host.Screen();
+            guest.Send("until Head 180");
+            Play(host);
+            for (int i = 0; i < 500; i++)
+                guest.Send("click Head\nwait 0.1");
+            guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
+            uint hostScore = DanceTests.ResultScore(host, 180);
+            uint guestScore = DanceTests.ResultScore(guest, 180);
+            Assert.True(hostScore > 0 && guestScore > 0);
+            lock (session.Server.Sync)
+                Assert.Equal(guestScore / 10, session.Server.Accounts.FindByNickName("TbGuest").Character.Exp);
+        }
+    }
 }

@@ -105,19 +105,24 @@ namespace GameServer
 					seat.Account.GameConnection.Send(_type, new PacketWriter().Write(_body.ToArray()));
 		}
 
-		/// <summary> Network key, seed. The first seed of the game is the game's; everyone gets it. </summary>
+		/// <summary>
+		/// Network key, seed: every player asks with one. The room master's first is the game's and goes to everyone;
+		/// one who asks once it is known gets it back, one who asks before waits for the master's.
+		/// </summary>
 		void DanceSeed(Connection _conn, PacketReader _pac)
 		{
 			Game game;
 			Seat seat = SeatOf(GameHandlers.KeyedAccount(_conn, _pac), out game);
 			if (seat == null) return;
 			int seed = _pac.ReadInt32();
-			if (!game.HasSeed)
+			if (game.HasSeed)
+				_conn.Send(PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
+			else if (m_Host.Rooms.Find(game.Room).Master == seat.Account)
 			{
 				game.Seed = seed;
 				game.HasSeed = true;
+				SendAll(game, PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
 			}
-			SendAll(game, PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
 		}
 
 		/// <summary> Network key, mode, kind, then the mode's report (NetComponent_IngameScore's senders). </summary>
