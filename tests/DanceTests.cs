@@ -95,4 +95,32 @@ public class DanceTests
             Assert.Equal(score / 10, CharacterOf(session, "Smtb1").Exp);
         }
     }
+
+    [Fact]
+    public void RankingMatchPutsTwoPlayersInOneRoomAndPlaysToTheResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var first = session.InLobby("Rank1");
+            var second = session.InLobby("Rank2");
+            // The lobby's ranking match button: the mode chosen the first time, then the ranking room of the grade.
+            const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
+            first.Send(match);
+            Assert.Contains("RightCount: 1 / 6", first.WaitForScreen("RightCount: 1 / 6", 60));
+            second.Send(match);
+            Assert.Contains("RightCount: 2 / 6", second.WaitForScreen("RightCount: 2 / 6", 60));
+            // The guest readies by itself; the master starts when the room's time is over.
+            second.Send("until CLASSIC_KEYNOTEBAR 240");
+            first.Send("until CLASSIC_KEYNOTEBAR 240");
+            Play(first, "CLASSIC_KEYNOTEBAR");
+            Play(second, "CLASSIC_KEYNOTEBAR");
+            second.Send("until m_Player/m_RecordGauge/CurrentScore 180");
+            string screen = first.WaitForScreen("m_RecordGauge/CurrentScore:", 180);
+            Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
+            Assert.True(m.Success, screen);
+            uint score = uint.Parse(m.Groups[1].Value.Replace(",", ""));
+            Assert.True(score > 0);
+            Assert.Equal(score / 10, CharacterOf(session, "Rank1").Exp);
+        }
+    }
 }

@@ -107,7 +107,8 @@ namespace GameServer
 		public uint TodayPlayTime;
 		public uint SeasonPlayTime;
 		public uint CouponGauge;
-		public uint LadderGrade;
+		/// <summary> The ranking match's grade: a new character's is the lowest, 1 (bronze). </summary>
+		public uint LadderGrade = 1;
 		public uint LadderPoint;
 		/// <summary> 0 none, 1 in progress, 2 succeeded, 3 failed. </summary>
 		public uint DailyState;

@@ -69,6 +69,7 @@ namespace GameServer
 			// Last: it hands on the requests of other areas that share a packet type with the quiz modes.
 			new QuizHandlers(this);
 			Shop = new ShopHandlers(this);
+			new LadderHandlers(this);
 		}
 
 		public void On(ServerRole _role, PacketType _type, PacketHandler _handler)

@@ -310,6 +310,13 @@ namespace GameServer
 					flags |= 1u << PersonalBestFlag;
 				result.Write(seat.Slot).Write((byte)rank).Write(seat.Score).Write(exp).Write(beat).Write(0u)
 					.Write(NoItem).Write(0u).Write((byte)0).Write(flags);
+				// A ranking match room: ladder points, 10 for each place above the last, and the total.
+				if (_game.Mode == GAMEMODE.RANK_INDIVIDUAL_CLASSIC || _game.Mode == GAMEMODE.RANK_INDIVIDUAL_BUBBLE)
+				{
+					uint points = (uint)(ranks - rank) * 10;
+					ch.LadderPoint += points;
+					result.Write(ch.LadderPoint).Write(points);
+				}
 			}
 			SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, result);
 			foreach (Seat seat in levelUps)
