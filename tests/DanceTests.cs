@@ -123,4 +123,30 @@ public class DanceTests
             Assert.Equal(score / 10, CharacterOf(session, "Rank1").Exp);
         }
     }
+
+    [Fact(Skip = "Ranking match one on one: the two are matched, the room made, the invited one enters and the game starts, but both stay on the ranking match classic scene's loading (the popup's player lists seem to lack the players the room never named to them)")]
+    public void RankingMatchOfGoldGradesPairsTwoPlayersOneOnOne()
+    {
+        using (var session = new PlayerSession())
+        {
+            var first = session.InLobby("Versus1");
+            var second = session.InLobby("Versus2");
+            // Gold grades (7 and up) are matched one on one by the server, which the first asker's room then holds.
+            lock (session.Server.Sync)
+                foreach (string name in new[] { "Versus1", "Versus2" })
+                    session.Server.Accounts.FindByNickName(name).Character.LadderGrade = 7;
+            const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
+            first.Send(match);
+            second.Send(match);
+            second.Send("until CLASSIC_KEYNOTEBAR 120");
+            first.Send("until CLASSIC_KEYNOTEBAR 120");
+            Play(first, "CLASSIC_KEYNOTEBAR");
+            Play(second, "CLASSIC_KEYNOTEBAR");
+            second.Send("wait 60");
+            first.Send("wait 60");
+            Character one = CharacterOf(session, "Versus1"), two = CharacterOf(session, "Versus2");
+            Assert.True(one.Exp + two.Exp > 0);
+            Assert.Equal(10u, one.LadderPoint + two.LadderPoint);
+        }
+    }
 }

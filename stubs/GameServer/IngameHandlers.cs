@@ -143,12 +143,14 @@ namespace GameServer
 				case GAMEMODE.INDIVIDUAL_CLASSIC:
 				case GAMEMODE.ROTATION_INDIVIDUAL_CLASSIC:
 				case GAMEMODE.RANK_INDIVIDUAL_CLASSIC:
+				case GAMEMODE.RANK_CLASSIC:
 					if (kind != 1) return;
 					ReadScore(seat, _pac, true);
 					break;
 				case GAMEMODE.INDIVIDUAL_BUBBLE:
 				case GAMEMODE.ROTATION_INDIVIDUAL_BUBBLE:
 				case GAMEMODE.RANK_INDIVIDUAL_BUBBLE:
+				case GAMEMODE.RANK_BUBBLE:
 					// Kind 3 is a crazy judgement, which the individual bubble board does not show.
 					if (kind != 1) return;
 					ReadScore(seat, _pac, false);
@@ -308,15 +310,22 @@ namespace GameServer
 					flags |= 1u << TopScoreFlag;
 				if (KeepBest(ch, _game, seat.Score))
 					flags |= 1u << PersonalBestFlag;
+				// The ranking matches: ladder points, 10 for each place above the last. A one-on-one match's result is
+				// the player's win (1), draw (2) or loss (3), grade, points, the points won, experience and beat.
+				bool room = _game.Mode == GAMEMODE.RANK_INDIVIDUAL_CLASSIC || _game.Mode == GAMEMODE.RANK_INDIVIDUAL_BUBBLE;
+				bool versus = _game.Mode == GAMEMODE.RANK_CLASSIC || _game.Mode == GAMEMODE.RANK_BUBBLE;
+				uint points = room || versus ? (uint)(ranks - rank) * 10 : 0;
+				ch.LadderPoint += points;
+				if (versus)
+				{
+					result.Write(seat.Account.Uid).Write((byte)(ranks == 1 ? 2 : rank == 1 ? 1 : 3)).Write(ch.LadderGrade)
+						.Write(ch.LadderPoint).Write(points).Write(exp).Write(beat);
+					continue;
+				}
 				result.Write(seat.Slot).Write((byte)rank).Write(seat.Score).Write(exp).Write(beat).Write(0u)
 					.Write(NoItem).Write(0u).Write((byte)0).Write(flags);
-				// A ranking match room: ladder points, 10 for each place above the last, and the total.
-				if (_game.Mode == GAMEMODE.RANK_INDIVIDUAL_CLASSIC || _game.Mode == GAMEMODE.RANK_INDIVIDUAL_BUBBLE)
-				{
-					uint points = (uint)(ranks - rank) * 10;
-					ch.LadderPoint += points;
+				if (room)
 					result.Write(ch.LadderPoint).Write(points);
-				}
 			}
 			SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, result);
 			foreach (Seat seat in levelUps)
