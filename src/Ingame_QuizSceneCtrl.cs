@@ -93,10 +93,15 @@ public class Ingame_QuizSceneCtrl : SceneCtrl
 
         UIManager.Inst.IncreaseProgress();
 
-        // The network start moves through QuizInfo, ImageDownload, Latendcy and StartTime. Each
+        // The network start moves through RandomSeed, QuizInfo, ImageDownload, Latendcy and StartTime. Each
         // loop waits for one phase, so these loops must stay in this order.
         ingameManager.IngameNetStart();
         while (ingameManager.currentNetState == InGameManager_Quiz.QuizStartNetState.None)
+        {
+            yield return Yielders.EndOfFrame;
+        }
+
+        while (ingameManager.currentNetState == InGameManager_Quiz.QuizStartNetState.RandomSeed)
         {
             yield return Yielders.EndOfFrame;
         }

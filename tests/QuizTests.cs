@@ -59,6 +59,18 @@ public class QuizTests
         player.Send("click AcceptButton");
     }
 
+    /// <summary> Runs all the players' games together, a second at a time, until each screen shows the text; the screens. </summary>
+    static List<string> RunAll(List<PlayerSession.Player> players, string text, int seconds)
+    {
+        List<string> screens = players.Select(p => p.Screen()).ToList();
+        for (int i = 0; i < seconds && screens.Any(s => !s.Contains(text)); i++)
+        {
+            players.ForEach(p => p.Send("wait 1"));
+            screens = players.Select(p => p.Screen()).ToList();
+        }
+        return screens;
+    }
+
     static List<string> Labels(string screen, string path)
     {
         return Regex.Matches(screen, path + @": (.*)").Cast<Match>().Select(m => m.Groups[1].Value.Trim()).ToList();
@@ -161,14 +173,16 @@ public class QuizTests
             // The right answer, the first of the room's one player, earned the prize shown; the desk counts it.
             Assert.Contains("lbAccumulateScore: " + prize, player.WaitForScreen("lbAccumulateScore: " + prize, 60));
             Assert.Equal(uint.Parse(prize), account.Character.Gold);
+            // The other eleven go unanswered (no answer in time is wrong); after the twelfth the result window shows the
+            // player's record, its one right answer.
+            Assert.Matches("RightAnswer: [1-9]", player.WaitForScreen("GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400));
             player.Quit();
         }
     }
 
-    // Two teams of two: each team shares a desk; the answers are judged and the gold counted on each account.
-    // Skipped: the team scene loads (two desks, four characters) and the first question comes, the first player's
-    // answer shows on its team's desk; a later player's screen did not show the question in time (not looked into yet).
-    [Fact(Skip = "a later player of the quiz team did not see the question in time")]
+    // Two teams of two: each team shares a desk, which counts the team's gold; the game plays its twelve questions to
+    // the result window, which shows each player its own quiz record.
+    [Fact]
     public void QuizTeamsOfTwoShareADeskAndCountTheirGold()
     {
         using (var session = new PlayerSession())
@@ -176,6 +190,7 @@ public class QuizTests
             Dictionary<string, string> answers = Answers(session);
             var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => session.InLobby(n)).ToList();
             players[0].CreateRoom();
+            players[0].Send("wait 2");
             players[0].Send("click GameInfoBar/ModeButton");
             players[0].Send("click m_ModeTap/QuizTeam");
             for (int i = 1; i < 4; i++)
@@ -193,18 +208,26 @@ public class QuizTests
             players[0].Send("wait 2");
             players[0].Send("click START_BUTTON/StartButton");
 
-            // A question starts once every player asked for it: all four run the game together.
-            for (int i = 0; i < 120 && !answers.ContainsKey(Question(players[0].Screen()) ?? ""); i++)
-                players.ForEach(p => p.Send("wait 1"));
-            foreach (var p in players)
-            {
-                string screen = WaitForQuestion(p, answers, 10);
-                Answer(p, screen, answers[Question(screen)]);
-            }
-            for (int i = 0; i < 60 && !players[0].Screen().Contains("lbAccumulateScore: 1"); i++)
-                players.ForEach(p => p.Send("wait 1"));
-            Assert.Contains("lbAccumulateScore: 1", players[0].Screen());
-            Assert.True(session.Server.Accounts.All().Where(a => a.Character != null).All(a => a.Character.Gold > 0));
+            // A question starts once every player asked for it: all four run the game together, each answering its question.
+            var answered = new HashSet<PlayerSession.Player>();
+            for (int i = 0; i < 150 && answered.Count < 4; i++)
+                foreach (var p in players)
+                {
+                    string screen = p.Screen();
+                    if (answers.ContainsKey(Question(screen) ?? "") && answered.Add(p))
+                        Answer(p, screen, answers[Question(screen)]);
+                    p.Send("wait 1");
+                }
+            // Once all four answered the answer shows; all were right, and each desk counts its team's gold.
+            RunAll(players, "lbQuestion: 정답", 20);
+            Account[] accounts = players.Select((p, i) => session.Server.Accounts.FindByNickName("Pair" + (i + 1))).ToArray();
+            Assert.All(accounts, a => Assert.True(a.Character.Gold > 0));
+            string desks = RunAll(players, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
+            Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
+
+            // The other questions go unanswered; the result window shows each player its record (one right answer).
+            foreach (string screen in RunAll(players, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400))
+                Assert.Matches("RightAnswer: [1-9]", screen);
             players.ForEach(p => p.Quit());
         }
     }

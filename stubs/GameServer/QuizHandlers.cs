@@ -381,6 +381,7 @@ namespace GameServer
 			QUIZDATA quiz = _game.Quizzes[_game.Index - 1];
 			PacketWriter result = KingHead(_game.Mode, QuizDataType.QUIZ_DECISION).Write(Sent(quiz.Wrongs[0]), 200)
 				.Write((byte)0).Write(0u).Write((byte)_game.Players.Count);
+			var judged = new List<KeyValuePair<int, int>>();
 			foreach (Account player in _game.Players)
 			{
 				string answer = _game.Answers.Where(a => a.Key == player).Select(a => a.Value).FirstOrDefault() ?? string.Empty;
@@ -394,9 +395,24 @@ namespace GameServer
 				}
 				_game.Gold[player] += gold;
 				player.Character.Gold += (uint)gold;
-				result.Write(player.Uid).Write(player.Character.Gold).Write(answer, 200).Write((byte)rank).Write(gold);
+				judged.Add(new KeyValuePair<int, int>(rank, gold));
+			}
+			// Each desk counts the gold won in this game: the player's own, or in the team mode its team's (one desk a team).
+			RoomHandlers.Room room = m_Host.Rooms.Find(_game.Room);
+			for (int i = 0; i < _game.Players.Count; i++)
+			{
+				Account player = _game.Players[i];
+				string answer = _game.Answers.Where(a => a.Key == player).Select(a => a.Value).FirstOrDefault() ?? string.Empty;
+				int amount = _game.Mode != GAMEMODE.QUIZ_TEAM ? _game.Gold[player]
+					: _game.Players.Where(p => Member(room, p).Team == Member(room, player).Team).Sum(p => _game.Gold[p]);
+				result.Write(player.Uid).Write((uint)amount).Write(answer, 200).Write((byte)judged[i].Key).Write(judged[i].Value);
 			}
 			Send(_game.Players, PacketType.SC_ANS_GAMEMODE, result);
+		}
+
+		static RoomHandlers.Member Member(RoomHandlers.Room _room, Account _account)
+		{
+			return _room != null ? _room.Members.FirstOrDefault(m => m.Account == _account) ?? new RoomHandlers.Member() : new RoomHandlers.Member();
 		}
 
 		/// <summary> The game's result, ranked by the gold won (then the right answers), then the end of the game. </summary>
@@ -404,10 +420,12 @@ namespace GameServer
 		{
 			List<Account> ranked = _game.Players.OrderByDescending(p => _game.Gold[p]).ThenByDescending(p => _game.Right[p]).ToList();
 			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode).Write((byte)ranked.Count);
+			// Each line names the player by its seat in the room (the client's slot number).
+			RoomHandlers.Room room = m_Host.Rooms.Find(_game.Room);
 			for (int i = 0; i < ranked.Count; i++)
 			{
 				Account p = ranked[i];
-				result.Write((byte)_game.Players.IndexOf(p)).Write((byte)(i + 1)).Write((uint)_game.Gold[p]).Write((uint)_game.Right[p])
+				result.Write((byte)Member(room, p).Seat).Write((byte)(i + 1)).Write((uint)_game.Gold[p]).Write((uint)_game.Right[p])
 					.Write(0u).Write((byte)0).Write(0u).Write((byte)0).Write(0u);
 			}
 			Send(_game.Players, PacketType.SC_NOTIFY_GAMERESULT, result);
