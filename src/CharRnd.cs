@@ -752,7 +752,7 @@ public class CharRnd : MonoBehaviour
             Destroy(m_TransformObj);
             m_TransformObj = null;
         }
-        Load(_info, false, obj =>
+        Load(_info, true, obj =>
         {
             obj.name = "TransformObj";
             Attach(obj.transform, m_TR);

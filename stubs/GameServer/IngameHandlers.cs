@@ -32,6 +32,8 @@ namespace GameServer
 			public TEAM Team;
 			/// <summary> Team survival: out of the round, and reported the mission being judged. </summary>
 			public bool Out, Reported;
+			/// <summary> Zombie mode: caught by the zombies (its score stays the one it had as a human). </summary>
+			public bool Zombie;
 		}
 
 		public class Game
@@ -47,6 +49,10 @@ namespace GameServer
 			/// <summary> Team survival: the rounds each team won, and the rounds played. </summary>
 			public readonly Dictionary<TEAM, int> RoundWins = new Dictionary<TEAM, int>();
 			public int Rounds;
+			/// <summary> Bomb mode: who holds the bomb and its power, and each team's lives. </summary>
+			public Seat Bomb;
+			public byte BombPower;
+			public readonly Dictionary<TEAM, int> Lives = new Dictionary<TEAM, int>();
 		}
 
 		readonly GameServerHost m_Host;
@@ -156,6 +162,18 @@ namespace GameServer
 						TeamSurvival(game, seat, _pac);
 					else if (kind == 3 && CustomFunction.GetModeType(mode) == GAMEMODE_TYPE.BUBBLE)
 						SendAll(game, PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)mode).Write((byte)3).Write((byte)1));
+					break;
+				case GAMEMODE.BOMB_CLASSIC:
+				case GAMEMODE.BOMB_BUBBLE:
+					if (kind == 1)
+						BombInit(game, seat);
+					else if (kind == 2)
+						BombScore(game, seat, _pac);
+					break;
+				case GAMEMODE.ZOMBIE_CLASSIC:
+				case GAMEMODE.ZOMBIE_BUBBLE:
+					if (kind == 1)
+						ZombieScore(game, seat, _pac);
 					break;
 				default:
 					Console.WriteLine("GameServer: no in-game rules for {0} (kind {1})", mode, kind);
@@ -272,11 +290,14 @@ namespace GameServer
 		{
 			_game.Ended = true;
 			bool teams = CustomFunction.GetModeTeam(_game.Mode) != GAMEMODE_TEAM.INDIVIDUAL;
-			Func<Seat, long> standing = s => teams ? (long)Wins(_game, s.Team) << 40 | TeamScore(_game, s.Team) : s.Score;
+			Func<Seat, long> standing = s => teams ? (long)(IsBomb(_game.Mode) ? Life(_game, s.Team) : Wins(_game, s.Team)) << 40 | TeamScore(_game, s.Team) : s.Score;
 			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null)
 				.OrderByDescending(standing).ThenByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();
 			uint top = seats.Count > 0 ? seats.Max(s => s.Score) : 0;
-			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode).Write((byte)seats.Count);
+			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode);
+			if (IsBomb(_game.Mode))
+				result.Write((byte)(seats.Count > 0 && seats.All(s => s.Team == seats[0].Team || standing(s) < standing(seats[0])) ? seats[0].Team : TEAM.NONE));
+			result.Write((byte)seats.Count);
 			List<Seat> levelUps = new List<Seat>();
 			int rank = 0;
 			long previous = long.MaxValue;
@@ -356,6 +377,136 @@ namespace GameServer
 					levels[level] = exp;
 			}
 			return levels;
+		}
+
+		// Bomb mode: each team starts with BombLives lives and team A's first player holds a bomb of power 1.
+		const int BombLives = 3;
+		const byte BombMaxPower = 3;
+		const byte BombPassed = 1, BombBlown = 2;
+
+		static bool IsBomb(GAMEMODE _mode)
+		{
+			return _mode == GAMEMODE.BOMB_CLASSIC || _mode == GAMEMODE.BOMB_BUBBLE;
+		}
+
+		static int Life(Game _game, TEAM _team)
+		{
+			int life;
+			return _game.Lives.TryGetValue(_team, out life) ? life : 0;
+		}
+
+		/// <summary>
+		/// Bomb mode, the player's ask for the start: the bomb's team, then each team's lives, its players' keys
+		/// (0 for an empty place) and its record of wins, draws and losses (none kept). The first ask sets the
+		/// game up.
+		/// </summary>
+		void BombInit(Game _game, Seat _seat)
+		{
+			if (_game.Bomb == null)
+			{
+				_game.Lives[TEAM.TEAM_A] = _game.Lives[TEAM.TEAM_B] = BombLives;
+				_game.Bomb = _game.Seats.Where(s => s.Team == TEAM.TEAM_A).OrderBy(s => s.Slot).FirstOrDefault() ?? _game.Seats[0];
+				_game.BombPower = 1;
+			}
+			PacketWriter init = new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge).Write((byte)_game.Bomb.Team).Write((byte)2);
+			foreach (TEAM team in new[] { TEAM.TEAM_A, TEAM.TEAM_B })
+			{
+				uint[] uids = _game.Seats.Where(s => s.Team == team).OrderBy(s => s.Slot).Select(s => s.Account.Uid).Concat(new uint[3]).Take(3).ToArray();
+				init.Write((byte)team).Write((uint)Life(_game, team)).Write(uids[0]).Write(uids[1]).Write(uids[2]).Write(0u).Write(0u).Write(0u);
+			}
+			_seat.Account.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, init);
+		}
+
+		/// <summary>
+		/// Bomb mode: mission, score (classic: the mission's own, added up here; bubble: the total), judge, combo.
+		/// A report of mission 0 (the bubble's progress) only keeps the score. When every player still in the game
+		/// has reported the mission, the holder's judge decides: NORMAL or better throws the bomb to the other
+		/// team (its players in turn, by the mission), one power stronger (at most BombMaxPower); below it the bomb blows up, the
+		/// holder's team loses a life and a new bomb of power 1 goes to the other team. All get the board: the
+		/// outcome, the holder before (0 after a throw), its team and power, the new holder, its team and power,
+		/// the lives of A and B, and every player's report.
+		/// </summary>
+		void BombScore(Game _game, Seat _seat, PacketReader _pac)
+		{
+			uint mission = _pac.ReadUInt32();
+			uint score = _pac.ReadUInt32();
+			MISSION_JUDGE judge = (MISSION_JUDGE)_pac.ReadByte();
+			_seat.Combo = _pac.ReadUInt32();
+			_seat.Score = CustomFunction.GetModeType(_game.Mode) == GAMEMODE_TYPE.CLASSIC ? _seat.Score + score : score;
+			if (mission == 0 || _game.Bomb == null) return;
+			_seat.Mission = mission;
+			_seat.Judge = judge;
+			_seat.Reported = true;
+			List<Seat> playing = _game.Seats.Where(s => InGame(_game, s)).ToList();
+			if (playing.Any(s => !s.Reported)) return;
+
+			Seat holder = _game.Bomb;
+			byte power = _game.BombPower;
+			bool blown = holder.Judge < MISSION_JUDGE.NORMAL || !playing.Contains(holder);
+			TEAM other = holder.Team == TEAM.TEAM_A ? TEAM.TEAM_B : TEAM.TEAM_A;
+			List<Seat> receivers = playing.Where(s => s.Team == other).OrderBy(s => s.Slot).ToList();
+			if (receivers.Count == 0)
+				receivers = playing.OrderBy(s => s.Slot).ToList();
+			Seat next = receivers[(int)(mission % receivers.Count)];
+			if (blown)
+			{
+				_game.Lives[holder.Team] = Math.Max(0, Life(_game, holder.Team) - 1);
+				_game.BombPower = 1;
+			}
+			else
+				_game.BombPower = (byte)Math.Min(BombMaxPower, power + 1);
+			_game.Bomb = next;
+
+			PacketWriter board = new PacketWriter().Write((ushort)_game.Mode).Write((byte)1).Write(blown ? BombBlown : BombPassed)
+				.Write(blown ? holder.Account.Uid : 0u).Write((byte)holder.Team).Write(power)
+				.Write(next.Account.Uid).Write((byte)next.Team).Write(_game.BombPower)
+				.Write((uint)Life(_game, TEAM.TEAM_A)).Write((uint)Life(_game, TEAM.TEAM_B)).Write((byte)playing.Count);
+			foreach (Seat s in playing)
+				board.Write(s.Slot).Write(s.Mission).Write(s.Score).Write((byte)s.Judge).Write(s.Combo).Write(true);
+			SendAll(_game, PacketType.SC_ANS_GAMEMODE, board);
+			foreach (Seat s in playing)
+				s.Reported = false;
+		}
+
+		/// <summary>
+		/// Zombie mode: mission, score, judge, [fever (classic)], combo. A human judged below NORMAL on a mission
+		/// is caught and turns zombie for the rest of the song; a zombie's score is no longer kept, so the result
+		/// ranks the scores made as a human. Each report goes to all with the sender's slot and state (1 human,
+		/// 2 zombie); when every player still in the game has reported the mission, the zombie host (slot 99 on
+		/// the players' side) dances it with the best judge among the zombies, NORMAL while there are none.
+		/// A report of mission 0 (the bubble's progress) judges nothing.
+		/// </summary>
+		void ZombieScore(Game _game, Seat _seat, PacketReader _pac)
+		{
+			bool classic = CustomFunction.GetModeType(_game.Mode) == GAMEMODE_TYPE.CLASSIC;
+			uint mission = _pac.ReadUInt32();
+			uint score = _pac.ReadUInt32();
+			MISSION_JUDGE judge = (MISSION_JUDGE)_pac.ReadByte();
+			byte fever = classic ? _pac.ReadByte() : (byte)0;
+			_seat.Combo = _pac.ReadUInt32();
+			if (!_seat.Zombie)
+				_seat.Score = score;
+			if (mission > 0)
+			{
+				_seat.Mission = mission;
+				_seat.Judge = judge;
+				_seat.Reported = true;
+				if (judge < MISSION_JUDGE.NORMAL)
+					_seat.Zombie = true;
+			}
+			PacketWriter relay = new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge).Write(_seat.Slot)
+				.Write(mission).Write(score).Write((byte)judge);
+			if (classic)
+				relay.Write(fever);
+			relay.Write(_seat.Combo).Write((byte)(_seat.Zombie ? 2 : 1));
+			SendAll(_game, PacketType.SC_ANS_GAMEMODE, relay);
+
+			List<Seat> playing = _game.Seats.Where(s => InGame(_game, s)).ToList();
+			if (mission == 0 || playing.Any(s => !s.Reported)) return;
+			MISSION_JUDGE horde = playing.Where(s => s.Zombie).Select(s => s.Judge).DefaultIfEmpty(MISSION_JUDGE.NORMAL).Max();
+			SendAll(_game, PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)_game.Mode).Write((byte)1).Write(mission).Write((byte)horde));
+			foreach (Seat s in playing)
+				s.Reported = false;
 		}
 	}
 }
