@@ -1,0 +1,68 @@
+using GameServer;
+using Xunit;
+
+// Issue 12's bomb and zombie modes, played from the player against the server stand-in: the host picks the mode
+// in the waiting room, starts, and the game goes on to its result over the waiting room.
+public class BombZombieTests
+{
+    static Character CharacterOf(PlayerSession session, string nickname)
+    {
+        lock (session.Server.Sync)
+            return session.Server.Accounts.FindByNickName(nickname).Character;
+    }
+
+    static void Play(PlayerSession.Player player)
+    {
+        for (int i = 0; i < 120; i++)
+            player.Send("key A\nwait 0.1\nkey D\nwait 0.1");
+    }
+
+    [Fact]
+    public void BombClassicHandsTheBombBetweenTwoTeamsToTheirResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var guest = session.InLobby("BombGuest");
+            var host = session.InLobby("BombHost");
+            host.CreateRoom();
+            guest.JoinByNumber(1);
+            Assert.Contains("m_NameLabel: BombHost", guest.WaitForScreen("m_NameLabel: BombHost", 60));
+            Assert.Contains("m_NameLabel: BombGuest", host.WaitForScreen("m_NameLabel: BombGuest", 60));
+            host.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/BombClassic");
+            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
+            guest.Screen();
+            host.Send("wait 1\nclick START_BUTTON/StartButton");
+            guest.Send("until CLASSIC_KEYNOTEBAR 180");
+            // The bomb board shows both teams' lives once the bomb's start has come from the server.
+            Assert.Contains("BOMB_UI/m_TeamALife: 3", host.WaitForScreen("BOMB_UI/m_TeamALife: 3", 120));
+            Play(host);
+            Play(guest);
+            guest.Send("until m_Player/m_RecordGauge/CurrentScore 240");
+            // The result window opens as the song ends and is filled when the server's result has come.
+            Assert.Contains("m_Player/m_Nickname: Lv.", host.WaitForScreen("m_Player/m_Nickname: Lv.", 240));
+            Assert.Contains("m_Player/m_Nickname: Lv.", guest.WaitForScreen("m_Player/m_Nickname: Lv.", 60));
+            uint hostScore = DanceTests.ResultScore(host, 60), guestScore = DanceTests.ResultScore(guest, 60);
+            Assert.True(hostScore + guestScore > 0);
+            Assert.Equal(hostScore / 10, CharacterOf(session, "BombHost").Exp);
+            Assert.Equal(guestScore / 10, CharacterOf(session, "BombGuest").Exp);
+        }
+    }
+
+    [Fact]
+    public void ZombieClassicCatchesTheLastHumanWhoMissesAndEndsTheSong()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.InLobby("Zombie1");
+            player.CreateRoom();
+            player.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/ZombieClassic\nwait 2\nclick START_BUTTON/StartButton");
+            // No key typed: the first mission misses, the only human is caught, and the song ends at once with the
+            // zombies' win; the zombie modes then go back to the lobby.
+            string screen = player.WaitForScreen("m_RecordGauge/CurrentScore: 0", 240);
+            Assert.Contains("m_JudgeGauge/m_Miss_Slider: 100%", screen);
+            player.Send("sprite ZOMBIE_INGAME_UI/ResultSprite");
+            Assert.True(player.WaitFor("ResultSprite: zombie_result_fail", 10), player.Output);
+            Assert.Contains("MENU_BAR_LOBBY/m_NickName: Zombie1", player.WaitForScreen("MENU_BAR_LOBBY/m_NickName", 60));
+        }
+    }
+}
