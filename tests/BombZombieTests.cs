@@ -58,10 +58,13 @@ public class BombZombieTests
             player.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/ZombieClassic\nwait 2\nclick START_BUTTON/StartButton");
             // No key typed: the first mission misses, the only human is caught, and the song ends at once with the
             // zombies' win; the zombie modes then go back to the lobby.
-            string screen = player.WaitForScreen("m_RecordGauge/CurrentScore: 0", 240);
-            Assert.Contains("m_JudgeGauge/m_Miss_Slider: 100%", screen);
-            player.Send("sprite ZOMBIE_INGAME_UI/ResultSprite");
-            Assert.True(player.WaitFor("ResultSprite: zombie_result_fail", 10), player.Output);
+            for (int i = 0; i < 240 && !player.Output.Contains("ResultSprite: zombie_result_fail"); i++)
+            {
+                player.Send("sprite ZOMBIE_INGAME_UI/ResultSprite\nwait 1");
+                System.Threading.Thread.Sleep(1000);
+            }
+            Assert.Contains("ResultSprite: zombie_result_fail", player.Output);
+            Assert.Contains("m_JudgeGauge/m_Miss_Slider: 100%", player.WaitForScreen("m_RecordGauge/CurrentScore: 0", 60));
             Assert.Contains("MENU_BAR_LOBBY/m_NickName: Zombie1", player.WaitForScreen("MENU_BAR_LOBBY/m_NickName", 60));
         }
     }
