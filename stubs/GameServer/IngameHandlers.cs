@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace GameServer
 {
-	public class IngameHandlers
+	public partial class IngameHandlers
 	{
 		// Kinds of the in-game reports (eInfoType): the client's score comes as 1 or 2 depending on the mode,
 		// every relayed score goes out as Judge.
@@ -156,6 +156,10 @@ namespace GameServer
 						TeamSurvival(game, seat, _pac);
 					else if (kind == 3 && CustomFunction.GetModeType(mode) == GAMEMODE_TYPE.BUBBLE)
 						SendAll(game, PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)mode).Write((byte)3).Write((byte)1));
+					break;
+				case GAMEMODE.TITLE_CLASSIC:
+				case GAMEMODE.TITLE_BUBBLE:
+					TitleMatch(game, seat, kind, _pac);
 					break;
 				default:
 					Console.WriteLine("GameServer: no in-game rules for {0} (kind {1})", mode, kind);
