@@ -6,7 +6,7 @@ using Xunit;
 // waiting room with a guest ready, starts, both play the song, vote their beads and end on the result screen.
 public class MeetingTitleTests
 {
-    [Fact(Skip = "The guest's game stays loading: it never gets the master's seed (SC_NOTIFY_DANCESEED), so the server waits for its vote")]
+    [Fact(Skip = "Over 127.0.0.1 the master loads in ~50 ms and its seed (SC_NOTIFY_DANCESEED) reaches the guest before the guest has made its NetScenario_Ingame; the guest stays loading and the vote waits for it")]
     public void TitleClassicGivesTheSongsTitleToTheVotedPlayer()
     {
         using (var session = new PlayerSession())
