@@ -105,19 +105,24 @@ namespace GameServer
 					seat.Account.GameConnection.Send(_type, new PacketWriter().Write(_body.ToArray()));
 		}
 
-		/// <summary> Network key, seed. The first seed of the game is the game's; everyone gets it. </summary>
+		/// <summary>
+		/// Network key, seed: every player asks with one. The room master's first is the game's and goes to everyone;
+		/// one who asks once it is known gets it back, one who asks before waits for the master's.
+		/// </summary>
 		void DanceSeed(Connection _conn, PacketReader _pac)
 		{
 			Game game;
 			Seat seat = SeatOf(GameHandlers.KeyedAccount(_conn, _pac), out game);
 			if (seat == null) return;
 			int seed = _pac.ReadInt32();
-			if (!game.HasSeed)
+			if (game.HasSeed)
+				_conn.Send(PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
+			else if (m_Host.Rooms.Find(game.Room).Master == seat.Account)
 			{
 				game.Seed = seed;
 				game.HasSeed = true;
+				SendAll(game, PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
 			}
-			SendAll(game, PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
 		}
 
 		/// <summary> Network key, mode, kind, then the mode's report (NetComponent_IngameScore's senders). </summary>
@@ -138,12 +143,14 @@ namespace GameServer
 				case GAMEMODE.INDIVIDUAL_CLASSIC:
 				case GAMEMODE.ROTATION_INDIVIDUAL_CLASSIC:
 				case GAMEMODE.RANK_INDIVIDUAL_CLASSIC:
+				case GAMEMODE.RANK_CLASSIC:
 					if (kind != 1) return;
 					ReadScore(seat, _pac, true);
 					break;
 				case GAMEMODE.INDIVIDUAL_BUBBLE:
 				case GAMEMODE.ROTATION_INDIVIDUAL_BUBBLE:
 				case GAMEMODE.RANK_INDIVIDUAL_BUBBLE:
+				case GAMEMODE.RANK_BUBBLE:
 					// Kind 3 is a crazy judgement, which the individual bubble board does not show.
 					if (kind != 1) return;
 					ReadScore(seat, _pac, false);
@@ -307,8 +314,22 @@ namespace GameServer
 					flags |= 1u << TopScoreFlag;
 				if (KeepBest(ch, _game, seat.Score))
 					flags |= 1u << PersonalBestFlag;
+				// The ranking matches: ladder points, 10 for each place above the last. A one-on-one match's result is
+				// the player's win (1), draw (2) or loss (3), grade, points, the points won, experience and beat.
+				bool room = _game.Mode == GAMEMODE.RANK_INDIVIDUAL_CLASSIC || _game.Mode == GAMEMODE.RANK_INDIVIDUAL_BUBBLE;
+				bool versus = _game.Mode == GAMEMODE.RANK_CLASSIC || _game.Mode == GAMEMODE.RANK_BUBBLE;
+				uint points = room || versus ? (uint)(ranks - rank) * 10 : 0;
+				ch.LadderPoint += points;
+				if (versus)
+				{
+					result.Write(seat.Account.Uid).Write((byte)(ranks == 1 ? 2 : rank == 1 ? 1 : 3)).Write(ch.LadderGrade)
+						.Write(ch.LadderPoint).Write(points).Write(exp).Write(beat);
+					continue;
+				}
 				result.Write(seat.Slot).Write((byte)rank).Write(seat.Score).Write(exp).Write(beat).Write(0u)
 					.Write(NoItem).Write(0u).Write((byte)0).Write(flags);
+				if (room)
+					result.Write(ch.LadderPoint).Write(points);
 			}
 			SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, result);
 			foreach (Seat seat in levelUps)
