@@ -3,10 +3,11 @@ using GameServer;
 using Xunit;
 
 // Issue 12's title modes, played from the player against the server stand-in: the host picks the mode in the
-// waiting room with a guest ready, starts, both play the song, vote their beads and end on the result screen.
+// waiting room with a guest ready, starts, both play the song, vote their beads and end on the result screen over
+// the waiting room; the winner of the vote (the one voted for, else the better score) has the song's title.
 public class MeetingTitleTests
 {
-    [Fact(Skip = "Over 127.0.0.1 the master loads in ~50 ms and its seed (SC_NOTIFY_DANCESEED) reaches the guest before the guest has made its NetScenario_Ingame; the guest stays loading and the vote waits for it")]
+    [Fact]
     public void TitleClassicGivesTheSongsTitleToTheVotedPlayer()
     {
         using (var session = new PlayerSession())
@@ -29,6 +30,7 @@ public class MeetingTitleTests
             guest.Send("until m_VoteScript/Vote0 180\nclick m_VoteScript/Vote0\nuntil m_Player/m_RecordGauge/CurrentScore 180");
             Assert.Contains("m_VoteScript/Vote1", host.WaitForScreen("m_VoteScript/Vote1", 120));
             host.Send("click m_VoteScript/Vote1");
+            Assert.Contains("START_BUTTON/StartButton", host.WaitForScreen("START_BUTTON/StartButton", 120));
             Assert.True(DanceTests.ResultScore(host, 120) > 0);
             lock (session.Server.Sync)
                 Assert.Single(new[] { "TitleHost", "TitleGuest" }, n => session.Server.Accounts.FindByNickName(n).Character.TitleName != 0);
