@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace GameServer
 {
-	public class IngameHandlers
+	public partial class IngameHandlers
 	{
 		// Kinds of the in-game reports (eInfoType): the client's score comes as 1 or 2 depending on the mode,
 		// every relayed score goes out as Judge.
@@ -181,6 +181,10 @@ namespace GameServer
 				case GAMEMODE.ZOMBIE_BUBBLE:
 					if (kind == 1)
 						ZombieScore(game, seat, _pac);
+					break;
+				case GAMEMODE.TITLE_CLASSIC:
+				case GAMEMODE.TITLE_BUBBLE:
+					TitleMatch(game, seat, kind, _pac);
 					break;
 				default:
 					Console.WriteLine("GameServer: no in-game rules for {0} (kind {1})", mode, kind);

@@ -1,0 +1,39 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// Issue 12's title modes, played from the player against the server stand-in: the host picks the mode in the
+// waiting room with a guest ready, starts, both play the song, vote their beads and end on the result screen over
+// the waiting room; the winner of the vote (the one voted for, else the better score) has the song's title.
+public class MeetingTitleTests
+{
+    [Fact]
+    public void TitleClassicGivesTheSongsTitleToTheVotedPlayer()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = session.InLobby("TitleHost");
+            var guest = session.InLobby("TitleGuest");
+            host.CreateRoom();
+            guest.JoinByNumber(1);
+            Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
+            host.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/TitleClassic\nwait 2");
+            host.Screen();
+            guest.Send("wait 2\nclick StartButton\nwait 1");
+            guest.Screen();
+            guest.Send("until CLASSIC_KEYNOTEBAR 180");
+            host.Send("wait 3\nclick START_BUTTON/StartButton");
+            Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+            for (int i = 0; i < 120; i++)
+                foreach (var player in new[] { host, guest })
+                    player.Send("key A\nwait 0.1\nkey D\nwait 0.1");
+            guest.Send("until m_VoteScript/Vote0 180\nclick m_VoteScript/Vote0\nuntil m_Player/m_RecordGauge/CurrentScore 180");
+            Assert.Contains("m_VoteScript/Vote1", host.WaitForScreen("m_VoteScript/Vote1", 120));
+            host.Send("click m_VoteScript/Vote1");
+            Assert.Contains("START_BUTTON/StartButton", host.WaitForScreen("START_BUTTON/StartButton", 120));
+            Assert.True(DanceTests.ResultScore(host, 120) > 0);
+            lock (session.Server.Sync)
+                Assert.Single(new[] { "TitleHost", "TitleGuest" }, n => session.Server.Accounts.FindByNickName(n).Character.TitleName != 0);
+        }
+    }
+}
