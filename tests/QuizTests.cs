@@ -190,9 +190,10 @@ public class QuizTests
             Dictionary<string, string> answers = Answers(session);
             var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => session.InLobby(n)).ToList();
             players[0].CreateRoom();
-            players[0].Send("wait 2");
-            players[0].Send("click GameInfoBar/ModeButton");
-            players[0].Send("click m_ModeTap/QuizTeam");
+            players[0].Send("wait 2\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/QuizTeam");
+            for (int i = 0; i < 30 && session.Server.Rooms.Find(1).Mode != GAMEMODE.QUIZ_TEAM; i++)
+                players[0].WaitForScreen("QUIZ_TEAM", 1);
+            Assert.Equal(GAMEMODE.QUIZ_TEAM, session.Server.Rooms.Find(1).Mode);
             for (int i = 1; i < 4; i++)
             {
                 players[i].JoinByNumber(1);
