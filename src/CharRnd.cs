@@ -119,7 +119,7 @@ public class CharRnd : MonoBehaviour
 
         GameObject prefab = Resources.Load("Character/" + _figure.ToString()) as GameObject;
         m_Body = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject();
-        m_Body.name = "Body_" + _figure.ToString();
+        m_Body.name = "Body";
         Attach(m_Body.transform, m_TR);
         BuildBones(m_Body.transform);
         if (m_Body.GetComponent<Animator>() == null)

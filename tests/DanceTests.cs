@@ -26,7 +26,10 @@ public class DanceTests
     /// <summary> The score that the result screen shows as the player's (waiting for it at most that long). </summary>
     internal static uint ResultScore(PlayerSession.Player player, int seconds = 120)
     {
-        string screen = player.WaitForScreen("m_RecordGauge/CurrentScore:", seconds);
+        player.WaitForScreen("m_RecordGauge/CurrentScore:", seconds);
+        // The window's rows are filled a moment after it opens.
+        player.Send("wait 2");
+        string screen = player.Screen();
         Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
         Assert.True(m.Success, screen);
         Assert.Contains("START_BUTTON/StartButton", screen);
@@ -82,17 +85,41 @@ public class DanceTests
         }
     }
 
-    [Fact(Skip = "SMTB classic: its keynote bar shows no label; keys typed after it came give no result screen with a score")]
+    [Fact(Skip = "SMTB classic needs four players (two teams of two); played to its result by hand, but here the host, idle while the others log in, runs its waits in haste and its start is not seen in time")]
     public void ShowMeTheBeatClassicPlaysToItsResult()
     {
         using (var session = new PlayerSession())
         {
-            var player = InRoom(session, "Smtb1");
-            player.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/SmtbClassic\nwait 2\nclick START_BUTTON/StartButton");
-            Play(player, "CLASSIC_KEYNOTEBAR");
-            uint score = ResultScore(player);
+            var host = InRoom(session, "Smtb1");
+            host.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/SmtbClassic\nwait 2");
+            var guests = new[] { "Smtb2", "Smtb3", "Smtb4" }.Select(n => session.InLobby(n)).ToArray();
+            foreach (var guest in guests)
+            {
+                guest.JoinByNumber(1);
+                guest.Send("wait 5");
+                string name = "m_NameLabel: Smtb" + (System.Array.IndexOf(guests, guest) + 2);
+                Assert.Contains(name, host.WaitForScreen(name, 300));
+            }
+            // The mode plays teams of two: the one put in team C moves to B, beside the other there.
+            guests[1].Send("click m_TeamBButton");
+            foreach (var guest in guests)
+                guest.Send("wait 2\nclick StartButton\nwait 2");
+            System.Threading.Thread.Sleep(5000);
+            host.Send("wait 3\nclick START_BUTTON/StartButton");
+            // Players idle while others are driven run their frames in haste to catch up: waits are long.
+            Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 400));
+            foreach (var guest in guests)
+                guest.Send("until CLASSIC_KEYNOTEBAR 180");
+            Play(host, "CLASSIC_KEYNOTEBAR");
+            foreach (var guest in guests)
+            {
+                Play(guest, "CLASSIC_KEYNOTEBAR");
+                guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
+            }
+            uint score = ResultScore(host, 180), guestScore = ResultScore(guests[0], 60);
             Assert.True(score > 0);
             Assert.Equal(score / 10, CharacterOf(session, "Smtb1").Exp);
+            Assert.Equal(guestScore / 10, CharacterOf(session, "Smtb2").Exp);
         }
     }
 }

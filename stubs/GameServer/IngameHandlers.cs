@@ -32,6 +32,14 @@ namespace GameServer
 			public TEAM Team;
 			/// <summary> Team survival: out of the round, and reported the mission being judged. </summary>
 			public bool Out, Reported;
+			/// <summary> Show me the beat: the player's report of each mission, by mission. </summary>
+			public readonly Dictionary<uint, Report> Reports = new Dictionary<uint, Report>();
+		}
+
+		public class Report
+		{
+			public uint Score, Combo;
+			public MISSION_JUDGE Judge;
 		}
 
 		public class Game
@@ -47,6 +55,9 @@ namespace GameServer
 			/// <summary> Team survival: the rounds each team won, and the rounds played. </summary>
 			public readonly Dictionary<TEAM, int> RoundWins = new Dictionary<TEAM, int>();
 			public int Rounds;
+			/// <summary> Show me the beat: the beats on the board, which the mission's best team takes; the last mission judged. </summary>
+			public int Board;
+			public uint Judged;
 		}
 
 		readonly GameServerHost m_Host;
@@ -157,6 +168,12 @@ namespace GameServer
 					else if (kind == 3 && CustomFunction.GetModeType(mode) == GAMEMODE_TYPE.BUBBLE)
 						SendAll(game, PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)mode).Write((byte)3).Write((byte)1));
 					break;
+				case GAMEMODE.SHOWMETHEBEAT_CLASSIC:
+					if (kind == 1)
+						FirstBeat(game, seat);
+					else if (kind == 2)
+						ShowMeTheBeat(game, seat, _pac);
+					break;
 				default:
 					Console.WriteLine("GameServer: no in-game rules for {0} (kind {1})", mode, kind);
 					break;
@@ -236,6 +253,60 @@ namespace GameServer
 				s.Reported = false;
 				if (roundEnd)
 					s.Out = false;
+			}
+		}
+
+		/// <summary> Show me the beat: the beats a mission puts on the board, ten a player of the game. </summary>
+		static int MissionBeat(Game _game)
+		{
+			return 10 * _game.Seats.Count;
+		}
+
+		/// <summary> Show me the beat, as the intro ends: the board's first beats (put on once), to the asker. </summary>
+		void FirstBeat(Game _game, Seat _seat)
+		{
+			if (_game.Board == 0)
+				_game.Board = MissionBeat(_game);
+			_seat.Account.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge)
+				.Write((uint)_game.Board).Write((uint)_game.Board));
+		}
+
+		/// <summary>
+		/// Show me the beat: mission, the mission's score, judge, combo, kept by mission. A mission is judged, in turn,
+		/// once every player still in the game has reported it: the team that scored most in it takes the board's
+		/// beats (kept as its wins, which rank the teams at the end) and the board starts again; on a draw the beats
+		/// stay and a mission's more are put on. To all: the board, the beats added on a draw, the winner (0 none),
+		/// the teams' scores and beats (A, B, C), and the report of each player who made one.
+		/// </summary>
+		void ShowMeTheBeat(Game _game, Seat _seat, PacketReader _pac)
+		{
+			uint mission = _pac.ReadUInt32();
+			Report report = new Report { Score = _pac.ReadUInt32(), Judge = (MISSION_JUDGE)_pac.ReadByte(), Combo = _pac.ReadUInt32() };
+			if (_seat.Reports.ContainsKey(mission)) return;
+			_seat.Reports.Add(mission, report);
+			_seat.Score += report.Score;
+			for (uint m = _game.Judged + 1; ; m = ++_game.Judged + 1)
+			{
+				List<Seat> reported = _game.Seats.Where(s => s.Reports.ContainsKey(m)).ToList();
+				if (reported.Count == 0 || _game.Seats.Any(s => InGame(_game, s) && !s.Reports.ContainsKey(m))) return;
+				var gains = reported.GroupBy(s => s.Team).Select(g => new { Team = g.Key, Score = g.Sum(s => (long)s.Reports[m].Score) })
+					.OrderByDescending(g => g.Score).ToList();
+				bool won = gains[0].Score > 0 && (gains.Count == 1 || gains[1].Score < gains[0].Score);
+				int drawBeat = won ? 0 : MissionBeat(_game);
+				if (won)
+				{
+					_game.RoundWins[gains[0].Team] = Wins(_game, gains[0].Team) + _game.Board;
+					_game.Board = 0;
+				}
+				_game.Board += MissionBeat(_game);
+				PacketWriter board = new PacketWriter().Write((ushort)_game.Mode).Write((byte)1).Write((uint)_game.Board).Write((uint)drawBeat)
+					.Write((byte)(won ? gains[0].Team : TEAM.NONE))
+					.Write(TeamScore(_game, TEAM.TEAM_A)).Write(TeamScore(_game, TEAM.TEAM_B)).Write(TeamScore(_game, TEAM.TEAM_C))
+					.Write((uint)Wins(_game, TEAM.TEAM_A)).Write((uint)Wins(_game, TEAM.TEAM_B)).Write((uint)Wins(_game, TEAM.TEAM_C))
+					.Write((byte)reported.Count);
+				foreach (Seat s in reported)
+					board.Write(s.Slot).Write(m).Write(s.Score).Write((byte)s.Reports[m].Judge).Write(s.Reports[m].Combo).Write(true);
+				SendAll(_game, PacketType.SC_ANS_GAMEMODE, board);
 			}
 		}
 
