@@ -85,7 +85,7 @@ public class DanceTests
         }
     }
 
-    [Fact(Skip = "SMTB classic needs four players (two teams of two); played to its result by hand, but here the host, idle while the others log in, runs its waits in haste and its start is not seen in time")]
+    [Fact(Skip = "SMTB classic needs four players (two teams of two); played to its result by hand, but here a guest's game screen is not seen in time (players idle while others are driven run their frames in haste)")]
     public void ShowMeTheBeatClassicPlaysToItsResult()
     {
         using (var session = new PlayerSession())
@@ -96,7 +96,7 @@ public class DanceTests
             foreach (var guest in guests)
             {
                 guest.JoinByNumber(1);
-                guest.Send("wait 5");
+                Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 300));
                 string name = "m_NameLabel: Smtb" + (System.Array.IndexOf(guests, guest) + 2);
                 Assert.Contains(name, host.WaitForScreen(name, 300));
             }
@@ -113,6 +113,7 @@ public class DanceTests
             Play(host, "CLASSIC_KEYNOTEBAR");
             foreach (var guest in guests)
             {
+                Assert.Contains("CLASSIC_KEYNOTEBAR", guest.WaitForScreen("CLASSIC_KEYNOTEBAR", 400));
                 Play(guest, "CLASSIC_KEYNOTEBAR");
                 guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             }
