@@ -95,6 +95,26 @@ public sealed class PlayerSession : IDisposable
         return player;
     }
 
+    /// <summary>
+    /// The host picks the mode from the room's mode window until the server's room has it: the game sends the room's
+    /// old options once the host's character has loaded, which may come after a choice made early.
+    /// </summary>
+    public void ChooseMode(Player host, string tab, GAMEMODE mode)
+    {
+        for (int i = 0; i < 5 && RoomMode() != mode; i++)
+        {
+            host.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/" + tab + "\nwait 3");
+            host.Screen();
+        }
+        Xunit.Assert.Equal(mode, RoomMode());
+    }
+
+    GAMEMODE RoomMode()
+    {
+        lock (Server.Sync)
+            return Server.Rooms.Find(1).Mode;
+    }
+
     public void Dispose()
     {
         foreach (Process p in m_Players)

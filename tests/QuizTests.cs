@@ -158,13 +158,7 @@ public class QuizTests
             var player = session.InLobby("King1");
             Account account = session.Server.Accounts.FindByNickName("King1");
             player.CreateRoom();
-            player.Send("wait 1");
-            player.Send("click GameInfoBar/ModeButton");
-            player.Send("click m_ModeTap/QuizKing");
-            player.Send("wait 2");
-            player.Screen();
-            lock (session.Server.Sync)
-                Assert.Equal(GAMEMODE.QUIZ_KING, session.Server.Rooms.Find(1).Mode);
+            session.ChooseMode(player, "QuizKing", GAMEMODE.QUIZ_KING);
 
             player.Send("click START_BUTTON/StartButton");
             string screen = WaitForQuestion(player, answers, 120);
@@ -175,7 +169,9 @@ public class QuizTests
             Assert.Equal(uint.Parse(prize), account.Character.Gold);
             // The other eleven go unanswered (no answer in time is wrong); after the twelfth the result window shows the
             // player's record, its one right answer.
-            Assert.Matches("RightAnswer: [1-9]", player.WaitForScreen("GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400));
+            player.WaitForScreen("GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
+            player.Send("wait 2");
+            Assert.Matches("RightAnswer: [1-9]", player.Screen());
             player.Quit();
         }
     }
@@ -190,10 +186,7 @@ public class QuizTests
             Dictionary<string, string> answers = Answers(session);
             var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => session.InLobby(n)).ToList();
             players[0].CreateRoom();
-            players[0].Send("wait 2\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/QuizTeam");
-            for (int i = 0; i < 30 && session.Server.Rooms.Find(1).Mode != GAMEMODE.QUIZ_TEAM; i++)
-                players[0].WaitForScreen("QUIZ_TEAM", 1);
-            Assert.Equal(GAMEMODE.QUIZ_TEAM, session.Server.Rooms.Find(1).Mode);
+            session.ChooseMode(players[0], "QuizTeam", GAMEMODE.QUIZ_TEAM);
             for (int i = 1; i < 4; i++)
             {
                 players[i].JoinByNumber(1);
@@ -227,7 +220,9 @@ public class QuizTests
             Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
 
             // The other questions go unanswered; the result window shows each player its record (one right answer).
-            foreach (string screen in RunAll(players, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400))
+            RunAll(players, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
+            players.ForEach(p => p.Send("wait 2"));
+            foreach (string screen in players.Select(p => p.Screen()).ToList())
                 Assert.Matches("RightAnswer: [1-9]", screen);
             players.ForEach(p => p.Quit());
         }
