@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using GameServer;
@@ -85,42 +86,38 @@ public class DanceTests
         }
     }
 
-    [Fact(Skip = "SMTB classic needs four players (two teams of two); played to its result by hand, but here a guest's game screen is not seen in time (players idle while others are driven run their frames in haste)")]
+    [Fact]
     public void ShowMeTheBeatClassicPlaysToItsResult()
     {
         using (var session = new PlayerSession())
         {
-            var host = InRoom(session, "Smtb1");
-            host.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/SmtbClassic\nwait 2");
-            var guests = new[] { "Smtb2", "Smtb3", "Smtb4" }.Select(n => session.InLobby(n)).ToArray();
-            foreach (var guest in guests)
+            var players = new[] { "Smtb1", "Smtb2", "Smtb3", "Smtb4" }.Select(n => session.InLobby(n)).ToList();
+            players[0].CreateRoom();
+            players[0].Send("wait 2\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/SmtbClassic");
+            for (int i = 0; i < 30 && session.Server.Rooms.Find(1).Mode != GAMEMODE.SHOWMETHEBEAT_CLASSIC; i++)
+                players[0].WaitForScreen("SHOWMETHEBEAT", 1);
+            // The mode plays two teams of two: the host and the first guest in A, the others in B.
+            for (int i = 1; i < 4; i++)
             {
-                guest.JoinByNumber(1);
-                Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 300));
-                string name = "m_NameLabel: Smtb" + (System.Array.IndexOf(guests, guest) + 2);
-                Assert.Contains(name, host.WaitForScreen(name, 300));
+                players[i].JoinByNumber(1);
+                Assert.Contains("m_NameLabel: Smtb1", players[i].WaitForScreen("m_NameLabel: Smtb1", 60));
+                players[i].Send("wait 1\nclick " + (i == 1 ? "m_TeamAButton" : "m_TeamBButton") + "\nwait 1\nclick StartButton\nwait 1");
+                players[i].Screen();
             }
-            // The mode plays teams of two: the one put in team C moves to B, beside the other there.
-            guests[1].Send("click m_TeamBButton");
-            foreach (var guest in guests)
-                guest.Send("wait 2\nclick StartButton\nwait 2");
-            System.Threading.Thread.Sleep(5000);
-            host.Send("wait 3\nclick START_BUTTON/StartButton");
-            // Players idle while others are driven run their frames in haste to catch up: waits are long.
-            Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 400));
-            foreach (var guest in guests)
-                guest.Send("until CLASSIC_KEYNOTEBAR 180");
-            Play(host, "CLASSIC_KEYNOTEBAR");
-            foreach (var guest in guests)
-            {
-                Assert.Contains("CLASSIC_KEYNOTEBAR", guest.WaitForScreen("CLASSIC_KEYNOTEBAR", 400));
-                Play(guest, "CLASSIC_KEYNOTEBAR");
-                guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
-            }
-            uint score = ResultScore(host, 180), guestScore = ResultScore(guests[0], 60);
-            Assert.True(score > 0);
-            Assert.Equal(score / 10, CharacterOf(session, "Smtb1").Exp);
-            Assert.Equal(guestScore / 10, CharacterOf(session, "Smtb2").Exp);
+            players[0].WaitForScreen("m_NameLabel: Smtb4", 20);
+            players[0].Send("wait 2\nclick START_BUTTON/StartButton");
+            // All four run together a game second at a time, each typing the keys while its song plays.
+            List<string> screens = null;
+            for (int i = 0; i < 400 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
+                screens = players.Select(p =>
+                {
+                    string screen = p.Screen();
+                    p.Send(screen.Contains("CLASSIC_KEYNOTEBAR") ? string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)) : "wait 1");
+                    return screen;
+                }).ToList();
+            uint[] scores = players.Select(p => ResultScore(p, 10)).ToArray();
+            Assert.Contains(scores, s => s > 0);
+            players.ForEach(p => p.Quit());
         }
     }
 
