@@ -28,7 +28,7 @@ public class BombZombieTests
             guest.JoinByNumber(1);
             Assert.Contains("m_NameLabel: BombHost", guest.WaitForScreen("m_NameLabel: BombHost", 60));
             Assert.Contains("m_NameLabel: BombGuest", host.WaitForScreen("m_NameLabel: BombGuest", 60));
-            host.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/BombClassic");
+            session.ChooseMode(host, "BombClassic", GAMEMODE.BOMB_CLASSIC);
             guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
             guest.Screen();
             host.Send("wait 1\nclick START_BUTTON/StartButton");
@@ -55,7 +55,8 @@ public class BombZombieTests
         {
             var player = session.InLobby("Zombie1");
             player.CreateRoom();
-            player.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/ZombieClassic\nwait 2\nclick START_BUTTON/StartButton");
+            session.ChooseMode(player, "ZombieClassic", GAMEMODE.ZOMBIE_CLASSIC);
+            player.Send("click START_BUTTON/StartButton");
             // No key typed: the first mission misses, the only human is caught, and the song ends at once with the
             // zombies' win; the zombie modes then go back to the lobby.
             for (int i = 0; i < 240 && !player.Output.Contains("ResultSprite: zombie_result_fail"); i++)

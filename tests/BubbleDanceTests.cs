@@ -7,11 +7,11 @@ using Xunit;
 public class BubbleDanceTests
 {
     /// <summary> A new character's player in a waiting room of its own set to the mode (its mode tab button). </summary>
-    static PlayerSession.Player InRoom(PlayerSession session, string nickname, string modeButton)
+    static PlayerSession.Player InRoom(PlayerSession session, string nickname, string modeButton, GAMEMODE mode)
     {
         var player = session.InLobby(nickname);
         player.CreateRoom();
-        player.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/" + modeButton + "\nwait 2");
+        session.ChooseMode(player, modeButton, mode);
         return player;
     }
 
@@ -29,7 +29,7 @@ public class BubbleDanceTests
     {
         using (var session = new PlayerSession())
         {
-            var player = InRoom(session, "Bubble1", "IndividualBubble");
+            var player = InRoom(session, "Bubble1", "IndividualBubble", GAMEMODE.INDIVIDUAL_BUBBLE);
             Play(player);
             uint score = DanceTests.ResultScore(player, 180);
             Character ch;
@@ -47,7 +47,7 @@ public class BubbleDanceTests
         using (var session = new PlayerSession())
         {
             var guest = session.InLobby("TbGuest");
-            var host = InRoom(session, "TbHost", "TeamBubble");
+            var host = InRoom(session, "TbHost", "TeamBubble", GAMEMODE.TEAM_BUBBLE);
             guest.JoinByNumber(1);
             Assert.Contains("m_NameLabel: TbHost", guest.WaitForScreen("m_NameLabel: TbHost", 60));
             guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");

@@ -70,7 +70,7 @@ public class DanceTests
             guest.JoinByNumber(1);
             Assert.Contains("m_NameLabel: TsHost", guest.WaitForScreen("m_NameLabel: TsHost", 60));
             Assert.Contains("m_NameLabel: TsGuest", host.WaitForScreen("m_NameLabel: TsGuest", 60));
-            host.Send("wait 1\nclick GameInfoBar/ModeButton\nclick m_ModeTap/TeamClassic");
+            session.ChooseMode(host, "TeamClassic", GAMEMODE.TEAM_CLASSIC);
             guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
             guest.Screen();
             host.Send("wait 1\nclick START_BUTTON/StartButton");
@@ -93,9 +93,7 @@ public class DanceTests
         {
             var players = new[] { "Smtb1", "Smtb2", "Smtb3", "Smtb4" }.Select(n => session.InLobby(n)).ToList();
             players[0].CreateRoom();
-            players[0].Send("wait 2\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/SmtbClassic");
-            for (int i = 0; i < 30 && session.Server.Rooms.Find(1).Mode != GAMEMODE.SHOWMETHEBEAT_CLASSIC; i++)
-                players[0].WaitForScreen("SHOWMETHEBEAT", 1);
+            session.ChooseMode(players[0], "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC);
             // The mode plays two teams of two: the host and the first guest in A, the others in B.
             for (int i = 1; i < 4; i++)
             {

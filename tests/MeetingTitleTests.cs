@@ -17,8 +17,7 @@ public class MeetingTitleTests
             host.CreateRoom();
             guest.JoinByNumber(1);
             Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
-            host.Send("wait 1\nclick GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/TitleClassic\nwait 2");
-            host.Screen();
+            session.ChooseMode(host, "TitleClassic", GAMEMODE.TITLE_CLASSIC);
             guest.Send("wait 2\nclick StartButton\nwait 1");
             guest.Screen();
             guest.Send("until CLASSIC_KEYNOTEBAR 180");
