@@ -86,6 +86,17 @@ public sealed class PlayerSession : IDisposable
         return player;
     }
 
+    /// <summary>Quits the player and logs in again on its device as the same guest, on the first server.</summary>
+    public Player LogInAgain(Player player)
+    {
+        player.Quit();
+        Player again = StartPlayer(player.DataFolder);
+        again.Send("until m_GuestButton 60");
+        again.Send("click m_GuestButton");
+        again.ClickServer();
+        return again;
+    }
+
     /// <summary>A new character's player once its lobby has loaded, the day's attendance window (its last step) closed.</summary>
     public Player InLobby(string nickname, string gender = "Female")
     {

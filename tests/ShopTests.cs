@@ -303,11 +303,7 @@ public class ShopTests
 				ch.Level = 5;
 				session.Server.Shop.Give(ch, TABLE_TYPE.MATERIAL, 604, DAY.UNLIMITED, 3);
 			}
-			seller.Quit();
-			seller = session.StartPlayer(seller.DataFolder);
-			seller.Send("until m_GuestButton 60");
-			seller.Send("click m_GuestButton");
-			seller.ClickServer();
+			seller = session.LogInAgain(seller);
 			Assert.Contains("ATTENDANCE_REWORD/CloseButton", seller.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
 			seller.Send("click ATTENDANCE_REWORD/CloseButton");
 			buyer.CreateRoom();

@@ -179,11 +179,7 @@ public class SocialTests
                 session.Server.Accounts.FindByNickName("Alice7").Character.Level = 5;
                 session.Server.Accounts.FindByNickName("Alice7").Character.Cash = 100;
             }
-            alice.Quit();
-            alice = session.StartPlayer(alice.DataFolder);
-            alice.Send("until m_GuestButton 60");
-            alice.Send("click m_GuestButton");
-            alice.ClickServer();
+            alice = session.LogInAgain(alice);
             Assert.Contains("m_Level: 5", alice.WaitForScreen("m_Level: 5", 60));
             alice.Send("click ShopButton");
             Assert.Contains("m_StateLabel: Shop", alice.WaitForScreen("m_StateLabel: Shop", 90));
