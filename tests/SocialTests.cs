@@ -101,10 +101,12 @@ public class SocialTests
             var alice = session.LoginNewCharacter("Alice5");
             var bob = session.LoginNewCharacter("Bob5");
             alice.Send("click FamButton");
+            alice.Send("until FAM_WINDOW/m_NameInput 30");
             alice.Send("type FAM_WINDOW/m_NameInput Steppers");
             alice.Send("click FAM_WINDOW/m_CreateButton");
             Assert.Contains("m_MemberLabel: Alice5 (MASTER)", alice.WaitForScreen("m_MemberLabel: Alice5", 15));
             bob.Send("click FamButton");
+            bob.Send("until FAM_WINDOW/m_NameInput 30");
             bob.Send("type FAM_WINDOW/m_NameInput Steppers");
             bob.Send("click FAM_WINDOW/m_JoinButton");
             Assert.Contains("m_FamNameLabel: Steppers", bob.WaitForScreen("m_FamNameLabel: Steppers", 15));
