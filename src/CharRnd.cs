@@ -295,6 +295,8 @@ public class CharRnd : MonoBehaviour
             return;
         }
         m_Loading.Remove(_id);
+        // Each finished load, found or not, is counted by the scenes that wait for the players' items.
+        EventHub.EndLoadingObject();
         if (_obj == null)
         {
             return;

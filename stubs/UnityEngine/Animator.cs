@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): keeps an animator's parameters and the state it plays, in game time (Time.time).
 // Written from the callers in src/, not from Unity. The controller's state machine is not read, so there
-// are no transitions: a state is entered only by Play or CrossFade, and triggers stay set until reset.
+// are no transitions: a state is entered by Play or CrossFade or, as the controller is set, is its default state; triggers stay set until reset.
 // A state lasts as long as the controller's clip of the same name (AnimationClip.DefaultLength if none).
 
 using System.Collections.Generic;
@@ -163,10 +163,12 @@ namespace UnityEngine
 
         public void Stop() { Advance(); m_Stopped = true; }
 
-        // Back to the start: no state played, triggers cleared.
+        // Back to the start: the controller's default state (none if it names none), triggers cleared.
         public void Rebind()
         {
-            m_StateHash = 0;
+            AnimatorOverrideController aoc = m_Controller as AnimatorOverrideController;
+            RuntimeAnimatorController rc = aoc != null ? aoc.runtimeAnimatorController : m_Controller;
+            m_StateHash = rc != null && rc.m_DefaultState != null ? StringToHash("Base Layer." + rc.m_DefaultState) : 0;
             m_StateTime = 0f;
             m_LastTime = Time.time;
             m_Stopped = false;

@@ -53,6 +53,8 @@ namespace UnityEngine
             string name = Path.GetFileName(path);
             Object result = type == typeof(TextAsset) && text ? new TextAsset(name, File.ReadAllBytes(file)) : Placeholder(type, name);
             if (view && result is GameObject) ViewButton.Apply((GameObject)result, file);
+            if (result is RuntimeAnimatorController && Path.GetExtension(file ?? "") == ".controller")
+                ((RuntimeAnimatorController)result).m_DefaultState = File.ReadAllLines(file)[0].Trim();
             if (result != null) s_cache[key] = result;
             return result;
         }
