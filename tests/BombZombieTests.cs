@@ -49,6 +49,33 @@ public class BombZombieTests
     }
 
     [Fact]
+    public void BombBubblePlaysTwoTeamsToTheirResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var guest = session.InLobby("BbGuest");
+            var host = session.InLobby("BbHost");
+            host.CreateRoom();
+            guest.JoinByNumber(1);
+            Assert.Contains("m_NameLabel: BbHost", guest.WaitForScreen("m_NameLabel: BbHost", 60));
+            session.ChooseMode(host, "BombBubble", GAMEMODE.BOMB_BUBBLE);
+            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
+            guest.Screen();
+            host.Send("wait 1\nclick START_BUTTON/StartButton\nuntil Head 120");
+            guest.Send("until Head 180");
+            for (int i = 0; i < 300; i++)
+            {
+                host.Send("click Head\nwait 0.1");
+                guest.Send("click Head\nwait 0.1");
+            }
+            guest.Send("until m_Player/m_RecordGauge/CurrentScore 240");
+            uint hostScore = DanceTests.ResultScore(host, 240), guestScore = DanceTests.ResultScore(guest, 60);
+            Assert.True(hostScore + guestScore > 0);
+            Assert.Equal(guestScore / 10, CharacterOf(session, "BbGuest").Exp);
+        }
+    }
+
+    [Fact]
     public void ZombieClassicCatchesTheLastHumanWhoMissesAndEndsTheSong()
     {
         using (var session = new PlayerSession())
@@ -67,6 +94,27 @@ public class BombZombieTests
             Assert.Contains("ResultSprite: zombie_result_fail", player.Output);
             Assert.Contains("m_JudgeGauge/m_Miss_Slider: 100%", player.WaitForScreen("m_RecordGauge/CurrentScore: 0", 60));
             Assert.Contains("MENU_BAR_LOBBY/m_NickName: Zombie1", player.WaitForScreen("MENU_BAR_LOBBY/m_NickName", 60));
+        }
+    }
+
+    [Fact]
+    public void ZombieBubbleCatchesTheLastHumanWhoMissesAndShowsTheResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.InLobby("ZombieB1");
+            player.CreateRoom();
+            session.ChooseMode(player, "ZombieBubble", GAMEMODE.ZOMBIE_BUBBLE);
+            player.Send("click START_BUTTON/StartButton");
+            // The scene counts each player's item loads and waits for the zombie's NPC to stand ready; no bubble is
+            // touched, so the only human is caught and the result window follows.
+            for (int i = 0; i < 240 && !player.Output.Contains("ResultSprite: zombie_result_fail"); i++)
+            {
+                player.Send("sprite ZOMBIE_INGAME_UI/ResultSprite\nwait 1");
+                System.Threading.Thread.Sleep(1000);
+            }
+            Assert.Contains("ResultSprite: zombie_result_fail", player.Output);
+            Assert.Contains("m_JudgeGauge/m_Miss_Slider: 100%", player.WaitForScreen("m_Player/m_Nickname: Lv. 1 ZombieB1", 60));
         }
     }
 }
