@@ -35,4 +35,32 @@ public class MeetingTitleTests
                 Assert.Single(new[] { "TitleHost", "TitleGuest" }, n => session.Server.Accounts.FindByNickName(n).Character.TitleName != 0);
         }
     }
+
+    [Fact]
+    public void TitleBubbleGivesTheSongsTitleToTheWinner()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = session.InLobby("TbubHost");
+            var guest = session.InLobby("TbubGuest");
+            host.CreateRoom();
+            guest.JoinByNumber(1);
+            Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
+            session.ChooseMode(host, "TitleBubble", GAMEMODE.TITLE_BUBBLE);
+            guest.Send("wait 2\nclick StartButton\nwait 1");
+            guest.Screen();
+            guest.Send("until Head 180");
+            host.Send("wait 3\nclick START_BUTTON/StartButton");
+            Assert.Contains("m_TitlePrint/Label: ", host.WaitForScreen("m_TitlePrint/Label: ", 120));
+            for (int i = 0; i < 80; i++)
+                foreach (var player in new[] { host, guest })
+                    player.Send("click Head\nwait 0.1");
+            guest.Send("until m_VoteScript/Vote0 180\nclick m_VoteScript/Vote0\nuntil m_Player/m_RecordGauge/CurrentScore 180");
+            Assert.Contains("m_VoteScript/Vote1", host.WaitForScreen("m_VoteScript/Vote1", 120));
+            host.Send("click m_VoteScript/Vote1");
+            Assert.True(DanceTests.ResultScore(host, 120) > 0);
+            lock (session.Server.Sync)
+                Assert.Single(new[] { "TbubHost", "TbubGuest" }, n => session.Server.Accounts.FindByNickName(n).Character.TitleName != 0);
+        }
+    }
 }
