@@ -36,6 +36,8 @@ public class MeetingTitleTests
         }
     }
 
+    // The bubble's judgements are of whole missions, never a WOW, so the server gives no bead: the vote is empty and the
+    // better score (then the first slot) wins.
     [Fact]
     public void TitleBubbleGivesTheSongsTitleToTheWinner()
     {
