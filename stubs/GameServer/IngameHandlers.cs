@@ -20,7 +20,7 @@ namespace GameServer
 		const int TopScoreFlag = 1;
 		const int PersonalBestFlag = 2;
 
-		public class Seat
+		public partial class Seat
 		{
 			public Account Account;
 			public byte Slot;
@@ -198,8 +198,16 @@ namespace GameServer
 					TitleMatch(game, seat, kind, _pac);
 					break;
 				case GAMEMODE.SHOWMETHEBEAT_CLASSIC:
+					if (kind == 1)
 						FirstBeat(game, seat);
+					else if (kind == 2)
 						ShowMeTheBeat(game, seat, _pac);
+					break;
+				case GAMEMODE.SHOWMETHEBEAT_BUBBLE:
+					if (kind == 2)
+						ShowMeTheBeat(game, seat, _pac);
+					else if (kind == 3)
+						SmtbCrazy(game, seat);
 					break;
 				default:
 					Console.WriteLine("GameServer: no in-game rules for {0} (kind {1})", mode, kind);
@@ -309,7 +317,7 @@ namespace GameServer
 		{
 			uint mission = _pac.ReadUInt32();
 			Report report = new Report { Score = _pac.ReadUInt32(), Judge = (MISSION_JUDGE)_pac.ReadByte(), Combo = _pac.ReadUInt32() };
-			if (_seat.Reports.ContainsKey(mission)) return;
+			if (_seat.Reports.ContainsKey(mission) || !SmtbBubbleGain(_game, _seat, mission, report)) return;
 			_seat.Reports.Add(mission, report);
 			_seat.Score += report.Score;
 			for (uint m = _game.Judged + 1; ; m = ++_game.Judged + 1)
@@ -329,8 +337,9 @@ namespace GameServer
 				PacketWriter board = new PacketWriter().Write((ushort)_game.Mode).Write((byte)1).Write((uint)_game.Board).Write((uint)drawBeat)
 					.Write((byte)(won ? gains[0].Team : TEAM.NONE))
 					.Write(TeamScore(_game, TEAM.TEAM_A)).Write(TeamScore(_game, TEAM.TEAM_B)).Write(TeamScore(_game, TEAM.TEAM_C))
-					.Write((uint)Wins(_game, TEAM.TEAM_A)).Write((uint)Wins(_game, TEAM.TEAM_B)).Write((uint)Wins(_game, TEAM.TEAM_C))
-					.Write((byte)reported.Count);
+					.Write((uint)Wins(_game, TEAM.TEAM_A)).Write((uint)Wins(_game, TEAM.TEAM_B)).Write((uint)Wins(_game, TEAM.TEAM_C));
+				SmtbBubbleCrazies(_game, board);
+				board.Write((byte)reported.Count);
 				foreach (Seat s in reported)
 					board.Write(s.Slot).Write(m).Write(s.Score).Write((byte)s.Reports[m].Judge).Write(s.Reports[m].Combo).Write(true);
 				SendAll(_game, PacketType.SC_ANS_GAMEMODE, board);
