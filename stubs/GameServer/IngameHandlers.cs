@@ -320,7 +320,7 @@ namespace GameServer
 			if (_seat.Reports.ContainsKey(mission) || !SmtbBubbleGain(_game, _seat, mission, report)) return;
 			_seat.Reports.Add(mission, report);
 			_seat.Score += report.Score;
-			for (uint m = _game.Judged + 1; ; m = ++_game.Judged + 1)
+			for (uint m; (m = _game.Seats.SelectMany(s => s.Reports.Keys).Where(k => k > _game.Judged).DefaultIfEmpty().Min()) > 0; _game.Judged = m)
 			{
 				List<Seat> reported = _game.Seats.Where(s => s.Reports.ContainsKey(m)).ToList();
 				if (reported.Count == 0 || _game.Seats.Any(s => InGame(_game, s) && !s.Reports.ContainsKey(m))) return;
