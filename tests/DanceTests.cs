@@ -86,37 +86,60 @@ public class DanceTests
         }
     }
 
-    [Fact]
-    public void ShowMeTheBeatClassicPlaysToItsResult()
+    /// <summary>
+    /// Show me the beat, four players in two teams of two (the host and the first guest in A, the others in B),
+    /// played to the result: the result's scores, and every screen seen on the way.
+    /// </summary>
+    static uint[] ShowMeTheBeat(string name, string tab, GAMEMODE mode, string gameScreen, string input, out string seen)
     {
         using (var session = new PlayerSession())
         {
-            var players = new[] { "Smtb1", "Smtb2", "Smtb3", "Smtb4" }.Select(n => session.InLobby(n)).ToList();
+            var players = Enumerable.Range(1, 4).Select(i => session.InLobby(name + i)).ToList();
             players[0].CreateRoom();
-            session.ChooseMode(players[0], "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC);
-            // The mode plays two teams of two: the host and the first guest in A, the others in B.
+            session.ChooseMode(players[0], tab, mode);
             for (int i = 1; i < 4; i++)
             {
                 players[i].JoinByNumber(1);
-                Assert.Contains("m_NameLabel: Smtb1", players[i].WaitForScreen("m_NameLabel: Smtb1", 60));
+                Assert.Contains("m_NameLabel: " + name + 1, players[i].WaitForScreen("m_NameLabel: " + name + 1, 60));
                 players[i].Send("wait 1\nclick " + (i == 1 ? "m_TeamAButton" : "m_TeamBButton") + "\nwait 1\nclick StartButton\nwait 1");
                 players[i].Screen();
             }
-            players[0].WaitForScreen("m_NameLabel: Smtb4", 20);
+            players[0].WaitForScreen("m_NameLabel: " + name + 4, 20);
             players[0].Send("wait 2\nclick START_BUTTON/StartButton");
-            // All four run together a game second at a time, each typing the keys while its song plays.
+            // All four run together a game second at a time, each giving its input while its game shows.
             List<string> screens = null;
+            var all = new System.Text.StringBuilder();
             for (int i = 0; i < 400 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
                 screens = players.Select(p =>
                 {
                     string screen = p.Screen();
-                    p.Send(screen.Contains("CLASSIC_KEYNOTEBAR") ? string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)) : "wait 1");
+                    all.Append(screen);
+                    p.Send(screen.Contains(gameScreen) ? input : "wait 1");
                     return screen;
                 }).ToList();
+            seen = all.ToString();
             uint[] scores = players.Select(p => ResultScore(p, 10)).ToArray();
-            Assert.Contains(scores, s => s > 0);
             players.ForEach(p => p.Quit());
+            return scores;
         }
+    }
+
+    [Fact]
+    public void ShowMeTheBeatClassicPlaysToItsResult()
+    {
+        string seen;
+        Assert.Contains(ShowMeTheBeat("Smtb", "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC, "CLASSIC_KEYNOTEBAR",
+            string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)), out seen), s => s > 0);
+    }
+
+    [Fact]
+    public void ShowMeTheBeatBubblePlaysToItsResult()
+    {
+        string seen;
+        Assert.Contains(ShowMeTheBeat("Smtbb", "SmtbBubble", GAMEMODE.SHOWMETHEBEAT_BUBBLE, "SMTB_UI/SMTB_Score",
+            string.Join("\n", Enumerable.Repeat("click Head\nwait 0.1", 10)), out seen), s => s > 0);
+        // The server judged the missions' board: the beats a team took, or a draw added, showed.
+        Assert.Matches(@"m_(Win|Draw)AddBeat: \d", seen);
     }
 
     [Fact]
