@@ -158,6 +158,7 @@ public class UIManager : MonoBehaviour
         { UITYPE.SPOTLIGHT_TS, "SpotlightManager_TS" },
         { UITYPE.SOLO_RANK, "SoloRank" },
         { UITYPE.MEETING_SCORE, "ScoreManager_Meeting" },
+        { UITYPE.MEETING_UI, "MeetingMode_UI" },
         { UITYPE.TITLEMATCH_WINDOW, "Ingame_TitleModeManager" },
         { UITYPE.SMTB_UI, "SMTB_UI" },
         { UITYPE.BOMB_UI, "BombManager" },

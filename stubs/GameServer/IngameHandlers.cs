@@ -197,6 +197,10 @@ namespace GameServer
 				case GAMEMODE.TITLE_BUBBLE:
 					TitleMatch(game, seat, kind, _pac);
 					break;
+				case GAMEMODE.MEETING_CLASSIC:
+				case GAMEMODE.MEETING_BUBBLE:
+					MeetingMatch(game, seat, kind, _pac);
+					break;
 				case GAMEMODE.SHOWMETHEBEAT_CLASSIC:
 						FirstBeat(game, seat);
 						ShowMeTheBeat(game, seat, _pac);
@@ -369,7 +373,8 @@ namespace GameServer
 		void End(Game _game)
 		{
 			_game.Ended = true;
-			bool teams = CustomFunction.GetModeTeam(_game.Mode) != GAMEMODE_TEAM.INDIVIDUAL;
+			// The meeting modes rank each player alone, as their result window shows them.
+			bool teams = CustomFunction.GetModeTeam(_game.Mode) != GAMEMODE_TEAM.INDIVIDUAL && _game.Mode != GAMEMODE.MEETING_CLASSIC && _game.Mode != GAMEMODE.MEETING_BUBBLE;
 			Func<Seat, long> standing = s => teams ? (long)(IsBomb(_game.Mode) ? Life(_game, s.Team) : Wins(_game, s.Team)) << 40 | TeamScore(_game, s.Team) : s.Score;
 			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null)
 				.OrderByDescending(standing).ThenByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();

@@ -359,7 +359,7 @@ namespace GameServer
 		/// <summary>
 		/// One user as NetComponent_NotifyUserList reads it: uid, name, gender, level, master, entry, seat, team,
 		/// ready, downloading, fam, ladder grade, the outfit (figure, then parts and set as -1: the figure's own),
-		/// accessories, titles, meeting gender, IQ.
+		/// accessories, titles, meeting gender (1 a man, 2 a woman), IQ.
 		/// </summary>
 		PacketWriter UserInfo(Room _room, Member _m)
 		{
@@ -376,7 +376,7 @@ namespace GameServer
 			foreach (Item a in acc)
 				w.Write(a.Id);
 			return w.Write((byte)(acc.Count > 0 ? 1 : 0)).Write(ch.TitlePrefix).Write(ch.TitleName).Write(ch.TitleSuffix).Write(0u)
-				.Write((byte)0).Write(ch.CurrentIQ);
+				.Write((byte)(ch.Gender == (byte)GENDER.MALE ? 1 : 2)).Write(ch.CurrentIQ);
 		}
 
 		/// <summary>

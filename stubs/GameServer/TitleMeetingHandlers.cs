@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the title match's rules once its room has started (NetComponent_IngameTitleMode and
 // the title modes of NetComponent_IngameScore): the song's title drawn from the title table, each score passed on
 // with the beads the player holds (one for every three WOW judgements), the votes spent from those beads, and once
-// every player has asked for it the winner (most votes, then score), whose title it becomes.
+// every player has asked for it the winner (most votes, then score), whose title it becomes; and the meeting modes' rules:
+// the seats of the men and the women, the scores passed on with the partner's, and the partner votes.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -98,6 +99,42 @@ namespace GameServer
 					ids.Add(id);
 			}
 			return ids[new System.Random().Next(ids.Count)];
+		}
+
+		/// <summary>
+		/// The meeting modes (NetComponent_IngameScore's meeting senders). Kind 1: the seats, to the asker (kind 2):
+		/// the men's uids, then the women's (three each by slot, 0 for an empty one). Kind 2: mission, the mission's
+		/// score, judge, combo, the partner danced with (0 none): the score added to the player's, and to all (kind
+		/// 1) the slot, mission, the partner's score, the player's, judge, combo and partner. Kind 3: the partner
+		/// voted for, to all (kind 3) with the voter's slot.
+		/// </summary>
+		void MeetingMatch(Game _game, Seat _seat, byte _kind, PacketReader _pac)
+		{
+			PacketWriter head = new PacketWriter().Write((ushort)_game.Mode);
+			switch (_kind)
+			{
+				case 1:
+					head.Write((byte)2);
+					foreach (GENDER gender in new[] { GENDER.MALE, GENDER.FEMALE })
+						foreach (uint uid in _game.Seats.Where(s => s.Account.Character.Gender == (byte)gender).OrderBy(s => s.Slot)
+							.Select(s => s.Account.Uid).Concat(new uint[3]).Take(3))
+							head.Write(uid);
+					_seat.Account.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, head);
+					break;
+				case 2:
+					_seat.Mission = _pac.ReadUInt32();
+					_seat.Score += _pac.ReadUInt32();
+					_seat.Judge = (MISSION_JUDGE)_pac.ReadByte();
+					_seat.Combo = _pac.ReadUInt32();
+					uint partner = _pac.ReadUInt32();
+					Seat other = _game.Seats.FirstOrDefault(s => s.Account.Uid == partner);
+					SendAll(_game, PacketType.SC_ANS_GAMEMODE, head.Write((byte)1).Write(_seat.Slot).Write(_seat.Mission)
+						.Write(other != null ? other.Score : 0u).Write(_seat.Score).Write((byte)_seat.Judge).Write(_seat.Combo).Write(partner));
+					break;
+				case 3:
+					SendAll(_game, PacketType.SC_ANS_GAMEMODE, head.Write((byte)3).Write(_seat.Slot).Write(_pac.ReadUInt32()));
+					break;
+			}
 		}
 	}
 }
