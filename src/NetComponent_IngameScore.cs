@@ -88,6 +88,9 @@ public class NetComponent_IngameScore : EventComponent_OneWay
 			case GAMEMODE.ROTATION_BOMB_BUBBLE:
 				this.SendScoreBomb(_mission, _score, _judge, _comboCount);
 				break;
+			case GAMEMODE.MEETING_BUBBLE:
+				this.SendScoreMeeting(_mission, _score, _judge, _comboCount, 0u);
+				break;
 			default:
 				this.SendScoreWithoutFever(_mission, _score, _judge, _comboCount);
 				break;

@@ -103,8 +103,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The meeting modes (NetComponent_IngameScore's meeting senders). Kind 1: the seats, to the asker (kind 2):
-		/// the men's uids, then the women's (three each by slot, 0 for an empty one). Kind 2: mission, the mission's
-		/// score, judge, combo, the partner danced with (0 none): the score added to the player's, and to all (kind
+		/// the men's uids, then the women's (three each by slot, 0 for an empty one). Kind 2: mission, score (classic: the
+		/// mission's, added up; bubble: the total), judge, combo, the partner danced with (0 none): kept as the player's, and to all (kind
 		/// 1) the slot, mission, the partner's score, the player's, judge, combo and partner. Kind 3: the partner
 		/// voted for, to all (kind 3) with the voter's slot.
 		/// </summary>
@@ -123,7 +123,8 @@ namespace GameServer
 					break;
 				case 2:
 					_seat.Mission = _pac.ReadUInt32();
-					_seat.Score += _pac.ReadUInt32();
+					uint score = _pac.ReadUInt32();
+					_seat.Score = _game.Mode == GAMEMODE.MEETING_CLASSIC ? _seat.Score + score : score;
 					_seat.Judge = (MISSION_JUDGE)_pac.ReadByte();
 					_seat.Combo = _pac.ReadUInt32();
 					uint partner = _pac.ReadUInt32();
