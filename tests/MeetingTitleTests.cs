@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
 
@@ -33,6 +35,39 @@ public class MeetingTitleTests
             Assert.True(DanceTests.ResultScore(host, 120) > 0);
             lock (session.Server.Sync)
                 Assert.Single(new[] { "TitleHost", "TitleGuest" }, n => session.Server.Accounts.FindByNickName(n).Character.TitleName != 0);
+        }
+    }
+
+    [Fact]
+    public void MeetingClassicPlaysThreeMenAndThreeWomenToTheResult()
+    {
+        using (var session = new PlayerSession())
+        {
+            // The game starts a meeting only with six players (StartButtonUI): three men and three women here.
+            var players = Enumerable.Range(0, 6).Select(i => session.InLobby("Meet" + i, i % 2 == 0 ? "Male" : "Female")).ToList();
+            players[0].CreateRoom();
+            for (int i = 1; i < 6; i++)
+            {
+                players[i].JoinByNumber(1);
+                Assert.Contains("START_BUTTON/StartButton", players[i].WaitForScreen("START_BUTTON/StartButton", 60));
+            }
+            session.ChooseMode(players[0], "MeetingClassic", GAMEMODE.MEETING_CLASSIC);
+            players.Skip(1).ToList().ForEach(p => { p.Send("wait 2\nclick StartButton\nwait 1"); p.Screen(); });
+            players[0].Send("wait 3\nclick START_BUTTON/StartButton");
+            // All six run together a game second at a time, typing the keys while the meeting screen is up.
+            List<string> screens = null;
+            for (int i = 0; i < 300 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
+                screens = players.Select(p =>
+                {
+                    string screen = p.Screen();
+                    p.Send(screen.Contains("MEETING_UI") ? string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)) : "wait 1");
+                    return screen;
+                }).ToList();
+            uint[] scores = screens.Select(s => Regex.Match(s, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)"))
+                .Select(m => uint.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
+            Assert.Contains(scores, s => s > 0);
+            lock (session.Server.Sync)
+                Assert.Equal(scores[0] / 10, session.Server.Accounts.FindByNickName("Meet0").Character.Exp);
         }
     }
 }
