@@ -103,10 +103,10 @@ namespace GameServer
 
 		/// <summary>
 		/// The meeting modes (NetComponent_IngameScore's meeting senders). Kind 1: the seats, to the asker (kind 2):
-		/// the men's uids, then the women's (three each by slot, 0 for an empty one). Kind 2: mission, score (classic: the
-		/// mission's, added up; bubble: the total), judge, combo, the partner danced with (0 none): kept as the player's, and to all (kind
-		/// 1) the slot, mission, the partner's score, the player's, judge, combo and partner. Kind 3: the partner
-		/// voted for, to all (kind 3) with the voter's slot.
+		/// the men's uids, then the women's (three each by slot, 0 for an empty one). Kind 2: mission, the mission's
+		/// score (added up; a bubble's report of mission 0 is its progress, not added), judge, combo, the partner
+		/// danced with (0 none): to all (kind 1) the slot, mission, the partner's score, the player's, judge, combo
+		/// and partner. Kind 3: the partner voted for, to all (kind 3) with the voter's slot.
 		/// </summary>
 		void MeetingMatch(Game _game, Seat _seat, byte _kind, PacketReader _pac)
 		{
@@ -122,9 +122,10 @@ namespace GameServer
 					_seat.Account.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, head);
 					break;
 				case 2:
-					_seat.Mission = _pac.ReadUInt32();
-					uint score = _pac.ReadUInt32();
-					_seat.Score = _game.Mode == GAMEMODE.MEETING_CLASSIC ? _seat.Score + score : score;
+					uint mission = _pac.ReadUInt32(), score = _pac.ReadUInt32();
+					if (_game.Mode == GAMEMODE.MEETING_CLASSIC || mission > 0)
+						_seat.Score += score;
+					_seat.Mission = mission;
 					_seat.Judge = (MISSION_JUDGE)_pac.ReadByte();
 					_seat.Combo = _pac.ReadUInt32();
 					uint partner = _pac.ReadUInt32();
