@@ -38,8 +38,10 @@ public class MeetingTitleTests
         }
     }
 
-    [Fact]
-    public void MeetingClassicPlaysThreeMenAndThreeWomenToTheResult()
+    [Theory]
+    [InlineData("MeetingClassic", GAMEMODE.MEETING_CLASSIC, "key A\nwait 0.1\nkey D\nwait 0.1")]
+    [InlineData("MeetingBubble", GAMEMODE.MEETING_BUBBLE, "until Head 1\nclick Head\nwait 0.1")]
+    public void MeetingPlaysThreeMenAndThreeWomenToTheResult(string tab, GAMEMODE mode, string play)
     {
         using (var session = new PlayerSession())
         {
@@ -51,16 +53,16 @@ public class MeetingTitleTests
                 players[i].JoinByNumber(1);
                 Assert.Contains("START_BUTTON/StartButton", players[i].WaitForScreen("START_BUTTON/StartButton", 60));
             }
-            session.ChooseMode(players[0], "MeetingClassic", GAMEMODE.MEETING_CLASSIC);
+            session.ChooseMode(players[0], tab, mode);
             players.Skip(1).ToList().ForEach(p => { p.Send("wait 2\nclick StartButton\nwait 1"); p.Screen(); });
             players[0].Send("wait 3\nclick START_BUTTON/StartButton");
-            // All six run together a game second at a time, typing the keys while the meeting screen is up.
+            // All six run together a game second at a time, playing (keys or taps) while the meeting screen is up.
             List<string> screens = null;
             for (int i = 0; i < 300 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
                 screens = players.Select(p =>
                 {
                     string screen = p.Screen();
-                    p.Send(screen.Contains("MEETING_UI") ? string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)) : "wait 1");
+                    p.Send(screen.Contains("MEETING_UI") ? string.Join("\n", Enumerable.Repeat(play, 5)) : "wait 1");
                     return screen;
                 }).ToList();
             uint[] scores = screens.Select(s => Regex.Match(s, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)"))
