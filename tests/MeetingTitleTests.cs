@@ -86,18 +86,24 @@ public class MeetingTitleTests
             session.ChooseMode(players[0], tab, mode);
             players.Skip(1).ToList().ForEach(p => { p.Send("wait 2\nclick StartButton\nwait 1"); p.Screen(); });
             players[0].Send("wait 3\nclick START_BUTTON/StartButton");
-            // All six run together a game second at a time, playing (keys or taps) while the meeting screen is up.
+            // All six run together a game second at a time, playing (keys or taps) while the meeting screen is up and
+            // each voting for the first candidate, so the first man and the first woman pick each other.
             List<string> screens = null;
-            for (int i = 0; i < 300 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
+            for (int i = 0; i < 300 && (screens == null || !screens.All(s => Regex.IsMatch(s, @"m_RecordGauge/CurrentScore: \d"))); i++)
                 screens = players.Select(p =>
                 {
                     string screen = p.Screen();
-                    p.Send(screen.Contains("MEETING_UI") ? string.Join("\n", Enumerable.Repeat(play, 5)) : "wait 1");
+                    p.Send(screen.Contains("m_Vote/Slot1") ? "click m_Vote/Slot0\nwait 1"
+                        : screen.Contains("MEETING_UI") ? string.Join("\n", Enumerable.Repeat(play, 5)) : "wait 1");
+                    p.Send("sprite MEETING_UI/m_LabelSprite");
                     return screen;
                 }).ToList();
             uint[] scores = screens.Select(s => Regex.Match(s, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)"))
                 .Select(m => uint.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
             Assert.Contains(scores, s => s > 0);
+            // The couple's ceremony is shown to those two alone (the bubble's meeting has no vote yet: BubbleManager_Meeting).
+            if (mode == GAMEMODE.MEETING_CLASSIC)
+                Assert.Equal(new[] { true, true, false, false, false, false }, players.Select(p => p.Output.Contains("m_LabelSprite: meeting_result_name")));
             lock (session.Server.Sync)
                 Assert.Equal(scores[0] / 10, session.Server.Accounts.FindByNickName("Meet0").Character.Exp);
         }

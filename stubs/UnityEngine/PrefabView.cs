@@ -15,6 +15,7 @@
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
+// An argument "@Script.FIELD" is that field of the tapped object's script at the tap (a parameter NGUI binds to a field).
 // "OBJECT.onChange = TARGET Component.Method" wires OBJECT's UIInput's onChange instead: the method gets the input's text.
 using System;
 using System.Collections.Generic;
@@ -56,13 +57,21 @@ namespace UnityEngine
             if (method.GetParameters().Length == 1)
             {
                 Type p = method.GetParameters()[0].ParameterType;
-                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : Value(p, argument) };
+                args = new object[] { typeof(Component).IsAssignableFrom(p) ? OwnScript(p) : Value(p, Bound(argument)) };
             }
             else if (words.Length > 1)
                 args = Array.ConvertAll(method.GetParameters(), p => Value(p.ParameterType, words[p.Position]));
             // The script's own exception, not the reflection wrapper, is what shows.
             try { method.Invoke(script, args); }
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        }
+
+        string Bound(string argument)
+        {
+            if (argument == null || !argument.StartsWith("@")) return argument;
+            string[] f = argument.Substring(1).Split('.');
+            Component script = gameObject.GetComponent(ScriptType(f[0]));
+            return Convert.ToString(script.GetType().GetField(f[1]).GetValue(script), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         static object Value(Type p, string text)
