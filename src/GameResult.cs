@@ -193,6 +193,9 @@ public class GameResult : MonoBehaviour
         }
         if (_mine != null)
         {
+            // The level-up effect plays first (at the level that the level-up notice gave); the item waits on it.
+            if (_mine.Flag[(int)Result_SlotFlag.IsLevelUp])
+                m_LevelUp.LevelUP(PlayerInfo.Inst.Level);
             m_GetItem.SetInfo(_mine, m_LevelUp);
         }
         else

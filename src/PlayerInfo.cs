@@ -515,6 +515,7 @@ public class PlayerInfo : MonoBehaviour
 
         m_EventInfo = new NetComponent_RecvQuizEventInfo();
         m_Notice = new NetComponent_Notice();
+        new NetComponent_LevelUp();
 
 		m_RoomPunching.ResultCallback += new EventComponent_Result.CallbackResultPacket(RoomPunchingEventResult);
     }

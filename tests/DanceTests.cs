@@ -56,6 +56,10 @@ public class DanceTests
             Assert.True(score > 0);
             Assert.Equal(score, ch.ClassicScores.Values.Single().HighScore);
             Assert.Equal(score / 10, ch.Exp);
+            // A game's experience reaches level 2 (leveltable): the result's level-up effect shows it.
+            Assert.Equal(2u, ch.Level);
+            player.Send("sprite m_LevelUp/m_Units");
+            Assert.True(player.WaitFor("sprite m_LevelUp/m_Units: result_level_num2", 10), player.Output);
             player.Quit();
         }
     }
