@@ -36,8 +36,9 @@ public class MeetingTitleTests
         }
     }
 
-    // The bubble's judgements are of whole missions, never a WOW, so the server gives no bead: the vote is empty and the
-    // better score (then the first slot) wins.
+    // Both tap each bubble on its time (a beat of 0.46875 s is 14 frames of 1/30 s, from the first bubble's showing 0.7 s
+    // before its time, through the chart's four missions in 28 beats): each all-Wow mission counts as a Wow, three give a
+    // bead. The host spends its bead on the guest, who does not vote; the guest wins by that vote.
     [Fact]
     public void TitleBubbleGivesTheSongsTitleToTheWinner()
     {
@@ -54,15 +55,18 @@ public class MeetingTitleTests
             guest.Send("until Head 180");
             host.Send("wait 3\nclick START_BUTTON/StartButton");
             Assert.Contains("m_TitlePrint/Label: ", host.WaitForScreen("m_TitlePrint/Label: ", 120));
-            for (int i = 0; i < 80; i++)
-                foreach (var player in new[] { host, guest })
-                    player.Send("click Head\nwait 0.1");
-            guest.Send("until m_VoteScript/Vote0 180\nclick m_VoteScript/Vote0\nuntil m_Player/m_RecordGauge/CurrentScore 180");
-            Assert.Contains("m_VoteScript/Vote1", host.WaitForScreen("m_VoteScript/Vote1", 120));
+            foreach (var player in new[] { host, guest })
+            {
+                player.Send("until Head 120\nwait 0.69\nclick Head");
+                for (int beat = 1; beat < 28; beat++)
+                    player.Send("wait 0.42\nclick Head");
+            }
+            guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
+            Assert.Contains("m_BeadCount/m_CountLabel: 1", host.WaitForScreen("m_VoteScript/Vote1", 120));
             host.Send("click m_VoteScript/Vote1");
             Assert.True(DanceTests.ResultScore(host, 120) > 0);
             lock (session.Server.Sync)
-                Assert.Single(new[] { "TbubHost", "TbubGuest" }, n => session.Server.Accounts.FindByNickName(n).Character.TitleName != 0);
+                Assert.NotEqual(0u, session.Server.Accounts.FindByNickName("TbubGuest").Character.TitleName);
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the title match's rules once its room has started (NetComponent_IngameTitleMode and
 // the title modes of NetComponent_IngameScore): the song's title drawn from the title table, each score passed on
-// with the beads the player holds (one for every three WOW judgements), the votes spent from those beads, and once
-// every player has asked for it the winner (most votes, then score), whose title it becomes.
+// with the beads the player holds (one for every three Wows: a WOW, or a bubble mission's ALL_WOW or ALL_CRAZY, as the
+// game's own gauge counts them), the votes spent from those beads, and once every player has asked for it the winner
+// (most votes, then score), whose title it becomes.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -59,7 +60,7 @@ namespace GameServer
 					_seat.Judge = (MISSION_JUDGE)_pac.ReadByte();
 					byte feverCount = fever ? _pac.ReadByte() : (byte)0;
 					_seat.Combo = _pac.ReadUInt32();
-					if (_seat.Judge == MISSION_JUDGE.WOW)
+					if (_seat.Judge == MISSION_JUDGE.WOW || _seat.Judge == MISSION_JUDGE.ALL_WOW || _seat.Judge == MISSION_JUDGE.ALL_CRAZY)
 						title.Wows[_seat] = Count(title.Wows, _seat) + 1;
 					head.Write(_seat.Slot).Write(_seat.Mission).Write(_seat.Score).Write((byte)_seat.Judge);
 					if (fever)
