@@ -147,7 +147,7 @@ public class DanceTests
         }
     }
 
-    [Fact(Skip = "Ranking match one on one: the two are matched, the room made, the invited one enters and the game starts, but both stay on the ranking match classic scene's loading (the popup's player lists seem to lack the players the room never named to them)")]
+    [Fact]
     public void RankingMatchOfGoldGradesPairsTwoPlayersOneOnOne()
     {
         using (var session = new PlayerSession())
@@ -161,15 +161,16 @@ public class DanceTests
             const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
             first.Send(match);
             second.Send(match);
-            second.Send("until CLASSIC_KEYNOTEBAR 120");
-            first.Send("until CLASSIC_KEYNOTEBAR 120");
+            // Only the first types the keys: it wins the match and its ladder points.
+            second.Send("until CLASSIC_KEYNOTEBAR 180\nwait 200");
             Play(first, "CLASSIC_KEYNOTEBAR");
-            Play(second, "CLASSIC_KEYNOTEBAR");
-            second.Send("wait 60");
-            first.Send("wait 60");
+            string screen = first.WaitForScreen("(+10)", 180);
+            Assert.Contains("Versus1", screen);
+            Assert.Contains("(+10)", screen);
             Character one = CharacterOf(session, "Versus1"), two = CharacterOf(session, "Versus2");
-            Assert.True(one.Exp + two.Exp > 0);
-            Assert.Equal(10u, one.LadderPoint + two.LadderPoint);
+            Assert.True(one.Exp > 0);
+            Assert.Equal(10u, one.LadderPoint);
+            Assert.Equal(0u, two.LadderPoint);
         }
     }
 }

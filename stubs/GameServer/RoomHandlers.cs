@@ -238,7 +238,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Network key, room number, password, entry type; answers RESULT and the room. Room 0 is the lobby. A full
-		/// room, a wrong password, a room playing or gone are refused.
+		/// room, a wrong password, a room playing or gone are refused. Everyone in the room, the newcomer too, then hears of
+		/// each of its users (the ranking match's popup takes its two players from these notices).
 		/// </summary>
 		void EnterRoom(Connection _conn, PacketReader _pac)
 		{
@@ -273,7 +274,8 @@ namespace GameServer
 				else
 				{
 					Join(room, account, type, seat);
-					SendAll(room, PacketType.SC_NOTIFY_USERINFO, UserInfo(room, room.Members.Last()), account);
+					foreach (Member m in room.Members.ToList())
+						SendAll(room, PacketType.SC_NOTIFY_USERINFO, UserInfo(room, m));
 					ListChanged(room);
 				}
 			}
@@ -468,13 +470,14 @@ namespace GameServer
 
 		/// <summary>
 		/// Network key. The master starts when every other player is ready (and, in a team mode, no team is empty):
-		/// the answer 1, then the start to everyone; otherwise 0.
+		/// the answer 1, then the start to everyone; otherwise 0. The master's start again once its game is under way (the
+		/// ranking match's popup starts once for each player it hears of) is let pass without an answer.
 		/// </summary>
 		void Go(Connection _conn, PacketReader _pac)
 		{
 			Room room;
 			Account account = GameHandlers.KeyedAccount(_conn, _pac);
-			if (MemberOf(account, out room) == null) return;
+			if (MemberOf(account, out room) == null || room.Playing && room.Master == account) return;
 			List<Member> players = room.Members.Where(m => m.Type == ENTER_TYPE.PLAYER).ToList();
 			GAMEMODE_TEAM kind = CustomFunction.GetModeTeam(room.Mode);
 			bool teamsOk = kind != GAMEMODE_TEAM.TEAM || players.Select(m => m.Team).Distinct().Count() >= 2 || players.Count == 1;
