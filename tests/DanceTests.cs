@@ -163,8 +163,13 @@ public class DanceTests
             second.Send(match);
             // Only the first types the keys: it wins the match and its ladder points.
             second.Send("until CLASSIC_KEYNOTEBAR 180\nwait 200");
-            Play(first, "CLASSIC_KEYNOTEBAR");
-            string screen = first.WaitForScreen("(+10)", 180);
+            // The song is short and its result shows a few seconds: the keys go a second at a time between looks.
+            string screen = first.WaitForScreen("CLASSIC_KEYNOTEBAR", 120);
+            for (int i = 0; i < 240 && !screen.Contains("(+10)"); i++)
+            {
+                first.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)));
+                screen = first.Screen();
+            }
             Assert.Contains("Versus1", screen);
             Assert.Contains("(+10)", screen);
             Character one = CharacterOf(session, "Versus1"), two = CharacterOf(session, "Versus2");
