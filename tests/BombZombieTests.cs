@@ -93,7 +93,7 @@ public class BombZombieTests
             }
             Assert.Contains("ResultSprite: zombie_result_fail", player.Output);
             Assert.Contains("m_JudgeGauge/m_Miss_Slider: 100%", player.WaitForScreen("m_RecordGauge/CurrentScore: 0", 60));
-            Assert.Contains("MENU_BAR_LOBBY/m_NickName: Zombie1", player.WaitForScreen("MENU_BAR_LOBBY/m_NickName", 60));
+            Assert.Contains("MENU_BAR_LOBBY/m_NickName: Zombie1", player.WaitForScreen("MENU_BAR_LOBBY/m_NickName: Zombie1", 60));
         }
     }
 

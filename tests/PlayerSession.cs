@@ -175,12 +175,13 @@ public sealed class PlayerSession : IDisposable
             return Output.Contains(text);
         }
 
-        /// <summary>Runs the game until the screen shows the text (looking each second of game time); the screen on timeout.</summary>
+        /// <summary>Runs the game until the screen shows the text (looking each second of game time), for the seconds given in
+        /// game time and in wall time both (a loaded machine answers late while the game runs on); the screen on timeout.</summary>
         public string WaitForScreen(string text, int seconds = 60)
         {
             string screen = Screen();
             var clock = Stopwatch.StartNew();
-            for (int i = 0; i < seconds && !screen.Contains(text) && clock.Elapsed.TotalSeconds < seconds * 2 + 10; i++)
+            for (int i = 0; (i < seconds || clock.Elapsed.TotalSeconds < seconds) && !screen.Contains(text) && clock.Elapsed.TotalSeconds < seconds * 2 + 10; i++)
             {
                 Send("wait 1");
                 screen = Screen();
