@@ -5,11 +5,13 @@ using System.Collections;
 /// Bubble manager of the meeting mode: before the song it asks the server for the meeting
 /// (who stands where and who is partnered with whom) and reports InitedMeetingMode once the
 /// server has answered. The meeting board (ScoreManager_Meeting) ranks the couples and gives
-/// the result.
+/// the result. As in the meeting classic, the missions take the turns in order (the men propose,
+/// the women propose, two couple missions, then the men move on) and the song ends in the vote.
 /// </summary>
 public class BubbleManager_Meeting : BubbleManager
 {
     ScoreManager_Meeting m_ScoreManager_Meeting = null;
+    int m_TurnCount = 0;
 
     public bool InitedMeetingMode { get; private set; }
 
@@ -72,6 +74,35 @@ public class BubbleManager_Meeting : BubbleManager
         {
             SpotlightManager.Inst.SetTopUserSlot(winners[0]);
         }
+    }
+
+    protected override void StartMission(uint mission)
+    {
+        base.StartMission(mission);
+        MeetingTurn turn = (MeetingTurn)(m_TurnCount % 4);
+        // After the second couple mission the men move on to the next partner.
+        if (m_TurnCount++ > 0 && turn == MeetingTurn.Propose_Male)
+        {
+            ((CharManager_MeetingBubble)m_CharManager).MoveNext();
+            MeetingMode_UI.Inst.MoveNext();
+        }
+        MeetingMode_UI.Inst.m_NowTurn = turn;
+        MeetingMode_UI.Inst.SetMissionCount(mission);
+        MeetingMode_UI.Inst.SetTurnLabelState(turn == MeetingTurn.Propose_Male ? MeetingModeLabelType.Propose_Male
+            : turn == MeetingTurn.Propose_Female ? MeetingModeLabelType.Propose_Female : MeetingModeLabelType.CoupleMissin);
+    }
+
+    /// <summary>
+    /// The end packet goes once the vote has ended, as in the meeting classic.
+    /// </summary>
+    public override void EndBubbleMode()
+    {
+        if (m_EndGame)
+        {
+            return;
+        }
+        EndBubble();
+        MeetingMode_UI.Inst.StartVote(_end => SendEndPacket());
     }
 
     protected override IEnumerator Quit()

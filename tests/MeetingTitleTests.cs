@@ -105,9 +105,8 @@ public class MeetingTitleTests
             uint[] scores = screens.Select(s => Regex.Match(s, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)"))
                 .Select(m => uint.Parse(m.Groups[1].Value.Replace(",", ""))).ToArray();
             Assert.Contains(scores, s => s > 0);
-            // The couple's ceremony is shown to those two alone (the bubble's meeting has no vote yet: BubbleManager_Meeting).
-            if (mode == GAMEMODE.MEETING_CLASSIC)
-                Assert.Equal(new[] { true, true, false, false, false, false }, players.Select(p => p.Output.Contains("m_LabelSprite: meeting_result_name")));
+            // The couple's ceremony is shown to those two alone.
+            Assert.Equal(new[] { true, true, false, false, false, false }, players.Select(p => p.Output.Contains("m_LabelSprite: meeting_result_name")));
             lock (session.Server.Sync)
                 Assert.Equal(scores[0] / 10, session.Server.Accounts.FindByNickName("Meet0").Character.Exp);
         }
