@@ -147,6 +147,9 @@ public class FamManager : MonoBehaviour
     }
     private IEnumerator Co_AskToJoin(string _famName)
     {
+        // An answer ends every request waiting, so the fam's information is asked once the window's own is in.
+        while (m_isNowUpdating)
+            yield return null;
         Request(() => m_Net.ReqFamInfo(_famName));
         while (m_isNowUpdating)
             yield return null;
