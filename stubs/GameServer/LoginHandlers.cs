@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the master server (which login server and update address serve this
-// version) and the login server (login, the game-server list, the update information).
+// version) and the login server (login, the game-server list, the update information); the game server gives the list too.
 using System;
 using System.IO;
 using System.Linq;
@@ -24,6 +24,8 @@ namespace GameServer
 			_host.On(ServerRole.Master, PacketType.CS_REQ_MASTERSERVER, MasterServer);
 			_host.On(ServerRole.Login, PacketType.CS_REQ_LOGIN, Login);
 			_host.On(ServerRole.Login, PacketType.CS_REQ_SERVERLIST, ServerList);
+			// The lobby's server change asks the game server it is on (MenuBar_Lobby.ServerChange).
+			_host.On(ServerRole.Game, PacketType.CS_REQ_SERVERLIST, ServerList);
 			_host.On(ServerRole.Login, PacketType.CS_REQ_UPDATEINFO, UpdateInfo);
 		}
 
