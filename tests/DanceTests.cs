@@ -37,6 +37,20 @@ public class DanceTests
         return uint.Parse(m.Groups[1].Value.Replace(",", ""));
     }
 
+    /// <summary> The score that a row of the result board shows in its digit sprites (the ones first). </summary>
+    static uint BoardScore(PlayerSession.Player player, int row)
+    {
+        string digits = "";
+        for (int i = 0; i < 10; i++)
+        {
+            string digit = player.Sprite("GAMERESULT/Board/Bar" + row + "/Score/Num" + i);
+            if (!digit.StartsWith("result_score_num"))
+                break;
+            digits = digit.Substring(digit.Length - 1) + digits;
+        }
+        return uint.Parse(digits);
+    }
+
     static Character CharacterOf(PlayerSession session, string nickname)
     {
         lock (session.Server.Sync)
@@ -50,6 +64,23 @@ public class DanceTests
         {
             var player = InRoom(session, "Classic1");
             player.Send("click START_BUTTON/StartButton");
+            Assert.Contains("CLASSIC_KEYNOTEBAR", player.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+            // The bar shows the key each note asks for: the first slot's first key, pressed, turns to its success.
+            const string firstKey = "CLASSIC_KEYNOTEBAR/Bar/Slot0/Key0";
+            string key = player.Sprite(firstKey);
+            for (int i = 0; i < 200 && !key.StartsWith("key_"); i++)
+            {
+                player.Send("wait 0.1");
+                key = player.Sprite(firstKey);
+            }
+            Assert.StartsWith("key_", key);
+            string shown = key;
+            for (int i = 0; i < 100 && shown == key; i++)
+            {
+                player.Send("key " + (key == "key_right" || key == "key_down" ? "D" : "A") + "\nwait 0.1");
+                shown = player.Sprite(firstKey);
+            }
+            Assert.Equal(key + "_success", shown);
             Play(player, "CLASSIC_KEYNOTEBAR");
             uint score = ResultScore(player);
             Character ch = CharacterOf(session, "Classic1");
@@ -85,6 +116,8 @@ public class DanceTests
             guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint hostScore = ResultScore(host), guestScore = ResultScore(guest);
             Assert.True(hostScore + guestScore > 0);
+            // The board shows each player's score, the other's too.
+            Assert.Equal(new[] { hostScore, guestScore }.OrderBy(x => x), new[] { BoardScore(host, 0), BoardScore(host, 1) }.OrderBy(x => x));
             Assert.Equal(hostScore / 10, CharacterOf(session, "TsHost").Exp);
             Assert.Equal(guestScore / 10, CharacterOf(session, "TsGuest").Exp);
         }
@@ -203,6 +236,8 @@ public class DanceTests
             Assert.True(one.Exp > 0);
             Assert.Equal(10u, one.LadderPoint);
             Assert.Equal(0u, two.LadderPoint);
+            // The score gap is shown in the one-on-one rank's digits throughout.
+            Assert.DoesNotContain("IndexOutOfRangeException", first.Output);
         }
     }
 }

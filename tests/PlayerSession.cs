@@ -189,6 +189,23 @@ public sealed class PlayerSession : IDisposable
             return screen;
         }
 
+        /// <summary>The sprite that object shows now (the `sprite` command's answer, "-" for none).</summary>
+        public string Sprite(string name)
+        {
+            int start = Output.Length;
+            Send("sprite " + name);
+            string line = "sprite " + name + ": ";
+            for (int i = 0; i < 100; i++)
+            {
+                string all = Output;
+                int at = all.IndexOf(line, start, StringComparison.Ordinal);
+                int end = at < 0 ? -1 : all.IndexOf('\n', at);
+                if (end >= 0) return all.Substring(at + line.Length, end - at - line.Length).Trim();
+                Thread.Sleep(100);
+            }
+            return null;
+        }
+
         /// <summary>What the screen shows now (the output of a `screen` command, which ends with a line "--").</summary>
         public string Screen()
         {
