@@ -17,6 +17,10 @@ public class LoginTests
             again.Send("click m_GuestButton");
             again.ClickServer();
             Assert.True(again.WaitForScreen("NameLabel: Kept1", 60).Contains("NameLabel: Kept1"), again.Output);
+            // The lobby's menu bar opens the server list again; its server is chosen anew.
+            again.Send("wait 2\nclick ServerChangeButton");
+            again.ClickServer();
+            Assert.Contains("NameLabel: Kept1", again.WaitForScreen("NameLabel: Kept1", 60));
             again.Quit();
         }
     }

@@ -61,6 +61,7 @@ public class RewardTests
             Assert.Contains("POPUP_MESSAGE/m_Label: A guest account cannot leave the game.", player.WaitForScreen("cannot leave the game", 10));
             Assert.NotNull(session.Server.Accounts.FindByNickName("Tuner").Character);
             player.Send("click EffectOffButton");
+            player.Send("click DSPBufferOnButton");
             player.Send("click BGMVolumeDownButton");
             player.Send("click OkButton");
             Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
@@ -73,6 +74,7 @@ public class RewardTests
             again.Quit();
             Assert.Contains("ON_PARTICLE\t0", File.ReadAllText(prefs));
             Assert.Contains("SoundBGMVolume\t90", File.ReadAllText(prefs));
+            Assert.Contains("DSPBufferSize\t1024", File.ReadAllText(prefs));
         }
     }
 

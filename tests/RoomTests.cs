@@ -44,6 +44,14 @@ public class RoomTests
             Assert.Single(Room(session, 1).Members);
             host.Send("wait 3");
             Assert.DoesNotContain("m_NameLabel: Listguest", host.Screen());
+
+            // The host makes the room a talk room, which the lobby's talk tab then lists.
+            host.Send("click GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/TalkRoom\nwait 2");
+            for (int i = 0; i < 30 && Room(session, 1).Mode != GAMEMODE.TALKROOM; i++)
+                System.Threading.Thread.Sleep(500);
+            Assert.Equal(GAMEMODE.TALKROOM, Room(session, 1).Mode);
+            guest.Send("click ROOM_LIST/TalkRoomTab\nwait 1\nclick Button/RefreshButton");
+            Assert.Contains("RoomLabel: 1. ", guest.WaitForScreen("RoomLabel: 1. ", 10));
         }
     }
 
@@ -183,6 +191,22 @@ public class RoomTests
             guest.JoinByNumber(1);
             Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
             Assert.Equal(ENTER_TYPE.OBSERVER, Room(session, 1).Members[1].Type);
+
+            // The watcher's switch to player waits for a seat: refused while all are closed, taken once one opens.
+            guest.Send("click ObserverButton\nwait 1\nclick Observer/m_AlterButton");
+            Assert.Contains("POPUP_MESSAGE/m_Label", guest.WaitForScreen("POPUP_MESSAGE/m_Label", 10));
+            Assert.Equal(ENTER_TYPE.OBSERVER, Room(session, 1).Members[1].Type);
+            host.Send("click SLOT_SIDE/Slot1/OpenButton\nwait 2");
+            host.Screen();
+            guest.Send("wait 2\nclick Observer/m_AlterButton");
+            Assert.Contains("m_NameLabel: Seatguest", host.WaitForScreen("Slot1/m_NameLabel: Seatguest", 20));
+            Assert.Equal(ENTER_TYPE.PLAYER, Room(session, 1).Members[1].Type);
+
+            // The shout window stays open for its text, and a guest's shout is refused by the game's rule.
+            host.Send("click m_ShoutButton\nwait 1\ntype ShoutTextInput Come and dance\nclick ServerShoutButton");
+            string shout = host.WaitForScreen("Guests cannot shout.", 10);
+            Assert.Contains("POPUP_MESSAGE/m_Label: Guests cannot shout.", shout);
+            Assert.Contains("SHOUT_WINDOW/ShoutTextInput: Come and dance", shout);
         }
     }
 }
