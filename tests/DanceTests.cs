@@ -38,7 +38,7 @@ public class DanceTests
     }
 
     /// <summary> The score that a row of the result board shows in its digit sprites (the ones first). </summary>
-    static uint BoardScore(PlayerSession.Player player, int row)
+    internal static uint BoardScore(PlayerSession.Player player, int row)
     {
         string digits = "";
         for (int i = 0; i < 10; i++)

@@ -172,6 +172,8 @@ public class QuizTests
             player.WaitForScreen("GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
             player.Send("wait 2");
             Assert.Matches("RightAnswer: [1-9]", player.Screen());
+            // The result board's row shows the gold won.
+            Assert.Equal(uint.Parse(prize), DanceTests.BoardScore(player, 0));
             player.Quit();
         }
     }
