@@ -219,7 +219,8 @@ public class ItemTable : MonoBehaviour
     #region icons and faces
     /// <summary>
     /// The icon of a reward: an item's own icon, the coupon icon, or the icon of a currency
-    /// (fam beat and fam cash show the beat and cash icons).
+    /// (fam beat and fam cash show the beat and cash icons). A reward of no item (the empty quests
+    /// a list lays out before its own) has "x_icon", the icon table's mark of an item without one.
     /// </summary>
     public ABInfo GetIconABInfo(eItemType _type, int _id)
     {
@@ -239,7 +240,7 @@ public class ItemTable : MonoBehaviour
 
         // Item kinds share TABLE_TYPE's numbers.
         ItemInfo info = GetItemInfo((TABLE_TYPE)_type, _id);
-        return info == null ? null : info.IconABInfo;
+        return info == null ? IconABInfo("x") : info.IconABInfo;
     }
 
     /// <summary>

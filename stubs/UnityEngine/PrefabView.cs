@@ -8,7 +8,7 @@
 // array of a plain class: its fields' values in order, comma-separated; an asset
 // array such as Texture[]: the assets loaded by those names, blank where the art is missing). A line
 // "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script
-// (a number or enum field: to that value). Lines starting with # are comments.
+// (a number, text or enum field: to that value). Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
 // "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it).
 // An argument of several words gives a method of as many parameters one word each.
@@ -16,7 +16,8 @@
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
 // An argument "@Script.FIELD" is that field of the tapped object's script at the tap (a parameter NGUI binds to a field).
-// "OBJECT.onChange = TARGET Component.Method" wires OBJECT's UIInput's onChange instead: the method gets the input's text.
+// "OBJECT.onChange = TARGET Component.Method" wires OBJECT's UIInput's onChange instead: the method gets the input's text;
+// "OBJECT.onFinished = TARGET Component.Method [ARG]" wires the end of OBJECT's tween (its UITweener's onFinished).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +38,8 @@ namespace UnityEngine
         void OnClick() { if (!m_Input) Call(m_Argument); }
 
         void OnInput() { Call(GetComponent<UIInput>().value); }
+
+        void OnFinished() { Call(m_Argument); }
 
         void Call(string argument)
         {
@@ -113,7 +116,7 @@ namespace UnityEngine
             for (int i = 2; i < right.Length; i++)
             {
                 string[] xyz = right[i].Split(',');
-                if (element.IsEnum || element.IsPrimitive) { items.SetValue(Value(element, right[i]), i - 2); continue; }
+                if (element.IsEnum || element.IsPrimitive || element == typeof(string)) { items.SetValue(Value(element, right[i]), i - 2); continue; }
                 if (element == typeof(Vector3)) { items.SetValue(new Vector3(Num(xyz[0]), Num(xyz[1]), Num(xyz[2])), i - 2); continue; }
                 if (element.IsClass && !typeof(Object).IsAssignableFrom(element)) { items.SetValue(Values(element, xyz), i - 2); continue; }
                 if (!typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject)) { items.SetValue(Resources.Load(right[i], element), i - 2); continue; }
@@ -185,11 +188,13 @@ namespace UnityEngine
                     FillArray(prefab, target, call, left, new[] { target, call, right[2] });
                     continue;
                 }
-                int ev = left.EndsWith(".onChange") ? left.LastIndexOf('.') : -1;
+                bool finished = left.EndsWith(".onFinished");
+                int ev = left.EndsWith(".onChange") || finished ? left.LastIndexOf('.') : -1;
                 GameObject go = prefab.transform.FindPath(ev < 0 ? left : left.Substring(0, ev), true).gameObject;
                 if (ev < 0 && go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
                 ViewButton button = go.AddComponent<ViewButton>();
-                if (ev >= 0) go.GetComponent<UIInput>().onChange.Add(new EventDelegate(button.OnInput));
+                if (finished) go.GetComponent<UITweener>().onFinished.Add(new EventDelegate(button.OnFinished));
+                else if (ev >= 0) go.GetComponent<UIInput>().onChange.Add(new EventDelegate(button.OnInput));
                 button.m_Input = ev >= 0;
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
                 button.m_Script = call.Substring(0, call.LastIndexOf('.'));
