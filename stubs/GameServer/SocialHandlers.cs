@@ -424,11 +424,12 @@ namespace GameServer
 		{
 			if (_to == null || _to == _from)
 				return 11;
-			if (_type != (byte)eMailType.Mail_Letter && _type != (byte)eMailType.Mail_Gift)
+			if (_type != (byte)eMailType.Mail_Letter && _type != (byte)eMailType.Mail_Gift && _type != (byte)eMailType.Mail_Pester)
 				return 12;
 			Mail mail = new Mail { Index = (long)NextId(), Type = _type, Sender = _from.Character.NickName, Sent = DateTime.Now,
 				Title = _title, Message = _message };
-			if (_type == (byte)eMailType.Mail_Gift)
+			// A gift is paid by its sender; a pester asks the receiver for the item, and nobody pays yet.
+			if (_type != (byte)eMailType.Mail_Letter)
 			{
 				ItemInfo item = ShopItem(_itemType, _itemId);
 				if (item == null || !item.IsSellEnable)
@@ -436,7 +437,7 @@ namespace GameServer
 				int price = Price(item, (DAY)_day);
 				if (price < 0)
 					return 8;
-				if (!Pay(_from.Character, item.PriceType, (uint)price))
+				if (_type == (byte)eMailType.Mail_Gift && !Pay(_from.Character, item.PriceType, (uint)price))
 					return 3;
 				mail.ItemType = _itemType;
 				mail.ItemId = _itemId;
