@@ -126,6 +126,16 @@ public class FamManager : MonoBehaviour
         FirstReadBoard();
     }
 
+    /// <summary> The master changes the fam's introduction (its information tab) or notice (on top of its board). </summary>
+    public void ChangeIntroduction(string _text)
+    {
+        m_Net.ChangeIntroduction(_text);
+    }
+    public void ChangeNotice(string _text)
+    {
+        m_Net.ChangeNotice(_text);
+    }
+
     /// <summary> Breaking up the fam: every waiting user is refused first, then the fam is broken up. </summary>
     /// <summary> Founds a fam of the name; the player's fam is asked for again once it stands. </summary>
     public void CreateFam(string _famName)

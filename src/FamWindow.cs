@@ -32,9 +32,13 @@ public class FamWindow : Popup_Base
         EventHub.Inst.OnFamButtonUpdate += Reload;
         EventHub.Inst.OnSystemMessage += SystemMessage;
         EventHub.Inst.OnAddFamMessage += AddMessage;
+        EventHub.Inst.OnFamEventInfo += ShowEvent;
     }
     void Start()
     {
+        // The information tab shows the fam last asked for until the player's own is in (a window opened without a fam
+        // has none yet, and the tab's buttons follow every fam change).
+        GetComponentInChildren<FamInfoTap>(true).SetFamInfo(FamManager.Inst.m_FamInfo);
         Reload();
     }
     void OnDestroy()
@@ -44,6 +48,7 @@ public class FamWindow : Popup_Base
         EventHub.Inst.OnFamButtonUpdate -= Reload;
         EventHub.Inst.OnSystemMessage -= SystemMessage;
         EventHub.Inst.OnAddFamMessage -= AddMessage;
+        EventHub.Inst.OnFamEventInfo -= ShowEvent;
     }
 
     /// <summary> Asks for the player's fam, then its information, members and board. </summary>
@@ -108,6 +113,31 @@ public class FamWindow : Popup_Base
         }
         FamManager.Inst.WriteBoard(text);
         m_BoardInput.value = string.Empty;
+    }
+
+    /// <summary> The master's introduction and notice, as typed in the information tab and on the board. </summary>
+    public void ChangeIntroduction(string _text)
+    {
+        FamManager.Inst.ChangeIntroduction(_text);
+    }
+    public void ChangeNotice(string _text)
+    {
+        FamManager.Inst.ChangeNotice(_text);
+    }
+
+    /// <summary> The event tab: the fam's event is asked for, and shown (FamEventTap) when it is in. </summary>
+    public void OpenEventTap()
+    {
+        if (!PlayerInfo.Inst.IsFam)
+            return;
+        FamManager.Inst.EventInfo();
+    }
+    private void ShowEvent(FamEventInfoData _info)
+    {
+        FamEventTap tap = GetComponentInChildren<FamEventTap>(true);
+        NGUITools.SetActive(tap.gameObject, true);
+        tap.Setting();
+        tap.Show();
     }
 
     public void Close()
