@@ -620,7 +620,7 @@ namespace GameServer
 		/// <summary>
 		/// CS_REQ_GUILD2, sub-code (GUILDINFO_REQ): 3 the player's fam; 4 a fam by name, then its members (5); 7 ask
 		/// to join a fam by uid, 8 take that back; 9 the players asking (master); 10 take one in, 11 turn one away;
-		/// 12 leave; 16 and 17 the introduction and the notice (master). Answers repeat the sub-code; the members
+		/// 12 leave; 16 and 17 the introduction and the notice (master); 21 the fam's event. Answers repeat the sub-code; the members
 		/// hear of who joins and leaves.
 		/// </summary>
 		void Fam(Connection _conn, PacketReader _pac)
@@ -748,6 +748,19 @@ namespace GameServer
 							m_Fams.Remove(own);
 						else if (master)
 							own.Master = own.Members[0];
+					}
+					break;
+				case 21:
+					{
+						// The fam's event (type, title, state, start and end, four ranks' rewards): none is opened here, so it waits.
+						if (own == null)
+						{
+							answer.Write((byte)2);
+							break;
+						}
+						answer.Write((byte)1).Write(0u).Write(string.Empty, Name).Write((byte)0).Write(string.Empty, Name).Write(string.Empty, Name);
+						for (int i = 0; i < 4; i++)
+							answer.Write((byte)0).Write(0u).Write((byte)0).Write((byte)0).Write(0u).Write((byte)0);
 					}
 					break;
 				case 16:
