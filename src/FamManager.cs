@@ -117,13 +117,14 @@ public class FamManager : MonoBehaviour
         UIManager.Inst.m_State = MenuState.FAM;
         EventHub.FullSlideMenu(true);
 
+        // The board is emptied (its notice hidden) before it shows this fam's notice and reads its messages again.
+        FirstReadBoard();
         FamInfoTap info = FindObjectOfType<FamInfoTap>();
         if (info != null)
             info.SetFamInfo(m_FamInfo);
         FamBoard_UI board = FindObjectOfType<FamBoard_UI>();
         if (board != null)
             board.SetInfo(m_FamInfo);
-        FirstReadBoard();
     }
 
     /// <summary> The master changes the fam's introduction (its information tab) or notice (on top of its board). </summary>

@@ -88,10 +88,12 @@ public class BombZombieTests
             // zombies' win; the zombie modes then go back to the lobby.
             for (int i = 0; i < 240 && !player.Output.Contains("ResultSprite: zombie_result_fail"); i++)
             {
-                player.Send("sprite ZOMBIE_INGAME_UI/ResultSprite\nwait 1");
+                player.Send("sprite ZOMBIE_INGAME_UI/ResultSprite\nsprite ZOMBIE_INGAME_UI/InfectionSprite\nwait 1");
                 System.Threading.Thread.Sleep(1000);
             }
             Assert.Contains("ResultSprite: zombie_result_fail", player.Output);
+            // The one caught shows the infection before the result.
+            Assert.Contains("InfectionSprite: zombie_infection", player.Output);
             Assert.Contains("m_JudgeGauge/m_Miss_Slider: 100%", player.WaitForScreen("m_RecordGauge/CurrentScore: 0", 60));
             Assert.Contains("MENU_BAR_LOBBY/m_NickName: Zombie1", player.WaitForScreen("MENU_BAR_LOBBY/m_NickName: Zombie1", 60));
         }

@@ -26,7 +26,9 @@ public class RewardTests
             var player = session.InLobby("Learner");
             Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
             player.Send("click EventButton");
-            Assert.Contains("BubbleTutorial/m_Title: Bubble tutorial", player.WaitForScreen("Bubble tutorial", 20));
+            string tab = player.WaitForScreen("ClassicTutorial/m_Title", 20);
+            Assert.Contains("BubbleTutorial/m_Title: Bubble tutorial", tab);
+            Assert.Contains("ClassicTutorial/m_Title: Classic tutorial", tab);
             player.Send("click BubbleTutorial");
             Assert.Contains("TUTORIAL_UI/m_NextButton", player.WaitForScreen("m_NextButton", 20));
             uint money = ch.GameMoney; // with the day's attendance paid
@@ -102,7 +104,10 @@ public class RewardTests
                 Assert.Equal(Character.StartGameMoney + 100u * (uint)(today + day + 1), ch.GameMoney);
             }
             session.Server.Rewards.Notice("GM", "The server rests at six.");
+            session.Server.Rewards.Notice("GM", "Back at seven.");
             Assert.Contains("NOTICE/m_Label: The server rests at six.", player.WaitForScreen("The server rests at six.", 20));
+            // The next plays once the first has crossed the screen.
+            Assert.Contains("NOTICE/m_Label: Back at seven.", player.WaitForScreen("Back at seven.", 30));
             player.Quit();
         }
     }
@@ -149,6 +154,12 @@ public class RewardTests
             Assert.Contains("Wrap/0/CountLabel: 0 / 1", screen);
             Assert.Contains("Wrap/0/State: In progress", screen);
             Assert.Contains("Wrap/0/ItemCountLabel: 100", screen);
+            Assert.DoesNotContain("NullReferenceException", player.Output);
+            // The daily challenge from the lobby's menu bar: a stage for each DJ.
+            player.Send("click DailyChallengeButton");
+            Assert.Contains("DailyChallengeUI(Clone)/Stage4/Button", player.WaitForScreen("Stage4/Button", 20));
+            player.Send("sprite DailyChallengeUI(Clone)/Stage1/DJChar");
+            Assert.True(player.WaitFor("Stage1/DJChar: chlg_dj_01", 10), player.Output);
             player.Quit();
         }
     }

@@ -89,6 +89,10 @@ public class ShopTests
 			player.Send("click UI Root/INVENTORY/ConfirmButton");
 			Until(player, () => owned().Worn);
 			Assert.True(owned().Worn);
+			// The top worn is of the "Street dancer" collection: the shop tag registers it.
+			player.Send("click SHOP_TAG/CollectionButton");
+			Assert.Contains("The outfit of the collection is saved.", player.WaitForScreen("The outfit of the collection is saved.", 10));
+			Assert.NotEqual(0u, ch.Collections.Values.Single());
 
 			player.Send("click " + top);
 			player.Send("click UI Root/INVENTORY/ConfirmButton");

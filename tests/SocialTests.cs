@@ -1,3 +1,4 @@
+using System.Linq;
 using GameServer;
 using Xunit;
 
@@ -105,6 +106,8 @@ public class SocialTests
             alice.Send("type FAM_WINDOW/m_NameInput Steppers");
             alice.Send("click FAM_WINDOW/m_CreateButton");
             Assert.Contains("m_MemberLabel: Alice5 (MASTER)", alice.WaitForScreen("m_MemberLabel: Alice5", 15));
+            alice.Send("type FAM_WINDOW/InfoTap/IntroductionInput We dance on Fridays.");
+            alice.Send("type FAM_WINDOW/Board/m_NoticeButton/NoticeInput Practice at eight.");
             bob.Send("click FamButton");
             bob.Send("until FAM_WINDOW/m_NameInput 30");
             bob.Send("type FAM_WINDOW/m_NameInput Steppers");
@@ -119,7 +122,11 @@ public class SocialTests
             bob.Send("wait 3");
             bob.Send("click FAM_WINDOW/m_CloseButton");
             bob.Send("click FamButton");
-            Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", bob.WaitForScreen("(MASTER)\nBob5", 30).Replace("\r", ""));
+            string info = bob.WaitForScreen("(MASTER)\nBob5", 30).Replace("\r", "");
+            Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", info);
+            Assert.Contains("InfoTap/FamName: Lv.1 Steppers", info);
+            Assert.Contains("InfoTap/Introduction: We dance on Fridays.", info);
+            Assert.Contains("m_Notice/m_NoticeLabel: Practice at eight.", info);
             alice.Send("type FAM_WINDOW/m_BoardInput tonight");
             alice.Send("click FAM_WINDOW/m_WriteButton");
             Assert.Contains("m_BoardList: Alice5:", alice.WaitForScreen("m_BoardList: Alice5:", 15));
@@ -143,6 +150,8 @@ public class SocialTests
             alice.Send("click FamButton");
             const string alone = "(MASTER)\nlabel  UI Root/FAM_WINDOW/m_WaitingLabel";
             Assert.Contains(alone, alice.WaitForScreen(alone, 15));
+            alice.Send("click FAM_WINDOW/EventTab");
+            Assert.Contains("Grid/goRankingItem(Clone)/lbUserName: Alice5", alice.WaitForScreen("lbUserName: Alice5", 15));
             alice.Quit();
             bob.Quit();
         }
@@ -205,6 +214,14 @@ public class SocialTests
                 Assert.True(ch.Mails[0].Taken);
                 Assert.Contains(ch.Items, i => i.Id == ch.Mails[0].ItemId && i.Kind == USERINFO_TYPE.ACC_INVEN);
             }
+            // Pestering Bob for the wings: a mail asking him for them, paid by nobody yet.
+            alice.Send("click " + ShopTests.ItemSlot(alice, "SHOP", "Angel wings") + "/m_BuyingButton");
+            alice.Send("click UI Root/BUYINGOPTION/m_PesterButton");
+            alice.Send("type BUYINGOPTION/m_MailPopup/m_ReceiverInput Bob7");
+            alice.Send("click BUYINGOPTION/m_MailPopup/m_SendButton");
+            for (int i = 0; i < 10 && !session.Server.Accounts.FindByNickName("Bob7").Character.Mails.Any(m => m.Type == (byte)eMailType.Mail_Pester); i++) { alice.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            lock (session.Server.Sync)
+                Assert.Contains(session.Server.Accounts.FindByNickName("Bob7").Character.Mails, m => m.Type == (byte)eMailType.Mail_Pester && m.Sender == "Alice7");
             alice.Quit();
             bob.Quit();
         }
