@@ -424,11 +424,12 @@ namespace GameServer
 		{
 			if (_to == null || _to == _from)
 				return 11;
-			if (_type != (byte)eMailType.Mail_Letter && _type != (byte)eMailType.Mail_Gift)
+			if (_type != (byte)eMailType.Mail_Letter && _type != (byte)eMailType.Mail_Gift && _type != (byte)eMailType.Mail_Pester)
 				return 12;
 			Mail mail = new Mail { Index = (long)NextId(), Type = _type, Sender = _from.Character.NickName, Sent = DateTime.Now,
 				Title = _title, Message = _message };
-			if (_type == (byte)eMailType.Mail_Gift)
+			// A gift is paid by its sender; a pester asks the receiver for the item, and nobody pays yet.
+			if (_type != (byte)eMailType.Mail_Letter)
 			{
 				ItemInfo item = ShopItem(_itemType, _itemId);
 				if (item == null || !item.IsSellEnable)
@@ -436,7 +437,7 @@ namespace GameServer
 				int price = Price(item, (DAY)_day);
 				if (price < 0)
 					return 8;
-				if (!Pay(_from.Character, item.PriceType, (uint)price))
+				if (_type == (byte)eMailType.Mail_Gift && !Pay(_from.Character, item.PriceType, (uint)price))
 					return 3;
 				mail.ItemType = _itemType;
 				mail.ItemId = _itemId;
@@ -619,7 +620,7 @@ namespace GameServer
 		/// <summary>
 		/// CS_REQ_GUILD2, sub-code (GUILDINFO_REQ): 3 the player's fam; 4 a fam by name, then its members (5); 7 ask
 		/// to join a fam by uid, 8 take that back; 9 the players asking (master); 10 take one in, 11 turn one away;
-		/// 12 leave; 16 and 17 the introduction and the notice (master). Answers repeat the sub-code; the members
+		/// 12 leave; 16 and 17 the introduction and the notice (master); 21 the fam's event. Answers repeat the sub-code; the members
 		/// hear of who joins and leaves.
 		/// </summary>
 		void Fam(Connection _conn, PacketReader _pac)
@@ -747,6 +748,19 @@ namespace GameServer
 							m_Fams.Remove(own);
 						else if (master)
 							own.Master = own.Members[0];
+					}
+					break;
+				case 21:
+					{
+						// The fam's event (type, title, state, start and end, four ranks' rewards): none is opened here, so it waits.
+						if (own == null)
+						{
+							answer.Write((byte)2);
+							break;
+						}
+						answer.Write((byte)1).Write(0u).Write(string.Empty, Name).Write((byte)0).Write(string.Empty, Name).Write(string.Empty, Name);
+						for (int i = 0; i < 4; i++)
+							answer.Write((byte)0).Write(0u).Write((byte)0).Write((byte)0).Write(0u).Write((byte)0);
 					}
 					break;
 				case 16:
