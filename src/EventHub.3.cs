@@ -413,8 +413,6 @@ public partial class EventHub : MonoBehaviour
     {
         if (m_instance != null)
         {
-            // The member name starts with "ON" in capitals, unlike the rest; subscribers must use
-            // this exact spelling.
             if (m_instance.OnKeyboardClose != null)
                 m_instance.OnKeyboardClose();
         }
