@@ -24,6 +24,7 @@ public class LobbySceneCtrl : SceneCtrl
 
         bool isKicked = false;
         int waitingRoomExit = 0;
+        bool isFirstEntry = PlayerInfo.Inst.m_isInit == false;
 
         // A nonzero exit code means the player left a waiting room involuntarily. The code is kept
         // in waitingRoomExit for the message at the end, and the stored value is reset to 0 so it
@@ -430,8 +431,10 @@ public class LobbySceneCtrl : SceneCtrl
         UIManager.Inst.IncreaseProgress();
         yield return Yielders.EndOfFrame;
 
-        // This is always false, so LoadingComplete always runs.
-        bool isRunToturial = false;
+        // A character whose bubble mode tutorial is not done is offered the tutorial on its first
+        // lobby of the run, once the lobby has loaded.
+        QuestInfo tutorial = QuestManager.Inst.GetQuest(eEventQuest.QUEST_Tutorial_Bubblemode);
+        bool isRunToturial = isFirstEntry && tutorial != null && !tutorial.IsComplete;
 
         UpdateMusic(isKicked);
 
@@ -473,6 +476,16 @@ public class LobbySceneCtrl : SceneCtrl
             yield return Yielders.EndOfFrame;
 
             LoadingComplete();
+        }
+        else
+        {
+            UIManager.Inst.IncreaseProgress();
+            yield return Yielders.EndOfFrame;
+
+            LoadingComplete();
+            // The checker asks, plays the tutorial over the lobby and destroys itself at its end.
+            TutorialChecker checker = new GameObject("TutorialChecker").AddComponent<TutorialChecker>();
+            checker.StartCoroutine(checker.CheckStart());
         }
         
         NetworkManager.Inst.EnterLobby(true);

@@ -47,6 +47,8 @@ public class NetComponent_QuestComplete : EventComponent_SuccessOrFailure
         {
             case (int)QUEST_END_RESULT.SUCCEED:
 				{
+					// The quest's reward changes the purse, so it is fetched again.
+					ItemManager.UpdateUserInfo(USERINFO_TYPE.CASH_INFO, true);
 					EventHub.CompleteQuestSuccess(m_ID, m_SlotID);
 
 					Success();

@@ -360,6 +360,7 @@ public enum TextEnum
     Restrict_Day = 342,
     Restrict_Nickname = 343,
     Tutorial_ContinueClassicMode = 344,
+    Tutorial_StartBubbleMode = 900,
     ShopMenuState_03_FAMShop = 345,
     Fam_FamGrade = 346,
     Tutorial_Progress = 347,

@@ -47,7 +47,17 @@ public class TutorialChecker : MonoBehaviour
     public IEnumerator CheckStart()
     {
         m_Slot.m_info = QuestManager.Inst.GetQuest(eEventQuest.QUEST_Tutorial_Bubblemode);
-        if(!m_Slot.m_info.IsComplete)
+        // The player is asked first, as for the classic mode below; a no leaves it to the event
+        // window's tutorial tab.
+        if (!m_Slot.m_info.IsComplete)
+        {
+            DisableBlack();
+            m_YesOrNo = 0;
+            UIManager.Inst.Popup_YesOrNo(TextEnum.Tutorial_StartBubbleMode, _isYes => YesOrNo = _isYes ? 1 : 2);
+            while (m_YesOrNo == 0)
+                yield return null;
+        }
+        if(!m_Slot.m_info.IsComplete && m_YesOrNo == 1)
         {
             // The event UI is loaded on demand because the tutorial tab lives inside it.
             if (UIManager.Inst.Loaded(UITYPE.EVENTUI) == false)

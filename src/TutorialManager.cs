@@ -142,6 +142,8 @@ public class TutorialManager : MonoBehaviour
         if (_isCleared && !m_isReplay && m_Quest != null && !m_Quest.IsComplete)
         {
             QuestManager.Inst.CompleteQuest(m_Quest.ID, m_Quest.Slot);
+            if (m_Mode == eTutorialMode.BUBBLE)
+                QuestManager.Inst.ClearBubbleModeThisTime = true;
         }
         if (m_OptionWindow != null)
             m_OptionWindow.SetVisible(true);

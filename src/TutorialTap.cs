@@ -13,6 +13,17 @@ public class TutorialTap : MonoBehaviour
 
     void OnEnable()
     {
+        Refresh();
+        EventHub.Inst.OnUpdateEventWindow += Refresh;
+    }
+
+    void OnDisable()
+    {
+        EventHub.Inst.OnUpdateEventWindow -= Refresh;
+    }
+
+    private void Refresh()
+    {
         for (int i = 0; i < m_Slots.Length; i++)
             m_Slots[i].Refresh();
     }

@@ -67,9 +67,10 @@ public sealed class PlayerSession : IDisposable
 
     /// <summary>
     /// Starts a player on a new device and runs it as a person would to the lobby: the terms, guest login, the
-    /// first server of the list, a character with this nickname (female unless asked). Fails the test where a step is not reached.
+    /// first server of the list, a character with this nickname (female unless asked), the tutorial the lobby offers then
+    /// declined unless asked. Fails the test where a step is not reached.
     /// </summary>
-    public Player LoginNewCharacter(string nickname, string gender = "Female")
+    public Player LoginNewCharacter(string nickname, string gender = "Female", bool playTutorial = false)
     {
         Player player = StartPlayer();
         string screen = player.WaitForScreen("GameCheckButton", 60);
@@ -83,6 +84,7 @@ public sealed class PlayerSession : IDisposable
         player.Send("type NameInput " + nickname);
         player.Send("click ConfirmButton");
         Xunit.Assert.Contains("NameLabel: " + nickname, player.WaitForScreen("NameLabel: " + nickname, 60));
+        player.AnswerTutorial(playTutorial);
         return player;
     }
 
@@ -94,6 +96,7 @@ public sealed class PlayerSession : IDisposable
         again.Send("until m_GuestButton 60");
         again.Send("click m_GuestButton");
         again.ClickServer();
+        again.AnswerTutorial(false);
         return again;
     }
 
@@ -202,6 +205,13 @@ public sealed class PlayerSession : IDisposable
                 Thread.Sleep(100);
             }
             return Output.Substring(start);
+        }
+
+        /// <summary>Answers the tutorial that the lobby offers a character who has not played it.</summary>
+        public void AnswerTutorial(bool play)
+        {
+            Xunit.Assert.Contains("POPUP_YESORNO/m_Substance: Play the bubble mode tutorial?", WaitForScreen("Play the bubble mode tutorial?", 60));
+            Send("click UI Root/POPUP_YESORNO/" + (play ? "m_YesButton" : "m_NoButton"));
         }
 
         /// <summary>Waits for the server list and taps its first server.</summary>

@@ -19,15 +19,13 @@ public class RewardTests
     }
 
     [Fact]
-    public void TheTutorialTabPlaysTheStepsAndCompletesTheTutorialQuest()
+    public void ANewCharacterTakesTheTutorialOfferedPlaysItsStepsAndSeesItsRewardAndItDone()
     {
         using (var session = new PlayerSession())
         {
-            var player = session.InLobby("Learner");
+            // Every other test's new character declines the offer (PlayerSession); this one takes it.
+            var player = session.LoginNewCharacter("Learner", playTutorial: true);
             Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
-            player.Send("click EventButton");
-            Assert.Contains("BubbleTutorial/m_Title: Bubble tutorial", player.WaitForScreen("Bubble tutorial", 20));
-            player.Send("click BubbleTutorial");
             Assert.Contains("TUTORIAL_UI/m_NextButton", player.WaitForScreen("m_NextButton", 20));
             uint money = ch.GameMoney; // with the day's attendance paid
             player.Send("click m_NextButton");
@@ -43,9 +41,19 @@ public class RewardTests
             Assert.DoesNotContain("Key_Judge_MISS", player.Output);
             Assert.Contains("m_Comment: Well done!", player.WaitForScreen("Well done!", 20));
             player.Send("click m_NextButton");
-            for (int i = 0; i < 20 && !ch.Quests.Any(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode && q.Complete); i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            // The bubble mode done, the lobby's money shows its reward, and the classic mode is offered next.
+            string paid = "LOBBY_TAG/Cash/GameMoneyLabel: " + string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0}", money + 500);
+            string screen = player.WaitForScreen(paid, 20);
+            Assert.Contains(paid, screen);
+            Assert.Contains("POPUP_YESORNO/m_Substance: Go on with the classic mode tutorial?", screen);
             Assert.True(ch.Quests.Single(q => q.Id == eEventQuest.QUEST_Tutorial_Bubblemode).Complete);
             Assert.Equal(money + 500, ch.GameMoney);
+            player.Send("click UI Root/POPUP_YESORNO/m_NoButton");
+            player.Send("click EventButton");
+            screen = player.WaitForScreen("BubbleTutorial/m_State: Done", 20);
+            Assert.Contains("BubbleTutorial/m_State: Done", screen);
+            Assert.DoesNotContain("TUTORIAL_UI", screen);
+            Assert.False(ch.Quests.Single(q => q.Id == eEventQuest.QUEST_Tutorial_Classicmode).Complete);
             player.Quit();
         }
     }
