@@ -67,10 +67,11 @@ public sealed class PlayerSession : IDisposable
 
     /// <summary>
     /// Starts a player on a new device and runs it as a person would to the lobby: the terms, guest login, the
-    /// first server of the list, a character with this nickname (female unless asked), the tutorial the lobby offers then
-    /// declined unless asked. Fails the test where a step is not reached.
+    /// first server of the list, a character with this nickname (female unless asked), the tutorial the lobby offers once
+    /// loaded then declined unless asked (null: not waited for, as a player who goes on before the lobby has loaded).
+    /// Fails the test where a step is not reached.
     /// </summary>
-    public Player LoginNewCharacter(string nickname, string gender = "Female", bool playTutorial = false)
+    public Player LoginNewCharacter(string nickname, string gender = "Female", bool? playTutorial = false)
     {
         Player player = StartPlayer();
         string screen = player.WaitForScreen("GameCheckButton", 60);
@@ -84,7 +85,8 @@ public sealed class PlayerSession : IDisposable
         player.Send("type NameInput " + nickname);
         player.Send("click ConfirmButton");
         Xunit.Assert.Contains("NameLabel: " + nickname, player.WaitForScreen("NameLabel: " + nickname, 60));
-        player.AnswerTutorial(playTutorial);
+        if (playTutorial != null)
+            player.AnswerTutorial(playTutorial.Value);
         return player;
     }
 

@@ -11,7 +11,8 @@ public class ShopTests
 
 	static PlayerSession.Player OpenShop(PlayerSession session, string nickname, string gender = "Female")
 	{
-		PlayerSession.Player player = session.LoginNewCharacter(nickname, gender);
+		// To the shop before the lobby has loaded: no day's attendance paid yet, no tutorial offered.
+		PlayerSession.Player player = session.LoginNewCharacter(nickname, gender, null);
 		player.Send("click ShopButton");
 		Assert.Contains("m_StateLabel: Shop", player.WaitForScreen("m_StateLabel: Shop", 90));
 		return player;
@@ -295,7 +296,7 @@ public class ShopTests
 		using (var session = new PlayerSession())
 		{
 			var buyer = session.InLobby("Clothbuyer");
-			var seller = session.LoginNewCharacter("Clothseller");
+			var seller = session.LoginNewCharacter("Clothseller", "Female", null);
 			// Trading is for level 5 and up: the level and cloth the server holds are the ones the next login brings.
 			Character ch = session.Server.Accounts.FindByNickName("Clothseller").Character;
 			lock (session.Server.Sync)
