@@ -85,6 +85,8 @@ public class QuizTests
             Dictionary<string, string> answers = Answers(session);
             var player = session.InLobby("Tower1");
             Account account = session.Server.Accounts.FindByNickName("Tower1");
+            lock (session.Server.Sync)
+                account.Character.Gold = 40;
             player.Send("click IQTower");
             Assert.Contains("lbCurrntFloor: 0F", player.WaitForScreen("goMainLobby/ChallengeButton", 60));
 
@@ -93,9 +95,10 @@ public class QuizTests
             player.Send("click " + (right == "O" ? "OButton" : "XButton"));
             string screen = player.WaitForScreen("goMainLobby/ChallengeButton", 60);
             Assert.Contains("lbCurrntFloor: 1F", screen);
+            // The try cost the first floor's gold; the next costs the second's, as the lobby shows it.
             Assert.Contains("lbChallengeGold: 20", screen);
             Assert.Equal(1u, account.Character.MaxIQ);
-            Assert.Equal(10u, account.Character.Gold);
+            Assert.Equal(30u, account.Character.Gold);
 
             // A wrong answer is judged wrong: the day's resurrection keeps the floor.
             player.Send("click ChallengeButton");
@@ -104,6 +107,10 @@ public class QuizTests
             screen = player.WaitForScreen("goMainLobby/ChallengeButton", 90);
             Assert.Contains("lbCurrntFloor: 1F", screen);
             Assert.Equal(1u, account.Character.CurrentIQ);
+            Assert.Equal(10u, account.Character.Gold);
+            // Ten gold is short of the next try's twenty: the tower says so and asks no question.
+            player.Send("click ChallengeButton");
+            Assert.Contains("Not enough gold.", player.WaitForScreen("Not enough gold.", 10));
             Assert.Equal(10u, account.Character.Gold);
 
             // Back in the lobby, the ranking's IQ tab shows the best floor.
@@ -173,6 +180,56 @@ public class QuizTests
             player.Send("wait 2");
             Assert.Matches("RightAnswer: [1-9]", player.Screen());
             player.Quit();
+        }
+    }
+
+    // A guest whose game starts seconds after the host's still plays: the quiz is the room's two players, each question
+    // starting once both asked for it, and both see the two-player prize and earn its gold by their order.
+    [Fact]
+    public void QuizKingWaitsForAGuestWhoseGameStartsLate()
+    {
+        using (var session = new PlayerSession())
+        {
+            Dictionary<string, string> answers = Answers(session);
+            var host = session.InLobby("Early1");
+            var guest = session.InLobby("Late1");
+            host.CreateRoom();
+            session.ChooseMode(host, "QuizKing", GAMEMODE.QUIZ_KING);
+            guest.JoinByNumber(1);
+            Assert.Contains("m_NameLabel: Early1", guest.WaitForScreen("m_NameLabel: Early1", 60));
+            guest.Send("wait 1\nclick StartButton\nwait 1");
+            guest.Screen();
+            host.WaitForScreen("m_NameLabel: Late1", 20);
+            host.Send("wait 2\nclick START_BUTTON/StartButton");
+            // The host's game runs on alone while the guest's is held back.
+            host.Send("wait 8");
+            host.Screen();
+
+            var players = new List<PlayerSession.Player> { host, guest };
+            var screens = new List<string>();
+            for (int i = 0; i < 150 && screens.Count(s => answers.ContainsKey(Question(s) ?? "")) < 2; i++)
+            {
+                players.ForEach(p => p.Send("wait 1"));
+                screens = players.Select(p => p.Screen()).ToList();
+            }
+            Assert.All(screens, s => Assert.True(answers.ContainsKey(Question(s) ?? ""), s));
+            string quiz = Question(screens[0]);
+            Assert.Equal(quiz, Question(screens[1]));
+            int difficulty = int.Parse(File.ReadLines(Path.Combine(session.Server.DataDir, "Bundles", "binarytable", "quizTable.txt"))
+                .Select(l => l.Split('\t')).First(c => c.Length > 5 && c[3] == quiz)[5]);
+            var rewards = (Dictionary<int, QUIZ_REWARD_DATA>)TableFile.Read(Path.Combine(session.Server.DataDir, "Bundles", "binarytable", "tbl_quiz_gameresult_gold.txt")).Objects[0];
+            int first = QuizHandlers.KingGold(rewards, 2, difficulty, 0, false), second = QuizHandlers.KingGold(rewards, 2, difficulty, 1, false);
+            Assert.All(screens, s => Assert.Contains("lbPrizeMoney: " + first, s));
+
+            // The host answers first, the guest second: each earns its place's gold of the two-player row.
+            Answer(host, screens[0], answers[quiz]);
+            host.Send("wait 1");
+            host.Screen();
+            Answer(guest, screens[1], answers[quiz]);
+            RunAll(players, "lbAccumulateScore: " + second, 20);
+            Assert.Equal((uint)first, session.Server.Accounts.FindByNickName("Early1").Character.Gold);
+            Assert.Equal((uint)second, session.Server.Accounts.FindByNickName("Late1").Character.Gold);
+            players.ForEach(p => p.Quit());
         }
     }
 

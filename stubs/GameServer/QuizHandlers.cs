@@ -1,9 +1,9 @@
 // Stand-in for the game's servers: the quiz modes. Questions come from the quiz table rows of the data folder
 // (quizTable.txt: the first entry of Wrongs is the right answer) and every answer a client sends is judged
 // against it. The IQ tower (CS_REQ_IQTOWER): floors climbed by right answers, a fall or the day's resurrection on a
-// wrong one, the gold of each floor reached (tbl_reward_iq.txt), a new best announced to the others (the ranking of
+// wrong one, each try paid with the gold of the floor to reach (tbl_reward_iq.txt), a new best announced to the others (the ranking of
 // best floors is RewardHandlers' CS_REQ_RANK kind 4). Quiz king and team (CS_REQ_GAMEMODE): the room's twelve questions, gold for the right answers
-// by order (tbl_quiz_gameresult_gold.txt), the game's result. Quiz survival (room 301, CS_REQ_GAMEMODE): the event
+// by order (tbl_quiz_gameresult_gold.txt), the chance, the game's result. Quiz survival (room 301, CS_REQ_GAMEMODE): the event
 // announced in the lobby (SC_ANS_EVENT), rounds of twelve questions, a wrong answer eliminates, lucky numbers,
 // the coupon gauge filled by right answers and the prize shared by the survivors.
 // Requests of other areas that share a packet type (entering a room, room options, leaving, the game's end,
@@ -101,7 +101,7 @@ namespace GameServer
 				&& _sent == Sent(_quiz.Wrongs[0]);
 		}
 
-		/// <summary> The gold of reaching a floor: the table's, half rounded up for a floor reached before. </summary>
+		/// <summary> The price of a try at a floor: the table's gold, half rounded up for a floor reached before. </summary>
 		public static int FloorGold(Dictionary<int, IQTOWER_REWARD_DATA> _floors, int _floor, int _best)
 		{
 			IQTOWER_REWARD_DATA row;
@@ -178,12 +178,20 @@ namespace GameServer
 			byte sub = _pac.ReadByte();
 			if (sub == 1)
 			{
+				// A try costs the gold of the floor to reach, half for a floor reached before, as the tower's lobby shows
+				// it; 3 when the gold is short.
 				QUIZDATA quiz = null;
-				if (ch.CurrentIQ < m_Floors.Count)
+				uint price = (uint)FloorGold(m_Floors, (int)ch.CurrentIQ + 1, (int)ch.MaxIQ);
+				bool afford = ch.Gold >= price;
+				if (ch.CurrentIQ < m_Floors.Count && afford)
 					quiz = PickQuizzes(1, q => q.Type == EQuizType.OX || q.Type == EQuizType.IQTOWER_Random).FirstOrDefault();
 				if (quiz != null)
+				{
 					m_TowerQuiz[account.Uid] = quiz;
-				_conn.Send(PacketType.SC_ANS_IQTOWER, new PacketWriter().Write(sub).Write((byte)(quiz != null ? 1 : 2)).Write(quiz != null ? (uint)quiz.ID : 0u));
+					ch.Gold -= price;
+				}
+				byte reply = (byte)(quiz != null ? 1 : ch.CurrentIQ < m_Floors.Count && !afford ? 3 : 2);
+				_conn.Send(PacketType.SC_ANS_IQTOWER, new PacketWriter().Write(sub).Write(reply).Write(quiz != null ? (uint)quiz.ID : 0u));
 				return;
 			}
 			if (sub != 2)
@@ -206,8 +214,6 @@ namespace GameServer
 			EIQTowerResult result = TowerResult(IsRight(asked, answer), (int)ch.CurrentIQ, resurrectionLeft, out floor);
 			if (result == EIQTowerResult.Resurrection)
 				m_Resurrected[account.Uid] = DateTime.Today;
-			if (result == EIQTowerResult.Success)
-				ch.Gold += (uint)FloorGold(m_Floors, floor, (int)ch.MaxIQ);
 			ch.CurrentIQ = (uint)floor;
 			if (ch.CurrentIQ > ch.MaxIQ)
 			{
@@ -250,11 +256,14 @@ namespace GameServer
 			if (account == null) return;
 			if (survival)
 			{
-				// The result went out with the last turn; the player goes back to the lobby.
+				// The player goes back to the lobby, with the result first when the event ended and it has not had it.
 				if (m_Survival.Players.Contains(account) && m_Survival.State == EventRoomState.Playing)
 					m_Survival.Out.Add(account);
 				else
+				{
+					SendSurvivalResult(m_LastSurvival, account);
 					m_LastSurvival.Players.Remove(account);
+				}
 				_conn.Send(PacketType.SC_NOTIFY_QUIT, new PacketWriter());
 				return;
 			}
@@ -283,9 +292,18 @@ namespace GameServer
 			public QUIZDATA[] Quizzes;
 			public readonly List<Account> Players = new List<Account>();
 			public int Index;
+			/// <summary> The question now asked: the room's of Index, or a chance's question. </summary>
+			public QUIZDATA Current;
+			/// <summary> The player whose chance is now asked (0 for none), the chance, and the player who asked for one for the next question. </summary>
+			public uint ChanceUid, ChanceId;
+			public Account ChanceAsked;
+			public readonly HashSet<Account> ChanceUsed = new HashSet<Account>();
 			/// <summary> The answers to the question now asked, in the order they came. </summary>
 			public readonly List<KeyValuePair<Account, string>> Answers = new List<KeyValuePair<Account, string>>();
 			public readonly HashSet<Account> Asked = new HashSet<Account>();
+			/// <summary> The players whose game has asked for the quiz (INFO), and the seed's call to the others. </summary>
+			public readonly HashSet<Account> Joined = new HashSet<Account>();
+			public Timer SeedCall;
 			public readonly Dictionary<Account, int> Gold = new Dictionary<Account, int>();
 			public readonly Dictionary<Account, int> Right = new Dictionary<Account, int>();
 			public readonly HashSet<Account> Stopped = new HashSet<Account>();
@@ -310,12 +328,21 @@ namespace GameServer
 				{
 					game = new KingGame { Mode = _mode, Room = _account.RoomNum, Quizzes = PickQuizzes(QuizCount, q => q.Type != EQuizType.IQTOWER_Random) };
 					m_KingGames[_account.RoomNum] = game;
+					// The game is the room's players, whether or not their game has asked yet.
+					IngameHandlers.Game seats = m_Host.Ingame.GameOf(_account.RoomNum);
+					if (seats != null)
+					{
+						game.Players.AddRange(seats.Seats.Select(seat => seat.Account));
+						game.SeedCall = new Timer(CallSeed, game, 1000, 1000);
+					}
 				}
+				game.Joined.Add(_account);
 				if (!game.Players.Contains(_account))
-				{
 					game.Players.Add(_account);
-					game.Gold[_account] = 0;
-					game.Right[_account] = 0;
+				foreach (Account p in game.Players.Where(p => !game.Gold.ContainsKey(p)))
+				{
+					game.Gold[p] = 0;
+					game.Right[p] = 0;
 				}
 				PacketWriter info = KingHead(_mode, QuizDataType.INFO).Write((byte)game.Quizzes.Length);
 				foreach (QUIZDATA q in game.Quizzes)
@@ -336,22 +363,48 @@ namespace GameServer
 			{
 				case QuizDataType.QUIZ_START:
 					{
-						_pac.ReadByte();
+						bool chance = _pac.ReadByte() == (byte)QuizDataType.QUIZ_START_CHANCE;
 						int index = _pac.ReadByte();
+						// A player late for the question under way joins it.
+						if (index == game.Index && game.Index > 0 && game.ChanceUid == 0 && !game.Answers.Any(a => a.Key == _account))
+						{
+							_conn.Send(PacketType.SC_ANS_GAMEMODE, KingStart(game));
+							return;
+						}
 						if (index != game.Index + 1 || index > game.Quizzes.Length) return;
+						// A chance (one a player, with others in the game) is the next question's: everyone hears it is taken.
+						if (chance && game.ChanceAsked == null && !game.ChanceUsed.Contains(_account) && game.Players.Count > 1 && m_Chances.Count > 0)
+						{
+							game.ChanceAsked = _account;
+							game.ChanceUsed.Add(_account);
+							Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_CHANCE_USE_PERCENT).Write(_account.Uid));
+						}
 						game.Asked.Add(_account);
 						if (!game.Players.Where(Connected).All(game.Asked.Contains)) return;
-						game.Index = index;
 						game.Asked.Clear();
 						game.Answers.Clear();
-						Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_START).Write((byte)index)
-							.Write((byte)0).Write(0u).Write(0u).Write(0u));
+						if (game.ChanceAsked != null)
+						{
+							// The chance's question comes before the room's next, which is asked for again after it.
+							game.ChanceUid = game.ChanceAsked.Uid;
+							game.ChanceId = (uint)m_Chances.Keys.OrderBy(k => m_Random.Next()).First();
+							game.Current = PickQuizzes(1, q => q.Type != EQuizType.IQTOWER_Random && !game.Quizzes.Contains(q)).FirstOrDefault()
+								?? PickQuizzes(1, q => q.Type != EQuizType.IQTOWER_Random).First();
+							game.ChanceAsked = null;
+						}
+						else
+						{
+							game.Index = index;
+							game.ChanceUid = game.ChanceId = 0;
+							game.Current = game.Quizzes[index - 1];
+						}
+						Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingStart(game));
 					}
 					break;
 				case QuizDataType.QUIZ_DECISION:
 					{
 						string answer = _pac.ReadString(100);
-						if (game.Index == 0 || game.Answers.Any(a => a.Key == _account)) return;
+						if (game.Current == null || game.Answers.Any(a => a.Key == _account)) return;
 						// Everyone sees the order the answers came in (QUIZ_ORDER_USER, 0 first).
 						if (answer.Length > 0)
 							Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_ORDER_USER).Write(_account.Uid)
@@ -370,42 +423,81 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>
+		/// Only the master's game asks for the seed (NetComponent_ReqDanceSeed), which the others' games wait for before
+		/// their quiz: a game that started late missed it, and hears it each second until it asks for the quiz.
+		/// </summary>
+		void CallSeed(object _game)
+		{
+			lock (m_Host.Sync)
+			{
+				KingGame game = (KingGame)_game;
+				IngameHandlers.Game seats = m_Host.Ingame.GameOf(game.Room);
+				List<Account> late = game.Players.Where(p => !game.Joined.Contains(p) && Connected(p)).ToList();
+				if (late.Count == 0 || seats == null || !m_KingGames.TryGetValue(game.Room, out KingGame now) || now != game)
+				{
+					game.SeedCall.Dispose();
+					return;
+				}
+				if (seats.HasSeed)
+					Send(late, PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(seats.Seed));
+			}
+		}
+
 		static PacketWriter KingHead(GAMEMODE _mode, QuizDataType _type)
 		{
 			return new PacketWriter().Write((ushort)_mode).Write((byte)_type);
 		}
 
-		/// <summary> A right answer's place is its order among the answers (1 first) and earns that order's gold; a wrong answer has place 0. </summary>
+		/// <summary> The question now asked: its number, then whether it is a chance, whose, which chance and its question. </summary>
+		static PacketWriter KingStart(KingGame _game)
+		{
+			bool chance = _game.ChanceUid != 0;
+			return KingHead(_game.Mode, QuizDataType.QUIZ_START).Write((byte)_game.Index).Write((byte)(chance ? 1 : 0))
+				.Write(_game.ChanceUid).Write(_game.ChanceId).Write(chance ? (uint)_game.Current.ID : 0u);
+		}
+
+		/// <summary>
+		/// A right answer's place is its order among the answers (1 first) and earns that order's gold; a wrong answer has
+		/// place 0. In the team mode a team's place is the order its last member answered in among the teams, as the desks
+		/// count it, and each right member earns that place's gold. A chance's question is the chance holder's alone.
+		/// </summary>
 		void JudgeKing(KingGame _game)
 		{
-			QUIZDATA quiz = _game.Quizzes[_game.Index - 1];
+			QUIZDATA quiz = _game.Current;
+			bool team = _game.Mode == GAMEMODE.QUIZ_TEAM;
+			RoomHandlers.Room room = m_Host.Rooms.Find(_game.Room);
+			List<Account> answered = _game.Answers.Where(a => a.Value.Length > 0).Select(a => a.Key).ToList();
+			List<TEAM> teamOrder = _game.Players.GroupBy(p => Member(room, p).Team).Where(t => t.All(answered.Contains))
+				.OrderBy(t => t.Max(p => answered.IndexOf(p))).Select(t => t.Key).ToList();
 			PacketWriter result = KingHead(_game.Mode, QuizDataType.QUIZ_DECISION).Write(Sent(quiz.Wrongs[0]), 200)
-				.Write((byte)0).Write(0u).Write((byte)_game.Players.Count);
-			var judged = new List<KeyValuePair<int, int>>();
+				.Write((byte)(_game.ChanceUid != 0 ? 1 : 0)).Write(_game.ChanceUid).Write((byte)_game.Players.Count);
+			var judged = new Dictionary<Account, KeyValuePair<int, int>>();
 			foreach (Account player in _game.Players)
 			{
 				string answer = _game.Answers.Where(a => a.Key == player).Select(a => a.Value).FirstOrDefault() ?? string.Empty;
 				int rank = 0, gold = 0;
-				if (IsRight(quiz, answer))
+				if (IsRight(quiz, answer) && (_game.ChanceUid == 0 || _game.ChanceUid == player.Uid))
 				{
-					int order = _game.Answers.TakeWhile(a => a.Key != player).Count(a => a.Value.Length > 0);
+					int order = _game.ChanceUid != 0 ? 0 : !team ? answered.IndexOf(player)
+						: teamOrder.Contains(Member(room, player).Team) ? teamOrder.IndexOf(Member(room, player).Team) : teamOrder.Count;
 					rank = order + 1;
-					gold = KingGold(m_KingRewards, _game.Players.Count, quiz.Difficulty, order, _game.Mode == GAMEMODE.QUIZ_TEAM);
-					_game.Right[player]++;
+					gold = KingGold(m_KingRewards, _game.Players.Count, quiz.Difficulty, order, team);
+					if (_game.ChanceUid == 0)
+						_game.Right[player]++;
 				}
 				_game.Gold[player] += gold;
 				player.Character.Gold += (uint)gold;
-				judged.Add(new KeyValuePair<int, int>(rank, gold));
+				judged[player] = new KeyValuePair<int, int>(rank, gold);
 			}
-			// Each desk counts the gold won in this game: the player's own, or in the team mode its team's (one desk a team).
-			RoomHandlers.Room room = m_Host.Rooms.Find(_game.Room);
-			for (int i = 0; i < _game.Players.Count; i++)
+			// Each desk counts the gold won in this game: the player's own, or in the team mode its team's (one desk a
+			// team, which shows the gain of the member it hears of last: each member's line carries the team's).
+			foreach (Account player in _game.Players)
 			{
-				Account player = _game.Players[i];
 				string answer = _game.Answers.Where(a => a.Key == player).Select(a => a.Value).FirstOrDefault() ?? string.Empty;
-				int amount = _game.Mode != GAMEMODE.QUIZ_TEAM ? _game.Gold[player]
-					: _game.Players.Where(p => Member(room, p).Team == Member(room, player).Team).Sum(p => _game.Gold[p]);
-				result.Write(player.Uid).Write((uint)amount).Write(answer, 200).Write((byte)judged[i].Key).Write(judged[i].Value);
+				List<Account> desk = team ? _game.Players.Where(p => Member(room, p).Team == Member(room, player).Team).ToList() : new List<Account> { player };
+				result.Write(player.Uid).Write((uint)desk.Sum(p => _game.Gold[p])).Write(answer, 200).Write((byte)judged[player].Key)
+					.Write(desk.Sum(p => judged[p].Value));
 			}
 			Send(_game.Players, PacketType.SC_ANS_GAMEMODE, result);
 		}
@@ -447,6 +539,9 @@ namespace GameServer
 			public int Index;
 			public readonly List<KeyValuePair<Account, string>> Answers = new List<KeyValuePair<Account, string>>();
 			public int Total;
+			/// <summary> The event's result once it ended, and who has not had it yet. </summary>
+			public PacketWriter Result;
+			public readonly HashSet<Account> ResultDue = new HashSet<Account>();
 
 			public List<Account> Survivors { get { return Players.Where(p => !Out.Contains(p)).ToList(); } }
 		}
@@ -553,6 +648,12 @@ namespace GameServer
 		void Survival(Connection _conn, Account _account, byte _sub, PacketReader _pac)
 		{
 			SurvivalGame g = m_Survival;
+			// A player of the event that ended asks for its next question once its turn's result has shown: the result.
+			if (_sub == SvNowIndex && m_LastSurvival.ResultDue.Contains(_account))
+			{
+				SendSurvivalResult(m_LastSurvival, _account);
+				return;
+			}
 			if (g.State != EventRoomState.Playing || !g.Players.Contains(_account))
 			{
 				Console.WriteLine("GameServer: survival request {0} from a player not in the event", _sub);
@@ -601,6 +702,12 @@ namespace GameServer
 					Console.WriteLine("GameServer: survival request {0} ignored", _sub);
 					break;
 			}
+		}
+
+		static void SendSurvivalResult(SurvivalGame _g, Account _account)
+		{
+			if (_g.ResultDue.Remove(_account) && Connected(_account))
+				_account.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, _g.Result);
 		}
 
 		static PacketWriter SurvivalHead(byte _type)
@@ -657,7 +764,10 @@ namespace GameServer
 			uint prize = Prize(SurvivalPrizePool, survivors.Count);
 			foreach (Account s in survivors)
 				s.Character.Gold += prize;
-			Send(_g.Players, PacketType.SC_ANS_GAMEMODE, SurvivalHead(SvResult).Write(SurvivalPrizePool).Write(prize).Write((uint)_g.Total).Write((uint)survivors.Count));
+			// Each player has the result once it has shown the last turn's (it asks for the next question or ends its game):
+			// the client holds a turn's result back while its statistics show.
+			_g.Result = SurvivalHead(SvResult).Write(SurvivalPrizePool).Write(prize).Write((uint)_g.Total).Write((uint)survivors.Count);
+			_g.ResultDue.UnionWith(_g.Players);
 			// The next event opens for entry; the players of this one still end their game.
 			m_LastSurvival = _g;
 			m_Survival = new SurvivalGame();
