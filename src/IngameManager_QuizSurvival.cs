@@ -429,6 +429,10 @@ public class IngameManager_QuizSurvival : MonoBehaviour
             m_isPrize = 0;
         }
 
+        // The prize and the coupon gauge: the money shown comes up to date, as after a dance's result.
+        ItemManager.UpdateUserInfo(USERINFO_TYPE.BASE_INFO);
+        ItemManager.UpdateUserInfo(USERINFO_TYPE.CASH_INFO);
+
     }
 
     public void QuizResult(string rightAnswer)

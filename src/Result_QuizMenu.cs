@@ -56,5 +56,9 @@ public class Result_QuizMenu : MonoBehaviour
         lbObjective_Speed.text = quizResult.speedSustatistics[1].ToString("0.##") + "sec";
         lbSubjective_RightAnswer.text = quizResult.rightAnswerSustatistics[2] + "%";
         lbSubjective_Speed.text = quizResult.speedSustatistics[2].ToString("0.##") + "sec";
+
+        // The gold won in the game: the money shown comes up to date, as after a dance's result.
+        ItemManager.UpdateUserInfo(USERINFO_TYPE.BASE_INFO);
+        ItemManager.UpdateUserInfo(USERINFO_TYPE.CASH_INFO);
     }
 }
