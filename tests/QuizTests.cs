@@ -179,6 +179,8 @@ public class QuizTests
             player.WaitForScreen("GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
             player.Send("wait 2");
             Assert.Matches("RightAnswer: [1-9]", player.Screen());
+            // Back in the waiting room, its menu bar shows the gold won.
+            Assert.Contains("MENU_BAR_WAITINGROOM/m_Gold: " + prize, player.WaitForScreen("MENU_BAR_WAITINGROOM/m_Gold: " + prize, 60));
             player.Quit();
         }
     }
