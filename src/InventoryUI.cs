@@ -153,6 +153,10 @@ public class InventoryUI : ShopUI_Base
         ItemTableClass item = _slot.Item;
         if (m_isMagicCloset)
         {
+            // The closet's icons read all four kinds (MagicCloset_UI.UpdateIcon).
+            foreach (TABLE_TYPE kind in new[] { TABLE_TYPE.GENERAL, TABLE_TYPE.PARTS, TABLE_TYPE.ACCESSORY, TABLE_TYPE.SET })
+                if (!m_ClosetItems.ContainsKey(kind))
+                    m_ClosetItems[kind] = new Dictionary<int, ItemTableClass>();
             Dictionary<int, ItemTableClass> table;
             if (!m_ClosetItems.TryGetValue(item.TableType, out table))
                 m_ClosetItems[item.TableType] = table = new Dictionary<int, ItemTableClass>();

@@ -436,7 +436,7 @@ public class ItemTable : MonoBehaviour
 
         foreach (T info in _table.Values)
         {
-            if (IsForGender(info, _gender))
+            if (IsForGender(info, _gender) && info.IsSellEnable)
                 list.Add(new ItemTableClass(_type, info.ID));
         }
         list.Sort((a, b) => a.ID.CompareTo(b.ID));
@@ -451,7 +451,7 @@ public class ItemTable : MonoBehaviour
 
         foreach (PartsInfo info in BinaryDataReader.PartsInfo.Values)
         {
-            if (info.Type == _part && IsForGender(info, _gender))
+            if (info.Type == _part && IsForGender(info, _gender) && info.IsSellEnable)
                 list.Add(new ItemTableClass(TABLE_TYPE.PARTS, info.ID));
         }
         list.Sort((a, b) => a.ID.CompareTo(b.ID));

@@ -170,7 +170,7 @@ namespace GameServer
 					if (outfit[p + 1].Value != 0 && outfit[p + 1].Value != uint.MaxValue)
 						continue;
 					Item def = ch.ItemsOf(USERINFO_TYPE.PARTS_INVEN).FirstOrDefault(i => m_Host.Shop.Row(TABLE_TYPE.PARTS, (int)i.Id) is PartsInfo row
-						&& row.Condition == ITEM_CONDITION.DEFAULT && row.Type == places[p]);
+						&& row.Condition == ITEM_CONDITION.BASIC && row.Type == places[p]);
 					if (def != null)
 						def.Worn = true;
 				}

@@ -133,10 +133,10 @@ namespace GameServer
 			return _item != GENDER.MALE && _item != GENDER.FEMALE || (byte)_item == _gender;
 		}
 
-		/// <summary> The outfit of a new character: the DEFAULT parts and figure of its gender, worn. </summary>
+		/// <summary> The outfit of a new character: the BASIC parts and DEFAULT figure of its gender, worn. </summary>
 		public void GiveStartingOutfit(Character _ch)
 		{
-			foreach (PartsInfo info in m_Parts.Values.Where(p => p.Condition == ITEM_CONDITION.DEFAULT && Fits(p.Gender, _ch.Gender) && p.Gender != GENDER.NONE))
+			foreach (PartsInfo info in m_Parts.Values.Where(p => p.Condition == ITEM_CONDITION.BASIC && Fits(p.Gender, _ch.Gender) && p.Gender != GENDER.NONE))
 				Give(_ch, TABLE_TYPE.PARTS, info.ID, DAY.UNLIMITED, 1).Worn = true;
 			foreach (GeneralInfo info in m_Generals.Values.Where(g => g.Condition == ITEM_CONDITION.DEFAULT && g.Type == GENERAL_TYPE.BONE && Fits(g.Gender, _ch.Gender) && g.Gender != GENDER.NONE))
 			{
@@ -294,7 +294,7 @@ namespace GameServer
 				result = DeleteNoItem;
 			else if (item.Worn)
 				result = DeleteWorn;
-			else if (info != null && info.Condition == ITEM_CONDITION.DEFAULT)
+			else if (info != null && info.Condition == (info is PartsInfo ? ITEM_CONDITION.BASIC : ITEM_CONDITION.DEFAULT))
 				result = DeleteProhibited;
 			else
 			{
