@@ -7,7 +7,7 @@ using Xunit;
 // Issue 14's jobs, run as a player runs them against the server stand-in.
 public class ShopTests
 {
-	const string Slot = "UI Root/SHOP/ScrollView/m_Wrap/0/Slot1";
+	const string Slot = "UI Root/SHOP/ScrollView/m_Wrap/0/Slot0";
 
 	static PlayerSession.Player OpenShop(PlayerSession session, string nickname, string gender = "Female")
 	{
@@ -24,7 +24,7 @@ public class ShopTests
 		{
 			var player = OpenShop(session, "Buyer");
 			player.Send("click UI Root/SHOP/TunicButton");
-			Assert.Contains("Slot1/m_ItemName: Blue dress top", player.WaitForScreen("Blue dress top", 10));
+			Assert.Contains("Slot0/m_ItemName: Blue dress top", player.WaitForScreen("Blue dress top", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_7Days");
 			Assert.Contains("BUYINGOPTION/m_PriceLabel: 700", player.WaitForScreen("m_PriceLabel: 700", 10));
@@ -37,7 +37,7 @@ public class ShopTests
 
 			// Boots cost 30 cash; a new character has none.
 			player.Send("click UI Root/SHOP/ShoesButton");
-			Assert.Contains("Slot1/m_ItemName: Boots", player.WaitForScreen("Boots", 10));
+			Assert.Contains("Slot0/m_ItemName: Boots", player.WaitForScreen("Boots", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			screen = player.WaitForScreen("You don't have enough money.", 10);
@@ -75,7 +75,7 @@ public class ShopTests
 		{
 			PlayerSession.Player player = OpenShop(session, "Wearer");
 			player.Send("click UI Root/SHOP/TunicButton");
-			player.WaitForScreen("Slot1/m_ItemName: Blue dress top", 10);
+			player.WaitForScreen("Slot0/m_ItemName: Blue dress top", 10);
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
