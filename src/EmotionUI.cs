@@ -26,7 +26,7 @@ public class EmotionUI : MonoBehaviour
 	UIPanel m_Panel;
 	uint m_UID;
 
-	EMOTION_TYPE m_State;
+	EMOTION_TYPE m_State = (EMOTION_TYPE)(-1); // no tab yet, so Init's GeneralButton opens the general tab
 
 	EmotionTap GeneralTap;
 	EmotionTap GroupTap;
@@ -68,8 +68,6 @@ public class EmotionUI : MonoBehaviour
 		// events.
 		m_Panel.alpha = 0;
 
-		// m_State starts at its default value; if that equals GENERAL, GeneralButton returns early
-		// and the general grid stays hidden.
 		GeneralButton();
 	}
 

@@ -23,6 +23,9 @@ public class ShopTests
 		using (var session = new PlayerSession())
 		{
 			var player = OpenShop(session, "Buyer");
+			// Gold to spend, which the game learns with the money shown after the first buy.
+			Character ch = session.Server.Accounts.FindByNickName("Buyer").Character;
+			ch.Gold = 15;
 			player.Send("click UI Root/SHOP/TunicButton");
 			Assert.Contains("Slot0/m_ItemName: Blue dress top", player.WaitForScreen("Blue dress top", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
@@ -43,6 +46,16 @@ public class ShopTests
 			screen = player.WaitForScreen("You don't have enough money.", 10);
 			Assert.Contains("You don't have enough money.", screen);
 			Assert.Contains("CashLabel: 0", screen);
+
+			// The gold crown costs 10 gold.
+			player.Send("click UI Root/SHOP/AccessoryButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Gold crown") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			Assert.Contains("Buy Gold crown", player.WaitForScreen("for 10 gold?", 10));
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			Until(player, () => ch.Gold == 5);
+			Assert.Equal(5u, ch.Gold);
+			Assert.Contains(ch.Items, i => i.Id == 304);
 			player.Quit();
 		}
 	}
@@ -142,6 +155,7 @@ public class ShopTests
 			player.Send("click UI Root/SHOP/AccessoryButton");
 			Buy(player, "Crystal brooch", "8,800");
 			player.Send("click UI Root/SHOP/MaterialButton");
+			Assert.Contains(ItemSlot(player, "SHOP", "Beat jewel") + "/m_PriceLabel: 200", player.Screen());
 			Buy(player, "Beat jewel", "8,600");
 			Buy(player, "Beat jewel", "8,400");
 			Buy(player, "Beat jewel", "8,200");
