@@ -7,7 +7,7 @@ using Xunit;
 // Issue 14's jobs, run as a player runs them against the server stand-in.
 public class ShopTests
 {
-	const string Slot = "UI Root/SHOP/ScrollView/m_Wrap/0/Slot1";
+	const string Slot = "UI Root/SHOP/ScrollView/m_Wrap/0/Slot0";
 
 	static PlayerSession.Player OpenShop(PlayerSession session, string nickname, string gender = "Female")
 	{
@@ -24,8 +24,11 @@ public class ShopTests
 		using (var session = new PlayerSession())
 		{
 			var player = OpenShop(session, "Buyer");
+			// Gold to spend, which the game learns with the money shown after the first buy.
+			Character ch = session.Server.Accounts.FindByNickName("Buyer").Character;
+			ch.Gold = 15;
 			player.Send("click UI Root/SHOP/TunicButton");
-			Assert.Contains("Slot1/m_ItemName: Blue dress top", player.WaitForScreen("Blue dress top", 10));
+			Assert.Contains("Slot0/m_ItemName: Blue dress top", player.WaitForScreen("Blue dress top", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_7Days");
 			Assert.Contains("BUYINGOPTION/m_PriceLabel: 700", player.WaitForScreen("m_PriceLabel: 700", 10));
@@ -38,12 +41,22 @@ public class ShopTests
 
 			// Boots cost 30 cash; a new character has none.
 			player.Send("click UI Root/SHOP/ShoesButton");
-			Assert.Contains("Slot1/m_ItemName: Boots", player.WaitForScreen("Boots", 10));
+			Assert.Contains("Slot0/m_ItemName: Boots", player.WaitForScreen("Boots", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			screen = player.WaitForScreen("You don't have enough money.", 10);
 			Assert.Contains("You don't have enough money.", screen);
 			Assert.Contains("CashLabel: 0", screen);
+
+			// The gold crown costs 10 gold.
+			player.Send("click UI Root/SHOP/AccessoryButton");
+			player.Send("click " + ItemSlot(player, "SHOP", "Gold crown") + "/m_BuyingButton");
+			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			Assert.Contains("Buy Gold crown", player.WaitForScreen("for 10 gold?", 10));
+			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			Until(player, () => ch.Gold == 5);
+			Assert.Equal(5u, ch.Gold);
+			Assert.Contains(ch.Items, i => i.Id == 304);
 			player.Quit();
 		}
 	}
@@ -76,7 +89,7 @@ public class ShopTests
 		{
 			PlayerSession.Player player = OpenShop(session, "Wearer");
 			player.Send("click UI Root/SHOP/TunicButton");
-			player.WaitForScreen("Slot1/m_ItemName: Blue dress top", 10);
+			player.WaitForScreen("Slot0/m_ItemName: Blue dress top", 10);
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
@@ -147,6 +160,7 @@ public class ShopTests
 			player.Send("click UI Root/SHOP/AccessoryButton");
 			Buy(player, "Crystal brooch", "8,800");
 			player.Send("click UI Root/SHOP/MaterialButton");
+			Assert.Contains(ItemSlot(player, "SHOP", "Beat jewel") + "/m_PriceLabel: 200", player.Screen());
 			Buy(player, "Beat jewel", "8,600");
 			Buy(player, "Beat jewel", "8,400");
 			Buy(player, "Beat jewel", "8,200");
