@@ -151,7 +151,7 @@ public enum TEAM
     TEAM_B,     // red
     TEAM_C,     // green
     TEAM_NONE = NONE,   // no team; a two-team draw
-    NONE2,      // a round no team won (a draw)
+    NONE2 = NONE,   // a round no team won (a draw): the score packet's winner 0, as SMTB_Audience reads it
 }
 
 public enum ScaleType

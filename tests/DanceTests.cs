@@ -91,8 +91,9 @@ public class DanceTests
     }
 
     /// <summary>
-    /// Show me the beat, four players in two teams of two (the host and the first guest in A, the others in B),
-    /// played to the result: the result's scores, and every screen seen on the way.
+    /// Show me the beat, four players in two teams of two (the host and the first guest in A, the others in B, chosen
+    /// in the classic and kept through the change to the mode), played to the result with team A's input alone: the
+    /// result's scores, and every screen seen on the way.
     /// </summary>
     static uint[] ShowMeTheBeat(string name, string tab, GAMEMODE mode, string gameScreen, string input, out string seen)
     {
@@ -100,7 +101,7 @@ public class DanceTests
         {
             var players = Enumerable.Range(1, 4).Select(i => session.InLobby(name + i)).ToList();
             players[0].CreateRoom();
-            session.ChooseMode(players[0], tab, mode);
+            session.ChooseMode(players[0], "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC);
             for (int i = 1; i < 4; i++)
             {
                 players[i].JoinByNumber(1);
@@ -109,16 +110,17 @@ public class DanceTests
                 players[i].Screen();
             }
             players[0].WaitForScreen("m_NameLabel: " + name + 4, 20);
+            session.ChooseMode(players[0], tab, mode);
             players[0].Send("wait 2\nclick START_BUTTON/StartButton");
             // All four run together a game second at a time, each giving its input while its game shows.
             List<string> screens = null;
             var all = new System.Text.StringBuilder();
             for (int i = 0; i < 400 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
-                screens = players.Select(p =>
+                screens = players.Select((p, n) =>
                 {
                     string screen = p.Screen();
                     all.Append(screen);
-                    p.Send(screen.Contains(gameScreen) ? input : "wait 1");
+                    p.Send(screen.Contains(gameScreen) && n < 2 ? input : "wait 1");
                     return screen;
                 }).ToList();
             seen = all.ToString();
@@ -142,8 +144,8 @@ public class DanceTests
         string seen;
         Assert.Contains(ShowMeTheBeat("Smtbb", "SmtbBubble", GAMEMODE.SHOWMETHEBEAT_BUBBLE, "SMTB_UI/SMTB_Score",
             string.Join("\n", Enumerable.Repeat("click Head\nwait 0.1", 10)), out seen), s => s > 0);
-        // The server judged the missions' board: the beats a team took, or a draw added, showed.
-        Assert.Matches(@"m_(Win|Draw)AddBeat: \d", seen);
+        // The server judged the missions' board: team A, alone to play, took the beats, which showed as its win.
+        Assert.Matches(@"m_WinAddBeat: \d", seen);
     }
 
     [Fact]

@@ -295,11 +295,19 @@ namespace GameServer
 		/// <summary> In a team mode the team with fewer players (A first), else none. </summary>
 		static TEAM FewestTeam(Room _room)
 		{
+			TEAM[] teams = Teams(_room);
+			if (teams.Length == 0)
+				return TEAM.NONE;
+			return teams.OrderBy(t => _room.Members.Count(m => m.Type == ENTER_TYPE.PLAYER && m.Team == t)).First();
+		}
+
+		/// <summary> The teams of the room's mode: A and B, A to C in a three-team mode, none in another. </summary>
+		static TEAM[] Teams(Room _room)
+		{
 			GAMEMODE_TEAM kind = CustomFunction.GetModeTeam(_room.Mode);
 			if (kind != GAMEMODE_TEAM.TEAM && kind != GAMEMODE_TEAM.TRIPLE)
-				return TEAM.NONE;
-			TEAM[] teams = kind == GAMEMODE_TEAM.TRIPLE ? new[] { TEAM.TEAM_A, TEAM.TEAM_B, TEAM.TEAM_C } : new[] { TEAM.TEAM_A, TEAM.TEAM_B };
-			return teams.OrderBy(t => _room.Members.Count(m => m.Type == ENTER_TYPE.PLAYER && m.Team == t)).First();
+				return new TEAM[0];
+			return kind == GAMEMODE_TEAM.TRIPLE ? new[] { TEAM.TEAM_A, TEAM.TEAM_B, TEAM.TEAM_C } : new[] { TEAM.TEAM_A, TEAM.TEAM_B };
 		}
 
 		/// <summary> Network key. Out of the room (or the lobby); the answer 1 sends the client back to the lobby. </summary>
@@ -419,11 +427,16 @@ namespace GameServer
 			SendAll(room, PacketType.SC_BROADCAST_GAMEROOMOPTION, Options(room));
 			if (modeChanged)
 			{
-				// Into a team mode each player gets the team with fewer players; out of one, none.
-				foreach (Member m in room.Members.Where(m => m.Type == ENTER_TYPE.PLAYER).ToList())
+				// Into a team mode each player keeps a team the new mode has, the others get the team with fewer players;
+				// out of one, none.
+				List<Member> players = room.Members.Where(m => m.Type == ENTER_TYPE.PLAYER).ToList();
+				foreach (Member m in players)
+					if (!Teams(room).Contains(m.Team))
+						m.Team = TEAM.NONE;
+				foreach (Member m in players)
 				{
-					m.Team = TEAM.NONE;
-					m.Team = FewestTeam(room);
+					if (m.Team == TEAM.NONE)
+						m.Team = FewestTeam(room);
 					SendAll(room, PacketType.SC_NOTIFY_TEAM, new PacketWriter().Write(m.Account.Uid).Write((byte)m.Team));
 				}
 			}
