@@ -278,6 +278,10 @@ public class SocialTests
             alice.Send("click COUPLE_UI/CoupleTalkInput");
             bob.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", bob.WaitForScreen("RoomCreateButton", 30));
+            // The ranking's couple tab lists the couple, the proposer first.
+            bob.Send("click RankingButton\nwait 2\nclick CoupleTab");
+            Assert.Contains("RANKING_UI/Row1: 1. Bob9 & Alice9", bob.WaitForScreen("Row1: 1. Bob9 & Alice9", 20));
+            bob.Send("click RANKING_UI/CloseButton");
             bob.Send("click CoupleButton");
             bob.Send("wait 3");
             bob.Send("click COUPLE_UI/CoupleTalkTabButton");

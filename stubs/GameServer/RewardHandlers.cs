@@ -426,8 +426,17 @@ namespace GameServer
 					}
 					break;
 				case RankCouple:
-					// No couples are made here (LobbyHandlers.Couple): the list is empty.
-					SendRank(_conn, kind, new List<Character>(), (w, c, rank) => { });
+					{
+						// The couples made (SocialHandlers' proposal), by their points (the love talks, as the couple's info
+						// gives them), the older first; the proposer first.
+						var couples = players.Where(c => c.Couple != null).Select(c => c.Couple).Distinct()
+							.Select(cp => new { Couple = cp, One = m_Host.Accounts.Find(cp.Sender), Two = m_Host.Accounts.Find(cp.Receiver) })
+							.Where(cp => cp.One != null && cp.One.Character != null && cp.Two != null && cp.Two.Character != null)
+							.OrderByDescending(cp => cp.Couple.LoveTalk.Count).ThenBy(cp => cp.Couple.Since).ToList();
+						SendRank(_conn, kind, couples, (w, cp, rank) => w.Write(rank).Write(rank).Write(cp.Couple.Uid).Write(1u)
+							.Write((uint)cp.Couple.LoveTalk.Count).Write(cp.One.Uid).Write(cp.One.Character.Gender).Write(cp.One.Character.NickName, 60)
+							.Write(cp.Two.Uid).Write(cp.Two.Character.Gender).Write(cp.Two.Character.NickName, 60));
+					}
 					break;
 				case RankIQ:
 					// The IQ tower: players by the highest floor reached.
