@@ -17,6 +17,13 @@ public class LoginTests
             again.Send("click m_GuestButton");
             again.ClickServer();
             Assert.True(again.WaitForScreen("NameLabel: Kept1", 60).Contains("NameLabel: Kept1"), again.Output);
+            // The same guest on a second device: the first is told the account logged in elsewhere.
+            var other = session.StartPlayer(first.DataFolder);
+            other.Send("until m_GuestButton 60\nclick m_GuestButton");
+            other.ClickServer();
+            Assert.Contains("NameLabel: Kept1", other.WaitForScreen("NameLabel: Kept1", 60));
+            Assert.Contains("This account has logged in somewhere else.", again.WaitForScreen("logged in somewhere else", 20));
+            other.Quit();
             again.Quit();
         }
     }

@@ -18,6 +18,8 @@ namespace GameServer
 		const byte LoginNoCharacter = 2;
 		const byte LoginUnknown = 3;
 		const byte LoginVersion = 4;
+		/// <summary> How long an older session of an account that logged in again is kept open to hear of it. </summary>
+		const int OlderCloseMs = 5000;
 		// No restriction (6 would block chat).
 		const byte RestrictNone = 1;
 
@@ -85,8 +87,7 @@ namespace GameServer
 						Account account = m_Host.Accounts.FindByKey(_pac.ReadUInt64());
 						if (account != null)
 						{
-							if (account.GameConnection != null && account.GameConnection != _conn)
-								account.GameConnection.Close();
+							EndOlderSession(account, _conn);
 							m_Host.Rooms.Dropped(account);
 							account.GameConnection = null;
 							account.RoomNum = -1;
@@ -103,7 +104,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Email, device id and unique id, then the client's version. The account must have logged in at the login
-		/// server, whose key it gets back; an older session of the account is closed.
+		/// server, whose key it gets back; an older session of the account is told and closed.
 		/// </summary>
 		void GameLogin(Connection _conn, PacketReader _pac)
 		{
@@ -124,8 +125,7 @@ namespace GameServer
 			PacketWriter answer = new PacketWriter().Write(KeyLogin).Write(result);
 			if (result == LoginIn || result == LoginNoCharacter)
 			{
-				if (account.GameConnection != null && account.GameConnection != _conn)
-					account.GameConnection.Close();
+				EndOlderSession(account, _conn);
 				account.GameConnection = _conn;
 				_conn.Account = account;
 				answer.Write(account.NetworkKey).Write((byte)0).Write(string.Empty, 60).Write(string.Empty, 60)
@@ -135,6 +135,21 @@ namespace GameServer
 			// The messenger's login notice comes first of the player's messenger answers (sub-type 1, name, 1 in).
 			if (result == LoginIn)
 				_conn.Send(PacketType.SC_ANS_MSN, new PacketWriter().Write((byte)1).Write(account.Character.NickName, 60).Write((byte)1));
+		}
+
+		/// <summary>
+		/// The account's session on another connection (another device, or one that started again): it hears of the new
+		/// login from the messenger's login answer (sub-type 1, name, 2 logged in elsewhere) and closes itself; the session
+		/// is dropped now and its connection closed a moment later (closed at once, the answer could be lost).
+		/// </summary>
+		void EndOlderSession(Account _account, Connection _conn)
+		{
+			Connection older = _account.GameConnection;
+			if (older == null || older == _conn) return;
+			older.Send(PacketType.SC_ANS_MSN, new PacketWriter().Write((byte)1)
+				.Write(_account.Character != null ? _account.Character.NickName : string.Empty, 60).Write((byte)2));
+			m_Host.Closed(older);
+			System.Threading.Tasks.Task.Delay(OlderCloseMs).ContinueWith(t => older.Close());
 		}
 
 		/// <summary> Network key, gender (2 male, 3 female), nickname (60 bytes). The answer: result, then nickname and gender. </summary>
