@@ -69,6 +69,8 @@ namespace GameServer
 		readonly GameServerHost m_Host;
 		readonly Dictionary<int, Game> m_Games = new Dictionary<int, Game>();
 		SortedDictionary<uint, uint> m_LevelExp;
+		/// <summary> The ladder points of each ranking match grade. </summary>
+		SortedDictionary<uint, uint> m_GradePoints;
 
 		public IngameHandlers(GameServerHost _host)
 		{
@@ -377,7 +379,7 @@ namespace GameServer
 		/// Ranks by score, equal scores sharing a rank (in a team mode by team: the team with more rounds won,
 		/// then more score, first); gives each player experience (a tenth of the score) and beat (a hundredth,
 		/// and 100 more for each place above the last); raises levels from the level table, keeps personal
-		/// bests, then sends the result, the level ups and the quit.
+		/// bests (the ranking matches: ladder points, which raise the grade), then sends the result, the level ups and the quit.
 		/// </summary>
 		void End(Game _game)
 		{
@@ -424,6 +426,7 @@ namespace GameServer
 				bool versus = _game.Mode == GAMEMODE.RANK_CLASSIC || _game.Mode == GAMEMODE.RANK_BUBBLE;
 				uint points = room || versus ? (uint)(ranks - rank) * 10 : 0;
 				ch.LadderPoint += points;
+				RaiseGrade(ch);
 				if (versus)
 				{
 					result.Write(seat.Account.Uid).Write((byte)(ranks == 1 ? 2 : rank == 1 ? 1 : 3)).Write(ch.LadderGrade)
@@ -473,10 +476,25 @@ namespace GameServer
 			return raised;
 		}
 
-		SortedDictionary<uint, uint> ReadLevelTable()
+		/// <summary> Raises the ranking match's grade while the ladder points reach the next grade's (laddergradetable); true when it rose. </summary>
+		public bool RaiseGrade(Character _ch)
+		{
+			if (m_GradePoints == null)
+				m_GradePoints = ReadLevelTable(Path.Combine(m_Host.DataDir, "laddergradetable.txt"));
+			bool raised = false;
+			uint next;
+			while (m_GradePoints.TryGetValue(_ch.LadderGrade + 1, out next) && _ch.LadderPoint >= next)
+			{
+				_ch.LadderGrade++;
+				raised = true;
+			}
+			return raised;
+		}
+
+		SortedDictionary<uint, uint> ReadLevelTable(string _path = null)
 		{
 			SortedDictionary<uint, uint> levels = new SortedDictionary<uint, uint>();
-			string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "leveltable.txt");
+			string path = _path ?? Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "leveltable.txt");
 			foreach (string line in File.ReadAllLines(path))
 			{
 				string[] cells = line.Split('\t');
