@@ -110,6 +110,8 @@ namespace GameServer
 		/// <summary> The ranking match's grade: a new character's is the lowest, 1 (bronze). </summary>
 		public uint LadderGrade = 1;
 		public uint LadderPoint;
+		/// <summary> The bomb mode's games won, drawn and lost. </summary>
+		public uint BombWins, BombDraws, BombLosses;
 		/// <summary> 0 none, 1 in progress, 2 succeeded, 3 failed. </summary>
 		public uint DailyState;
 		public byte DailyStage;
@@ -201,6 +203,10 @@ namespace GameServer
 	{
 		public string MusicName;
 		public uint HighScore;
+		/// <summary> The play of the high score, as the record asked before a game gives it: the outfit worn, then each
+		/// mission's report ("outfit/score,judge[,fever],combo/..."); when it was made. </summary>
+		public string Detail = string.Empty;
+		public DateTime Played;
 	}
 
 	public class Fam

@@ -2,7 +2,7 @@
 // master picks passed on to all, each player's judged score passed on to all with the player's slot, the stop
 // of each player, and when all have stopped the result (ranks by score, experience, beat, level up) computed
 // from the scores the players sent, then the quit that sends them back to the waiting room; and the play records
-// asked for before a game (none kept).
+// asked for before a game (the high scores kept, with their play).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +36,8 @@ namespace GameServer
 			public bool Zombie;
 			/// <summary> Show me the beat: the player's report of each mission, by mission. </summary>
 			public readonly Dictionary<uint, Report> Reports = new Dictionary<uint, Report>();
+			/// <summary> The single modes: each mission's report as a play record keeps it ("score,judge[,fever],combo"). </summary>
+			public readonly List<string> Notes = new List<string>();
 		}
 
 		public class Report
@@ -82,14 +84,34 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Network key, kind (1 the player's record, 2 the top one), mode, music: a game's replay is not kept, so
-		/// the answer is result 2, no record, and the game starts without a ghost.
+		/// Network key, kind (1 the player's record, 2 the top one, 3 the rewards), mode, music: the high score kept of the
+		/// song in the mode's kind (classic or bubble), the player's own or the best of all, with its player, when, the
+		/// score, (the top one: a reward, none) and its play; result 2 when there is none (or for the rewards).
 		/// </summary>
 		void PlayData(Connection _conn, PacketReader _pac)
 		{
-			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (account == null) return;
 			byte kind = _pac.ReadByte();
-			_conn.Send(PacketType.SC_ANS_PLAYDATA, new PacketWriter().Write(kind).Write((byte)2));
+			GAMEMODE mode = (GAMEMODE)_pac.ReadUInt32();
+			uint music = kind == 3 ? 0 : _pac.ReadUInt32();
+			bool bubble = CustomFunction.GetModeType(mode) == GAMEMODE_TYPE.BUBBLE;
+			Score score;
+			var records = (kind == 1 ? new[] { account } : kind == 2 ? m_Host.Accounts.All() : new Account[0])
+				.Where(a => a.Character != null && (bubble ? a.Character.BubbleScores : a.Character.ClassicScores).TryGetValue(music, out score) && score.HighScore > 0)
+				.Select(a => new { Account = a, Score = (bubble ? a.Character.BubbleScores : a.Character.ClassicScores)[music] })
+				.OrderByDescending(r => r.Score.HighScore).ThenBy(r => r.Score.Played).ToList();
+			if (records.Count == 0)
+			{
+				_conn.Send(PacketType.SC_ANS_PLAYDATA, new PacketWriter().Write(kind).Write((byte)2));
+				return;
+			}
+			var best = records[0];
+			PacketWriter answer = new PacketWriter().Write(kind).Write((byte)1).Write((uint)mode).Write(music).Write(best.Account.Uid)
+				.Write(best.Account.Character.NickName, 60).Write(best.Score.Played.ToString("yyyy-MM-dd HH:mm"), 60).Write(best.Score.HighScore);
+			if (kind == 2)
+				answer.Write(0u);
+			_conn.Send(PacketType.SC_ANS_PLAYDATA, answer.Write(best.Score.Detail, 4096));
 		}
 
 		/// <summary>
@@ -240,6 +262,7 @@ namespace GameServer
 				relay.Write(fever);
 			relay.Write(_seat.Combo);
 			SendAll(game, PacketType.SC_ANS_GAMEMODE, relay);
+			_seat.Notes.Add(string.Join(",", new[] { _seat.Score, (uint)_seat.Judge }.Concat(_withFever ? new uint[] { fever } : new uint[0]).Concat(new[] { _seat.Combo })));
 		}
 
 		bool InGame(Game _game, Seat _seat)
@@ -392,7 +415,15 @@ namespace GameServer
 			uint top = seats.Count > 0 ? seats.Max(s => s.Score) : 0;
 			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode);
 			if (IsBomb(_game.Mode))
-				result.Write((byte)(seats.Count > 0 && seats.All(s => s.Team == seats[0].Team || standing(s) < standing(seats[0])) ? seats[0].Team : TEAM.NONE));
+			{
+				TEAM winner = seats.Count > 0 && seats.All(s => s.Team == seats[0].Team || standing(s) < standing(seats[0])) ? seats[0].Team : TEAM.NONE;
+				result.Write((byte)winner);
+				// Each player's record of wins, draws and losses, which the next bomb game shows for the teams.
+				foreach (Seat s in seats)
+					if (winner == TEAM.NONE) s.Account.Character.BombDraws++;
+					else if (s.Team == winner) s.Account.Character.BombWins++;
+					else s.Account.Character.BombLosses++;
+			}
 			result.Write((byte)seats.Count);
 			List<Seat> levelUps = new List<Seat>();
 			int rank = 0;
@@ -418,7 +449,7 @@ namespace GameServer
 				}
 				if (seat.Score > 0 && seat.Score == top)
 					flags |= 1u << TopScoreFlag;
-				if (KeepBest(ch, _game, seat.Score))
+				if (KeepBest(ch, _game, seat))
 					flags |= 1u << PersonalBestFlag;
 				// The ranking matches: ladder points, 10 for each place above the last. A one-on-one match's result is
 				// the player's win (1), draw (2) or loss (3), grade, points, the points won, experience and beat.
@@ -447,8 +478,9 @@ namespace GameServer
 				_game.OnEnd();
 		}
 
-		bool KeepBest(Character _ch, Game _game, uint _score)
+		bool KeepBest(Character _ch, Game _game, Seat _seat)
 		{
+			uint _score = _seat.Score;
 			Dictionary<uint, Score> scores = CustomFunction.GetModeType(_game.Mode) == GAMEMODE_TYPE.BUBBLE ? _ch.BubbleScores : _ch.ClassicScores;
 			Score best;
 			if (!scores.TryGetValue(_game.MusicId, out best))
@@ -458,6 +490,12 @@ namespace GameServer
 			}
 			if (_score <= best.HighScore) return false;
 			best.HighScore = _score;
+			best.Played = DateTime.Now;
+			// The outfit worn: figure, hair, face, tunic, pants, shoes (the figure's own), set, accessories.
+			List<uint> accs = _ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).Where(i => i.Worn).Select(i => i.Id).ToList();
+			string outfit = string.Join(",", new[] { m_Host.Shop.FigureItem(_ch), 0u, 0u, 0u, 0u, 0u,
+				_ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault(), (uint)accs.Count }.Concat(accs));
+			best.Detail = string.Join("/", new[] { outfit }.Concat(_seat.Notes));
 			return true;
 		}
 
@@ -523,7 +561,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Bomb mode, the player's ask for the start: the bomb's team, then each team's lives, its players' keys
-		/// (0 for an empty place) and its record of wins, draws and losses (none kept). The first ask sets the
+		/// (0 for an empty place) and its record of wins, draws and losses (its players' own, added up). The first ask sets the
 		/// game up.
 		/// </summary>
 		void BombInit(Game _game, Seat _seat)
@@ -537,8 +575,11 @@ namespace GameServer
 			PacketWriter init = new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge).Write((byte)_game.Bomb.Team).Write((byte)2);
 			foreach (TEAM team in new[] { TEAM.TEAM_A, TEAM.TEAM_B })
 			{
-				uint[] uids = _game.Seats.Where(s => s.Team == team).OrderBy(s => s.Slot).Select(s => s.Account.Uid).Concat(new uint[3]).Take(3).ToArray();
-				init.Write((byte)team).Write((uint)Life(_game, team)).Write(uids[0]).Write(uids[1]).Write(uids[2]).Write(0u).Write(0u).Write(0u);
+				List<Seat> players = _game.Seats.Where(s => s.Team == team && s.Account.Character != null).OrderBy(s => s.Slot).ToList();
+				uint[] uids = players.Select(s => s.Account.Uid).Concat(new uint[3]).Take(3).ToArray();
+				init.Write((byte)team).Write((uint)Life(_game, team)).Write(uids[0]).Write(uids[1]).Write(uids[2])
+					.Write((uint)players.Sum(s => s.Account.Character.BombWins)).Write((uint)players.Sum(s => s.Account.Character.BombDraws))
+					.Write((uint)players.Sum(s => s.Account.Character.BombLosses));
 			}
 			_seat.Account.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, init);
 		}
