@@ -188,7 +188,14 @@ public class DanceTests
                 foreach (string name in new[] { "Versus1", "Versus2" })
                     session.Server.Accounts.FindByNickName(name).Character.LadderGrade = 7;
             const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
+            // Cancel closes the matching popup; the mode chosen, the button asks again at once.
             first.Send(match);
+            Assert.Contains("RANKING_MATCH_POPUP/CancelButton", first.WaitForScreen("RANKING_MATCH_POPUP/CancelButton", 30));
+            first.Send("click RANKING_MATCH_POPUP/CancelButton\nwait 2");
+            Assert.DoesNotContain("RANKING_MATCH_POPUP", first.Screen());
+            // The first asks before the second (the one who asked first makes the room, the other is invited).
+            first.Send("wait 1\nclick Button/RankingMatchButton");
+            Assert.Contains("RANKING_MATCH_POPUP/CancelButton", first.WaitForScreen("RANKING_MATCH_POPUP/CancelButton", 30));
             second.Send(match);
             // Only the first types the keys: it wins the match and its ladder points.
             second.Send("until CLASSIC_KEYNOTEBAR 180\nwait 200");
