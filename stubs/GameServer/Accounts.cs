@@ -218,6 +218,15 @@ namespace GameServer
 		public readonly List<uint> Members = new List<uint>();
 		public readonly List<uint> Waiting = new List<uint>();
 		public readonly List<Post> Board = new List<Post>();
+		/// <summary> The fam's purse, filled by its members' donations, and each member's points (all donated) and this event's. </summary>
+		public uint Cash, Beat;
+		public readonly Dictionary<uint, uint> Points = new Dictionary<uint, uint>();
+		public readonly Dictionary<uint, uint> EventPoints = new Dictionary<uint, uint>();
+		/// <summary> The fam's event (FAM_EVENT_TYPE, 0 none), its title, start and end, and the rewards of ranks 1-4 (FamEvent_RewardInfo's 48 bytes). </summary>
+		public uint EventType;
+		public string EventTitle = string.Empty;
+		public DateTime EventStart, EventEnd;
+		public byte[] EventRewards = new byte[48];
 	}
 
 	public class Couple

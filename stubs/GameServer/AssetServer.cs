@@ -65,6 +65,31 @@ namespace GameServer
             m_files["updateinfo.txt"] = System.Text.Encoding.UTF8.GetBytes(string.Join("\r\n", lines));
         }
 
+        /// <summary>
+        /// What the served updateinfo.txt says, read as VersionChecker reads it: whether the servers are under
+        /// inspection for this device (one listed under Super_Devices_Android up to "=END;" is let in), and the notice.
+        /// </summary>
+        public bool UnderInspection(string device, out string notice)
+        {
+            byte[] data;
+            string[] lines = m_files.TryGetValue("updateinfo.txt", out data)
+                ? System.Text.Encoding.UTF8.GetString(data).Replace("\r\n", "\n").Split('\n') : new string[0];
+            bool checkup = false, devices = false;
+            List<string> let = new List<string>();
+            List<string> text = null;
+            foreach (string line in lines)
+            {
+                if (text != null) { text.Add(line); continue; }
+                if (line.StartsWith("Server_Checkup=")) checkup = line.Substring(15).Trim().ToLowerInvariant() == "true";
+                else if (line.StartsWith("Super_Devices_Android")) devices = true;
+                else if (line.StartsWith("Notice=")) text = new List<string> { line.Substring(7) };
+                else if (devices && line == "=END;") devices = false;
+                else if (devices) let.Add(line);
+            }
+            notice = text != null ? string.Join("\r\n", text) : string.Empty;
+            return checkup && !let.Contains(device);
+        }
+
         // ---- what is served ----
         void Build()
         {

@@ -88,6 +88,8 @@ namespace GameServer
 							if (account.GameConnection != null && account.GameConnection != _conn)
 								account.GameConnection.Close();
 							m_Host.Rooms.Dropped(account);
+							if (account.GameConnection != null)
+								m_Host.Social.LoggedIn(account, false);
 							account.GameConnection = null;
 							account.RoomNum = -1;
 						}
@@ -134,7 +136,10 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_NETWORKKEY, answer);
 			// The messenger's login notice comes first of the player's messenger answers (sub-type 1, name, 1 in).
 			if (result == LoginIn)
+			{
 				_conn.Send(PacketType.SC_ANS_MSN, new PacketWriter().Write((byte)1).Write(account.Character.NickName, 60).Write((byte)1));
+				m_Host.Social.LoggedIn(account, true);
+			}
 		}
 
 		/// <summary> Network key, gender (2 male, 3 female), nickname (60 bytes). The answer: result, then nickname and gender. </summary>

@@ -31,6 +31,7 @@ namespace GameServer
 		public readonly IngameHandlers Ingame;
 		public readonly ShopHandlers Shop;
 		public readonly RewardHandlers Rewards;
+		public readonly SocialHandlers Social;
 
 		private readonly int m_BasePort;
 		private readonly Dictionary<ServerRole, Dictionary<ushort, PacketHandler>> m_Handlers = new Dictionary<ServerRole, Dictionary<ushort, PacketHandler>>();
@@ -61,7 +62,7 @@ namespace GameServer
 			new LoginHandlers(this);
 			new GameHandlers(this);
 			new LobbyHandlers(this);
-			new SocialHandlers(this);
+			Social = new SocialHandlers(this);
 			Rooms = new RoomHandlers(this);
 			Ingame = new IngameHandlers(this);
 			// Before QuizHandlers, which hands on the rankings it does not answer.
@@ -155,6 +156,7 @@ namespace GameServer
 					Rooms.Dropped(_conn.Account);
 					_conn.Account.GameConnection = null;
 					_conn.Account.RoomNum = -1;
+					Social.LoggedIn(_conn.Account, false);
 				}
 			}
 		}

@@ -435,6 +435,8 @@ namespace GameServer
 				if (room)
 					result.Write(ch.LadderPoint).Write(points);
 			}
+			foreach (Seat seat in seats)
+				m_Host.Rewards.SongPlayed(seat.Account.Character);
 			SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, result);
 			foreach (Seat seat in levelUps)
 				SendAll(_game, PacketType.SC_NOTIFY_LEVELUP, new PacketWriter().Write(seat.Account.Uid)

@@ -11,6 +11,8 @@ namespace GameServer
 		// Answer codes of NetComponent_ConnectLoginServer.
 		const byte LoginSuccess = 1;
 		const byte LoginNoAccount = 2;
+		// ConnectionError.ServerInspection: the client then asks for the update information and shows its notice.
+		const byte LoginInspection = 11;
 
 		// The server list accepts ids 1000 to 1099 only (NetComponent_ReqServerList).
 		internal const uint GameServerUid = 1000;
@@ -48,6 +50,12 @@ namespace GameServer
 			string platform = _pac.ReadString(200);
 
 			PacketWriter answer = new PacketWriter().Write((byte)2);
+			string notice;
+			if (m_Host.Assets != null && m_Host.Assets.UnderInspection(udid, out notice))
+			{
+				_conn.Send(PacketType.SC_ANS_LOGIN, answer.Write(LoginInspection));
+				return;
+			}
 			Account account = platform == "Guest" ? m_Host.Accounts.Find(udid, true) : null;
 			if (account == null)
 			{
@@ -74,16 +82,22 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_SERVERLIST, new PacketWriter().Write((ushort)0));
 		}
 
-		/// <summary> The bundle this server wants (this build's), the resource version (the data files' newest time), no maintenance. </summary>
+		/// <summary>
+		/// The bundle this server wants (this build's), the resource version (the data files' newest time), and whether
+		/// updateinfo.txt puts the servers under inspection, with its notice. Also asked by a player whose login the
+		/// inspection refused, who holds no key.
+		/// </summary>
 		void UpdateInfo(Connection _conn, PacketReader _pac)
 		{
-			if (GameHandlers.KeyedAccount(_conn, _pac) == null) return;
+			_pac.ReadUInt64();
 			DateTime newest = Directory.Exists(m_Host.DataDir)
 				? Directory.GetFiles(m_Host.DataDir, "*", SearchOption.AllDirectories).Select(File.GetLastWriteTimeUtc).DefaultIfEmpty().Max()
 				: DateTime.MinValue;
 			string notice = string.Empty;
+			bool inspection = m_Host.Assets != null && m_Host.Assets.UnderInspection(_conn.Account != null ? _conn.Account.Login : string.Empty, out notice);
+			if (!inspection) notice = string.Empty;
 			_conn.Send(PacketType.SC_ANS_UPDATEINFO, new PacketWriter().Write((uint)Version.NowBundleCode)
-				.Write(newest.ToString("yyyyMMddHHmmss"), 40).Write(false).Write((ushort)notice.Length).Write(notice, notice.Length * 2));
+				.Write(newest.ToString("yyyyMMddHHmmss"), 40).Write(inspection).Write((ushort)notice.Length).Write(notice, notice.Length * 2));
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers (master, login and game server over TCP, update and asset server over HTTP),
-// all on 127.0.0.1. Start: dotnet run --project stubs/GameServer [-- --port BASE]
+// all on 127.0.0.1. Start: dotnet run --project stubs/GameServer [-- --port BASE]; typed 'notice TEXT' lines send notices.
 using System;
 
 namespace GameServer
@@ -16,9 +16,20 @@ namespace GameServer
                 host.Start();
                 Console.WriteLine("GameServer: master {0}, login {1}, game {2}, http {3}, log {4} on 127.0.0.1",
                     host.MasterPort, host.LoginPort, host.GamePort, host.HttpPort, host.LogPort);
-                Console.WriteLine("Enter stops it (with its input redirected it runs until it is ended).");
+                Console.WriteLine("A line 'notice TEXT' sends an operator's notice to every player online; an empty line stops it"
+                    + " (with its input redirected it runs until it is ended).");
+                string line;
+                while ((line = Console.ReadLine()) != null && (line.Length > 0 || Console.IsInputRedirected))
+                {
+                    if (line.StartsWith("notice ") && line.Substring(7).Trim().Length > 0)
+                    {
+                        host.Rewards.Notice("GM", line.Substring(7).Trim());
+                        Console.WriteLine("GameServer: notice sent: {0}", line.Substring(7).Trim());
+                    }
+                    else if (line.Length > 0)
+                        Console.WriteLine("GameServer: unknown command (notice TEXT)");
+                }
                 if (Console.IsInputRedirected) System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
-                else Console.ReadLine();
             }
         }
     }

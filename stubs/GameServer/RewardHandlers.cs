@@ -337,6 +337,22 @@ namespace GameServer
 					_ch.Quests.Add(new Quest { Slot = FreeSlot(_ch), Id = (uint)info.ID, Serial = AccountStore.NewKey() });
 		}
 
+		/// <summary>
+		/// A song played to its end counts one for each quest of the table that counts songs (DEFAULT, as 'First song'),
+		/// taken into a free slot on its first count, up to its maximum; the client counts only the invitations' quests.
+		/// </summary>
+		public void SongPlayed(Character _ch)
+		{
+			foreach (QuestInfo info in Quests.Values.Where(q => q.Type == QUEST_TYPE.DEFAULT))
+			{
+				Quest quest = _ch.Quests.FirstOrDefault(q => q.Id == info.ID);
+				if (quest == null)
+					_ch.Quests.Add(quest = new Quest { Slot = FreeSlot(_ch), Id = (uint)info.ID, Serial = AccountStore.NewKey() });
+				if (!quest.Complete)
+					quest.Count = (uint)Math.Min(info.MaxCount, (long)quest.Count + 1);
+			}
+		}
+
 		static uint FreeSlot(Character _ch)
 		{
 			uint slot = 0;

@@ -38,6 +38,8 @@ namespace GameServer
 		ulong m_NextSerial = 1;
 		// A random box's draw waiting to be taken or drawn again, by its serial: the account and what was drawn.
 		readonly Dictionary<uint, KeyValuePair<uint, BoxItemInfo>> m_Draws = new Dictionary<uint, KeyValuePair<uint, BoxItemInfo>>();
+		// The draws made from the box of each draw not taken yet (the first included).
+		readonly Dictionary<uint, int> m_DrawsMade = new Dictionary<uint, int>();
 		// A trade offered, by the buyer's and the seller's uid: the item (kind, slot), count and price.
 		readonly Dictionary<KeyValuePair<uint, uint>, Offer> m_Offers = new Dictionary<KeyValuePair<uint, uint>, Offer>();
 
@@ -190,6 +192,7 @@ namespace GameServer
 				case eItemType.Item_Exp: _ch.Exp += (uint)_reward.ItemCount; break;
 				case eItemType.Item_Cash: _ch.Cash += (uint)_reward.ItemCount; break;
 				case eItemType.Item_Gold: _ch.Gold += (uint)_reward.ItemCount; break;
+				case eItemType.Item_LuckyCoin: _ch.Mileage += (uint)_reward.ItemCount; break;
 				case eItemType.Item_Coupon:
 					{
 						int days = _reward.Day == DAY.Day1 ? 1 : _reward.Day == DAY.Day7 ? 7 : 30;
@@ -357,8 +360,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Serial 0 opens a box (one is used up) and draws; a serial of a draw not taken draws again, up to the box's
-		/// draws; taking gives what was drawn. The answer: 1, the box, the serial, not an event, then what was drawn.
+		/// Serial 0 opens a box (one is used up) and draws; a serial of a draw not taken draws again for the box's lucky
+		/// coins, while the draws made stay under its RandomBox_MaxDraw (RandomBoxUI counts the first among them); taking
+		/// gives what was drawn (lucky coins to the mileage). The answer: 1, the box, the serial, whether it answers a
+		/// taking (RandomBoxUI's _isRecv), then what was drawn.
 		/// </summary>
 		void UseRandomBox(Connection _conn, Account _account, uint _box, Item _owned, uint _serial, bool _take)
 		{
@@ -367,7 +372,10 @@ namespace GameServer
 			List<BoxItemInfo_Couple> rows;
 			KeyValuePair<uint, BoxItemInfo> draw;
 			bool pending = _serial != 0 && m_Draws.TryGetValue(_serial, out draw) && draw.Key == _account.Uid;
-			bool ok = m_RandomBoxes.TryGetValue((int)_box, out rows) && rows.Count > 0 && (_serial == 0 ? _owned != null : pending);
+			int made = pending ? m_DrawsMade[_serial] : 0;
+			bool again = pending && !_take;
+			bool ok = m_RandomBoxes.TryGetValue((int)_box, out rows) && rows.Count > 0 && (_serial == 0 ? _owned != null : pending)
+				&& (!again || (info != null && made < info.RandomBox_MaxDraw && ch.Mileage >= (uint)Math.Max(0, info.RandomBox_LuckyCoin)));
 			if (!ok)
 			{
 				_conn.Send(PacketType.SC_ANS_ITEMUSE, new PacketWriter().Write(UseFailed));
@@ -378,6 +386,7 @@ namespace GameServer
 			{
 				drawn = m_Draws[_serial].Value;
 				m_Draws.Remove(_serial);
+				m_DrawsMade.Remove(_serial);
 				Give(ch, drawn);
 			}
 			else
@@ -385,15 +394,20 @@ namespace GameServer
 				if (_serial == 0)
 					UseUp(ch, _owned);
 				else
+				{
+					ch.Mileage -= (uint)Math.Max(0, info.RandomBox_LuckyCoin);
 					m_Draws.Remove(_serial);
+					m_DrawsMade.Remove(_serial);
+				}
 				drawn = ForGender(rows[m_Random.Next(rows.Count)], ch.Gender);
 				_serial = (uint)m_NextSerial++;
 				m_Draws[_serial] = new KeyValuePair<uint, BoxItemInfo>(_account.Uid, drawn);
+				m_DrawsMade[_serial] = made + 1;
 			}
 			// A counted reward shows its count where an item shows its id.
 			bool counted = drawn.ItemType == eItemType.Item_Beat || drawn.ItemType == eItemType.Item_Exp
-				|| drawn.ItemType == eItemType.Item_Cash || drawn.ItemType == eItemType.Item_Gold;
-			_conn.Send(PacketType.SC_ANS_ITEMUSE, new PacketWriter().Write(UseOk).Write(_box).Write(_serial).Write((byte)0)
+				|| drawn.ItemType == eItemType.Item_Cash || drawn.ItemType == eItemType.Item_Gold || drawn.ItemType == eItemType.Item_LuckyCoin;
+			_conn.Send(PacketType.SC_ANS_ITEMUSE, new PacketWriter().Write(UseOk).Write(_box).Write(_serial).Write((byte)(_take ? 1 : 0))
 				.Write((byte)drawn.ItemType).Write((uint)(counted ? drawn.ItemCount : drawn.ItemSeq)).Write((byte)drawn.Day));
 		}
 

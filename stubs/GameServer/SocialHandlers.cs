@@ -184,7 +184,7 @@ namespace GameServer
 		#endregion
 
 		#region messenger
-		/// <summary> An entry of the messenger's lists: uid, name, gender, and the group (1 friend, 2 asking me, 3 asked by me). </summary>
+		/// <summary> An entry of the messenger's lists: uid, name, gender, and the group (1 friend, 2 asking me; the client lists 3 as a friend too). </summary>
 		static PacketWriter Entry(PacketWriter _w, Account _a, uint _group)
 		{
 			return _w.Write(_a.Uid).Write(_a.Character.NickName, Name).Write(_a.Character.Gender).Write(_group);
@@ -206,13 +206,16 @@ namespace GameServer
 				case 2:
 					{
 						List<KeyValuePair<Account, uint>> list = Players(ch.Friends).Select(a => new KeyValuePair<Account, uint>(a, 1))
-							.Concat(Players(ch.FriendRequests).Select(a => new KeyValuePair<Account, uint>(a, 2)))
-							.Concat(AskedBy(account).Select(a => new KeyValuePair<Account, uint>(a, 3))).ToList();
+							.Concat(Players(ch.FriendRequests).Select(a => new KeyValuePair<Account, uint>(a, 2))).ToList();
 						answer.Write((byte)list.Count);
 						foreach (KeyValuePair<Account, uint> entry in list)
 							Entry(answer, entry.Key, entry.Value);
+						// The list marks no one online (only those asking): each friend online now follows as a login notice.
+						_conn.Send(PacketType.SC_ANS_MSN, answer);
+						foreach (Account friend in Players(ch.Friends).Where(a => a.GameConnection != null))
+							_conn.Send(PacketType.SC_ANS_MSN, new PacketWriter().Write((byte)MSNSubType.AnsLoginCompleteFriend).Write(friend.Uid));
 					}
-					break;
+					return;
 				case 3:
 					{
 						List<Account> list = Players(ch.Blocks).ToList();
@@ -298,10 +301,13 @@ namespace GameServer
 			_conn.Send(PacketType.SC_ANS_MSN, answer);
 		}
 
-		/// <summary> The players this one asked to be friends, not yet answered. </summary>
-		IEnumerable<Account> AskedBy(Account _account)
+		/// <summary> A player came (true) or left the game server: the friends online hear it (MSNSubType 10 or 12, the uid). </summary>
+		public void LoggedIn(Account _account, bool _in)
 		{
-			return m_Host.Accounts.All().Where(a => a.Character != null && a.Character.FriendRequests.Contains(_account.Uid));
+			if (Ch(_account) == null) return;
+			PacketWriter notice = new PacketWriter().Write((byte)(_in ? MSNSubType.AnsReqLogin : MSNSubType.AnsLogoutUser)).Write(_account.Uid);
+			foreach (Account friend in Players(_account.Character.Friends).Where(a => a.GameConnection != null && a != _account))
+				SendTo(friend, PacketType.SC_ANS_MSN, notice);
 		}
 
 		static void MakeFriends(Account _a, Account _b)
@@ -597,10 +603,109 @@ namespace GameServer
 						_conn.Send(PacketType.SC_ANS_GUILD, answer);
 					}
 					break;
+				case (byte)GUILD_REQ.FAM_EVENT_DONATE_INFO_SEND:
+				case (byte)GUILD_REQ.FAM_EVENT_DONATE:
+					{
+						// Beat (7) or cash (8) from the player's purse into the fam's: the member's points, and this event's while it runs.
+						uint amount = _pac.ReadUInt32();
+						bool beat = sub == (byte)GUILD_REQ.FAM_EVENT_DONATE_INFO_SEND;
+						Fam fam = ch.Fam;
+						byte result = fam == null ? (byte)7 : amount == 0 || (beat ? ch.GameMoney : ch.Cash) < amount ? (beat ? (byte)16 : (byte)17)
+							: (ulong)(beat ? fam.Beat : fam.Cash) + amount > uint.MaxValue ? (beat ? (byte)14 : (byte)15) : (byte)1;
+						PacketWriter answer = new PacketWriter().Write(sub).Write(result);
+						if (result == 1)
+						{
+							if (beat) { ch.GameMoney -= amount; fam.Beat += amount; }
+							else { ch.Cash -= amount; fam.Cash += amount; }
+							fam.Points[account.Uid] = Got(fam.Points, account.Uid) + amount;
+							if (EventState(fam) == FAM_EVENT_STATE.IN_PROGRESS)
+								fam.EventPoints[account.Uid] = Got(fam.EventPoints, account.Uid) + amount;
+							answer.Write(fam.Name, Name).Write(amount);
+						}
+						_conn.Send(PacketType.SC_ANS_GUILD, answer);
+					}
+					break;
+				case (byte)GUILD_REQ.FAM_EVENT_OPEN:
+					{
+						// The master opens an event of some days; its rewards (male and female alike counted once) come out of the fam's purse.
+						uint type = _pac.ReadUInt32();
+						string title = _pac.ReadString(Name);
+						uint days = _pac.ReadUInt32();
+						byte[] rewards = _pac.ReadBytes(48);
+						Fam fam = ch.Fam;
+						long beat = 0, cash = 0;
+						for (int i = 0; i < 4; i++)
+						{
+							uint count = BitConverter.ToUInt32(rewards, i * 12 + 1);
+							if (rewards[i * 12] == (byte)eItemType.Item_Beat) beat += count;
+							else if (rewards[i * 12] == (byte)eItemType.Item_Cash) cash += count;
+						}
+						byte result = fam == null || fam.Master != account.Uid || EventState(fam) != FAM_EVENT_STATE.WAITING
+							|| type != (uint)FAM_EVENT_TYPE.CONTRIBUTION || days < 1 || days > 7 || title.Trim().Length == 0 ? (byte)2
+							: beat > fam.Beat ? (byte)11 : cash > fam.Cash ? (byte)12 : (byte)1;
+						if (result == 1)
+						{
+							fam.Beat -= (uint)beat;
+							fam.Cash -= (uint)cash;
+							fam.EventType = type;
+							fam.EventTitle = title;
+							fam.EventStart = DateTime.Now;
+							fam.EventEnd = fam.EventStart.AddDays(days);
+							fam.EventRewards = rewards;
+							fam.EventPoints.Clear();
+						}
+						_conn.Send(PacketType.SC_ANS_GUILD, new PacketWriter().Write(sub).Write(result));
+					}
+					break;
+				case (byte)GUILD_REQ.FAM_EVENT_CALCULATE:
+					{
+						// After its end the master settles the event: ranks 1-4 by points (equal points share a rank) get their rewards; every member hears it.
+						Fam fam = ch.Fam;
+						bool ok = fam != null && fam.Master == account.Uid && EventState(fam) == FAM_EVENT_STATE.CALCULATE;
+						if (!ok)
+						{
+							_conn.Send(PacketType.SC_ANS_GUILD, new PacketWriter().Write(sub).Write((byte)2));
+							break;
+						}
+						List<uint> points = fam.EventPoints.Values.Where(p => p > 0).Distinct().OrderByDescending(p => p).ToList();
+						foreach (Account member in Members(fam))
+						{
+							int rank = points.IndexOf(Got(fam.EventPoints, member.Uid));
+							if (Got(fam.EventPoints, member.Uid) == 0 || rank < 0 || rank >= 4)
+								continue;
+							int at = rank * 12 + (member.Character.Gender == (byte)GENDER.FEMALE ? 6 : 0);
+							RewardHandlers.Give(member.Character, (eItemType)fam.EventRewards[at], (int)BitConverter.ToUInt32(fam.EventRewards, at + 1));
+						}
+						fam.EventType = 0;
+						fam.EventTitle = string.Empty;
+						fam.EventStart = fam.EventEnd = default(DateTime);
+						fam.EventRewards = new byte[48];
+						fam.EventPoints.Clear();
+						ToMembers(fam, PacketType.SC_ANS_GUILD, new PacketWriter().Write(sub).Write((byte)1));
+					}
+					break;
 				default:
 					Console.WriteLine("GameServer: fam master request {0} ignored", sub);
 					break;
 			}
+		}
+
+		static uint Got(Dictionary<uint, uint> _points, uint _uid)
+		{
+			uint points;
+			return _points.TryGetValue(_uid, out points) ? points : 0;
+		}
+
+		/// <summary> A fam's points are its members' levels, as the fam ranking counts them. </summary>
+		uint FamPoints(Fam _fam)
+		{
+			return (uint)Members(_fam).Sum(a => (long)a.Character.Level);
+		}
+
+		/// <summary> No event (waiting), running until its end, then waiting for the master to settle it. </summary>
+		static FAM_EVENT_STATE EventState(Fam _fam)
+		{
+			return _fam.EventType == 0 ? FAM_EVENT_STATE.WAITING : DateTime.Now < _fam.EventEnd ? FAM_EVENT_STATE.IN_PROGRESS : FAM_EVENT_STATE.CALCULATE;
 		}
 
 		bool FamNameFree(string _name)
@@ -651,11 +756,11 @@ namespace GameServer
 							break;
 						}
 						Account head = m_Host.Accounts.Find(fam.Master);
-						answer.Write((byte)1).Write(fam.Uid).Write(fam.Name, Name).Write(fam.Level).Write(0u).Write(fam.Master)
+						answer.Write((byte)1).Write(fam.Uid).Write(fam.Name, Name).Write(fam.Level).Write(FamPoints(fam)).Write(fam.Master)
 							.Write(Ch(head) != null ? head.Character.Gender : (byte)0).Write(Ch(head) != null ? head.Character.NickName : string.Empty, Name)
 							.Write(Date(fam.Founded), Name).Write(fam.Introduction, FamText).Write(fam.Notice, FamText)
 							.Write((uint)MaxFamMembers).Write((uint)fam.Members.Count).Write(string.Empty, Name)
-							.Write(0u).Write(0u).Write(0u).Write(0u);
+							.Write(fam.Cash).Write(fam.Beat).Write(0u).Write(0u);
 						_conn.Send(PacketType.SC_ANS_GUILD2, answer);
 						List<Account> members = Members(fam).ToList();
 						PacketWriter list = new PacketWriter().Write((byte)5).Write((byte)1).Write((byte)members.Count);
@@ -664,8 +769,8 @@ namespace GameServer
 							DateTime seen = member.GameConnection != null ? DateTime.Now : fam.Founded;
 							list.Write(member.Uid).Write(member.Character.Gender).Write(member.Character.NickName, Name)
 								.Write((byte)(member.GameConnection != null ? 1 : 0)).Write((byte)(member.Uid == fam.Master ? FamGrade.MASTER : FamGrade.NORMAL))
-								.Write(0u).Write((ushort)seen.Year).Write((byte)seen.Month).Write((byte)seen.Day).Write((byte)seen.Hour)
-								.Write((byte)seen.Minute).Write((byte)seen.Second).Write(0u);
+								.Write(Got(fam.Points, member.Uid)).Write((ushort)seen.Year).Write((byte)seen.Month).Write((byte)seen.Day).Write((byte)seen.Hour)
+								.Write((byte)seen.Minute).Write((byte)seen.Second).Write(Got(fam.EventPoints, member.Uid));
 						}
 						_conn.Send(PacketType.SC_ANS_GUILD2, list);
 					}
@@ -763,6 +868,18 @@ namespace GameServer
 						ToMembers(own, PacketType.SC_ANS_GUILD2, answer, account);
 					}
 					break;
+				case (byte)GUILDINFO_REQ.FAM_EVENT_DONATE_INFO:
+					{
+						// The player's fam's event: type, title, state, start, end, the rewards (FamEventInfoData).
+						if (own == null)
+						{
+							answer.Write((byte)7);
+							break;
+						}
+						answer.Write((byte)1).Write(own.EventType).Write(own.EventTitle, Name).Write((byte)EventState(own))
+							.Write(Date(own.EventStart), Name).Write(Date(own.EventEnd), Name).Write(own.EventRewards);
+					}
+					break;
 				default:
 					Console.WriteLine("GameServer: fam request {0} ignored", sub);
 					return;
@@ -845,6 +962,19 @@ namespace GameServer
 				.Write(Date(_post.Written), Name).Write(_post.Text, CoupleText);
 		}
 
+		List<int> m_CoupleLevels;
+
+		/// <summary> The couple's level from its love points: one more for each level's points reached (tbl_couple_level, from 0). </summary>
+		uint CoupleLevel(uint _love)
+		{
+			if (m_CoupleLevels == null)
+			{
+				string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "tbl_couple_level.txt");
+				m_CoupleLevels = (File.Exists(path) ? TableFile.Read(path).Objects[0] as List<int> : null) ?? new List<int> { 0 };
+			}
+			return (uint)Math.Max(1, m_CoupleLevels.Count(p => _love >= p));
+		}
+
 		Couple FindCouple(uint _uid)
 		{
 			return m_Host.Accounts.All().Where(a => a.Character != null && a.Character.Couple != null)
@@ -923,7 +1053,7 @@ namespace GameServer
 						answer.Write((byte)1).Write(has);
 						if (has)
 						{
-							Partner(Partner(answer.Write(couple.Uid), sender), receiver).Write(1u).Write((uint)couple.LoveTalk.Count)
+							Partner(Partner(answer.Write(couple.Uid), sender), receiver).Write(CoupleLevel((uint)couple.LoveTalk.Count)).Write((uint)couple.LoveTalk.Count)
 								.Write((uint)(DateTime.Now.Date - couple.Since.Date).TotalDays).Write(Date(couple.Since), Name)
 								.Write(couple.Introduction, CoupleText).Write(0u).Write(0u).Write(0u).Write(0u)
 								.Write(couple.BreakupSuggester).Write(Date(couple.BreakupSuggested), Name);
@@ -1006,12 +1136,14 @@ namespace GameServer
 					break;
 				case 14:
 					{
-						Item item = ch.ItemsOf(USERINFO_TYPE.GENERAL_INVEN).FirstOrDefault(i => i.Id == BreakupItem && i.Count > 0);
-						bool ok = own != null && item != null;
+						// Accepting the partner's suggestion (CoupleMailPopup) sends this too, and needs no item.
+						bool accepting = own != null && partner != null && own.BreakupSuggester == partner.Uid;
+						Item item = accepting ? null : ch.ItemsOf(USERINFO_TYPE.GENERAL_INVEN).FirstOrDefault(i => i.Id == BreakupItem && i.Count > 0);
+						bool ok = own != null && (accepting || item != null);
 						answer.Write((byte)(ok ? 1 : 2));
 						if (ok)
 						{
-							if (--item.Count == 0)
+							if (item != null && --item.Count == 0)
 								ch.Items.Remove(item);
 							EndCouple(own);
 							if (Ch(partner) != null)
