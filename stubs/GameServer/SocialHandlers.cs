@@ -201,6 +201,8 @@ namespace GameServer
 			byte sub = _pac.ReadByte();
 			Character ch = account.Character;
 			PacketWriter answer = new PacketWriter().Write(sub);
+			// A new friend comes into the client's list as offline: one online is then told as a login.
+			Account befriended = null;
 			switch (sub)
 			{
 				case 2:
@@ -256,6 +258,7 @@ namespace GameServer
 						{
 							// Asking someone who already asked is saying yes; the other hears it as an acceptance.
 							MakeFriends(account, other);
+							befriended = other;
 							answer = Entry(answer.Write((byte)1), other, 1);
 							SendTo(other, PacketType.SC_ANS_MSN, Entry(new PacketWriter().Write((byte)8).Write((byte)1), account, 1));
 							break;
@@ -274,6 +277,7 @@ namespace GameServer
 							break;
 						}
 						MakeFriends(account, other);
+						befriended = other;
 						answer = Entry(answer.Write((byte)1), other, 1);
 						SendTo(other, PacketType.SC_ANS_MSN, Entry(new PacketWriter().Write(sub).Write((byte)1), account, 1));
 					}
@@ -299,6 +303,11 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_MSN, answer);
+			if (befriended != null && befriended.GameConnection != null)
+			{
+				_conn.Send(PacketType.SC_ANS_MSN, new PacketWriter().Write((byte)MSNSubType.AnsLoginCompleteFriend).Write(befriended.Uid));
+				SendTo(befriended, PacketType.SC_ANS_MSN, new PacketWriter().Write((byte)MSNSubType.AnsLoginCompleteFriend).Write(account.Uid));
+			}
 		}
 
 		/// <summary> A player came (true) or left the game server: the friends online hear it (MSNSubType 10 or 12, the uid). </summary>
