@@ -212,6 +212,39 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ARandomBoxDrawsAgainForALuckyCoinAndItsPrizeIsTakenOnce()
+	{
+		using (var session = new PlayerSession())
+		{
+			PlayerSession.Player player = OpenShop(session, "Drawer");
+			Character ch = session.Server.Accounts.FindByNickName("Drawer").Character;
+			lock (session.Server.Sync)
+				ch.Mileage = 5;
+			player.Send("click UI Root/SHOP/GeneralButton");
+			Buy(player, "Lucky box", "9,500");
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click " + InvenSlot(player, "Lucky box"));
+			player.Send("click RANDOMBOX/OpenButton");
+			Assert.Contains("m_NowDrawCountLabel: 2", player.WaitForScreen("m_NowDrawCountLabel: 2", 20));
+			// The shutter over the prize is pushed up before the next choice.
+			player.Send("click RANDOMBOX/m_Shutter");
+			player.Send("wait 2");
+			player.Send("click RANDOMBOX/m_RetryButton");
+			Assert.Contains("m_NowDrawCountLabel: 1", player.WaitForScreen("m_NowDrawCountLabel: 1", 20));
+			Assert.Equal(4u, ch.Mileage);
+			player.Send("click RANDOMBOX/m_Shutter");
+			player.Send("wait 2");
+			player.Send("click RANDOMBOX/AcceptButton");
+			player.Send("wait 5");
+			// The prize taken is not shown again as a new draw (which would take one more of the draws left).
+			Assert.DoesNotContain("m_NowDrawCountLabel: 0", player.Screen());
+			Assert.DoesNotContain(ch.Items, i => i.Id == 511);
+			Assert.True(ch.GameMoney > 9500 || ch.Exp > 0 || ch.Mileage == 6 || ch.Items.Any(i => i.Id == 604));
+			player.Quit();
+		}
+	}
+
+	[Fact]
 	public void ABlueprintFromAPackageMakesItsItemFromTwoCloths()
 	{
 		using (var session = new PlayerSession())
