@@ -36,8 +36,9 @@ public class SocialTests
             bob.Send("click FriendButton");
             Assert.Contains("m_RequestLabel: Alice2", bob.WaitForScreen("m_RequestLabel: Alice2", 10));
             AddFriend(bob, "Alice2");
-            Assert.Contains("m_FriendLabel: Alice2", bob.WaitForScreen("m_FriendLabel: Alice2", 10));
-            Assert.Contains("m_FriendLabel: Bob2", alice.WaitForScreen("m_FriendLabel: Bob2", 10));
+            // Friends both online are shown so (the messenger's login notices).
+            Assert.Contains("m_FriendLabel: Alice2 (online)", bob.WaitForScreen("m_FriendLabel: Alice2 (online)", 10));
+            Assert.Contains("m_FriendLabel: Bob2 (online)", alice.WaitForScreen("m_FriendLabel: Bob2 (online)", 10));
             alice.Quit();
             bob.Quit();
         }
@@ -294,6 +295,14 @@ public class SocialTests
             alice.Send("click MailButton");
             alice.Send("wait 3");
             Assert.Contains("Row3/ContextLabel: Bob9 suggests breaki...", alice.Screen());
+            // Accepting the suggestion breaks the couple up without the break-up item.
+            alice.Send("click Row3");
+            alice.WaitForScreen("m_AcceptButton", 10);
+            alice.Send("click m_AcceptButton");
+            Character aliceCh = session.Server.Accounts.FindByNickName("Alice9").Character;
+            for (int i = 0; i < 20 && aliceCh.Couple != null; i++) { alice.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            Assert.Null(aliceCh.Couple);
+            Assert.Null(session.Server.Accounts.FindByNickName("Bob9").Character.Couple);
             alice.Quit();
             bob.Quit();
         }
