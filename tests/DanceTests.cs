@@ -60,6 +60,8 @@ public class DanceTests
             Assert.Equal(2u, ch.Level);
             player.Send("sprite m_LevelUp/m_Units");
             Assert.True(player.WaitFor("sprite m_LevelUp/m_Units: result_level_num2", 10), player.Output);
+            // The song played counts for the event tab's 'First song' (quest 3).
+            Assert.Equal(1u, ch.Quests.Single(q => q.Id == 3).Count);
             player.Quit();
         }
     }

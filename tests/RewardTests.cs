@@ -133,6 +133,13 @@ public class RewardTests
             session.Server.Assets.Inspection("The servers are being inspected until noon.");
             var player = session.StartPlayer();
             Assert.Contains("m_Label: The servers are being inspected until noon.", player.WaitForScreen("being inspected", 60));
+            // Logging in all the same is refused: the notice shows again and no account is made.
+            player.Send("click GameCheckButton");
+            player.Send("click CollectCheckButton");
+            player.Send("click m_GuestButton");
+            player.Send("wait 5");
+            Assert.Contains("m_GuestButton", player.WaitForScreen("m_GuestButton", 20));
+            Assert.Empty(session.Server.Accounts.All());
             player.Quit();
         }
     }
