@@ -499,12 +499,16 @@ namespace GameServer
 					}
 					break;
 				case ChallengeReset:
-					ch.DailyStage = 1;
-					ch.DailyState = DailyProgress;
-					ok = true;
+					// With the byte 1 the reset item (GameDefine.DailyChallenge_Reset) held is used up; without one it is refused.
+					ok = value == 0 || UseItem(ch, GameDefine.DailyChallenge_Reset);
+					if (ok)
+					{
+						ch.DailyStage = 1;
+						ch.DailyState = DailyProgress;
+					}
 					break;
 				case ChallengeContinue:
-					ok = ch.DailyState == DailyFailure;
+					ok = ch.DailyState == DailyFailure && (value == 0 || UseItem(ch, GameDefine.DailyChallenge_Continue));
 					if (ok) ch.DailyState = DailyProgress;
 					break;
 				default:
@@ -512,6 +516,17 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(ok ? Ok : Refused));
+		}
+
+		/// <summary> Uses up one of a general item held; false when none is. </summary>
+		static bool UseItem(Character _ch, int _id)
+		{
+			Item item = _ch.ItemsOf(USERINFO_TYPE.GENERAL_INVEN).FirstOrDefault(i => i.Id == _id && i.Count > 0);
+			if (item == null)
+				return false;
+			if (--item.Count == 0)
+				_ch.Items.Remove(item);
+			return true;
 		}
 
 		/// <summary> A new nickname (60 bytes) after a penalty: 1 and the name, or 2 when it is empty, too long or taken. </summary>
