@@ -109,8 +109,28 @@ namespace GameServer
 			return m_Games.TryGetValue(_room, out game) && !game.Ended ? game : null;
 		}
 
+		/// <summary>
+		/// The daily challenge's stage (RewardHandlers): the player alone against the stage's DJ, from where the player
+		/// is; its end says won or lost instead of the result of a room.
+		/// </summary>
+		public void StartChallenge(Account _account, GAMEMODE _mode, uint _musicId)
+		{
+			Game game = new Game { Room = _account.RoomNum, Mode = _mode, MusicId = _musicId };
+			game.Seats.Add(new Seat { Account = _account, Slot = 0 });
+			game.OnEnd = () => m_Challenges.Remove(_account);
+			m_Challenges[_account] = game;
+		}
+
+		readonly Dictionary<Account, Game> m_Challenges = new Dictionary<Account, Game>();
+
 		Seat SeatOf(Account _account, out Game _game)
 		{
+			Game challenge;
+			if (_account != null && m_Challenges.TryGetValue(_account, out challenge) && !challenge.Ended)
+			{
+				_game = challenge;
+				return challenge.Seats[0];
+			}
 			_game = _account == null ? null : GameOf(_account.RoomNum);
 			return _game == null ? null : _game.Seats.FirstOrDefault(s => s.Account == _account);
 		}
@@ -134,7 +154,7 @@ namespace GameServer
 			int seed = _pac.ReadInt32();
 			if (game.HasSeed)
 				_conn.Send(PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
-			else if (m_Host.Rooms.Find(game.Room).Master == seat.Account)
+			else if (m_Challenges.ContainsKey(seat.Account) || m_Host.Rooms.Find(game.Room).Master == seat.Account)
 			{
 				game.Seed = seed;
 				game.HasSeed = true;
@@ -161,6 +181,7 @@ namespace GameServer
 				case GAMEMODE.ROTATION_INDIVIDUAL_CLASSIC:
 				case GAMEMODE.RANK_INDIVIDUAL_CLASSIC:
 				case GAMEMODE.RANK_CLASSIC:
+				case GAMEMODE.CHALLENGE_CLASSIC:
 					if (kind != 1) return;
 					ReadScore(seat, _pac, true);
 					break;
@@ -168,6 +189,7 @@ namespace GameServer
 				case GAMEMODE.ROTATION_INDIVIDUAL_BUBBLE:
 				case GAMEMODE.RANK_INDIVIDUAL_BUBBLE:
 				case GAMEMODE.RANK_BUBBLE:
+				case GAMEMODE.CHALLENGE_BUBBLE:
 					// Kind 3 is a crazy judgement, which the individual bubble board does not show.
 					if (kind != 1) return;
 					ReadScore(seat, _pac, false);
@@ -382,6 +404,22 @@ namespace GameServer
 		void End(Game _game)
 		{
 			_game.Ended = true;
+			if (_game.Mode == GAMEMODE.CHALLENGE_CLASSIC || _game.Mode == GAMEMODE.CHALLENGE_BUBBLE)
+			{
+				// The DJ dances as well as the best on record of the song (of any player, in that mode): a higher score wins
+				// the stage (1), another loses it (3).
+				Seat player = _game.Seats[0];
+				bool bubble = _game.Mode == GAMEMODE.CHALLENGE_BUBBLE;
+				uint dj = m_Host.Accounts.All().Where(a => a.Character != null).Select(a => (bubble ? a.Character.BubbleScores : a.Character.ClassicScores))
+					.Select(d => { Score best; return d.TryGetValue(_game.MusicId, out best) ? best.HighScore : 0; }).DefaultIfEmpty(0u).Max();
+				bool won = player.Score > dj;
+				KeepBest(player.Account.Character, _game, player.Score);
+				m_Host.Rewards.ChallengeEnded(player.Account.Character, won);
+				m_Host.Rewards.SongPlayed(player.Account.Character);
+				SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, new PacketWriter().Write((ushort)_game.Mode).Write((byte)(won ? 1 : 3)));
+				_game.OnEnd();
+				return;
+			}
 			// The meeting modes rank each player alone, as their result window shows them.
 			bool teams = CustomFunction.GetModeTeam(_game.Mode) != GAMEMODE_TEAM.INDIVIDUAL && _game.Mode != GAMEMODE.MEETING_CLASSIC && _game.Mode != GAMEMODE.MEETING_BUBBLE;
 			Func<Seat, long> standing = s => teams ? (long)(IsBomb(_game.Mode) ? Life(_game, s.Team) : Wins(_game, s.Team)) << 40 | TeamScore(_game, s.Team) : s.Score;

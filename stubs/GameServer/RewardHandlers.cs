@@ -486,14 +486,18 @@ namespace GameServer
 			{
 				case ChallengeStart:
 					{
-						List<int> songs = (Table<Dictionary<int, MusicInfo>>("musiclisttable_bubble") ?? new Dictionary<int, MusicInfo>()).Keys.Where(k => k > 0).OrderBy(k => k).ToList();
+						// The odd stages are danced in the bubble mode, the even ones in the classic.
+						bool bubble = value % 2 == 1;
+						List<int> songs = (Table<Dictionary<int, MusicInfo>>(bubble ? "musiclisttable_bubble" : "musiclisttable_classic") ?? new Dictionary<int, MusicInfo>()).Keys.Where(k => k > 0).OrderBy(k => k).ToList();
 						ok = value == Math.Max((byte)1, ch.DailyStage) && ch.DailyState != DailyFailure && ch.DailyState != DailySuccess && songs.Count > 0;
 						if (ok)
 						{
 							ch.DailyStage = value;
 							ch.DailyState = DailyProgress;
-							_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(Ok)
-								.Write((uint)GAMEMODE.CHALLENGE_BUBBLE).Write((uint)songs[(value - 1) % songs.Count]));
+							GAMEMODE mode = bubble ? GAMEMODE.CHALLENGE_BUBBLE : GAMEMODE.CHALLENGE_CLASSIC;
+							uint song = (uint)songs[(value - 1) / 2 % songs.Count];
+							m_Host.Ingame.StartChallenge(account, mode, song);
+							_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(Ok).Write((uint)mode).Write(song));
 							return;
 						}
 					}
@@ -516,6 +520,21 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(ok ? Ok : Refused));
+		}
+
+		/// <summary> A stage won moves on to the next (after the last DJ's, the challenge is won); one lost waits for a continue or a reset. </summary>
+		public void ChallengeEnded(Character _ch, bool _won)
+		{
+			int stages = Math.Max(1, (Table<System.Collections.IDictionary>("tbl_challenge_dj") ?? new Dictionary<int, int>()).Count);
+			if (!_won)
+				_ch.DailyState = DailyFailure;
+			else if (Math.Max((byte)1, _ch.DailyStage) >= stages)
+				_ch.DailyState = DailySuccess;
+			else
+			{
+				_ch.DailyStage = (byte)(Math.Max((byte)1, _ch.DailyStage) + 1);
+				_ch.DailyState = DailyProgress;
+			}
 		}
 
 		/// <summary> Uses up one of a general item held; false when none is. </summary>
