@@ -337,6 +337,22 @@ namespace GameServer
 					_ch.Quests.Add(new Quest { Slot = FreeSlot(_ch), Id = (uint)info.ID, Serial = AccountStore.NewKey() });
 		}
 
+		/// <summary>
+		/// A song played to its end counts one for each quest of the table that counts songs (DEFAULT, as 'First song'),
+		/// taken into a free slot on its first count, up to its maximum; the client counts only the invitations' quests.
+		/// </summary>
+		public void SongPlayed(Character _ch)
+		{
+			foreach (QuestInfo info in Quests.Values.Where(q => q.Type == QUEST_TYPE.DEFAULT))
+			{
+				Quest quest = _ch.Quests.FirstOrDefault(q => q.Id == info.ID);
+				if (quest == null)
+					_ch.Quests.Add(quest = new Quest { Slot = FreeSlot(_ch), Id = (uint)info.ID, Serial = AccountStore.NewKey() });
+				if (!quest.Complete)
+					quest.Count = (uint)Math.Min(info.MaxCount, (long)quest.Count + 1);
+			}
+		}
+
 		static uint FreeSlot(Character _ch)
 		{
 			uint slot = 0;
@@ -479,25 +495,33 @@ namespace GameServer
 			{
 				case ChallengeStart:
 					{
-						List<int> songs = (Table<Dictionary<int, MusicInfo>>("musiclisttable_bubble") ?? new Dictionary<int, MusicInfo>()).Keys.Where(k => k > 0).OrderBy(k => k).ToList();
+						// The odd stages are danced in the bubble mode, the even ones in the classic.
+						bool bubble = value % 2 == 1;
+						List<int> songs = (Table<Dictionary<int, MusicInfo>>(bubble ? "musiclisttable_bubble" : "musiclisttable_classic") ?? new Dictionary<int, MusicInfo>()).Keys.Where(k => k > 0).OrderBy(k => k).ToList();
 						ok = value == Math.Max((byte)1, ch.DailyStage) && ch.DailyState != DailyFailure && ch.DailyState != DailySuccess && songs.Count > 0;
 						if (ok)
 						{
 							ch.DailyStage = value;
 							ch.DailyState = DailyProgress;
-							_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(Ok)
-								.Write((uint)GAMEMODE.CHALLENGE_BUBBLE).Write((uint)songs[(value - 1) % songs.Count]));
+							GAMEMODE mode = bubble ? GAMEMODE.CHALLENGE_BUBBLE : GAMEMODE.CHALLENGE_CLASSIC;
+							uint song = (uint)songs[(value - 1) / 2 % songs.Count];
+							m_Host.Ingame.StartChallenge(account, mode, song);
+							_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(Ok).Write((uint)mode).Write(song));
 							return;
 						}
 					}
 					break;
 				case ChallengeReset:
-					ch.DailyStage = 1;
-					ch.DailyState = DailyProgress;
-					ok = true;
+					// With the byte 1 the reset item (GameDefine.DailyChallenge_Reset) held is used up; without one it is refused.
+					ok = value == 0 || UseItem(ch, GameDefine.DailyChallenge_Reset);
+					if (ok)
+					{
+						ch.DailyStage = 1;
+						ch.DailyState = DailyProgress;
+					}
 					break;
 				case ChallengeContinue:
-					ok = ch.DailyState == DailyFailure;
+					ok = ch.DailyState == DailyFailure && (value == 0 || UseItem(ch, GameDefine.DailyChallenge_Continue));
 					if (ok) ch.DailyState = DailyProgress;
 					break;
 				default:
@@ -505,6 +529,32 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_CHALLENGE, new PacketWriter().Write(kind).Write(ok ? Ok : Refused));
+		}
+
+		/// <summary> A stage won moves on to the next (after the last DJ's, the challenge is won); one lost waits for a continue or a reset. </summary>
+		public void ChallengeEnded(Character _ch, bool _won)
+		{
+			int stages = Math.Max(1, (Table<System.Collections.IDictionary>("tbl_challenge_dj") ?? new Dictionary<int, int>()).Count);
+			if (!_won)
+				_ch.DailyState = DailyFailure;
+			else if (Math.Max((byte)1, _ch.DailyStage) >= stages)
+				_ch.DailyState = DailySuccess;
+			else
+			{
+				_ch.DailyStage = (byte)(Math.Max((byte)1, _ch.DailyStage) + 1);
+				_ch.DailyState = DailyProgress;
+			}
+		}
+
+		/// <summary> Uses up one of a general item held; false when none is. </summary>
+		static bool UseItem(Character _ch, int _id)
+		{
+			Item item = _ch.ItemsOf(USERINFO_TYPE.GENERAL_INVEN).FirstOrDefault(i => i.Id == _id && i.Count > 0);
+			if (item == null)
+				return false;
+			if (--item.Count == 0)
+				_ch.Items.Remove(item);
+			return true;
 		}
 
 		/// <summary> A new nickname (60 bytes) after a penalty: 1 and the name, or 2 when it is empty, too long or taken. </summary>
