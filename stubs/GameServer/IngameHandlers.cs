@@ -438,7 +438,7 @@ namespace GameServer
 				uint dj = m_Host.Accounts.All().Where(a => a.Character != null).Select(a => (bubble ? a.Character.BubbleScores : a.Character.ClassicScores))
 					.Select(d => { Score best; return d.TryGetValue(_game.MusicId, out best) ? best.HighScore : 0; }).DefaultIfEmpty(0u).Max();
 				bool won = player.Score > dj;
-				KeepBest(player.Account.Character, _game, player.Score);
+				KeepBest(player.Account.Character, _game, player);
 				m_Host.Rewards.ChallengeEnded(player.Account.Character, won);
 				m_Host.Rewards.SongPlayed(player.Account.Character);
 				SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, new PacketWriter().Write((ushort)_game.Mode).Write((byte)(won ? 1 : 3)));

@@ -864,19 +864,6 @@ namespace GameServer
 							own.Master = own.Members[0];
 					}
 					break;
-				case 21:
-					{
-						// The fam's event (type, title, state, start and end, four ranks' rewards): none is opened here, so it waits.
-						if (own == null)
-						{
-							answer.Write((byte)2);
-							break;
-						}
-						answer.Write((byte)1).Write(0u).Write(string.Empty, Name).Write((byte)0).Write(string.Empty, Name).Write(string.Empty, Name);
-						for (int i = 0; i < 4; i++)
-							answer.Write((byte)0).Write(0u).Write((byte)0).Write((byte)0).Write(0u).Write((byte)0);
-					}
-					break;
 				case 16:
 				case 17:
 					{
