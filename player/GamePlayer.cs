@@ -1,6 +1,6 @@
 // The start: does the Unity player's part for the game. It points every server setting at 127.0.0.1,
-// builds the first scene's objects with the game's own classes (SceneManager's Awake loads the login
-// scene), runs frames in real time and carries out a player's typed commands.
+// builds the first scene's objects with the game's own classes (the logo, then the main scene, whose SceneManager
+// loads the login), runs frames in real time and carries out a player's typed commands.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,7 +27,7 @@ namespace Player
 
         public bool QuitRequested { get { return EngineStandIn.QuitRequested; } }
 
-        /// <summary>The settings, then the first scene: UI Root with its camera, the background, and SceneManager.</summary>
+        /// <summary>The settings, then the first scene, the logo.</summary>
         public void Boot(int basePort, string dataFolder)
         {
             Directory.CreateDirectory(dataFolder);
@@ -39,14 +39,27 @@ namespace Player
             PlayerPrefs.SetString(Server.LogServerIPKey, "127.0.0.1");
             PlayerPrefs.SetInt(Server.LogServerPortKey, basePort + 4);
 
-            // The game loads its first scene again (SceneManager.LoadScene) to start over, e.g. after a lost connection.
-            EngineStandIn.SceneBuilder = sceneName => BuildFirstScene();
-            BuildFirstScene();
+            // The game's two scenes: the logo, the first, which loads the main scene; the game loads the logo again
+            // (GotoLogo) to start over, e.g. after a lost connection.
+            EngineStandIn.SceneBuilder = sceneName => { if (sceneName == SceneString.Logo) BuildLogoScene(); else BuildMainScene(); };
+            BuildLogoScene();
             m_Clock.Start();
         }
 
-        /// <summary>The first scene's objects: UI Root with its camera, the background, and SceneManager (whose Awake loads the login).</summary>
-        static void BuildFirstScene()
+        /// <summary>The logo scene's objects: UI Root with its camera (for the permission dialog) and Logo, which loads the main scene.</summary>
+        static void BuildLogoScene()
+        {
+            GameObject uiRoot = new GameObject("UI Root");
+            uiRoot.AddComponent<UIRoot>();
+            GameObject uiCamera = new GameObject("UICamera");
+            uiCamera.transform.parent = uiRoot.transform;
+            uiCamera.AddComponent<Camera>();
+            uiCamera.AddComponent<UICamera>();
+            new GameObject("Logo").AddComponent<Logo>();
+        }
+
+        /// <summary>The main scene's objects: UI Root with its camera, the background, and SceneManager (whose Awake loads the login).</summary>
+        static void BuildMainScene()
         {
             GameObject uiRoot = new GameObject("UI Root");
             uiRoot.AddComponent<UIRoot>();

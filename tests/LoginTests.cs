@@ -71,7 +71,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void ALostConnectionTakesTheGameBackToLogin()
+    public void ALostConnectionTakesTheGameBackToLoginAndTheGuestLogsInAgain()
     {
         using (var session = new PlayerSession())
         {
@@ -80,6 +80,10 @@ public class LoginTests
             Assert.True(player.WaitForScreen("connection to the server was lost", 20).Contains("The connection to the server was lost."), player.Output);
             player.Send("click POPUP_OK/Close");
             Assert.Contains("m_GuestButton", player.WaitForScreen("m_GuestButton", 60));
+            // The same guest logs in again, without a restart, to the lobby.
+            player.Send("click m_GuestButton");
+            player.ClickServer();
+            Assert.True(player.WaitForScreen("NameLabel: Lost1", 60).Contains("NameLabel: Lost1"), player.Output);
             player.Quit();
         }
     }
