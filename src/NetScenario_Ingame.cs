@@ -80,7 +80,7 @@ public class NetScenario_Ingame : NetScenario
 		while (!m_Ping.m_CheckComplete)
 			yield return Yielders.EndOfFrame;
 
-		EventHub.Ping(m_Ping.ping);
+		EventHub.Ping(m_Ping.ping / 1000f);
 
 		// The latency component ends itself with its answer, so each measure gets a new one.
 		if (m_Latency != null)
