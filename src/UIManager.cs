@@ -283,10 +283,12 @@ public class UIManager : MonoBehaviour
     }
     /// <summary>
     /// Builds a UI that lives outside UI Root (spotlights, win spots, intros). With _addScene the
-    /// current scene removes it when it ends.
+    /// current scene removes it when it ends. Each call builds it anew: one an earlier game left
+    /// is removed first, as its scripts were set up for that game (a spotlight holds its players).
     /// </summary>
     public void CreateIndependentUI(UITYPE _type, bool _addScene = false)
     {
+        Remove(_type);
         Open(_type, false);
         if (_addScene && SceneManager.Inst != null)
             SceneManager.Inst.LoadedUI_AddScene(_type);

@@ -25,7 +25,7 @@ public class BubbleDanceTests
     }
 
     [Fact]
-    public void BubbleScoresTheTappedBubblesAndShowsTheResultInTheWaitingRoom()
+    public void BubbleScoresTheTappedBubblesAndShowsTheResultInTheWaitingRoomThenTheRoomPlaysClassic()
     {
         using (var session = new PlayerSession())
         {
@@ -37,6 +37,12 @@ public class BubbleDanceTests
                 ch = session.Server.Accounts.FindByNickName("Bubble1").Character;
             Assert.True(score > 0);
             Assert.Equal(score, ch.BubbleScores.Values.Single().HighScore);
+            // The room's next game, of another mode, loads and plays too.
+            player.Settle();
+            session.ChooseMode(player, "IndividualClassic", GAMEMODE.INDIVIDUAL_CLASSIC);
+            player.Send("click START_BUTTON/StartButton");
+            DanceTests.Play(player, "CLASSIC_KEYNOTEBAR");
+            Assert.True(DanceTests.ResultScore(player) > 0);
             player.Quit();
         }
     }

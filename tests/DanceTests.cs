@@ -17,7 +17,7 @@ public class DanceTests
     }
 
     /// <summary> Waits for the game's screen (the object named), then types the two keys in turn through the song. </summary>
-    static void Play(PlayerSession.Player player, string gameScreen)
+    internal static void Play(PlayerSession.Player player, string gameScreen)
     {
         Assert.Contains(gameScreen, player.WaitForScreen(gameScreen, 120));
         for (int i = 0; i < 120; i++)

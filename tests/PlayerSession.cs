@@ -163,6 +163,15 @@ public sealed class PlayerSession : IDisposable
             m_Process.StandardInput.Flush();
         }
 
+        /// <summary>Waits, the game running no further, until the player has carried out every command sent so far (taps sent ahead).</summary>
+        public void Settle(int seconds = 300)
+        {
+            string mark = "sprite settled-" + Guid.NewGuid().ToString("N");
+            Send(mark);
+            for (int i = 0; i < seconds * 10 && !Output.Contains(mark + ":"); i++)
+                Thread.Sleep(100);
+        }
+
         /// <summary>Runs the game until the output holds the text (checking each second of game time); false on timeout.</summary>
         public bool WaitFor(string text, int seconds = 60)
         {
