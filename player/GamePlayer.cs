@@ -120,9 +120,16 @@ namespace Player
                 case "screen": m_Out.Write(Screen() + "--" + Environment.NewLine); break;
                 case "sprite": m_Out.WriteLine("sprite " + arg + ": " + SpriteShown(FindActive(arg))); break;
                 case "until": Until(arg); break;
-                case "key": EngineStandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); RunFrame(); break;
+                case "key":
+                    KeyCode key;
+                    if (Enum.TryParse(arg, true, out key) && Enum.IsDefined(typeof(KeyCode), key)) EngineStandIn.PressKey(key);
+                    else m_Out.WriteLine("player: no key " + arg);
+                    RunFrame();
+                    break;
                 case "click":
-                    if (!UICamera.StandInClick(FindActive(arg))) m_Out.WriteLine("player: no active object " + arg);
+                    GameObject target = FindActive(arg);
+                    if (target == null) m_Out.WriteLine("player: no active object " + arg);
+                    else if (!UICamera.StandInClick(target)) m_Out.WriteLine("player: " + arg + " is out of a tap's reach");
                     RunFrame();
                     break;
                 case "type":
@@ -146,9 +153,20 @@ namespace Player
             return !QuitRequested;
         }
 
-        /// <summary>An active object by path ("UI Root/LoginWindow/Button") or, failing that, by name.</summary>
+        /// <summary>
+        /// An active object by path ("UI Root/LoginWindow/Button") or, failing that, by name; "NAME#N" is the N-th (from 1)
+        /// of the active objects of that name or path, in the order of the hierarchy (the rows of a list).
+        /// </summary>
         static GameObject FindActive(string name)
         {
+            int hash = name.LastIndexOf('#');
+            int nth;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth) && nth > 0)
+            {
+                var all = new List<Transform>();
+                foreach (GameObject root in EngineStandIn.AllRootObjects) FindAllByName(root.transform, name.Substring(0, hash), all);
+                return nth <= all.Count ? all[nth - 1].gameObject : null;
+            }
             GameObject go = GameObject.Find(name);
             if (go != null && go.activeInHierarchy && Reachable(go.transform)) return go;
             for (int pass = 0; pass < 2; pass++)
@@ -170,6 +188,13 @@ namespace Player
                 if (found != null) return found;
             }
             return null;
+        }
+
+        static void FindAllByName(Transform t, string name, List<Transform> into)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            if (t.name == name || PathOf(t).EndsWith("/" + name)) into.Add(t);
+            for (int i = 0; i < t.childCount; i++) FindAllByName(t.GetChild(i), name, into);
         }
 
         /// <summary>Of objects of one name, a tap finds first one whose collider is on (bubbles waiting for their time have it off).</summary>

@@ -203,10 +203,11 @@ public class ShopTests
 			InvenSlot(player, "Long curls");
 			player.Send("click " + InvenSlot(player, "Choice box"));
 			Assert.Contains("m_ItemSlot(Clone)/m_ItemLabel/m_Label: Star earrings", player.WaitForScreen("m_Label: Star earrings", 10));
-			player.Send("click POPUP_ITEMSELECT/m_Grid/m_ItemSlot(Clone)");
+			// The box's second row (its rows share one name).
+			player.Send("click POPUP_ITEMSELECT/m_Grid/m_ItemSlot(Clone)#2");
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
-			InvenSlot(player, "Star earrings");
-			Assert.DoesNotContain(session.Server.Accounts.FindByNickName("Opener").Character.Items, i => i.Id == 512 || i.Id == 513);
+			InvenSlot(player, "Blue dress top");
+			Assert.DoesNotContain(session.Server.Accounts.FindByNickName("Opener").Character.Items, i => i.Id == 512 || i.Id == 513 || i.Id == 301);
 			player.Quit();
 		}
 	}

@@ -80,7 +80,8 @@ public class UICamera : MonoBehaviour
 	/// <summary>
 	/// A tap on the object, as a finger would make it: press, release, then click. The object gets OnPress(true),
 	/// OnPress(false) and OnClick, so its UIButton runs onClick (when enabled) and its UIEventListener its delegates.
-	/// currentTouch, current and the last positions are set while it runs. False when the object is missing or inactive.
+	/// currentTouch, current and the last positions are set while it runs. False when the object is missing, inactive, or
+	/// out of a tap's reach (its collider off, or not seen).
 	/// </summary>
 	public static bool StandInClick(GameObject go)
 	{
@@ -88,6 +89,7 @@ public class UICamera : MonoBehaviour
 		// A tap reaches an object only through a collider that is on (one the game switched off is not hit).
 		foreach (Collider collider in go.GetComponents<Collider>())
 			if (!collider.enabled) return false;
+		if (!IsSeen(go)) return false;
 
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
@@ -113,6 +115,20 @@ public class UICamera : MonoBehaviour
 			currentTouch = null;
 			current = null;
 		}
+		return true;
+	}
+
+	/// <summary>
+	/// Whether a person sees the object, so a tap can reach it: not when its own widget is transparent (alpha 0),
+	/// nor when a panel it is drawn in, its own or one above, is (a window hidden by its panel's alpha).
+	/// </summary>
+	public static bool IsSeen(GameObject go)
+	{
+		foreach (UIWidget widget in go.GetComponents<UIWidget>())
+			if (widget.enabled && widget.alpha <= 0f) return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			foreach (UIPanel panel in t.gameObject.GetComponents<UIPanel>())
+				if (panel.alpha <= 0f) return false;
 		return true;
 	}
 
