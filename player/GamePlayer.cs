@@ -1,6 +1,6 @@
 // The start: does the Unity player's part for the game. It points every server setting at 127.0.0.1,
-// builds the first scene's objects with the game's own classes (SceneManager's Awake loads the login
-// scene), runs frames in real time and carries out a player's typed commands.
+// builds the first scene's objects with the game's own classes (the logo, then the main scene, whose SceneManager
+// loads the login), runs frames in real time and carries out a player's typed commands.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,7 +27,7 @@ namespace Player
 
         public bool QuitRequested { get { return EngineStandIn.QuitRequested; } }
 
-        /// <summary>The settings, then the first scene: UI Root with its camera, the background, and SceneManager.</summary>
+        /// <summary>The settings, then the first scene, the logo.</summary>
         public void Boot(int basePort, string dataFolder)
         {
             Directory.CreateDirectory(dataFolder);
@@ -39,14 +39,27 @@ namespace Player
             PlayerPrefs.SetString(Server.LogServerIPKey, "127.0.0.1");
             PlayerPrefs.SetInt(Server.LogServerPortKey, basePort + 4);
 
-            // The game loads its first scene again (SceneManager.LoadScene) to start over, e.g. after a lost connection.
-            EngineStandIn.SceneBuilder = sceneName => BuildFirstScene();
-            BuildFirstScene();
+            // The game's two scenes: the logo, the first, which loads the main scene; the game loads the logo again
+            // (GotoLogo) to start over, e.g. after a lost connection.
+            EngineStandIn.SceneBuilder = sceneName => { if (sceneName == SceneString.Logo) BuildLogoScene(); else BuildMainScene(); };
+            BuildLogoScene();
             m_Clock.Start();
         }
 
-        /// <summary>The first scene's objects: UI Root with its camera, the background, and SceneManager (whose Awake loads the login).</summary>
-        static void BuildFirstScene()
+        /// <summary>The logo scene's objects: UI Root with its camera (for the permission dialog) and Logo, which loads the main scene.</summary>
+        static void BuildLogoScene()
+        {
+            GameObject uiRoot = new GameObject("UI Root");
+            uiRoot.AddComponent<UIRoot>();
+            GameObject uiCamera = new GameObject("UICamera");
+            uiCamera.transform.parent = uiRoot.transform;
+            uiCamera.AddComponent<Camera>();
+            uiCamera.AddComponent<UICamera>();
+            new GameObject("Logo").AddComponent<Logo>();
+        }
+
+        /// <summary>The main scene's objects: UI Root with its camera, the background, and SceneManager (whose Awake loads the login).</summary>
+        static void BuildMainScene()
         {
             GameObject uiRoot = new GameObject("UI Root");
             uiRoot.AddComponent<UIRoot>();
@@ -107,9 +120,16 @@ namespace Player
                 case "screen": m_Out.Write(Screen() + "--" + Environment.NewLine); break;
                 case "sprite": m_Out.WriteLine("sprite " + arg + ": " + SpriteShown(FindActive(arg))); break;
                 case "until": Until(arg); break;
-                case "key": EngineStandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); RunFrame(); break;
+                case "key":
+                    KeyCode key;
+                    if (Enum.TryParse(arg, true, out key) && Enum.IsDefined(typeof(KeyCode), key)) EngineStandIn.PressKey(key);
+                    else m_Out.WriteLine("player: no key " + arg);
+                    RunFrame();
+                    break;
                 case "click":
-                    if (!UICamera.StandInClick(FindActive(arg))) m_Out.WriteLine("player: no active object " + arg);
+                    GameObject target = FindActive(arg);
+                    if (target == null) m_Out.WriteLine("player: no active object " + arg);
+                    else if (!UICamera.StandInClick(target)) m_Out.WriteLine("player: " + arg + " is out of a tap's reach");
                     RunFrame();
                     break;
                 case "type":
@@ -133,9 +153,20 @@ namespace Player
             return !QuitRequested;
         }
 
-        /// <summary>An active object by path ("UI Root/LoginWindow/Button") or, failing that, by name.</summary>
+        /// <summary>
+        /// An active object by path ("UI Root/LoginWindow/Button") or, failing that, by name; "NAME#N" is the N-th (from 1)
+        /// of the active objects of that name or path, in the order of the hierarchy (the rows of a list).
+        /// </summary>
         static GameObject FindActive(string name)
         {
+            int hash = name.LastIndexOf('#');
+            int nth;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth) && nth > 0)
+            {
+                var all = new List<Transform>();
+                foreach (GameObject root in EngineStandIn.AllRootObjects) FindAllByName(root.transform, name.Substring(0, hash), all);
+                return nth <= all.Count ? all[nth - 1].gameObject : null;
+            }
             GameObject go = GameObject.Find(name);
             if (go != null && go.activeInHierarchy && Reachable(go.transform)) return go;
             for (int pass = 0; pass < 2; pass++)
@@ -157,6 +188,13 @@ namespace Player
                 if (found != null) return found;
             }
             return null;
+        }
+
+        static void FindAllByName(Transform t, string name, List<Transform> into)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            if (t.name == name || PathOf(t).EndsWith("/" + name)) into.Add(t);
+            for (int i = 0; i < t.childCount; i++) FindAllByName(t.GetChild(i), name, into);
         }
 
         /// <summary>Of objects of one name, a tap finds first one whose collider is on (bubbles waiting for their time have it off).</summary>
