@@ -102,6 +102,7 @@ public class BuyingOptionCommon : MonoBehaviour
         }
         NetLoading.Inst.StartLoading();
         m_Net.BuyItem(m_Item.TableType, m_Item.ID, m_Day, m_Info.PriceType, m_Coupon);
+        m_Net.OnEvent();
     }
 
     public void Close()
