@@ -22,7 +22,7 @@ namespace GameServer
 		const byte DealOk = 1, DealFailed = 2, DealItemType = 3, DealItemCount = 4, DealNoUser = 5, DealNoBeat = 6, DealOwn = 7, DealPrice = 8;
 		// Answer codes of CS_REQ_INAPP: 1 the purchase id, 4 a receipt that does not check.
 		const byte InAppPurchaseId = 1, InAppReceipt = 4;
-		const string RandomBox = "randombox", PackageBox = "packagebox", SelectBox = "selectbox";
+		const string RandomBox = "randombox", PackageBox = "packagebox", SelectBox = "selectbox", MacroTab = "macro";
 
 		readonly GameServerHost m_Host;
 		readonly Dictionary<int, PartsInfo> m_Parts;
@@ -310,6 +310,7 @@ namespace GameServer
 		/// <summary>
 		/// Network key and a general item's id, then what its kind needs: a random box the serial of the draw (0 the
 		/// first) and whether it is taken, a select box the slot chosen. A box or item used up goes from the inventory.
+		/// The macro tab is bought where it is used (MacroPopup): its fixed price taken, one more tab, up to TotalLimit.
 		/// </summary>
 		void Use(Connection _conn, PacketReader _pac)
 		{
@@ -323,6 +324,19 @@ namespace GameServer
 			if (kind == RandomBox)
 			{
 				UseRandomBox(_conn, account, id, owned, _pac.ReadUInt32(), _pac.ReadByte() == 1);
+				return;
+			}
+			if (kind == MacroTab)
+			{
+				int price = Helper.GetRealPrice(info, DAY.NONE);
+				bool added = ch.MacroLevel < (uint)info.TotalLimit && Money(ch, info.PriceType) >= (uint)price;
+				if (added)
+				{
+					Pay(ch, info.PriceType, (uint)price);
+					ch.MacroLevel++;
+				}
+				PacketWriter macro = new PacketWriter().Write(added ? UseOk : UseFailed);
+				_conn.Send(PacketType.SC_ANS_ITEMUSE, added ? macro.Write(id) : macro);
 				return;
 			}
 			bool ok = owned != null;
