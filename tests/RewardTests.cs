@@ -126,7 +126,13 @@ public class RewardTests
     {
         using (var session = new PlayerSession())
         {
-            var player = session.InLobby("Macroer");
+            var player = session.LoginNewCharacter("Macroer");
+            // Cash for one macro tab (10), which the next login brings.
+            Character ch = session.Server.Accounts.FindByNickName("Macroer").Character;
+            lock (session.Server.Sync)
+                ch.Cash = 15;
+            player = session.LogInAgain(player);
+            Assert.Contains("CashLabel: 15", player.WaitForScreen("CashLabel: 15", 60));
             player.CreateRoom();
             player.Send("click m_HideButton");
             player.Send("click m_MacroButton");
@@ -134,6 +140,16 @@ public class RewardTests
             player.Send("click Macro0/EditButton");
             player.Send("type keyboard Shall we dance?");
             Assert.Contains("MACRO_WINDOW/Macro0/Label: Shall we dance?", player.WaitForScreen("Shall we dance?", 10));
+            // The "+" buys a second tab for its cash; the rest is too little for a third.
+            player.Send("click MACRO_WINDOW/AddMacroButton");
+            Assert.Contains("Add a macro tab for 10 cash?", player.WaitForScreen("Add a macro tab", 10));
+            player.Send("click POPUP_YESORNO/m_YesButton");
+            for (int i = 0; i < 10 && ch.MacroLevel == 0; i++) { player.Send("wait 1"); player.Screen(); }
+            Assert.Equal(1u, ch.MacroLevel);
+            Assert.Equal(5u, ch.Cash);
+            player.Send("click MACRO_WINDOW/AddMacroButton");
+            player.Send("click POPUP_YESORNO/m_YesButton");
+            Assert.Contains("You don't have enough money.", player.WaitForScreen("enough money", 10));
             player.Quit();
             Assert.Contains("Macro0\tU2hhbGwgd2UgZGFuY2U", File.ReadAllText(Path.Combine(player.DataFolder, "PlayerPrefs.txt")));
         }

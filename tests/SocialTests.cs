@@ -306,6 +306,11 @@ public class SocialTests
             Assert.Contains("m_Obj(Clone)/m_TalkLabel: love you", bob.WaitForScreen("m_TalkLabel: love you", 20));
             bob.Send("click COUPLE_UI/BreakupButton");
             bob.Send("wait 2");
+            // The break-up letter is bought from the break-up window (1000 beat).
+            bob.Send("click BREAKUP_POPUP/NotifyButton");
+            Assert.Contains("BUYINGOPTION_COMMON/m_NameLabel: Break-up letter", bob.WaitForScreen("m_NameLabel: Break-up letter", 15));
+            bob.Send("click BUYINGOPTION_COMMON/m_BuyButton");
+            Assert.Contains("GameMoneyLabel: 9,200", bob.WaitForScreen("GameMoneyLabel: 9,200", 15));
             bob.Send("click BREAKUP_POPUP/SuggestButton");
             Assert.Contains("m_Substance: Suggest breaking up?", bob.WaitForScreen("m_Substance: Suggest", 15));
             bob.Send("click POPUP_YESORNO/m_YesButton");
