@@ -88,7 +88,8 @@ public class SocialTests
             alice.Send("type COMMUNITY_BOARD/TitleInput New steps");
             alice.Send("type COMMUNITY_BOARD/ContextInput Who wants to practise?");
             alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
-            bob.Send("wait 3");
+            // Bob's own wait would not keep him behind Alice's commands, which run on at once; her list shows her post once it is kept.
+            Assert.Contains("m_TitleLabel: New steps", alice.WaitForScreen("m_TitleLabel: New steps", 15));
             bob.Send("click CommunityButton");
             Assert.Contains("m_TitleLabel: New steps", bob.WaitForScreen("m_TitleLabel: New steps", 10));
             alice.Quit();
@@ -240,7 +241,8 @@ public class SocialTests
             alice.Send("type COMMUNITY_BOARD/TitleInput Hi");
             alice.Send("type COMMUNITY_BOARD/ContextInput Visit me");
             alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
-            bob.Send("wait 3");
+            // Bob's own wait would not keep him behind Alice's commands, which run on at once; her list shows her post once it is kept.
+            Assert.Contains("m_TitleLabel: Hi", alice.WaitForScreen("m_TitleLabel: Hi", 15));
             bob.Send("click CommunityButton");
             Assert.Contains("TextItem(Clone)/m_TitleLabel: Hi", bob.WaitForScreen("m_TitleLabel: Hi", 15));
             bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
