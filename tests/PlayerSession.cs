@@ -177,6 +177,22 @@ public sealed class PlayerSession : IDisposable
                 Thread.Sleep(100);
         }
 
+        /// <summary>Taps the object as a person would: again, a second later, while the tap does not reach it (a button that
+        /// fades in, a collider switched on later); twenty tries at the most.</summary>
+        public void Tap(string name)
+        {
+            for (int i = 0; i < 20; i++)
+            {
+                Settle();
+                int start = Output.Length;
+                Send("click " + name);
+                Settle();
+                if (!Output.Substring(start).Contains(name + " is out of a tap's reach"))
+                    return;
+                Send("wait 1");
+            }
+        }
+
         /// <summary>Runs the game until the output holds the text (checking each second of game time); false on timeout.</summary>
         public bool WaitFor(string text, int seconds = 60)
         {

@@ -92,7 +92,7 @@ public class QuizTests
 
             player.Send("click ChallengeButton");
             string right = answers[Question(player.WaitForScreen("goChallenge/OButton", 20))];
-            player.Send("click " + (right == "O" ? "OButton" : "XButton"));
+            player.Tap(right == "O" ? "OButton" : "XButton");
             string screen = player.WaitForScreen("goMainLobby/ChallengeButton", 60);
             Assert.Contains("lbCurrntFloor: 1F", screen);
             // The try cost the first floor's gold; the next costs the second's, as the lobby shows it.
@@ -103,7 +103,7 @@ public class QuizTests
             // A wrong answer is judged wrong: the day's resurrection keeps the floor.
             player.Send("click ChallengeButton");
             right = answers[Question(player.WaitForScreen("goChallenge/OButton", 20))];
-            player.Send("click " + (right == "O" ? "XButton" : "OButton"));
+            player.Tap(right == "O" ? "XButton" : "OButton");
             screen = player.WaitForScreen("goMainLobby/ChallengeButton", 90);
             Assert.Contains("lbCurrntFloor: 1F", screen);
             Assert.Equal(1u, account.Character.CurrentIQ);

@@ -247,12 +247,14 @@ public class ShopTests
 			player.Send("click RANDOMBOX/OpenButton");
 			Assert.Contains("m_NowDrawCountLabel: 2", player.WaitForScreen("m_NowDrawCountLabel: 2", 20));
 			// The shutter over the prize is pushed up before the next choice.
-			player.Send("click RANDOMBOX/m_Shutter");
+			// The shutter takes a tap once the prize's icon is in (its collider is on then), and rises.
+			player.Tap("RANDOMBOX/m_Shutter");
 			player.Send("wait 2");
 			player.Send("click RANDOMBOX/m_RetryButton");
 			Assert.Contains("m_NowDrawCountLabel: 1", player.WaitForScreen("m_NowDrawCountLabel: 1", 20));
 			Assert.Equal(4u, ch.Mileage);
-			player.Send("click RANDOMBOX/m_Shutter");
+			// The shutter takes a tap once the prize's icon is in (its collider is on then), and rises.
+			player.Tap("RANDOMBOX/m_Shutter");
 			player.Send("wait 2");
 			player.Send("click RANDOMBOX/AcceptButton");
 			player.Send("wait 5");

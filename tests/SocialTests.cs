@@ -311,8 +311,12 @@ public class SocialTests
             // The break-up letter is bought from the break-up window (1000 beat).
             bob.Send("click BREAKUP_POPUP/NotifyButton");
             Assert.Contains("BUYINGOPTION_COMMON/m_NameLabel: Break-up letter", bob.WaitForScreen("m_NameLabel: Break-up letter", 15));
-            bob.Send("click BUYINGOPTION_COMMON/m_BuyButton");
-            Assert.Contains("GameMoneyLabel: 9,200", bob.WaitForScreen("GameMoneyLabel: 9,200", 15));
+            uint beat;
+            lock (session.Server.Sync)
+                beat = session.Server.Accounts.FindByNickName("Bob9").Character.GameMoney - 1000;
+            bob.Tap("BUYINGOPTION_COMMON/m_BuyButton");
+            string left = "GameMoneyLabel: " + beat.ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Contains(left, bob.WaitForScreen(left, 15));
             bob.Send("click BREAKUP_POPUP/SuggestButton");
             Assert.Contains("m_Substance: Suggest breaking up?", bob.WaitForScreen("m_Substance: Suggest", 15));
             bob.Send("click POPUP_YESORNO/m_YesButton");
