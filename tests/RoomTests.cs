@@ -115,6 +115,9 @@ public class RoomTests
             host.Send("click GameInfoBar/MusicButton");
             host.Send("click m_MusicTap/Music1");
             host.Send("click m_Window/ConfirmButton");
+            // The guest picks a team once the host's team mode has reached its room (its own wait may run at once).
+            for (int i = 0; i < 20 && Room(session, 1).Mode != GAMEMODE.TEAM_CLASSIC; i++)
+                host.Screen();
             guest.Send("wait 2");
             guest.Send("click m_TeamAButton");
             guest.Send("wait 2");
