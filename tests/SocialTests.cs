@@ -126,7 +126,9 @@ public class SocialTests
             bob.Send("click FamButton");
             string info = bob.WaitForScreen("(MASTER)\nBob5", 30).Replace("\r", "");
             Assert.Contains("m_MemberLabel: Alice5 (MASTER)\nBob5", info);
-            Assert.Contains("InfoTap/FamName: Lv.1 Steppers", info);
+            // Two members of level 1 make 2 points: level 0 of the fam level table, short of level 1's 1,000.
+            Assert.Contains("InfoTap/FamName: Lv.0 Steppers", info);
+            Assert.Contains("InfoTap/Point: 2 / 1,000", info);
             Assert.Contains("InfoTap/Introduction: We dance on Fridays.", info);
             Assert.Contains("m_Notice/m_NoticeLabel: Practice at eight.", info);
             alice.Send("type FAM_WINDOW/m_BoardInput tonight");

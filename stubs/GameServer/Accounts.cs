@@ -213,7 +213,6 @@ namespace GameServer
 	{
 		public uint Uid;
 		public string Name;
-		public uint Level = 1;
 		public uint Master;
 		public DateTime Founded;
 		public string Introduction = string.Empty;

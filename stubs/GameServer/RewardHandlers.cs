@@ -436,8 +436,8 @@ namespace GameServer
 						// A fam's points are its members' levels; its master the first member to have joined.
 						var fams = players.Where(c => c.Fam != null).GroupBy(c => c.Fam.Uid)
 							.Select(g => new { Fam = g.First().Fam, Points = (uint)g.Sum(c => c.Level), Master = uids[g.First()] })
-							.OrderByDescending(f => f.Fam.Level).ThenByDescending(f => f.Points).ToList();
-						SendRank(_conn, kind, fams, (w, f, rank) => w.Write(rank).Write(rank).Write(f.Fam.Level).Write(f.Fam.Uid)
+							.OrderByDescending(f => m_Host.Social.FamLevel(f.Fam)).ThenByDescending(f => f.Points).ToList();
+						SendRank(_conn, kind, fams, (w, f, rank) => w.Write(rank).Write(rank).Write(m_Host.Social.FamLevel(f.Fam)).Write(f.Fam.Uid)
 							.Write(f.Fam.Name, 60).Write(f.Points).Write(f.Master));
 					}
 					break;

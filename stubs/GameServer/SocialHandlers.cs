@@ -712,6 +712,20 @@ namespace GameServer
 			return (uint)Members(_fam).Sum(a => (long)a.Character.Level);
 		}
 
+		Dictionary<int, int> m_FamLevels;
+
+		/// <summary> The fam's level from its points: the highest level of the fam level table (famleveltable, from 0) whose points it has. </summary>
+		public uint FamLevel(Fam _fam)
+		{
+			if (m_FamLevels == null)
+			{
+				string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "famleveltable.txt");
+				m_FamLevels = (File.Exists(path) ? TableFile.Read(path).Objects[0] as Dictionary<int, int> : null) ?? new Dictionary<int, int>();
+			}
+			uint points = FamPoints(_fam);
+			return (uint)m_FamLevels.Where(l => points >= l.Value).Select(l => l.Key).DefaultIfEmpty(0).Max();
+		}
+
 		/// <summary> No event (waiting), running until its end, then waiting for the master to settle it. </summary>
 		static FAM_EVENT_STATE EventState(Fam _fam)
 		{
@@ -753,7 +767,7 @@ namespace GameServer
 						// One asking to join shows that fam's uid and name, not yet a member.
 						Fam shown = own ?? ch.FamAsked;
 						answer.Write((byte)1).Write(own != null).Write(shown != null ? shown.Uid : 0)
-							.Write(shown != null ? shown.Name : string.Empty, Name).Write(shown != null ? shown.Level : 0);
+							.Write(shown != null ? shown.Name : string.Empty, Name).Write(shown != null ? FamLevel(shown) : 0);
 					}
 					break;
 				case 4:
@@ -766,7 +780,7 @@ namespace GameServer
 							break;
 						}
 						Account head = m_Host.Accounts.Find(fam.Master);
-						answer.Write((byte)1).Write(fam.Uid).Write(fam.Name, Name).Write(fam.Level).Write(FamPoints(fam)).Write(fam.Master)
+						answer.Write((byte)1).Write(fam.Uid).Write(fam.Name, Name).Write(FamLevel(fam)).Write(FamPoints(fam)).Write(fam.Master)
 							.Write(Ch(head) != null ? head.Character.Gender : (byte)0).Write(Ch(head) != null ? head.Character.NickName : string.Empty, Name)
 							.Write(Date(fam.Founded), Name).Write(fam.Introduction, FamText).Write(fam.Notice, FamText)
 							.Write((uint)MaxFamMembers).Write((uint)fam.Members.Count).Write(string.Empty, Name)
