@@ -192,6 +192,8 @@ public class RewardTests
             Assert.Contains("DailyChallengeUI(Clone)/Stage4/Button", player.WaitForScreen("Stage4/Button", 20));
             player.Send("sprite DailyChallengeUI(Clone)/Stage1/DJChar");
             Assert.True(player.WaitFor("Stage1/DJChar: chlg_dj_01", 10), player.Output);
+            // A new character's first stage is open to play.
+            Assert.Equal("chlg_btn_versus", player.Sprite("DailyChallengeUI(Clone)/Stage1/Button"));
             player.Quit();
         }
     }

@@ -114,7 +114,8 @@ namespace GameServer
 		public uint BombWins, BombDraws, BombLosses;
 		/// <summary> 0 none, 1 in progress, 2 succeeded, 3 failed. </summary>
 		public uint DailyState;
-		public byte DailyStage;
+		/// <summary> The stage reached, from 1 as the client counts the stages. </summary>
+		public byte DailyStage = 1;
 		public uint TitlePrefix, TitleName, TitleSuffix;
 		public readonly List<Item> Items = new List<Item>();
 		public readonly List<Quest> Quests = new List<Quest>();

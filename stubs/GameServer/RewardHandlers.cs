@@ -498,7 +498,7 @@ namespace GameServer
 						// The odd stages are danced in the bubble mode, the even ones in the classic.
 						bool bubble = value % 2 == 1;
 						List<int> songs = (Table<Dictionary<int, MusicInfo>>(bubble ? "musiclisttable_bubble" : "musiclisttable_classic") ?? new Dictionary<int, MusicInfo>()).Keys.Where(k => k > 0).OrderBy(k => k).ToList();
-						ok = value == Math.Max((byte)1, ch.DailyStage) && ch.DailyState != DailyFailure && ch.DailyState != DailySuccess && songs.Count > 0;
+						ok = value == ch.DailyStage && ch.DailyState != DailyFailure && ch.DailyState != DailySuccess && songs.Count > 0;
 						if (ok)
 						{
 							ch.DailyStage = value;
@@ -537,11 +537,11 @@ namespace GameServer
 			int stages = Math.Max(1, (Table<System.Collections.IDictionary>("tbl_challenge_dj") ?? new Dictionary<int, int>()).Count);
 			if (!_won)
 				_ch.DailyState = DailyFailure;
-			else if (Math.Max((byte)1, _ch.DailyStage) >= stages)
+			else if (_ch.DailyStage >= stages)
 				_ch.DailyState = DailySuccess;
 			else
 			{
-				_ch.DailyStage = (byte)(Math.Max((byte)1, _ch.DailyStage) + 1);
+				_ch.DailyStage++;
 				_ch.DailyState = DailyProgress;
 			}
 		}
