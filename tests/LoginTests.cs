@@ -71,10 +71,14 @@ public class LoginTests
             player.Send("type NameInput Taken1");
             player.Send("click ConfirmButton");
             Assert.Contains("That nickname is already taken.", player.WaitForScreen("already taken", 10));
-            player.Send("type NameInput Dancer7");
+            // The game's name table (abusivename) lists "moderator"; "gm" inside a name is no listed word.
+            player.Send("type NameInput Moderator4");
             player.Send("click ConfirmButton");
-            string lobby = player.WaitForScreen("NameLabel: Dancer7", 60);
-            Assert.Contains("NameLabel: Dancer7", lobby);
+            Assert.Contains("That nickname contains a forbidden word.", player.WaitForScreen("forbidden word", 10));
+            player.Send("type NameInput Sigmund");
+            player.Send("click ConfirmButton");
+            string lobby = player.WaitForScreen("NameLabel: Sigmund", 60);
+            Assert.Contains("NameLabel: Sigmund", lobby);
             Assert.Contains("m_Level: 1", lobby);
             Assert.Contains("GameMoneyLabel: 10,000", lobby);
             player.Quit();

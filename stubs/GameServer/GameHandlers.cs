@@ -1,6 +1,8 @@
 // Stand-in for the game's servers: the game server's session (network key login, alive check, logout),
 // character creation and connection health (ping, latency, server time).
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace GameServer
@@ -33,7 +35,7 @@ namespace GameServer
 		const byte CreateUnfit = 5;
 		const byte CreateProhibited = 6;
 		const int NickNameMaxLength = 12;
-		static readonly string[] ProhibitedWords = { "gm", "admin", "운영자", "관리자" };
+		List<string> m_AbusiveNames;
 
 		const byte Male = (byte)GENDER.MALE;
 		const byte Female = (byte)GENDER.FEMALE;
@@ -172,7 +174,7 @@ namespace GameServer
 				result = CreateFailed;
 			else if (nickName.Length == 0 || nickName.Length > NickNameMaxLength || !nickName.All(char.IsLetterOrDigit))
 				result = CreateUnfit;
-			else if (ProhibitedWords.Any(w => nickName.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0))
+			else if (AbusiveNames().Any(w => nickName.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0))
 				result = CreateProhibited;
 			else if (m_Host.Accounts.NickNameTaken(nickName))
 				result = CreateTaken;
@@ -187,6 +189,17 @@ namespace GameServer
 				answer.Write(nickName, 60).Write(gender);
 			}
 			_conn.Send(PacketType.SC_ANS_CREATECHARACTER, answer);
+		}
+
+		/// <summary> The words a nickname may not hold: the game's own name table (abusivename), as the client reads it. </summary>
+		List<string> AbusiveNames()
+		{
+			if (m_AbusiveNames == null)
+			{
+				string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "abusivename.txt");
+				m_AbusiveNames = (File.Exists(path) ? TableFile.Read(path).Objects[0] as List<string> : null) ?? new List<string>();
+			}
+			return m_AbusiveNames;
 		}
 
 		/// <summary> The ping comes straight back under its own type. </summary>
