@@ -454,7 +454,9 @@ namespace GameServer
 			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode);
 			if (IsBomb(_game.Mode))
 			{
-				TEAM winner = seats.Count > 0 && seats.All(s => s.Team == seats[0].Team || standing(s) < standing(seats[0])) ? seats[0].Team : TEAM.NONE;
+				// The game's rule (BombManager.GetWinner): more lives win; with equal lives the team without the bomb.
+				TEAM winner = Life(_game, TEAM.TEAM_A) != Life(_game, TEAM.TEAM_B) ? (Life(_game, TEAM.TEAM_A) > Life(_game, TEAM.TEAM_B) ? TEAM.TEAM_A : TEAM.TEAM_B)
+					: _game.Bomb != null && _game.Bomb.Team == TEAM.TEAM_A ? TEAM.TEAM_B : TEAM.TEAM_A;
 				result.Write((byte)winner);
 				// Each player's record of wins, draws and losses, which the next bomb game shows for the teams.
 				foreach (Seat s in seats)
