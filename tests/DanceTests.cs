@@ -81,8 +81,12 @@ public class DanceTests
                 shown = player.Sprite(firstKey);
             }
             Assert.Equal(key + "_success", shown);
+            // Another player's record of the song, above this game's score: the result tags the score the player's best, not the top.
+            lock (session.Server.Sync)
+                (session.Server.Accounts.Find("rival", true).Character = new Character("Rival", 3)).ClassicScores[session.Server.Ingame.GameOf(1).MusicId] = new Score { HighScore = 999999 };
             Play(player, "CLASSIC_KEYNOTEBAR");
             uint score = ResultScore(player);
+            Assert.Equal("result_score_graph_tag_mybest", player.Sprite("m_Player/m_RecordSprite"));
             Character ch = CharacterOf(session, "Classic1");
             Assert.True(score > 0);
             Assert.Equal(score, ch.ClassicScores.Values.Single().HighScore);

@@ -450,7 +450,10 @@ namespace GameServer
 			Func<Seat, long> standing = s => teams ? (long)(IsBomb(_game.Mode) ? Life(_game, s.Team) : Wins(_game, s.Team)) << 40 | TeamScore(_game, s.Team) : s.Score;
 			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null)
 				.OrderByDescending(standing).ThenByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();
-			uint top = seats.Count > 0 ? seats.Max(s => s.Score) : 0;
+			// The song's record: the best kept of it in the mode's kind (the top record shown before a game), or of this game.
+			uint top = m_Host.Accounts.All().Where(a => a.Character != null).Select(a => a.Character)
+				.Select(c => { Score best; return (CustomFunction.GetModeType(_game.Mode) == GAMEMODE_TYPE.BUBBLE ? c.BubbleScores : c.ClassicScores).TryGetValue(_game.MusicId, out best) ? best.HighScore : 0; })
+				.Concat(seats.Select(s => s.Score)).DefaultIfEmpty(0u).Max();
 			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode);
 			if (IsBomb(_game.Mode))
 			{
