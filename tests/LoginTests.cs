@@ -38,12 +38,14 @@ public class LoginTests
         using (var session = new PlayerSession())
         {
             var player = session.StartPlayer();
-            Assert.Contains("GameCheckButton", player.WaitForScreen("GameCheckButton", 60));
+            // The terms show each list's first page at once.
+            string screen = player.WaitForScreen("m_CollectLabel: Privacy Policy", 60);
+            Assert.Contains("m_GameLabel: Terms of Service", screen);
             player.Send("click GameCheckButton");
             player.Send("click CollectCheckButton");
             player.Send("click m_GuestButton");
             player.ClickServer();
-            string screen = player.WaitForScreen("CREATE_CHARACTER/NameInput", 30);
+            screen = player.WaitForScreen("CREATE_CHARACTER/NameInput", 30);
             Assert.Contains("CREATE_CHARACTER/MaleButton", screen);
             Assert.DoesNotContain("COUPLE_MAIL_POPUP", screen);
             Assert.Single(session.Server.GameConnections());

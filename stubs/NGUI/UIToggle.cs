@@ -16,6 +16,9 @@ public class UIToggle : MonoBehaviour
 
 	[SerializeField] bool mIsActive = false;
 
+	/// <summary>Set in the prefab: the toggle turns on at its start (in a group, the others go off), its onChange told.</summary>
+	public bool startsActive = false;
+
 	public bool value
 	{
 		get { return mIsActive; }
@@ -25,6 +28,8 @@ public class UIToggle : MonoBehaviour
 	void OnEnable() { if (!mList.Contains(this)) mList.Add(this); }
 
 	void OnDisable() { mList.Remove(this); }
+
+	void Start() { if (startsActive) Set(true); }
 
 	/// <summary>A tap turns a toggle over; in a group it only turns it on.</summary>
 	void OnClick()
