@@ -210,6 +210,11 @@ public class RewardTests
             screen = player.WaitForScreen("m_Grid/m_RowPrefab/m_Title: Street dancer (0/3)", 10);
             Assert.Contains("m_Grid/m_RowPrefab/m_Effect: Complete bonus: Beat +5", screen);
             Assert.Contains("m_Grid/m_RowPrefab/Item1/m_Name: Blue dress top", screen);
+            // Closed, it is no longer over the lobby's wallet, whose extended one shows the lucky coins.
+            player.Send("click CHARACTERINFO/CloseButton\nwait 2\nclick LOBBY_TAG/Cash/ExtendButton");
+            screen = player.WaitForScreen("ExtendCash/ExtendLuckyCoinLabel: 0", 10);
+            Assert.DoesNotContain("CHARACTERINFO", screen);
+            Assert.DoesNotContain("m_Grid/m_RowPrefab", screen);
             player.Quit();
         }
     }
