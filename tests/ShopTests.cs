@@ -253,15 +253,21 @@ public class ShopTests
 			player.Send("click RANDOMBOX/m_RetryButton");
 			Assert.Contains("m_NowDrawCountLabel: 1", player.WaitForScreen("m_NowDrawCountLabel: 1", 20));
 			Assert.Equal(4u, ch.Mileage);
+			// The shop's extended wallet shows the lucky coins left.
+			player.Send("click SHOP_TAG/Cash/ExtendButton");
+			Assert.Contains("ExtendLuckyCoinLabel: 4", player.WaitForScreen("ExtendLuckyCoinLabel: 4", 10));
 			// The shutter takes a tap once the prize's icon is in (its collider is on then), and rises.
 			player.Tap("RANDOMBOX/m_Shutter");
 			player.Send("wait 2");
+			string prize = player.Screen();
 			player.Send("click RANDOMBOX/AcceptButton");
 			player.Send("wait 5");
 			// The prize taken is not shown again as a new draw (which would take one more of the draws left).
 			Assert.DoesNotContain("m_NowDrawCountLabel: 0", player.Screen());
 			Assert.DoesNotContain(ch.Items, i => i.Id == 511);
 			Assert.True(ch.GameMoney > 9500 || ch.Exp > 0 || ch.Mileage == 6 || ch.Items.Any(i => i.Id == 604));
+			// A count shows with a prize that has one (cloth has none, not the last prize's).
+			Assert.Equal(!ch.Items.Any(i => i.Id == 604), prize.Contains("RANDOMBOX/m_Count/m_CountLabel: "));
 			player.Quit();
 		}
 	}
@@ -335,8 +341,11 @@ public class ShopTests
 			player.Send("click MENUBAR_SHOP/CoordiButton");
 			Assert.Contains("COORDINATION/NowSlot/SaveButton", player.WaitForScreen("COORDINATION/NowSlot/SaveButton", 20));
 			player.Send("click UI Root/COORDINATION/NowSlot/SaveButton");
-			Assert.Contains("The outfit is saved as a set.", player.WaitForScreen("The outfit is saved as a set.", 10));
-			player.Send("click UI Root/COORDINATION/Slot0/m_WearButton");
+			string screen = player.WaitForScreen("Slot0/m_Buttons/m_WearButton", 10);
+			Assert.Contains("The outfit is saved as a set.", screen);
+			// The empty set slots show no buttons.
+			Assert.DoesNotContain("COORDINATION/Slot1/", screen);
+			player.Send("click UI Root/COORDINATION/Slot0/m_Buttons/m_WearButton");
 			Assert.Contains("You are wearing the new outfit.", player.WaitForScreen("You are wearing the new outfit.", 30));
 			Character ch = session.Server.Accounts.FindByNickName("Coordi").Character;
 			Assert.Equal(new uint[] { 101, 102, 103, 104, 105, 601 }, ch.Items.Where(i => i.Worn).Select(i => i.Id).OrderBy(i => i));

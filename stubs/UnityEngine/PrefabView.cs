@@ -123,7 +123,14 @@ namespace UnityEngine
                 GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
                 items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
             }
-            f.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), single ? items.GetValue(0) : list ? Activator.CreateInstance(f.FieldType, items) : items);
+            Component held = owner.GetComponent(type) ?? owner.AddComponent(type);
+            Object blank = single ? f.GetValue(held) as Object : null;
+            f.SetValue(held, single ? items.GetValue(0) : list ? Activator.CreateInstance(f.FieldType, items) : items);
+            // The blank child a placeholder made for the field, where the view puts its object elsewhere, is none of the prefab's.
+            GameObject made = blank is Component ? ((Component)blank).gameObject : blank as GameObject;
+            if (made != null && made.m_placeholder && made.name == field && made.transform.parent == owner.transform && made.transform.childCount == 0
+                && f.FieldType.Assembly == typeof(Component).Assembly && !ReferenceEquals(made, f.GetValue(held) is Component ? ((Component)f.GetValue(held)).gameObject : f.GetValue(held)))
+                Object.DestroyImmediate(made);
         }
 
         // A plain serialized class (a list's entry) with its public fields set in order from the values.
