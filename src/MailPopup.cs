@@ -67,6 +67,7 @@ public class MailPopup : MonoBehaviour
         m_ItemName.text = hasItem ? _info.ItemName : string.Empty;
         m_ReceiveButton.SetActive(hasItem && !_info.IsGot && _info.MailType != eMailType.Mail_Pester);
         m_GiftButton.SetActive(_info.MailType == eMailType.Mail_Pester && !_info.IsGot);
+        m_GiftButton.GetComponent<MailMenuButton>().SetButtonType(eMailMenuButtons.Popup_Accept);
         LoadIcon(hasItem ? _info.IconABInfo : null);
     }
 
@@ -116,6 +117,7 @@ public class MailPopup : MonoBehaviour
         ContextInput.value = string.Empty;
         m_SendButton.SetActive(false);
         m_GiftButton.SetActive(true);
+        m_GiftButton.GetComponent<MailMenuButton>().SetButtonType(eMailMenuButtons.Popup_Gift);
     }
     /// <summary> The gift about to be sent answers the pester: once it is sent, the pester is marked done. </summary>
     public void ReserveSendPesterItem()

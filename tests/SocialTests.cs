@@ -191,8 +191,11 @@ public class SocialTests
             {
                 session.Server.Accounts.FindByNickName("Alice7").Character.Level = 5;
                 session.Server.Accounts.FindByNickName("Alice7").Character.Cash = 100;
+                session.Server.Accounts.FindByNickName("Bob7").Character.Level = 5;
+                session.Server.Accounts.FindByNickName("Bob7").Character.Cash = 50;
             }
             alice = session.LogInAgain(alice);
+            bob = session.LogInAgain(bob);
             Assert.Contains("m_Level: 5", alice.WaitForScreen("m_Level: 5", 60));
             alice.Send("click ShopButton");
             Assert.Contains("m_StateLabel: Shop", alice.WaitForScreen("m_StateLabel: Shop", 90));
@@ -224,6 +227,13 @@ public class SocialTests
             for (int i = 0; i < 10 && !session.Server.Accounts.FindByNickName("Bob7").Character.Mails.Any(m => m.Type == (byte)eMailType.Mail_Pester); i++) { alice.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
             lock (session.Server.Sync)
                 Assert.Contains(session.Server.Accounts.FindByNickName("Bob7").Character.Mails, m => m.Type == (byte)eMailType.Mail_Pester && m.Sender == "Alice7");
+            // Bob answers it from his mail box's pester tab with the wings as a gift, which he pays.
+            bob.Send("click MAIL_POPUP/CloseButton\nclick MAIL_SYSTEM/PesterTab");
+            Assert.Contains("Row3/UserNameLabel: Alice7", bob.WaitForScreen("Row3/UserNameLabel: Alice7", 10));
+            bob.Send("click Row3\nwait 2\nclick MAIL_POPUP/m_GiftButton\nwait 1\nclick MAIL_POPUP/m_GiftButton");
+            for (int i = 0; i < 10 && !session.Server.Accounts.FindByNickName("Alice7").Character.Mails.Any(m => m.Type == (byte)eMailType.Mail_Gift); i++) { bob.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            lock (session.Server.Sync)
+                Assert.Contains(session.Server.Accounts.FindByNickName("Alice7").Character.Mails, m => m.Type == (byte)eMailType.Mail_Gift && m.Sender == "Bob7");
             alice.Quit();
             bob.Quit();
         }
