@@ -1,12 +1,26 @@
 using UnityEngine;
 
 /// <summary>
-/// The lobby's chat bar: the latest lines heard (chat, whispers, shouts, friends coming and going) and
-/// a tap that opens the full chat, where lines are typed.
+/// The lobby's and the waiting room's chat bar: the latest lines heard (chat, whispers, shouts, friends
+/// coming and going, the game's system messages such as an emotion's line) and a tap that opens the full
+/// chat, where lines are typed.
 /// </summary>
 public class ChatWindow : Chatting
 {
     public UITextList m_TextList;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        EventHub.Inst.OnSystemMessage += SystemMessage;
+    }
+
+    protected override void OnDestroy()
+    {
+        if (EventHub.Inst != null)
+            EventHub.Inst.OnSystemMessage -= SystemMessage;
+        base.OnDestroy();
+    }
 
     /// <summary> Opens the full chat on the tab last used. </summary>
     public void OpenFullChat()
@@ -15,6 +29,10 @@ public class ChatWindow : Chatting
             UIManager.Inst.UIObj(UITYPE.FULLCHAT_WINDOW).GetComponent<FullChatWindow>().OpenFullChatWindow();
     }
 
+    private void SystemMessage(string _chat)
+    {
+        m_TextList.Add(string.Format("[ffff00]{0}[-]", _chat));
+    }
     protected override void LoginFriend(string _name, bool _isLogin)
     {
         m_TextList.Add(TextManager.Inst.GetText(_isLogin ? TextEnum.Chat_Login : TextEnum.Chat_Logout, _name));

@@ -97,6 +97,7 @@ public class UIManager : MonoBehaviour
         { UITYPE.CHARACTER_WINDOW_LOADING, "CharacterWindowLoading" },
         { UITYPE.FULLCHAT_WINDOW, "FullChatWindow" },
         { UITYPE.CHAT_WINDOW, "ChatWindow" },
+        { UITYPE.CHATTING_SHOP, "Chat_Shop" },
         { UITYPE.MENU_BAR_LOBBY, "MenuBar_Lobby" },
         { UITYPE.MENU_BAR_WAITINGROOM, "MenuBar_Waitingroom" },
         { UITYPE.MENUBAR_SHOP, "MenuBar_Shop" },
