@@ -105,6 +105,24 @@ public class RoomTests
             Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Teamhost", guest.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10));
             guest.Send("click POPUP_USERTOOLTIP/EmotionButton");
             Assert.Contains("EMOTION/UserLabel: Teamhost", guest.WaitForScreen("EMOTION/UserLabel", 10));
+            // The bow, bought from the emotion shop tab, joins the general tab; used, its line shows in the room's chat.
+            // A group emotion shows its gathering count.
+            guest.Tap("EMOTION/Shop");
+            guest.Tap("EMOTION/ShopGrid/m_Grid/m_Sample(Clone)");
+            Assert.Contains("m_NameLabel: Bow emotion", guest.WaitForScreen("m_NameLabel: Bow emotion", 15));
+            guest.Tap("BUYINGOPTION_COMMON/m_BuyButton");
+            for (int i = 0; i < 15 && guest.Screen().Contains("BUYINGOPTION_COMMON"); i++)
+                guest.Send("wait 1");
+            foreach (string tab in new[] { "General", "Group" })
+            {
+                guest.Send("click SLOT_SIDE/Slot0/InfoButton");
+                guest.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10);
+                guest.Tap("POPUP_USERTOOLTIP/EmotionButton");
+                guest.Tap("EMOTION/" + tab);
+                guest.Tap("EMOTION/" + tab + "Grid/m_Grid/m_Sample(Clone)" + (tab == "General" ? "#4" : ""));
+            }
+            Assert.Contains("Teamguest bows to Teamhost.", host.WaitForScreen("Teamhost.", 15).Replace("\n", " "));
+            Assert.Contains("MiniPopup/m_CountLabel: 1/2", guest.WaitForScreen("MiniPopup/", 15));
             host.Send("wait 1");
             host.Send("click GameInfoBar/StageButton");
             host.Send("click m_StageTap/Stage2");
