@@ -112,7 +112,7 @@ public class RankingManager : MonoBehaviour
     public string GetGroupStr()
     {
         foreach (LadderUserInfo info in m_GroupRanking.Values)
-            return string.Format("{0} - {1}", TextManager.Inst.GetText(TextEnum.Ranking_LadderRank01 + Mathf.Clamp(info.LadderGrade, 0, 3)), info.LadderGroup);
+            return string.Format("{0} - {1}", TextManager.Inst.GetText(TextEnum.Ranking_LadderRank01 + Mathf.Clamp(info.LadderGrade - 1, 0, 9)), info.LadderGroup);
         return string.Empty;
     }
 

@@ -104,7 +104,10 @@ namespace GameServer
 		public uint CoordiSlotLevel;
 		public uint MaxIQ;
 		public uint CurrentIQ;
-		public uint TodayPlayTime;
+		/// <summary> The ranking match games played today (the client shows them, up to five, as today's plays). </summary>
+		public uint TodayPlayTime { get { return (uint)RankingPlays.Count(d => d == DateTime.Today); } }
+		/// <summary> The day of each ranking match game played. </summary>
+		public readonly List<DateTime> RankingPlays = new List<DateTime>();
 		public uint SeasonPlayTime;
 		public uint CouponGauge;
 		/// <summary> The ranking match's grade: a new character's is the lowest, 1 (bronze). </summary>

@@ -495,6 +495,8 @@ namespace GameServer
 				bool versus = _game.Mode == GAMEMODE.RANK_CLASSIC || _game.Mode == GAMEMODE.RANK_BUBBLE;
 				uint points = room || versus ? (uint)(ranks - rank) * 10 : 0;
 				ch.LadderPoint += points;
+				if (room || versus)
+					ch.RankingPlays.Add(DateTime.Today);
 				RaiseGrade(ch);
 				if (versus)
 				{

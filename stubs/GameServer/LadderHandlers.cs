@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the ranking match's ladder requests (CS_REQ_LADDER of NetComponent_Ladder and
-// NetComponent_ReqRanking): the hours the ranking match is open, the asker's group ranking (every character of the
-// asker's ladder grade by ladder points), and the one-on-one match: the players who ask for one are paired by mode a
-// moment later, told of each other and of a song, the first of them to make the room and invite the other.
+// NetComponent_ReqRanking): the hours the ranking match is open, the asker's group ranking (the characters of the
+// asker's ladder group, up to a hundred of its grade, by ladder points), and the one-on-one match: the players who ask
+// for one are paired by mode a moment later, told of each other and of a song, the first of them to make the room and
+// invite the other.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -19,7 +20,9 @@ namespace GameServer
 		const byte KindOpenHours = 8;
 		/// <summary> The hours of the day the ranking match is open: all day. </summary>
 		const uint OpenFrom = 0, OpenTo = 24;
-		const uint Group = 1;
+		/// <summary> The most characters a ladder group holds (the group ranking's count is a byte); a grade's characters fill
+		/// its groups in the order they came. </summary>
+		const int GroupSize = 100;
 
 		readonly GameServerHost m_Host;
 		/// <summary> The players waiting for a match, with the mode each asked for, in the order they asked. </summary>
@@ -68,9 +71,12 @@ namespace GameServer
 			else if (kind == KindGroupRanking)
 			{
 				uint grade = account.Character.LadderGrade;
-				Account[] group = m_Host.Accounts.All().Where(a => a.Character != null && a.Character.LadderGrade == grade)
+				Account[] graded = m_Host.Accounts.All().Where(a => a.Character != null && a.Character.LadderGrade == grade)
+					.OrderBy(a => a.Uid).ToArray();
+				int index = System.Array.IndexOf(graded, account) / GroupSize;
+				Account[] group = graded.Skip(index * GroupSize).Take(GroupSize)
 					.OrderByDescending(a => a.Character.LadderPoint).ThenBy(a => a.Uid).ToArray();
-				answer.Write(grade).Write(Group).Write((byte)group.Length);
+				answer.Write(grade).Write((uint)index + 1).Write((byte)group.Length);
 				foreach (Account a in group)
 					answer.Write(a.Uid).Write(a.Character.Gender).Write(a.Character.NickName, 60).Write(a.Character.LadderPoint);
 			}
