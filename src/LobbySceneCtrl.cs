@@ -520,6 +520,22 @@ public class LobbySceneCtrl : SceneCtrl
         EventHub.EndSceneChange();
     }
 
+    /// <summary>
+    /// A result panel still loaded from a game that came back to the lobby (a ranking, rotation or
+    /// meeting room's) is removed with the lobby, as the waiting room removes its own.
+    /// </summary>
+    public override void DestroyScene()
+    {
+        base.DestroyScene();
+
+        if (UIManager.Inst.Loaded(UITYPE.GAMERESULT))
+        {
+            MailAlert.Inst.ShowAlert();
+            SceneManager.Inst.RemoveUI_AddScene(UITYPE.GAMERESULT);
+            UIManager.Inst.Remove(UITYPE.GAMERESULT);
+        }
+    }
+
     void UpdateMusic(bool isKicked)
     {
         if(SoundManager.JukeBox.IsTurnOn == false)

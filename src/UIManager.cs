@@ -40,6 +40,7 @@ public class UIManager : MonoBehaviour
 
     private const string UI_PATH = "UI/";
     private const string LOADING_PATH = "Prefab/Loading_UI";
+    private const string RANKING_ROOM_LOADING_PATH = "Prefab/RankingMatchRoomLoading";
     private const string EXIT_PATH = "Prefab/ExitPopup";
     private const string INFO_TEXTURE_PATH = "Prefab/WaitingRoomInfoTexture";
 
@@ -52,6 +53,8 @@ public class UIManager : MonoBehaviour
 
     private Transform m_UIRoot;
     private LoadingProcess m_Loading;
+    /// <summary> The ranking room's loading view (its group ranking, grade and today's plays), on the loading screen while a ranking room loads. </summary>
+    private GameObject m_RankingRoomLoading;
     private GameObject m_ExitPopup;
     private GameObject m_InfoTexture;
     private EmotionUI m_Emotion;
@@ -432,6 +435,8 @@ public class UIManager : MonoBehaviour
         }
         else if (m_Loading != null)
         {
+            if (m_RankingRoomLoading != null)
+                Destroy(m_RankingRoomLoading);
             m_Loading.gameObject.SetActive(false);
             TouchCtrl.setTouchUI(true);
         }
@@ -452,6 +457,15 @@ public class UIManager : MonoBehaviour
         eLoadingSceneType scene;
         if (!Enum.TryParse(_type.ToString(), out scene))
             scene = eLoadingSceneType.None;
+        if (_type == BGType.RankingMatch_Room)
+        {
+            scene = eLoadingSceneType.RankingRoom;
+            m_RankingRoomLoading = (GameObject)Instantiate(Resources.Load<GameObject>(RANKING_ROOM_LOADING_PATH));
+            m_RankingRoomLoading.name = "RankingMatchRoomLoading";
+            m_RankingRoomLoading.transform.parent = m_Loading.transform;
+            m_RankingRoomLoading.transform.localScale = Vector3.one;
+            m_RankingRoomLoading.transform.localPosition = Vector3.zero;
+        }
         m_Loading.InitScene(scene);
         m_Loading.ResetScene();
     }
