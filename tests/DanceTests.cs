@@ -208,6 +208,18 @@ public class DanceTests
             uint score = uint.Parse(m.Groups[1].Value.Replace(",", ""));
             Assert.True(score > 0);
             Assert.Equal(score / 10, CharacterOf(session, "Rank1").Exp);
+            // Asked again from the lobby (tapped again while the lobby's loading takes no tap), the lobby's end takes the
+            // result with it and the ranking room's loading view shows the grade's own name.
+            lock (session.Server.Sync)
+                CharacterOf(session, "Rank1").LadderGrade = 5;
+            first.Send("until ROOM_LIST/Button/RankingMatchButton 120");
+            for (int i = 0; i < 10 && !screen.Contains("RankingMatchRoomLoading/GroupLabel"); i++)
+            {
+                first.Send("click Button/RankingMatchButton\nuntil RankingMatchRoomLoading/GroupLabel 10\nwait 0.1");
+                screen = first.Screen();
+            }
+            Assert.Contains("RankingMatchRoomLoading/GroupLabel: Silver II - 1", screen);
+            Assert.DoesNotContain("GAMERESULT", screen);
         }
     }
 
@@ -231,6 +243,7 @@ public class DanceTests
             // The first asks before the second (the one who asked first makes the room, the other is invited).
             first.Send("wait 1\nclick Button/RankingMatchButton");
             Assert.Contains("RANKING_MATCH_POPUP/CancelButton", first.WaitForScreen("RANKING_MATCH_POPUP/CancelButton", 30));
+            Assert.Contains("GroupLabel: Gold I - 1", first.WaitForScreen("GroupLabel: Gold I - 1", 30));
             second.Send(match);
             // Only the first types the keys: it wins the match and its ladder points.
             second.Send("until CLASSIC_KEYNOTEBAR 180\nwait 200");
@@ -247,6 +260,9 @@ public class DanceTests
             Assert.True(one.Exp > 0);
             Assert.Equal(10u, one.LadderPoint);
             Assert.Equal(0u, two.LadderPoint);
+            // Back in the lobby, the popup counts the day's ranking games.
+            first.Send("until ROOM_LIST/Button/RankingMatchButton 60\nwait 1\nclick Button/RankingMatchButton");
+            Assert.Contains("Today: 1", first.WaitForScreen("RANKING_MATCH_POPUP/Today: 1", 30));
             // The score gap is shown in the one-on-one rank's digits throughout.
             Assert.DoesNotContain("IndexOutOfRangeException", first.Output);
         }
