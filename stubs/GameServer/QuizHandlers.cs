@@ -36,7 +36,7 @@ namespace GameServer
 		readonly Dictionary<int, QUIZ_REWARD_DATA> m_KingRewards;
 		readonly Dictionary<int, QUIZ_CHANCE_DATA> m_Chances;
 		readonly Random m_Random = new Random();
-		readonly PacketHandler m_NextGameMode, m_NextEnterRoom, m_NextRoomOption, m_NextLeave, m_NextStop;
+		readonly PacketHandler m_NextGameMode, m_NextEnterRoom, m_NextRoomOption, m_NextLeave, m_NextStop, m_NextRoomList;
 
 		/// <summary> The IQ tower question each player was given and not answered yet, by uid. </summary>
 		readonly Dictionary<uint, QUIZDATA> m_TowerQuiz = new Dictionary<uint, QUIZDATA>();
@@ -61,6 +61,7 @@ namespace GameServer
 			m_NextRoomOption = Chain(PacketType.CS_REQ_GAMEROOMOPTION, RoomOption);
 			m_NextLeave = Chain(PacketType.CS_REQ_LEAVEROOM, LeaveRoom);
 			m_NextStop = Chain(PacketType.CS_REQ_STOP, Stop);
+			m_NextRoomList = Chain(PacketType.CS_REQ_ROOMLIST, RoomList);
 		}
 
 		Dictionary<int, T> Table<T>(string _name)
@@ -564,6 +565,16 @@ namespace GameServer
 				c.Send(PacketType.SC_ANS_EVENT, info);
 		}
 
+		/// <summary> The lobby's room list, asked for each time the lobby loads (also back from the IQ tower, which sends no enter-lobby request), hears of the event. </summary>
+		void RoomList(Connection _conn, PacketReader _pac)
+		{
+			PacketReader peek = _pac.Copy();
+			peek.ReadUInt64();
+			HandOn(m_NextRoomList, _conn, _pac);
+			if (peek.ReadBool() && _conn.Account != null && _conn.Account.RoomNum == 0)
+				_conn.Send(PacketType.SC_ANS_EVENT, EventInfo());
+		}
+
 		/// <summary> Room 301 is the survival event, open to enter until it starts; entering the lobby hears of the event. </summary>
 		void EnterRoom(Connection _conn, PacketReader _pac)
 		{
@@ -741,7 +752,8 @@ namespace GameServer
 					p.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, SurvivalHead(SvDecision).Write(!_g.Out.Contains(p)).Write(right).Write(p.Character.CouponGauge));
 			}
 
-			List<IGrouping<string, KeyValuePair<Account, string>>> counts = _g.Answers.Where(a => a.Value.Length > 0).GroupBy(a => a.Value).ToList();
+			List<IGrouping<string, KeyValuePair<Account, string>>> counts = _g.Answers.Where(a => a.Value.Length > 0).GroupBy(a => a.Value)
+				.OrderByDescending(c => c.Count()).ToList();
 			PacketWriter statistics = SurvivalHead(SvStatistics).Write((byte)_g.Index).Write((uint)_g.Answers.Count).Write((byte)counts.Count);
 			foreach (IGrouping<string, KeyValuePair<Account, string>> c in counts)
 				statistics.Write(c.Key, 200).Write((uint)c.Count());
