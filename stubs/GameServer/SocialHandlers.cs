@@ -184,7 +184,7 @@ namespace GameServer
 		#endregion
 
 		#region messenger
-		/// <summary> An entry of the messenger's lists: uid, name, gender, and the group (1 friend, 2 asking me; the client lists 3 as a friend too). </summary>
+		/// <summary> An entry of the messenger's lists: uid, name, gender, and the group (1 friend, 2 asking me, 3 asked by me, which the client lists as a friend). </summary>
 		static PacketWriter Entry(PacketWriter _w, Account _a, uint _group)
 		{
 			return _w.Write(_a.Uid).Write(_a.Character.NickName, Name).Write(_a.Character.Gender).Write(_group);
@@ -208,7 +208,9 @@ namespace GameServer
 				case 2:
 					{
 						List<KeyValuePair<Account, uint>> list = Players(ch.Friends).Select(a => new KeyValuePair<Account, uint>(a, 1))
-							.Concat(Players(ch.FriendRequests).Select(a => new KeyValuePair<Account, uint>(a, 2))).ToList();
+							.Concat(Players(ch.FriendRequests).Select(a => new KeyValuePair<Account, uint>(a, 2)))
+							.Concat(m_Host.Accounts.All().Where(a => a.Character != null && a.Character.FriendRequests.Contains(account.Uid))
+								.Select(a => new KeyValuePair<Account, uint>(a, 3))).ToList();
 						answer.Write((byte)list.Count);
 						foreach (KeyValuePair<Account, uint> entry in list)
 							Entry(answer, entry.Key, entry.Value);
