@@ -34,6 +34,9 @@ public class SocialTests
             var alice = session.LoginNewCharacter("Alice2");
             var bob = session.LoginNewCharacter("Bob2");
             AddFriend(alice, "Bob2");
+            // Reopened, the asker's list (read again from the server) still holds the player asked.
+            alice.Send("wait 2\nclick FRIEND_WINDOW/m_CloseButton\nwait 1\nclick FriendButton");
+            Assert.Contains("m_FriendLabel: Bob2", alice.WaitForScreen("m_FriendLabel: Bob2", 10));
             bob.Send("click FriendButton");
             Assert.Contains("m_RequestLabel: Alice2", bob.WaitForScreen("m_RequestLabel: Alice2", 10));
             AddFriend(bob, "Alice2");
@@ -63,6 +66,8 @@ public class SocialTests
             alice.Send("click MailButton");
             alice.Send("click MAIL_SYSTEM/WriteButton");
             alice.Send("type MAIL_POPUP/UserNameInput Bob3");
+            alice.Send("click MAIL_POPUP/m_SendButton");
+            Assert.Contains("POPUP_MESSAGE/m_Label: Please type a message.", alice.WaitForScreen("Please type a message.", 10));
             alice.Send("type MAIL_POPUP/ContextInput see you at the dance");
             alice.Send("click MAIL_POPUP/m_SendButton");
             bob.Send("wait 3");
