@@ -677,8 +677,9 @@ namespace GameServer
 
 		/// <summary>
 		/// Zombie mode: mission, score, judge, [fever (classic)], combo. A human judged below NORMAL on a mission
-		/// is caught and turns zombie for the rest of the song; a zombie's score is no longer kept, so the result
-		/// ranks the scores made as a human. Each report goes to all with the sender's slot and state (1 human,
+		/// is caught and turns zombie for the rest of the song; a zombie's score is no longer kept, so the board (told the
+		/// kept score, as its rows rank by the human one) and the result show the score made as a human.
+		/// Each report goes to all with the sender's slot and state (1 human,
 		/// 2 zombie); when every player still in the game has reported the mission, the zombie host (slot 99 on
 		/// the players' side) dances it with the best judge among the zombies, NORMAL while there are none.
 		/// A report of mission 0 (the bubble's progress) judges nothing.
@@ -702,7 +703,7 @@ namespace GameServer
 					_seat.Zombie = true;
 			}
 			PacketWriter relay = new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge).Write(_seat.Slot)
-				.Write(mission).Write(score).Write((byte)judge);
+				.Write(mission).Write(_seat.Score).Write((byte)judge);
 			if (classic)
 				relay.Write(fever);
 			relay.Write(_seat.Combo).Write((byte)(_seat.Zombie ? 2 : 1));
