@@ -155,6 +155,50 @@ public class QuizTests
         }
     }
 
+    // Three players answer right up to a typed question, where the last one, first to answer, gives it reversed:
+    // the statistics rank the answer two gave above the one given first.
+    [Fact]
+    public void TheQuizEventIsEnteredBackFromTheIQTowerAndRanksTheTypedAnswersMostGivenFirst()
+    {
+        using (var session = new PlayerSession())
+        {
+            Dictionary<string, string> answers = Answers(session);
+            List<string> typed = File.ReadLines(Path.Combine(session.Server.DataDir, "Bundles", "binarytable", "quizTable.txt"))
+                .Where(l => l.Contains("\tSUBJECTIVE\t")).Select(l => l.Split('\t')[3]).ToList();
+            var players = new[] { "Rank1", "Rank2", "Rank3" }.Select(n => session.InLobby(n)).ToList();
+            // One has been up the IQ tower first (no enter-lobby request on the way back): it enters all the same.
+            players[0].Send("click IQTower");
+            players[0].WaitForScreen("goMainLobby/ChallengeButton", 60);
+            players[0].Send("click IQTOWER_UI/ExitButton\nwait 1\nclick UI Root/POPUP_YESORNO/m_YesButton");
+            Assert.Contains("QuizMenu/QuizEvent: Quiz event", players[0].WaitForScreen("QuizMenu/QuizEvent: Quiz event", 60));
+            players[0].Send("wait 2");   // a moment after the lobby shows, as a person taps
+            players.ForEach(p => p.Send("click QuizEvent"));
+            Assert.All(RunAll(players, "m_LuckyPopupNotice", 30), s => Assert.Contains("m_LuckyPopupNotice", s));
+            string quiz = null;
+            for (int turn = 0; turn < 12 && !typed.Contains(quiz ?? ""); turn++)
+            {
+                string last = quiz;
+                List<string> screens = null;
+                for (int i = 0; i < 90 && (screens == null || screens.Any(s => Question(s) == last || !answers.ContainsKey(Question(s) ?? ""))); i++)
+                {
+                    players.ForEach(p => p.Send("wait 1"));
+                    screens = players.Select(p => p.Screen()).ToList();
+                }
+                Assert.All(screens, s => Assert.True(answers.ContainsKey(Question(s) ?? ""), s));
+                quiz = Question(screens[0]);
+                for (int i = 2; i >= 0; i--)
+                {
+                    Answer(players[i], screens[i], i == 2 && typed.Contains(quiz) ? new string(answers[quiz].Reverse().ToArray()) : answers[quiz]);
+                    players[i].Screen();
+                }
+            }
+            string shown = RunAll(players, "m_Statistics/Answer2: 2", 30)[0];
+            Assert.Contains("m_Statistics/Answer1: 1위 " + answers[quiz], shown);
+            Assert.Contains("m_Statistics/Answer2: 2위 " + new string(answers[quiz].Reverse().ToArray()), shown);
+            players.ForEach(p => p.Quit());
+        }
+    }
+
     // The desks load as encrypted accessory bundles; the answer is judged by the server, whose gold the desk shows.
     [Fact]
     public void QuizKingFromARoomJudgesTheTypedAnswerAndCountsItsGold()
