@@ -72,6 +72,11 @@ public class RewardTests
             player.Send("click EffectOffButton");
             player.Send("click DSPBufferOnButton");
             player.Send("click BGMVolumeDownButton");
+            // The credit tab's Genius staff roll plays its images and closes by itself.
+            player.Send("click CreditTab\nclick CreditField/GeniusButton");
+            string screen = player.WaitForScreen("STAFF_ROLL2/StaffRoll", 10);
+            for (int i = 0; i < 30 && screen.Contains("STAFF_ROLL2"); i++) { player.Send("wait 1"); screen = player.Screen(); }
+            Assert.DoesNotContain("STAFF_ROLL2", screen);
             player.Send("click OkButton");
             Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
             player.Quit();
