@@ -27,7 +27,11 @@ public class RewardTests
             var player = session.LoginNewCharacter("Learner", playTutorial: true);
             Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
             Assert.Contains("TUTORIAL_UI/m_NextButton", player.WaitForScreen("m_NextButton", 20));
-            uint money = ch.GameMoney; // with the day's attendance paid
+            // The day's attendance, checked in as the lobby loads, may be paid a moment later on a busy machine.
+            for (int i = 0; i < 20 && !ch.Attended.Contains(System.DateTime.Now.Date); i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            uint money;
+            lock (session.Server.Sync)
+                money = ch.GameMoney; // with the day's attendance paid
             player.Send("click m_NextButton");
             Assert.Contains("m_Comment: Tap a bubble as its ring closes on it.", player.WaitForScreen("Tap a bubble", 10));
             player.Send("click m_NextButton");
