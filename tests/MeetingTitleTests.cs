@@ -64,8 +64,12 @@ public class MeetingTitleTests
                     player.Send("wait 0.42\nclick Head");
             }
             guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
-            Assert.Contains("m_BeadCount/m_CountLabel: 1", host.WaitForScreen("m_VoteScript/Vote1", 120));
-            host.Send("click m_VoteScript/Vote1");
+            // The host looks once its taps are done (a look sent behind them comes back late, the test's view then behind the
+            // game, its vote past) and taps its vote, again while the tap does not reach it.
+            host.Send("until m_VoteScript/Vote1 120");
+            host.Settle();
+            Assert.Contains("m_BeadCount/m_CountLabel: 1", host.WaitForScreen("m_VoteScript/Vote1", 10));
+            host.Tap("m_VoteScript/Vote1");
             Assert.True(DanceTests.ResultScore(host, 120) > 0);
             lock (session.Server.Sync)
                 Assert.NotEqual(0u, session.Server.Accounts.FindByNickName("TbubGuest").Character.TitleName);
