@@ -442,6 +442,8 @@ namespace GameServer
 				m_Host.Rewards.ChallengeEnded(player.Account.Character, won);
 				m_Host.Rewards.SongPlayed(player.Account.Character);
 				SendAll(_game, PacketType.SC_NOTIFY_GAMERESULT, new PacketWriter().Write((ushort)_game.Mode).Write((byte)(won ? 1 : 3)));
+				// Then the quit, on which the game shows the stage's result.
+				SendAll(_game, PacketType.SC_NOTIFY_QUIT, new PacketWriter());
 				_game.OnEnd();
 				return;
 			}
