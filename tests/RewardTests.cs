@@ -199,6 +199,36 @@ public class RewardTests
     }
 
     [Fact]
+    public void StageOneOfTheDailyChallengeIsPlayedToItsResultAndBackInTheLobbyStageTwoIsOpen()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.InLobby("Challenger");
+            player.Send("click DailyChallengeButton");
+            player.WaitForScreen("Stage4/Button", 20);
+            player.Send("click DailyChallengeUI(Clone)/Stage1/Button");
+            // The stage's bubble song against its DJ, its bubbles tapped as they come, to the result: the stage won.
+            player.Send("until Head 120");
+            string result = null;
+            for (int i = 0; i < 90 && result != "rank_result_win"; i++)
+            {
+                player.Send(string.Join("\n", Enumerable.Repeat("click Head\nwait 0.1", 10)));
+                result = player.Sprite("DAILY_CHALLENGE_RESULT/ResultSprite");
+            }
+            Assert.Equal("rank_result_win", result);
+            Assert.Contains("POPUP_OK/Substance: The daily challenge is over for today.", player.WaitForScreen("over for today", 30));
+            player.Send("click POPUP_OK/Close");
+            player.WaitForScreen("MENU_BAR_LOBBY/DailyChallengeButton", 60);
+            player.Send("click DailyChallengeButton");
+            player.WaitForScreen("Stage4/Button", 20);
+            Assert.Equal("chlg_btn_passed", player.Sprite("DailyChallengeUI(Clone)/Stage1/Button"));
+            Assert.Equal("chlg_btn_versus", player.Sprite("DailyChallengeUI(Clone)/Stage2/Button"));
+            Assert.DoesNotContain("NullReferenceException", player.Output);
+            player.Quit();
+        }
+    }
+
+    [Fact]
     public void TheNameTagOpensTheCharactersProfileAndItsCollections()
     {
         using (var session = new PlayerSession())
