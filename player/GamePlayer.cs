@@ -99,7 +99,13 @@ namespace Player
         void Until(string arg)
         {
             string[] nameTime = arg.Split(' ');
-            double end = m_GameSeconds + (nameTime.Length > 1 ? double.Parse(nameTime[1], System.Globalization.CultureInfo.InvariantCulture) : 60);
+            double seconds = 60;
+            if (nameTime.Length > 1 && !double.TryParse(nameTime[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+            {
+                m_Out.WriteLine("player: no seconds " + nameTime[1]);
+                return;
+            }
+            double end = m_GameSeconds + seconds;
             while (FindActive(nameTime[0]) == null && !QuitRequested)
             {
                 if (m_GameSeconds >= end) { m_Out.WriteLine("player: no active object " + nameTime[0] + " in time"); return; }
@@ -116,7 +122,11 @@ namespace Player
             {
                 case "": break;
                 case "quit": EngineStandIn.Quit(); return false;
-                case "wait": Wait(double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "wait":
+                    double seconds;
+                    if (double.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) Wait(seconds);
+                    else m_Out.WriteLine("player: no seconds " + arg);
+                    break;
                 case "screen": m_Out.Write(Screen() + "--" + Environment.NewLine); break;
                 case "sprite": m_Out.WriteLine("sprite " + arg + ": " + SpriteShown(FindActive(arg))); break;
                 case "until": Until(arg); break;
