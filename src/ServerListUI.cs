@@ -68,8 +68,12 @@ public class ServerListUI : MonoBehaviour
         if (SceneManager.NowScene != SCENE.SERVER_SELECT)
         {
             UIManager.Inst.Remove(UITYPE.SERVER_LIST);
+            // The lobby's ServerChange started the net loading; staying on this server ends it here.
             if (Server.Inst.m_NowServer != null && Server.Inst.m_NowServer.UID == _info.UID)
+            {
+                NetLoading.Inst.EndLoading();
                 return;
+            }
             GameObject together = new GameObject(typeof(NetScenario_Together).ToString());
             together.AddComponent<NetScenario_Together>().GotoMine(_info.UID, 0, string.Empty, null);
             return;
