@@ -48,6 +48,8 @@ public class MailPopup : MonoBehaviour
     void Awake()
     {
         m_Panel.alpha = 0f;
+        // Closed, the popup is inactive: the back key (SoftKey) takes any MailPopup it finds for an open one.
+        gameObject.SetActive(false);
     }
 
     public MailItemInfo GetMailItemInfo()
@@ -148,6 +150,7 @@ public class MailPopup : MonoBehaviour
         m_ReplyAfterReceive = false;
         m_isOpen = false;
         m_Panel.alpha = 0f;
+        gameObject.SetActive(false);
         LoadIcon(null);
         EventHub.Inst.OnClosePopup -= Close;
         if (!m_ExistParent)
@@ -156,6 +159,7 @@ public class MailPopup : MonoBehaviour
 
     private void Show(bool _isRead)
     {
+        gameObject.SetActive(true);
         m_ReadPage.SetActive(_isRead);
         m_WritePage.SetActive(!_isRead);
         m_Panel.alpha = 1f;
