@@ -81,7 +81,7 @@ public class UICamera : MonoBehaviour
 	/// A tap on the object, as a finger would make it: press, release, then click. The object gets OnPress(true),
 	/// OnPress(false) and OnClick, so its UIButton runs onClick (when enabled) and its UIEventListener its delegates.
 	/// currentTouch, current and the last positions are set while it runs. False when the object is missing, inactive, or
-	/// out of a tap's reach (its collider off, or not seen).
+	/// out of a tap's reach (its collider off, not seen, or under another collider drawn above it).
 	/// </summary>
 	public static bool StandInClick(GameObject go)
 	{
@@ -89,7 +89,7 @@ public class UICamera : MonoBehaviour
 		// A tap reaches an object only through a collider that is on (one the game switched off is not hit).
 		foreach (Collider collider in go.GetComponents<Collider>())
 			if (!collider.enabled) return false;
-		if (!IsSeen(go)) return false;
+		if (!IsSeen(go) || Covered(go, FindObjectsOfType<BoxCollider>())) return false;
 
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
@@ -130,6 +130,44 @@ public class UICamera : MonoBehaviour
 			foreach (UIPanel panel in t.gameObject.GetComponents<UIPanel>())
 				if (panel.alpha <= 0f) return false;
 		return true;
+	}
+
+	/// <summary>
+	/// Whether another window's collider takes the tap first: NGUI sends it to the top-most collider under the finger, so a
+	/// box collider that is on, in a panel drawn above the object's (a greater depth) and over its place, catches it (a
+	/// screen-wide one such as the loading screen's keeps every tap from what lies under it). Boxes: the colliders there are.
+	/// </summary>
+	public static bool Covered(GameObject go, BoxCollider[] boxes)
+	{
+		Vector2 at = ScreenPositionOf(go);
+		int depth = PanelDepth(go.transform);
+		Transform window = Window(go.transform);
+		foreach (BoxCollider box in boxes)
+		{
+			GameObject other = box.gameObject;
+			// NGUI passes over the collider of a widget that is not seen; a collider without a widget is hit as it is.
+			if (!box.enabled || !other.activeInHierarchy || Window(other.transform) == window || PanelDepth(other.transform) <= depth
+				|| (other.GetComponents<UIWidget>().Length > 0 && !IsSeen(other))) continue;
+			Vector2 centre = ScreenPositionOf(other) + new Vector2(box.center.x, box.center.y);
+			if (Mathf.Abs(at.x - centre.x) <= box.size.x * 0.5f && Mathf.Abs(at.y - centre.y) <= box.size.y * 0.5f) return true;
+		}
+		return false;
+	}
+
+	/// <summary>The window an object belongs to: its ancestor that is a child of a UI root (the object itself at the top).</summary>
+	static Transform Window(Transform t)
+	{
+		while (t.parent != null && t.parent.gameObject.GetComponents<UIRoot>().Length == 0) t = t.parent;
+		return t;
+	}
+
+	/// <summary>The depth of the panel that draws the object: the nearest one up the hierarchy (0 where there is none).</summary>
+	static int PanelDepth(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			foreach (UIPanel panel in t.gameObject.GetComponents<UIPanel>())
+				return panel.depth;
+		return 0;
 	}
 
 	/// <summary>Screen position of an object under a UI root (one UI unit a pixel, the root at the screen's centre).</summary>

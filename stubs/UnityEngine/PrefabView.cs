@@ -183,7 +183,7 @@ namespace UnityEngine
                     FillArray(prefab, target, call, left.Substring(0, left.Length - 2), line.Substring(eq + 1).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     continue;
                 }
-                if (call.IndexOf('.') < 0)
+                if (call.IndexOf('.') < 0 || ScriptType(call) != null)
                 {
                     FillArray(prefab, target, call, left, new[] { target, call, right[2] });
                     continue;
