@@ -139,6 +139,7 @@ namespace Player
                 case "click":
                     GameObject target = FindActive(arg);
                     if (target == null) m_Out.WriteLine("player: no active object " + arg);
+                    else if (UICamera.CoveredBy(target) != null) m_Out.WriteLine("player: " + arg + " is under " + UICamera.CoveredBy(target).name);
                     else if (!UICamera.StandInClick(target)) m_Out.WriteLine("player: " + arg + " is out of a tap's reach");
                     RunFrame();
                     break;

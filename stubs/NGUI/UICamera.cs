@@ -89,7 +89,7 @@ public class UICamera : MonoBehaviour
 		// A tap reaches an object only through a collider that is on (one the game switched off is not hit).
 		foreach (Collider collider in go.GetComponents<Collider>())
 			if (!collider.enabled) return false;
-		if (!IsSeen(go) || Covered(go, FindObjectsOfType<BoxCollider>())) return false;
+		if (!IsSeen(go) || CoveredBy(go) != null) return false;
 
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.current = go;
@@ -133,25 +133,25 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Whether another window's collider takes the tap first: NGUI sends it to the top-most collider under the finger, so a
+	/// Which other window's collider takes the tap first: NGUI sends it to the top-most collider under the finger, so a
 	/// box collider that is on, in a panel drawn above the object's (a greater depth) and over its place, catches it (a
-	/// screen-wide one such as the loading screen's keeps every tap from what lies under it). Boxes: the colliders there are.
+	/// screen-wide one such as the loading screen's keeps every tap from what lies under it). The window of that collider, or null.
 	/// </summary>
-	public static bool Covered(GameObject go, BoxCollider[] boxes)
+	public static GameObject CoveredBy(GameObject go)
 	{
 		Vector2 at = ScreenPositionOf(go);
 		int depth = PanelDepth(go.transform);
 		Transform window = Window(go.transform);
-		foreach (BoxCollider box in boxes)
+		foreach (BoxCollider box in FindObjectsOfType<BoxCollider>())
 		{
 			GameObject other = box.gameObject;
 			// NGUI passes over the collider of a widget that is not seen; a collider without a widget is hit as it is.
 			if (!box.enabled || !other.activeInHierarchy || Window(other.transform) == window || PanelDepth(other.transform) <= depth
 				|| (other.GetComponents<UIWidget>().Length > 0 && !IsSeen(other))) continue;
 			Vector2 centre = ScreenPositionOf(other) + new Vector2(box.center.x, box.center.y);
-			if (Mathf.Abs(at.x - centre.x) <= box.size.x * 0.5f && Mathf.Abs(at.y - centre.y) <= box.size.y * 0.5f) return true;
+			if (Mathf.Abs(at.x - centre.x) <= box.size.x * 0.5f && Mathf.Abs(at.y - centre.y) <= box.size.y * 0.5f) return Window(other.transform).gameObject;
 		}
-		return false;
+		return null;
 	}
 
 	/// <summary>The window an object belongs to: its ancestor that is a child of a UI root (the object itself at the top).</summary>
