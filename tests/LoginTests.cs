@@ -47,6 +47,22 @@ public class LoginTests
             Assert.Contains("CREATE_CHARACTER/MaleButton", screen);
             Assert.DoesNotContain("COUPLE_MAIL_POPUP", screen);
             Assert.Single(session.Server.GameConnections());
+            player.Send("wait soon");
+            Assert.True(player.WaitFor("player: no seconds soon", 5), player.Output);
+            player.Quit();
+        }
+    }
+
+    [Fact]
+    public void TheBackKeyInTheLobbyAsksWhetherToLeaveAfterAServerChangeToo()
+    {
+        using (var session = new PlayerSession())
+        {
+            var player = session.InLobby("Back1");
+            player.Send("click ServerChangeButton");
+            player.ClickServer();
+            player.Send("key Escape");
+            Assert.Contains("UI Root/ExitPopup", player.WaitForScreen("UI Root/ExitPopup", 10));
             player.Quit();
         }
     }

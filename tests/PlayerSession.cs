@@ -162,10 +162,24 @@ public sealed class PlayerSession : IDisposable
         /// <summary>All the player printed so far.</summary>
         public string Output { get { lock (m_Output) return m_Output.ToString(); } }
 
+        /// <summary>Sends the commands, a line each; a tap under the loading screen is made again a second later, as a person would.</summary>
         public void Send(string command)
         {
-            m_Process.StandardInput.WriteLine(command);
-            m_Process.StandardInput.Flush();
+            if (command.Contains("\n"))
+            {
+                foreach (string line in command.Split('\n')) Send(line);
+                return;
+            }
+            for (int i = 0; i < 30; i++)
+            {
+                int start = Output.Length;
+                m_Process.StandardInput.WriteLine(command);
+                m_Process.StandardInput.Flush();
+                if (!command.StartsWith("click ")) return;
+                Settle();
+                if (!Output.Substring(start).Contains(" is under ")) return;
+                Send("wait 1");
+            }
         }
 
         /// <summary>Waits, the game running no further, until the player has carried out every command sent so far (taps sent ahead).</summary>

@@ -77,7 +77,7 @@ public class QuizTests
     }
 
     // The tower's character (and the examiner's) loads its body and its clips from the encrypted animation bundles.
-    [Fact(Skip = "In a full parallel run the player answers no screen after the first answer (three runs of three); passes alone and beside four other tests: cause not found yet")]
+    [Fact]
     public void TheIQTowerClimbsOnARightAnswerAndResurrectsOnAWrongOne()
     {
         using (var session = new PlayerSession())
