@@ -48,6 +48,8 @@ public class MailPopup : MonoBehaviour
     void Awake()
     {
         m_Panel.alpha = 0f;
+        // Closed, the popup is inactive: the back key (SoftKey) takes any MailPopup it finds for an open one.
+        gameObject.SetActive(false);
     }
 
     public MailItemInfo GetMailItemInfo()
@@ -150,6 +152,7 @@ public class MailPopup : MonoBehaviour
         m_ReplyAfterReceive = false;
         m_isOpen = false;
         m_Panel.alpha = 0f;
+        gameObject.SetActive(false);
         LoadIcon(null);
         EventHub.Inst.OnClosePopup -= Close;
         if (!m_ExistParent)
@@ -158,6 +161,7 @@ public class MailPopup : MonoBehaviour
 
     private void Show(bool _isRead)
     {
+        gameObject.SetActive(true);
         m_ReadPage.SetActive(_isRead);
         m_WritePage.SetActive(!_isRead);
         m_Panel.alpha = 1f;
