@@ -171,7 +171,6 @@ public class QuizTests
             players[0].WaitForScreen("goMainLobby/ChallengeButton", 60);
             players[0].Send("click IQTOWER_UI/ExitButton\nwait 1\nclick UI Root/POPUP_YESORNO/m_YesButton");
             Assert.Contains("QuizMenu/QuizEvent: Quiz event", players[0].WaitForScreen("QuizMenu/QuizEvent: Quiz event", 60));
-            players[0].Send("wait 2");   // a moment after the lobby shows, as a person taps
             players.ForEach(p => p.Send("click QuizEvent"));
             Assert.All(RunAll(players, "m_LuckyPopupNotice", 30), s => Assert.Contains("m_LuckyPopupNotice", s));
             string quiz = null;
