@@ -156,6 +156,8 @@ public class RewardTests
             for (int i = 0; i < 10 && ch.MacroLevel == 0; i++) { player.Send("wait 1"); player.Screen(); }
             Assert.Equal(1u, ch.MacroLevel);
             Assert.Equal(5u, ch.Cash);
+            // The game opens the new tab once it has the cash left.
+            Assert.Contains("button UI Root/MACRO_WINDOW/2", player.WaitForScreen("MACRO_WINDOW/2", 20));
             player.Send("click MACRO_WINDOW/AddMacroButton");
             player.Send("click POPUP_YESORNO/m_YesButton");
             Assert.Contains("You don't have enough money.", player.WaitForScreen("enough money", 10));
@@ -172,12 +174,14 @@ public class RewardTests
             session.Server.Assets.Inspection("The servers are being inspected until noon.");
             var player = session.StartPlayer();
             Assert.Contains("m_Label: The servers are being inspected until noon.", player.WaitForScreen("being inspected", 60));
-            // Logging in all the same is refused: the notice shows again and no account is made.
+            // Logging in all the same, the notice closed, is refused: the notice shows again and no account is made.
+            player.Send("click LoginWarningWindow(Clone)/m_OkButton");
+            player.WaitForScreen("GameCheckButton", 60);
             player.Send("click GameCheckButton");
             player.Send("click CollectCheckButton");
             player.Send("click m_GuestButton");
             player.Send("wait 5");
-            Assert.Contains("m_GuestButton", player.WaitForScreen("m_GuestButton", 20));
+            Assert.Contains("LoginWarningWindow(Clone)/m_Label: The servers are being inspected", player.WaitForScreen("m_GuestButton", 20));
             Assert.Empty(session.Server.Accounts.All());
             player.Quit();
         }

@@ -11,8 +11,11 @@ public class ShopTests
 
 	static PlayerSession.Player OpenShop(PlayerSession session, string nickname, string gender = "Female")
 	{
-		// To the shop before the lobby has loaded: no day's attendance paid yet, no tutorial offered.
-		PlayerSession.Player player = session.LoginNewCharacter(nickname, gender, null);
+		// To the shop once the lobby has loaded (no tap reaches it under the loading screen), the purse set back to a new
+		// character's after the day's attendance, which the game learns with the money shown after a buy.
+		PlayerSession.Player player = session.InLobby(nickname, gender);
+		lock (session.Server.Sync)
+			session.Server.Accounts.FindByNickName(nickname).Character.GameMoney = Character.StartGameMoney;
 		player.Send("click ShopButton");
 		Assert.Contains("m_StateLabel: Shop", player.WaitForScreen("m_StateLabel: Shop", 90));
 		return player;
