@@ -2,7 +2,6 @@
 // character creation and connection health (ping, latency, server time).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace GameServer
@@ -194,12 +193,7 @@ namespace GameServer
 		/// <summary> The words a nickname may not hold: the game's own name table (abusivename), as the client reads it. </summary>
 		List<string> AbusiveNames()
 		{
-			if (m_AbusiveNames == null)
-			{
-				string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "abusivename.txt");
-				m_AbusiveNames = (File.Exists(path) ? TableFile.Read(path).Objects[0] as List<string> : null) ?? new List<string>();
-			}
-			return m_AbusiveNames;
+			return m_AbusiveNames ?? (m_AbusiveNames = m_Host.Table<List<string>>("abusivename"));
 		}
 
 		/// <summary> The ping comes straight back under its own type. </summary>

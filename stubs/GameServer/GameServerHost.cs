@@ -78,6 +78,13 @@ namespace GameServer
 			m_Handlers[_role][(ushort)_type] = _handler;
 		}
 
+		/// <summary> A table of the client's table bundle, read from its data file (an empty one where there is none). </summary>
+		public T Table<T>(string _name) where T : new()
+		{
+			string file = Path.Combine(DataDir, "Bundles", "binarytable", _name + ".txt");
+			return File.Exists(file) ? (T)TableFile.Read(file).Objects[0] : new T();
+		}
+
 		/// <summary> The handler now registered for a type, or null: a later area may hand on what is not its own. </summary>
 		public PacketHandler Handler(ServerRole _role, PacketType _type)
 		{

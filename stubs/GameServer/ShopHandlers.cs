@@ -55,17 +55,17 @@ namespace GameServer
 		public ShopHandlers(GameServerHost _host)
 		{
 			m_Host = _host;
-			m_Parts = Table<Dictionary<int, PartsInfo>>("lbm_itemtable");
-			m_Accs = Table<Dictionary<int, AccessoryInfo>>("lbm_itemtable_acc");
-			m_Sets = Table<Dictionary<int, SetInfo>>("lbm_itemtable_set");
-			m_Generals = Table<Dictionary<int, GeneralInfo>>("lbm_generalitemtable");
-			m_Materials = Table<Dictionary<int, MaterialInfo>>("tbl_item_material");
-			m_Blueprints = Table<Dictionary<int, BlueprintInfo>>("blueprinttable");
-			m_Jewels = Table<Dictionary<int, JewelInfo>>("jeweltable");
-			m_Coupons = Table<Dictionary<int, CouponTableInfo>>("tbl_item_discountcoupon");
-			m_RandomBoxes = Table<Dictionary<int, List<BoxItemInfo_Couple>>>("randomboxtable");
-			m_PackageBoxes = Table<Dictionary<int, List<BoxItemInfo_Couple>>>("packageboxtable");
-			m_SelectBoxes = Table<Dictionary<int, List<BoxItemInfo_Couple>>>("selectboxtable");
+			m_Parts = m_Host.Table<Dictionary<int, PartsInfo>>("lbm_itemtable");
+			m_Accs = m_Host.Table<Dictionary<int, AccessoryInfo>>("lbm_itemtable_acc");
+			m_Sets = m_Host.Table<Dictionary<int, SetInfo>>("lbm_itemtable_set");
+			m_Generals = m_Host.Table<Dictionary<int, GeneralInfo>>("lbm_generalitemtable");
+			m_Materials = m_Host.Table<Dictionary<int, MaterialInfo>>("tbl_item_material");
+			m_Blueprints = m_Host.Table<Dictionary<int, BlueprintInfo>>("blueprinttable");
+			m_Jewels = m_Host.Table<Dictionary<int, JewelInfo>>("jeweltable");
+			m_Coupons = m_Host.Table<Dictionary<int, CouponTableInfo>>("tbl_item_discountcoupon");
+			m_RandomBoxes = m_Host.Table<Dictionary<int, List<BoxItemInfo_Couple>>>("randomboxtable");
+			m_PackageBoxes = m_Host.Table<Dictionary<int, List<BoxItemInfo_Couple>>>("packageboxtable");
+			m_SelectBoxes = m_Host.Table<Dictionary<int, List<BoxItemInfo_Couple>>>("selectboxtable");
 
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMBUY, Buy);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMDELETE, Delete);
@@ -74,12 +74,6 @@ namespace GameServer
 			_host.On(ServerRole.Game, PacketType.CS_REQ_DIYITEM, CreateItem);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_ITEMDEAL, Deal);
 			_host.On(ServerRole.Game, PacketType.CS_REQ_INAPP, InApp);
-		}
-
-		T Table<T>(string _name) where T : new()
-		{
-			string file = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", _name + ".txt");
-			return File.Exists(file) ? (T)TableFile.Read(file).Objects[0] : new T();
 		}
 
 		/// <summary> The figure item a player wears; with none worn, the bone item of its gender's first figure, as the

@@ -720,10 +720,7 @@ namespace GameServer
 		public uint FamLevel(Fam _fam)
 		{
 			if (m_FamLevels == null)
-			{
-				string path = Path.Combine(m_Host.DataDir, "Bundles", "binarytable", "famleveltable.txt");
-				m_FamLevels = (File.Exists(path) ? TableFile.Read(path).Objects[0] as Dictionary<int, int> : null) ?? new Dictionary<int, int>();
-			}
+				m_FamLevels = m_Host.Table<Dictionary<int, int>>("famleveltable");
 			uint points = FamPoints(_fam);
 			return (uint)m_FamLevels.Where(l => points >= l.Value).Select(l => l.Key).DefaultIfEmpty(0).Max();
 		}
