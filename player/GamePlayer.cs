@@ -98,7 +98,8 @@ namespace Player
         /// <summary>`until NAME SECONDS`: runs frames until an active object of that name or path is there (at most SECONDS).</summary>
         void Until(string arg)
         {
-            string[] nameTime = arg.Split(' ');
+            int space = arg.LastIndexOf(' ');
+            string[] nameTime = space < 0 ? new[] { arg } : new[] { arg.Substring(0, space).TrimEnd(), arg.Substring(space + 1) };
             double seconds = 60;
             if (nameTime.Length > 1 && !double.TryParse(nameTime[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
             {

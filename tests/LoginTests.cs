@@ -65,7 +65,12 @@ public class LoginTests
             player.ClickServer();
             player.Send("key Escape");
             Assert.Contains("UI Root/ExitPopup", player.WaitForScreen("UI Root/ExitPopup", 10));
-            player.Quit();
+            // Its no closes it; its yes, asked again (waited for by its path, which has a space), ends the game.
+            player.Send("click UI Root/ExitPopup/NoButton");
+            Assert.DoesNotContain("ExitPopup", player.Screen());
+            player.Send("key Escape\nuntil UI Root/ExitPopup/YesButton 10\nclick UI Root/ExitPopup/YesButton\nwait 2");
+            Assert.True(player.Exited(10), player.Output);
+            Assert.DoesNotContain("player: no", player.Output);
         }
     }
 

@@ -297,6 +297,12 @@ public sealed class PlayerSession : IDisposable
             Send("click POPUP_NUMBERJOIN/ConfirmButton");
         }
 
+        /// <summary>Whether the game ends by itself (its process exits) within the seconds.</summary>
+        public bool Exited(int seconds)
+        {
+            return m_Process.WaitForExit(seconds * 1000);
+        }
+
         public void Quit()
         {
             Send("quit");

@@ -81,6 +81,12 @@ public class RewardTests
             string screen = player.WaitForScreen("STAFF_ROLL2/StaffRoll", 10);
             for (int i = 0; i < 30 && screen.Contains("STAFF_ROLL2"); i++) { player.Send("wait 1"); screen = player.Screen(); }
             Assert.DoesNotContain("STAFF_ROLL2", screen);
+            // The Anytime staff roll still shows past its first image, until a tap closes it.
+            int start = player.Output.Length;
+            player.Send("click CreditField/AnytimeButton\nuntil STAFF_ROLL 10\nwait 4\nclick STAFF_ROLL");
+            Assert.DoesNotContain("player: no active object STAFF_ROLL", player.Output.Substring(start));
+            player.Send("click STAFF_ROLL");
+            Assert.True(player.WaitFor("player: no active object STAFF_ROLL", 5), player.Output);
             player.Send("click OkButton");
             Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
             player.Quit();
