@@ -127,18 +127,21 @@ public class QuizTests
     }
 
     [Fact]
-    public void TheQuizEventEliminatesOnAWrongAnswerAfterARightOne()
+    public void TheQuizEventEliminatesOnAWrongAnswerAfterARightOneAndTheLobbySeesTheNextOpen()
     {
         using (var session = new PlayerSession())
         {
             Dictionary<string, string> answers = Answers(session);
             var player = session.InLobby("Survivor1");
+            var waiter = session.InLobby("Waiter1");
             Account account = session.Server.Accounts.FindByNickName("Survivor1");
             player.Send("click QuizEvent");
             player.WaitForScreen("m_LuckyPopup/LuckyNumber7", 60);
             player.Send("click LuckyNumber7");
 
             string screen = WaitForQuestion(player, answers, 60);
+            // Another player waits in the lobby, which shows the event under way.
+            Assert.Contains("QuizMenu/QuizEvent: Quiz event on:", waiter.WaitForScreen("QuizMenu/QuizEvent: Quiz event on:", 60));
             Answer(player, screen, answers[Question(screen)]);
 
             // The second question is left unanswered: no answer in time is wrong, and the only player is out.
@@ -151,7 +154,12 @@ public class QuizTests
             Assert.Equal(100u, account.Character.CouponGauge);
             // With nobody left the event ends: its result, no prize, and the way out.
             Assert.Contains("m_EtcGroup/m_Reward/m_Label: 0", player.WaitForScreen("m_ProgressLabel: Leave in", 40));
+            // The lobby shows the next event open for entry, and the waiting player's tap enters it.
+            Assert.Contains("QuizMenu/QuizEvent: Quiz event: 1 min left to enter, 0 in", waiter.WaitForScreen("left to enter, 0 in", 20));
+            waiter.Tap("QuizEvent");
+            Assert.Contains("m_LuckyPopup/LuckyNumber7", waiter.WaitForScreen("m_LuckyPopup/LuckyNumber7", 60));
             player.Quit();
+            waiter.Quit();
         }
     }
 

@@ -780,9 +780,10 @@ namespace GameServer
 			// the client holds a turn's result back while its statistics show.
 			_g.Result = SurvivalHead(SvResult).Write(SurvivalPrizePool).Write(prize).Write((uint)_g.Total).Write((uint)survivors.Count);
 			_g.ResultDue.UnionWith(_g.Players);
-			// The next event opens for entry; the players of this one still end their game.
+			// The next event opens for entry, told to the lobby; the players of this one still end their game.
 			m_LastSurvival = _g;
 			m_Survival = new SurvivalGame();
+			AnnounceEvent();
 		}
 	}
 }
