@@ -170,14 +170,15 @@ public class MSNManager : MonoBehaviour
     {
         m_Block.Remove(_uid);
     }
-    /// <summary> A friend logged in or out. </summary>
-    public void Net_Login(uint _uid, bool _isLogin)
+    /// <summary> A friend logged in or out; _tell: a line in the chat (not for a friend found already online). </summary>
+    public void Net_Login(uint _uid, bool _isLogin, bool _tell = true)
     {
         MSNInfo info;
         if (m_Friend.TryGetValue(_uid, out info))
         {
             info.IsLogin = _isLogin;
-            EventHub.LoginFriend(info.Name, _isLogin);
+            if (_tell)
+                EventHub.LoginFriend(info.Name, _isLogin);
             EventHub.UpdateMSN();
         }
     }

@@ -248,10 +248,11 @@ public class NetComponent_MSN : EventComponent_SuccessOrFailure
 		// 로그인
 		//=======
 		case MSNSubType.AnsReqLogin:
-		// A login report and a friend's login-complete notice share one layout (just a UID) and
-		// the same handler.
-		case MSNSubType.AnsLoginCompleteFriend:
 			RecvLoginUser( _pac );
+			break;
+		// A friend's login-complete notice (just a UID, after the list) tells one already online: marked, no login line.
+		case MSNSubType.AnsLoginCompleteFriend:
+			MSNManager.Inst.Net_Login( _pac.ReadAsUInt32 (), true, false );
 			break;
 			
 		//========

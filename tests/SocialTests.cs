@@ -43,6 +43,11 @@ public class SocialTests
             // Friends both online are shown so (the messenger's login notices).
             Assert.Contains("m_FriendLabel: Alice2 (online)", bob.WaitForScreen("m_FriendLabel: Alice2 (online)", 10));
             Assert.Contains("m_FriendLabel: Bob2 (online)", alice.WaitForScreen("m_FriendLabel: Bob2 (online)", 10));
+            // Reopening the window tells no login of a friend already online; a real login of his does.
+            alice.Send("click FRIEND_WINDOW/m_CloseButton\nwait 1\nclick FriendButton");
+            Assert.DoesNotContain("logged in.", alice.WaitForScreen("m_FriendLabel: Bob2 (online)", 10));
+            bob = session.LogInAgain(bob);
+            Assert.Contains("logged in.", alice.WaitForScreen("logged in.", 60));
             alice.Quit();
             bob.Quit();
         }
@@ -241,6 +246,15 @@ public class SocialTests
             for (int i = 0; i < 10 && !session.Server.Accounts.FindByNickName("Alice7").Character.Mails.Any(m => m.Type == (byte)eMailType.Mail_Gift); i++) { bob.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
             lock (session.Server.Sync)
                 Assert.Contains(session.Server.Accounts.FindByNickName("Alice7").Character.Mails, m => m.Type == (byte)eMailType.Mail_Gift && m.Sender == "Bob7");
+            // Logged in again (once the end of the pester is told), Bob finds it answered: no gift button.
+            bob.Send("wait 3");
+            bob = session.LogInAgain(bob);
+            bob.Send("click MailButton\nclick MAIL_SYSTEM/PesterTab");
+            Assert.Contains("Row3/UserNameLabel: Alice7", bob.WaitForScreen("Row3/UserNameLabel: Alice7", 30));
+            bob.Send("click Row3");
+            string pester = bob.WaitForScreen("MAIL_POPUP/m_ItemName: Angel wings", 10);
+            Assert.Contains("MAIL_POPUP/m_ItemName: Angel wings", pester);
+            Assert.DoesNotContain("MAIL_POPUP/m_GiftButton", pester);
             alice.Quit();
             bob.Quit();
         }

@@ -358,7 +358,7 @@ namespace GameServer
 		/// <summary>
 		/// Sub-type 1: the box, one notice (2) a mail; 3 send (type, to, title, text, item type, id, DAY, price
 		/// type): a gift is paid by the sender at the shop's price and lands with its item in the other's box, who
-		/// hears of it at once; 4 delete, 5 read, 6 take the attached item into the inventory, 7 end an auto reply.
+		/// hears of it at once; 4 delete, 5 read, 6 take the attached item into the inventory, 7 end a pester (marked answered).
 		/// </summary>
 		void Mail(Connection _conn, PacketReader _pac)
 		{
@@ -397,6 +397,8 @@ namespace GameServer
 							ch.Mails.Remove(mail);
 						else if (mail != null && sub == 5)
 							mail.Read = true;
+						else if (mail != null)
+							mail.Taken = true;
 						_conn.Send(PacketType.SC_ANS_MAIL, new PacketWriter().Write(sub).Write((byte)(mail != null ? 1 : 2)));
 					}
 					return;
