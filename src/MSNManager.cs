@@ -96,10 +96,9 @@ public class MSNManager : MonoBehaviour
         m_Request.Remove(_uid);
         EventHub.UpdateMSN();
     }
-    /// <summary> Reloads every connection from the server. </summary>
+    /// <summary> Reloads every connection from the server (the friends known online stay so until the list comes). </summary>
     public void ClearConnection()
     {
-        m_Friend.Clear();
         m_Request.Clear();
         UpdateFriend = false;
         m_Net.ReqUserList();
@@ -140,6 +139,8 @@ public class MSNManager : MonoBehaviour
     #region answers of NetComponent_MSN
     public void Net_SetFriendList(Dictionary<uint, MSNInfo> _list)
     {
+        foreach (MSNInfo info in _list.Values)
+            info.IsLogin = CheckIsLogin(info.Name);
         m_Friend = _list;
     }
     public void Net_SetRequestList(Dictionary<uint, MSNInfo> _list)
@@ -170,15 +171,15 @@ public class MSNManager : MonoBehaviour
     {
         m_Block.Remove(_uid);
     }
-    /// <summary> A friend logged in or out; _tell: a line in the chat (not for a friend found already online). </summary>
-    public void Net_Login(uint _uid, bool _isLogin, bool _tell = true)
+    /// <summary> A friend logged in or out (a line in the chat only when that changes). </summary>
+    public void Net_Login(uint _uid, bool _isLogin)
     {
         MSNInfo info;
         if (m_Friend.TryGetValue(_uid, out info))
         {
-            info.IsLogin = _isLogin;
-            if (_tell)
+            if (info.IsLogin != _isLogin)
                 EventHub.LoginFriend(info.Name, _isLogin);
+            info.IsLogin = _isLogin;
             EventHub.UpdateMSN();
         }
     }

@@ -248,11 +248,10 @@ public class NetComponent_MSN : EventComponent_SuccessOrFailure
 		// 로그인
 		//=======
 		case MSNSubType.AnsReqLogin:
-			RecvLoginUser( _pac );
-			break;
-		// A friend's login-complete notice (just a UID, after the list) tells one already online: marked, no login line.
+		// A login report and a friend's login-complete notice share one layout (just a UID) and
+		// the same handler.
 		case MSNSubType.AnsLoginCompleteFriend:
-			MSNManager.Inst.Net_Login( _pac.ReadAsUInt32 (), true, false );
+			RecvLoginUser( _pac );
 			break;
 			
 		//========

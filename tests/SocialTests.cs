@@ -42,10 +42,12 @@ public class SocialTests
             AddFriend(bob, "Alice2");
             // Friends both online are shown so (the messenger's login notices).
             Assert.Contains("m_FriendLabel: Alice2 (online)", bob.WaitForScreen("m_FriendLabel: Alice2 (online)", 10));
-            Assert.Contains("m_FriendLabel: Bob2 (online)", alice.WaitForScreen("m_FriendLabel: Bob2 (online)", 10));
+            string known = alice.WaitForScreen("m_FriendLabel: Bob2 (online)", 10);
+            Assert.Contains("m_FriendLabel: Bob2 (online)", known);
             // Reopening the window tells no login of a friend already online; a real login of his does.
-            alice.Send("click FRIEND_WINDOW/m_CloseButton\nwait 1\nclick FriendButton");
-            Assert.DoesNotContain("logged in.", alice.WaitForScreen("m_FriendLabel: Bob2 (online)", 10));
+            alice.Send("wait 1\nclick FRIEND_WINDOW/m_CloseButton\nwait 1\nclick FriendButton\nwait 2");
+            string reopened = alice.WaitForScreen("m_FriendLabel: Bob2 (online)", 10);
+            Assert.Equal(known.Split("logged in.").Length, reopened.Split("logged in.").Length);
             bob = session.LogInAgain(bob);
             Assert.Contains("logged in.", alice.WaitForScreen("logged in.", 60));
             alice.Quit();
