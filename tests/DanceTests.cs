@@ -159,6 +159,9 @@ public class DanceTests
                 {
                     string screen = p.Screen();
                     all.Append(screen);
+                    // A team B player reads the last digits of team A's and team B's beats.
+                    if (n == 2 && screen.Contains("SMTB_Score/TeamB"))
+                        all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3"));
                     p.Send(screen.Contains(gameScreen) && n < 2 ? input : "wait 1");
                     return screen;
                 }).ToList();
@@ -175,6 +178,9 @@ public class DanceTests
         string seen;
         Assert.Contains(ShowMeTheBeat("Smtb", "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC, "CLASSIC_KEYNOTEBAR",
             string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)), out seen), s => s > 0);
+        // Each team's beats in its own row, the player's own team's alone in its colour.
+        Assert.Matches(@"TeamA smtb_score_num[1-9]", seen);
+        Assert.Contains("TeamB smtb_score_my_num0", seen);
     }
 
     [Fact]
@@ -183,8 +189,10 @@ public class DanceTests
         string seen;
         Assert.Contains(ShowMeTheBeat("Smtbb", "SmtbBubble", GAMEMODE.SHOWMETHEBEAT_BUBBLE, "SMTB_UI/SMTB_Score",
             string.Join("\n", Enumerable.Repeat("click Head\nwait 0.1", 10)), out seen), s => s > 0);
-        // The server judged the missions' board: team A, alone to play, took the beats, which showed as its win.
+        // The server judged the missions' board: team A, alone to play, took the beats, which showed as its win,
+        // the first mission's too.
         Assert.Matches(@"m_WinAddBeat: \d", seen);
+        Assert.NotEqual("0", Regex.Match(seen, @"m_WinAddBeat: (\d+)").Groups[1].Value);
     }
 
     [Fact]

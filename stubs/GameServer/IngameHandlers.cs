@@ -254,6 +254,9 @@ namespace GameServer
 						ShowMeTheBeat(game, seat, _pac);
 					break;
 				case GAMEMODE.SHOWMETHEBEAT_BUBBLE:
+					// The bubble asks for no first beats: they come with the player's first report.
+					if (kind == 2 && seat.Reports.Count == 0)
+						FirstBeat(game, seat);
 					if (kind == 2)
 						ShowMeTheBeat(game, seat, _pac);
 					else if (kind == 3)
@@ -348,7 +351,7 @@ namespace GameServer
 			return 10 * _game.Seats.Count;
 		}
 
-		/// <summary> Show me the beat, as the intro ends: the board's first beats (put on once), to the asker. </summary>
+		/// <summary> Show me the beat, as the intro ends (the bubble: at a player's first report): the board's first beats (put on once), to the asker. </summary>
 		void FirstBeat(Game _game, Seat _seat)
 		{
 			if (_game.Board == 0)
