@@ -152,6 +152,12 @@ public class BombManager : MonoBehaviour
             {
                 m_LifeB = _life[i];
             }
+            // The first bomb is held by its team's first player.
+            if (_team[i] == _bombTeam)
+            {
+                m_NowBombUser = _user1[i];
+                m_NextBombUser = _user1[i];
+            }
         }
         m_NowBombTeam = _bombTeam;
         m_NextBombTeam = _bombTeam;

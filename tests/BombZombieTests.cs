@@ -48,6 +48,51 @@ public class BombZombieTests
         }
     }
 
+    /// <summary> Runs both games a second at a time until the first one's screen shows the text; that screen. </summary>
+    static string InStep(PlayerSession.Player first, PlayerSession.Player second, string text)
+    {
+        string screen = first.Screen();
+        for (int i = 0; i < 300 && !screen.Contains(text); i++)
+        {
+            first.Send("wait 1");
+            second.Send("wait 1");
+            second.Settle();
+            screen = first.Screen();
+        }
+        return screen;
+    }
+
+    [Fact]
+    public void BombClassicEndingOnEqualLivesRanksTheTeamWithoutTheBombFirst()
+    {
+        using (var session = new PlayerSession())
+        {
+            var guest = session.InLobby("TieGuest");
+            var host = session.InLobby("TieHost");
+            host.CreateRoom();
+            guest.JoinByNumber(1);
+            Assert.Contains("m_NameLabel: TieHost", guest.WaitForScreen("m_NameLabel: TieHost", 60));
+            session.ChooseMode(host, "BombClassic", GAMEMODE.BOMB_CLASSIC);
+            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
+            guest.Screen();
+            host.Send("wait 1\nclick START_BUTTON/StartButton");
+            // The two run in step, so each mission is reported by both before either's song is over. The first mission
+            // shows the bomb's holder, team A's player.
+            Assert.Contains("BOMB_UI/m_BombUser: TieHost", InStep(host, guest, "BOMB_UI/m_TeamALife: 3"));
+            // No key is typed: every bomb blows, a team in turn, and the song ends on equal lives and scores. The team
+            // whose player the board last shows with the bomb loses: its row ranks second, the other has the trophy and 100 beat.
+            InStep(host, guest, "m_Player/m_Nickname: Lv.");
+            host.Send("wait 2");
+            string board = host.Output.Substring(0, host.Output.IndexOf("GAMERESULT/Board"));
+            string holder = board.Substring(board.LastIndexOf("BOMB_UI/m_BombUser: ") + 20).Split('\n')[0].Trim();
+            Assert.Equal(board.Substring(board.LastIndexOf("m_TeamALife: ") + 13, 1), board.Substring(board.LastIndexOf("m_TeamBLife: ") + 13, 1));
+            string loser = holder == "TieHost" ? "Bar0" : "Bar1", winner = holder == "TieHost" ? "Bar1" : "Bar0";
+            Assert.Equal("result_slot_rank_2", host.Sprite("Board/" + loser + "/Rank"));
+            Assert.Equal("result_rank_board_tag_trophy", host.Sprite("Board/" + winner + "/Rank"));
+            Assert.Contains("Board/" + winner + "/Beat: 100", host.Screen());
+        }
+    }
+
     [Fact]
     public void BombBubblePlaysTwoTeamsToTheirResult()
     {

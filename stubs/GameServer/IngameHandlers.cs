@@ -59,8 +59,8 @@ namespace GameServer
 			/// <summary> Team survival: the rounds each team won, and the rounds played. </summary>
 			public readonly Dictionary<TEAM, int> RoundWins = new Dictionary<TEAM, int>();
 			public int Rounds;
-			/// <summary> Bomb mode: who holds the bomb and its power, and each team's lives. </summary>
-			public Seat Bomb;
+			/// <summary> Bomb mode: who holds the bomb and its power, and each team's lives; whose bomb blew on the last board (it keeps it if no mission follows). </summary>
+			public Seat Bomb, Blown;
 			public byte BombPower;
 			public readonly Dictionary<TEAM, int> Lives = new Dictionary<TEAM, int>();
 			/// <summary> Show me the beat: the beats on the board, which the mission's best team takes; the last mission judged. </summary>
@@ -421,7 +421,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Ranks by score, equal scores sharing a rank (in a team mode by team: the team with more rounds won,
+		/// Ranks by score, equal scores sharing a rank (in a team mode by team: the team with more rounds won (bomb: the winner),
 		/// then more score, first); gives each player experience (a tenth of the score) and beat (a hundredth,
 		/// and 100 more for each place above the last); raises levels from the level table, keeps personal
 		/// bests (the ranking matches: ladder points, which raise the grade), then sends the result, the level ups and the quit.
@@ -449,7 +449,12 @@ namespace GameServer
 			}
 			// The meeting modes rank each player alone, as their result window shows them.
 			bool teams = CustomFunction.GetModeTeam(_game.Mode) != GAMEMODE_TEAM.INDIVIDUAL && _game.Mode != GAMEMODE.MEETING_CLASSIC && _game.Mode != GAMEMODE.MEETING_BUBBLE;
-			Func<Seat, long> standing = s => teams ? (long)(IsBomb(_game.Mode) ? Life(_game, s.Team) : Wins(_game, s.Team)) << 40 | TeamScore(_game, s.Team) : s.Score;
+			// The game's rule (BombManager.GetWinner): more lives win; with equal lives the team without the bomb (a bomb
+			// that blew on the last board is still its holder's, no mission having followed); a bomb game ranks its winner first.
+			Seat bomb = _game.Blown ?? _game.Bomb;
+			TEAM winner = Life(_game, TEAM.TEAM_A) != Life(_game, TEAM.TEAM_B) ? (Life(_game, TEAM.TEAM_A) > Life(_game, TEAM.TEAM_B) ? TEAM.TEAM_A : TEAM.TEAM_B)
+				: bomb != null && bomb.Team == TEAM.TEAM_A ? TEAM.TEAM_B : TEAM.TEAM_A;
+			Func<Seat, long> standing = s => teams ? (long)(IsBomb(_game.Mode) ? (s.Team == winner ? 1 : 0) : Wins(_game, s.Team)) << 40 | TeamScore(_game, s.Team) : s.Score;
 			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null)
 				.OrderByDescending(standing).ThenByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();
 			// The song's record: the best kept of it in the mode's kind (the top record shown before a game), or of this game.
@@ -459,9 +464,6 @@ namespace GameServer
 			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode);
 			if (IsBomb(_game.Mode))
 			{
-				// The game's rule (BombManager.GetWinner): more lives win; with equal lives the team without the bomb.
-				TEAM winner = Life(_game, TEAM.TEAM_A) != Life(_game, TEAM.TEAM_B) ? (Life(_game, TEAM.TEAM_A) > Life(_game, TEAM.TEAM_B) ? TEAM.TEAM_A : TEAM.TEAM_B)
-					: _game.Bomb != null && _game.Bomb.Team == TEAM.TEAM_A ? TEAM.TEAM_B : TEAM.TEAM_A;
 				result.Write((byte)winner);
 				// Each player's record of wins, draws and losses, which the next bomb game shows for the teams.
 				foreach (Seat s in seats)
@@ -672,6 +674,7 @@ namespace GameServer
 			else
 				_game.BombPower = (byte)Math.Min(BombMaxPower, power + 1);
 			_game.Bomb = next;
+			_game.Blown = blown ? holder : null;
 
 			PacketWriter board = new PacketWriter().Write((ushort)_game.Mode).Write((byte)1).Write(blown ? BombBlown : BombPassed)
 				.Write(blown ? holder.Account.Uid : 0u).Write((byte)holder.Team).Write(power)
