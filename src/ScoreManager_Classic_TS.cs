@@ -6,7 +6,8 @@ using System.Linq;
 /// Score board of the team modes (team, bomb): two team boards (TS_Score_Team children, team A
 /// then team B) fed with the room's users. It keeps every player's score from
 /// EventHub.RecvScore_TS, takes the winning team from EventHub.WinnerTeam (or, until that comes,
-/// the team with the higher total), and splits the end-of-game result per team.
+/// the team with more rounds won on the boards of EventHub.RecvTeamScore_TS, then the higher
+/// total), and splits the end-of-game result per team.
 /// </summary>
 public class ScoreManager_Classic_TS : MonoBehaviour
 {
@@ -17,12 +18,14 @@ public class ScoreManager_Classic_TS : MonoBehaviour
     Dictionary<int, UserInfo> m_User = new Dictionary<int, UserInfo>();
     Dictionary<int, uint> m_SlotScore = new Dictionary<int, uint>();
     TEAM m_RecvWinner = TEAM.NONE;
+    int[] m_TeamScore = new int[2];
 
     void Start()
     {
         EventHub.Inst.OnRecvScore_TS += RecvScore_TS;
         EventHub.Inst.OnDisconnectUser += Disconnect;
         EventHub.Inst.OnWinnerTeam += WinnerTeam;
+        EventHub.Inst.OnRecvTeamScore_TS += RecvTeamScore_TS;
 
         CharManager_Ingame charManager = FindObjectOfType<CharManager_Ingame>();
         if (charManager == null)
@@ -73,6 +76,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
             EventHub.Inst.OnRecvScore_TS -= RecvScore_TS;
             EventHub.Inst.OnDisconnectUser -= Disconnect;
             EventHub.Inst.OnWinnerTeam -= WinnerTeam;
+            EventHub.Inst.OnRecvTeamScore_TS -= RecvTeamScore_TS;
         }
     }
 
@@ -87,6 +91,14 @@ public class ScoreManager_Classic_TS : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The teams' values of each board: rounds won by team A and team B first.
+    /// </summary>
+    void RecvTeamScore_TS(bool _isComplete, params int[] _score)
+    {
+        m_TeamScore = _score;
+    }
+
     void Disconnect(int _slotNum)
     {
         m_SlotScore.Remove(_slotNum);
@@ -98,7 +110,8 @@ public class ScoreManager_Classic_TS : MonoBehaviour
     }
 
     /// <summary>
-    /// The team the server named, or else the one with the higher total (team A on a tie).
+    /// The team the server named, or else the one with more rounds won, or else the one with the
+    /// higher total (team A on a tie).
     /// </summary>
     public TEAM m_WinnerTeam
     {
@@ -107,6 +120,10 @@ public class ScoreManager_Classic_TS : MonoBehaviour
             if (m_RecvWinner == TEAM.TEAM_A || m_RecvWinner == TEAM.TEAM_B)
             {
                 return m_RecvWinner;
+            }
+            if (m_TeamScore[0] != m_TeamScore[1])
+            {
+                return m_TeamScore[1] > m_TeamScore[0] ? TEAM.TEAM_B : TEAM.TEAM_A;
             }
             return GetTeamScore(TEAM.TEAM_B) > GetTeamScore(TEAM.TEAM_A) ? TEAM.TEAM_B : TEAM.TEAM_A;
         }

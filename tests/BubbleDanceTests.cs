@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GameServer;
 using Xunit;
@@ -53,24 +54,54 @@ public class BubbleDanceTests
         using (var session = new PlayerSession())
         {
             var guest = session.InLobby("TbGuest");
+            var guest2 = session.InLobby("TbGuest2");
+            var mate = session.InLobby("TbMate");
             var host = InRoom(session, "TbHost", "TeamBubble", GAMEMODE.TEAM_BUBBLE);
-            guest.JoinByNumber(1);
-            Assert.Contains("m_NameLabel: TbHost", guest.WaitForScreen("m_NameLabel: TbHost", 60));
-            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
-            guest.Screen();
-            // The host is in its game (its seed sent) before the guest, slower, goes on loading.
+            foreach (var g in new[] { guest, guest2, mate })
+            {
+                g.JoinByNumber(1);
+                Assert.Contains("m_NameLabel: TbHost", g.WaitForScreen("m_NameLabel: TbHost", 60));
+                g.Send("wait 2\nclick " + (g == mate ? "m_TeamAButton" : "m_TeamBButton") + "\nclick StartButton\nwait 2");
+                g.Screen();
+            }
+            // The host is in its game (its seed sent) before the guests, slower, go on loading.
             host.Send("wait 1\nclick START_BUTTON/StartButton\nuntil Head 120");
             host.Screen();
-            guest.Send("until Head 180");
-            Play(host);
-            for (int i = 0; i < 500; i++)
-                guest.Send("click Head\nwait 0.1");
-            guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
-            uint hostScore = DanceTests.ResultScore(host, 180);
-            uint guestScore = DanceTests.ResultScore(guest, 180);
-            Assert.True(hostScore > 0 && guestScore > 0);
+            var players = new[] { host, mate, guest, guest2 };
+            IngameHandlers.Game game;
             lock (session.Server.Sync)
-                Assert.Equal(guestScore / 10, session.Server.Accounts.FindByNickName("TbGuest").Character.Exp);
+                game = session.Server.Ingame.GameOf(1);
+            Func<PlayerSession.Player, uint> mission = p =>
+            {
+                string nickname = p == host ? "TbHost" : p == mate ? "TbMate" : p == guest ? "TbGuest" : "TbGuest2";
+                lock (session.Server.Sync)
+                    return game.Seats.Single(s => s.Account.Character.NickName == nickname).Mission;
+            };
+            // Together, a bubble at a time, each tapped near its time: the host taps, its mate never (out of each round, a
+            // bucket on the head); team B, two to the host's one, misses the third mission's bubbles (all out, team A wins
+            // the round) and taps the rest, so scores more. The host waits in the last mission until the others have played it.
+            for (int i = 0; i < 110; i++)
+                foreach (var p in players)
+                {
+                    if (p == host && mission(host) == 3 && players.Any(o => mission(o) < 4))
+                        continue;
+                    bool tap = p == host || p != mate && mission(p) != 2;
+                    p.Send("until Head 5\nwait 0.25" + (tap ? "\nclick Head" : ""));
+                    p.Settle();
+                }
+            foreach (var p in players)
+                p.Send("until m_Player/m_RecordGauge/CurrentScore 180");
+            uint[] scores = players.Select(p => DanceTests.ResultScore(p, 180)).ToArray();
+            Assert.True(scores[0] > 0 && scores[2] > 0);
+            lock (session.Server.Sync)
+                Assert.Equal(scores[2] / 10, session.Server.Accounts.FindByNickName("TbGuest").Character.Exp);
+            Assert.True(scores[2] + scores[3] > scores[0] + scores[1], string.Join(",", scores));
+            // The server ranks team A, with the round, first: every screen shows its win, and no bucket threw.
+            foreach (var p in players)
+            {
+                Assert.Equal("result_score_win_red", p.Sprite("m_Player/m_WinnerTeam"));
+                Assert.DoesNotContain("Exception", p.Output);
+            }
         }
     }
 }
