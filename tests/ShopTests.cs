@@ -149,8 +149,8 @@ public class ShopTests
 	static void Buy(PlayerSession.Player _player, string _name, string _beatLeft)
 	{
 		_player.Send("click " + ItemSlot(_player, "SHOP", _name) + "/m_BuyingButton");
-		_player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
-		_player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+		_player.Send("until UI Root/BUYINGOPTION/m_BuyButton 10\nclick UI Root/BUYINGOPTION/m_BuyButton");
+		_player.Send("until UI Root/POPUP_YESORNO/m_YesButton 10\nclick UI Root/POPUP_YESORNO/m_YesButton");
 		Assert.Contains("GameMoneyLabel: " + _beatLeft, _player.WaitForScreen("GameMoneyLabel: " + _beatLeft, 20));
 	}
 
