@@ -22,15 +22,7 @@ public class BombZombieTests
     {
         using (var session = new PlayerSession())
         {
-            var guest = session.InLobby("BombGuest");
-            var host = session.InLobby("BombHost");
-            host.CreateRoom();
-            guest.JoinByNumber(1);
-            Assert.Contains("m_NameLabel: BombHost", guest.WaitForScreen("m_NameLabel: BombHost", 60));
-            Assert.Contains("m_NameLabel: BombGuest", host.WaitForScreen("m_NameLabel: BombGuest", 60));
-            session.ChooseMode(host, "BombClassic", GAMEMODE.BOMB_CLASSIC);
-            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
-            guest.Screen();
+            var (host, guest) = TwoTeams(session, "BombHost", "BombGuest", "BombClassic", GAMEMODE.BOMB_CLASSIC);
             host.Send("wait 1\nclick START_BUTTON/StartButton");
             guest.Send("until CLASSIC_KEYNOTEBAR 180");
             // The bomb board shows both teams' lives once the bomb's start has come from the server.
@@ -46,6 +38,21 @@ public class BombZombieTests
             Assert.Equal(hostScore / 10, CharacterOf(session, "BombHost").Exp);
             Assert.Equal(guestScore / 10, CharacterOf(session, "BombGuest").Exp);
         }
+    }
+
+    /// <summary> A room of the mode made by the host (team A), the guest joined in team B and ready: the two players. </summary>
+    static (PlayerSession.Player host, PlayerSession.Player guest) TwoTeams(PlayerSession session, string hostName, string guestName, string modeButton, GAMEMODE mode)
+    {
+        var guest = session.InLobby(guestName);
+        var host = session.InLobby(hostName);
+        host.CreateRoom();
+        guest.JoinByNumber(1);
+        Assert.Contains("m_NameLabel: " + hostName, guest.WaitForScreen("m_NameLabel: " + hostName, 60));
+        Assert.Contains("m_NameLabel: " + guestName, host.WaitForScreen("m_NameLabel: " + guestName, 60));
+        session.ChooseMode(host, modeButton, mode);
+        guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
+        guest.Screen();
+        return (host, guest);
     }
 
     /// <summary> Runs both games a second at a time until the first one's screen shows the text; that screen. </summary>
@@ -67,14 +74,7 @@ public class BombZombieTests
     {
         using (var session = new PlayerSession())
         {
-            var guest = session.InLobby("TieGuest");
-            var host = session.InLobby("TieHost");
-            host.CreateRoom();
-            guest.JoinByNumber(1);
-            Assert.Contains("m_NameLabel: TieHost", guest.WaitForScreen("m_NameLabel: TieHost", 60));
-            session.ChooseMode(host, "BombClassic", GAMEMODE.BOMB_CLASSIC);
-            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
-            guest.Screen();
+            var (host, guest) = TwoTeams(session, "TieHost", "TieGuest", "BombClassic", GAMEMODE.BOMB_CLASSIC);
             host.Send("wait 1\nclick START_BUTTON/StartButton");
             // The two run in step, so each mission is reported by both before either's song is over. The first mission
             // shows the bomb's holder, team A's player.
@@ -98,14 +98,7 @@ public class BombZombieTests
     {
         using (var session = new PlayerSession())
         {
-            var guest = session.InLobby("BbGuest");
-            var host = session.InLobby("BbHost");
-            host.CreateRoom();
-            guest.JoinByNumber(1);
-            Assert.Contains("m_NameLabel: BbHost", guest.WaitForScreen("m_NameLabel: BbHost", 60));
-            session.ChooseMode(host, "BombBubble", GAMEMODE.BOMB_BUBBLE);
-            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
-            guest.Screen();
+            var (host, guest) = TwoTeams(session, "BbHost", "BbGuest", "BombBubble", GAMEMODE.BOMB_BUBBLE);
             host.Send("wait 1\nclick START_BUTTON/StartButton\nuntil Head 120");
             guest.Send("until Head 180");
             for (int i = 0; i < 300; i++)
