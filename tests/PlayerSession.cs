@@ -107,6 +107,11 @@ public sealed class PlayerSession : IDisposable
     {
         Player player = LoginNewCharacter(nickname, gender);
         Xunit.Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+        // The window checks today in by itself once shown; its reward is let land, as a person sees the day stamped.
+        Character ch = Server.Accounts.FindByNickName(nickname).Character;
+        for (int i = 0; i < 30; i++, player.Send("wait 1"), player.Settle())
+            lock (Server.Sync)
+                if (ch.Attended.Contains(DateTime.Now.Date)) break;
         player.Send("click ATTENDANCE_REWORD/CloseButton");
         return player;
     }
