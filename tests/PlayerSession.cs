@@ -107,13 +107,21 @@ public sealed class PlayerSession : IDisposable
     {
         Player player = LoginNewCharacter(nickname, gender);
         Xunit.Assert.Contains("ATTENDANCE_REWORD/CloseButton", player.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
-        // The window checks today in by itself once shown; its reward is let land, as a person sees the day stamped.
-        Character ch = Server.Accounts.FindByNickName(nickname).Character;
-        for (int i = 0; i < 30; i++, player.Send("wait 1"), player.Settle())
-            lock (Server.Sync)
-                if (ch.Attended.Contains(DateTime.Now.Date)) break;
+        WaitForCheckIn(player, nickname);
         player.Send("click ATTENDANCE_REWORD/CloseButton");
         return player;
+    }
+
+    /// <summary>
+    /// Runs the game until the server has today's check-in of this character (the attendance window sends it by itself
+    /// once shown, as the lobby loads), so its reward lands before a test reads or sets the purse; 20 seconds at the most.
+    /// </summary>
+    public void WaitForCheckIn(Player player, string nickname)
+    {
+        Character ch = Server.Accounts.FindByNickName(nickname).Character;
+        for (int i = 0; i < 20; i++, player.Send("wait 1"), player.Settle())
+            lock (Server.Sync)
+                if (ch.Attended.Contains(DateTime.Now.Date)) break;
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ public class RewardTests
             Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
             Assert.Contains("TUTORIAL_UI/m_NextButton", player.WaitForScreen("m_NextButton", 20));
             // The day's attendance, checked in as the lobby loads, may be paid a moment later on a busy machine.
-            for (int i = 0; i < 20 && !ch.Attended.Contains(System.DateTime.Now.Date); i++) { player.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
+            session.WaitForCheckIn(player, "Learner");
             uint money;
             lock (session.Server.Sync)
                 money = ch.GameMoney; // with the day's attendance paid
