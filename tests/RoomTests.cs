@@ -68,6 +68,8 @@ public class RoomTests
             host.Send("type MODE_SETTING/m_PasswordInput 1234");
             host.Send("click m_Window/RoomNameButton");
             Assert.Contains("RoomNameInput: ", host.WaitForScreen("m_PasswordInput: 1234", 5));
+            for (int i = 0; i < 30 && Room(session, 1).Password != "1234"; i++)
+                System.Threading.Thread.Sleep(500);
             Assert.Equal("1234", Room(session, 1).Password);
 
             guest.JoinByNumber(1);
