@@ -111,7 +111,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
 
     /// <summary>
     /// The team the server named, or else the one with more rounds won, or else the one with the
-    /// higher total (team A on a tie).
+    /// higher total (no team on a tie: a draw).
     /// </summary>
     public TEAM m_WinnerTeam
     {
@@ -125,7 +125,8 @@ public class ScoreManager_Classic_TS : MonoBehaviour
             {
                 return m_TeamScore[1] > m_TeamScore[0] ? TEAM.TEAM_B : TEAM.TEAM_A;
             }
-            return GetTeamScore(TEAM.TEAM_B) > GetTeamScore(TEAM.TEAM_A) ? TEAM.TEAM_B : TEAM.TEAM_A;
+            uint a = GetTeamScore(TEAM.TEAM_A), b = GetTeamScore(TEAM.TEAM_B);
+            return a == b ? TEAM.NONE : (b > a ? TEAM.TEAM_B : TEAM.TEAM_A);
         }
     }
 

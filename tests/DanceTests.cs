@@ -101,20 +101,29 @@ public class DanceTests
         }
     }
 
+    /// <summary> Team survival classic started by the host (NAMEHost, team A) with a guest (NAMEGuest) ready in team B: host, guest. </summary>
+    static PlayerSession.Player[] TeamSurvival(PlayerSession session, string name)
+    {
+        var guest = session.InLobby(name + "Guest");
+        var host = InRoom(session, name + "Host");
+        guest.JoinByNumber(1);
+        Assert.Contains("m_NameLabel: " + name + "Host", guest.WaitForScreen("m_NameLabel: " + name + "Host", 60));
+        Assert.Contains("m_NameLabel: " + name + "Guest", host.WaitForScreen("m_NameLabel: " + name + "Guest", 60));
+        session.ChooseMode(host, "TeamClassic", GAMEMODE.TEAM_CLASSIC);
+        guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
+        guest.Screen();
+        host.Send("wait 1\nclick START_BUTTON/StartButton");
+        return new[] { host, guest };
+    }
+
     [Fact]
     public void TeamSurvivalClassicPlaysTwoTeamsToTheirResult()
     {
         using (var session = new PlayerSession())
         {
-            var guest = session.InLobby("TsGuest");
-            var host = InRoom(session, "TsHost");
-            guest.JoinByNumber(1);
-            Assert.Contains("m_NameLabel: TsHost", guest.WaitForScreen("m_NameLabel: TsHost", 60));
-            Assert.Contains("m_NameLabel: TsGuest", host.WaitForScreen("m_NameLabel: TsGuest", 60));
-            session.ChooseMode(host, "TeamClassic", GAMEMODE.TEAM_CLASSIC);
-            guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
-            guest.Screen();
-            host.Send("wait 1\nclick START_BUTTON/StartButton");
+            var players = TeamSurvival(session, "Ts");
+            var host = players[0];
+            var guest = players[1];
             // A player runs its frames only on commands: the guest's run on by themselves while the host is driven.
             guest.Send("until CLASSIC_KEYNOTEBAR 180");
             Play(host, "CLASSIC_KEYNOTEBAR");
@@ -126,6 +135,26 @@ public class DanceTests
             Assert.Equal(new[] { hostScore, guestScore }.OrderBy(x => x), new[] { BoardScore(host, 0), BoardScore(host, 1) }.OrderBy(x => x));
             Assert.Equal(hostScore / 10, CharacterOf(session, "TsHost").Exp);
             Assert.Equal(guestScore / 10, CharacterOf(session, "TsGuest").Exp);
+        }
+    }
+
+    [Fact]
+    public void TeamSurvivalClassicWithNoKeyTypedEndsInADraw()
+    {
+        using (var session = new PlayerSession())
+        {
+            // No one types: each mission puts both out (no round won) and both end at 0, a draw that the server ranks
+            // first for both. No screen shows a team's win, nor a row's trophy.
+            var players = TeamSurvival(session, "Td");
+            foreach (var p in players)
+                p.Send("until m_Player/m_RecordGauge/CurrentScore 300");
+            foreach (var p in players)
+            {
+                Assert.Equal(0u, ResultScore(p, 300));
+                Assert.DoesNotContain("result_score_win", p.Sprite("m_Player/m_WinnerTeam"));
+                Assert.Equal("result_slot_rank_1", p.Sprite("GAMERESULT/Board/Bar0/Rank"));
+                Assert.Equal("result_slot_rank_1", p.Sprite("GAMERESULT/Board/Bar1/Rank"));
+            }
         }
     }
 
