@@ -83,6 +83,13 @@ public class SocialTests
             Assert.Contains("ContextLabel: see you at the dance", bob.WaitForScreen("see you at the dance", 10));
             bob.Send("click Row3");
             Assert.Contains("m_ReadContext: see you at the dance", bob.WaitForScreen("m_ReadContext: see", 10));
+            // Deleted from the popup (once its yes is given), the letter leaves the box: the popup closes, the server keeps none.
+            bob.Send("click MAIL_POPUP/m_ReadPage/DeleteButton");
+            Assert.Contains("m_Substance: Delete the selected mail?", bob.WaitForScreen("Delete the selected mail?", 10));
+            bob.Send("click POPUP_YESORNO/m_YesButton\nwait 2");
+            Assert.DoesNotContain("MAIL_POPUP/m_ReadContext", bob.Screen());
+            lock (session.Server.Sync)
+                Assert.Empty(session.Server.Accounts.FindByNickName("Bob3").Character.Mails);
             alice.Quit();
             bob.Quit();
         }
@@ -250,6 +257,10 @@ public class SocialTests
                 Assert.Contains(session.Server.Accounts.FindByNickName("Alice7").Character.Mails, m => m.Type == (byte)eMailType.Mail_Gift && m.Sender == "Bob7");
             // Logged in again (once the end of the pester is told), Bob finds it answered: no gift button.
             bob.Send("wait 3");
+            // Meanwhile a gift, a letter and an older break-up suggestion reached his box.
+            lock (session.Server.Sync)
+                session.Server.Accounts.FindByNickName("Bob7").Character.Mails.AddRange(new[] {
+                    BobsMail(1001, eMailType.Mail_Gift, 0, "wear them"), BobsMail(1002, eMailType.Mail_Letter, 0, "nice wings"), BobsMail(1003, eMailType.Mail_SuggestBreakup, -1, "") });
             bob = session.LogInAgain(bob);
             bob.Send("click MailButton\nclick MAIL_SYSTEM/PesterTab");
             Assert.Contains("Row3/UserNameLabel: Alice7", bob.WaitForScreen("Row3/UserNameLabel: Alice7", 30));
@@ -257,9 +268,36 @@ public class SocialTests
             string pester = bob.WaitForScreen("MAIL_POPUP/m_ItemName: Angel wings", 10);
             Assert.Contains("MAIL_POPUP/m_ItemName: Angel wings", pester);
             Assert.DoesNotContain("MAIL_POPUP/m_GiftButton", pester);
+            // Receive-all takes the gift's wings into his inventory: its row turns to a taken gift.
+            bob.Send("click MAIL_POPUP/CloseButton\nclick MAIL_SYSTEM/GiftTab\nclick MAIL_SYSTEM/ReceiveAllButton\nwait 3");
+            Assert.Equal("mail_slot_btn_gift_off", bob.Sprite("Row3/ButtonSprite"));
+            lock (session.Server.Sync)
+            {
+                Character ch = session.Server.Accounts.FindByNickName("Bob7").Character;
+                Assert.True(ch.Mails.Single(m => m.Index == 1001).Taken);
+                Assert.Equal(2, ch.Items.Count(i => i.Id == 302 && i.Kind == USERINFO_TYPE.ACC_INVEN));
+            }
+            // Delete-all empties the letter tab but for the break-up suggestion, which MailList keeps.
+            bob.Send("click MAIL_SYSTEM/LetterTab\nclick MAIL_SYSTEM/DeleteAllButton");
+            Assert.Contains("m_Substance: Delete the selected mail?", bob.WaitForScreen("Delete the selected mail?", 10));
+            bob.Send("click POPUP_YESORNO/m_YesButton\nwait 2");
+            string letters = bob.WaitForScreen("Row3/ContextLabel: Alice7 suggests", 10);
+            Assert.Contains("Row3/ContextLabel: Alice7 suggests", letters);
+            Assert.DoesNotContain("nice wings", letters);
+            lock (session.Server.Sync)
+                Assert.Equal(new[] { 1003L }, session.Server.Accounts.FindByNickName("Bob7").Character.Mails.Where(m => m.Type != (byte)eMailType.Mail_Gift && m.Type != (byte)eMailType.Mail_Pester).Select(m => m.Index));
             alice.Quit();
             bob.Quit();
         }
+    }
+
+    // A mail from Alice7 the server holds for Bob7, sent that many hours ago; a gift is of the wings, for good.
+    static Mail BobsMail(long index, eMailType type, int hours, string text)
+    {
+        bool gift = type == eMailType.Mail_Gift;
+        return new Mail { Index = index, Type = (byte)type, Sender = "Alice7", Receiver = "Bob7", Sent = System.DateTime.Now.AddHours(hours),
+            Expires = System.DateTime.Now.AddDays(30), Title = string.Empty, Message = text, ItemType = (byte)(gift ? eItemType.Item_Acce : 0),
+            ItemId = gift ? 302u : 0, Days = (byte)(gift ? DAY.UNLIMITED : 0) };
     }
 
     [Fact]
