@@ -71,6 +71,19 @@ public class QuizTests
         return screens;
     }
 
+    /// <summary> Runs all the players' games together until each shows a question of the table other than the last; the screens. </summary>
+    static List<string> NextQuestion(List<PlayerSession.Player> players, Dictionary<string, string> answers, string last)
+    {
+        List<string> screens = null;
+        for (int i = 0; i < 90 && (screens == null || screens.Any(s => Question(s) == last || !answers.ContainsKey(Question(s) ?? ""))); i++)
+        {
+            players.ForEach(p => p.Send("wait 1"));
+            screens = players.Select(p => p.Screen()).ToList();
+        }
+        Assert.All(screens, s => Assert.True(answers.ContainsKey(Question(s) ?? ""), s));
+        return screens;
+    }
+
     static List<string> Labels(string screen, string path)
     {
         return Regex.Matches(screen, path + @": (.*)").Cast<Match>().Select(m => m.Groups[1].Value.Trim()).ToList();
@@ -184,14 +197,7 @@ public class QuizTests
             string quiz = null;
             for (int turn = 0; turn < 12 && !typed.Contains(quiz ?? ""); turn++)
             {
-                string last = quiz;
-                List<string> screens = null;
-                for (int i = 0; i < 90 && (screens == null || screens.Any(s => Question(s) == last || !answers.ContainsKey(Question(s) ?? ""))); i++)
-                {
-                    players.ForEach(p => p.Send("wait 1"));
-                    screens = players.Select(p => p.Screen()).ToList();
-                }
-                Assert.All(screens, s => Assert.True(answers.ContainsKey(Question(s) ?? ""), s));
+                List<string> screens = NextQuestion(players, answers, quiz);
                 quiz = Question(screens[0]);
                 for (int i = 2; i >= 0; i--)
                 {
@@ -202,6 +208,18 @@ public class QuizTests
             string shown = RunAll(players, "m_Statistics/Answer2: 2", 30)[0];
             Assert.Contains("m_Statistics/Answer1: 1위 " + answers[quiz], shown);
             Assert.Contains("m_Statistics/Answer2: 2위 " + new string(answers[quiz].Reverse().ToArray()), shown);
+
+            // The third is out: a question now ends once the two still in answered it, not at the out one's time-out ten
+            // seconds on, and its statistics count them alone (up to one that is not typed, whose right answer has 100%).
+            for (int turn = 0; turn < 3 && typed.Contains(quiz); turn++)
+            {
+                List<string> screens = NextQuestion(players, answers, quiz);
+                quiz = Question(screens[0]);
+                Answer(players[0], screens[0], answers[quiz]);
+                Answer(players[1], screens[1], answers[quiz]);
+                string seen = typed.Contains(quiz) ? "m_Statistics/Answer1: 1위 " + answers[quiz] : "100%";
+                Assert.Contains(seen, RunAll(players, seen, 5)[0]);
+            }
             players.ForEach(p => p.Quit());
         }
     }
@@ -215,6 +233,7 @@ public class QuizTests
             Dictionary<string, string> answers = Answers(session);
             var player = session.InLobby("King1");
             Account account = session.Server.Accounts.FindByNickName("King1");
+            uint money = account.Character.GameMoney;
             player.CreateRoom();
             session.ChooseMode(player, "QuizKing", GAMEMODE.QUIZ_KING);
 
@@ -230,8 +249,9 @@ public class QuizTests
             player.WaitForScreen("GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
             player.Send("wait 2");
             Assert.Matches("RightAnswer: [1-9]", player.Screen());
-            // The result board's row shows the gold won.
+            // The result board's row shows the gold won, and as its beat the purse's gain: none, no beat being paid.
             Assert.Equal(uint.Parse(prize), DanceTests.BoardScore(player, 0));
+            Assert.Contains("Board/Bar0/Beat: " + (account.Character.GameMoney - money), player.Screen());
             // Back in the waiting room, its menu bar shows the gold won.
             Assert.Contains("MENU_BAR_WAITINGROOM/m_Gold: " + prize, player.WaitForScreen("MENU_BAR_WAITINGROOM/m_Gold: " + prize, 60));
             player.Quit();
@@ -297,6 +317,8 @@ public class QuizTests
         {
             Dictionary<string, string> answers = Answers(session);
             var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => session.InLobby(n)).ToList();
+            Account[] accounts = players.Select((p, i) => session.Server.Accounts.FindByNickName("Pair" + (i + 1))).ToArray();
+            uint[] money = accounts.Select(a => a.Character.GameMoney).ToArray();
             players[0].CreateRoom();
             session.ChooseMode(players[0], "QuizTeam", GAMEMODE.QUIZ_TEAM);
             for (int i = 1; i < 4; i++)
@@ -326,7 +348,6 @@ public class QuizTests
                 }
             // Once all four answered the answer shows; all were right, and each desk counts its team's gold.
             RunAll(players, "lbQuestion: 정답", 20);
-            Account[] accounts = players.Select((p, i) => session.Server.Accounts.FindByNickName("Pair" + (i + 1))).ToArray();
             Assert.All(accounts, a => Assert.True(a.Character.Gold > 0));
             string desks = RunAll(players, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
             Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
@@ -335,7 +356,12 @@ public class QuizTests
             RunAll(players, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
             players.ForEach(p => p.Send("wait 2"));
             foreach (string screen in players.Select(p => p.Screen()).ToList())
+            {
                 Assert.Matches("RightAnswer: [1-9]", screen);
+                // Each row's beat is its purse's gain: none (no beat is paid).
+                Assert.Equal(4, Regex.Matches(screen, @"Board/Bar\d/Beat: 0\b").Count);
+            }
+            Assert.Equal(money, accounts.Select(a => a.Character.GameMoney).ToArray());
             players.ForEach(p => p.Quit());
         }
     }

@@ -513,12 +513,12 @@ namespace GameServer
 		{
 			List<Account> ranked = _game.Players.OrderByDescending(p => _game.Gold[p]).ThenByDescending(p => _game.Right[p]).ToList();
 			PacketWriter result = new PacketWriter().Write((ushort)_game.Mode).Write((byte)ranked.Count);
-			// Each line names the player by its seat in the room (the client's slot number).
+			// Each line names the player by its seat in the room (the client's slot number); its beat is 0, none being paid.
 			RoomHandlers.Room room = m_Host.Rooms.Find(_game.Room);
 			for (int i = 0; i < ranked.Count; i++)
 			{
 				Account p = ranked[i];
-				result.Write((byte)Member(room, p).Seat).Write((byte)(i + 1)).Write((uint)_game.Gold[p]).Write((uint)_game.Right[p])
+				result.Write((byte)Member(room, p).Seat).Write((byte)(i + 1)).Write((uint)_game.Gold[p]).Write(0u)
 					.Write(0u).Write((byte)0).Write(0u).Write((byte)0).Write(0u);
 			}
 			Send(_game.Players, PacketType.SC_NOTIFY_GAMERESULT, result);
@@ -695,8 +695,10 @@ namespace GameServer
 					{
 						string answer = _pac.ReadString(100);
 						if (g.Index == 0 || g.Answers.Any(a => a.Key == _account)) return;
-						g.Answers.Add(new KeyValuePair<Account, string>(_account, answer));
-						if (g.Players.Where(Connected).All(p => g.Answers.Any(a => a.Key == p)))
+						// The players out still send their answer at their time-out: neither counted nor waited for.
+						if (!g.Out.Contains(_account))
+							g.Answers.Add(new KeyValuePair<Account, string>(_account, answer));
+						if (g.Survivors.Where(Connected).All(p => g.Answers.Any(a => a.Key == p)))
 							JudgeSurvival(g);
 					}
 					break;
