@@ -53,6 +53,11 @@ public class BubbleManager_SMTB : BubbleManager
         }
     }
 
+    public override void SendCrazy()
+    {
+        m_NetScenario.SendCrazy();
+    }
+
     protected override IEnumerator Quit()
     {
         GameResult gameResult = null;

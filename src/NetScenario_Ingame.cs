@@ -117,6 +117,11 @@ public class NetScenario_Ingame : NetScenario
 		m_Score.SendScoreMeeting(_mission, _score, _judge, _comboCount, _partnerUID);
 	}
 
+	public void SendCrazy()
+	{
+		m_Score.SendCrazy();
+	}
+
 	public void ReqSMTB_FirstBeat()
 	{
 		m_Score.ReqSMTB_FirstBeat();

@@ -159,9 +159,10 @@ public class DanceTests
                 {
                     string screen = p.Screen();
                     all.Append(screen);
-                    // A team B player reads the last digits of team A's and team B's beats.
+                    // A team B player reads the last digits of team A's and team B's beats, and team A's crazy digits.
                     if (n == 2 && screen.Contains("SMTB_Score/TeamB"))
-                        all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3"));
+                        all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3")
+                            + " Crazy " + p.Sprite("SMTB_Score/TeamA/m_User1CrazySlot/UnitSprite") + " " + p.Sprite("SMTB_Score/TeamA/m_User2CrazySlot/UnitSprite"));
                     p.Send(screen.Contains(gameScreen) && n < 2 ? input : "wait 1");
                     return screen;
                 }).ToList();
@@ -188,11 +189,13 @@ public class DanceTests
     {
         string seen;
         Assert.Contains(ShowMeTheBeat("Smtbb", "SmtbBubble", GAMEMODE.SHOWMETHEBEAT_BUBBLE, "SMTB_UI/SMTB_Score",
-            string.Join("\n", Enumerable.Repeat("click Head\nwait 0.1", 10)), out seen), s => s > 0);
+            string.Join("\n", Enumerable.Repeat("until Head 1\nwait 0.69\nclick Head", 2)), out seen), s => s > 0);
         // The server judged the missions' board: team A, alone to play, took the beats, which showed as its win,
         // the first mission's too.
         Assert.Matches(@"m_WinAddBeat: \d", seen);
         Assert.NotEqual("0", Regex.Match(seen, @"m_WinAddBeat: (\d+)").Groups[1].Value);
+        // Team A taps the bubbles at their time (0.69 s after they show), some Crazy: the server passed them on to the team's row.
+        Assert.Matches(@"Crazy .*rank_combo_num\d", seen);
     }
 
     [Fact]
