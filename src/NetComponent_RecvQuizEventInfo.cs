@@ -1,6 +1,6 @@
 /// <summary>
 /// Hears the survival-quiz event news the server sends (SC_ANS_EVENT): keeps it in PlayerInfo and
-/// raises EventHub.QuizEventInfo once for each piece of news, however many of these listen.
+/// raises EventHub.QuizEventInfo, also for news PlayerInfo already holds: a lobby loaded again starts with none.
 /// </summary>
 public class NetComponent_RecvQuizEventInfo : EventComponent_OneWay
 {
@@ -21,17 +21,7 @@ public class NetComponent_RecvQuizEventInfo : EventComponent_OneWay
 		info.TotalReward = _pac.ReadAsUInt32();
 		info.Prize = _pac.ReadAsUInt32();
 
-		if (Same(PlayerInfo.Inst.QuizEventInfo, info))
-			return;
-
 		PlayerInfo.Inst.QuizEventInfo = info;
 		EventHub.QuizEventInfo(info);
-	}
-
-	static bool Same(QuizEventInfo _a, QuizEventInfo _b)
-	{
-		return _a != null && _a.State == _b.State && _a.Day == _b.Day && _a.EventTime == _b.EventTime
-			&& _a.Minutes == _b.Minutes && _a.NowUser == _b.NowUser && _a.RewardType == _b.RewardType
-			&& _a.TotalReward == _b.TotalReward && _a.Prize == _b.Prize;
 	}
 }

@@ -135,13 +135,20 @@ public class QuizTests
             var player = session.InLobby("Survivor1");
             var waiter = session.InLobby("Waiter1");
             Account account = session.Server.Accounts.FindByNickName("Survivor1");
+            waiter.Send("click IQTower");
+            waiter.WaitForScreen("goMainLobby/ChallengeButton", 60);
             player.Send("click QuizEvent");
+            // The first one in counts down to the start, though the news its lobby had is old by then.
+            Assert.Contains("m_ProgressLabel: Start in", player.WaitForScreen("m_ProgressLabel: Start in", 30));
             player.WaitForScreen("m_LuckyPopup/LuckyNumber7", 60);
             player.Send("click LuckyNumber7");
 
             string screen = WaitForQuestion(player, answers, 60);
-            // Another player waits in the lobby, which shows the event under way.
+            // Another player, back from the IQ tower (its lobby loaded again), sees the event under way and cannot enter it.
+            waiter.Send("click IQTOWER_UI/ExitButton\nwait 1\nclick UI Root/POPUP_YESORNO/m_YesButton");
             Assert.Contains("QuizMenu/QuizEvent: Quiz event on:", waiter.WaitForScreen("QuizMenu/QuizEvent: Quiz event on:", 60));
+            waiter.Tap("QuizEvent");
+            Assert.Contains("The quiz event cannot be entered now.", waiter.WaitForScreen("The quiz event cannot be entered now.", 10));
             Answer(player, screen, answers[Question(screen)]);
 
             // The second question is left unanswered: no answer in time is wrong, and the only player is out.

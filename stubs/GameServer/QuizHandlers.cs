@@ -602,9 +602,10 @@ namespace GameServer
 					m_SurvivalStart = new Timer(StartSurvival, m_Survival, SurvivalEntrySeconds * 1000, Timeout.Infinite);
 				}
 			}
-			_conn.Send(PacketType.SC_ANS_ENTERROOM, new PacketWriter().Write((byte)(ok ? 1 : 3)).Write((uint)SurvivalRoom));
+			// The entrant hears the start set by the first entry before its answer: the waiting room reads it once, as it loads.
 			if (ok)
 				AnnounceEvent();
+			_conn.Send(PacketType.SC_ANS_ENTERROOM, new PacketWriter().Write((byte)(ok ? 1 : 3)).Write((uint)SurvivalRoom));
 		}
 
 		/// <summary> Leaving the event room before it starts gives up the place; once it runs the player is out. </summary>
