@@ -66,8 +66,8 @@ public class RoomTests
             host.Send("wait 1");
             host.Send("click GameInfoBar/ModeButton");
             host.Send("type MODE_SETTING/m_PasswordInput 1234");
-            host.Send("click m_Window/RoomNameButton");
             Assert.Contains("RoomNameInput: ", host.WaitForScreen("m_PasswordInput: 1234", 5));
+            host.Tap("m_Window/RoomNameButton");
             for (int i = 0; i < 30 && Room(session, 1).Password != "1234"; i++)
                 System.Threading.Thread.Sleep(500);
             Assert.Equal("1234", Room(session, 1).Password);

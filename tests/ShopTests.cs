@@ -37,7 +37,7 @@ public class ShopTests
 			Assert.Contains("BUYINGOPTION/m_PriceLabel: 700", player.WaitForScreen("m_PriceLabel: 700", 10));
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			Assert.Contains("Buy Blue dress top (7 days) for 700 Beat?", player.WaitForScreen("for 700 Beat?", 10));
-			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+			player.Tap("UI Root/POPUP_YESORNO/m_YesButton");
 			string screen = player.WaitForScreen("GameMoneyLabel: 9,300", 20);
 			Assert.Contains("Purchase complete.", screen);
 			Assert.Contains("GameMoneyLabel: 9,300", screen);
