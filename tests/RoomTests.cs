@@ -65,8 +65,10 @@ public class RoomTests
             host.CreateRoom();
             host.Send("wait 1");
             host.Send("click GameInfoBar/ModeButton");
+            // The window sets its inputs from the room as it opens: the password is typed once it is open.
+            Assert.Contains("RoomNameInput: ", host.WaitForScreen("MODE_SETTING/m_PasswordInput", 10));
             host.Send("type MODE_SETTING/m_PasswordInput 1234");
-            Assert.Contains("RoomNameInput: ", host.WaitForScreen("m_PasswordInput: 1234", 5));
+            Assert.Contains("m_PasswordInput: 1234", host.WaitForScreen("m_PasswordInput: 1234", 5));
             host.Tap("m_Window/RoomNameButton");
             for (int i = 0; i < 30 && Room(session, 1).Password != "1234"; i++)
                 System.Threading.Thread.Sleep(500);
