@@ -11,6 +11,14 @@ public class RoomTests
             return session.Server.Rooms.Find(number);
     }
 
+    /// <summary> Room 1 once the server holds a change a player made to it (looked at every half second, 15 seconds at the most). </summary>
+    static RoomHandlers.Room RoomOnceChanged(PlayerSession session, System.Func<RoomHandlers.Room, bool> changed)
+    {
+        for (int i = 0; i < 30 && !changed(Room(session, 1)); i++)
+            System.Threading.Thread.Sleep(500);
+        return Room(session, 1);
+    }
+
     [Fact]
     public void TheRoomListShowsARoomMadeByAnotherQuickJoinEntersItAndTheHostPutsTheGuestOut()
     {
@@ -30,8 +38,7 @@ public class RoomTests
             host.Send("click GameInfoBar/ModeButton");
             host.Send("click m_ModeTap/IndividualClassic");
             host.Send("wait 2");
-            for (int i = 0; i < 30 && Room(session, 1).Mode != GAMEMODE.INDIVIDUAL_CLASSIC; i++)
-                System.Threading.Thread.Sleep(500);
+            RoomOnceChanged(session, r => r.Mode == GAMEMODE.INDIVIDUAL_CLASSIC);
             guest.Send("wait 2");
             guest.Send("click EnterQuickButton");
             guest.Send("click POPUP_QUICKJOIN/IndividualClassic");
@@ -47,9 +54,7 @@ public class RoomTests
 
             // The host makes the room a talk room, which the lobby's talk tab then lists.
             host.Send("click GameInfoBar/ModeButton\nwait 1\nclick m_ModeTap/TalkRoom\nwait 2");
-            for (int i = 0; i < 30 && Room(session, 1).Mode != GAMEMODE.TALKROOM; i++)
-                System.Threading.Thread.Sleep(500);
-            Assert.Equal(GAMEMODE.TALKROOM, Room(session, 1).Mode);
+            Assert.Equal(GAMEMODE.TALKROOM, RoomOnceChanged(session, r => r.Mode == GAMEMODE.TALKROOM).Mode);
             guest.Send("click ROOM_LIST/TalkRoomTab\nwait 1\nclick Button/RefreshButton");
             Assert.Contains("RoomLabel: 1. ", guest.WaitForScreen("RoomLabel: 1. ", 10));
         }
@@ -70,9 +75,7 @@ public class RoomTests
             host.Send("type MODE_SETTING/m_PasswordInput 1234");
             Assert.Contains("m_PasswordInput: 1234", host.WaitForScreen("m_PasswordInput: 1234", 5));
             host.Tap("m_Window/RoomNameButton");
-            for (int i = 0; i < 30 && Room(session, 1).Password != "1234"; i++)
-                System.Threading.Thread.Sleep(500);
-            Assert.Equal("1234", Room(session, 1).Password);
+            Assert.Equal("1234", RoomOnceChanged(session, r => r.Password == "1234").Password);
 
             guest.JoinByNumber(1);
             Assert.Contains("POPUP_PASSWORD", guest.WaitForScreen("POPUP_PASSWORD", 10));
