@@ -428,7 +428,8 @@ public class MailManager : MonoBehaviour
     public void ReceiveItem(MailItemInfo _info)
     {
         SetInfo(_info);
-        MailPopupScript.ReserveChangeReplyMail();
+        if (MailPopupScript.gameObject.activeSelf && MailPopupScript.GetMailItemInfo() == _info)
+            MailPopupScript.ReserveChangeReplyMail();
         m_NetMail.ReqReciveItem(_info.MailUniqueID);
     }
 

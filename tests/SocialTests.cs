@@ -277,6 +277,11 @@ public class SocialTests
                 Assert.True(ch.Mails.Single(m => m.Index == 1001).Taken);
                 Assert.Equal(2, ch.Items.Count(i => i.Id == 302 && i.Kind == USERINFO_TYPE.ACC_INVEN));
             }
+            // The taken gift, opened after receive-all, closes (no reply page: its gift was not taken in this popup).
+            bob.Send("click Row3");
+            Assert.Contains("MAIL_POPUP/m_ItemName: Angel wings", bob.WaitForScreen("MAIL_POPUP/m_ItemName: Angel wings", 10));
+            bob.Send("click MAIL_POPUP/CloseButton\nwait 1");
+            Assert.DoesNotContain("MAIL_POPUP", bob.Screen());
             // Delete-all empties the letter tab but for the break-up suggestion, which MailList keeps.
             bob.Send("click MAIL_SYSTEM/LetterTab\nclick MAIL_SYSTEM/DeleteAllButton");
             Assert.Contains("m_Substance: Delete the selected mail?", bob.WaitForScreen("Delete the selected mail?", 10));
