@@ -119,13 +119,15 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Whether a person sees the object, so a tap can reach it: not when its own widget is transparent (alpha 0),
-	/// nor when a panel it is drawn in, its own or one above, is (a window hidden by its panel's alpha).
+	/// Whether a person sees the object, so a tap can reach it: not when its own widget or a widget above it is
+	/// transparent (alpha 0; NGUI multiplies a widget's alpha down the hierarchy, its finalAlpha), nor when a panel it is
+	/// drawn in, its own or one above, is (a window hidden by its panel's alpha).
 	/// </summary>
 	public static bool IsSeen(GameObject go)
 	{
-		foreach (UIWidget widget in go.GetComponents<UIWidget>())
-			if (widget.enabled && widget.alpha <= 0f) return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			foreach (UIWidget widget in t.gameObject.GetComponents<UIWidget>())
+				if (widget.enabled && widget.alpha <= 0f) return false;
 		for (Transform t = go.transform; t != null; t = t.parent)
 			foreach (UIPanel panel in t.gameObject.GetComponents<UIPanel>())
 				if (panel.alpha <= 0f) return false;
