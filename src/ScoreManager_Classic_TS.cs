@@ -7,7 +7,8 @@ using System.Linq;
 /// then team B) fed with the room's users. It keeps every player's score from
 /// EventHub.RecvScore_TS, takes the winning team from EventHub.WinnerTeam (or, until that comes,
 /// the team with more rounds won on the boards of EventHub.RecvTeamScore_TS, then the higher
-/// total), and splits the end-of-game result per team.
+/// total), and splits the end-of-game result per team. Where the board has a count row
+/// (TS_Score_Count, team survival's), each score shows there too.
 /// </summary>
 public class ScoreManager_Classic_TS : MonoBehaviour
 {
@@ -19,6 +20,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
     Dictionary<int, uint> m_SlotScore = new Dictionary<int, uint>();
     TEAM m_RecvWinner = TEAM.NONE;
     int[] m_TeamScore = new int[2];
+    TS_Score_Count m_Count;
 
     void Start()
     {
@@ -58,6 +60,9 @@ public class ScoreManager_Classic_TS : MonoBehaviour
             Disconnect(disconnected[i]);
         }
 
+        // The count row (team survival's board; the bomb's has none).
+        TS_Score_Count[] counts = GetComponentsInChildren<TS_Score_Count>(true);
+        m_Count = counts.Length > 0 ? counts[0] : null;
         TS_Score_Team[] boards = GetComponentsInChildren<TS_Score_Team>(true);
         if (boards.Length > 0)
         {
@@ -80,14 +85,31 @@ public class ScoreManager_Classic_TS : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Keeps each player's score; the count row shows each team's players still in, its total and the trophy on
+    /// the team ahead.
+    /// </summary>
     void RecvScore_TS(bool _isComplete, int _count, uint[] _mission, uint[] _score, byte[] _slot, MISSION_JUDGE[] _judge, uint[] _combo, bool[] _isOut, bool[] _isJudged)
     {
+        int countA = 0, countB = 0;
         for (int i = 0; i < _count; i++)
         {
             if (m_SlotScore.ContainsKey(_slot[i]))
             {
                 m_SlotScore[_slot[i]] = _score[i];
+                if (!_isOut[i] && m_User[_slot[i]].m_Team == TEAM.TEAM_A)
+                {
+                    countA++;
+                }
+                else if (!_isOut[i] && m_User[_slot[i]].m_Team == TEAM.TEAM_B)
+                {
+                    countB++;
+                }
             }
+        }
+        if (m_Count != null)
+        {
+            m_Count.SetCount(countA, countB, (int)GetTeamScore(TEAM.TEAM_A), (int)GetTeamScore(TEAM.TEAM_B), m_WinnerTeam);
         }
     }
 

@@ -79,6 +79,14 @@ public class BombZombieTests
             // The two run in step, so each mission is reported by both before either's song is over. The first mission
             // shows the bomb's holder, team A's player.
             Assert.Contains("BOMB_UI/m_BombUser: TieHost", InStep(host, guest, "BOMB_UI/m_TeamALife: 3"));
+            // Once a bomb has blown, a new one of power 1 goes to a team: the team board shows both players' rows, the bomb
+            // on its new holder's alone.
+            string screen = InStep(host, guest, "BOMB_UI/m_TeamALife: 2");
+            Assert.Contains("TeamScore/TeamA/Slot0/UserNameLabel: TieHost", screen);
+            Assert.Contains("TeamScore/TeamB/Slot0/UserNameLabel: TieGuest", screen);
+            string[] bombs = { host.Sprite("TeamScore/TeamA/Slot0/BombSprite"), host.Sprite("TeamScore/TeamB/Slot0/BombSprite") };
+            Assert.Contains("rank_tag_bomb1", bombs);
+            Assert.Contains("-", bombs);
             // No key is typed: every bomb blows, a team in turn, and the song ends on equal lives and scores. The team
             // whose player the board last shows with the bomb loses: its row ranks second, the other has the trophy and 100 beat.
             InStep(host, guest, "m_Player/m_Nickname: Lv.");

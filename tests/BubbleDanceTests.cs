@@ -80,15 +80,35 @@ public class BubbleDanceTests
             // Together, a bubble at a time, each tapped near its time: the host taps, its mate never (out of each round, a
             // bucket on the head); team B, two to the host's one, misses the third mission's bubbles (all out, team A wins
             // the round) and taps the rest, so scores more. The host waits in the last mission until the others have played it.
+            // The host's board is read once all have played two missions.
+            string board = null;
             for (int i = 0; i < 110; i++)
                 foreach (var p in players)
                 {
+                    if (p == host && board == null && players.All(o => mission(o) >= 2))
+                    {
+                        host.Send("wait 0.2");
+                        board = host.Screen() + string.Join("\n", new[] { "TeamA/Slot0/RankSprite", "TeamA/Slot1/RankSprite", "TeamA/Slot1/BaseSprite" }.Select(r => r + ": " + host.Sprite(r)));
+                    }
                     if (p == host && mission(host) == 3 && players.Any(o => mission(o) < 4))
                         continue;
                     bool tap = p == host || p != mate && mission(p) != 2;
                     p.Send("until Head 5\nwait 0.25" + (tap ? "\nclick Head" : ""));
                     p.Settle();
                 }
+            // Mid-game, each team's rows show its players' names and scores, ranked: the mate, knocked out, with the out
+            // mark; the count row has team A's one player still in against team B's two.
+            Assert.True(board != null, string.Join(",", players.Select(mission)));
+            Assert.Contains("TeamA/Slot0/UserNameLabel: TbHost", board);
+            Assert.Contains("TeamA/Slot1/UserNameLabel: TbMate", board);
+            Assert.Contains("TeamB/Slot0/UserNameLabel: TbGuest", board);
+            Assert.Contains("TeamB/Slot1/UserNameLabel: TbGuest2", board);
+            Assert.Matches(@"TeamA/Slot0/ScoreLabel: [1-9]", board);
+            Assert.Contains("TeamA/Slot0/RankSprite: rank_survival_blue_1\n", board);
+            Assert.Contains("TeamA/Slot1/RankSprite: rank_survival_blue_1_out", board);
+            Assert.Contains("TeamA/Slot1/BaseSprite: rank_survival_red_base_out", board);
+            Assert.Contains("Count/RedCount: 1\n", board);
+            Assert.Contains("Count/BlueCount: 2\n", board);
             foreach (var p in players)
                 p.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint[] scores = players.Select(p => DanceTests.ResultScore(p, 180)).ToArray();

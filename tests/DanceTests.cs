@@ -126,6 +126,28 @@ public class DanceTests
             var guest = players[1];
             // A player runs its frames only on commands: the guest's run on by themselves while the host is driven.
             guest.Send("until CLASSIC_KEYNOTEBAR 180");
+            // First the two type in step, a second at a time, until the host's row on the team board has a score: each
+            // team's row shows its player's name, score and rank, and the count row each team's players still in, its
+            // total and the trophy on the team ahead.
+            Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+            string board = "";
+            for (int i = 0; i < 15 && !Regex.IsMatch(board, @"TeamA/Slot0/ScoreLabel: [1-9]"); i++)
+            {
+                foreach (var p in players)
+                    p.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)));
+                guest.Settle();
+                board = host.Screen();
+            }
+            Assert.Contains("TeamA/Slot0/UserNameLabel: TsHost", board);
+            Assert.Contains("TeamB/Slot0/UserNameLabel: TsGuest", board);
+            Assert.Matches(@"rank_survival_blue_1", host.Sprite("TeamA/Slot0/RankSprite"));
+            Assert.Matches(@"rank_survival_red_\d", host.Sprite("TeamB/Slot0/RankSprite"));
+            Assert.Matches(@"Count/RedCount: [01]\n", board);
+            string red = Regex.Match(board, @"Count/RedScore: ([\d,]+)").Groups[1].Value, blue = Regex.Match(board, @"Count/BlueScore: ([\d,]+)").Groups[1].Value;
+            Assert.Equal(Regex.Match(board, @"TeamA/Slot0/ScoreLabel: (\d+)").Groups[1].Value, red.Replace(",", ""));
+            Assert.Equal(Regex.Match(board, @"TeamB/Slot0/ScoreLabel: (\d+)").Groups[1].Value, blue.Replace(",", ""));
+            if (red != blue)
+                Assert.StartsWith("rank_survival_trophy_", host.Sprite("Count/Trophy"));
             Play(host, "CLASSIC_KEYNOTEBAR");
             Play(guest, "CLASSIC_KEYNOTEBAR");
             guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");

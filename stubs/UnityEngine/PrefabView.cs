@@ -10,7 +10,8 @@
 // "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script
 // (a number, text or enum field: to that value). Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
-// "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it).
+// "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it); "OBJECT -" one the prefab
+// held inactive (its scripts wake when the code shows it).
 // An argument of several words gives a method of as many parameters one word each.
 // An asset bundle's entry NAME.view makes the GameObject NAME of that bundle the same way.
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
@@ -178,8 +179,10 @@ namespace UnityEngine
                 if (eq < 0)
                 {
                     int at = line.IndexOf('@');
-                    Transform found = prefab.transform.FindPath(at < 0 ? line : line.Substring(0, at).Trim(), true);
+                    bool off = line.EndsWith(" -");
+                    Transform found = prefab.transform.FindPath(at < 0 ? (off ? line.Substring(0, line.Length - 2) : line) : line.Substring(0, at).Trim(), true);
                     if (at >= 0) found.gameObject.tag = line.Substring(at + 1).Trim();
+                    if (off) found.gameObject.SetActive(false);
                     continue;
                 }
                 string[] right = line.Substring(eq + 1).Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
