@@ -47,6 +47,11 @@ public class BubbleManager_TS : BubbleManager
         base.StartMission(mission);
     }
 
+    public override void SendCrazy()
+    {
+        m_NetScenario.SendCrazy();
+    }
+
     public override void ReadyBubbleMode(object[] objs)
     {
         m_CharManager = (CharManager_Bubble)objs[0];

@@ -80,8 +80,9 @@ public class BubbleDanceTests
             // Together, a bubble at a time, each tapped near its time: the host taps, its mate never (out of each round, a
             // bucket on the head); team B, two to the host's one, misses the third mission's bubbles (all out, team A wins
             // the round) and taps the rest, so scores more. The host waits in the last mission until the others have played it.
-            // The host's board is read once all have played two missions.
-            string board = null;
+            // The host's board is read once all have played two missions; TbGuest2 taps at the bubble's time (a Crazy) until
+            // the host's board shows one on its row.
+            string board = null, crazy = "-";
             for (int i = 0; i < 110; i++)
                 foreach (var p in players)
                 {
@@ -93,11 +94,17 @@ public class BubbleDanceTests
                     if (p == host && mission(host) == 3 && players.Any(o => mission(o) < 4))
                         continue;
                     bool tap = p == host || p != mate && mission(p) != 2;
-                    p.Send("until Head 5\nwait 0.25" + (tap ? "\nclick Head" : ""));
+                    p.Send("until Head 5\nwait " + (p == guest2 && crazy == "-" ? "0.69" : "0.25") + (tap ? "\nclick Head" : ""));
                     p.Settle();
+                    if (p == guest2 && tap && crazy == "-")
+                    {
+                        host.Send("wait 0.1");
+                        crazy = host.Sprite("TeamB/Slot0/CrazyObj/UnitSprite") + " " + host.Sprite("TeamB/Slot1/CrazyObj/UnitSprite");
+                        crazy = crazy == "- -" ? "-" : crazy;
+                    }
                 }
             // Mid-game, each team's rows show its players' names and scores, ranked: the mate, knocked out, with the out
-            // mark; the count row has team A's one player still in against team B's two.
+            // mark; the count row has team A's one player still in against team B's two. TbGuest2's Crazy shows on its row alone.
             Assert.True(board != null, string.Join(",", players.Select(mission)));
             Assert.Contains("TeamA/Slot0/UserNameLabel: TbHost", board);
             Assert.Contains("TeamA/Slot1/UserNameLabel: TbMate", board);
@@ -109,6 +116,7 @@ public class BubbleDanceTests
             Assert.Contains("TeamA/Slot1/BaseSprite: rank_survival_red_base_out", board);
             Assert.Contains("Count/RedCount: 1\n", board);
             Assert.Contains("Count/BlueCount: 2\n", board);
+            Assert.Matches(@"^- rank_combo_num\d$", crazy);
             foreach (var p in players)
                 p.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint[] scores = players.Select(p => DanceTests.ResultScore(p, 180)).ToArray();

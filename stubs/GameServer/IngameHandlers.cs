@@ -225,7 +225,7 @@ namespace GameServer
 					if (kind == 1)
 						TeamSurvival(game, seat, _pac);
 					else if (kind == 3 && CustomFunction.GetModeType(mode) == GAMEMODE_TYPE.BUBBLE)
-						SendAll(game, PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)mode).Write((byte)3).Write((byte)1));
+						SendAll(game, PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)mode).Write((byte)3).Write(seat.Slot));
 					break;
 				case GAMEMODE.BOMB_CLASSIC:
 				case GAMEMODE.BOMB_BUBBLE:
