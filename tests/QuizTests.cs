@@ -152,11 +152,12 @@ public class QuizTests
             waiter.WaitForScreen("goMainLobby/ChallengeButton", 60);
             player.Send("click QuizEvent");
             // The first one in counts down to the start, though the news its lobby had is old by then.
-            Assert.Contains("m_ProgressLabel: Start in", player.WaitForScreen("m_ProgressLabel: Start in", 30));
+            string screen = player.WaitForScreen("m_ProgressLabel: Start in", 30);
+            Assert.Contains("m_Text2: Survive twelve questions to share the prize.", screen);
             player.WaitForScreen("m_LuckyPopup/LuckyNumber7", 60);
             player.Send("click LuckyNumber7");
 
-            string screen = WaitForQuestion(player, answers, 60);
+            screen = WaitForQuestion(player, answers, 60);
             // Another player, back from the IQ tower (its lobby loaded again), sees the event under way and cannot enter it.
             waiter.Send("click IQTOWER_UI/ExitButton\nwait 1\nclick UI Root/POPUP_YESORNO/m_YesButton");
             Assert.Contains("QuizMenu/QuizEvent: Quiz event on:", waiter.WaitForScreen("QuizMenu/QuizEvent: Quiz event on:", 60));
@@ -227,6 +228,26 @@ public class QuizTests
                 string seen = typed.Contains(quiz) ? "m_Statistics/Answer1: 1위 " + answers[quiz] : "100%";
                 Assert.Contains(seen, RunAll(players, seen, 5)[0]);
             }
+
+            // The second leaves the next question unanswered and is out too: the one left of three plays on to the twelfth
+            // question, as the waiting room's rule reads, and has the whole prize as the only survivor.
+            Account last = session.Server.Accounts.FindByNickName("Rank1");
+            uint gold = last.Character.Gold;
+            string screen = players[0].Screen(), no = null;
+            for (int i = 0; i < 400 && !screen.Contains("m_ProgressLabel: Leave in"); i++)
+            {
+                if (answers.ContainsKey(Question(screen) ?? "") && Question(screen) != quiz)
+                {
+                    quiz = Question(screen);
+                    no = Regex.Match(screen, @"lbNo: (.+)").Groups[1].Value.Trim();
+                    Answer(players[0], screen, answers[quiz]);
+                }
+                players.ForEach(p => p.Send("wait 1"));
+                screen = players[0].Screen();
+            }
+            Assert.Equal("No. 12", no);
+            Assert.Contains("m_EtcGroup/m_Reward/m_Label: 1,000", screen);
+            Assert.Equal(gold + QuizHandlers.SurvivalPrizePool, last.Character.Gold);
             players.ForEach(p => p.Quit());
         }
     }
@@ -303,12 +324,14 @@ public class QuizTests
             int first = QuizHandlers.KingGold(rewards, 2, difficulty, 0, false), second = QuizHandlers.KingGold(rewards, 2, difficulty, 1, false);
             Assert.All(screens, s => Assert.Contains("lbPrizeMoney: " + first, s));
 
-            // The host answers first, the guest second: each earns its place's gold of the two-player row.
+            // The host answers first, the guest second: each earns its place's gold of the two-player row. The first answer
+            // is place 1 on its desk, and the prize shown is then the second's.
             Answer(host, screens[0], answers[quiz]);
-            host.Send("wait 1");
-            host.Screen();
+            Assert.Contains("lbPrizeMoney: " + second, RunAll(players, "lbPrizeMoney: " + second, 10)[1]);
+            Assert.Equal("table_rank1", guest.Sprite("spOrder#1"));
             Answer(guest, screens[1], answers[quiz]);
             RunAll(players, "lbAccumulateScore: " + second, 20);
+            Assert.Equal("table_rank2", host.Sprite("spOrder#2"));
             Assert.Equal((uint)first, session.Server.Accounts.FindByNickName("Early1").Character.Gold);
             Assert.Equal((uint)second, session.Server.Accounts.FindByNickName("Late1").Character.Gold);
             players.ForEach(p => p.Quit());
@@ -356,6 +379,8 @@ public class QuizTests
             // Once all four answered the answer shows; all were right, and each desk counts its team's gold.
             RunAll(players, "lbQuestion: 정답", 20);
             Assert.All(accounts, a => Assert.True(a.Character.Gold > 0));
+            // The desks show the teams' places from 1.
+            Assert.Equal(new[] { "table_rank1", "table_rank2" }, new[] { players[0].Sprite("spOrder#1"), players[0].Sprite("spOrder#2") }.OrderBy(x => x));
             string desks = RunAll(players, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
             Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
 

@@ -406,10 +406,11 @@ namespace GameServer
 					{
 						string answer = _pac.ReadString(100);
 						if (game.Current == null || game.Answers.Any(a => a.Key == _account)) return;
-						// Everyone sees the order the answers came in (QUIZ_ORDER_USER, 0 first).
+						// Everyone sees the order the answers came in (QUIZ_ORDER_USER, 1 first: the desk's table_rank1, and the
+						// prize shown is the next answer's, Rewards[order]).
 						if (answer.Length > 0)
 							Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_ORDER_USER).Write(_account.Uid)
-								.Write((byte)game.Answers.Count(a => a.Value.Length > 0)));
+								.Write((byte)(game.Answers.Count(a => a.Value.Length > 0) + 1)));
 						game.Answers.Add(new KeyValuePair<Account, string>(_account, answer));
 						if (game.Players.Where(Connected).All(p => game.Answers.Any(a => a.Key == p)))
 							JudgeKing(game);
@@ -770,8 +771,8 @@ namespace GameServer
 				.Write(fastest[0], 60).Write(fastest[1], 60).Write(fastest[2], 60));
 
 			_g.Answers.Clear();
-			// The event ends after the last question, when nobody is left, or with one player left of several.
-			if (_g.Index < _g.Quizzes.Length && survivors.Count > (_g.Total > 1 ? 1 : 0))
+			// The event ends after the last question (the twelfth, as the client counts them), or when nobody is left.
+			if (_g.Index < _g.Quizzes.Length && survivors.Count > 0)
 			{
 				_g.Index++;
 				return;
