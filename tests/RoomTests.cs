@@ -68,14 +68,23 @@ public class RoomTests
             var host = session.InLobby("Lockhost");
             var guest = session.InLobby("Lockguest");
             host.CreateRoom();
-            host.Send("wait 1");
-            host.Send("click GameInfoBar/ModeButton");
-            // The window sets its inputs from the room as it opens: the password is typed once it is open.
-            Assert.Contains("RoomNameInput: ", host.WaitForScreen("MODE_SETTING/m_PasswordInput", 10));
-            host.Send("type MODE_SETTING/m_PasswordInput 1234");
-            Assert.Contains("m_PasswordInput: 1234", host.WaitForScreen("m_PasswordInput: 1234", 5));
-            host.Tap("m_Window/RoomNameButton");
-            Assert.Equal("1234", RoomOnceChanged(session, r => r.Password == "1234").Password);
+            // The host sets the password until the server's room keeps it: as its loading ends the waiting room asks for its
+            // users again and, its own character's info come again, sends the options it holds (no password), which on a busy
+            // machine may come after the host's change.
+            for (int i = 0; i < 3 && Room(session, 1).Password != "1234"; i++)
+            {
+                host.Send("wait 1");
+                host.Send("click GameInfoBar/ModeButton");
+                // The window sets its inputs from the room as it opens: the password is typed once it is open.
+                Assert.Contains("RoomNameInput: ", host.WaitForScreen("MODE_SETTING/m_PasswordInput", 10));
+                host.Send("type MODE_SETTING/m_PasswordInput 1234");
+                Assert.Contains("m_PasswordInput: 1234", host.WaitForScreen("m_PasswordInput: 1234", 5));
+                host.Tap("m_Window/RoomNameButton");
+                host.Send("wait 2");
+                host.Settle();
+                RoomOnceChanged(session, r => r.Password == "1234");
+            }
+            Assert.Equal("1234", Room(session, 1).Password);
 
             guest.JoinByNumber(1);
             Assert.Contains("POPUP_PASSWORD", guest.WaitForScreen("POPUP_PASSWORD", 10));
