@@ -234,7 +234,9 @@ public class QuizTests
             Account last = session.Server.Accounts.FindByNickName("Rank1");
             uint gold = last.Character.Gold;
             string screen = players[0].Screen(), no = null;
-            for (int i = 0; i < 400 && !screen.Contains("m_ProgressLabel: Leave in"); i++)
+            // A question's ten seconds run by the clock: its game alone runs on, in half seconds, so it answers in time on a
+            // busy machine.
+            for (int i = 0; i < 800 && !screen.Contains("m_ProgressLabel: Leave in"); i++)
             {
                 if (answers.ContainsKey(Question(screen) ?? "") && Question(screen) != quiz)
                 {
@@ -242,7 +244,7 @@ public class QuizTests
                     no = Regex.Match(screen, @"lbNo: (.+)").Groups[1].Value.Trim();
                     Answer(players[0], screen, answers[quiz]);
                 }
-                players.ForEach(p => p.Send("wait 1"));
+                players[0].Send("wait 0.5");
                 screen = players[0].Screen();
             }
             Assert.Equal("No. 12", no);

@@ -38,16 +38,16 @@ public class ShopTests
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			Assert.Contains("Buy Blue dress top (7 days) for 700 Beat?", player.WaitForScreen("for 700 Beat?", 10));
 			player.Tap("UI Root/POPUP_YESORNO/m_YesButton");
-			string screen = player.WaitForScreen("GameMoneyLabel: 9,300", 20);
-			Assert.Contains("Purchase complete.", screen);
-			Assert.Contains("GameMoneyLabel: 9,300", screen);
+			// The message shows for two seconds: it is waited for first, then the money.
+			Assert.Contains("Purchase complete.", player.WaitForScreen("Purchase complete.", 20));
+			Assert.Contains("GameMoneyLabel: 9,300", player.WaitForScreen("GameMoneyLabel: 9,300", 20));
 
 			// Boots cost 30 cash; a new character has none.
 			player.Send("click UI Root/SHOP/ShoesButton");
 			Assert.Contains("Slot0/m_ItemName: Boots", player.WaitForScreen("Boots", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
-			screen = player.WaitForScreen("You don't have enough money.", 10);
+			string screen = player.WaitForScreen("You don't have enough money.", 10);
 			Assert.Contains("You don't have enough money.", screen);
 			Assert.Contains("CashLabel: 0", screen);
 
