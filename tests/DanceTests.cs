@@ -33,7 +33,8 @@ public class DanceTests
         string screen = player.Screen();
         Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
         Assert.True(m.Success, screen);
-        Assert.Contains("START_BUTTON/StartButton", screen);
+        // The waiting room may still be loading under the result.
+        Assert.Contains("START_BUTTON/StartButton", player.WaitForScreen("START_BUTTON/StartButton", 30));
         return uint.Parse(m.Groups[1].Value.Replace(",", ""));
     }
 

@@ -234,8 +234,7 @@ public class QuizTests
             Account last = session.Server.Accounts.FindByNickName("Rank1");
             uint gold = last.Character.Gold;
             string screen = players[0].Screen(), no = null;
-            // A question's ten seconds run by the clock: its game alone runs on, in half seconds, so it answers in time on a
-            // busy machine.
+            // The games run on half a second at a time (a question counts its ten seconds by the clock).
             for (int i = 0; i < 800 && !screen.Contains("m_ProgressLabel: Leave in"); i++)
             {
                 if (answers.ContainsKey(Question(screen) ?? "") && Question(screen) != quiz)
@@ -244,10 +243,10 @@ public class QuizTests
                     no = Regex.Match(screen, @"lbNo: (.+)").Groups[1].Value.Trim();
                     Answer(players[0], screen, answers[quiz]);
                 }
-                players[0].Send("wait 0.5");
+                players.ForEach(p => p.Send("wait 0.5"));
                 screen = players[0].Screen();
             }
-            Assert.Equal("No. 12", no);
+            Assert.True(no == "No. 12", no + "\n" + screen);
             Assert.Contains("m_EtcGroup/m_Reward/m_Label: 1,000", screen);
             Assert.Equal(gold + QuizHandlers.SurvivalPrizePool, last.Character.Gold);
             players.ForEach(p => p.Quit());
