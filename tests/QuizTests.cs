@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using GameServer;
 using Xunit;
 
@@ -207,11 +208,8 @@ public class QuizTests
             {
                 List<string> screens = NextQuestion(players, answers, quiz);
                 quiz = Question(screens[0]);
-                for (int i = 2; i >= 0; i--)
-                {
-                    Answer(players[i], screens[i], i == 2 && typed.Contains(quiz) ? new string(answers[quiz].Reverse().ToArray()) : answers[quiz]);
-                    players[i].Screen();
-                }
+                // The three answer at once: a question counts its ten seconds by the clock.
+                Parallel.For(0, 3, i => Answer(players[i], screens[i], i == 2 && typed.Contains(quiz) ? new string(answers[quiz].Reverse().ToArray()) : answers[quiz]));
             }
             string shown = RunAll(players, "m_Statistics/Answer2: 2", 30)[0];
             Assert.Contains("m_Statistics/Answer1: 1위 " + answers[quiz], shown);
@@ -223,8 +221,7 @@ public class QuizTests
             {
                 List<string> screens = NextQuestion(players, answers, quiz);
                 quiz = Question(screens[0]);
-                Answer(players[0], screens[0], answers[quiz]);
-                Answer(players[1], screens[1], answers[quiz]);
+                Parallel.For(0, 2, i => Answer(players[i], screens[i], answers[quiz]));
                 string seen = typed.Contains(quiz) ? "m_Statistics/Answer1: 1위 " + answers[quiz] : "100%";
                 Assert.Contains(seen, RunAll(players, seen, 5)[0]);
             }
@@ -234,7 +231,7 @@ public class QuizTests
             Account last = session.Server.Accounts.FindByNickName("Rank1");
             uint gold = last.Character.Gold;
             string screen = players[0].Screen(), no = null;
-            // The games run on half a second at a time (a question counts its ten seconds by the clock).
+            // The games run on half a second at a time.
             for (int i = 0; i < 800 && !screen.Contains("m_ProgressLabel: Leave in"); i++)
             {
                 if (answers.ContainsKey(Question(screen) ?? "") && Question(screen) != quiz)
