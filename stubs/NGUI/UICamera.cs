@@ -126,11 +126,12 @@ public class UICamera : MonoBehaviour
 	public static bool IsSeen(GameObject go)
 	{
 		for (Transform t = go.transform; t != null; t = t.parent)
+		{
 			foreach (UIWidget widget in t.gameObject.GetComponents<UIWidget>())
 				if (widget.enabled && widget.alpha <= 0f) return false;
-		for (Transform t = go.transform; t != null; t = t.parent)
 			foreach (UIPanel panel in t.gameObject.GetComponents<UIPanel>())
 				if (panel.alpha <= 0f) return false;
+		}
 		return true;
 	}
 
