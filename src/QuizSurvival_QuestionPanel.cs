@@ -294,9 +294,6 @@ public class QuizSurvival_QuestionPanel : MonoBehaviour
 				}
 			}
 			
-			// The handle is cleared on the first frame, so a later StartTimer cannot stop this
-			// coroutine through CoQuizTimer.
-			CoQuizTimer = null;
 			yield return null;
 		}
 	}

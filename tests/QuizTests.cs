@@ -45,7 +45,7 @@ public class QuizTests
             return;
         }
         List<string> choices = Labels(screen, "goObjectiveList/Button[^/]*/Content");
-        if (choices.Contains(answer))
+        if (choices.Contains(answer) && screen.Contains("goObjective/Choice1"))
         {
             player.Send("click Choice" + (choices.IndexOf(answer) + 1));
             return;
