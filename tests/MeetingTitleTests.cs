@@ -22,7 +22,8 @@ public class MeetingTitleTests
             session.ChooseMode(host, "TitleClassic", GAMEMODE.TITLE_CLASSIC);
             guest.Send("wait 2\nclick StartButton\nwait 1");
             guest.Screen();
-            guest.Send("until CLASSIC_KEYNOTEBAR 180");
+            // The guest's game runs on until its song has begun (the keynote bar itself is there while the game loads).
+            guest.Send("until CLASSIC_KEYNOTEBAR/m_Count 180");
             host.Send("wait 3\nclick START_BUTTON/StartButton");
             Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
             for (int i = 0; i < 120; i++)
@@ -94,6 +95,11 @@ public class MeetingTitleTests
             session.ChooseMode(players[0], tab, mode);
             players.Skip(1).ToList().ForEach(p => { p.Send("wait 2\nclick StartButton\nwait 1"); p.Screen(); });
             players[0].Send("wait 3\nclick START_BUTTON/StartButton");
+            // The six load on at once, as on six phones, each until its song has begun: a game starts three seconds after
+            // its own ping on the clock, and one still loading when another's first score reaches it drops out of the
+            // meeting (NetComponent_IngameScore.RecvMeetingScore), so loading a second each in turn left some behind.
+            players.ForEach(p => p.Send("until " + (mode == GAMEMODE.MEETING_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
+            players.ForEach(p => p.Settle());
             // All six run together a game second at a time, playing (keys or taps) while the meeting screen is up and
             // each voting for the first candidate, so the first man and the first woman pick each other.
             List<string> screens = null;
