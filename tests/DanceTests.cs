@@ -203,6 +203,9 @@ public class DanceTests
             players[0].WaitForScreen("m_NameLabel: " + name + 4, 20);
             session.ChooseMode(players[0], tab, mode);
             players[0].Send("wait 2\nclick START_BUTTON/StartButton");
+            // Each game loads on by itself until it plays: its start is a time on the clock that the server sends, and a
+            // game that reads it over a second late (its frames held while the others' screens were read) stops loading.
+            players.ForEach(p => p.Send("until " + (mode == GAMEMODE.SHOWMETHEBEAT_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
             // All four run together a game second at a time, each giving its input while its game shows.
             List<string> screens = null;
             var all = new System.Text.StringBuilder();
