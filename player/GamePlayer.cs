@@ -235,7 +235,7 @@ namespace Player
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        /// <summary>What a person would see: each active label, input and button under UI Root, by path, with its text (the command ends it with a line "--").</summary>
+        /// <summary>What a person would see: each active label, input and button under UI Root that is seen (no widget or panel at alpha 0 over it, as for a tap), by path, with its text (the command ends it with a line "--").</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
@@ -249,6 +249,7 @@ namespace Player
             if (!t.gameObject.activeInHierarchy) return;
             UIPanel panel = Get<UIPanel>(t);
             if (panel != null && panel.alpha <= 0f) return;
+            if (t.gameObject.GetComponents<UIWidget>().Any(w => w.enabled && w.alpha <= 0f)) return;
             UIInput input = Get<UIInput>(t);
             UILabel label = Get<UILabel>(t);
             if (input != null) sb.AppendLine("input  " + PathOf(t) + ": " + input.value);

@@ -289,9 +289,10 @@ public class SocialTests
             string letters = bob.WaitForScreen("Row3/ContextLabel: Alice7 suggests", 10);
             Assert.Contains("Row3/ContextLabel: Alice7 suggests", letters);
             Assert.DoesNotContain("nice wings", letters);
-            // The row the deleted letter was in is emptied and hidden: a tap does not reach it.
+            // The row the deleted letter was in is emptied and hidden: a tap does not reach it, nor does the screen list its old text.
             bob.Send("click Row0");
             Assert.Contains("player: Row0 is out of a tap's reach", bob.Output);
+            Assert.DoesNotContain("Row0/ContextLabel", bob.Screen());
             lock (session.Server.Sync)
                 Assert.Equal(new[] { 1003L }, session.Server.Accounts.FindByNickName("Bob7").Character.Mails.Where(m => m.Type != (byte)eMailType.Mail_Gift && m.Type != (byte)eMailType.Mail_Pester).Select(m => m.Index));
             alice.Quit();
