@@ -222,6 +222,8 @@ public class DanceTests
                     return screen;
                 }).ToList();
             seen = all.ToString();
+            // No one watches: the watcher's row, which shows the watcher's own name, is on no player's board.
+            Assert.DoesNotContain("SMTB_Score/m_Observer", seen);
             uint[] scores = players.Select(p => ResultScore(p, 10)).ToArray();
             players.ForEach(p => p.Quit());
             return scores;
