@@ -87,12 +87,12 @@ public static class ResourcesFileDefine
 		}
 
 		/// <summary>
-		/// The rank badge in the team's colour (team A blue, team B red), dimmed for a player who
+		/// The rank badge in the team's colour (team A red, team B blue, as its row's base), dimmed for a player who
 		/// is out.
 		/// </summary>
 		public static string Rank(int _rank, TEAM _team, bool _isOut)
 		{
-			string color = _team == TEAM.TEAM_B ? "red" : "blue";
+			string color = _team == TEAM.TEAM_B ? "blue" : "red";
 			return string.Format("rank_survival_{0}_{1}{2}", color, UnityEngine.Mathf.Clamp(_rank, 1, 8), _isOut ? "_out" : string.Empty);
 		}
 	}

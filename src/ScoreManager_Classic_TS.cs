@@ -28,6 +28,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
         EventHub.Inst.OnDisconnectUser += Disconnect;
         EventHub.Inst.OnWinnerTeam += WinnerTeam;
         EventHub.Inst.OnRecvTeamScore_TS += RecvTeamScore_TS;
+        EventHub.Inst.OnRoundComplete += RoundComplete;
 
         CharManager_Ingame charManager = FindObjectOfType<CharManager_Ingame>();
         if (charManager == null)
@@ -82,6 +83,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
             EventHub.Inst.OnDisconnectUser -= Disconnect;
             EventHub.Inst.OnWinnerTeam -= WinnerTeam;
             EventHub.Inst.OnRecvTeamScore_TS -= RecvTeamScore_TS;
+            EventHub.Inst.OnRoundComplete -= RoundComplete;
         }
     }
 
@@ -110,6 +112,18 @@ public class ScoreManager_Classic_TS : MonoBehaviour
         if (m_Count != null)
         {
             m_Count.SetCount(countA, countB, (int)GetTeamScore(TEAM.TEAM_A), (int)GetTeamScore(TEAM.TEAM_B), m_WinnerTeam);
+        }
+    }
+
+    /// <summary>
+    /// A round's end brings every row back in (TS_Score_Slot.RoundComplete): the count row shows each team's players
+    /// still connected, as the rows do, not those the round's last board left in.
+    /// </summary>
+    void RoundComplete()
+    {
+        if (m_Count != null)
+        {
+            m_Count.SetCount(GetWinnerSlot(TEAM.TEAM_A).Length, GetWinnerSlot(TEAM.TEAM_B).Length, (int)GetTeamScore(TEAM.TEAM_A), (int)GetTeamScore(TEAM.TEAM_B), m_WinnerTeam);
         }
     }
 

@@ -87,6 +87,9 @@ public class BombZombieTests
             string[] bombs = { host.Sprite("TeamScore/TeamA/Slot0/BombSprite"), host.Sprite("TeamScore/TeamB/Slot0/BombSprite") };
             Assert.Contains("rank_tag_bomb1", bombs);
             Assert.Contains("-", bombs);
+            // Each row's rank badge is in its team's colour, as its base: team A red, team B blue.
+            Assert.StartsWith("rank_survival_red_1", host.Sprite("TeamScore/TeamA/Slot0/RankSprite"));
+            Assert.StartsWith("rank_survival_blue_1", host.Sprite("TeamScore/TeamB/Slot0/RankSprite"));
             // No key is typed: every bomb blows, a team in turn, and the song ends on equal lives and scores. The team
             // whose player the board last shows with the bomb loses: its row ranks second, the other has the trophy and 100 beat.
             InStep(host, guest, "m_Player/m_Nickname: Lv.");

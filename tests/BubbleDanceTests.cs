@@ -111,8 +111,8 @@ public class BubbleDanceTests
             Assert.Contains("TeamB/Slot0/UserNameLabel: TbGuest", board);
             Assert.Contains("TeamB/Slot1/UserNameLabel: TbGuest2", board);
             Assert.Matches(@"TeamA/Slot0/ScoreLabel: [1-9]", board);
-            Assert.Contains("TeamA/Slot0/RankSprite: rank_survival_blue_1\n", board);
-            Assert.Contains("TeamA/Slot1/RankSprite: rank_survival_blue_1_out", board);
+            Assert.Contains("TeamA/Slot0/RankSprite: rank_survival_red_1\n", board);
+            Assert.Contains("TeamA/Slot1/RankSprite: rank_survival_red_1_out", board);
             Assert.Contains("TeamA/Slot1/BaseSprite: rank_survival_red_base_out", board);
             Assert.Contains("Count/RedCount: 1\n", board);
             Assert.Contains("Count/BlueCount: 2\n", board);

@@ -141,16 +141,33 @@ public class DanceTests
             }
             Assert.Contains("TeamA/Slot0/UserNameLabel: TsHost", board);
             Assert.Contains("TeamB/Slot0/UserNameLabel: TsGuest", board);
-            Assert.Matches(@"rank_survival_blue_1", host.Sprite("TeamA/Slot0/RankSprite"));
-            Assert.Matches(@"rank_survival_red_\d", host.Sprite("TeamB/Slot0/RankSprite"));
+            Assert.Matches(@"rank_survival_red_1", host.Sprite("TeamA/Slot0/RankSprite"));
+            Assert.Matches(@"rank_survival_blue_\d", host.Sprite("TeamB/Slot0/RankSprite"));
             Assert.Matches(@"Count/RedCount: [01]\n", board);
             string red = Regex.Match(board, @"Count/RedScore: ([\d,]+)").Groups[1].Value, blue = Regex.Match(board, @"Count/BlueScore: ([\d,]+)").Groups[1].Value;
             Assert.Equal(Regex.Match(board, @"TeamA/Slot0/ScoreLabel: (\d+)").Groups[1].Value, red.Replace(",", ""));
             Assert.Equal(Regex.Match(board, @"TeamB/Slot0/ScoreLabel: (\d+)").Groups[1].Value, blue.Replace(",", ""));
             if (red != blue)
                 Assert.StartsWith("rank_survival_trophy_", host.Sprite("Count/Trophy"));
-            Play(host, "CLASSIC_KEYNOTEBAR");
-            Play(guest, "CLASSIC_KEYNOTEBAR");
+            // The guest types nothing until a round ends (the next board waits for its report): the round brings both rows back
+            // in, and the count row with them. Then both run on to their results (the song is nearly over).
+            IngameHandlers.Game game;
+            lock (session.Server.Sync)
+                game = session.Server.Ingame.GameOf(1);
+            int rounds = game.Rounds;
+            for (int i = 0; i < 100 && game.Rounds == rounds; i++)
+            {
+                host.Send("key A\nwait 0.1\nkey D\nwait 0.1");
+                guest.Send("wait 0.2");
+                host.Settle();
+                guest.Settle();
+            }
+            Assert.NotEqual(rounds, game.Rounds);
+            host.Send("wait 0.2");
+            board = host.Screen();
+            Assert.DoesNotContain("_out", host.Sprite("TeamA/Slot0/RankSprite") + host.Sprite("TeamB/Slot0/RankSprite"));
+            Assert.Contains("Count/RedCount: 1\n", board);
+            Assert.Contains("Count/BlueCount: 1\n", board);
             guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint hostScore = ResultScore(host), guestScore = ResultScore(guest);
             Assert.True(hostScore + guestScore > 0);
