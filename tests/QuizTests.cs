@@ -85,6 +85,21 @@ public class QuizTests
         return screens;
     }
 
+    /// <summary>
+    /// Runs all the players' games a fifth of a second at a time until the first one's two desks both show a place (the
+    /// answer, which hides them, shows a second and a half after the last answer); the places, sorted.
+    /// </summary>
+    static IEnumerable<string> Places(List<PlayerSession.Player> players)
+    {
+        string[] places = null;
+        for (int i = 0; i < 25 && (places == null || places.Contains("-")); i++)
+        {
+            players.ForEach(p => p.Send("wait 0.2"));
+            places = new[] { players[0].Sprite("spOrder#1"), players[0].Sprite("spOrder#2") };
+        }
+        return places.OrderBy(x => x);
+    }
+
     static List<string> Labels(string screen, string path)
     {
         return Regex.Matches(screen, path + @": (.*)").Cast<Match>().Select(m => m.Groups[1].Value.Trim()).ToList();
@@ -328,8 +343,11 @@ public class QuizTests
             Assert.Contains("lbPrizeMoney: " + second, RunAll(players, "lbPrizeMoney: " + second, 10)[1]);
             Assert.Equal("table_rank1", guest.Sprite("spOrder#1"));
             Answer(guest, screens[1], answers[quiz]);
+            // Both desks show their places until the answer shows; then their results, and no place.
+            Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(players));
             RunAll(players, "lbAccumulateScore: " + second, 20);
-            Assert.Equal("table_rank2", host.Sprite("spOrder#2"));
+            Assert.Equal("-", host.Sprite("spOrder#1"));
+            Assert.Equal(new[] { "chance_icon_rank1", "chance_icon_rank2" }, new[] { host.Sprite("spRankIcon#1"), host.Sprite("spRankIcon#2") }.OrderBy(x => x));
             Assert.Equal((uint)first, session.Server.Accounts.FindByNickName("Early1").Character.Gold);
             Assert.Equal((uint)second, session.Server.Accounts.FindByNickName("Late1").Character.Gold);
             players.ForEach(p => p.Quit());
@@ -374,13 +392,15 @@ public class QuizTests
                         Answer(p, screen, answers[Question(screen)]);
                     p.Send("wait 1");
                 }
-            // Once all four answered the answer shows; all were right, and each desk counts its team's gold.
+            // Once all four answered the desks show the teams' places from 1, then the answer; all were right, and each desk
+            // counts its team's gold.
+            Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(players));
             RunAll(players, "lbQuestion: 정답", 20);
             Assert.All(accounts, a => Assert.True(a.Character.Gold > 0));
-            // The desks show the teams' places from 1.
-            Assert.Equal(new[] { "table_rank1", "table_rank2" }, new[] { players[0].Sprite("spOrder#1"), players[0].Sprite("spOrder#2") }.OrderBy(x => x));
             string desks = RunAll(players, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
             Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
+            // The answer shown, the desks show their results and no place.
+            Assert.Equal("-", players[0].Sprite("spOrder#1"));
 
             // The other questions go unanswered; the result window shows each player its record (one right answer).
             RunAll(players, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);

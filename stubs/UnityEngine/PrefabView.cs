@@ -129,9 +129,18 @@ namespace UnityEngine
             f.SetValue(held, single ? items.GetValue(0) : list ? Activator.CreateInstance(f.FieldType, items) : items);
             // The blank child a placeholder made for the field, where the view puts its object elsewhere, is none of the prefab's.
             GameObject made = blank is Component ? ((Component)blank).gameObject : blank as GameObject;
-            if (made != null && made.m_placeholder && made.name == field && made.transform.parent == owner.transform && made.transform.childCount == 0
+            if (made != null && made.m_placeholder && made.name == field && made.transform.parent == owner.transform && OwnBlanksOnly(made)
                 && f.FieldType.Assembly == typeof(Component).Assembly && !ReferenceEquals(made, f.GetValue(held) is Component ? ((Component)f.GetValue(held)).gameObject : f.GetValue(held)))
                 Object.DestroyImmediate(made);
+        }
+
+        // A blank that holds nothing but the blanks the placeholder made for its own fields (a sprite's atlas).
+        static bool OwnBlanksOnly(GameObject blank)
+        {
+            foreach (Transform c in blank.transform.m_children)
+                if (!c.gameObject.m_placeholder || c.childCount > 0 || Array.TrueForAll(blank.GetComponents<Component>(), k => k.GetType().GetField(c.name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null))
+                    return false;
+            return true;
         }
 
         // A plain serialized class (a list's entry) with its public fields set in order from the values.
