@@ -183,8 +183,8 @@ public class DanceTests
 
     /// <summary>
     /// Show me the beat, four players in two teams of two (the host and the first guest in A, the others in B, chosen
-    /// in the classic and kept through the change to the mode), played to the result with team A's input alone: the
-    /// result's scores, and every screen seen on the way.
+    /// in the classic and kept through the change to the mode), and a fifth who moves to a watcher's seat, played to the
+    /// result with team A's input alone (and the watcher's, for his own score): the result's scores, and every screen seen on the way.
     /// </summary>
     static uint[] ShowMeTheBeat(string name, string tab, GAMEMODE mode, string gameScreen, string input, out string seen)
     {
@@ -201,31 +201,39 @@ public class DanceTests
                 players[i].Screen();
             }
             players[0].WaitForScreen("m_NameLabel: " + name + 4, 20);
+            var watcher = session.InLobby(name + "W");
+            watcher.JoinByNumber(1);
+            watcher.Send("wait 2\nclick ObserverButton\nwait 1\nclick Observer/m_AlterButton");
+            Assert.Contains("Observer/m_List/m_TR/m_Obj(Clone)/m_NameLabel: " + name + "W", watcher.WaitForScreen("m_Obj(Clone)/m_NameLabel: " + name + "W", 20));
             session.ChooseMode(players[0], tab, mode);
             players[0].Send("wait 2\nclick START_BUTTON/StartButton");
             // Each game loads on by itself until it plays: its start is a time on the clock that the server sends, and a
             // game that reads it over a second late (its frames held while the others' screens were read) stops loading.
-            players.ForEach(p => p.Send("until " + (mode == GAMEMODE.SHOWMETHEBEAT_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
-            // All four run together a game second at a time, each giving its input while its game shows.
+            players.Concat(new[] { watcher }).ToList().ForEach(p => p.Send("until " + (mode == GAMEMODE.SHOWMETHEBEAT_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
+            // All five run together a game second at a time, each giving its input while its game shows (the watcher plays along).
             List<string> screens = null;
             var all = new System.Text.StringBuilder();
+            var watched = new System.Text.StringBuilder();
             for (int i = 0; i < 400 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
-                screens = players.Select((p, n) =>
+                screens = players.Concat(new[] { watcher }).Select((p, n) =>
                 {
                     string screen = p.Screen();
-                    all.Append(screen);
+                    (n < 4 ? all : watched).Append(screen);
                     // A team B player reads the last digits of team A's and team B's beats, and team A's crazy digits.
                     if (n == 2 && screen.Contains("SMTB_Score/TeamB"))
                         all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3")
                             + " Crazy " + p.Sprite("SMTB_Score/TeamA/m_User1CrazySlot/UnitSprite") + " " + p.Sprite("SMTB_Score/TeamA/m_User2CrazySlot/UnitSprite"));
-                    p.Send(screen.Contains(gameScreen) && n < 2 ? input : "wait 1");
+                    p.Send(screen.Contains(gameScreen) && n != 2 && n != 3 ? input : "wait 1");
                     return screen;
                 }).ToList();
             seen = all.ToString();
-            // No one watches: the watcher's row, which shows the watcher's own name, is on no player's board.
+            // The watcher's row, with the watcher's own name and score, is on the watcher's board alone; his result is his own.
             Assert.DoesNotContain("SMTB_Score/m_Observer", seen);
+            Assert.Contains("SMTB_Score/m_Observer/m_NameLabel: " + name + "W", watched.ToString());
+            Assert.Matches(@"SMTB_Score/m_Observer/Score/ScoreLabel: \d", watched.ToString());
+            Assert.Contains("GAMERESULT/m_Player/m_Nickname: Lv. 1 " + name + "W", watched.ToString());
             uint[] scores = players.Select(p => ResultScore(p, 10)).ToArray();
-            players.ForEach(p => p.Quit());
+            players.Concat(new[] { watcher }).ToList().ForEach(p => p.Quit());
             return scores;
         }
     }

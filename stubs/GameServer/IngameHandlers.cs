@@ -2,7 +2,7 @@
 // master picks passed on to all, each player's judged score passed on to all with the player's slot, the stop
 // of each player, and when all have stopped the result (ranks by score, experience, beat, level up) computed
 // from the scores the players sent, then the quit that sends them back to the waiting room; and the play records
-// asked for before a game (the high scores kept, with their play).
+// asked for before a game (the high scores kept, with their play). The room's watchers hear all that the players do and play no part.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,6 +66,8 @@ namespace GameServer
 			/// <summary> Show me the beat: the beats on the board, which the mission's best team takes; the last mission judged. </summary>
 			public int Board;
 			public uint Judged;
+			/// <summary> The room's watchers: told all that the players are, play no part. </summary>
+			public readonly List<Account> Watchers = new List<Account>();
 		}
 
 		readonly GameServerHost m_Host;
@@ -116,12 +118,13 @@ namespace GameServer
 
 		/// <summary>
 		/// A room's game begins (called by the room's start): its mode, song and the players by slot, each
-		/// player's account in the room; _onEnd runs when the result has gone out.
+		/// player's account in the room; _onEnd runs when the result has gone out; the room's watchers.
 		/// </summary>
-		public Game Start(int _room, GAMEMODE _mode, uint _musicId, IEnumerable<Seat> _seats, Action _onEnd)
+		public Game Start(int _room, GAMEMODE _mode, uint _musicId, IEnumerable<Seat> _seats, Action _onEnd, IEnumerable<Account> _watchers = null)
 		{
 			Game game = new Game { Room = _room, Mode = _mode, MusicId = _musicId, OnEnd = _onEnd };
 			game.Seats.AddRange(_seats);
+			game.Watchers.AddRange(_watchers ?? new Account[0]);
 			m_Games[_room] = game;
 			return game;
 		}
@@ -161,24 +164,24 @@ namespace GameServer
 
 		void SendAll(Game _game, PacketType _type, PacketWriter _body)
 		{
-			foreach (Seat seat in _game.Seats)
-				if (seat.Account.GameConnection != null && seat.Account.RoomNum == _game.Room)
-					seat.Account.GameConnection.Send(_type, new PacketWriter().Write(_body.ToArray()));
+			foreach (Account account in _game.Seats.Select(s => s.Account).Concat(_game.Watchers))
+				if (account.GameConnection != null && account.RoomNum == _game.Room)
+					account.GameConnection.Send(_type, new PacketWriter().Write(_body.ToArray()));
 		}
 
 		/// <summary>
 		/// Network key, seed: every player asks with one. The room master's first is the game's and goes to everyone;
-		/// one who asks once it is known gets it back, one who asks before waits for the master's.
+		/// one who asks once it is known gets it back, one who asks before waits for the master's. A watcher asks as a player does.
 		/// </summary>
 		void DanceSeed(Connection _conn, PacketReader _pac)
 		{
 			Game game;
-			Seat seat = SeatOf(GameHandlers.KeyedAccount(_conn, _pac), out game);
-			if (seat == null) return;
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			if (SeatOf(account, out game) == null && (game == null || !game.Watchers.Contains(account))) return;
 			int seed = _pac.ReadInt32();
 			if (game.HasSeed)
 				_conn.Send(PacketType.SC_NOTIFY_DANCESEED, new PacketWriter().Write(game.Seed));
-			else if (m_Challenges.ContainsKey(seat.Account) || m_Host.Rooms.Find(game.Room).Master == seat.Account)
+			else if (m_Challenges.ContainsKey(account) || m_Host.Rooms.Find(game.Room).Master == account)
 			{
 				game.Seed = seed;
 				game.HasSeed = true;
@@ -190,13 +193,21 @@ namespace GameServer
 		void GameMode(Connection _conn, PacketReader _pac)
 		{
 			Game game;
-			Seat seat = SeatOf(GameHandlers.KeyedAccount(_conn, _pac), out game);
-			if (seat == null) return;
+			Account account = GameHandlers.KeyedAccount(_conn, _pac);
+			Seat seat = SeatOf(account, out game);
+			if (seat == null && (game == null || !game.Watchers.Contains(account))) return;
 			GAMEMODE mode = (GAMEMODE)_pac.ReadUInt16();
 			byte kind = _pac.ReadByte();
 			if (mode != game.Mode)
 			{
 				Console.WriteLine("GameServer: a {0} report in a {1} game", mode, game.Mode);
+				return;
+			}
+			// A watcher reports nothing (its score is its own); show me the beat classic's asks for the first beats as a player's does.
+			if (seat == null)
+			{
+				if (mode == GAMEMODE.SHOWMETHEBEAT_CLASSIC && kind == 1)
+					FirstBeat(game, account);
 				return;
 			}
 			switch (mode)
@@ -249,14 +260,14 @@ namespace GameServer
 					break;
 				case GAMEMODE.SHOWMETHEBEAT_CLASSIC:
 					if (kind == 1)
-						FirstBeat(game, seat);
+						FirstBeat(game, seat.Account);
 					else if (kind == 2)
 						ShowMeTheBeat(game, seat, _pac);
 					break;
 				case GAMEMODE.SHOWMETHEBEAT_BUBBLE:
 					// The bubble asks for no first beats: they come with the player's first report.
 					if (kind == 2 && seat.Reports.Count == 0)
-						FirstBeat(game, seat);
+						FirstBeat(game, seat.Account);
 					if (kind == 2)
 						ShowMeTheBeat(game, seat, _pac);
 					else if (kind == 3)
@@ -351,12 +362,19 @@ namespace GameServer
 			return 10 * _game.Seats.Count;
 		}
 
-		/// <summary> Show me the beat, as the intro ends (the bubble: at a player's first report): the board's first beats (put on once), to the asker. </summary>
-		void FirstBeat(Game _game, Seat _seat)
+		/// <summary>
+		/// Show me the beat, as the intro ends (the bubble: at a player's first report, and then to the watchers, who report
+		/// nothing): the board's first beats (put on once), to the asker.
+		/// </summary>
+		void FirstBeat(Game _game, Account _to)
 		{
 			if (_game.Board == 0)
+			{
 				_game.Board = MissionBeat(_game);
-			_seat.Account.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge)
+				if (_game.Mode == GAMEMODE.SHOWMETHEBEAT_BUBBLE)
+					_game.Watchers.Where(w => w.GameConnection != null && w.RoomNum == _game.Room).ToList().ForEach(w => FirstBeat(_game, w));
+			}
+			_to.GameConnection.Send(PacketType.SC_ANS_GAMEMODE, new PacketWriter().Write((ushort)_game.Mode).Write(KindJudge)
 				.Write((uint)_game.Board).Write((uint)_game.Board));
 		}
 

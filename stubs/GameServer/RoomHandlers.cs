@@ -502,7 +502,7 @@ namespace GameServer
 				m.Ready = false;
 			SendAll(room, PacketType.SC_NOTIFY_START, new PacketWriter());
 			m_Host.Ingame.Start(room.Number, room.Mode, room.MusicId, players.Select(m => new IngameHandlers.Seat { Account = m.Account, Slot = (byte)m.Seat, Team = m.Team }),
-				() => { room.Playing = false; ListChanged(room); });
+				() => { room.Playing = false; ListChanged(room); }, room.Members.Where(m => m.Type == ENTER_TYPE.OBSERVER).Select(m => m.Account));
 			ListChanged(room);
 		}
 
