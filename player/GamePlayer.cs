@@ -247,9 +247,7 @@ namespace Player
         static void Describe(Transform t, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            UIPanel panel = Get<UIPanel>(t);
-            if (panel != null && panel.alpha <= 0f) return;
-            if (t.gameObject.GetComponents<UIWidget>().Any(w => w.enabled && w.alpha <= 0f)) return;
+            if (!UICamera.IsSeen(t.gameObject)) return;
             UIInput input = Get<UIInput>(t);
             UILabel label = Get<UILabel>(t);
             if (input != null) sb.AppendLine("input  " + PathOf(t) + ": " + input.value);
