@@ -40,7 +40,7 @@ namespace GameServer
 		const byte Female = (byte)GENDER.FEMALE;
 
 		// How long after the latency report a game starts, beyond the player's own ping.
-		const int StartDelayMs = 3000;
+		public const int StartDelayMs = 3000;
 
 		readonly GameServerHost m_Host;
 

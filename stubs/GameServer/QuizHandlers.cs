@@ -3,7 +3,7 @@
 // against it. The IQ tower (CS_REQ_IQTOWER): floors climbed by right answers, a fall or the day's resurrection on a
 // wrong one, each try paid with the gold of the floor to reach (tbl_reward_iq.txt), a new best announced to the others (the ranking of
 // best floors is RewardHandlers' CS_REQ_RANK kind 4). Quiz king and team (CS_REQ_GAMEMODE): the room's twelve questions, gold for the right answers
-// by order (tbl_quiz_gameresult_gold.txt), the chance, the game's result. Quiz survival (room 301, CS_REQ_GAMEMODE): the event
+// by order (tbl_quiz_gameresult_gold.txt), the chance, the game's result, all heard by the room's watchers too. Quiz survival (room 301, CS_REQ_GAMEMODE): the event
 // announced in the lobby (SC_ANS_EVENT), rounds of twelve questions, a wrong answer eliminates, lucky numbers,
 // the coupon gauge filled by right answers and the prize shared by the survivors.
 // Requests of other areas that share a packet type (entering a room, room options, leaving, the game's end,
@@ -292,6 +292,9 @@ namespace GameServer
 			public int Room;
 			public QUIZDATA[] Quizzes;
 			public readonly List<Account> Players = new List<Account>();
+			/// <summary> The room's watchers (its game's): told all that the players are, play no part. </summary>
+			public List<Account> Watchers = new List<Account>();
+			public IEnumerable<Account> All { get { return Players.Concat(Watchers.Where(w => w.RoomNum == Room)); } }
 			public int Index;
 			/// <summary> The question now asked: the room's of Index, or a chance's question. </summary>
 			public QUIZDATA Current;
@@ -334,11 +337,15 @@ namespace GameServer
 					if (seats != null)
 					{
 						game.Players.AddRange(seats.Seats.Select(seat => seat.Account));
+						game.Watchers = seats.Watchers;
 						game.SeedCall = new Timer(CallSeed, game, 1000, 1000);
 					}
 				}
 				game.Joined.Add(_account);
-				if (!game.Players.Contains(_account))
+				// A watcher asks for no start time: his comes with the quiz, as if he asked without a ping.
+				if (game.Watchers.Contains(_account))
+					_conn.Send(PacketType.SC_NOTIFY_LATENCY, new PacketWriter().Write(DateTime.Now.AddMilliseconds(GameHandlers.StartDelayMs).ToString(DateFormat), 60));
+				else if (!game.Players.Contains(_account))
 					game.Players.Add(_account);
 				foreach (Account p in game.Players.Where(p => !game.Gold.ContainsKey(p)))
 				{
@@ -378,7 +385,7 @@ namespace GameServer
 						{
 							game.ChanceAsked = _account;
 							game.ChanceUsed.Add(_account);
-							Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_CHANCE_USE_PERCENT).Write(_account.Uid));
+							Send(game.All, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_CHANCE_USE_PERCENT).Write(_account.Uid));
 						}
 						game.Asked.Add(_account);
 						if (!game.Players.Where(Connected).All(game.Asked.Contains)) return;
@@ -399,7 +406,7 @@ namespace GameServer
 							game.ChanceUid = game.ChanceId = 0;
 							game.Current = game.Quizzes[index - 1];
 						}
-						Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingStart(game));
+						Send(game.All, PacketType.SC_ANS_GAMEMODE, KingStart(game));
 					}
 					break;
 				case QuizDataType.QUIZ_DECISION:
@@ -409,7 +416,7 @@ namespace GameServer
 						// Everyone sees the order the answers came in (QUIZ_ORDER_USER, 1 first: the desk's table_rank1, and the
 						// prize shown is the next answer's, Rewards[order]).
 						if (answer.Length > 0)
-							Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_ORDER_USER).Write(_account.Uid)
+							Send(game.All, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_ORDER_USER).Write(_account.Uid)
 								.Write((byte)(game.Answers.Count(a => a.Value.Length > 0) + 1)));
 						game.Answers.Add(new KeyValuePair<Account, string>(_account, answer));
 						if (game.Players.Where(Connected).All(p => game.Answers.Any(a => a.Key == p)))
@@ -417,7 +424,7 @@ namespace GameServer
 					}
 					break;
 				case QuizDataType.QUIZ_SPIN:
-					Send(game.Players, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_SPIN));
+					Send(game.All, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_SPIN));
 					break;
 				default:
 					Console.WriteLine("GameServer: quiz request {0} ignored", _sub);
@@ -435,7 +442,7 @@ namespace GameServer
 			{
 				KingGame game = (KingGame)_game;
 				IngameHandlers.Game seats = m_Host.Ingame.GameOf(game.Room);
-				List<Account> late = game.Players.Where(p => !game.Joined.Contains(p) && Connected(p)).ToList();
+				List<Account> late = game.All.Where(p => !game.Joined.Contains(p) && Connected(p)).ToList();
 				if (late.Count == 0 || seats == null || !m_KingGames.TryGetValue(game.Room, out KingGame now) || now != game)
 				{
 					game.SeedCall.Dispose();
@@ -501,7 +508,7 @@ namespace GameServer
 				result.Write(player.Uid).Write((uint)desk.Sum(p => _game.Gold[p])).Write(answer, 200).Write((byte)judged[player].Key)
 					.Write(desk.Sum(p => judged[p].Value));
 			}
-			Send(_game.Players, PacketType.SC_ANS_GAMEMODE, result);
+			Send(_game.All, PacketType.SC_ANS_GAMEMODE, result);
 		}
 
 		static RoomHandlers.Member Member(RoomHandlers.Room _room, Account _account)
@@ -522,8 +529,8 @@ namespace GameServer
 				result.Write((byte)Member(room, p).Seat).Write((byte)(i + 1)).Write((uint)_game.Gold[p]).Write(0u)
 					.Write(0u).Write((byte)0).Write(0u).Write((byte)0).Write(0u);
 			}
-			Send(_game.Players, PacketType.SC_NOTIFY_GAMERESULT, result);
-			Send(_game.Players, PacketType.SC_NOTIFY_QUIT, new PacketWriter());
+			Send(_game.All, PacketType.SC_NOTIFY_GAMERESULT, result);
+			Send(_game.All, PacketType.SC_NOTIFY_QUIT, new PacketWriter());
 			m_KingGames.Remove(_game.Room);
 		}
 
