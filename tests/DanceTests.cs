@@ -219,12 +219,7 @@ public class DanceTests
             }
             players[0].WaitForScreen("m_NameLabel: " + name + 4, 20);
             var watcher = session.InLobby(name + "W");
-            watcher.JoinByNumber(1);
-            Assert.Contains("m_NameLabel: " + name + 1, watcher.WaitForScreen("m_NameLabel: " + name + 1, 60));
-            watcher.Tap("ObserverButton");
-            watcher.Send("wait 1");
-            watcher.Tap("Observer/m_AlterButton");
-            Assert.Contains("Observer/m_List/m_TR/m_Obj(Clone)/m_NameLabel: " + name + "W", watcher.WaitForScreen("m_Obj(Clone)/m_NameLabel: " + name + "W", 60));
+            watcher.Watch(name + 1, name + "W");
             session.ChooseMode(players[0], tab, mode);
             players[0].Send("wait 2\nclick START_BUTTON/StartButton");
             // Each game loads on by itself until it plays: its start is a time on the clock that the server sends, and a

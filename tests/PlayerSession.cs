@@ -310,6 +310,17 @@ public sealed class PlayerSession : IDisposable
             Send("click POPUP_NUMBERJOIN/ConfirmButton");
         }
 
+        /// <summary>Joins room 1, once it shows the host, and moves to a watcher's seat, until the watcher list shows the player's name.</summary>
+        public void Watch(string host, string name)
+        {
+            JoinByNumber(1);
+            Xunit.Assert.Contains("m_NameLabel: " + host, WaitForScreen("m_NameLabel: " + host, 60));
+            Tap("ObserverButton");
+            Send("wait 1");
+            Tap("Observer/m_AlterButton");
+            Xunit.Assert.Contains("Observer/m_List/m_TR/m_Obj(Clone)/m_NameLabel: " + name, WaitForScreen("m_Obj(Clone)/m_NameLabel: " + name, 60));
+        }
+
         /// <summary>Whether the game ends by itself (its process exits) within the seconds.</summary>
         public bool Exited(int seconds)
         {

@@ -265,7 +265,8 @@ public class QuizTests
         }
     }
 
-    // The desks load as encrypted accessory bundles; the answer is judged by the server, whose gold the desk shows.
+    // The desks load as encrypted accessory bundles; the answer is judged by the server, whose gold the desk shows. A
+    // watcher sees the game to its end, the player paid and ranked alone.
     [Fact]
     public void QuizKingFromARoomJudgesTheTypedAnswerAndCountsItsGold()
     {
@@ -277,25 +278,34 @@ public class QuizTests
             uint money = account.Character.GameMoney;
             player.CreateRoom();
             session.ChooseMode(player, "QuizKing", GAMEMODE.QUIZ_KING);
+            var watcher = session.InLobby("King1W");
+            watcher.Watch("King1", "King1W");
+            var both = new List<PlayerSession.Player> { player, watcher };
 
             player.Send("click START_BUTTON/StartButton");
-            string screen = WaitForQuestion(player, answers, 120);
+            RunAll(both, "lbNo: No. 1", 120);
+            List<string> screens = NextQuestion(both, answers, null);
+            string screen = screens[0];
+            Assert.Equal(Question(screen), Question(screens[1]));
             string prize = Regex.Match(screen, @"lbPrizeMoney: (\d+)").Groups[1].Value;
             Answer(player, screen, answers[Question(screen)]);
-            // The right answer, the first of the room's one player, earned the prize shown; the desk counts it.
-            Assert.Contains("lbAccumulateScore: " + prize, player.WaitForScreen("lbAccumulateScore: " + prize, 60));
+            // The right answer, the first of the room's one player, earned the prize shown; the desk counts it, the watcher's too.
+            Assert.Contains("lbAccumulateScore: " + prize, RunAll(both, "lbAccumulateScore: " + prize, 60)[1]);
             Assert.Equal(uint.Parse(prize), account.Character.Gold);
             // The other eleven go unanswered (no answer in time is wrong); after the twelfth the result window shows the
             // player's record, its one right answer.
-            player.WaitForScreen("GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
-            player.Send("wait 2");
-            Assert.Matches("RightAnswer: [1-9]", player.Screen());
-            // The result board's row shows the gold won, and as its beat the purse's gain: none, no beat being paid.
+            RunAll(both, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
+            both.ForEach(p => p.Send("wait 2"));
+            screen = player.Screen();
+            Assert.Matches("RightAnswer: [1-9]", screen);
+            // The result board's one row shows the gold won, and as its beat the purse's gain: none, no beat being paid.
             Assert.Equal(uint.Parse(prize), DanceTests.BoardScore(player, 0));
-            Assert.Contains("Board/Bar0/Beat: " + (account.Character.GameMoney - money), player.Screen());
+            Assert.Contains("Board/Bar0/Beat: " + (account.Character.GameMoney - money), screen);
+            Assert.DoesNotMatch(@"Board/Bar1/Nickname: \S", screen);
+            Assert.Contains("GAMERESULT/Board/Bar0/Nickname: King1", watcher.Screen());
             // Back in the waiting room, its menu bar shows the gold won.
-            Assert.Contains("MENU_BAR_WAITINGROOM/m_Gold: " + prize, player.WaitForScreen("MENU_BAR_WAITINGROOM/m_Gold: " + prize, 60));
-            player.Quit();
+            Assert.Contains("MENU_BAR_WAITINGROOM/m_Gold: " + prize, RunAll(both, "MENU_BAR_WAITINGROOM/m_Gold: ", 60)[0]);
+            both.ForEach(p => p.Quit());
         }
     }
 
@@ -355,7 +365,7 @@ public class QuizTests
     }
 
     // Two teams of two: each team shares a desk, which counts the team's gold; the game plays its twelve questions to
-    // the result window, which shows each player its own quiz record.
+    // the result window, which shows each player its own quiz record. A watcher sees the desks to the result.
     [Fact]
     public void QuizTeamsOfTwoShareADeskAndCountTheirGold()
     {
@@ -379,32 +389,36 @@ public class QuizTests
                 players[i].Screen();
             }
             players[0].WaitForScreen("m_NameLabel: Pair4", 20);
+            var watcher = session.InLobby("PairW");
+            watcher.Watch("Pair1", "PairW");
+            var all = new[] { watcher }.Concat(players).ToList();
             players[0].Send("wait 2");
             players[0].Send("click START_BUTTON/StartButton");
 
             // A question starts once every player asked for it: all four run the game together, each answering its question.
             var answered = new HashSet<PlayerSession.Player>();
             for (int i = 0; i < 150 && answered.Count < 4; i++)
-                foreach (var p in players)
+                foreach (var p in all)
                 {
                     string screen = p.Screen();
-                    if (answers.ContainsKey(Question(screen) ?? "") && answered.Add(p))
+                    if (p != watcher && answers.ContainsKey(Question(screen) ?? "") && answered.Add(p))
                         Answer(p, screen, answers[Question(screen)]);
                     p.Send("wait 1");
                 }
-            // Once all four answered the desks show the teams' places from 1, then the answer; all were right, and each desk
-            // counts its team's gold.
-            Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(players));
-            RunAll(players, "lbQuestion: 정답", 20);
+            // Once all four answered the desks show the teams' places from 1 (the watcher's too), then the answer; all were
+            // right, and each desk counts its team's gold.
+            Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(all));
+            RunAll(all, "lbQuestion: 정답", 20);
             Assert.All(accounts, a => Assert.True(a.Character.Gold > 0));
-            string desks = RunAll(players, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
+            string desks = RunAll(all, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
             Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
             // The answer shown, the desks show their results and no place.
             Assert.Equal("-", players[0].Sprite("spOrder#1"));
 
             // The other questions go unanswered; the result window shows each player its record (one right answer).
-            RunAll(players, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
-            players.ForEach(p => p.Send("wait 2"));
+            RunAll(all, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
+            all.ForEach(p => p.Send("wait 2"));
+            Assert.Contains("GAMERESULT/Board/Bar3/Nickname: Pair", watcher.Screen());
             foreach (string screen in players.Select(p => p.Screen()).ToList())
             {
                 Assert.Matches("RightAnswer: [1-9]", screen);
@@ -412,7 +426,8 @@ public class QuizTests
                 Assert.Equal(4, Regex.Matches(screen, @"Board/Bar\d/Beat: 0\b").Count);
             }
             Assert.Equal(money, accounts.Select(a => a.Character.GameMoney).ToArray());
-            players.ForEach(p => p.Quit());
+            Assert.Contains("MENU_BAR_WAITINGROOM/", RunAll(all, "MENU_BAR_WAITINGROOM/", 60)[0]);
+            all.ForEach(p => p.Quit());
         }
     }
 }
