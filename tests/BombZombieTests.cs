@@ -23,16 +23,23 @@ public class BombZombieTests
         using (var session = new PlayerSession())
         {
             var (host, guest) = TwoTeams(session, "BombHost", "BombGuest", "BombClassic", GAMEMODE.BOMB_CLASSIC);
+            var watcher = session.Watcher("BombWatcher", "BombHost");
             host.Send("wait 1\nclick START_BUTTON/StartButton");
             guest.Send("until CLASSIC_KEYNOTEBAR 180");
+            watcher.Send("until CLASSIC_KEYNOTEBAR 180");
             // The bomb board shows both teams' lives once the bomb's start has come from the server.
             Assert.Contains("BOMB_UI/m_TeamALife: 3", host.WaitForScreen("BOMB_UI/m_TeamALife: 3", 120));
+            Assert.Contains("BOMB_UI/m_TeamALife: 3", watcher.WaitForScreen("BOMB_UI/m_TeamALife: 3", 60));
+            watcher.Send("until m_Player/m_RecordGauge/CurrentScore 240");
             Play(host);
             Play(guest);
             guest.Send("until m_Player/m_RecordGauge/CurrentScore 240");
             // The result window opens as the song ends and is filled when the server's result has come.
             Assert.Contains("m_Player/m_Nickname: Lv.", host.WaitForScreen("m_Player/m_Nickname: Lv.", 240));
             Assert.Contains("m_Player/m_Nickname: Lv.", guest.WaitForScreen("m_Player/m_Nickname: Lv.", 60));
+            // The watcher's game shows the board and reaches his own result, then the waiting room.
+            Assert.Contains("m_Player/m_Nickname: Lv. 1 BombWatcher", watcher.WaitForScreen("m_Player/m_Nickname: Lv.", 60));
+            Assert.Contains("START_BUTTON", watcher.WaitForScreen("START_BUTTON", 60));
             uint hostScore = DanceTests.ResultScore(host, 60), guestScore = DanceTests.ResultScore(guest, 60);
             Assert.True(hostScore + guestScore > 0);
             Assert.Equal(hostScore / 10, CharacterOf(session, "BombHost").Exp);

@@ -203,12 +203,14 @@ namespace GameServer
 				Console.WriteLine("GameServer: a {0} report in a {1} game", mode, game.Mode);
 				return;
 			}
-			// A watcher reports nothing (its score is its own); show me the beat classic's asks for the first beats as a player's does.
+			// A watcher reports nothing (its score is its own); his ask as the game begins is answered as a player's (show me the
+			// beat classic's first beats, the bomb's set-up, the title's id, the meeting's seats: each a kind 1), from no seat.
 			if (seat == null)
 			{
-				if (mode == GAMEMODE.SHOWMETHEBEAT_CLASSIC && kind == 1)
-					FirstBeat(game, account);
-				return;
+				if (kind != 1 || !new[] { GAMEMODE.SHOWMETHEBEAT_CLASSIC, GAMEMODE.BOMB_CLASSIC, GAMEMODE.BOMB_BUBBLE, GAMEMODE.TITLE_CLASSIC,
+					GAMEMODE.TITLE_BUBBLE, GAMEMODE.MEETING_CLASSIC, GAMEMODE.MEETING_BUBBLE }.Contains(mode))
+					return;
+				seat = new Seat { Account = account };
 			}
 			switch (mode)
 			{
