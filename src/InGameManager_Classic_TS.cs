@@ -72,6 +72,7 @@ public class InGameManager_Classic_TS : InGameManager_Classic
         m_CharMgr_TS.Init(PatternManager, m_FailNum);
 
         m_ScoreMgr_TS = FindObjectOfType<ScoreManager_Classic_TS>();
+        m_IsTotalScore = false;
 
         EventHub.Inst.OnNotifyLatency += NotifyLatency;
         EventHub.Inst.OnOutPlayer += OutPlayer;

@@ -313,12 +313,14 @@ namespace GameServer
 		/// mission, those judged below NORMAL are out of the round; a team with no one left in loses the round
 		/// (the other team, if it has anyone in, wins it) and everyone comes back for the next. Each judged
 		/// mission goes to all: round end or not, the teams' values (classic: rounds won by A, B, C and rounds
-		/// played; bubble: rounds won by A, B, C, then the score of A, B, C), and every player's report.
+		/// played; bubble: rounds won by A, B, C, then the score of A, B, C), and every player's report. The classic's
+		/// score is the mission's own (added up here), the bubble's the total.
 		/// </summary>
 		void TeamSurvival(Game _game, Seat _seat, PacketReader _pac)
 		{
 			_seat.Mission = _pac.ReadUInt32();
-			_seat.Score = _pac.ReadUInt32();
+			uint score = _pac.ReadUInt32();
+			_seat.Score = CustomFunction.GetModeType(_game.Mode) == GAMEMODE_TYPE.CLASSIC ? _seat.Score + score : score;
 			_seat.Judge = (MISSION_JUDGE)_pac.ReadByte();
 			_seat.Combo = _pac.ReadUInt32();
 			_seat.Reported = true;
