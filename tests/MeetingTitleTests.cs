@@ -20,12 +20,16 @@ public class MeetingTitleTests
             guest.JoinByNumber(1);
             Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
             session.ChooseMode(host, "TitleClassic", GAMEMODE.TITLE_CLASSIC);
+            var watcher = session.Watcher("TitleWatcher", "TitleHost");
             guest.Send("wait 2\nclick StartButton\nwait 1");
             guest.Screen();
-            // The guest's game runs on until its song has begun (the keynote bar itself is there while the game loads).
+            // The guest's and the watcher's games run on until their song has begun (the keynote bar itself is there while the game loads).
             guest.Send("until CLASSIC_KEYNOTEBAR/m_Count 180");
+            watcher.Send("until CLASSIC_KEYNOTEBAR/m_Count 180");
             host.Send("wait 3\nclick START_BUTTON/StartButton");
             Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+            string watched = watcher.Screen();
+            watcher.Send("until m_Player/m_RecordGauge/CurrentScore 300");
             for (int i = 0; i < 120; i++)
                 foreach (var player in new[] { host, guest })
                     player.Send("key A\nwait 0.1\nkey D\nwait 0.1");
@@ -34,6 +38,9 @@ public class MeetingTitleTests
             host.Send("click m_VoteScript/Vote1");
             Assert.Contains("START_BUTTON/StartButton", host.WaitForScreen("START_BUTTON/StartButton", 120));
             Assert.True(DanceTests.ResultScore(host, 120) > 0);
+            Assert.Matches(@"TITLEMATCH_WINDOW/m_TitlePrint/Label: \S", watched);
+            Assert.Contains("m_Player/m_Nickname: Lv. 1 TitleWatcher", watcher.WaitForScreen("m_Player/m_Nickname: Lv.", 60));
+            Assert.Contains("START_BUTTON", watcher.WaitForScreen("START_BUTTON", 60));
             lock (session.Server.Sync)
                 Assert.Single(new[] { "TitleHost", "TitleGuest" }, n => session.Server.Accounts.FindByNickName(n).Character.TitleName != 0);
         }
