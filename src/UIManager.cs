@@ -160,6 +160,7 @@ public class UIManager : MonoBehaviour
         { UITYPE.CLASSIC_KEYNOTEBAR, "KeynoteBar_Classic" },
         { UITYPE.SPOTLIGHT, "SpotlightManager" },
         { UITYPE.SPOTLIGHT_TS, "SpotlightManager_TS" },
+        { UITYPE.MISSION_JUDGE_EFFECT_TS, "JudgeEffectManager" },
         { UITYPE.SOLO_RANK, "SoloRank" },
         { UITYPE.MEETING_SCORE, "ScoreManager_Meeting" },
         { UITYPE.MEETING_UI, "MeetingMode_UI" },
