@@ -16,13 +16,19 @@ public class BubbleDanceTests
         return player;
     }
 
-    /// <summary> Starts the game and taps the bubbles (a bubble's head takes a tap near its time) through the song. </summary>
-    static void Play(PlayerSession.Player player)
+    /// <summary> Starts the game and taps the bubbles (a bubble's head takes a tap near its time) through the song; the screen mid-song. </summary>
+    static string Play(PlayerSession.Player player)
     {
         player.Send("click START_BUTTON/StartButton");
         player.Send("until Head 120");
+        string screen = null;
         for (int i = 0; i < 500; i++)
+        {
             player.Send("click Head\nwait 0.1");
+            if (i == 100)
+                screen = player.Screen();
+        }
+        return screen;
     }
 
     [Fact]
@@ -31,7 +37,10 @@ public class BubbleDanceTests
         using (var session = new PlayerSession())
         {
             var player = InRoom(session, "Bubble1", "IndividualBubble", GAMEMODE.INDIVIDUAL_BUBBLE);
-            Play(player);
+            string board = Play(player);
+            // Mid-song the board shows the player's row: his name and his score.
+            Assert.Contains("CLASSIC_SCORE/Score1/m_NameLabel: Bubble1", board);
+            Assert.Matches(@"CLASSIC_SCORE/Score1/m_ScoreLabel: [1-9]", board);
             uint score = DanceTests.ResultScore(player, 180);
             Character ch;
             lock (session.Server.Sync)

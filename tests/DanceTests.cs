@@ -82,6 +82,18 @@ public class DanceTests
                 shown = player.Sprite(firstKey);
             }
             Assert.Equal(key + "_success", shown);
+            // The board shows the player's row: his name, first, his own mark, and his score rising as he plays.
+            string board = player.Screen();
+            for (int i = 0; i < 50 && board.Contains("Score1/m_ScoreLabel: 0\n"); i++)
+            {
+                player.Send("key A\nwait 0.1\nkey D\nwait 0.1");
+                board = player.Screen();
+            }
+            Assert.Contains("CLASSIC_SCORE/Score1/m_NameLabel: Classic1", board);
+            Assert.Matches(@"CLASSIC_SCORE/Score1/m_ScoreLabel: [1-9]", board);
+            Assert.Equal("rank_1", player.Sprite("CLASSIC_SCORE/Score1/m_RankSprite"));
+            player.Send("until CLASSIC_SCORE/Score1/m_PlayerMark 0");
+            Assert.DoesNotContain("no active object CLASSIC_SCORE", player.Output);
             // Another player's record of the song, above this game's score: the result tags the score the player's best, not the top.
             lock (session.Server.Sync)
                 (session.Server.Accounts.Find("rival", true).Character = new Character("Rival", 3)).ClassicScores[session.Server.Ingame.GameOf(1).MusicId] = new Score { HighScore = 999999 };

@@ -26,7 +26,7 @@ public class RewardTests
             // Every other test's new character declines the offer (PlayerSession); this one takes it.
             var player = session.LoginNewCharacter("Learner", playTutorial: true);
             Character ch = session.Server.Accounts.FindByNickName("Learner").Character;
-            Assert.Contains("TUTORIAL_UI/m_NextButton", player.WaitForScreen("m_NextButton", 20));
+            Assert.Contains("TUTORIAL_UI/m_CommentRoot/m_NextButton", player.WaitForScreen("m_NextButton", 20));
             // The day's attendance, checked in as the lobby loads, may be paid a moment later on a busy machine.
             session.WaitForCheckIn(player, "Learner");
             uint money;
@@ -43,6 +43,14 @@ public class RewardTests
             player.Send("sprite Bubble/Judge");
             Assert.True(player.WaitFor("sprite Bubble/Judge: Key_Judge_", 30), player.Output);
             Assert.DoesNotContain("Key_Judge_MISS", player.Output);
+            // The next play step hides the comment's root, and with it the helper's comment and the next button.
+            string play = player.Screen();
+            for (int i = 0; i < 40 && play.Contains("Here comes one"); i++)
+            {
+                player.Send("wait 0.5");
+                play = player.Screen();
+            }
+            Assert.DoesNotContain("TUTORIAL_UI/m_CommentRoot", play);
             Assert.Contains("m_Comment: Well done!", player.WaitForScreen("Well done!", 20));
             player.Send("click m_NextButton");
             // The bubble mode done, the lobby's money shows its reward, and the classic mode is offered next.
