@@ -73,9 +73,15 @@ public class RewardTests
             player.Send("click SecedeButton");
             Assert.Contains("POPUP_MESSAGE/m_Label: A guest account cannot leave the game.", player.WaitForScreen("cannot leave the game", 10));
             Assert.NotNull(session.Server.Accounts.FindByNickName("Tuner").Character);
-            player.Send("click EffectOffButton");
+            // Each tab shows its own toggles: the game tab no graphic toggle nor credit button, the graphic tab no game toggle.
+            string game = player.Screen();
+            Assert.DoesNotContain("EffectOffButton", game);
+            Assert.DoesNotContain("CreditField", game);
             player.Send("click DSPBufferOnButton");
             player.Send("click BGMVolumeDownButton");
+            player.Send("click GraphicTab");
+            Assert.DoesNotContain("DSPBufferOnButton", player.WaitForScreen("GraphicField/EffectOffButton", 10));
+            player.Send("click EffectOffButton");
             // The credit tab's Genius staff roll plays its images and closes by itself.
             player.Send("click CreditTab\nclick CreditField/GeniusButton");
             string screen = player.WaitForScreen("STAFF_ROLL2/StaffRoll", 10);
@@ -257,8 +263,10 @@ public class RewardTests
             string screen = player.WaitForScreen("m_ProfileScript/Name: Collector", 20);
             Assert.Contains("m_ProfileScript/Level: Lv.1", screen);
             Assert.Contains("m_ProfileScript/CreationDate: " + System.DateTime.Now.ToString("MM.dd"), screen);
+            Assert.DoesNotContain("m_CollectionUI", screen);
             player.Send("click m_CollectionButton");
             screen = player.WaitForScreen("m_Grid/m_RowPrefab/m_Title: Street dancer (0/3)", 10);
+            Assert.DoesNotContain("m_ProfileScript", screen);
             Assert.Contains("m_Grid/m_RowPrefab/m_Effect: Complete bonus: Beat +5", screen);
             Assert.Contains("m_Grid/m_RowPrefab/Item1/m_Name: Blue dress top", screen);
             // Closed, it is no longer over the lobby's wallet, whose extended one shows the lucky coins.

@@ -76,8 +76,10 @@ public class RoomTests
                 host.Send("wait 1");
                 host.Send("click GameInfoBar/ModeButton");
                 // The window sets its inputs from the room as it opens: the password is typed once it is open.
-                Assert.Contains("RoomNameInput: ", host.WaitForScreen("MODE_SETTING/m_PasswordInput", 10));
-                host.Send("type MODE_SETTING/m_PasswordInput 1234");
+                string window = host.WaitForScreen("MODE_SETTING/m_Window/m_PasswordInput", 10);
+                Assert.Contains("RoomNameInput: ", window);
+                Assert.DoesNotContain("m_StageTap", window);
+                host.Send("type MODE_SETTING/m_Window/m_PasswordInput 1234");
                 Assert.Contains("m_PasswordInput: 1234", host.WaitForScreen("m_PasswordInput: 1234", 5));
                 host.Tap("m_Window/RoomNameButton");
                 host.Send("wait 2");
@@ -85,6 +87,7 @@ public class RoomTests
                 RoomOnceChanged(session, r => r.Password == "1234");
             }
             Assert.Equal("1234", Room(session, 1).Password);
+            Assert.DoesNotContain("m_PasswordInput", host.Screen());
 
             guest.JoinByNumber(1);
             Assert.Contains("POPUP_PASSWORD", guest.WaitForScreen("POPUP_PASSWORD", 10));
@@ -189,8 +192,8 @@ public class RoomTests
             var guest = session.InLobby("Postguest");
             host.Send("click CommunityButton");
             host.Send("click COMMUNITY_BOARD/WriteButton");
-            host.Send("type COMMUNITY_BOARD/TitleInput Come along");
-            host.Send("type COMMUNITY_BOARD/ContextInput My room");
+            host.Send("type COMMUNITY_BOARD/WritePopup/TitleInput Come along");
+            host.Send("type COMMUNITY_BOARD/WritePopup/ContextInput My room");
             host.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
             host.Send("wait 2");
             host.Send("click COMMUNITY_BOARD/CloseButton");

@@ -72,22 +72,27 @@ public class SocialTests
             var bob = session.LoginNewCharacter("Bob3");
             alice.Send("click MailButton");
             alice.Send("click MAIL_SYSTEM/WriteButton");
-            alice.Send("type MAIL_POPUP/UserNameInput Bob3");
-            alice.Send("click MAIL_POPUP/m_SendButton");
-            Assert.Contains("POPUP_MESSAGE/m_Label: Please type a message.", alice.WaitForScreen("Please type a message.", 10));
-            alice.Send("type MAIL_POPUP/ContextInput see you at the dance");
-            alice.Send("click MAIL_POPUP/m_SendButton");
+            alice.Send("type MAIL_POPUP/m_WritePage/UserNameInput Bob3");
+            alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
+            // The writing page shows none of the read page's: no letter's text, no reply button.
+            string writing = alice.WaitForScreen("Please type a message.", 10);
+            Assert.Contains("POPUP_MESSAGE/m_Label: Please type a message.", writing);
+            Assert.DoesNotContain("m_ReadPage", writing);
+            alice.Send("type MAIL_POPUP/m_WritePage/ContextInput see you at the dance");
+            alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
             bob.Send("wait 3");
             bob.Send("click MailButton");
             bob.Send("click MAIL_SYSTEM/LetterTab");
             Assert.Contains("ContextLabel: see you at the dance", bob.WaitForScreen("see you at the dance", 10));
             bob.Send("click Row3");
-            Assert.Contains("m_ReadContext: see you at the dance", bob.WaitForScreen("m_ReadContext: see", 10));
+            string reading = bob.WaitForScreen("m_ReadContext: see", 10);
+            Assert.Contains("m_ReadContext: see you at the dance", reading);
+            Assert.DoesNotContain("m_WritePage", reading);
             // Deleted from the popup (once its yes is given), the letter leaves the box: the popup closes, the server keeps none.
             bob.Send("click MAIL_POPUP/m_ReadPage/DeleteButton");
             Assert.Contains("m_Substance: Delete the selected mail?", bob.WaitForScreen("Delete the selected mail?", 10));
             bob.Send("click POPUP_YESORNO/m_YesButton\nwait 2");
-            Assert.DoesNotContain("MAIL_POPUP/m_ReadContext", bob.Screen());
+            Assert.DoesNotContain("MAIL_POPUP/m_ReadPage/m_ReadContext", bob.Screen());
             lock (session.Server.Sync)
                 Assert.Empty(session.Server.Accounts.FindByNickName("Bob3").Character.Mails);
             alice.Quit();
@@ -104,13 +109,16 @@ public class SocialTests
             var bob = session.LoginNewCharacter("Bob4");
             alice.Send("click CommunityButton");
             alice.Send("click COMMUNITY_BOARD/WriteButton");
-            alice.Send("type COMMUNITY_BOARD/TitleInput New steps");
-            alice.Send("type COMMUNITY_BOARD/ContextInput Who wants to practise?");
+            alice.Send("type COMMUNITY_BOARD/WritePopup/TitleInput New steps");
+            alice.Send("type COMMUNITY_BOARD/WritePopup/ContextInput Who wants to practise?");
             alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
             // Bob's own wait would not keep him behind Alice's commands, which run on at once; her list shows her post once it is kept.
             Assert.Contains("m_TitleLabel: New steps", alice.WaitForScreen("m_TitleLabel: New steps", 15));
             bob.Send("click CommunityButton");
-            Assert.Contains("m_TitleLabel: New steps", bob.WaitForScreen("m_TitleLabel: New steps", 10));
+            // Read, the board shows none of the write popup's.
+            string board = bob.WaitForScreen("m_TitleLabel: New steps", 10);
+            Assert.Contains("m_TitleLabel: New steps", board);
+            Assert.DoesNotContain("WritePopup", board);
             alice.Quit();
             bob.Quit();
         }
@@ -230,8 +238,8 @@ public class SocialTests
             bob.Send("click MAIL_SYSTEM/GiftTab");
             Assert.Contains("Row3/UserNameLabel: Alice7", bob.WaitForScreen("Row3/UserNameLabel: Alice7", 10));
             bob.Send("click Row3");
-            Assert.Contains("m_ItemName: Angel wings", bob.WaitForScreen("MAIL_POPUP/m_ItemName: Angel wings", 10));
-            bob.Send("click MAIL_POPUP/m_ReceiveButton");
+            Assert.Contains("m_ItemName: Angel wings", bob.WaitForScreen("MAIL_POPUP/m_ReadPage/m_ItemName: Angel wings", 10));
+            bob.Send("click MAIL_POPUP/m_ReadPage/m_ReceiveButton");
             bob.Send("wait 3");
             bob.Screen();
             lock (session.Server.Sync)
@@ -265,8 +273,8 @@ public class SocialTests
             bob.Send("click MailButton\nclick MAIL_SYSTEM/PesterTab");
             Assert.Contains("Row3/UserNameLabel: Alice7", bob.WaitForScreen("Row3/UserNameLabel: Alice7", 30));
             bob.Send("click Row3");
-            string pester = bob.WaitForScreen("MAIL_POPUP/m_ItemName: Angel wings", 10);
-            Assert.Contains("MAIL_POPUP/m_ItemName: Angel wings", pester);
+            string pester = bob.WaitForScreen("MAIL_POPUP/m_ReadPage/m_ItemName: Angel wings", 10);
+            Assert.Contains("MAIL_POPUP/m_ReadPage/m_ItemName: Angel wings", pester);
             Assert.DoesNotContain("MAIL_POPUP/m_GiftButton", pester);
             // Receive-all takes the gift's wings into his inventory: its row turns to a taken gift.
             bob.Send("click MAIL_POPUP/CloseButton\nclick MAIL_SYSTEM/GiftTab\nclick MAIL_SYSTEM/ReceiveAllButton\nwait 3");
@@ -279,7 +287,7 @@ public class SocialTests
             }
             // The taken gift, opened after receive-all, closes (no reply page: its gift was not taken in this popup).
             bob.Send("click Row3");
-            Assert.Contains("MAIL_POPUP/m_ItemName: Angel wings", bob.WaitForScreen("MAIL_POPUP/m_ItemName: Angel wings", 10));
+            Assert.Contains("MAIL_POPUP/m_ReadPage/m_ItemName: Angel wings", bob.WaitForScreen("MAIL_POPUP/m_ReadPage/m_ItemName: Angel wings", 10));
             bob.Send("click MAIL_POPUP/CloseButton\nwait 1");
             Assert.DoesNotContain("MAIL_POPUP", bob.Screen());
             // Delete-all empties the letter tab but for the break-up suggestion, which MailList keeps.
@@ -318,8 +326,8 @@ public class SocialTests
             var bob = session.LoginNewCharacter("Bob8");
             alice.Send("click CommunityButton");
             alice.Send("click COMMUNITY_BOARD/WriteButton");
-            alice.Send("type COMMUNITY_BOARD/TitleInput Hi");
-            alice.Send("type COMMUNITY_BOARD/ContextInput Visit me");
+            alice.Send("type COMMUNITY_BOARD/WritePopup/TitleInput Hi");
+            alice.Send("type COMMUNITY_BOARD/WritePopup/ContextInput Visit me");
             alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
             // Bob's own wait would not keep him behind Alice's commands, which run on at once; her list shows her post once it is kept.
             Assert.Contains("m_TitleLabel: Hi", alice.WaitForScreen("m_TitleLabel: Hi", 15));
@@ -329,10 +337,12 @@ public class SocialTests
             bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
             bob.Send("wait 2");
             bob.Send("click POPUP_USERTOOLTIP/InfoButton");
-            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("m_ProfileScript/Name: Alice8", 15));
+            string profile = bob.WaitForScreen("m_ProfileScript/Name: Alice8", 15);
+            Assert.Contains("m_ProfileScript/Name: Alice8", profile);
+            Assert.DoesNotContain("CommentInput", profile);
             bob.Send("click CHARACTERINFO/m_GuestButton");
-            bob.Send("type CHARACTERINFO/CommentInput nice moves");
-            bob.Send("click CHARACTERINFO/CommentInput");
+            bob.Send("type CHARACTERINFO/GuestBookPanel/CommentInput nice moves");
+            bob.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
             Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 15));
             alice.Send("click LOBBY_TAG/NameTag");
             alice.Send("click CHARACTERINFO/m_GuestButton");
@@ -372,10 +382,13 @@ public class SocialTests
             alice.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", alice.WaitForScreen("RoomCreateButton", 30));
             alice.Send("click CoupleButton");
-            Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30));
+            string couple = alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30);
+            Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", couple);
+            Assert.DoesNotContain("CoupleTalkInput", couple);
+            Assert.DoesNotContain("GuestBookInput", couple);
             alice.Send("click COUPLE_UI/CoupleTalkTabButton");
-            alice.Send("type COUPLE_UI/CoupleTalkInput love you");
-            alice.Send("click COUPLE_UI/CoupleTalkInput");
+            alice.Send("type COUPLE_UI/CoupleTalkContainer/CoupleTalkInput love you");
+            alice.Send("click COUPLE_UI/CoupleTalkContainer/CoupleTalkInput");
             bob.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", bob.WaitForScreen("RoomCreateButton", 30));
             // The ranking's couple tab lists the couple, the proposer first.
