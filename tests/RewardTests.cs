@@ -260,7 +260,9 @@ public class RewardTests
         {
             var player = session.InLobby("Collector");
             player.Send("click LOBBY_TAG/NameTag");
-            string screen = player.WaitForScreen("m_ProfileScript/Name: Collector", 20);
+            // Its tabs are tapped once it is open (its name shown), as its opening turns to the profile tab.
+            string screen = player.WaitForScreen("CHARACTERINFO/m_NameLabel: Collector", 20);
+            Assert.Contains("m_ProfileScript/Name: Collector", screen);
             Assert.Contains("m_ProfileScript/Level: Lv.1", screen);
             Assert.Contains("m_ProfileScript/CreationDate: " + System.DateTime.Now.ToString("MM.dd"), screen);
             Assert.DoesNotContain("m_CollectionUI", screen);

@@ -76,9 +76,8 @@ public class RoomTests
                 host.Send("wait 1");
                 host.Send("click GameInfoBar/ModeButton");
                 // The window sets its inputs from the room as it opens: the password is typed once it is open.
-                string window = host.WaitForScreen("MODE_SETTING/m_Window/m_PasswordInput", 10);
-                Assert.Contains("RoomNameInput: ", window);
-                Assert.DoesNotContain("m_StageTap", window);
+                Assert.Contains("RoomNameInput: ", host.WaitForScreen("MODE_SETTING/m_Window/m_PasswordInput", 10));
+                Assert.DoesNotContain("m_StageTap", host.Screen());
                 host.Send("type MODE_SETTING/m_Window/m_PasswordInput 1234");
                 Assert.Contains("m_PasswordInput: 1234", host.WaitForScreen("m_PasswordInput: 1234", 5));
                 host.Tap("m_Window/RoomNameButton");

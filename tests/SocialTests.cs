@@ -74,10 +74,9 @@ public class SocialTests
             alice.Send("click MAIL_SYSTEM/WriteButton");
             alice.Send("type MAIL_POPUP/m_WritePage/UserNameInput Bob3");
             alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
-            // The writing page shows none of the read page's: no letter's text, no reply button.
-            string writing = alice.WaitForScreen("Please type a message.", 10);
-            Assert.Contains("POPUP_MESSAGE/m_Label: Please type a message.", writing);
-            Assert.DoesNotContain("m_ReadPage", writing);
+            Assert.Contains("POPUP_MESSAGE/m_Label: Please type a message.", alice.WaitForScreen("Please type a message.", 10));
+            // Each page shows none of the other's: writing, no letter's text nor reply button; reading, no input.
+            Assert.DoesNotContain("m_ReadPage", alice.Screen());
             alice.Send("type MAIL_POPUP/m_WritePage/ContextInput see you at the dance");
             alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
             bob.Send("wait 3");
@@ -85,9 +84,8 @@ public class SocialTests
             bob.Send("click MAIL_SYSTEM/LetterTab");
             Assert.Contains("ContextLabel: see you at the dance", bob.WaitForScreen("see you at the dance", 10));
             bob.Send("click Row3");
-            string reading = bob.WaitForScreen("m_ReadContext: see", 10);
-            Assert.Contains("m_ReadContext: see you at the dance", reading);
-            Assert.DoesNotContain("m_WritePage", reading);
+            Assert.Contains("m_ReadContext: see you at the dance", bob.WaitForScreen("m_ReadContext: see", 10));
+            Assert.DoesNotContain("m_WritePage", bob.Screen());
             // Deleted from the popup (once its yes is given), the letter leaves the box: the popup closes, the server keeps none.
             bob.Send("click MAIL_POPUP/m_ReadPage/DeleteButton");
             Assert.Contains("m_Substance: Delete the selected mail?", bob.WaitForScreen("Delete the selected mail?", 10));
@@ -115,10 +113,9 @@ public class SocialTests
             // Bob's own wait would not keep him behind Alice's commands, which run on at once; her list shows her post once it is kept.
             Assert.Contains("m_TitleLabel: New steps", alice.WaitForScreen("m_TitleLabel: New steps", 15));
             bob.Send("click CommunityButton");
+            Assert.Contains("m_TitleLabel: New steps", bob.WaitForScreen("m_TitleLabel: New steps", 10));
             // Read, the board shows none of the write popup's.
-            string board = bob.WaitForScreen("m_TitleLabel: New steps", 10);
-            Assert.Contains("m_TitleLabel: New steps", board);
-            Assert.DoesNotContain("WritePopup", board);
+            Assert.DoesNotContain("WritePopup", bob.Screen());
             alice.Quit();
             bob.Quit();
         }
@@ -337,14 +334,15 @@ public class SocialTests
             bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
             bob.Send("wait 2");
             bob.Send("click POPUP_USERTOOLTIP/InfoButton");
-            string profile = bob.WaitForScreen("m_ProfileScript/Name: Alice8", 15);
-            Assert.Contains("m_ProfileScript/Name: Alice8", profile);
-            Assert.DoesNotContain("CommentInput", profile);
+            // Its tabs are tapped once it is open (its name shown), as its opening turns to the profile tab.
+            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 15));
+            Assert.DoesNotContain("CommentInput", bob.Screen());
             bob.Send("click CHARACTERINFO/m_GuestButton");
             bob.Send("type CHARACTERINFO/GuestBookPanel/CommentInput nice moves");
             bob.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
             Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 15));
             alice.Send("click LOBBY_TAG/NameTag");
+            alice.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 15);
             alice.Send("click CHARACTERINFO/m_GuestButton");
             string book = alice.WaitForScreen("m_TalkLabel: nice moves", 15);
             Assert.Contains("m_Obj(Clone)/m_NameLabel: Bob8", book);
@@ -382,8 +380,8 @@ public class SocialTests
             alice.Send("click MENU_BAR_WAITINGROOM/ExitButton");
             Assert.Contains("RoomCreateButton", alice.WaitForScreen("RoomCreateButton", 30));
             alice.Send("click CoupleButton");
-            string couple = alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30);
-            Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", couple);
+            Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30));
+            string couple = alice.Screen();
             Assert.DoesNotContain("CoupleTalkInput", couple);
             Assert.DoesNotContain("GuestBookInput", couple);
             alice.Send("click COUPLE_UI/CoupleTalkTabButton");
