@@ -30,8 +30,12 @@ public class MeetingTitleTests
                 foreach (var player in new[] { host, guest })
                     player.Send("key A\nwait 0.1\nkey D\nwait 0.1");
             guest.Send("until m_VoteScript/Vote0 180\nclick m_VoteScript/Vote0\nuntil m_Player/m_RecordGauge/CurrentScore 180");
-            Assert.Contains("m_VoteScript/Vote1", host.WaitForScreen("m_VoteScript/Vote1", 120));
+            string screen = host.WaitForScreen("m_VoteScript/Vote1", 120);
+            Assert.Contains("m_VoteScript/Vote1", screen);
+            // The congratulation's labels show with it alone: not at the vote, then the winner's name once it is done.
+            Assert.DoesNotContain("m_CongratulationLabel", screen);
             host.Send("click m_VoteScript/Vote1");
+            Assert.Matches("m_Congratulation/m_CongratulationLabel: Congratulations, Title(Host|Guest)!", host.WaitForScreen("m_Congratulation/m_CongratulationLabel:", 60));
             Assert.Contains("START_BUTTON/StartButton", host.WaitForScreen("START_BUTTON/StartButton", 120));
             Assert.True(DanceTests.ResultScore(host, 120) > 0);
             lock (session.Server.Sync)

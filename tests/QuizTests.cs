@@ -45,7 +45,7 @@ public class QuizTests
             return;
         }
         List<string> choices = Labels(screen, "goObjectiveList/Button[^/]*/Content");
-        if (choices.Contains(answer) && screen.Contains("goObjective/Choice1"))
+        if (choices.Contains(answer))
         {
             player.Send("click Choice" + (choices.IndexOf(answer) + 1));
             return;
@@ -174,6 +174,8 @@ public class QuizTests
             player.Send("click LuckyNumber7");
 
             screen = WaitForQuestion(player, answers, 60);
+            // The lucky number's notice went with its popup.
+            Assert.DoesNotContain("m_LuckyPopupNotice", screen);
             // Another player, back from the IQ tower (its lobby loaded again), sees the event under way and cannot enter it.
             waiter.Send("click IQTOWER_UI/ExitButton\nwait 1\nclick UI Root/POPUP_YESORNO/m_YesButton");
             Assert.Contains("QuizMenu/QuizEvent: Quiz event on:", waiter.WaitForScreen("QuizMenu/QuizEvent: Quiz event on:", 60));
@@ -401,6 +403,14 @@ public class QuizTests
             Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
             // The answer shown, the desks show their results and no place.
             Assert.Equal("-", players[0].Sprite("spOrder#1"));
+            // Midway the ranking shows the leading team's title, and no top two's names and gold (the king's).
+            PlayerSession.Player seer = null;
+            for (int i = 0; i < 200 && seer == null; i++)
+            {
+                players.ForEach(p => p.Send("wait 1"));
+                seer = players.FirstOrDefault(p => p.Sprite("quizRanking/spTitel").StartsWith("midterm_popup_"));
+            }
+            Assert.DoesNotContain("quizRanking/", seer.Screen());
 
             // The other questions go unanswered; the result window shows each player its record (one right answer).
             RunAll(players, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
