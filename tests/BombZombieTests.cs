@@ -23,7 +23,8 @@ public class BombZombieTests
         using (var session = new PlayerSession())
         {
             var (host, guest) = TwoTeams(session, "BombHost", "BombGuest", "BombClassic", GAMEMODE.BOMB_CLASSIC);
-            var watcher = session.Watcher("BombWatcher", "BombHost");
+            var watcher = session.InLobby("BombWatcher");
+            watcher.Watch("BombHost", "BombWatcher");
             host.Send("wait 1\nclick START_BUTTON/StartButton");
             guest.Send("until CLASSIC_KEYNOTEBAR 180");
             watcher.Send("until CLASSIC_KEYNOTEBAR 180");

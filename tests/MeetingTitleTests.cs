@@ -20,7 +20,8 @@ public class MeetingTitleTests
             guest.JoinByNumber(1);
             Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
             session.ChooseMode(host, "TitleClassic", GAMEMODE.TITLE_CLASSIC);
-            var watcher = session.Watcher("TitleWatcher", "TitleHost");
+            var watcher = session.InLobby("TitleWatcher");
+            watcher.Watch("TitleHost", "TitleWatcher");
             guest.Send("wait 2\nclick StartButton\nwait 1");
             guest.Screen();
             // The guest's and the watcher's games run on until their song has begun (the keynote bar itself is there while the game loads).

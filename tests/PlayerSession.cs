@@ -138,19 +138,6 @@ public sealed class PlayerSession : IDisposable
         Xunit.Assert.Equal(mode, RoomMode());
     }
 
-    /// <summary> One more player joins room 1, waits for its waiting room (the host's name) and moves to a watcher's seat. </summary>
-    public Player Watcher(string nickname, string host)
-    {
-        Player watcher = InLobby(nickname);
-        watcher.JoinByNumber(1);
-        Xunit.Assert.Contains("m_NameLabel: " + host, watcher.WaitForScreen("m_NameLabel: " + host, 60));
-        watcher.Tap("ObserverButton");
-        watcher.Send("wait 1");
-        watcher.Tap("Observer/m_AlterButton");
-        Xunit.Assert.Contains("m_Obj(Clone)/m_NameLabel: " + nickname, watcher.WaitForScreen("m_Obj(Clone)/m_NameLabel: " + nickname, 60));
-        return watcher;
-    }
-
     GAMEMODE RoomMode()
     {
         lock (Server.Sync)
