@@ -209,11 +209,11 @@ namespace Player
             for (int i = 0; i < t.childCount; i++) FindAllByName(t.GetChild(i), name, into);
         }
 
-        /// <summary>Of objects of one name, a tap finds first one whose collider is on (bubbles waiting for their time have it off).</summary>
+        /// <summary>Of objects of one name, a tap finds first one that is seen and whose collider is on (bubbles waiting for their time have it off).</summary>
         static bool Reachable(Transform t)
         {
             Collider collider = Get<Collider>(t);
-            return collider == null || collider.enabled;
+            return (collider == null || collider.enabled) && UICamera.IsSeen(t.gameObject);
         }
 
         /// <summary>A component the object has (GetComponent would add one to a placeholder prefab's object).</summary>
@@ -223,11 +223,11 @@ namespace Player
             return found.Length > 0 ? found[0] : null;
         }
 
-        /// <summary>The sprite an object shows (a judgement, a grade): its name, "-" when hidden or none.</summary>
+        /// <summary>The sprite an object shows (a judgement, a grade): its name, "-" when not seen (as for the screen) or none.</summary>
         static string SpriteShown(GameObject go)
         {
             UISprite sprite = go == null ? null : Get<UISprite>(go.transform);
-            return sprite != null && sprite.enabled && sprite.alpha > 0f && sprite.spriteName.Length > 0 ? sprite.spriteName : "-";
+            return sprite != null && UICamera.IsSeen(go) && sprite.spriteName.Length > 0 ? sprite.spriteName : "-";
         }
 
         static string PathOf(Transform t)
@@ -247,12 +247,13 @@ namespace Player
         static void Describe(Transform t, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
-            if (!UICamera.IsSeen(t.gameObject)) return;
-            UIInput input = Get<UIInput>(t);
+            // An object whose own widget is off is not seen, but its children may be.
+            bool seen = UICamera.IsSeen(t.gameObject);
+            UIInput input = seen ? Get<UIInput>(t) : null;
             UILabel label = Get<UILabel>(t);
             if (input != null) sb.AppendLine("input  " + PathOf(t) + ": " + input.value);
-            else if (label != null && label.enabled) sb.AppendLine("label  " + PathOf(t) + ": " + label.text);
-            if (Get<UIButton>(t) != null || Get<ViewButton>(t) != null) sb.AppendLine("button " + PathOf(t));
+            else if (seen && label != null && label.enabled) sb.AppendLine("label  " + PathOf(t) + ": " + label.text);
+            if (seen && (Get<UIButton>(t) != null || Get<ViewButton>(t) != null)) sb.AppendLine("button " + PathOf(t));
             for (int i = 0; i < t.childCount; i++) Describe(t.GetChild(i), sb);
         }
     }

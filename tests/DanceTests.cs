@@ -262,7 +262,8 @@ public class DanceTests
     public void ShowMeTheBeatClassicPlaysToItsResult()
     {
         string seen;
-        Assert.Contains(ShowMeTheBeat("Smtb", "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC, "CLASSIC_KEYNOTEBAR",
+        // Team A types while the score board shows, through each mission (the keynote bar's keys are sprites, which the screen does not list).
+        Assert.Contains(ShowMeTheBeat("Smtb", "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC, "SMTB_UI/SMTB_Score",
             string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)), out seen), s => s > 0);
         // Each team's beats in its own row, the player's own team's alone in its colour.
         Assert.Matches(@"TeamA smtb_score_num[1-9]", seen);

@@ -89,6 +89,9 @@ public class RewardTests
             Assert.True(player.WaitFor("player: no active object STAFF_ROLL", 5), player.Output);
             player.Send("click OkButton");
             Assert.Contains("The options are saved.", player.WaitForScreen("The options are saved.", 10));
+            // Closed by its short name: the tap takes the close button that is seen, not the closed attendance window's.
+            player.Send("wait 2\nclick ATTENDANCE_REWORD/CloseButton\nwait 1\nclick OptionButton\nwait 1\nclick CloseButton\nwait 1");
+            Assert.DoesNotContain("OPTION_SLECET_POPUP", player.Screen());
             player.Quit();
             string prefs = Path.Combine(player.DataFolder, "PlayerPrefs.txt");
             Assert.Contains("ON_PARTICLE\t0", File.ReadAllText(prefs));

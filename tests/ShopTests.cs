@@ -46,6 +46,12 @@ public class ShopTests
 			player.Send("click UI Root/SHOP/ShoesButton");
 			Assert.Contains("Slot0/m_ItemName: Boots", player.WaitForScreen("Boots", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
+			// Sold for days only: the game switches the periods' sprites off, so they are not on the screen nor in a tap's reach.
+			string price = player.WaitForScreen("BUYINGOPTION/m_PriceLabel", 10);
+			Assert.DoesNotContain("BUYINGOPTION/m_1Day", price);
+			player.Send("click UI Root/BUYINGOPTION/m_1Day");
+			Assert.Contains("m_1Day is out of a tap's reach", player.Output);
+			Assert.Contains("BUYINGOPTION/m_PriceLabel: 30\n", player.Screen());
 			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
 			string screen = player.WaitForScreen("You don't have enough money.", 10);
 			Assert.Contains("You don't have enough money.", screen);

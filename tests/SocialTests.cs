@@ -293,6 +293,7 @@ public class SocialTests
             bob.Send("click Row0");
             Assert.Contains("player: Row0 is out of a tap's reach", bob.Output);
             Assert.DoesNotContain("Row0/ContextLabel", bob.Screen());
+            Assert.Equal("-", bob.Sprite("Row0/ButtonSprite"));
             lock (session.Server.Sync)
                 Assert.Equal(new[] { 1003L }, session.Server.Accounts.FindByNickName("Bob7").Character.Mails.Where(m => m.Type != (byte)eMailType.Mail_Gift && m.Type != (byte)eMailType.Mail_Pester).Select(m => m.Index));
             alice.Quit();

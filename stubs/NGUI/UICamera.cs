@@ -119,7 +119,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Whether a person sees the object, so a tap can reach it: not when its own widget or a widget above it is
+	/// Whether a person sees the object, so a tap can reach it: not when its own widget is off, nor when it or a widget above it is
 	/// transparent (alpha 0; NGUI multiplies a widget's alpha down the hierarchy, its finalAlpha), nor when a panel it is
 	/// drawn in, its own or one above, is (a window hidden by its panel's alpha).
 	/// </summary>
@@ -128,7 +128,7 @@ public class UICamera : MonoBehaviour
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
 			foreach (UIWidget widget in t.gameObject.GetComponents<UIWidget>())
-				if (widget.enabled && widget.alpha <= 0f) return false;
+				if (widget.enabled ? widget.alpha <= 0f : t == go.transform) return false;
 			foreach (UIPanel panel in t.gameObject.GetComponents<UIPanel>())
 				if (panel.alpha <= 0f) return false;
 		}
