@@ -120,10 +120,13 @@ public class QuizTests
             Assert.Contains("lbCurrntFloor: 0F", player.WaitForScreen("goMainLobby/ChallengeButton", 60));
 
             player.Send("click ChallengeButton");
-            string right = answers[Question(player.WaitForScreen("goChallenge/OButton", 20))];
+            string screen = player.WaitForScreen("goChallenge/OButton", 20);
+            Assert.DoesNotContain("lbCurrntFloor", screen);
+            string right = answers[Question(screen)];
             player.Tap(right == "O" ? "OButton" : "XButton");
-            string screen = player.WaitForScreen("goMainLobby/ChallengeButton", 60);
+            screen = player.WaitForScreen("goMainLobby/ChallengeButton", 60);
             Assert.Contains("lbCurrntFloor: 1F", screen);
+            Assert.DoesNotContain("lbQuestion", screen);
             // The try cost the first floor's gold; the next costs the second's, as the lobby shows it.
             Assert.Contains("lbChallengeGold: 20", screen);
             Assert.Equal(1u, account.Character.MaxIQ);

@@ -232,6 +232,8 @@ public class RoomTests
             // The watcher's switch to player waits for a seat: refused while all are closed, taken once one opens.
             guest.Send("click ObserverButton\nwait 1\nclick Observer/m_AlterButton");
             Assert.Contains("POPUP_MESSAGE/m_Label: There is no free seat to play in.", guest.WaitForScreen("no free seat", 10));
+            guest.Send("wait 3");
+            Assert.DoesNotContain("no free seat", guest.Screen());
             Assert.Equal(ENTER_TYPE.OBSERVER, Room(session, 1).Members[1].Type);
             host.Send("click SLOT_SIDE/Slot1/OpenButton\nwait 2");
             host.Screen();

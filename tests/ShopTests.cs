@@ -35,7 +35,7 @@ public class ShopTests
 			player.Send("click " + Slot + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_7Days");
 			Assert.Contains("BUYINGOPTION/m_PriceLabel: 700", player.WaitForScreen("m_PriceLabel: 700", 10));
-			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton");
 			Assert.Contains("Buy Blue dress top (7 days) for 700 Beat?", player.WaitForScreen("for 700 Beat?", 10));
 			player.Tap("UI Root/POPUP_YESORNO/m_YesButton");
 			// The message shows for two seconds: it is waited for first, then the money.
@@ -46,7 +46,7 @@ public class ShopTests
 			player.Send("click UI Root/SHOP/ShoesButton");
 			Assert.Contains("Slot0/m_ItemName: Boots", player.WaitForScreen("Boots", 10));
 			player.Send("click " + Slot + "/m_BuyingButton");
-			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton");
 			string screen = player.WaitForScreen("You don't have enough money.", 10);
 			Assert.Contains("You don't have enough money.", screen);
 			Assert.Contains("CashLabel: 0", screen);
@@ -54,7 +54,7 @@ public class ShopTests
 			// The gold crown costs 10 gold.
 			player.Send("click UI Root/SHOP/AccessoryButton");
 			player.Send("click " + ItemSlot(player, "SHOP", "Gold crown") + "/m_BuyingButton");
-			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton");
 			Assert.Contains("Buy Gold crown", player.WaitForScreen("for 10 gold?", 10));
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
 			Until(player, () => ch.Gold == 5);
@@ -94,11 +94,17 @@ public class ShopTests
 			player.Send("click UI Root/SHOP/TunicButton");
 			player.WaitForScreen("Slot0/m_ItemName: Blue dress top", 10);
 			player.Send("click " + Slot + "/m_BuyingButton");
-			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton");
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
 			Assert.Contains("Purchase complete.", player.WaitForScreen("Purchase complete.", 20));
+			// The shop's bar has no inventory button nor the tag's collection button.
+			Assert.DoesNotContain("BroochLabButton", player.Screen());
+			Assert.DoesNotContain("CollectionButton", player.Screen());
 			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
 			string top = InvenSlot(player, "Blue dress top");
+			// The inventory's bar has no shop button, and the magic closet and brooch lab stay shut.
+			Assert.DoesNotContain("m_CartBSprite", player.Screen());
+			Assert.DoesNotContain("m_BroochLab", player.Screen());
 			Character ch = session.Server.Accounts.FindByNickName("Wearer").Character;
 			Func<Item> owned = () => ch.Items.FirstOrDefault(i => i.Id == 212);
 
@@ -107,7 +113,7 @@ public class ShopTests
 			Until(player, () => owned().Worn);
 			Assert.True(owned().Worn);
 			// The top worn is of the "Street dancer" collection: the shop tag registers it.
-			player.Send("click SHOP_TAG/CollectionButton");
+			player.Send("click SHOP_TAG/Button/CollectionSave/CollectionButton");
 			Assert.Contains("The outfit of the collection is saved.", player.WaitForScreen("The outfit of the collection is saved.", 10));
 			Assert.NotEqual(0u, ch.Collections.Values.Single());
 
@@ -149,7 +155,7 @@ public class ShopTests
 	static void Buy(PlayerSession.Player _player, string _name, string _beatLeft)
 	{
 		_player.Send("click " + ItemSlot(_player, "SHOP", _name) + "/m_BuyingButton");
-		_player.Send("until UI Root/BUYINGOPTION/m_BuyButton 10\nclick UI Root/BUYINGOPTION/m_BuyButton");
+		_player.Send("until UI Root/BUYINGOPTION/m_Button/m_BuyButton 10\nclick UI Root/BUYINGOPTION/m_Button/m_BuyButton");
 		_player.Send("until UI Root/POPUP_YESORNO/m_YesButton 10\nclick UI Root/POPUP_YESORNO/m_YesButton");
 		Assert.Contains("GameMoneyLabel: " + _beatLeft, _player.WaitForScreen("GameMoneyLabel: " + _beatLeft, 20));
 	}
@@ -168,13 +174,14 @@ public class ShopTests
 			Buy(player, "Beat jewel", "8,400");
 			Buy(player, "Beat jewel", "8,200");
 			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
-			player.Send("click MENUBAR_SHOP/BroochLabButton");
+			player.Send("click MENUBAR_SHOP/m_BroochLabOpenButton/BroochLabButton");
 			player.Send("click " + InvenSlot(player, "Crystal brooch"));
 			string jewel = InvenSlot(player, "Beat jewel");
 			for (int i = 0; i < 3; i++)
 				player.Send("click " + jewel);
+			Assert.DoesNotContain("PopupPanel/OkButton", player.Screen());
 			player.Send("click UI Root/INVENTORY/m_BroochLab/FusionButton");
-			Assert.Contains("m_BroochLab/StateLabel: Beat +", player.WaitForScreen("StateLabel: Beat +", 20));
+			Assert.Contains("m_BroochLab/PopupPanel/StateLabel: Beat +", player.WaitForScreen("StateLabel: Beat +", 20));
 			Character ch = session.Server.Accounts.FindByNickName("Jeweller").Character;
 			uint beat = ch.Items.Single(i => i.Id == 303).Abilities[(int)STATE_TYPE.BEAT - 1];
 			Assert.InRange(beat, 3u, 9u);
@@ -193,15 +200,20 @@ public class ShopTests
 			player.Send("click UI Root/SHOP/TunicButton");
 			player.Send("click " + ItemSlot(player, "SHOP", "Blue dress top") + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_30Days");
-			player.Send("click UI Root/BUYINGOPTION/m_CartButton");
+			player.Send("click UI Root/BUYINGOPTION/m_Button/m_CartButton");
 			player.Send("click UI Root/SHOP/HairButton");
 			player.Send("click " + ItemSlot(player, "SHOP", "Long curls") + "/m_BuyingButton");
 			player.Send("click UI Root/BUYINGOPTION/m_7Days");
-			player.Send("click UI Root/BUYINGOPTION/m_CartButton");
-			player.Send("click MENUBAR_SHOP/m_CartBSprite");
+			player.Send("click UI Root/BUYINGOPTION/m_Button/m_CartButton");
+			player.Send("click MENUBAR_SHOP/m_CartButton/m_CartBSprite");
 			string screen = player.WaitForScreen("CART/GameMoneyCostLabel: 2500", 10);
 			Assert.Contains("m_ItemName: Long curls", screen);
 			Assert.Contains("CART/GameMoneyCostLabel: 2500", screen);
+			// A cart item's options change its period only: no buy, cart, gift or pester button.
+			player.Send("click CART/ScrollView/m_Wrap/0/Slot0/m_OptionButton");
+			Assert.Contains("BUYINGOPTION/m_7Days", player.WaitForScreen("BUYINGOPTION/m_7Days", 10));
+			Assert.DoesNotContain("m_Button/", player.Screen());
+			player.Send("click UI Root/BUYINGOPTION/CloseButton");
 			player.Send("click CART/PurchaseButton");
 			Assert.Contains("GameMoneyLabel: 7,500", player.WaitForScreen("GameMoneyLabel: 7,500", 20));
 			Assert.Equal(2, session.Server.Accounts.FindByNickName("Carter").Character.Items.Count(i => i.Id == 212 || i.Id == 211));
@@ -247,13 +259,14 @@ public class ShopTests
 			Buy(player, "Lucky box", "9,500");
 			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
 			player.Send("click " + InvenSlot(player, "Lucky box"));
-			player.Send("click RANDOMBOX/OpenButton");
+			Assert.DoesNotContain("m_RetrySet/", player.WaitForScreen("RANDOMBOX/m_NormalSet/OpenButton", 10));
+			player.Send("click RANDOMBOX/m_NormalSet/OpenButton");
 			Assert.Contains("m_NowDrawCountLabel: 2", player.WaitForScreen("m_NowDrawCountLabel: 2", 20));
 			// The shutter over the prize is pushed up before the next choice.
 			// The shutter takes a tap once the prize's icon is in (its collider is on then), and rises.
 			player.Tap("RANDOMBOX/m_Shutter");
 			player.Send("wait 2");
-			player.Send("click RANDOMBOX/m_RetryButton");
+			player.Send("click RANDOMBOX/m_RetrySet/m_RetryButton");
 			Assert.Contains("m_NowDrawCountLabel: 1", player.WaitForScreen("m_NowDrawCountLabel: 1", 20));
 			Assert.Equal(4u, ch.Mileage);
 			// The shop's extended wallet shows the lucky coins left.
@@ -263,7 +276,7 @@ public class ShopTests
 			player.Tap("RANDOMBOX/m_Shutter");
 			player.Send("wait 2");
 			string prize = player.Screen();
-			player.Send("click RANDOMBOX/AcceptButton");
+			player.Send("click RANDOMBOX/m_RetrySet/AcceptButton");
 			player.Send("wait 5");
 			// The prize taken is not shown again as a new draw (which would take one more of the draws left).
 			Assert.DoesNotContain("m_NowDrawCountLabel: 0", player.Screen());
@@ -294,10 +307,12 @@ public class ShopTests
 			const string Blueprint = "BLUEPRINT_MANAGER/Grid/OriginalSlot(Clone)/Slot0";
 			Assert.Contains(Blueprint + "/Name/m_Label: Hoodie pattern", player.WaitForScreen(Blueprint + "/Name/m_Label: Hoodie pattern", 20));
 			player.Send("click " + Blueprint);
-			Assert.Contains("CountLabel: 2 / 2", player.WaitForScreen("BLUEPRINT_POPUP/ItemName: Hoodie pattern", 20));
+			string screen = player.WaitForScreen("BLUEPRINT_POPUP/ItemName: Hoodie pattern", 20);
+			Assert.Contains("CountLabel: 2 / 2", screen);
+			Assert.DoesNotContain("BLUEPRINT_POPUP/PopupPanel/", screen);
 			player.Send("click BLUEPRINT_POPUP/MainContainer/Optional0/SlotButton");
-			player.Send("click BLUEPRINT_POPUP/CreateNowButton");
-			player.Send("click BLUEPRINT_POPUP/YesButton");
+			player.Send("click BLUEPRINT_POPUP/goCreateBt/CreateNowButton");
+			player.Send("click BLUEPRINT_POPUP/PopupPanel/YesButton");
 			player.Send("wait 3");
 			player.Send("click BLUEPRINT_POPUP/Blacksmith/ExitButton");
 			Character ch = session.Server.Accounts.FindByNickName("Maker").Character;
@@ -327,7 +342,7 @@ public class ShopTests
 			Assert.Contains("m_CouponList/0/m_ExpirationLabel: 6 days left", player.WaitForScreen("6 days left", 10));
 			player.Send("click UI Root/BUYINGOPTION/CouponScroll/m_CouponList/0");
 			Assert.Contains("m_PriceLabel: [00ffd4]630", player.WaitForScreen("m_PriceLabel: [00ffd4]630", 10));
-			player.Send("click UI Root/BUYINGOPTION/m_BuyButton");
+			player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton");
 			player.Send("click UI Root/POPUP_YESORNO/m_YesButton");
 			Assert.Contains("GameMoneyLabel: 9,570", player.WaitForScreen("GameMoneyLabel: 9,570", 20));
 			Assert.True(session.Server.Accounts.FindByNickName("Saver").Character.Coupons.Single().Used);

@@ -222,7 +222,7 @@ public class SocialTests
             Assert.Contains("m_StateLabel: Shop", alice.WaitForScreen("m_StateLabel: Shop", 90));
             alice.Send("click UI Root/SHOP/AccessoryButton");
             alice.Send("click " + ShopTests.ItemSlot(alice, "SHOP", "Angel wings") + "/m_BuyingButton");
-            alice.Send("click UI Root/BUYINGOPTION/m_GiftButton");
+            alice.Send("click UI Root/BUYINGOPTION/m_Button/m_GiftButton");
             alice.Send("type BUYINGOPTION/m_MailPopup/m_ReceiverInput Bob7");
             alice.Send("click BUYINGOPTION/m_MailPopup/m_SendButton");
             bob.Send("wait 3");
@@ -242,7 +242,7 @@ public class SocialTests
             }
             // Pestering Bob for the wings: a mail asking him for them, paid by nobody yet.
             alice.Send("click " + ShopTests.ItemSlot(alice, "SHOP", "Angel wings") + "/m_BuyingButton");
-            alice.Send("click UI Root/BUYINGOPTION/m_PesterButton");
+            alice.Send("click UI Root/BUYINGOPTION/m_Button/m_PesterButton");
             alice.Send("type BUYINGOPTION/m_MailPopup/m_ReceiverInput Bob7");
             alice.Send("click BUYINGOPTION/m_MailPopup/m_SendButton");
             for (int i = 0; i < 10 && !session.Server.Accounts.FindByNickName("Bob7").Character.Mails.Any(m => m.Type == (byte)eMailType.Mail_Pester); i++) { alice.Send("wait 1"); System.Threading.Thread.Sleep(1000); }
