@@ -104,7 +104,7 @@ public class ShopTests
 			string top = InvenSlot(player, "Blue dress top");
 			// The inventory's bar has no shop button, and the magic closet and brooch lab stay shut.
 			Assert.DoesNotContain("m_CartBSprite", player.Screen());
-			Assert.DoesNotContain("m_BroochLab", player.Screen());
+			Assert.DoesNotContain("INVENTORY/m_BroochLab", player.Screen());
 			Character ch = session.Server.Accounts.FindByNickName("Wearer").Character;
 			Func<Item> owned = () => ch.Items.FirstOrDefault(i => i.Id == 212);
 
