@@ -294,7 +294,7 @@ public class QuizTests
             Assert.Equal(uint.Parse(prize), DanceTests.BoardScore(player, 0));
             Assert.Contains("Board/Bar0/Beat: " + (account.Character.GameMoney - money), player.Screen());
             // Back in the waiting room, its menu bar shows the gold won.
-            Assert.Contains("MENU_BAR_WAITINGROOM/m_Gold: " + prize, player.WaitForScreen("MENU_BAR_WAITINGROOM/m_Gold: " + prize, 60));
+            Assert.Contains("MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: " + prize, player.WaitForScreen("MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: " + prize, 60));
             player.Quit();
         }
     }

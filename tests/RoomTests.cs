@@ -96,7 +96,7 @@ public class RoomTests
             Assert.Contains("m_NameLabel: Lockhost", guest.WaitForScreen("m_NameLabel: Lockhost", 60));
             Assert.Contains("m_NameLabel: Lockguest", host.WaitForScreen("m_NameLabel: Lockguest", 20));
 
-            guest.Send("click MENU_BAR_WAITINGROOM/ExitButton");
+            guest.Send("click MENU_BAR_WAITINGROOM/m_HideRoot/ExitButton");
             Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 60));
             Assert.Single(Room(session, 1).Members);
             host.Send("wait 3");

@@ -369,14 +369,14 @@ public class SocialTests
             alice.Screen();
             lock (session.Server.Sync)
                 Assert.NotNull(session.Server.Accounts.FindByNickName("Bob9").Character.Couple);
-            alice.Send("click MENU_BAR_WAITINGROOM/ExitButton");
+            alice.Send("click MENU_BAR_WAITINGROOM/m_HideRoot/ExitButton");
             Assert.Contains("RoomCreateButton", alice.WaitForScreen("RoomCreateButton", 30));
             alice.Send("click CoupleButton");
             Assert.Contains("COUPLE_UI/User1NameLabel: Bob9", alice.WaitForScreen("COUPLE_UI/User1NameLabel", 30));
             alice.Send("click COUPLE_UI/CoupleTalkTabButton");
             alice.Send("type COUPLE_UI/CoupleTalkInput love you");
             alice.Send("click COUPLE_UI/CoupleTalkInput");
-            bob.Send("click MENU_BAR_WAITINGROOM/ExitButton");
+            bob.Send("click MENU_BAR_WAITINGROOM/m_HideRoot/ExitButton");
             Assert.Contains("RoomCreateButton", bob.WaitForScreen("RoomCreateButton", 30));
             // The ranking's couple tab lists the couple, the proposer first.
             bob.Send("click RankingButton\nwait 2\nclick CoupleTab");

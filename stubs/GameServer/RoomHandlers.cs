@@ -11,6 +11,8 @@ namespace GameServer
 	public class RoomHandlers
 	{
 		const int Seats = 6;
+		// The watchers' seats of a room (GameDefine.ObserverMaxCount); the room list tells of the first six alone.
+		const int WatchSeats = 8;
 		const byte Ok = 1;
 		// SC_NOTIFY_ROOMLIST status: a room (new or changed), or a room gone.
 		const byte ListRoom = 1;
@@ -56,7 +58,7 @@ namespace GameServer
 			public bool Playing;
 			public Account Master;
 			public readonly bool[] Closed = new bool[Seats];
-			public readonly bool[] ClosedWatch = new bool[Seats];
+			public readonly bool[] ClosedWatch = new bool[WatchSeats];
 			public readonly List<Member> Members = new List<Member>();
 
 			public bool Secret { get { return !string.IsNullOrEmpty(Password); } }
@@ -70,7 +72,7 @@ namespace GameServer
 			public int FreeSeat(ENTER_TYPE _type)
 			{
 				bool[] closed = _type == ENTER_TYPE.PLAYER ? Closed : ClosedWatch;
-				for (int i = 0; i < Seats; i++)
+				for (int i = 0; i < closed.Length; i++)
 					if (!closed[i] && At(_type, i) == null)
 						return i;
 				return -1;
@@ -191,9 +193,10 @@ namespace GameServer
 		/// <summary> Each seat's SlotState: taken (by gender), closed or open; ghosts seats are all open. </summary>
 		static void WriteSeats(PacketWriter _w, Room _room, ENTER_TYPE _type, bool _counted)
 		{
+			int seats = _counted && _type == ENTER_TYPE.OBSERVER ? WatchSeats : Seats;
 			if (_counted)
-				_w.Write((uint)Seats);
-			for (int i = 0; i < Seats; i++)
+				_w.Write((uint)seats);
+			for (int i = 0; i < seats; i++)
 			{
 				Member m = _type == ENTER_TYPE.HIDE ? null : _room.At(_type, i);
 				bool closed = _type == ENTER_TYPE.PLAYER ? _room.Closed[i] : _type == ENTER_TYPE.OBSERVER && _room.ClosedWatch[i];
@@ -519,8 +522,8 @@ namespace GameServer
 			int seat = _pac.ReadByte();
 			byte seatKind = _pac.ReadByte();
 			ENTER_TYPE type = seatKind == 2 ? ENTER_TYPE.OBSERVER : ENTER_TYPE.PLAYER;
-			if (room.Master != account || seat >= Seats || room.Playing) return;
 			bool[] closed = type == ENTER_TYPE.PLAYER ? room.Closed : room.ClosedWatch;
+			if (room.Master != account || seat >= closed.Length || room.Playing) return;
 			Member there = room.At(type, seat);
 			PacketWriter notice = new PacketWriter().Write(kind).Write((byte)seat).Write(seatKind);
 			switch (kind)
