@@ -221,8 +221,12 @@ public class RoomTests
             host.Send("click SLOT_SIDE/Slot5/OpenButton");
             host.Send("click SLOT_SIDE/Slot5/CloseButton");
             host.Send("wait 2");
-            host.Screen();
+            string room = host.Screen();
             Assert.Equal(new[] { false, true, true, true, true, true }, Room(session, 1).Closed);
+            // A plain room shows no VIP or event bar, and the watchers' panel only once opened.
+            Assert.DoesNotContain("_VIPReward", room);
+            Assert.DoesNotContain("_EventBar", room);
+            Assert.DoesNotContain("Observer/", room);
 
             guest.Send("wait 2");
             guest.JoinByNumber(1);
@@ -238,6 +242,12 @@ public class RoomTests
             guest.Send("wait 2\nclick Observer/m_AlterButton");
             Assert.Contains("m_NameLabel: Seatguest", host.WaitForScreen("Slot1/m_NameLabel: Seatguest", 20));
             Assert.Equal(ENTER_TYPE.PLAYER, Room(session, 1).Members[1].Type);
+
+            // The hide button hides the bar (its buttons, name and money); the shortcuts stay.
+            host.Send("click m_HideButton\nwait 1");
+            string hidden = host.Screen();
+            Assert.DoesNotContain("m_HideRoot/", hidden);
+            Assert.Contains("ShortCut/m_ShoutButton", hidden);
 
             // The shout window stays open for its text, and a guest's shout is refused by the game's rule.
             host.Send("click m_ShoutButton\nwait 1\ntype ShoutTextInput Come and dance\nclick ServerShoutButton");
