@@ -309,7 +309,7 @@ public class QuizTests
             Assert.DoesNotMatch(@"Board/Bar1/Nickname: \S", screen);
             Assert.Contains("GAMERESULT/Board/Bar0/Nickname: King1", watcher.Screen());
             // Back in the waiting room, its menu bar shows the gold won.
-            Assert.Contains("MENU_BAR_WAITINGROOM/m_Gold: " + prize, RunAll(both, "MENU_BAR_WAITINGROOM/m_Gold: ", 60)[0]);
+            Assert.Contains("MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: " + prize, RunAll(both, "MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: ", 60)[0]);
             both.ForEach(p => p.Quit());
         }
     }
