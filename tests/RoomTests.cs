@@ -230,9 +230,25 @@ public class RoomTests
             Assert.DoesNotContain("_EventBar", room);
             Assert.DoesNotContain("Observer/", room);
 
+            // The host locks the first and the last watcher seats and opens the last again; a watcher can't take a locked seat.
+            host.Tap("ObserverButton");
+            host.Send("wait 2\nclick m_Obj(Clone)/m_KickButton#1\nwait 1\nclick m_Obj(Clone)/m_KickButton#8\nwait 1");
+            Assert.Equal("spactate_slot_btn_locked", host.Sprite("m_Obj(Clone)/m_KickButton#8"));
+            host.Send("click m_Obj(Clone)/m_KickButton#8\nwait 1");
+            Assert.Equal("spactate_slot_btn_unlock", host.Sprite("m_Obj(Clone)/m_KickButton#8"));
+            Assert.Equal(new[] { true, false, false, false, false, false, false, false }, Room(session, 1).ClosedWatch);
             guest.Send("wait 2");
             guest.JoinByNumber(1);
             Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
+            Assert.Equal(1, Room(session, 1).Members[1].Seat);
+            // The host puts the watcher (his row shows the put-out button) back to the lobby from the list; he joins again.
+            Assert.Contains("m_NameLabel: Seatguest", host.WaitForScreen("m_Obj(Clone)/m_NameLabel: Seatguest", 20));
+            Assert.Equal("spectate_slot_btn_out", host.Sprite("m_Obj(Clone)/m_KickButton#2"));
+            host.Send("click m_Obj(Clone)/m_KickButton#2");
+            Assert.Contains("RoomCreateButton", guest.WaitForScreen("RoomCreateButton", 30));
+            guest.JoinByNumber(1);
+            Assert.Contains("START_BUTTON/StartButton", guest.WaitForScreen("START_BUTTON/StartButton", 60));
+            host.Send("key Escape");
             Assert.Equal(ENTER_TYPE.OBSERVER, Room(session, 1).Members[1].Type);
 
             // The watcher's switch to player waits for a seat: refused while all are closed, taken once one opens.
