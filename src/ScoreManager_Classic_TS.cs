@@ -21,6 +21,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
     TEAM m_RecvWinner = TEAM.NONE;
     int[] m_TeamScore = new int[2];
     TS_Score_Count m_Count;
+    TS_Score_Team[] m_Boards;
 
     void Start()
     {
@@ -65,6 +66,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
         TS_Score_Count[] counts = GetComponentsInChildren<TS_Score_Count>(true);
         m_Count = counts.Length > 0 ? counts[0] : null;
         TS_Score_Team[] boards = GetComponentsInChildren<TS_Score_Team>(true);
+        m_Boards = boards;
         if (boards.Length > 0)
         {
             boards[0].SetUserInfo(teamA);
@@ -89,7 +91,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
 
     /// <summary>
     /// Keeps each player's score; the count row shows each team's players still in, its total and the trophy on
-    /// the team ahead.
+    /// the team ahead, and the judged mission's crazies of each team go to the judge effect (EventHub.TeamCrazy).
     /// </summary>
     void RecvScore_TS(bool _isComplete, int _count, uint[] _mission, uint[] _score, byte[] _slot, MISSION_JUDGE[] _judge, uint[] _combo, bool[] _isOut, bool[] _isJudged)
     {
@@ -112,6 +114,7 @@ public class ScoreManager_Classic_TS : MonoBehaviour
         if (m_Count != null)
         {
             m_Count.SetCount(countA, countB, (int)GetTeamScore(TEAM.TEAM_A), (int)GetTeamScore(TEAM.TEAM_B), m_WinnerTeam);
+            EventHub.TeamCrazy(m_Boards[0].GetCrazyCount(), m_Boards[1].GetCrazyCount());
         }
     }
 
@@ -128,10 +131,22 @@ public class ScoreManager_Classic_TS : MonoBehaviour
     }
 
     /// <summary>
-    /// The teams' values of each board: rounds won by team A and team B first.
+    /// The teams' values of each board: rounds won by team A and team B first. In team bubble, the team whose rounds
+    /// won grew is the round's winner, named to the judge effect's banner (EventHub.WinnerTeam), not taken as the
+    /// game's winner here.
     /// </summary>
     void RecvTeamScore_TS(bool _isComplete, params int[] _score)
     {
+        TEAM recvWinner = m_RecvWinner;
+        if (BubbleManager.Inst != null && _score[0] > m_TeamScore[0])
+        {
+            EventHub.WinnerTeam(TEAM.TEAM_A);
+        }
+        else if (BubbleManager.Inst != null && _score[1] > m_TeamScore[1])
+        {
+            EventHub.WinnerTeam(TEAM.TEAM_B);
+        }
+        m_RecvWinner = recvWinner;
         m_TeamScore = _score;
     }
 
