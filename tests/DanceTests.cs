@@ -38,13 +38,13 @@ public class DanceTests
         return uint.Parse(m.Groups[1].Value.Replace(",", ""));
     }
 
-    /// <summary> The score that a row of the result board shows in its digit sprites (the ones first). </summary>
+    /// <summary> The score that a row of the result board (or, row -1, the player's own) shows in its digit sprites (the ones first). </summary>
     internal static uint BoardScore(PlayerSession.Player player, int row)
     {
         string digits = "";
         for (int i = 0; i < 10; i++)
         {
-            string digit = player.Sprite("GAMERESULT/Board/Bar" + row + "/Score/Num" + i);
+            string digit = player.Sprite((row < 0 ? "GAMERESULT/m_Player/m_PlayerScore" : "GAMERESULT/Board/Bar" + row + "/Score") + "/Num" + i);
             if (!digit.StartsWith("result_score_num"))
                 break;
             digits = digit.Substring(digit.Length - 1) + digits;
@@ -115,7 +115,7 @@ public class DanceTests
     }
 
     /// <summary> Team survival classic started by the host (NAMEHost, team A) with a guest (NAMEGuest) ready in team B: host, guest. </summary>
-    static PlayerSession.Player[] TeamSurvival(PlayerSession session, string name)
+    static PlayerSession.Player[] TeamSurvival(PlayerSession session, string name, bool watched = false)
     {
         var guest = session.InLobby(name + "Guest");
         var host = InRoom(session, name + "Host");
@@ -125,8 +125,14 @@ public class DanceTests
         session.ChooseMode(host, "TeamClassic", GAMEMODE.TEAM_CLASSIC);
         guest.Send("wait 2\nclick m_TeamBButton\nclick StartButton\nwait 2");
         guest.Screen();
+        var players = new List<PlayerSession.Player> { host, guest };
+        if (watched)
+        {
+            players.Add(session.InLobby(name + "Watcher"));
+            players[2].Watch(name + "Host", name + "Watcher");
+        }
         host.Send("wait 1\nclick START_BUTTON/StartButton");
-        return new[] { host, guest };
+        return players.ToArray();
     }
 
     [Fact]
@@ -134,12 +140,14 @@ public class DanceTests
     {
         using (var session = new PlayerSession())
         {
-            var players = TeamSurvival(session, "Ts");
+            var players = TeamSurvival(session, "Ts", true);
             var host = players[0];
             var guest = players[1];
-            // A player runs its frames only on commands: the guest's run on by themselves while the host is driven.
+            var watcher = players[2];
+            // A player runs its frames only on commands: the guest's and the watcher's run on by themselves while the host is driven.
             guest.Send("until CLASSIC_KEYNOTEBAR 180");
-            // First the two type in step, a second at a time, until the host's row on the team board has a score: each
+            watcher.Send("until CLASSIC_KEYNOTEBAR 180");
+            // First the three type in step (the watcher plays along), a second at a time, until the host's row on the team board has a score: each
             // team's row shows its player's name, score and rank, and the count row each team's players still in, its
             // total and the trophy on the team ahead.
             Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
@@ -149,6 +157,7 @@ public class DanceTests
                 foreach (var p in players)
                     p.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)));
                 guest.Settle();
+                watcher.Settle();
                 board = host.Screen();
             }
             Assert.Contains("TeamA/Slot0/UserNameLabel: TsHost", board);
@@ -171,6 +180,7 @@ public class DanceTests
             {
                 host.Send("key A\nwait 0.1\nkey D\nwait 0.1");
                 guest.Send("wait 0.2");
+                watcher.Send("wait 0.2");
                 host.Settle();
                 guest.Settle();
             }
@@ -181,7 +191,17 @@ public class DanceTests
             Assert.Contains("Count/RedCount: 1\n", board);
             Assert.Contains("Count/BlueCount: 1\n", board);
             guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
+            // The watcher, who typed with the players and then no more, keeps his score to his result: each report adds that
+            // mission's own score, nothing for a miss (before, his running totals were added up, and grew with each miss).
+            watcher.Send("wait 2");
+            uint watched = uint.Parse(Regex.Match(watcher.Screen(), @"m_ObserverSlot/Score/ScoreLabel: (\d+)").Groups[1].Value);
+            Assert.NotEqual(0u, watched);
+            watcher.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint hostScore = ResultScore(host), guestScore = ResultScore(guest);
+            // His result (its score label left empty) shows his name and that score, then the waiting room.
+            Assert.Contains("m_Player/m_Nickname: Lv. 1 TsWatcher", watcher.WaitForScreen("m_Player/m_Nickname: Lv.", 60));
+            Assert.Equal(watched, BoardScore(watcher, -1));
+            Assert.Contains("START_BUTTON/StartButton", watcher.WaitForScreen("START_BUTTON/StartButton", 60));
             Assert.True(hostScore + guestScore > 0);
             // The board shows each player's score, the other's too.
             Assert.Equal(new[] { hostScore, guestScore }.OrderBy(x => x), new[] { BoardScore(host, 0), BoardScore(host, 1) }.OrderBy(x => x));
