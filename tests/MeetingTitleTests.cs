@@ -99,6 +99,9 @@ public class MeetingTitleTests
             // The game starts a meeting only with six players (StartButtonUI): three men and three women here.
             var players = Enumerable.Range(0, 6).Select(i => session.InLobby("Meet" + i, i % 2 == 0 ? "Male" : "Female")).ToList();
             players[0].CreateRoom();
+            // A seventh takes a watcher's seat before the room is full of players.
+            var watcher = session.InLobby("MeetWatcher");
+            watcher.Watch("Meet0", "MeetWatcher");
             for (int i = 1; i < 6; i++)
             {
                 players[i].JoinByNumber(1);
@@ -109,9 +112,13 @@ public class MeetingTitleTests
             players[0].Send("wait 3\nclick START_BUTTON/StartButton");
             // The six load on at once, as on six phones, each until its song has begun: a game starts three seconds after
             // its own ping on the clock, and one still loading when another's first score reaches it drops out of the
-            // meeting (NetComponent_IngameScore.RecvMeetingScore), so loading a second each in turn left some behind.
-            players.ForEach(p => p.Send("until " + (mode == GAMEMODE.MEETING_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
-            players.ForEach(p => p.Settle());
+            // meeting (NetComponent_IngameScore.RecvMeetingScore), so loading a second each in turn left some behind. The
+            // watcher loads on with them, then runs on by himself.
+            var all = players.Concat(new[] { watcher }).ToList();
+            all.ForEach(p => p.Send("until " + (mode == GAMEMODE.MEETING_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
+            all.ForEach(p => p.Settle());
+            string watched = watcher.Screen();
+            watcher.Send("until m_Player/m_RecordGauge/CurrentScore 600");
             // All six run together a game second at a time, playing (keys or taps) while the meeting screen is up and
             // each voting for the first candidate, so the first man and the first woman pick each other.
             List<string> screens = null;
@@ -129,6 +136,10 @@ public class MeetingTitleTests
             Assert.Contains(scores, s => s > 0);
             // The couple's ceremony is shown to those two alone.
             Assert.Equal(new[] { true, true, false, false, false, false }, players.Select(p => p.Output.Contains("m_LabelSprite: meeting_result_name")));
+            // The watcher's game shows the meeting and reaches his own result, then the lobby, as a meeting's players do.
+            Assert.Contains("MEETING_UI", watched);
+            Assert.Contains("m_Player/m_Nickname: Lv. 1 MeetWatcher", watcher.WaitForScreen("m_Player/m_Nickname: Lv.", 120));
+            Assert.Contains("RoomCreateButton", watcher.WaitForScreen("RoomCreateButton", 60));
             lock (session.Server.Sync)
                 Assert.Equal(scores[0] / 10, session.Server.Accounts.FindByNickName("Meet0").Character.Exp);
         }
