@@ -98,15 +98,15 @@ public class DanceTests
             lock (session.Server.Sync)
                 (session.Server.Accounts.Find("rival", true).Character = new Character("Rival", 3)).ClassicScores[session.Server.Ingame.GameOf(1).MusicId] = new Score { HighScore = 999999 };
             Play(player, "CLASSIC_KEYNOTEBAR");
+            // A game's experience reaches level 2 (leveltable): the result shows the new level.
+            Assert.Contains("GAMERESULT/m_Player/m_Nickname: Lv. 2", player.WaitForScreen("m_Nickname: Lv. 2", 120));
             uint score = ResultScore(player);
             Assert.Equal("result_score_graph_tag_mybest", player.Sprite("m_Player/m_RecordSprite"));
             Character ch = CharacterOf(session, "Classic1");
             Assert.True(score > 0);
             Assert.Equal(score, ch.ClassicScores.Values.Single().HighScore);
             Assert.Equal(score / 10, ch.Exp);
-            // A game's experience reaches level 2 (leveltable): the result shows the new level.
             Assert.Equal(2u, ch.Level);
-            Assert.Contains("GAMERESULT/m_Player/m_Nickname: Lv. 2", player.Screen());
             // The song played counts for the event tab's 'First song' (quest 3).
             Assert.Equal(1u, ch.Quests.Single(q => q.Id == 3).Count);
             player.Quit();
