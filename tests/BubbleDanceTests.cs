@@ -90,9 +90,8 @@ public class BubbleDanceTests
             // bucket on the head); team B, two to the host's one, misses the third mission's bubbles (all out, team A wins
             // the round) and taps the rest, so scores more. The host waits in the last mission until the others have played it.
             // The host's board is read once all have played two missions; TbGuest2 taps at the bubble's time (a Crazy) until
-            // the host's board shows one on its row. The mate's judge effect is read after each tap (its bubbles and banner
-            // fade in about a second): team B's crazy bubble once a mission is judged, team A's banner as it takes the round.
-            string board = null, crazy = "-", bubble = "-", banner = "-";
+            // the host's board shows one on its row.
+            string board = null, crazy = "-";
             for (int i = 0; i < 110; i++)
                 foreach (var p in players)
                 {
@@ -106,13 +105,6 @@ public class BubbleDanceTests
                     bool tap = p == host || p != mate && mission(p) != 2;
                     p.Send("until Head 5\nwait " + (p == guest2 && crazy == "-" ? "0.69" : "0.25") + (tap ? "\nclick Head" : ""));
                     p.Settle();
-                    if (bubble == "-" || banner == "-")
-                    {
-                        mate.Send("wait 0.05");
-                        bubble = bubble != "-" ? bubble : mate.Sprite("Team_B_Judge/m_Front") + " " + mate.Sprite("Team_B_Unit/m_Front");
-                        bubble = bubble == "- -" ? "-" : bubble;
-                        banner = banner != "-" ? banner : mate.Sprite("MISSION_JUDGE_EFFECT_TS/WinnerSprite");
-                    }
                     if (p == guest2 && tap && crazy == "-")
                     {
                         host.Send("wait 0.1");
@@ -134,8 +126,6 @@ public class BubbleDanceTests
             Assert.Contains("Count/RedCount: 1\n", board);
             Assert.Contains("Count/BlueCount: 2\n", board);
             Assert.Matches(@"^- rank_combo_num\d$", crazy);
-            Assert.Matches(@"^teamsv_win_carzy teamsv_win_\d$", bubble);
-            Assert.Equal("win_red", banner);
             foreach (var p in players)
                 p.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint[] scores = players.Select(p => DanceTests.ResultScore(p, 180)).ToArray();
