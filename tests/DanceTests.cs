@@ -63,7 +63,12 @@ public class DanceTests
     {
         using (var session = new PlayerSession())
         {
-            var player = InRoom(session, "Classic1");
+            var player = session.InLobby("Classic1");
+            // Ten experience short of level 2 (leveltable's 1,000), which the next login brings: any score levels up.
+            lock (session.Server.Sync)
+                CharacterOf(session, "Classic1").Exp = 990;
+            player = session.LogInAgain(player);
+            player.CreateRoom();
             player.Send("click START_BUTTON/StartButton");
             Assert.Contains("CLASSIC_KEYNOTEBAR", player.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
             // The bar shows the key each note asks for: the first slot's first key, pressed, turns to its success.
@@ -98,14 +103,14 @@ public class DanceTests
             lock (session.Server.Sync)
                 (session.Server.Accounts.Find("rival", true).Character = new Character("Rival", 3)).ClassicScores[session.Server.Ingame.GameOf(1).MusicId] = new Score { HighScore = 999999 };
             Play(player, "CLASSIC_KEYNOTEBAR");
-            // A game's experience reaches level 2 (leveltable): the result shows the new level.
+            // The game's experience reaches level 2: the result shows the new level.
             Assert.Contains("GAMERESULT/m_Player/m_Nickname: Lv. 2", player.WaitForScreen("m_Nickname: Lv. 2", 120));
             uint score = ResultScore(player);
             Assert.Equal("result_score_graph_tag_mybest", player.Sprite("m_Player/m_RecordSprite"));
             Character ch = CharacterOf(session, "Classic1");
             Assert.True(score > 0);
             Assert.Equal(score, ch.ClassicScores.Values.Single().HighScore);
-            Assert.Equal(score / 10, ch.Exp);
+            Assert.Equal(990 + score / 10, ch.Exp);
             Assert.Equal(2u, ch.Level);
             // The song played counts for the event tab's 'First song' (quest 3).
             Assert.Equal(1u, ch.Quests.Single(q => q.Id == 3).Count);
