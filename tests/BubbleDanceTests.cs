@@ -90,8 +90,10 @@ public class BubbleDanceTests
             // bucket on the head); team B, two to the host's one, misses the third mission's bubbles (all out, team A wins
             // the round) and taps the rest, so scores more. The host waits in the last mission until the others have played it.
             // The host's board is read once all have played two missions; TbGuest2 taps at the bubble's time (a Crazy) until
-            // the host's board shows one on its row.
-            string board = null, crazy = "-";
+            // the host's board shows one on its row. TbGuest2 waits after the first mission until all have played it, then
+            // reads the judge effect as the mission's board comes (its bubbles fade in about a second): team B's crazy bubble;
+            // the host, waiting after the third, reads the round's winner banner once all have played that.
+            string board = null, crazy = "-", bubble = null, banner = null;
             for (int i = 0; i < 110; i++)
                 foreach (var p in players)
                 {
@@ -100,8 +102,18 @@ public class BubbleDanceTests
                         host.Send("wait 0.2");
                         board = host.Screen() + string.Join("\n", new[] { "TeamA/Slot0/RankSprite", "TeamA/Slot1/RankSprite", "TeamA/Slot1/BaseSprite" }.Select(r => r + ": " + host.Sprite(r)));
                     }
-                    if (p == host && mission(host) == 3 && players.Any(o => mission(o) < 4))
+                    if (p == host && banner == null && mission(host) == 3 && players.All(o => mission(o) >= 3))
+                    {
+                        host.Send("wait 0.1");
+                        banner = host.Sprite("MISSION_JUDGE_EFFECT_TS/WinnerSprite");
+                    }
+                    if (p == host && mission(host) == 3 && players.Any(o => mission(o) < 4) || p == guest2 && bubble == null && mission(p) == 1 && players.Any(o => mission(o) < 1))
                         continue;
+                    if (p == guest2 && bubble == null && mission(p) == 1)
+                    {
+                        guest2.Send("wait 0.1");
+                        bubble = guest2.Sprite("Team_B_Judge/m_Front") + " " + guest2.Sprite("Team_B_Unit/m_Front");
+                    }
                     bool tap = p == host || p != mate && mission(p) != 2;
                     p.Send("until Head 5\nwait " + (p == guest2 && crazy == "-" ? "0.69" : "0.25") + (tap ? "\nclick Head" : ""));
                     p.Settle();
@@ -126,6 +138,8 @@ public class BubbleDanceTests
             Assert.Contains("Count/RedCount: 1\n", board);
             Assert.Contains("Count/BlueCount: 2\n", board);
             Assert.Matches(@"^- rank_combo_num\d$", crazy);
+            Assert.Matches(@"^teamsv_(win|lose)_carzy teamsv_\1_\d$", bubble);
+            Assert.Equal("win_red", banner);
             foreach (var p in players)
                 p.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint[] scores = players.Select(p => DanceTests.ResultScore(p, 180)).ToArray();
