@@ -289,7 +289,7 @@ public class CommunityBoard : MonoBehaviour
 
             m_textDataDictionary[data.TextUID] = data;
             m_textDataList[uniqueIndex] = data;
-            m_textSlotDictionary[data.TextUID].Refresh();
+            m_textSlotDictionary[data.TextUID].Init(data, (data.TextUID == m_selectedTextUID));
         }
         else
         {
