@@ -89,6 +89,13 @@ public class RewardTests
             player.Send("click BGMVolumeDownButton");
             player.Send("click GraphicTab");
             Assert.DoesNotContain("DSPBufferOnButton", player.WaitForScreen("GraphicField/EffectOffButton", 10));
+            Assert.Equal("option_tab_02graphic_on", player.Sprite("GraphicTab"));
+            Assert.Equal("option_tab_01game_off", player.Sprite("GameTab"));
+            // A toggle's help shows its text from the option table, and closes.
+            player.Send("click ShaderHelpButton");
+            Assert.Contains("HelpPopup/HelpTextLabel: Use simpler graphics on slower devices.", player.Screen());
+            player.Send("click HelpPopup/CloseButton");
+            Assert.DoesNotContain("HelpPopup", player.Screen());
             player.Send("click EffectOffButton");
             // The credit tab's Genius staff roll plays its images and closes by itself.
             player.Send("click CreditTab\nclick CreditField/GeniusButton");

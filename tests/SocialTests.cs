@@ -112,8 +112,17 @@ public class SocialTests
             alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
             // Bob's own wait would not keep him behind Alice's commands, which run on at once; her list shows her post once it is kept.
             Assert.Contains("m_TitleLabel: New steps", alice.WaitForScreen("m_TitleLabel: New steps", 15));
+            // Her post, opened by a second tap, is edited; a post started after it is given up.
+            alice.Send("click TextItem(Clone)\nclick TextItem(Clone)\nclick COMMUNITY_BOARD/ModifyButton");
+            alice.Send("type COMMUNITY_BOARD/WritePopup/TitleInput New steps at nine");
+            alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+            Assert.Contains("m_TitleLabel: New steps at nine", alice.WaitForScreen("m_TitleLabel: New steps at nine", 15));
+            alice.Send("click COMMUNITY_BOARD/ReturnButton\nclick COMMUNITY_BOARD/WriteButton");
+            Assert.Contains("WritePopup/CloseButton", alice.Screen());
+            alice.Send("click COMMUNITY_BOARD/WritePopup/CloseButton");
+            Assert.DoesNotContain("WritePopup", alice.Screen());
             bob.Send("click CommunityButton");
-            Assert.Contains("m_TitleLabel: New steps", bob.WaitForScreen("m_TitleLabel: New steps", 10));
+            Assert.Contains("m_TitleLabel: New steps at nine", bob.WaitForScreen("m_TitleLabel: New steps at nine", 10));
             // Read, the board shows none of the write popup's.
             Assert.DoesNotContain("WritePopup", bob.Screen());
             alice.Quit();
