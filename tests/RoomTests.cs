@@ -276,4 +276,40 @@ public class RoomTests
             Assert.Contains("SHOUT_WINDOW/ShoutTextInput: Come and dance", shout);
         }
     }
+
+    [Fact]
+    public void TheHostsPlayListTakesTwoSearchedSongsMovedDeletedAndMutedOnConfirm()
+    {
+        using (var session = new PlayerSession())
+        {
+            var host = session.InLobby("Listmaker");
+            host.CreateRoom();
+            const string row = "PLAYLIST_UI/MusicList/Scroll/Wrap/";
+            host.Tap("GameInfoBar/PlayListButton");
+            Assert.Contains(row + "0/Item/TitlePanel/m_Label: First Steps", host.WaitForScreen(row + "0/Item/TitlePanel", 20));
+            // The music tab lists every song; a search keeps those whose title or singer holds the text.
+            host.Send("click PLAYLIST_UI/MusicListTap\nwait 1\ntype PLAYLIST_UI/m_SearchInput band\nwait 1");
+            string found = host.Screen();
+            Assert.Contains(row + "0/Item/TitlePanel/m_Label: Third Light", found);
+            Assert.Contains(row + "1/Item/TitlePanel/m_Label: First Steps", found);
+            Assert.DoesNotContain("Second Wind", found);
+            host.Send("click " + row + "0/Item/Check\ntype PLAYLIST_UI/m_SearchInput choir\nwait 1\nclick " + row + "0/Item/Check");
+            // The play list tab: the song played till now, then the two added; the second added moved up, the first song deleted.
+            host.Send("click PLAYLIST_UI/PlayListTap\nwait 1\nclick " + row + "1/Item\nclick PLAYLIST_UI/m_UpButton\nwait 1");
+            host.Send("click " + row + "2/Item\nclick PLAYLIST_UI/m_DeleteButton\nwait 1\nclick PLAYLIST_UI/m_MuteButton");
+            Assert.Equal("wsetting_song_tab_11mute_on", host.Sprite("PLAYLIST_UI/m_MuteButton"));
+            // The new songs are downloaded on confirm, then the list is kept and the window closed.
+            host.Send("click PLAYLIST_UI/ConfirmButton");
+            Assert.Contains("Download them now?", host.WaitForScreen("POPUP_YESORNO/m_YesButton", 10));
+            host.Send("click UI Root/POPUP_YESORNO/m_YesButton");
+            for (int i = 0; i < 20 && host.Screen().Contains("PLAYLIST_UI"); i++)
+                host.Send("wait 1");
+            host.Tap("GameInfoBar/PlayListButton");
+            string kept = host.WaitForScreen(row + "1/Item/TitlePanel", 20);
+            Assert.Contains(row + "0/Item/TitlePanel/m_Label: Second Wind", kept);
+            Assert.Contains(row + "1/Item/TitlePanel/m_Label: Third Light", kept);
+            Assert.DoesNotContain("First Steps", kept);
+            Assert.Equal("wsetting_song_tab_11mute_on", host.Sprite("PLAYLIST_UI/m_MuteButton"));
+        }
+    }
 }

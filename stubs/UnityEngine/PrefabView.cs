@@ -17,7 +17,8 @@
 // OBJECT gets the UIButton it had in the prefab. An argument for a script parameter (NGUI passes a component of the
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
 // An argument "@Script.FIELD" is that field of the tapped object's script at the tap (a parameter NGUI binds to a field).
-// "OBJECT.onChange = TARGET Component.Method" wires OBJECT's UIInput's onChange instead: the method gets the input's text;
+// "OBJECT.onChange = TARGET Component.Method" wires OBJECT's UIInput's onChange instead: the method gets the input's text (one of
+// no parameters reads the input itself);
 // "OBJECT.onFinished = TARGET Component.Method [ARG]" wires the end of OBJECT's tween (its UITweener's onFinished).
 using System;
 using System.Collections.Generic;
@@ -51,7 +52,7 @@ namespace UnityEngine
             string[] words = argument == null ? new string[0] : argument.Split(' ');
             for (Type t = type; method == null && t != null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == m_Method && (m.GetParameters().Length == Math.Min(words.Length, 1) || m.GetParameters().Length == words.Length)) { method = m; break; }
+                    if (m.Name == m_Method && (m.GetParameters().Length == Math.Min(words.Length, 1) || m.GetParameters().Length == words.Length || m_Input && m.GetParameters().Length == 0)) { method = m; break; }
             if (script == null || method == null)
             {
                 Debug.LogError("ViewButton " + name + ": no " + m_Script + "." + m_Method + " on " + (m_Target == null ? "null" : m_Target.name));
