@@ -139,6 +139,7 @@ public class BlueprintManager : MonoBehaviour
         for (int i = 0; i < gridCount; ++i)
         {
             GameObject clone = Instantiate(OriginalSlot, Vector3.zero, Quaternion.identity) as GameObject;
+            NGUITools.SetActive(clone, true);
             BlueprintSlot[] blueSlot = clone.GetComponentsInChildren<BlueprintSlot>();
             for (int j = 0; j < blueSlot.Length; ++j)
             {

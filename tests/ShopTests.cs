@@ -308,26 +308,57 @@ public class ShopTests
 			player.Send("click UI Root/SHOP/MaterialButton");
 			Buy(player, "Cloth", "9,150");
 			Buy(player, "Cloth", "9,100");
+			Buy(player, "Cloth", "9,050");
+			Buy(player, "Cloth", "9,000");
 			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
 			player.Send("click " + InvenSlot(player, "Starter package"));
 			player.Send("click PACKAGEBOX/OpenButton");
-			Assert.Contains("GameMoneyLabel: 10,100", player.WaitForScreen("GameMoneyLabel: 10,100", 20));
+			Assert.Contains("GameMoneyLabel: 10,000", player.WaitForScreen("GameMoneyLabel: 10,000", 20));
 			player.Send("click MENUBAR_SHOP/BlueprintButton");
 			const string Blueprint = "BLUEPRINT_MANAGER/Grid/OriginalSlot(Clone)/Slot0";
-			Assert.Contains(Blueprint + "/Name/m_Label: Hoodie pattern", player.WaitForScreen(Blueprint + "/Name/m_Label: Hoodie pattern", 20));
+			string screen = player.WaitForScreen(Blueprint + "/Name/m_Label: Hoodie pattern", 20);
+			Assert.Contains(Blueprint + "/Name/m_Label: Hoodie pattern", screen);
+			// The row template is no row of its own.
+			Assert.DoesNotContain("BLUEPRINT_MANAGER/OriginalSlot/", screen);
 			player.Send("click " + Blueprint);
-			string screen = player.WaitForScreen("BLUEPRINT_POPUP/ItemName: Hoodie pattern", 20);
-			Assert.Contains("CountLabel: 2 / 2", screen);
+			screen = player.WaitForScreen("BLUEPRINT_POPUP/ItemName: Hoodie pattern", 20);
+			Assert.Contains("CountLabel: 4 / 2", screen);
 			Assert.DoesNotContain("BLUEPRINT_POPUP/PopupPanel/", screen);
-			player.Send("click BLUEPRINT_POPUP/MainContainer/Optional0/SlotButton");
-			player.Send("click BLUEPRINT_POPUP/goCreateBt/CreateNowButton");
-			player.Send("click BLUEPRINT_POPUP/PopupPanel/YesButton");
-			player.Send("wait 3");
-			player.Send("click BLUEPRINT_POPUP/Blacksmith/ExitButton");
 			Character ch = session.Server.Accounts.FindByNickName("Maker").Character;
+			void MakeFemaleHoodie()
+			{
+				player.Send("click BLUEPRINT_POPUP/MainContainer/Optional0/SlotButton");
+				player.Send("click BLUEPRINT_POPUP/goCreateBt/CreateNowButton");
+				player.Send("click BLUEPRINT_POPUP/PopupPanel/YesButton");
+				player.Send("wait 3");
+				player.Send("click BLUEPRINT_POPUP/Blacksmith/ExitButton");
+			}
+			MakeFemaleHoodie();
 			Until(player, () => ch.Items.Any(i => i.Id == 212));
 			Assert.Contains(ch.Items, i => i.Id == 212);
-			Assert.DoesNotContain(ch.Items, i => i.Id == 701 || i.Id == 604);
+			// The hoodie pattern is reloadable: it stays, waiting out its cool time (a day, 100 an hour to end at once).
+			player.WaitForScreen(Blueprint + "/Name/m_Label: Hoodie pattern", 20);
+			player.Send("click " + Blueprint);
+			screen = player.WaitForScreen("goCoolTimeBt/lbCoolTime: 24h 0m", 20);
+			Assert.Contains("goCoolTimeBt/lbCoolTime: 24h 0m", screen);
+			player.Send("click BLUEPRINT_POPUP/goCoolTimeBt");
+			screen = player.WaitForScreen("goCoolTimePopup/lbResetPrice: 2400", 10);
+			Assert.Contains("goCoolTimePopup/lbResetPrice: 2400", screen);
+			lock (session.Server.Sync)
+				ch.GameMoney = 2000;
+			player.Send("click BLUEPRINT_POPUP/goCoolTimePopup/ResetButton");
+			Assert.Contains("POPUP_MESSAGE/m_Label: You don't have enough money.", player.WaitForScreen("You don't have enough money.", 20));
+			lock (session.Server.Sync)
+				ch.GameMoney = 10000;
+			player.Send("click BLUEPRINT_POPUP/goCoolTimePopup/ResetButton");
+			screen = player.WaitForScreen("GameMoneyLabel: 7,600", 20);
+			Assert.Contains("GameMoneyLabel: 7,600", screen);
+			Assert.DoesNotContain("BLUEPRINT_POPUP/goCoolTime", screen);
+			MakeFemaleHoodie();
+			Until(player, () => ch.Items.Count(i => i.Id == 212) == 2);
+			Assert.Equal(2, ch.Items.Count(i => i.Id == 212));
+			Assert.Contains(ch.Items, i => i.Id == 701);
+			Assert.DoesNotContain(ch.Items, i => i.Id == 604);
 			player.Quit();
 		}
 	}

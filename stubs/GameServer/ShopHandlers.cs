@@ -17,7 +17,10 @@ namespace GameServer
 		// Answers of CS_REQ_ITEMUSE: 1 used, 2 failed.
 		const byte UseOk = 1, UseFailed = 2;
 		// Answers of CS_REQ_DIYITEM (Blueprint's failure messages).
-		const byte CreateOk = 1, CreateFailed = 2, CreateNoUser = 3, CreateNoBlueprint = 4, CreateNoMaterial = 5, CreateGender = 6;
+		const byte CreateOk = 1, CreateFailed = 2, CreateNoUser = 3, CreateNoBlueprint = 4, CreateNoMaterial = 5, CreateGender = 6,
+			ResetFailed = 7, ResetNoMoney = 9;
+		// The cool time a reloadable blueprint (IsReloadEnable) starts on each make.
+		static readonly TimeSpan CoolTime = TimeSpan.FromHours(24);
 		// Answers of CS_REQ_ITEMDEAL's results.
 		const byte DealOk = 1, DealFailed = 2, DealItemType = 3, DealItemCount = 4, DealNoUser = 5, DealNoBeat = 6, DealOwn = 7, DealPrice = 8;
 		// Answer codes of CS_REQ_INAPP: 1 the purchase id, 4 a receipt that does not check.
@@ -458,9 +461,10 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Network key, kind (1 make, 2 make for another player), the blueprint's slot, the figure, the other player's
-		/// nickname, a price. Making uses up the blueprint and its materials and gives the blueprint's item of the
-		/// maker's (or the other player's) gender and that figure.
+		/// Network key, kind (1 make, 2 make for another player, 3 reset the cool time), the blueprint's slot, the figure,
+		/// the other player's nickname, a price. Making uses up the materials and the blueprint (a reloadable one is kept
+		/// and starts its cool time, in which it makes nothing) and gives the blueprint's item of the maker's (or the
+		/// other player's) gender and that figure.
 		/// </summary>
 		void CreateItem(Connection _conn, PacketReader _pac)
 		{
@@ -471,6 +475,7 @@ namespace GameServer
 			uint slot = _pac.ReadUInt32();
 			FIGURE figure = (FIGURE)_pac.ReadByte();
 			string target = _pac.ReadString(60);
+			uint price = _pac.ReadUInt32();
 
 			Character owner = ch;
 			if (kind == NetComponent_CreateItem.SEND)
@@ -480,6 +485,11 @@ namespace GameServer
 			}
 			Item blueprint = ch.Items.FirstOrDefault(i => i.Kind == USERINFO_TYPE.BLUEPRINT_INVEN && i.Slot == slot);
 			BlueprintInfo info = blueprint != null ? Find(m_Blueprints, (int)blueprint.Id) : null;
+			if (kind == NetComponent_CreateItem.RESET_COOLTIME)
+			{
+				_conn.Send(PacketType.SC_ANS_DIYITEM, new PacketWriter().Write(kind).Write(ResetCoolTime(ch, blueprint, info, price)));
+				return;
+			}
 			Dictionary<int, int> materials = info != null && info.Materials != null ? info.Materials : new Dictionary<int, int>();
 			CreateItemInfo made = info != null && owner != null
 				? info.Optional.FirstOrDefault(o => Fits(o.Gender, owner.Gender) && (o.Figure == FIGURE.NONE || o.Figure == figure)) : null;
@@ -490,6 +500,8 @@ namespace GameServer
 				result = CreateNoUser;
 			else if (info == null)
 				result = CreateNoBlueprint;
+			else if (info.IsReloadEnable && blueprint.WeaveEnds > DateTime.Now)
+				result = CreateFailed;
 			else if (!materials.All(m => ch.Items.Any(i => i.Kind == USERINFO_TYPE.MATERIAL_INVEN && i.Id == (uint)m.Key && i.Count >= m.Value)))
 				result = CreateNoMaterial;
 			else if (made == null)
@@ -503,11 +515,28 @@ namespace GameServer
 					if (owned.Count == 0)
 						ch.Items.Remove(owned);
 				}
-				ch.Items.Remove(blueprint);
+				if (info.IsReloadEnable)
+					blueprint.WeaveEnds = DateTime.Now + CoolTime;
+				else
+					ch.Items.Remove(blueprint);
 				Give(owner, made.Type, made.ItemNum, DAY.UNLIMITED, 1);
 				result = CreateOk;
 			}
 			_conn.Send(PacketType.SC_ANS_DIYITEM, new PacketWriter().Write(kind).Write(result));
+		}
+
+		/// <summary> Ends a reloadable blueprint's cool time for the price the game asks (game money). </summary>
+		static byte ResetCoolTime(Character _ch, Item _blueprint, BlueprintInfo _info, uint _price)
+		{
+			if (_info == null)
+				return CreateNoBlueprint;
+			if (!_info.IsReloadEnable || _blueprint.WeaveEnds <= DateTime.Now)
+				return ResetFailed;
+			if (_ch.GameMoney < _price)
+				return ResetNoMoney;
+			_ch.GameMoney -= _price;
+			_blueprint.WeaveEnds = default(DateTime);
+			return CreateOk;
 		}
 
 		/// <summary>
