@@ -344,6 +344,7 @@ public class ShopTests
 			player.Send("click BLUEPRINT_POPUP/goCoolTimeBt");
 			screen = player.WaitForScreen("goCoolTimePopup/lbResetPrice: 2400", 10);
 			Assert.Contains("goCoolTimePopup/lbResetPrice: 2400", screen);
+			// Short of the price (set on the server), the reset is refused; with the money it is paid and the pattern makes again.
 			lock (session.Server.Sync)
 				ch.GameMoney = 2000;
 			player.Send("click BLUEPRINT_POPUP/goCoolTimePopup/ResetButton");
