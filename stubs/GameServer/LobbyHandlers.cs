@@ -59,10 +59,10 @@ namespace GameServer
 				case USERINFO_TYPE.ACC_INVEN:
 					SendList(_conn, type, ch.ItemsOf(type), (w, i) =>
 					{
-						ItemHead(w, i).Write(Date(i.Expires), 60);
-						foreach (uint ability in i.Abilities)
-							w.Write(ability);
-						w.Write(i.EnchantLevel);
+						// As the client reads them (ItemTableClass): the fusions made, then exp, beat, couple, fam and coin.
+						uint[] a = i.Abilities;
+						ItemHead(w, i).Write(Date(i.Expires), 60).Write(i.EnchantLevel).Write(a[(int)STATE_TYPE.EXP - 1]).Write(a[(int)STATE_TYPE.BEAT - 1])
+							.Write(a[(int)STATE_TYPE.COUPLE - 1]).Write(a[(int)STATE_TYPE.FAM - 1]).Write(a[(int)STATE_TYPE.COIN - 1]);
 					});
 					break;
 				case USERINFO_TYPE.BLUEPRINT_INVEN:
