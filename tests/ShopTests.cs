@@ -189,6 +189,10 @@ public class ShopTests
 			for (int i = 0; i < 3; i++)
 				player.Send("click " + jewel);
 			Assert.DoesNotContain("PopupPanel/OkButton", player.Screen());
+			// A tap on a jewel's icon takes it out of the lab; a tap in the inventory puts it back.
+			player.Send("click UI Root/INVENTORY/m_BroochLab/Icon4");
+			Assert.DoesNotContain("m_BroochLab/Icon4", player.Screen());
+			player.Send("click " + jewel);
 			player.Send("click UI Root/INVENTORY/m_BroochLab/FusionButton");
 			Assert.Contains("m_BroochLab/PopupPanel/StateLabel: Beat +", player.WaitForScreen("StateLabel: Beat +", 20));
 			Character ch = session.Server.Accounts.FindByNickName("Jeweller").Character;
@@ -196,6 +200,18 @@ public class ShopTests
 			Assert.InRange(beat, 3u, 9u);
 			Assert.Contains("StateLabel: Beat +" + beat + "%", player.Screen());
 			Assert.DoesNotContain(ch.Items, i => i.Id == 601);
+			// With no booster the boast button offers it; bought, the next tap uses it and closes the result.
+			player.Send("click UI Root/INVENTORY/m_BroochLab/PopupPanel/BoastButton");
+			Assert.Contains("m_NameLabel: Brooch boast", player.WaitForScreen("BUYINGOPTION_COMMON/m_NameLabel", 10));
+			player.Send("click BUYINGOPTION_COMMON/m_BuyButton");
+			player.WaitForScreen("PopupPanel/BoastLabel: 1", 20);
+			player.Send("click UI Root/INVENTORY/m_BroochLab/PopupPanel/BoastButton");
+			Until(player, () => !ch.Items.Any(i => i.Id == 225));
+			Assert.DoesNotContain(ch.Items, i => i.Id == 225);
+			// Out of the lab, the fused brooch's glasses open its tooltip.
+			player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+			player.Send("click " + InvenSlot(player, "Crystal brooch") + "/m_ReadingGlasses");
+			Assert.Contains("m_ItemTooltipScript/BeatValue: +" + beat + "%", player.WaitForScreen("BeatValue", 10));
 			player.Quit();
 		}
 	}
@@ -222,9 +238,12 @@ public class ShopTests
 			player.Send("click CART/ScrollView/m_Wrap/0/Slot0/m_OptionButton");
 			Assert.Contains("BUYINGOPTION/m_7Days", player.WaitForScreen("BUYINGOPTION/m_7Days", 10));
 			Assert.DoesNotContain("m_Button/", player.Screen());
-			player.Send("click UI Root/BUYINGOPTION/CloseButton");
+			// Confirmed, the period chosen stays and the cart's total follows.
+			player.Send("click UI Root/BUYINGOPTION/m_30Days");
+			player.Send("click UI Root/BUYINGOPTION/m_Confirm");
+			Assert.Contains("Slot0/m_DayLabel: 30 days", player.WaitForScreen("CART/GameMoneyCostLabel: 3500", 10));
 			player.Send("click CART/PurchaseButton");
-			Assert.Contains("GameMoneyLabel: 7,500", player.WaitForScreen("GameMoneyLabel: 7,500", 20));
+			Assert.Contains("GameMoneyLabel: 6,500", player.WaitForScreen("GameMoneyLabel: 6,500", 20));
 			Assert.Equal(2, session.Server.Accounts.FindByNickName("Carter").Character.Items.Count(i => i.Id == 212 || i.Id == 211));
 			player.Quit();
 		}
@@ -438,6 +457,8 @@ public class ShopTests
 			string screen = seller.WaitForScreen("TRADE_SELL_WINDOW/m_WrapContent/Slot0/m_ItemCount", 10);
 			Assert.Contains("m_TradeUserNameLabel: Trade with Clothbuyer", screen);
 			Assert.Contains("Slot0/m_ItemCount: 3 pieces", screen);
+			seller.Send("click TRADE_SELL_WINDOW/PriceInputArea");
+			Assert.Contains("Choose an item to trade.", seller.WaitForScreen("Choose an item to trade.", 10));
 			seller.Send("click TRADE_SELL_WINDOW/m_WrapContent/Slot0/m_Button");
 			seller.Send("type TRADE_SELL_WINDOW/m_ItemCountInput 2");
 			seller.Send("type TRADE_SELL_WINDOW/m_TradePriceInput 500");

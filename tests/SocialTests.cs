@@ -77,6 +77,10 @@ public class SocialTests
             Assert.Contains("POPUP_MESSAGE/m_Label: Please type a message.", alice.WaitForScreen("Please type a message.", 10));
             // Each page shows none of the other's: writing, no letter's text nor reply button; reading, no input.
             Assert.DoesNotContain("m_ReadPage", alice.Screen());
+            // A letter of more than nine lines (as its label wraps it) is refused.
+            alice.Send("type MAIL_POPUP/m_WritePage/ContextInput " + string.Concat(Enumerable.Repeat("one two three four ", 12)));
+            alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
+            Assert.Contains("m_Label: The mail has too many lines.", alice.WaitForScreen("too many lines", 10));
             alice.Send("type MAIL_POPUP/m_WritePage/ContextInput see you at the dance");
             alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
             bob.Send("wait 3");
