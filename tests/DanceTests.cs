@@ -331,15 +331,27 @@ public class DanceTests
             // The guest readies by itself; the master starts when the room's time is over.
             second.Send("until CLASSIC_KEYNOTEBAR 240");
             first.Send("until CLASSIC_KEYNOTEBAR 240");
+            // The second types a few keys and leaves mid-song: the first plays it out.
+            uint money = CharacterOf(session, "Rank2").GameMoney;
             Play(first, "CLASSIC_KEYNOTEBAR");
-            Play(second, "CLASSIC_KEYNOTEBAR");
-            second.Send("until m_Player/m_RecordGauge/CurrentScore 180");
+            Assert.Contains("CLASSIC_KEYNOTEBAR", second.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+            second.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 20)));
+            second.Quit();
             string screen = first.WaitForScreen("m_RecordGauge/CurrentScore:", 180);
             Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
             Assert.True(m.Success, screen);
             uint score = uint.Parse(m.Groups[1].Value.Replace(",", ""));
             Assert.True(score > 0);
             Assert.Equal(score / 10, CharacterOf(session, "Rank1").Exp);
+            // The one who left is not on the result's board, and gets nothing.
+            first.Send("wait 2");
+            screen = first.Screen();
+            Assert.Contains("Board/Bar0/Nickname: ", screen);
+            Assert.DoesNotMatch(@"Board/Bar\d/Nickname: [^\n]*Rank2", screen);
+            Character left = CharacterOf(session, "Rank2");
+            Assert.Equal(0u, left.Exp);
+            Assert.Equal(money, left.GameMoney);
+            Assert.Equal(0u, left.LadderPoint);
             // Asked again from the lobby (tapped again while the lobby's loading takes no tap), the lobby's end takes the
             // result with it and the ranking room's loading view shows the grade's own name.
             lock (session.Server.Sync)
@@ -379,6 +391,16 @@ public class DanceTests
             second.Send(match);
             // Only the first types the keys: it wins the match and its ladder points.
             second.Send("until CLASSIC_KEYNOTEBAR 180\nwait 200");
+            // The versus shows its V, and the S once the V's tween has ended, not before.
+            int start = first.Output.Length;
+            first.Send("until RANKING_MATCH_RESULT/VSprite 120\nuntil RANKING_MATCH_RESULT/SSprite 0");
+            first.Settle();
+            Assert.DoesNotContain("no active object RANKING_MATCH_RESULT/VSprite", first.Output.Substring(start));
+            Assert.Contains("no active object RANKING_MATCH_RESULT/SSprite in time", first.Output.Substring(start));
+            start = first.Output.Length;
+            first.Send("until RANKING_MATCH_RESULT/SSprite 3");
+            first.Settle();
+            Assert.DoesNotContain("no active object", first.Output.Substring(start));
             // The song is short and its result shows a few seconds: the keys go a second at a time between looks.
             string screen = first.WaitForScreen("CLASSIC_KEYNOTEBAR", 120);
             for (int i = 0; i < 240 && !screen.Contains("(+10)"); i++)
@@ -388,6 +410,10 @@ public class DanceTests
             }
             Assert.Contains("Versus1", screen);
             Assert.Contains("(+10)", screen);
+            // The win grows by its tween, whose end plays the win effect.
+            Assert.Equal("rank_result_win", first.Sprite("RANKING_MATCH_RESULT/ResultSprite"));
+            first.Send("wait 2");
+            Assert.DoesNotContain("ViewButton", first.Output);
             Character one = CharacterOf(session, "Versus1"), two = CharacterOf(session, "Versus2");
             Assert.True(one.Exp > 0);
             Assert.Equal(10u, one.LadderPoint);

@@ -293,10 +293,17 @@ public class QuizTests
             string screen = screens[0];
             Assert.Equal(Question(screen), Question(screens[1]));
             string prize = Regex.Match(screen, @"lbPrizeMoney: (\d+)").Groups[1].Value;
+            // No chance: the roulette's button is not there.
+            Assert.DoesNotContain("RouletteButton", screen);
             Answer(player, screen, answers[Question(screen)]);
             // The right answer, the first of the room's one player, earned the prize shown; the desk counts it, the watcher's too.
             Assert.Contains("lbAccumulateScore: " + prize, RunAll(both, "lbAccumulateScore: " + prize, 60)[1]);
             Assert.Equal(uint.Parse(prize), account.Character.Gold);
+            // The desk's balloon shows it right, and goes with all it holds after its six seconds.
+            Assert.Equal("balloon_success", player.Sprite("spBack"));
+            both.ForEach(p => p.Send("wait 7"));
+            Assert.Equal("-", player.Sprite("spBack"));
+            Assert.DoesNotContain("/lbText:", player.Screen());
             // The other eleven go unanswered (no answer in time is wrong); after the twelfth the result window shows the
             // player's record, its one right answer.
             RunAll(both, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);

@@ -480,7 +480,8 @@ namespace GameServer
 			TEAM winner = Life(_game, TEAM.TEAM_A) != Life(_game, TEAM.TEAM_B) ? (Life(_game, TEAM.TEAM_A) > Life(_game, TEAM.TEAM_B) ? TEAM.TEAM_A : TEAM.TEAM_B)
 				: bomb != null && bomb.Team == TEAM.TEAM_A ? TEAM.TEAM_B : TEAM.TEAM_A;
 			Func<Seat, long> standing = s => teams ? (long)(IsBomb(_game.Mode) ? (s.Team == winner ? 1 : 0) : Wins(_game, s.Team)) << 40 | TeamScore(_game, s.Team) : s.Score;
-			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null)
+			// A player who left (his connection or room gone, as Stop skips him) is neither ranked nor paid.
+			List<Seat> seats = _game.Seats.Where(s => s.Account.Character != null && s.Account.GameConnection != null && s.Account.RoomNum == _game.Room)
 				.OrderByDescending(standing).ThenByDescending(s => s.Score).ThenBy(s => s.Slot).ToList();
 			// The song's record: the best kept of it in the mode's kind (the top record shown before a game), or of this game.
 			uint top = m_Host.Accounts.All().Where(a => a.Character != null).Select(a => a.Character)

@@ -8,7 +8,7 @@
 // array of a plain class: its fields' values in order, comma-separated; an asset
 // array such as Texture[]: the assets loaded by those names, blank where the art is missing). A line
 // "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script
-// (a number, text or enum field: to that value). Lines starting with # are comments.
+// (a number, text or enum field, or such a property as a tween's enabled: to that value). Lines starting with # are comments.
 // A line with OBJECT alone is an object of the prefab that the code looks for among its children (points of a stage);
 // "OBJECT @ TAG" is such an object with the tag it had (GameObject.FindWithTag finds it); "OBJECT -" one the prefab
 // held inactive (its scripts wake when the code shows it).
@@ -110,6 +110,9 @@ namespace UnityEngine
             GameObject owner = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
             Type type = ScriptType(script);
             FieldInfo f = type == null ? null : type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            // A property of the script (a tween the prefab held off: its enabled), set to the value.
+            PropertyInfo p = f == null && type != null && right.Length == 3 ? type.GetProperty(field) : null;
+            if (p != null && p.CanWrite) { p.SetValue(owner.GetComponent(type) ?? owner.AddComponent(type), Value(p.PropertyType, right[2])); return; }
             if (f == null) { Debug.LogError("view: no field " + script + "." + field); return; }
             bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
             bool single = !f.FieldType.IsArray && !list;
