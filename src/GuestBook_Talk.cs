@@ -18,8 +18,10 @@ public class GuestBook_Talk : MonoBehaviour
         m_DeleteButton.onClick.Add(new EventDelegate(Delete));
     }
 
+    /// <summary> Fills the row with its post and shows it (the list's template is held hidden). </summary>
     public void SetText(TalkInfo _info)
     {
+        gameObject.SetActive(true);
         m_Info = _info;
         m_NameLabel.text = _info.Writer_Name;
         m_DayLabel.text = _info.Day;

@@ -124,16 +124,12 @@ public class NetComponent_Couple : EventComponent_SuccessOrFailure
                         info.Writer_Name = _pac.ReadAsString(NAME);
                         info.Day = _pac.ReadAsString(NAME);
                         info.Talk = _pac.ReadAsString(TEXT);
-                        if (type == TALK_TYPE.COUPLE_GUEST_BOOK)
-                            EventHub.AddGuestBookTalk(info);
-                        else
-                            EventHub.AddCoupleTalk(info);
+                        // Both couple lists hear every couple post and keep their own type's (TalkSorting_Couple).
+                        EventHub.AddCoupleTalk(info);
                     }
                 }
                 break;
             case COUPLE_REQ.DELETE_GUESTBOOK:
-                EventHub.RemoveGuestBookTalk(_pac.ReadAsUInt64());
-                break;
             case COUPLE_REQ.DELETE_LOVETALK:
                 EventHub.RemoveCoupleTalk(_pac.ReadAsUInt64());
                 break;

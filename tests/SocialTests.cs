@@ -401,6 +401,28 @@ public class SocialTests
             alice.Send("click COUPLE_UI/CoupleTalkTabButton");
             alice.Send("type COUPLE_UI/CoupleTalkContainer/CoupleTalkInput love you");
             alice.Send("click COUPLE_UI/CoupleTalkContainer/CoupleTalkInput");
+            // The guest book tab takes a post and the info tab the introduction, both for the partner to see.
+            alice.Send("click COUPLE_UI/GuestBookTabButton\nclick COUPLE_UI/GuestBookButton");
+            alice.Send("type COUPLE_UI/GuestBookContainer/GuestBookInput visit us\nclick COUPLE_UI/GuestBookContainer/GuestBookInput");
+            Assert.Contains("GuestBookContainer/Panel/Talks/m_Obj(Clone)/m_TalkLabel: visit us", alice.WaitForScreen("m_TalkLabel: visit us", 15));
+            alice.Send("click COUPLE_UI/CoupleTabButton\nclick COUPLE_UI/CoupleContainer/IntroduceEditButton");
+            alice.Send("type COUPLE_UI/CoupleContainer/IntroduceInput we met dancing\nclick COUPLE_UI/CoupleContainer/IntroduceInput");
+            // The couple items by category (the table's two flowers, one background), the help, a letter to the partner.
+            alice.Send("click COUPLE_UI/NextItemButton");
+            Assert.Contains("m_NameLabel: White lily", alice.WaitForScreen("m_NameLabel: White lily", 10));
+            alice.Send("click COUPLE_UI/BackgroundButton\nclick COUPLE_UI/NextItemButton");
+            Assert.Contains("m_NameLabel: Night sky", alice.WaitForScreen("m_NameLabel: Night sky", 10));
+            alice.Send("click COUPLE_UI/HelpButton");
+            Assert.Contains("COUPLE_UI/HelpPopupPanel/CloseButton", alice.WaitForScreen("HelpPopupPanel/CloseButton", 10));
+            alice.Send("click COUPLE_UI/HelpPopupPanel/CloseButton");
+            Assert.DoesNotContain("HelpPopupPanel", alice.Screen());
+            alice.Send("click COUPLE_UI/CoupleContainer/LetterButton");
+            Assert.Contains("UserNameInput: Bob9", alice.WaitForScreen("UserNameInput: Bob9", 10));
+            // The back key closes the letter, then the window, which is gone once it has slid out.
+            alice.Send("key Escape\nwait 1\nkey Escape");
+            string closed = alice.Screen();
+            for (int i = 0; i < 10 && closed.Contains("COUPLE_UI"); i++) { alice.Send("wait 1"); closed = alice.Screen(); }
+            Assert.DoesNotContain("COUPLE_UI", closed);
             bob.Send("click MENU_BAR_WAITINGROOM/m_HideRoot/ExitButton");
             Assert.Contains("RoomCreateButton", bob.WaitForScreen("RoomCreateButton", 30));
             // The ranking's couple tab lists the couple, the proposer first.
@@ -408,9 +430,13 @@ public class SocialTests
             Assert.Contains("RANKING_UI/Row1: 1. Bob9 & Alice9", bob.WaitForScreen("Row1: 1. Bob9 & Alice9", 20));
             bob.Send("click RANKING_UI/CloseButton");
             bob.Send("click CoupleButton");
-            bob.Send("wait 3");
+            Assert.Contains("IntroduceInput: we met dancing", bob.WaitForScreen("IntroduceInput: we met dancing", 20));
             bob.Send("click COUPLE_UI/CoupleTalkTabButton");
-            Assert.Contains("m_Obj(Clone)/m_TalkLabel: love you", bob.WaitForScreen("m_TalkLabel: love you", 20));
+            string talk = bob.WaitForScreen("m_TalkLabel: love you", 20);
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: love you", talk);
+            Assert.DoesNotContain("Talks/m_Obj/", talk);
+            bob.Send("click COUPLE_UI/GuestBookTabButton");
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: visit us", bob.WaitForScreen("m_TalkLabel: visit us", 20));
             bob.Send("click COUPLE_UI/BreakupButton");
             bob.Send("wait 2");
             // The break-up letter is bought from the break-up window (1000 beat).
