@@ -1017,8 +1017,8 @@ namespace GameServer
 		/// Kind (NetComponent_Couple.COUPLE_REQ) first in requests and answers: 1 propose to a uid (the other hears
 		/// 2 with the proposer), 3 answer a proposal (both hear the new couple's uid, or the proposer a refusal), 4 a
 		/// player's couple, 5 the couple items, 6-8 and 9-11 read, write and delete the couple's guest book and love
-		/// talk (the partner hears a new line at once), 12 the couple's introduction, 13 suggest breaking up, 14
-		/// break up at once with the break-up item, 15 a chat line to the partner.
+		/// talk (the partner hears a new line at once), 12 the couple's introduction (the partner hears the couple's data
+		/// again, as 4), 13 suggest breaking up, 14 break up at once with the break-up item, 15 a chat line to the partner.
 		/// </summary>
 		void Couple(Connection _conn, PacketReader _pac)
 		{
@@ -1071,18 +1071,7 @@ namespace GameServer
 				case 4:
 					{
 						Account whose = m_Host.Accounts.Find(_pac.ReadUInt32());
-						Couple couple = Ch(whose) != null ? whose.Character.Couple : null;
-						Account sender = couple != null ? m_Host.Accounts.Find(couple.Sender) : null;
-						Account receiver = couple != null ? m_Host.Accounts.Find(couple.Receiver) : null;
-						bool has = Ch(sender) != null && Ch(receiver) != null;
-						answer.Write((byte)1).Write(has);
-						if (has)
-						{
-							Partner(Partner(answer.Write(couple.Uid), sender), receiver).Write(CoupleLevel((uint)couple.LoveTalk.Count)).Write((uint)couple.LoveTalk.Count)
-								.Write((uint)(DateTime.Now.Date - couple.Since.Date).TotalDays).Write(Date(couple.Since), Name)
-								.Write(couple.Introduction, CoupleText).Write(0u).Write(0u).Write(0u).Write(0u)
-								.Write(couple.BreakupSuggester).Write(Date(couple.BreakupSuggested), Name);
-						}
+						CoupleData(answer, Ch(whose) != null ? whose.Character.Couple : null);
 					}
 					break;
 				case 5:
@@ -1143,6 +1132,9 @@ namespace GameServer
 						if (own != null)
 							own.Introduction = introduction;
 						answer.Write((byte)(own != null ? 1 : 2));
+						// The partner's couple data is pushed to him, so his couple window shows the new introduction.
+						if (own != null && Ch(partner) != null)
+							SendTo(partner, PacketType.SC_ANS_COUPLE, CoupleData(new PacketWriter().Write((byte)4), own));
 					}
 					break;
 				case 13:
@@ -1192,6 +1184,23 @@ namespace GameServer
 					return;
 			}
 			_conn.Send(PacketType.SC_ANS_COUPLE, answer);
+		}
+
+		/// <summary> The answer to 4 (a player's couple): whether there is one, then its data. </summary>
+		PacketWriter CoupleData(PacketWriter _answer, Couple _couple)
+		{
+			Account sender = _couple != null ? m_Host.Accounts.Find(_couple.Sender) : null;
+			Account receiver = _couple != null ? m_Host.Accounts.Find(_couple.Receiver) : null;
+			bool has = Ch(sender) != null && Ch(receiver) != null;
+			_answer.Write((byte)1).Write(has);
+			if (has)
+			{
+				Partner(Partner(_answer.Write(_couple.Uid), sender), receiver).Write(CoupleLevel((uint)_couple.LoveTalk.Count)).Write((uint)_couple.LoveTalk.Count)
+					.Write((uint)(DateTime.Now.Date - _couple.Since.Date).TotalDays).Write(Date(_couple.Since), Name)
+					.Write(_couple.Introduction, CoupleText).Write(0u).Write(0u).Write(0u).Write(0u)
+					.Write(_couple.BreakupSuggester).Write(Date(_couple.BreakupSuggested), Name);
+			}
+			return _answer;
 		}
 
 		void Deliver(Account _to, Mail _mail)
