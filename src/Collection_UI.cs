@@ -76,6 +76,7 @@ public class Collection_UI : MonoBehaviour
         while (m_Rows.Count <= _index)
         {
             GameObject obj = m_RowPrefab != null ? NGUITools.AddChild(m_Grid.gameObject, m_RowPrefab) : NGUITools.AddChild(m_Grid.gameObject);
+            obj.SetActive(true);
             CollectionItemContainer row = obj.GetComponent<CollectionItemContainer>();
             if (row == null)
                 row = obj.AddComponent<CollectionItemContainer>();

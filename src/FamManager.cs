@@ -116,6 +116,9 @@ public class FamManager : MonoBehaviour
             UIManager.Inst.CloseSlideMenu();
         UIManager.Inst.m_State = MenuState.FAM;
         EventHub.FullSlideMenu(true);
+        // From a player's profile no fam window is open: it is opened as the lobby's fam button does.
+        if (FindObjectOfType<FamWindow>() == null)
+            UIManager.Inst.PopupUI(UITYPE.FAM_WINDOW);
 
         // The board is emptied (its notice hidden) before it shows this fam's notice and reads its messages again.
         FirstReadBoard();

@@ -284,9 +284,19 @@ public class RewardTests
             Assert.Contains("m_ProfileScript/Level: Lv.1", screen);
             Assert.Contains("m_ProfileScript/CreationDate: " + System.DateTime.Now.ToString("MM.dd"), screen);
             Assert.DoesNotContain("m_CollectionUI", screen);
+            // Its decoration shop is out until its button slides it in; its tabs and next button browse the profile items.
+            Assert.DoesNotContain("decorationShop", screen);
+            player.Send("click CHARACTERINFO/m_DecorationButton");
+            Assert.Contains("Slot1/m_NameLabel: Standing", player.WaitForScreen("decorationShop/Slot1/m_NameLabel", 10));
+            player.Send("click CHARACTERINFO/decorationShop/SkinButton");
+            player.WaitForScreen("Slot1/m_NameLabel: Plain frame", 10);
+            player.Send("click CHARACTERINFO/decorationShop/NextItemButton");
+            Assert.Contains("Slot2/m_PriceLabel: 1500", player.WaitForScreen("Slot2/m_NameLabel: Star frame", 10));
             player.Send("click m_CollectionButton");
             screen = player.WaitForScreen("m_Grid/m_RowPrefab/m_Title: Street dancer (0/3)", 10);
             Assert.DoesNotContain("m_ProfileScript", screen);
+            // The row the list copies is not listed itself.
+            Assert.DoesNotContain("m_CollectionUI/m_RowPrefab", screen);
             Assert.Contains("m_Grid/m_RowPrefab/m_Effect: Complete bonus: Beat +5", screen);
             Assert.Contains("m_Grid/m_RowPrefab/Item1/m_Name: Blue dress top", screen);
             // Closed, it is no longer over the lobby's wallet, whose extended one shows the lucky coins.
@@ -294,6 +304,13 @@ public class RewardTests
             screen = player.WaitForScreen("ExtendCash/ExtendLuckyCoinLabel: 0", 10);
             Assert.DoesNotContain("CHARACTERINFO", screen);
             Assert.DoesNotContain("m_Grid/m_RowPrefab", screen);
+            // Opened again, its guest book takes a post.
+            player.Send("click LOBBY_TAG/NameTag");
+            player.WaitForScreen("CHARACTERINFO/m_NameLabel: Collector", 20);
+            player.Send("click CHARACTERINFO/m_GuestButton");
+            player.Send("type CHARACTERINFO/GuestBookPanel/CommentInput welcome");
+            player.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
+            Assert.Contains("m_Obj(Clone)/m_TalkLabel: welcome", player.WaitForScreen("m_TalkLabel: welcome", 15));
             player.Quit();
         }
     }

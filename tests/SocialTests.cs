@@ -335,6 +335,15 @@ public class SocialTests
         {
             var alice = session.LoginNewCharacter("Alice8");
             var bob = session.LoginNewCharacter("Bob8");
+            // Alice has a fam and wears a dress the shop sells (as her profile shows it).
+            alice.Send("click FamButton");
+            alice.Send("until FAM_WINDOW/m_NameInput 30");
+            alice.Send("type FAM_WINDOW/m_NameInput Posters");
+            alice.Send("click FAM_WINDOW/m_CreateButton");
+            Assert.Contains("m_MemberLabel: Alice8", alice.WaitForScreen("m_MemberLabel: Alice8", 15));
+            alice.Send("click FAM_WINDOW/m_CloseButton");
+            lock (session.Server.Sync)
+                session.Server.Shop.Give(session.Server.Accounts.FindByNickName("Alice8").Character, TABLE_TYPE.SET, 402, DAY.UNLIMITED, 1).Worn = true;
             alice.Send("click CommunityButton");
             alice.Send("click COMMUNITY_BOARD/WriteButton");
             alice.Send("type COMMUNITY_BOARD/WritePopup/TitleInput Hi");
@@ -350,7 +359,10 @@ public class SocialTests
             bob.Send("click POPUP_USERTOOLTIP/InfoButton");
             // Its tabs are tapped once it is open (its name shown), as its opening turns to the profile tab.
             Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 15));
-            Assert.DoesNotContain("CommentInput", bob.Screen());
+            // Another's profile has no decoration shop (the owner's, slid in by her own button).
+            string visit = bob.Screen();
+            Assert.DoesNotContain("CommentInput", visit);
+            Assert.DoesNotContain("decorationShop", visit);
             bob.Send("click CHARACTERINFO/m_GuestButton");
             bob.Send("type CHARACTERINFO/GuestBookPanel/CommentInput nice moves");
             bob.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
@@ -361,6 +373,21 @@ public class SocialTests
             string book = alice.WaitForScreen("m_TalkLabel: nice moves", 15);
             Assert.Contains("m_Obj(Clone)/m_NameLabel: Bob8", book);
             Assert.Contains("m_Obj(Clone)/m_TalkLabel: nice moves", book);
+            // Her fam's name on her profile opens the fam window on her fam.
+            bob.Send("click CHARACTERINFO/m_ProfileButton");
+            bob.Send("click m_FamCollider");
+            Assert.Contains("InfoTap/FamMaster: Alice8", bob.WaitForScreen("InfoTap/FamName: Lv.0 Posters", 15));
+            // Her outfit button puts her dress in Bob's cart in the shop.
+            bob.Send("click FAM_WINDOW/m_CloseButton");
+            bob.Send("click CommunityButton");
+            bob.WaitForScreen("m_TitleLabel: Hi", 15);
+            bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
+            bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
+            bob.Send("wait 2");
+            bob.Send("click POPUP_USERTOOLTIP/InfoButton");
+            bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 15);
+            bob.Send("click CHARACTERINFO/m_CordiButton");
+            Assert.Contains("m_ItemName: Party dress", bob.WaitForScreen("m_ItemName: Party dress", 90));
             alice.Quit();
             bob.Quit();
         }

@@ -9,7 +9,7 @@
 //                               entry FILE.EXT written from its values (see WriteValues), other files go in as they are
 // Any other .unity3d is a bundle with no entries (no art is made: its assets come back as placeholders); one under
 // an animation or dance folder holds its one (encrypted) entry, itself a bundle holding a blank clip (under an acc
-// folder: a blank prefab, the accessory's GameObject); one named NAME_icon
+// or a background folder: a blank prefab, the accessory's or the profile background's GameObject); one named NAME_icon
 // or one under an icon or texture folder (icon, itemicon, texture) holds one blank image.
 // Anything else is 404.
 using System;
@@ -282,7 +282,7 @@ namespace GameServer
                 string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
                 byte[] data = ctx.Request.HttpMethod != "GET" && ctx.Request.HttpMethod != "HEAD" ? null
                     : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/animation/") || path.ToLowerInvariant().Contains("/dance/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name)
-                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/acc/") || path.ToLowerInvariant().Contains("/parts/") || path.ToLowerInvariant().Contains("/set/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name, ".view")
+                    : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/acc/") || path.ToLowerInvariant().Contains("/parts/") || path.ToLowerInvariant().Contains("/set/") || path.ToLowerInvariant().Contains("/background/")) && name.EndsWith(".unity3d") ? EncryptedClipBundle(name, ".view")
                     : !m_files.ContainsKey(name) && (path.ToLowerInvariant().Contains("/icon/") || path.ToLowerInvariant().Contains("/itemicon/") || path.ToLowerInvariant().Contains("/texture/") || name.EndsWith("_icon.unity3d")) && name.EndsWith(".unity3d") ? IconBundle(name)
                     : Find(name);
                 if (data == null)

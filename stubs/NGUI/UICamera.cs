@@ -121,7 +121,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>
 	/// Whether a person sees the object, so a tap can reach it: not when its own widget is off, nor when it or a widget above it is
 	/// transparent (alpha 0; NGUI multiplies a widget's alpha down the hierarchy, its finalAlpha), nor when a panel it is
-	/// drawn in, its own or one above, is (a window hidden by its panel's alpha).
+	/// drawn in, its own or one above, is (a window hidden by its panel's alpha), nor when its position tween has left it off the screen.
 	/// </summary>
 	public static bool IsSeen(GameObject go)
 	{
@@ -131,8 +131,16 @@ public class UICamera : MonoBehaviour
 				if (widget.enabled ? widget.alpha <= 0f : t == go.transform) return false;
 			foreach (UIPanel panel in t.gameObject.GetComponents<UIPanel>())
 				if (panel.alpha <= 0f) return false;
+			// A window its position tween has slid off the screen and left there (a slide-in menu that is out).
+			foreach (TweenPosition slide in t.gameObject.GetComponents<TweenPosition>())
+				if (!slide.enabled && OffScreen(ScreenPositionOf(t.gameObject))) return false;
 		}
 		return true;
+	}
+
+	static bool OffScreen(Vector2 at)
+	{
+		return at.x < 0f || at.x > Screen.width || at.y < 0f || at.y > Screen.height;
 	}
 
 	/// <summary>
