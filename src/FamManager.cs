@@ -23,6 +23,7 @@ public class FamManager : MonoBehaviour
     private NetComponent_Fam m_Net;
     private NetComponent_FamBoard m_Board;
     private int m_DefuseRemain;
+    private string m_VisitedFam;
 
     void Awake()
     {
@@ -102,6 +103,10 @@ public class FamManager : MonoBehaviour
     {
         if (string.IsNullOrEmpty(_famName))
             return;
+        // The window a profile opened reloads its player's own fam as it starts: it stays on the fam visited.
+        if (_info == null && m_VisitedFam != null)
+            _famName = m_VisitedFam;
+        m_VisitedFam = null;
         StartCoroutine(Co_OpenFamWindow(_famName));
     }
     private IEnumerator Co_OpenFamWindow(string _famName)
@@ -118,7 +123,10 @@ public class FamManager : MonoBehaviour
         EventHub.FullSlideMenu(true);
         // From a player's profile no fam window is open: it is opened as the lobby's fam button does.
         if (FindObjectOfType<FamWindow>() == null)
+        {
+            m_VisitedFam = PlayerInfo.Inst.IsFam ? _famName : null;
             UIManager.Inst.PopupUI(UITYPE.FAM_WINDOW);
+        }
 
         // The board is emptied (its notice hidden) before it shows this fam's notice and reads its messages again.
         FirstReadBoard();

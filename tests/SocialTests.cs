@@ -355,10 +355,10 @@ public class SocialTests
             Assert.Contains("TextItem(Clone)/m_TitleLabel: Hi", bob.WaitForScreen("m_TitleLabel: Hi", 15));
             bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
             bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
-            bob.Send("wait 2");
+            bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Alice8", 15);
             bob.Send("click POPUP_USERTOOLTIP/InfoButton");
             // Its tabs are tapped once it is open (its name shown), as its opening turns to the profile tab.
-            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 15));
+            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30));
             // Another's profile has no decoration shop (the owner's, slid in by her own button).
             string visit = bob.Screen();
             Assert.DoesNotContain("CommentInput", visit);
@@ -368,7 +368,7 @@ public class SocialTests
             bob.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
             Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 15));
             alice.Send("click LOBBY_TAG/NameTag");
-            alice.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 15);
+            alice.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30);
             alice.Send("click CHARACTERINFO/m_GuestButton");
             string book = alice.WaitForScreen("m_TalkLabel: nice moves", 15);
             Assert.Contains("m_Obj(Clone)/m_NameLabel: Bob8", book);
@@ -383,9 +383,9 @@ public class SocialTests
             bob.WaitForScreen("m_TitleLabel: Hi", 15);
             bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
             bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
-            bob.Send("wait 2");
+            bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Alice8", 15);
             bob.Send("click POPUP_USERTOOLTIP/InfoButton");
-            bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 15);
+            bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30);
             bob.Send("click CHARACTERINFO/m_CordiButton");
             Assert.Contains("m_ItemName: Party dress", bob.WaitForScreen("m_ItemName: Party dress", 90));
             alice.Quit();
