@@ -1,4 +1,4 @@
-// Stand-in for NGUI: a text field keeping its value, shown on its label (or the default text when empty), with onChange and onSubmit; written from the callers in src/.
+// Stand-in for NGUI: a text field keeping its value, shown on its label (or the default text when empty), with onChange and onSubmit (Enter in the field a tap selected); written from the callers in src/.
 
 using System.Collections.Generic;
 using UnityEngine;
@@ -69,6 +69,17 @@ public class UIInput : MonoBehaviour
 	void OnDisable()
 	{
 		if (selection == this) selection = null;
+	}
+
+	/// <summary>A tap on the field gives it the focus; Enter then submits it.</summary>
+	void OnClick()
+	{
+		isSelected = true;
+	}
+
+	void Update()
+	{
+		if (isSelected && Input.GetKeyDown(KeyCode.Return)) Submit();
 	}
 
 	/// <summary>What pressing Enter in the field does: runs onSubmit with current set to this input.</summary>

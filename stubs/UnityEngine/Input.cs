@@ -53,5 +53,5 @@ namespace UnityEngine
 
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
-    public enum KeyCode { Escape = 27, A = 97, D = 100, S = 115 }
+    public enum KeyCode { Return = 13, Escape = 27, A = 97, D = 100, S = 115 }
 }

@@ -5,7 +5,7 @@
 // on TARGET ("." is the prefab itself), with the optional argument. A line "OBJECT : Script ..." puts those scripts
 // on OBJECT (a list's rows, which the code only finds). A line "FIELD[] = TARGET Component PATH..." fills an array
 // field wired in the inspector with that script's element type on each PATH (a Vector3 array: x,y,z values; a list or
-// array of a plain class: its fields' values in order, comma-separated; an asset
+// array of a plain class: its fields' values in order, comma-separated, a path for a Component or GameObject field; an asset
 // array such as Texture[]: the assets loaded by those names, blank where the art is missing). A line
 // "FIELD = TARGET Component PATH" (no method) sets one object field wired in the inspector to PATH's object or script
 // (a number, text or enum field, or such a property as a tween's enabled: to that value). Lines starting with # are comments.
@@ -18,7 +18,8 @@
 // button) is the tapped object's script of that type: "this", or FIELD=VALUE to set one of its fields first.
 // An argument "@Script.FIELD" is that field of the tapped object's script at the tap (a parameter NGUI binds to a field).
 // "OBJECT.onChange = TARGET Component.Method" wires OBJECT's UIInput's onChange instead: the method gets the input's text (one of
-// no parameters reads the input itself);
+// no parameters reads the input itself); on an OBJECT that holds a UIPopupList (put on it by an earlier line), the list's
+// onChange: the method gets ARG ("this": the list), as does "OBJECT.onSubmit = TARGET Component.Method [ARG]" on its UIInput's onSubmit;
 // "OBJECT.onFinished = TARGET Component.Method [ARG]" wires the end of OBJECT's tween (its UITweener's onFinished).
 using System;
 using System.Collections.Generic;
@@ -41,6 +42,7 @@ namespace UnityEngine
 
         void OnInput() { Call(GetComponent<UIInput>().value); }
 
+        // A tween's end, an input's submit, a popup list's choice: the method with the line's argument.
         void OnFinished() { Call(m_Argument); }
 
         void Call(string argument)
@@ -123,7 +125,7 @@ namespace UnityEngine
                 string[] xyz = right[i].Split(',');
                 if (element.IsEnum || element.IsPrimitive || element == typeof(string)) { items.SetValue(Value(element, right[i]), i - 2); continue; }
                 if (element == typeof(Vector3)) { items.SetValue(new Vector3(Num(xyz[0]), Num(xyz[1]), Num(xyz[2])), i - 2); continue; }
-                if (element.IsClass && !typeof(Object).IsAssignableFrom(element)) { items.SetValue(Values(element, xyz), i - 2); continue; }
+                if (element.IsClass && !typeof(Object).IsAssignableFrom(element)) { items.SetValue(Values(element, xyz, prefab), i - 2); continue; }
                 if (!typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject)) { items.SetValue(Resources.Load(right[i], element), i - 2); continue; }
                 GameObject go = prefab.transform.FindPath(right[i], true).gameObject;
                 items.SetValue(element == typeof(GameObject) ? (object)go : (go.GetComponent(element) ?? go.AddComponent(element)), i - 2);
@@ -148,12 +150,17 @@ namespace UnityEngine
         }
 
         // A plain serialized class (a list's entry) with its public fields set in order from the values.
-        static object Values(Type type, string[] values)
+        static object Values(Type type, string[] values, GameObject prefab)
         {
             object o = Activator.CreateInstance(type);
             FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public);
             for (int i = 0; i < values.Length; i++)
-                fields[i].SetValue(o, Convert.ChangeType(values[i], fields[i].FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            {
+                Type ft = fields[i].FieldType;
+                GameObject go = typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject) ? prefab.transform.FindPath(values[i], true).gameObject : null;
+                fields[i].SetValue(o, go == null ? Convert.ChangeType(values[i], ft, System.Globalization.CultureInfo.InvariantCulture)
+                    : ft == typeof(GameObject) ? (object)go : go.GetComponent(ft) ?? go.AddComponent(ft));
+            }
             return o;
         }
 
@@ -211,12 +218,14 @@ namespace UnityEngine
                     FillArray(prefab, target, call, left, new[] { target, call, right[2] });
                     continue;
                 }
-                bool finished = left.EndsWith(".onFinished");
-                int ev = left.EndsWith(".onChange") || finished ? left.LastIndexOf('.') : -1;
+                bool finished = left.EndsWith(".onFinished"), submit = left.EndsWith(".onSubmit");
+                int ev = left.EndsWith(".onChange") || finished || submit ? left.LastIndexOf('.') : -1;
                 GameObject go = prefab.transform.FindPath(ev < 0 ? left : left.Substring(0, ev), true).gameObject;
                 if (ev < 0 && go.GetComponents<UIButton>().Length == 0) go.AddComponent<UIButton>();
                 ViewButton button = go.AddComponent<ViewButton>();
                 if (finished) go.GetComponent<UITweener>().onFinished.Add(new EventDelegate(button.OnFinished));
+                else if (submit) go.GetComponent<UIInput>().onSubmit.Add(new EventDelegate(button.OnFinished));
+                else if (ev >= 0 && go.GetComponents<UIPopupList>().Length > 0) go.GetComponent<UIPopupList>().onChange.Add(new EventDelegate(button.OnFinished));
                 else if (ev >= 0) go.GetComponent<UIInput>().onChange.Add(new EventDelegate(button.OnInput));
                 button.m_Input = ev >= 0;
                 button.m_Target = target == "." ? prefab : prefab.transform.FindPath(target, true).gameObject;
