@@ -230,6 +230,17 @@ public class RewardTests
             Assert.Contains("Wrap/0/State: In progress", screen);
             Assert.Contains("Wrap/0/ItemCountLabel: 100", screen);
             Assert.DoesNotContain("NullReferenceException", player.Output);
+            // First song handed in (set on the server, brought by a second login): the tab's button hides it, then shows it again.
+            lock (session.Server.Sync)
+                session.Server.Accounts.FindByNickName("Eventer").Character.Quests.Add(new Quest { Slot = 2, Id = 3, Count = 1, Complete = true });
+            player = session.LogInAgain(player);
+            player.Send("until EventButton 60\nclick EventButton\nclick m_EventTap_Button");
+            player.WaitForScreen("Wrap/0/State: Done", 20);
+            player.Send("click EventTap_Obj/m_Button");
+            Assert.Equal("event_btn_showall", player.Sprite("EventTap_Obj/m_Button"));
+            Assert.DoesNotContain("Wrap/0/TItle", player.Screen());
+            player.Send("click EventTap_Obj/m_Button");
+            Assert.Contains("Wrap/0/TItle: First song", player.WaitForScreen("Wrap/0/TItle: First song", 10));
             // The daily challenge from the lobby's menu bar: a stage for each DJ.
             player.Send("click DailyChallengeButton");
             Assert.Contains("DailyChallengeUI(Clone)/Stage4/Button", player.WaitForScreen("Stage4/Button", 20));

@@ -183,11 +183,47 @@ public class SocialTests
             alice.Send("click ChatButton");
             alice.Send("click FamTab");
             Assert.Contains("[Bob5] ok", alice.WaitForScreen("[Bob5] ok", 15));
-            bob.Send("click FULLCHAT_WINDOW/CloseButton");
-            bob.Send("click FamButton");
+            // The master opens an event on the fam's funds (set on the server): an empty title is refused, then a title,
+            // three days and a first prize of 500 cash and a second of 200 beat.
+            lock (session.Server.Sync)
+            {
+                session.Server.Accounts.FindByNickName("Alice5").Character.Fam.Cash = 1000;
+                session.Server.Accounts.FindByNickName("Alice5").Character.Fam.Beat = 1000;
+            }
+            const string popup = "click EventTap/goEventPopup/";
+            alice.Send("click FULLCHAT_WINDOW/CloseButton\nclick FamButton\nclick FAM_WINDOW/EventTab");
+            alice.WaitForScreen("EventTap/goEventOpneButton", 15);
+            alice.Send("click EventTap/goEventOpneButton\n" + popup + "OpenCheckButton");
+            Assert.Contains("POPUP_MESSAGE/m_Label: Enter a title for the event.", alice.WaitForScreen("Enter a title", 10));
+            alice.Send("type EventTap/goEventPopup/inputEventTitle Spring cup");
+            alice.Send(popup + "plDateType\n" + popup + "plDateType/Drop-down List/3 days");
+            alice.Send(popup + "Reward1/inputAmount\ntype EventTap/goEventPopup/Reward1/inputAmount 500\nkey Return");
+            alice.Send(popup + "Reward2/plType\n" + popup + "Reward2/plType/Drop-down List/1");
+            alice.Send(popup + "Reward2/inputAmount\ntype EventTap/goEventPopup/Reward2/inputAmount 200\nkey Return\n" + popup + "OpenCheckButton");
+            string check = alice.WaitForScreen("goCheckPopup/Reward2/lbAmount: 200", 10);
+            Assert.Contains("goCheckPopup/lbCheckEventDuration: It runs for 3 days.", check);
+            Assert.Contains("goCheckPopup/Reward1/lbAmount: 500", check);
+            alice.Send(popup + "goCheckPopup/OpenButton\nwait 2\nclick FAM_WINDOW/EventTab");
+            alice.WaitForScreen("lbEventName: Spring cup", 15);
+            // The member sees it, with its prizes and no master's button.
+            bob.Send("click FULLCHAT_WINDOW/CloseButton\nclick FamButton\nclick FAM_WINDOW/EventTab");
+            string seen = bob.WaitForScreen("lbEventName: Spring cup", 15);
+            Assert.Contains("EventTap/lbEventType: Giving event", seen);
+            Assert.Contains("EventTap/lbEventDate: Ends in", seen);
+            Assert.Contains("EventTap/Reward1/lbAmount: 500", seen);
+            Assert.Contains("EventTap/Reward2/lbAmount: 200", seen);
+            Assert.DoesNotContain("goEventCalculateButton", seen);
+            Assert.Equal("fam_icon_beat", bob.Sprite("EventTap/Reward2/spIcon"));
             bob.Send("click FAM_WINDOW/m_LeaveButton");
             bob.Send("wait 2");
-            alice.Send("click FULLCHAT_WINDOW/CloseButton");
+            // Its end passed (set on the server), the master settles it.
+            lock (session.Server.Sync)
+                session.Server.Accounts.FindByNickName("Alice5").Character.Fam.EventEnd = System.DateTime.Now.AddMinutes(-1);
+            alice.Send("click FAM_WINDOW/EventTab");
+            alice.WaitForScreen("EventTap/goEventCalculateButton", 15);
+            alice.Send("click EventTap/goEventCalculateButton\nclick POPUP_YESORNO/m_YesButton");
+            Assert.Contains("POPUP_MESSAGE/m_Label: Thank you for giving!", alice.WaitForScreen("Thank you for giving!", 15));
+            alice.Send("click FAM_WINDOW/m_CloseButton");
             alice.Send("click FamButton");
             const string alone = "(MASTER)\nlabel  UI Root/FAM_WINDOW/m_WaitingLabel";
             Assert.Contains(alone, alice.WaitForScreen(alone, 15));
