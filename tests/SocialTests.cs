@@ -221,8 +221,8 @@ public class SocialTests
                 session.Server.Accounts.FindByNickName("Alice5").Character.Fam.EventEnd = System.DateTime.Now.AddMinutes(-1);
             alice.Send("click FAM_WINDOW/EventTab");
             alice.WaitForScreen("EventTap/goEventCalculateButton", 15);
-            alice.Send("click EventTap/goEventCalculateButton\nclick POPUP_YESORNO/m_YesButton");
-            Assert.Contains("POPUP_MESSAGE/m_Label: Thank you for giving!", alice.WaitForScreen("Thank you for giving!", 15));
+            alice.Send("click EventTap/goEventCalculateButton\nclick POPUP_YESORNO/m_YesButton\nwait 2\nclick FAM_WINDOW/EventTab");
+            Assert.Contains("lbEventDate: The fam has no event now.", alice.WaitForScreen("The fam has no event now.", 15));
             alice.Send("click FAM_WINDOW/m_CloseButton");
             alice.Send("click FamButton");
             const string alone = "(MASTER)\nlabel  UI Root/FAM_WINDOW/m_WaitingLabel";
