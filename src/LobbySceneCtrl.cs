@@ -139,6 +139,9 @@ public class LobbySceneCtrl : SceneCtrl
                 GameObject cp = new GameObject("CoupleManager");
                 cp.AddComponent<CoupleManager>();
             }
+            // The couple poses' table, which a couple's figures ask for their pose.
+            if (GameObject.Find("CoupleAniManager") == null)
+                new GameObject("CoupleAniManager").AddComponent<CoupleAniManager>();
             // The emotions' tables and the emotion packets, which every character's animation controller asks.
             if (GameObject.Find("EmotionManager") == null)
                 new GameObject("EmotionManager").AddComponent<EmotionManager>();

@@ -475,6 +475,9 @@ public class SocialTests
             Assert.Contains("m_NameLabel: White lily", alice.WaitForScreen("m_NameLabel: White lily", 10));
             alice.Send("click COUPLE_UI/BackgroundButton\nclick COUPLE_UI/NextItemButton");
             Assert.Contains("m_NameLabel: Night sky", alice.WaitForScreen("m_NameLabel: Night sky", 10));
+            // The pose (one in the table) is drawn on the pair's figures from the couple pose table.
+            alice.Send("click COUPLE_UI/PoseButton\nclick COUPLE_UI/NextItemButton\nclick COUPLE_UI/PrevItemButton");
+            Assert.Contains("m_NameLabel: Hand in hand", alice.WaitForScreen("m_NameLabel: Hand in hand", 10));
             alice.Send("click COUPLE_UI/HelpButton");
             Assert.Contains("COUPLE_UI/HelpPopupPanel/CloseButton", alice.WaitForScreen("HelpPopupPanel/CloseButton", 10));
             alice.Send("click COUPLE_UI/HelpPopupPanel/CloseButton");
@@ -486,6 +489,8 @@ public class SocialTests
             string closed = alice.Screen();
             for (int i = 0; i < 10 && closed.Contains("COUPLE_UI"); i++) { alice.Send("wait 1"); closed = alice.Screen(); }
             Assert.DoesNotContain("COUPLE_UI", closed);
+            Assert.DoesNotContain("Exception", alice.Output);
+            Assert.DoesNotContain("POPUP_OK", alice.Output);
             bob.Send("click MENU_BAR_WAITINGROOM/m_HideRoot/ExitButton");
             Assert.Contains("RoomCreateButton", bob.WaitForScreen("RoomCreateButton", 30));
             // The ranking's couple tab lists the couple, the proposer first.
