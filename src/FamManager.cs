@@ -107,9 +107,9 @@ public class FamManager : MonoBehaviour
         if (_info == null && m_VisitedFam != null)
             _famName = m_VisitedFam;
         m_VisitedFam = null;
-        StartCoroutine(Co_OpenFamWindow(_famName));
+        StartCoroutine(Co_OpenFamWindow(_famName, _info != null));
     }
-    private IEnumerator Co_OpenFamWindow(string _famName)
+    private IEnumerator Co_OpenFamWindow(string _famName, bool _fromCard)
     {
         Request(() => m_Net.ReqFamInfo(_famName));
         while (m_isNowUpdating)
@@ -121,8 +121,9 @@ public class FamManager : MonoBehaviour
             UIManager.Inst.CloseSlideMenu();
         UIManager.Inst.m_State = MenuState.FAM;
         EventHub.FullSlideMenu(true);
-        // From a player's profile no fam window is open: it is opened as the lobby's fam button does.
-        if (FindObjectOfType<FamWindow>() == null)
+        // From a player's profile no fam window is open: it is opened as the lobby's fam button does (not for the fam
+        // window's own reload, whose window may have been closed meanwhile).
+        if (_fromCard && FindObjectOfType<FamWindow>() == null)
         {
             m_VisitedFam = PlayerInfo.Inst.IsFam ? _famName : null;
             UIManager.Inst.PopupUI(UITYPE.FAM_WINDOW);
