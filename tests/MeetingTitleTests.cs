@@ -88,7 +88,11 @@ public class MeetingTitleTests
                 Assert.NotEqual(0u, session.Server.Accounts.FindByNickName("TbubGuest").Character.TitleName);
         }
     }
+}
 
+// The meeting modes, a class of their own so that they run beside the title modes' tests.
+public class MeetingTests
+{
     [Theory]
     [InlineData("MeetingClassic", GAMEMODE.MEETING_CLASSIC, "key A\nwait 0.1\nkey D\nwait 0.1")]
     [InlineData("MeetingBubble", GAMEMODE.MEETING_BUBBLE, "until Head 1\nclick Head\nwait 0.1")]

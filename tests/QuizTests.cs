@@ -270,184 +270,192 @@ public class QuizTests
         }
     }
 
-    // The desks load as encrypted accessory bundles; the answer is judged by the server, whose gold the desk shows. A
-    // watcher sees the game to its end, the player paid and ranked alone.
-    [Fact]
-    public void QuizKingFromARoomJudgesTheTypedAnswerAndCountsItsGold()
+    // Quiz king, a class of its own so that it runs beside the quiz event's tests.
+    public class King
     {
-        using (var session = new PlayerSession())
+        // The desks load as encrypted accessory bundles; the answer is judged by the server, whose gold the desk shows. A
+        // watcher sees the game to its end, the player paid and ranked alone.
+        [Fact]
+        public void QuizKingFromARoomJudgesTheTypedAnswerAndCountsItsGold()
         {
-            Dictionary<string, string> answers = Answers(session);
-            var player = session.InLobby("King1");
-            Account account = session.Server.Accounts.FindByNickName("King1");
-            uint money = account.Character.GameMoney;
-            player.CreateRoom();
-            session.ChooseMode(player, "QuizKing", GAMEMODE.QUIZ_KING);
-            var watcher = session.InLobby("King1W");
-            watcher.Watch("King1", "King1W");
-            var both = new List<PlayerSession.Player> { player, watcher };
-
-            player.Send("click START_BUTTON/StartButton");
-            RunAll(both, "lbNo: No. 1", 120);
-            List<string> screens = NextQuestion(both, answers, null);
-            string screen = screens[0];
-            Assert.Equal(Question(screen), Question(screens[1]));
-            string prize = Regex.Match(screen, @"lbPrizeMoney: (\d+)").Groups[1].Value;
-            // No chance: the roulette's button is not there.
-            Assert.DoesNotContain("RouletteButton", screen);
-            Answer(player, screen, answers[Question(screen)]);
-            // The right answer, the first of the room's one player, earned the prize shown; the desk counts it, the watcher's too.
-            Assert.Contains("lbAccumulateScore: " + prize, RunAll(both, "lbAccumulateScore: " + prize, 60)[1]);
-            Assert.Equal(uint.Parse(prize), account.Character.Gold);
-            // The desk's balloon shows it right, and goes with all it holds after its six seconds.
-            Assert.Equal("balloon_success", player.Sprite("spBack"));
-            both.ForEach(p => p.Send("wait 7"));
-            Assert.Equal("-", player.Sprite("spBack"));
-            Assert.DoesNotContain("/lbText:", player.Screen());
-            // The other eleven go unanswered (no answer in time is wrong); after the twelfth the result window shows the
-            // player's record, its one right answer.
-            RunAll(both, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
-            both.ForEach(p => p.Send("wait 2"));
-            screen = player.Screen();
-            Assert.Matches("RightAnswer: [1-9]", screen);
-            // The result board's one row shows the gold won, and as its beat the purse's gain: none, no beat being paid.
-            Assert.Equal(uint.Parse(prize), DanceTests.BoardScore(player, 0));
-            Assert.Contains("Board/Bar0/Beat: " + (account.Character.GameMoney - money), screen);
-            Assert.DoesNotMatch(@"Board/Bar1/Nickname: \S", screen);
-            Assert.Contains("GAMERESULT/Board/Bar0/Nickname: King1", watcher.Screen());
-            // Back in the waiting room, its menu bar shows the gold won.
-            Assert.Contains("MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: " + prize, RunAll(both, "MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: ", 60)[0]);
-            both.ForEach(p => p.Quit());
-        }
-    }
-
-    // A guest whose game starts seconds after the host's still plays: the quiz is the room's two players, each question
-    // starting once both asked for it, and both see the two-player prize and earn its gold by their order.
-    [Fact]
-    public void QuizKingWaitsForAGuestWhoseGameStartsLate()
-    {
-        using (var session = new PlayerSession())
-        {
-            Dictionary<string, string> answers = Answers(session);
-            var host = session.InLobby("Early1");
-            var guest = session.InLobby("Late1");
-            host.CreateRoom();
-            session.ChooseMode(host, "QuizKing", GAMEMODE.QUIZ_KING);
-            guest.JoinByNumber(1);
-            Assert.Contains("m_NameLabel: Early1", guest.WaitForScreen("m_NameLabel: Early1", 60));
-            guest.Send("wait 1\nclick StartButton\nwait 1");
-            guest.Screen();
-            host.WaitForScreen("m_NameLabel: Late1", 20);
-            host.Send("wait 2\nclick START_BUTTON/StartButton");
-            // The host's game runs on alone while the guest's is held back.
-            host.Send("wait 8");
-            host.Screen();
-
-            var players = new List<PlayerSession.Player> { host, guest };
-            var screens = new List<string>();
-            for (int i = 0; i < 150 && screens.Count(s => answers.ContainsKey(Question(s) ?? "")) < 2; i++)
+            using (var session = new PlayerSession())
             {
-                players.ForEach(p => p.Send("wait 1"));
-                screens = players.Select(p => p.Screen()).ToList();
-            }
-            Assert.All(screens, s => Assert.True(answers.ContainsKey(Question(s) ?? ""), s));
-            string quiz = Question(screens[0]);
-            Assert.Equal(quiz, Question(screens[1]));
-            int difficulty = int.Parse(File.ReadLines(Path.Combine(session.Server.DataDir, "Bundles", "binarytable", "quizTable.txt"))
-                .Select(l => l.Split('\t')).First(c => c.Length > 5 && c[3] == quiz)[5]);
-            var rewards = (Dictionary<int, QUIZ_REWARD_DATA>)TableFile.Read(Path.Combine(session.Server.DataDir, "Bundles", "binarytable", "tbl_quiz_gameresult_gold.txt")).Objects[0];
-            int first = QuizHandlers.KingGold(rewards, 2, difficulty, 0, false), second = QuizHandlers.KingGold(rewards, 2, difficulty, 1, false);
-            Assert.All(screens, s => Assert.Contains("lbPrizeMoney: " + first, s));
+                Dictionary<string, string> answers = Answers(session);
+                var player = session.InLobby("King1");
+                Account account = session.Server.Accounts.FindByNickName("King1");
+                uint money = account.Character.GameMoney;
+                player.CreateRoom();
+                session.ChooseMode(player, "QuizKing", GAMEMODE.QUIZ_KING);
+                var watcher = session.InLobby("King1W");
+                watcher.Watch("King1", "King1W");
+                var both = new List<PlayerSession.Player> { player, watcher };
 
-            // The host answers first, the guest second: each earns its place's gold of the two-player row. The first answer
-            // is place 1 on its desk, and the prize shown is then the second's.
-            Answer(host, screens[0], answers[quiz]);
-            Assert.Contains("lbPrizeMoney: " + second, RunAll(players, "lbPrizeMoney: " + second, 10)[1]);
-            Assert.Equal("table_rank1", guest.Sprite("spOrder#1"));
-            Answer(guest, screens[1], answers[quiz]);
-            // Both desks show their places until the answer shows; then their results, and no place.
-            Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(players));
-            RunAll(players, "lbAccumulateScore: " + second, 20);
-            Assert.Equal("-", host.Sprite("spOrder#1"));
-            Assert.Equal(new[] { "chance_icon_rank1", "chance_icon_rank2" }, new[] { host.Sprite("spRankIcon#1"), host.Sprite("spRankIcon#2") }.OrderBy(x => x));
-            Assert.Equal((uint)first, session.Server.Accounts.FindByNickName("Early1").Character.Gold);
-            Assert.Equal((uint)second, session.Server.Accounts.FindByNickName("Late1").Character.Gold);
-            players.ForEach(p => p.Quit());
-        }
-    }
-
-    // Two teams of two: each team shares a desk, which counts the team's gold; the game plays its twelve questions to
-    // the result window, which shows each player its own quiz record. A watcher sees the desks to the result.
-    [Fact]
-    public void QuizTeamsOfTwoShareADeskAndCountTheirGold()
-    {
-        using (var session = new PlayerSession())
-        {
-            Dictionary<string, string> answers = Answers(session);
-            var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => session.InLobby(n)).ToList();
-            Account[] accounts = players.Select((p, i) => session.Server.Accounts.FindByNickName("Pair" + (i + 1))).ToArray();
-            uint[] money = accounts.Select(a => a.Character.GameMoney).ToArray();
-            players[0].CreateRoom();
-            session.ChooseMode(players[0], "QuizTeam", GAMEMODE.QUIZ_TEAM);
-            for (int i = 1; i < 4; i++)
-            {
-                players[i].JoinByNumber(1);
-                Assert.Contains("m_NameLabel: Pair1", players[i].WaitForScreen("m_NameLabel: Pair1", 60));
-                players[i].Send("wait 1");
-                players[i].Send(i == 1 ? "click m_TeamAButton" : "click m_TeamBButton");
-                players[i].Send("wait 1");
-                players[i].Send("click StartButton");
-                players[i].Send("wait 1");
-                players[i].Screen();
-            }
-            players[0].WaitForScreen("m_NameLabel: Pair4", 20);
-            var watcher = session.InLobby("PairW");
-            watcher.Watch("Pair1", "PairW");
-            var all = new[] { watcher }.Concat(players).ToList();
-            players[0].Send("wait 2");
-            players[0].Send("click START_BUTTON/StartButton");
-
-            // A question starts once every player asked for it: all four run the game together, each answering its question.
-            var answered = new HashSet<PlayerSession.Player>();
-            for (int i = 0; i < 150 && answered.Count < 4; i++)
-                foreach (var p in all)
-                {
-                    string screen = p.Screen();
-                    if (p != watcher && answers.ContainsKey(Question(screen) ?? "") && answered.Add(p))
-                        Answer(p, screen, answers[Question(screen)]);
-                    p.Send("wait 1");
-                }
-            // Once all four answered the desks show the teams' places from 1 (the watcher's too), then the answer; all were
-            // right, and each desk counts its team's gold.
-            Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(all));
-            RunAll(all, "lbQuestion: 정답", 20);
-            Assert.All(accounts, a => Assert.True(a.Character.Gold > 0));
-            string desks = RunAll(all, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
-            Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
-            // The answer shown, the desks show their results and no place.
-            Assert.Equal("-", players[0].Sprite("spOrder#1"));
-            // Midway the ranking shows the leading team's title, and no top two's names and gold (the king's).
-            PlayerSession.Player seer = null;
-            for (int i = 0; i < 200 && seer == null; i++)
-            {
-                players.ForEach(p => p.Send("wait 1"));
-                seer = players.FirstOrDefault(p => p.Sprite("quizRanking/spTitel").StartsWith("midterm_popup_"));
-            }
-            Assert.DoesNotContain("quizRanking/", seer.Screen());
-
-            // The other questions go unanswered; the result window shows each player its record (one right answer).
-            RunAll(all, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
-            all.ForEach(p => p.Send("wait 2"));
-            Assert.Contains("GAMERESULT/Board/Bar3/Nickname: Pair", watcher.Screen());
-            foreach (string screen in players.Select(p => p.Screen()).ToList())
-            {
+                player.Send("click START_BUTTON/StartButton");
+                RunAll(both, "lbNo: No. 1", 120);
+                List<string> screens = NextQuestion(both, answers, null);
+                string screen = screens[0];
+                Assert.Equal(Question(screen), Question(screens[1]));
+                string prize = Regex.Match(screen, @"lbPrizeMoney: (\d+)").Groups[1].Value;
+                // No chance: the roulette's button is not there.
+                Assert.DoesNotContain("RouletteButton", screen);
+                Answer(player, screen, answers[Question(screen)]);
+                // The right answer, the first of the room's one player, earned the prize shown; the desk counts it, the watcher's too.
+                Assert.Contains("lbAccumulateScore: " + prize, RunAll(both, "lbAccumulateScore: " + prize, 60)[1]);
+                Assert.Equal(uint.Parse(prize), account.Character.Gold);
+                // The desk's balloon shows it right, and goes with all it holds after its six seconds.
+                Assert.Equal("balloon_success", player.Sprite("spBack"));
+                both.ForEach(p => p.Send("wait 7"));
+                Assert.Equal("-", player.Sprite("spBack"));
+                Assert.DoesNotContain("/lbText:", player.Screen());
+                // The other eleven go unanswered (no answer in time is wrong); after the twelfth the result window shows the
+                // player's record, its one right answer.
+                RunAll(both, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
+                both.ForEach(p => p.Send("wait 2"));
+                screen = player.Screen();
                 Assert.Matches("RightAnswer: [1-9]", screen);
-                // Each row's beat is its purse's gain: none (no beat is paid).
-                Assert.Equal(4, Regex.Matches(screen, @"Board/Bar\d/Beat: 0\b").Count);
+                // The result board's one row shows the gold won, and as its beat the purse's gain: none, no beat being paid.
+                Assert.Equal(uint.Parse(prize), DanceTests.BoardScore(player, 0));
+                Assert.Contains("Board/Bar0/Beat: " + (account.Character.GameMoney - money), screen);
+                Assert.DoesNotMatch(@"Board/Bar1/Nickname: \S", screen);
+                Assert.Contains("GAMERESULT/Board/Bar0/Nickname: King1", watcher.Screen());
+                // Back in the waiting room, its menu bar shows the gold won.
+                Assert.Contains("MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: " + prize, RunAll(both, "MENU_BAR_WAITINGROOM/m_HideRoot/m_Gold: ", 60)[0]);
+                both.ForEach(p => p.Quit());
             }
-            Assert.Equal(money, accounts.Select(a => a.Character.GameMoney).ToArray());
-            Assert.Contains("MENU_BAR_WAITINGROOM/", RunAll(all, "MENU_BAR_WAITINGROOM/", 60)[0]);
-            all.ForEach(p => p.Quit());
+        }
+
+        // A guest whose game starts seconds after the host's still plays: the quiz is the room's two players, each question
+        // starting once both asked for it, and both see the two-player prize and earn its gold by their order.
+        [Fact]
+        public void QuizKingWaitsForAGuestWhoseGameStartsLate()
+        {
+            using (var session = new PlayerSession())
+            {
+                Dictionary<string, string> answers = Answers(session);
+                var host = session.InLobby("Early1");
+                var guest = session.InLobby("Late1");
+                host.CreateRoom();
+                session.ChooseMode(host, "QuizKing", GAMEMODE.QUIZ_KING);
+                guest.JoinByNumber(1);
+                Assert.Contains("m_NameLabel: Early1", guest.WaitForScreen("m_NameLabel: Early1", 60));
+                guest.Send("wait 1\nclick StartButton\nwait 1");
+                guest.Screen();
+                host.WaitForScreen("m_NameLabel: Late1", 20);
+                host.Send("wait 2\nclick START_BUTTON/StartButton");
+                // The host's game runs on alone while the guest's is held back.
+                host.Send("wait 8");
+                host.Screen();
+
+                var players = new List<PlayerSession.Player> { host, guest };
+                var screens = new List<string>();
+                for (int i = 0; i < 150 && screens.Count(s => answers.ContainsKey(Question(s) ?? "")) < 2; i++)
+                {
+                    players.ForEach(p => p.Send("wait 1"));
+                    screens = players.Select(p => p.Screen()).ToList();
+                }
+                Assert.All(screens, s => Assert.True(answers.ContainsKey(Question(s) ?? ""), s));
+                string quiz = Question(screens[0]);
+                Assert.Equal(quiz, Question(screens[1]));
+                int difficulty = int.Parse(File.ReadLines(Path.Combine(session.Server.DataDir, "Bundles", "binarytable", "quizTable.txt"))
+                    .Select(l => l.Split('\t')).First(c => c.Length > 5 && c[3] == quiz)[5]);
+                var rewards = (Dictionary<int, QUIZ_REWARD_DATA>)TableFile.Read(Path.Combine(session.Server.DataDir, "Bundles", "binarytable", "tbl_quiz_gameresult_gold.txt")).Objects[0];
+                int first = QuizHandlers.KingGold(rewards, 2, difficulty, 0, false), second = QuizHandlers.KingGold(rewards, 2, difficulty, 1, false);
+                Assert.All(screens, s => Assert.Contains("lbPrizeMoney: " + first, s));
+
+                // The host answers first, the guest second: each earns its place's gold of the two-player row. The first answer
+                // is place 1 on its desk, and the prize shown is then the second's.
+                Answer(host, screens[0], answers[quiz]);
+                Assert.Contains("lbPrizeMoney: " + second, RunAll(players, "lbPrizeMoney: " + second, 10)[1]);
+                Assert.Equal("table_rank1", guest.Sprite("spOrder#1"));
+                Answer(guest, screens[1], answers[quiz]);
+                // Both desks show their places until the answer shows; then their results, and no place.
+                Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(players));
+                RunAll(players, "lbAccumulateScore: " + second, 20);
+                Assert.Equal("-", host.Sprite("spOrder#1"));
+                Assert.Equal(new[] { "chance_icon_rank1", "chance_icon_rank2" }, new[] { host.Sprite("spRankIcon#1"), host.Sprite("spRankIcon#2") }.OrderBy(x => x));
+                Assert.Equal((uint)first, session.Server.Accounts.FindByNickName("Early1").Character.Gold);
+                Assert.Equal((uint)second, session.Server.Accounts.FindByNickName("Late1").Character.Gold);
+                players.ForEach(p => p.Quit());
+            }
+        }
+    }
+
+    // Quiz teams, a class of its own so that it runs beside the other quiz tests.
+    public class Teams
+    {
+        // Two teams of two: each team shares a desk, which counts the team's gold; the game plays its twelve questions to
+        // the result window, which shows each player its own quiz record. A watcher sees the desks to the result.
+        [Fact]
+        public void QuizTeamsOfTwoShareADeskAndCountTheirGold()
+        {
+            using (var session = new PlayerSession())
+            {
+                Dictionary<string, string> answers = Answers(session);
+                var players = new[] { "Pair1", "Pair2", "Pair3", "Pair4" }.Select(n => session.InLobby(n)).ToList();
+                Account[] accounts = players.Select((p, i) => session.Server.Accounts.FindByNickName("Pair" + (i + 1))).ToArray();
+                uint[] money = accounts.Select(a => a.Character.GameMoney).ToArray();
+                players[0].CreateRoom();
+                session.ChooseMode(players[0], "QuizTeam", GAMEMODE.QUIZ_TEAM);
+                for (int i = 1; i < 4; i++)
+                {
+                    players[i].JoinByNumber(1);
+                    Assert.Contains("m_NameLabel: Pair1", players[i].WaitForScreen("m_NameLabel: Pair1", 60));
+                    players[i].Send("wait 1");
+                    players[i].Send(i == 1 ? "click m_TeamAButton" : "click m_TeamBButton");
+                    players[i].Send("wait 1");
+                    players[i].Send("click StartButton");
+                    players[i].Send("wait 1");
+                    players[i].Screen();
+                }
+                players[0].WaitForScreen("m_NameLabel: Pair4", 20);
+                var watcher = session.InLobby("PairW");
+                watcher.Watch("Pair1", "PairW");
+                var all = new[] { watcher }.Concat(players).ToList();
+                players[0].Send("wait 2");
+                players[0].Send("click START_BUTTON/StartButton");
+
+                // A question starts once every player asked for it: all four run the game together, each answering its question.
+                var answered = new HashSet<PlayerSession.Player>();
+                for (int i = 0; i < 150 && answered.Count < 4; i++)
+                    foreach (var p in all)
+                    {
+                        string screen = p.Screen();
+                        if (p != watcher && answers.ContainsKey(Question(screen) ?? "") && answered.Add(p))
+                            Answer(p, screen, answers[Question(screen)]);
+                        p.Send("wait 1");
+                    }
+                // Once all four answered the desks show the teams' places from 1 (the watcher's too), then the answer; all were
+                // right, and each desk counts its team's gold.
+                Assert.Equal(new[] { "table_rank1", "table_rank2" }, Places(all));
+                RunAll(all, "lbQuestion: 정답", 20);
+                Assert.All(accounts, a => Assert.True(a.Character.Gold > 0));
+                string desks = RunAll(all, "lbAccumulateScore: " + (accounts[2].Character.Gold + accounts[3].Character.Gold), 20)[0];
+                Assert.Contains("lbAccumulateScore: " + (accounts[0].Character.Gold + accounts[1].Character.Gold), desks);
+                // The answer shown, the desks show their results and no place.
+                Assert.Equal("-", players[0].Sprite("spOrder#1"));
+                // Midway the ranking shows the leading team's title, and no top two's names and gold (the king's).
+                PlayerSession.Player seer = null;
+                for (int i = 0; i < 200 && seer == null; i++)
+                {
+                    players.ForEach(p => p.Send("wait 1"));
+                    seer = players.FirstOrDefault(p => p.Sprite("quizRanking/spTitel").StartsWith("midterm_popup_"));
+                }
+                Assert.DoesNotContain("quizRanking/", seer.Screen());
+
+                // The other questions go unanswered; the result window shows each player its record (one right answer).
+                RunAll(all, "GAMERESULT/m_QuizMenu/lbOX_RightAnswer: ", 400);
+                all.ForEach(p => p.Send("wait 2"));
+                Assert.Contains("GAMERESULT/Board/Bar3/Nickname: Pair", watcher.Screen());
+                foreach (string screen in players.Select(p => p.Screen()).ToList())
+                {
+                    Assert.Matches("RightAnswer: [1-9]", screen);
+                    // Each row's beat is its purse's gain: none (no beat is paid).
+                    Assert.Equal(4, Regex.Matches(screen, @"Board/Bar\d/Beat: 0\b").Count);
+                }
+                Assert.Equal(money, accounts.Select(a => a.Character.GameMoney).ToArray());
+                Assert.Contains("MENU_BAR_WAITINGROOM/", RunAll(all, "MENU_BAR_WAITINGROOM/", 60)[0]);
+                all.ForEach(p => p.Quit());
+            }
         }
     }
 }

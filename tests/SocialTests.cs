@@ -390,11 +390,12 @@ public class SocialTests
             bob.Send("click CommunityButton");
             Assert.Contains("TextItem(Clone)/m_TitleLabel: Hi", bob.WaitForScreen("m_TitleLabel: Hi", 15));
             bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
-            bob.Send("click COMMUNITY_BOARD/SubMenu/ProfileButton");
-            bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Alice8", 15);
-            bob.Send("click POPUP_USERTOOLTIP/InfoButton");
+            bob.Send("until COMMUNITY_BOARD/SubMenu/ProfileButton 15");
+            bob.Tap("COMMUNITY_BOARD/SubMenu/ProfileButton");
+            Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Alice8", bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Alice8", 15));
+            bob.Tap("POPUP_USERTOOLTIP/InfoButton");
             // Its tabs are tapped once it is open (its name shown), as its opening turns to the profile tab.
-            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30));
+            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("m_ProfileScript/Name: Alice8", 30));
             // Another's profile has no decoration shop (the owner's, slid in by her own button).
             string visit = bob.Screen();
             Assert.DoesNotContain("CommentInput", visit);
@@ -403,8 +404,8 @@ public class SocialTests
             bob.Send("type CHARACTERINFO/GuestBookPanel/CommentInput nice moves");
             bob.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
             Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 15));
-            alice.Send("click LOBBY_TAG/NameTag");
-            alice.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30);
+            alice.Tap("LOBBY_TAG/NameTag");
+            Assert.Contains("CHARACTERINFO/m_NameLabel: Alice8", alice.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30));
             alice.Send("click CHARACTERINFO/m_GuestButton");
             string book = alice.WaitForScreen("m_TalkLabel: nice moves", 15);
             Assert.Contains("m_Obj(Clone)/m_NameLabel: Bob8", book);
