@@ -234,195 +234,203 @@ public class DanceTests
         }
     }
 
-    /// <summary>
-    /// Show me the beat, four players in two teams of two (the host and the first guest in A, the others in B, chosen
-    /// in the classic and kept through the change to the mode), and a fifth who moves to a watcher's seat, played to the
-    /// result with team A's input alone (and the watcher's, for his own score): the result's scores, and every screen seen on the way.
-    /// </summary>
-    static uint[] ShowMeTheBeat(string name, string tab, GAMEMODE mode, string gameScreen, string input, out string seen)
+    // Show me the beat, a class of its own so that it runs beside the other dance tests.
+    public class ShowMeTheBeatGames
     {
-        using (var session = new PlayerSession())
+        /// <summary>
+        /// Show me the beat, four players in two teams of two (the host and the first guest in A, the others in B, chosen
+        /// in the classic and kept through the change to the mode), and a fifth who moves to a watcher's seat, played to the
+        /// result with team A's input alone (and the watcher's, for his own score): the result's scores, and every screen seen on the way.
+        /// </summary>
+        static uint[] ShowMeTheBeat(string name, string tab, GAMEMODE mode, string gameScreen, string input, out string seen)
         {
-            var players = Enumerable.Range(1, 4).Select(i => session.InLobby(name + i)).ToList();
-            players[0].CreateRoom();
-            session.ChooseMode(players[0], "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC);
-            for (int i = 1; i < 4; i++)
+            using (var session = new PlayerSession())
             {
-                players[i].JoinByNumber(1);
-                Assert.Contains("m_NameLabel: " + name + 1, players[i].WaitForScreen("m_NameLabel: " + name + 1, 60));
-                players[i].Send("wait 1\nclick " + (i == 1 ? "m_TeamAButton" : "m_TeamBButton") + "\nwait 1\nclick StartButton\nwait 1");
-                players[i].Screen();
-            }
-            players[0].WaitForScreen("m_NameLabel: " + name + 4, 20);
-            var watcher = session.InLobby(name + "W");
-            watcher.Watch(name + 1, name + "W");
-            session.ChooseMode(players[0], tab, mode);
-            players[0].Send("wait 2\nclick START_BUTTON/StartButton");
-            // Each game loads on by itself until it plays: its start is a time on the clock that the server sends, and a
-            // game that reads it over a second late (its frames held while the others' screens were read) stops loading.
-            players.Concat(new[] { watcher }).ToList().ForEach(p => p.Send("until " + (mode == GAMEMODE.SHOWMETHEBEAT_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
-            // All five run together a game second at a time, each giving its input while its game shows (the watcher plays along).
-            List<string> screens = null;
-            var all = new System.Text.StringBuilder();
-            var watched = new System.Text.StringBuilder();
-            for (int i = 0; i < 400 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
-                screens = players.Concat(new[] { watcher }).Select((p, n) =>
+                var players = Enumerable.Range(1, 4).Select(i => session.InLobby(name + i)).ToList();
+                players[0].CreateRoom();
+                session.ChooseMode(players[0], "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC);
+                for (int i = 1; i < 4; i++)
                 {
-                    string screen = p.Screen();
-                    (n < 4 ? all : watched).Append(screen);
-                    // A team B player reads the last digits of team A's and team B's beats, and team A's crazy digits.
-                    if (n == 2 && screen.Contains("SMTB_Score/TeamB"))
-                        all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3")
-                            + " Crazy " + p.Sprite("SMTB_Score/TeamA/m_User1CrazySlot/UnitSprite") + " " + p.Sprite("SMTB_Score/TeamA/m_User2CrazySlot/UnitSprite"));
-                    p.Send(screen.Contains(gameScreen) && n != 2 && n != 3 ? input : "wait 1");
-                    return screen;
-                }).ToList();
-            seen = all.ToString();
-            // The watcher's row, with the watcher's own name and score, is on the watcher's board alone; his result is his own.
-            Assert.DoesNotContain("SMTB_Score/m_Observer", seen);
-            Assert.Contains("SMTB_Score/m_Observer/m_NameLabel: " + name + "W", watched.ToString());
-            Assert.Matches(@"SMTB_Score/m_Observer/Score/ScoreLabel: \d", watched.ToString());
-            Assert.Contains("GAMERESULT/m_Player/m_Nickname: Lv. 1 " + name + "W", watched.ToString());
-            uint[] scores = players.Select(p => ResultScore(p, 10)).ToArray();
-            players.Concat(new[] { watcher }).ToList().ForEach(p => p.Quit());
-            return scores;
+                    players[i].JoinByNumber(1);
+                    Assert.Contains("m_NameLabel: " + name + 1, players[i].WaitForScreen("m_NameLabel: " + name + 1, 60));
+                    players[i].Send("wait 1\nclick " + (i == 1 ? "m_TeamAButton" : "m_TeamBButton") + "\nwait 1\nclick StartButton\nwait 1");
+                    players[i].Screen();
+                }
+                players[0].WaitForScreen("m_NameLabel: " + name + 4, 20);
+                var watcher = session.InLobby(name + "W");
+                watcher.Watch(name + 1, name + "W");
+                session.ChooseMode(players[0], tab, mode);
+                players[0].Send("wait 2\nclick START_BUTTON/StartButton");
+                // Each game loads on by itself until it plays: its start is a time on the clock that the server sends, and a
+                // game that reads it over a second late (its frames held while the others' screens were read) stops loading.
+                players.Concat(new[] { watcher }).ToList().ForEach(p => p.Send("until " + (mode == GAMEMODE.SHOWMETHEBEAT_CLASSIC ? "CLASSIC_KEYNOTEBAR/m_Count" : "Head") + " 120"));
+                // All five run together a game second at a time, each giving its input while its game shows (the watcher plays along).
+                List<string> screens = null;
+                var all = new System.Text.StringBuilder();
+                var watched = new System.Text.StringBuilder();
+                for (int i = 0; i < 400 && (screens == null || !screens.All(s => s.Contains("m_RecordGauge/CurrentScore:"))); i++)
+                    screens = players.Concat(new[] { watcher }).Select((p, n) =>
+                    {
+                        string screen = p.Screen();
+                        (n < 4 ? all : watched).Append(screen);
+                        // A team B player reads the last digits of team A's and team B's beats, and team A's crazy digits.
+                        if (n == 2 && screen.Contains("SMTB_Score/TeamB"))
+                            all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3")
+                                + " Crazy " + p.Sprite("SMTB_Score/TeamA/m_User1CrazySlot/UnitSprite") + " " + p.Sprite("SMTB_Score/TeamA/m_User2CrazySlot/UnitSprite"));
+                        p.Send(screen.Contains(gameScreen) && n != 2 && n != 3 ? input : "wait 1");
+                        return screen;
+                    }).ToList();
+                seen = all.ToString();
+                // The watcher's row, with the watcher's own name and score, is on the watcher's board alone; his result is his own.
+                Assert.DoesNotContain("SMTB_Score/m_Observer", seen);
+                Assert.Contains("SMTB_Score/m_Observer/m_NameLabel: " + name + "W", watched.ToString());
+                Assert.Matches(@"SMTB_Score/m_Observer/Score/ScoreLabel: \d", watched.ToString());
+                Assert.Contains("GAMERESULT/m_Player/m_Nickname: Lv. 1 " + name + "W", watched.ToString());
+                uint[] scores = players.Select(p => ResultScore(p, 10)).ToArray();
+                players.Concat(new[] { watcher }).ToList().ForEach(p => p.Quit());
+                return scores;
+            }
+        }
+
+        [Fact]
+        public void ShowMeTheBeatClassicPlaysToItsResult()
+        {
+            string seen;
+            // Team A types while the score board shows, through each mission (the keynote bar's keys are sprites, which the screen does not list).
+            Assert.Contains(ShowMeTheBeat("Smtb", "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC, "SMTB_UI/SMTB_Score",
+                string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)), out seen), s => s > 0);
+            // Each team's beats in its own row, the player's own team's alone in its colour.
+            Assert.Matches(@"TeamA smtb_score_num[1-9]", seen);
+            Assert.Contains("TeamB smtb_score_my_num0", seen);
+        }
+
+        [Fact]
+        public void ShowMeTheBeatBubblePlaysToItsResult()
+        {
+            string seen;
+            Assert.Contains(ShowMeTheBeat("Smtbb", "SmtbBubble", GAMEMODE.SHOWMETHEBEAT_BUBBLE, "SMTB_UI/SMTB_Score",
+                string.Join("\n", Enumerable.Repeat("until Head 1\nwait 0.69\nclick Head", 2)), out seen), s => s > 0);
+            // The server judged the missions' board: team A, alone to play, took the beats, which showed as its win,
+            // the first mission's too.
+            Assert.Matches(@"m_WinAddBeat: \d", seen);
+            Assert.NotEqual("0", Regex.Match(seen, @"m_WinAddBeat: (\d+)").Groups[1].Value);
+            // Team A taps the bubbles at their time (0.69 s after they show), some Crazy: the server passed them on to the team's row.
+            Assert.Matches(@"Crazy .*rank_combo_num\d", seen);
         }
     }
 
-    [Fact]
-    public void ShowMeTheBeatClassicPlaysToItsResult()
+    // The ranking match, a class of its own so that it runs beside the other dance tests.
+    public class RankingMatches
     {
-        string seen;
-        // Team A types while the score board shows, through each mission (the keynote bar's keys are sprites, which the screen does not list).
-        Assert.Contains(ShowMeTheBeat("Smtb", "SmtbClassic", GAMEMODE.SHOWMETHEBEAT_CLASSIC, "SMTB_UI/SMTB_Score",
-            string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)), out seen), s => s > 0);
-        // Each team's beats in its own row, the player's own team's alone in its colour.
-        Assert.Matches(@"TeamA smtb_score_num[1-9]", seen);
-        Assert.Contains("TeamB smtb_score_my_num0", seen);
-    }
-
-    [Fact]
-    public void ShowMeTheBeatBubblePlaysToItsResult()
-    {
-        string seen;
-        Assert.Contains(ShowMeTheBeat("Smtbb", "SmtbBubble", GAMEMODE.SHOWMETHEBEAT_BUBBLE, "SMTB_UI/SMTB_Score",
-            string.Join("\n", Enumerable.Repeat("until Head 1\nwait 0.69\nclick Head", 2)), out seen), s => s > 0);
-        // The server judged the missions' board: team A, alone to play, took the beats, which showed as its win,
-        // the first mission's too.
-        Assert.Matches(@"m_WinAddBeat: \d", seen);
-        Assert.NotEqual("0", Regex.Match(seen, @"m_WinAddBeat: (\d+)").Groups[1].Value);
-        // Team A taps the bubbles at their time (0.69 s after they show), some Crazy: the server passed them on to the team's row.
-        Assert.Matches(@"Crazy .*rank_combo_num\d", seen);
-    }
-
-    [Fact]
-    public void RankingMatchPutsTwoPlayersInOneRoomAndPlaysToTheResult()
-    {
-        using (var session = new PlayerSession())
+        [Fact]
+        public void RankingMatchPutsTwoPlayersInOneRoomAndPlaysToTheResult()
         {
-            var first = session.InLobby("Rank1");
-            var second = session.InLobby("Rank2");
-            // The lobby's ranking match button: the mode chosen the first time, then the ranking room of the grade.
-            const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
-            first.Send(match);
-            Assert.Contains("RightCount: 1 / 6", first.WaitForScreen("RightCount: 1 / 6", 60));
-            second.Send(match);
-            Assert.Contains("RightCount: 2 / 6", second.WaitForScreen("RightCount: 2 / 6", 60));
-            // The guest readies by itself; the master starts when the room's time is over.
-            second.Send("until CLASSIC_KEYNOTEBAR 240");
-            first.Send("until CLASSIC_KEYNOTEBAR 240");
-            // The second types a few keys and leaves mid-song: the first plays it out.
-            uint money = CharacterOf(session, "Rank2").GameMoney;
-            Play(first, "CLASSIC_KEYNOTEBAR");
-            Assert.Contains("CLASSIC_KEYNOTEBAR", second.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
-            second.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 20)));
-            second.Quit();
-            string screen = first.WaitForScreen("m_RecordGauge/CurrentScore:", 180);
-            Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
-            Assert.True(m.Success, screen);
-            uint score = uint.Parse(m.Groups[1].Value.Replace(",", ""));
-            Assert.True(score > 0);
-            Assert.Equal(score / 10, CharacterOf(session, "Rank1").Exp);
-            // The one who left is not on the result's board, and gets nothing.
-            first.Send("wait 2");
-            screen = first.Screen();
-            Assert.Contains("Board/Bar0/Nickname: ", screen);
-            Assert.DoesNotMatch(@"Board/Bar\d/Nickname: [^\n]*Rank2", screen);
-            Character left = CharacterOf(session, "Rank2");
-            Assert.Equal(0u, left.Exp);
-            Assert.Equal(money, left.GameMoney);
-            Assert.Equal(0u, left.LadderPoint);
-            // Asked again from the lobby (tapped again while the lobby's loading takes no tap), the lobby's end takes the
-            // result with it and the ranking room's loading view shows the grade's own name.
-            lock (session.Server.Sync)
-                CharacterOf(session, "Rank1").LadderGrade = 5;
-            first.Send("until ROOM_LIST/Button/RankingMatchButton 120");
-            for (int i = 0; i < 10 && !screen.Contains("RankingMatchRoomLoading/GroupLabel"); i++)
+            using (var session = new PlayerSession())
             {
-                first.Send("click Button/RankingMatchButton\nuntil RankingMatchRoomLoading/GroupLabel 10\nwait 0.1");
+                var first = session.InLobby("Rank1");
+                var second = session.InLobby("Rank2");
+                // The lobby's ranking match button: the mode chosen the first time, then the ranking room of the grade.
+                const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
+                first.Send(match);
+                Assert.Contains("RightCount: 1 / 6", first.WaitForScreen("RightCount: 1 / 6", 60));
+                second.Send(match);
+                Assert.Contains("RightCount: 2 / 6", second.WaitForScreen("RightCount: 2 / 6", 60));
+                // The guest readies by itself; the master starts when the room's time is over.
+                second.Send("until CLASSIC_KEYNOTEBAR 240");
+                first.Send("until CLASSIC_KEYNOTEBAR 240");
+                // The second types a few keys and leaves mid-song: the first plays it out.
+                uint money = CharacterOf(session, "Rank2").GameMoney;
+                Play(first, "CLASSIC_KEYNOTEBAR");
+                Assert.Contains("CLASSIC_KEYNOTEBAR", second.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+                second.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 20)));
+                second.Quit();
+                string screen = first.WaitForScreen("m_RecordGauge/CurrentScore:", 180);
+                Match m = Regex.Match(screen, @"m_Player/m_RecordGauge/CurrentScore: ([\d,]+)");
+                Assert.True(m.Success, screen);
+                uint score = uint.Parse(m.Groups[1].Value.Replace(",", ""));
+                Assert.True(score > 0);
+                Assert.Equal(score / 10, CharacterOf(session, "Rank1").Exp);
+                // The one who left is not on the result's board, and gets nothing.
+                first.Send("wait 2");
                 screen = first.Screen();
+                Assert.Contains("Board/Bar0/Nickname: ", screen);
+                Assert.DoesNotMatch(@"Board/Bar\d/Nickname: [^\n]*Rank2", screen);
+                Character left = CharacterOf(session, "Rank2");
+                Assert.Equal(0u, left.Exp);
+                Assert.Equal(money, left.GameMoney);
+                Assert.Equal(0u, left.LadderPoint);
+                // Asked again from the lobby (tapped again while the lobby's loading takes no tap), the lobby's end takes the
+                // result with it and the ranking room's loading view shows the grade's own name.
+                lock (session.Server.Sync)
+                    CharacterOf(session, "Rank1").LadderGrade = 5;
+                first.Send("until ROOM_LIST/Button/RankingMatchButton 120");
+                for (int i = 0; i < 10 && !screen.Contains("RankingMatchRoomLoading/GroupLabel"); i++)
+                {
+                    first.Send("click Button/RankingMatchButton\nuntil RankingMatchRoomLoading/GroupLabel 10\nwait 0.1");
+                    screen = first.Screen();
+                }
+                Assert.Contains("RankingMatchRoomLoading/GroupLabel: Silver II - 1", screen);
+                Assert.DoesNotContain("GAMERESULT", screen);
             }
-            Assert.Contains("RankingMatchRoomLoading/GroupLabel: Silver II - 1", screen);
-            Assert.DoesNotContain("GAMERESULT", screen);
         }
-    }
 
-    [Fact]
-    public void RankingMatchOfGoldGradesPairsTwoPlayersOneOnOne()
-    {
-        using (var session = new PlayerSession())
+        [Fact]
+        public void RankingMatchOfGoldGradesPairsTwoPlayersOneOnOne()
         {
-            var first = session.InLobby("Versus1");
-            var second = session.InLobby("Versus2");
-            // Gold grades (7 and up) are matched one on one by the server, which the first asker's room then holds.
-            lock (session.Server.Sync)
-                foreach (string name in new[] { "Versus1", "Versus2" })
-                    session.Server.Accounts.FindByNickName(name).Character.LadderGrade = 7;
-            const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
-            // Cancel closes the matching popup; the mode chosen, the button asks again at once.
-            first.Send(match);
-            Assert.Contains("RANKING_MATCH_POPUP/CancelButton", first.WaitForScreen("RANKING_MATCH_POPUP/CancelButton", 30));
-            first.Send("click RANKING_MATCH_POPUP/CancelButton\nwait 2");
-            Assert.DoesNotContain("RANKING_MATCH_POPUP", first.Screen());
-            // The first asks before the second (the one who asked first makes the room, the other is invited).
-            first.Send("wait 1\nclick Button/RankingMatchButton");
-            Assert.Contains("RANKING_MATCH_POPUP/CancelButton", first.WaitForScreen("RANKING_MATCH_POPUP/CancelButton", 30));
-            Assert.Contains("GroupLabel: Gold I - 1", first.WaitForScreen("GroupLabel: Gold I - 1", 30));
-            second.Send(match);
-            // Only the first types the keys: it wins the match and its ladder points.
-            second.Send("until CLASSIC_KEYNOTEBAR 180\nwait 200");
-            // The versus shows its V, and the S once the V's tween has ended, not before.
-            int start = first.Output.Length;
-            first.Send("until RANKING_MATCH_RESULT/VSprite 120\nuntil RANKING_MATCH_RESULT/SSprite 0");
-            first.Settle();
-            Assert.DoesNotContain("no active object RANKING_MATCH_RESULT/VSprite", first.Output.Substring(start));
-            Assert.Contains("no active object RANKING_MATCH_RESULT/SSprite in time", first.Output.Substring(start));
-            start = first.Output.Length;
-            first.Send("until RANKING_MATCH_RESULT/SSprite 3");
-            first.Settle();
-            Assert.DoesNotContain("no active object", first.Output.Substring(start));
-            // The song is short and its result shows a few seconds: the keys go a second at a time between looks.
-            string screen = first.WaitForScreen("CLASSIC_KEYNOTEBAR", 120);
-            for (int i = 0; i < 240 && !screen.Contains("(+10)"); i++)
+            using (var session = new PlayerSession())
             {
-                first.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)));
-                screen = first.Screen();
+                var first = session.InLobby("Versus1");
+                var second = session.InLobby("Versus2");
+                // Gold grades (7 and up) are matched one on one by the server, which the first asker's room then holds.
+                lock (session.Server.Sync)
+                    foreach (string name in new[] { "Versus1", "Versus2" })
+                        session.Server.Accounts.FindByNickName(name).Character.LadderGrade = 7;
+                const string match = "wait 1\nclick Button/RankingMatchButton\nuntil RANKING_MATCH_MODE/ClassicButton 30\nclick RANKING_MATCH_MODE/ClassicButton";
+                // Cancel closes the matching popup; the mode chosen, the button asks again at once.
+                first.Send(match);
+                Assert.Contains("RANKING_MATCH_POPUP/CancelButton", first.WaitForScreen("RANKING_MATCH_POPUP/CancelButton", 30));
+                first.Send("click RANKING_MATCH_POPUP/CancelButton\nwait 2");
+                Assert.DoesNotContain("RANKING_MATCH_POPUP", first.Screen());
+                // The first asks before the second (the one who asked first makes the room, the other is invited).
+                first.Send("wait 1\nclick Button/RankingMatchButton");
+                Assert.Contains("RANKING_MATCH_POPUP/CancelButton", first.WaitForScreen("RANKING_MATCH_POPUP/CancelButton", 30));
+                Assert.Contains("GroupLabel: Gold I - 1", first.WaitForScreen("GroupLabel: Gold I - 1", 30));
+                second.Send(match);
+                // Only the first types the keys: it wins the match and its ladder points.
+                second.Send("until CLASSIC_KEYNOTEBAR 180\nwait 200");
+                // The versus shows its V, and the S once the V's tween has ended, not before.
+                int start = first.Output.Length;
+                first.Send("until RANKING_MATCH_RESULT/VSprite 120\nuntil RANKING_MATCH_RESULT/SSprite 0");
+                first.Settle();
+                Assert.DoesNotContain("no active object RANKING_MATCH_RESULT/VSprite", first.Output.Substring(start));
+                Assert.Contains("no active object RANKING_MATCH_RESULT/SSprite in time", first.Output.Substring(start));
+                start = first.Output.Length;
+                first.Send("until RANKING_MATCH_RESULT/SSprite 3");
+                first.Settle();
+                Assert.DoesNotContain("no active object", first.Output.Substring(start));
+                // The song is short and its result shows a few seconds: the keys go a second at a time between looks.
+                string screen = first.WaitForScreen("CLASSIC_KEYNOTEBAR", 120);
+                for (int i = 0; i < 240 && !screen.Contains("(+10)"); i++)
+                {
+                    first.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)));
+                    screen = first.Screen();
+                }
+                Assert.Contains("Versus1", screen);
+                Assert.Contains("(+10)", screen);
+                // The win grows by its tween, whose end plays the win effect.
+                Assert.Equal("rank_result_win", first.Sprite("RANKING_MATCH_RESULT/ResultSprite"));
+                first.Send("wait 2");
+                Assert.DoesNotContain("ViewButton", first.Output);
+                Character one = CharacterOf(session, "Versus1"), two = CharacterOf(session, "Versus2");
+                Assert.True(one.Exp > 0);
+                Assert.Equal(10u, one.LadderPoint);
+                Assert.Equal(0u, two.LadderPoint);
+                // Back in the lobby, the popup counts the day's ranking games.
+                first.Send("until ROOM_LIST/Button/RankingMatchButton 60\nwait 1\nclick Button/RankingMatchButton");
+                Assert.Contains("Today: 1", first.WaitForScreen("RANKING_MATCH_POPUP/Today: 1", 30));
+                // The score gap is shown in the one-on-one rank's digits throughout.
+                Assert.DoesNotContain("IndexOutOfRangeException", first.Output);
             }
-            Assert.Contains("Versus1", screen);
-            Assert.Contains("(+10)", screen);
-            // The win grows by its tween, whose end plays the win effect.
-            Assert.Equal("rank_result_win", first.Sprite("RANKING_MATCH_RESULT/ResultSprite"));
-            first.Send("wait 2");
-            Assert.DoesNotContain("ViewButton", first.Output);
-            Character one = CharacterOf(session, "Versus1"), two = CharacterOf(session, "Versus2");
-            Assert.True(one.Exp > 0);
-            Assert.Equal(10u, one.LadderPoint);
-            Assert.Equal(0u, two.LadderPoint);
-            // Back in the lobby, the popup counts the day's ranking games.
-            first.Send("until ROOM_LIST/Button/RankingMatchButton 60\nwait 1\nclick Button/RankingMatchButton");
-            Assert.Contains("Today: 1", first.WaitForScreen("RANKING_MATCH_POPUP/Today: 1", 30));
-            // The score gap is shown in the one-on-one rank's digits throughout.
-            Assert.DoesNotContain("IndexOutOfRangeException", first.Output);
         }
     }
 }
