@@ -103,15 +103,15 @@ public class DanceTests
             lock (session.Server.Sync)
                 (session.Server.Accounts.Find("rival", true).Character = new Character("Rival", 3)).ClassicScores[session.Server.Ingame.GameOf(1).MusicId] = new Score { HighScore = 999999 };
             Play(player, "CLASSIC_KEYNOTEBAR");
-            // The game's experience reaches level 2: the result shows the new level.
-            Assert.Contains("GAMERESULT/m_Player/m_Nickname: Lv. 2", player.WaitForScreen("m_Nickname: Lv. 2", 120));
+            // The game's experience reaches level 2 or more (a score of 15,100 or more reaches 3): the result shows the new level.
             uint score = ResultScore(player);
             Assert.Equal("result_score_graph_tag_mybest", player.Sprite("m_Player/m_RecordSprite"));
             Character ch = CharacterOf(session, "Classic1");
             Assert.True(score > 0);
             Assert.Equal(score, ch.ClassicScores.Values.Single().HighScore);
             Assert.Equal(990 + score / 10, ch.Exp);
-            Assert.Equal(2u, ch.Level);
+            Assert.True(ch.Level >= 2);
+            Assert.Matches(@"GAMERESULT/m_Player/m_Nickname: Lv\. " + ch.Level + @"\.? Classic1", player.WaitForScreen("m_Nickname: Lv. " + ch.Level, 30));
             // The song played counts for the event tab's 'First song' (quest 3).
             Assert.Equal(1u, ch.Quests.Single(q => q.Id == 3).Count);
             player.Quit();
@@ -155,13 +155,14 @@ public class DanceTests
             // team's row shows its player's name, score and rank, and the count row each team's players still in, its
             // total and the trophy on the team ahead.
             Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
-            string board = "";
-            for (int i = 0; i < 15 && !Regex.IsMatch(board, @"TeamA/Slot0/ScoreLabel: [1-9]"); i++)
+            // The watcher's game may load later than the host's: he types on until his own row has a score too.
+            string board = "", watching = "";
+            for (int i = 0; i < 15 && !(Regex.IsMatch(board, @"TeamA/Slot0/ScoreLabel: [1-9]") && Regex.IsMatch(watching, @"m_ObserverSlot/Score/ScoreLabel: [1-9]")); i++)
             {
                 foreach (var p in players)
                     p.Send(string.Join("\n", Enumerable.Repeat("key A\nwait 0.1\nkey D\nwait 0.1", 5)));
                 guest.Settle();
-                watcher.Settle();
+                watching = watcher.Screen();
                 board = host.Screen();
             }
             Assert.Contains("TeamA/Slot0/UserNameLabel: TsHost", board);
