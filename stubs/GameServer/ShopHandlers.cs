@@ -88,6 +88,15 @@ namespace GameServer
 			return worn != null ? worn.Id : (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
 		}
 
+		/// <summary> The parts a character wears, in the order the figure packets carry them: hair, face, tunic, pants,
+		/// shoes; _none for a part not worn. </summary>
+		public uint[] WornParts(Character _ch, uint _none)
+		{
+			PARTS_TYPE[] order = { PARTS_TYPE.PART_HAIR, PARTS_TYPE.PART_FACE, PARTS_TYPE.PART_TUNIC, PARTS_TYPE.PART_PANTS, PARTS_TYPE.PART_SHOES };
+			List<PartsInfo> worn = _ch.ItemsOf(USERINFO_TYPE.PARTS_INVEN).Where(i => i.Worn).Select(i => Find(m_Parts, (int)i.Id)).Where(p => p != null).ToList();
+			return order.Select(t => worn.Where(p => p.Type == t).Select(p => (uint)p.ID).DefaultIfEmpty(_none).First()).ToArray();
+		}
+
 		public ItemInfo Row(TABLE_TYPE _type, int _id)
 		{
 			switch (_type)
