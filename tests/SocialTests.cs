@@ -539,4 +539,54 @@ public class SocialTests
             bob.Quit();
         }
     }
+
+    // The free board's like and cart buttons, a class of its own so that it runs beside the other social tests.
+    public class Board
+    {
+        [Fact]
+        public void APostsLikeCountsForBothAndItsCartButtonTakesTheWritersWornClothes()
+        {
+            using (var session = new PlayerSession())
+            {
+                var alice = session.LoginNewCharacter("Alice12");
+                var bob = session.LoginNewCharacter("Bob12");
+                // Alice wears long curls and a blue dress top of her own in place of her ponytail and striped top.
+                lock (session.Server.Sync)
+                {
+                    Character ch = session.Server.Accounts.FindByNickName("Alice12").Character;
+                    foreach (Item basic in ch.Items.Where(i => i.Id == 202 || i.Id == 203))
+                        basic.Worn = false;
+                    session.Server.Shop.Give(ch, TABLE_TYPE.PARTS, 211, DAY.UNLIMITED, 1).Worn = true;
+                    session.Server.Shop.Give(ch, TABLE_TYPE.PARTS, 212, DAY.UNLIMITED, 1).Worn = true;
+                }
+                alice.Send("click CommunityButton");
+                alice.Send("click COMMUNITY_BOARD/WriteButton");
+                alice.Send("type COMMUNITY_BOARD/WritePopup/TitleInput Curls");
+                alice.Send("type COMMUNITY_BOARD/WritePopup/ContextInput Like my hair?");
+                alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+                Assert.Contains("m_TitleLabel: Curls", alice.WaitForScreen("m_TitleLabel: Curls", 15));
+                bob.Send("click CommunityButton");
+                bob.WaitForScreen("m_TitleLabel: Curls", 15);
+                // Opened by a second tap, the post is liked once: a second like is refused.
+                bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)\nclick COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
+                bob.Tap("COMMUNITY_BOARD/LikeButton");
+                Assert.Contains("TextItem(Clone)/m_LikeLabel: 1", bob.WaitForScreen("m_LikeLabel: 1", 15));
+                bob.Tap("COMMUNITY_BOARD/LikeButton");
+                Assert.Contains("You already liked this post.", bob.WaitForScreen("You already liked this post.", 15));
+                // Alice's list, read again, counts the like, and it is no comment.
+                alice.Tap("COMMUNITY_BOARD/RefreshButton");
+                string list = alice.WaitForScreen("m_LikeLabel: 1", 15);
+                Assert.Contains("TextItem(Clone)/m_LikeLabel: 1", list);
+                Assert.Contains("TextItem(Clone)/m_CommentLabel: 0", list);
+                // The cart button of her post's submenu puts what she wears and Bob can buy in his cart, in the shop.
+                bob.Send("click COMMUNITY_BOARD/ReturnButton");
+                bob.Tap("COMMUNITY_BOARD/SubMenu/CartButton");
+                string cart = bob.WaitForScreen("m_ItemName: Blue dress top", 90);
+                Assert.Contains("m_ItemName: Blue dress top", cart);
+                Assert.Contains("m_ItemName: Long curls", cart);
+                alice.Quit();
+                bob.Quit();
+            }
+        }
+    }
 }

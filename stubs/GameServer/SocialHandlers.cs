@@ -967,13 +967,13 @@ namespace GameServer
 		const uint BreakupItem = 48;
 		const int TalksARead = 20;
 
-		/// <summary> The figure a player wears: the figure item, hair, face, tunic, pants, shoes (0 the default), the set, the accessories. </summary>
+		/// <summary> The figure a player wears: the figure item, hair, face, tunic, pants, shoes (0 one not worn), the set, the accessories. </summary>
 		string Figure(Character _ch)
 		{
 			Func<USERINFO_TYPE, IEnumerable<uint>> worn = k => _ch.ItemsOf(k).Where(i => i.Worn).Select(i => i.Id);
 			List<uint> accs = worn(USERINFO_TYPE.ACC_INVEN).ToList();
-			return string.Join(",", new[] { m_Host.Shop.FigureItem(_ch), 0u, 0u, 0u, 0u, 0u,
-				worn(USERINFO_TYPE.SET_INVEN).FirstOrDefault(), (uint)accs.Count }.Concat(accs));
+			return string.Join(",", new[] { m_Host.Shop.FigureItem(_ch) }.Concat(m_Host.Shop.WornParts(_ch, 0))
+				.Concat(new[] { worn(USERINFO_TYPE.SET_INVEN).FirstOrDefault(), (uint)accs.Count }).Concat(accs));
 		}
 
 		PacketWriter Partner(PacketWriter _w, Account _a)
@@ -1216,11 +1216,13 @@ namespace GameServer
 		/// <summary>
 		/// The free board: request type, board type, then 1 write a text (uid 0, or one's own to edit; title, length, text), 2 delete one's
 		/// text, 3 the texts before a uid (0 the newest) with the board's number, one answer a text; 4 comment on a
-		/// text, 5 delete one's comment, 6 a text's comments, one answer each.
+		/// text (type Like a like, once a player; a text's likes are not among its comments), 5 delete one's comment, 6 a text's
+		/// comments, one answer each.
 		/// </summary>
 		void FreeBoard(Connection _conn, PacketReader _pac)
 		{
 			const int TextsARead = 10;
+			const uint Like = (uint)NetPacket.FreeBBSWriteCommentType.Like;
 			Account account = Player(_conn, _pac);
 			if (account == null) return;
 			Character ch = account.Character;
@@ -1272,7 +1274,8 @@ namespace GameServer
 							PacketWriter entry = new PacketWriter().Write(req).Write(board).Write(number).Write(text.Uid).Write(text.Uid).Write(text.Writer)
 								.Write(text.WriterName, Name);
 							Text(entry, figure).Write(Date(text.Written), Name).Write(text.Title, 200);
-							Text(entry, text.Text).Write((uint)m_Comments.Count(c => c.Parent == text.Uid)).Write(0u);
+							Text(entry, text.Text).Write((uint)m_Comments.Count(c => c.Parent == text.Uid && c.Kind != Like))
+								.Write((uint)m_Comments.Count(c => c.Parent == text.Uid && c.Kind == Like));
 							_conn.Send(PacketType.SC_ANS_FREEBBS, entry);
 						}
 					}
@@ -1283,7 +1286,9 @@ namespace GameServer
 						_pac.ReadUInt64();
 						uint type = _pac.ReadUInt32();
 						string text = ReadText(_pac);
-						bool ok = texts.Any(p => p.Uid == textUid) && text.Trim().Length > 0;
+						// A like (type Like, no text) is taken once a player.
+						bool ok = texts.Any(p => p.Uid == textUid) && (type == Like
+							? !m_Comments.Any(c => c.Parent == textUid && c.Writer == account.Uid && c.Kind == Like) : text.Trim().Length > 0);
 						if (ok)
 							m_Comments.Add(new Post { Uid = NextId(), Parent = textUid, Owner = board, Writer = account.Uid, WriterName = ch.NickName,
 								Written = DateTime.Now, Text = text, Kind = type });
