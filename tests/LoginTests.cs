@@ -41,10 +41,10 @@ public class LoginTests
             // The terms show each list's first page at once.
             string screen = player.WaitForScreen("m_CollectLabel: Privacy Policy", 60);
             Assert.Contains("m_GameLabel: Terms of Service", screen);
-            // The terms' links open their pages.
+            // The terms' links open their pages' addresses.
             player.Send("click AccessTermsLink\nclick PersonalDataLink");
-            Assert.True(player.WaitFor("Application.OpenURL Privacy policy", 5), player.Output);
-            Assert.Contains("Application.OpenURL Terms of service", player.Output);
+            Assert.True(player.WaitFor("Application.OpenURL http://127.0.0.1/privacy", 5), player.Output);
+            Assert.Contains("Application.OpenURL http://127.0.0.1/terms", player.Output);
             player.Send("click GameCheckButton");
             player.Send("click CollectCheckButton");
             player.Send("click m_GuestButton");

@@ -97,6 +97,10 @@ public class RewardTests
             player.Send("click HelpPopup/CloseButton");
             Assert.DoesNotContain("HelpPopup", player.Screen());
             player.Send("click EffectOffButton");
+            // The anytime tab's cafe button calls the community's home on the device.
+            player.Send("click AnitimeTab\nclick AnitimeField/CafeButton");
+            Assert.True(player.WaitFor(".startHome", 5), player.Output);
+            Assert.Matches(@"AndroidJavaObject.CallStatic \S+\.startHome", player.Output);
             // The credit tab's Genius staff roll plays its images and closes by itself.
             player.Send("click CreditTab\nclick CreditField/GeniusButton");
             string screen = player.WaitForScreen("STAFF_ROLL2/StaffRoll", 10);

@@ -148,9 +148,9 @@ public class ShopTests
 			PlayerSession.Player player = session.LoginNewCharacter("Charger");
 			player.Send("click LOBBY_TAG/Cash/ChargeButton");
 			Assert.Contains("CHARGE_CASH/Pack1/Price: 100", player.WaitForScreen("Pack1/Price: 100", 20));
-			// The cooling-off notice's link opens the terms.
+			// The cooling-off notice's link opens the terms' address.
 			player.Send("click CHARGE_CASH/CoolingOffLink");
-			Assert.True(player.WaitFor("Application.OpenURL Terms of service", 5), player.Output);
+			Assert.True(player.WaitFor("Application.OpenURL http://127.0.0.1/terms", 5), player.Output);
 			player.Send("click CHARGE_CASH/Pack1");
 			string screen = player.WaitForScreen("POPUP_OK/Substance: PaymentDeclined", 20);
 			Assert.Contains("POPUP_OK/Substance: PaymentDeclined", screen);

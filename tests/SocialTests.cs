@@ -78,10 +78,11 @@ public class SocialTests
             // Each page shows none of the other's: writing, no letter's text nor reply button; reading, no input.
             Assert.DoesNotContain("m_ReadPage", alice.Screen());
             // A letter of more than nine lines (as its label wraps it) is refused.
-            alice.Send("type MAIL_POPUP/m_WritePage/ContextInput " + string.Concat(Enumerable.Repeat("one two three four ", 12)));
+            alice.Send("type MAIL_POPUP/m_WritePage/ContextInput " + string.Concat(Enumerable.Repeat("one two three four ", 30)));
             alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
             Assert.Contains("m_Label: The mail has too many lines.", alice.WaitForScreen("too many lines", 10));
-            alice.Send("type MAIL_POPUP/m_WritePage/ContextInput see you at the dance");
+            // One of a few sentences is sent.
+            alice.Send("type MAIL_POPUP/m_WritePage/ContextInput see you at the dance. The practice moves to room two at eight tonight; bring your shoes, please.");
             alice.Send("click MAIL_POPUP/m_WritePage/m_SendButton");
             bob.Send("wait 3");
             bob.Send("click MailButton");
