@@ -380,6 +380,43 @@ public class QuizTests
         }
     }
 
+    // The quiz chance, a class of its own so that it runs beside the other quiz tests.
+    public class Chance
+    {
+        // The chance taken on the map before a question is its taker's: its roulette (no button of its own) spins by a tap on
+        // the wheel, the taker's alone, on both screens; the other player's tap does nothing, his countdown runs on.
+        [Fact]
+        public void OnlyTheChancesHolderSpinsItsRouletteByATapOnIt()
+        {
+            using (var session = new PlayerSession())
+            {
+                var host = session.InLobby("Lucky1");
+                var guest = session.InLobby("Other1");
+                host.CreateRoom();
+                session.ChooseMode(host, "QuizKing", GAMEMODE.QUIZ_KING);
+                guest.JoinByNumber(1);
+                Assert.Contains("m_NameLabel: Lucky1", guest.WaitForScreen("m_NameLabel: Lucky1", 60));
+                guest.Send("wait 1\nclick StartButton\nwait 1");
+                host.WaitForScreen("m_NameLabel: Other1", 20);
+                host.Send("wait 2\nclick START_BUTTON/StartButton");
+                var players = new List<PlayerSession.Player> { host, guest };
+                Assert.Contains("btChance", RunAll(players, "btChance", 120)[0]);
+                host.Tap("btChance");
+                // Each game runs on its own to the chance: the other's first, whose countdown his tap leaves running.
+                guest.Send("until quizChancePanel/Roulette 60\nclick quizChancePanel/Roulette\nwait 1");
+                Assert.Matches("chance_roulette_count[1-5]", guest.Sprite("spCount"));
+                string screen = guest.Screen();
+                Assert.Contains("lbUserName: Lucky1", screen);
+                Assert.DoesNotContain("RouletteButton", screen);
+                host.Send("until quizChancePanel/Roulette 30\nclick quizChancePanel/Roulette\nwait 1");
+                Assert.Equal("-", host.Sprite("spCount"));
+                guest.Send("wait 1");
+                Assert.Equal("-", guest.Sprite("spCount"));
+                players.ForEach(p => p.Quit());
+            }
+        }
+    }
+
     // Quiz teams, a class of its own so that it runs beside the other quiz tests.
     public class Teams
     {

@@ -424,6 +424,8 @@ namespace GameServer
 					}
 					break;
 				case QuizDataType.QUIZ_SPIN:
+					// Only the chance's holder spins its roulette.
+					if (game.ChanceUid != _account.Uid) return;
 					Send(game.All, PacketType.SC_ANS_GAMEMODE, KingHead(game.Mode, QuizDataType.QUIZ_SPIN));
 					break;
 				default:
