@@ -590,4 +590,83 @@ public class SocialTests
             }
         }
     }
+
+    public class Couple
+    {
+        // Issue 59: a couple item is bought at its slot's price (and refused without the money), is the couple's and is
+        // shown worn to both; the window's close button, and the talk tab's write button.
+        [Fact]
+        public void ACoupleItemBoughtAtItsSlotsPriceIsWornForBothAndTheWindowClosesByItsButton()
+        {
+            using (var session = new PlayerSession())
+            {
+                var ann = session.InLobby("Ann59");
+                var ben = session.InLobby("Ben59", "Male");
+                ann.CreateRoom();
+                ben.JoinByNumber(1);
+                ben.WaitForScreen("m_NameLabel: Ann59", 60);
+                ben.Send("click SLOT_SIDE/Slot0/InfoButton");
+                ben.WaitForScreen("POPUP_USERTOOLTIP/NameLabel", 10);
+                ben.Send("click POPUP_USERTOOLTIP/EmotionButton");
+                ben.WaitForScreen("EMOTION/UserLabel", 10);
+                ben.Send("click EMOTION/Function\nwait 1\nclick EMOTION/FunctionGrid/m_Grid/m_Sample(Clone)");
+                ben.WaitForScreen("POPUP_YESORNO/m_Substance", 15);
+                ben.Send("click POPUP_YESORNO/m_YesButton");
+                Assert.Contains("Ben59 proposes", ann.WaitForScreen("Ben59 proposes", 15));
+                ann.Send("click POPUP_YESORNO/m_YesButton\nwait 3");
+                lock (session.Server.Sync)
+                    session.Server.Accounts.FindByNickName("Ann59").Character.GameMoney = 1000;
+                foreach (var p in new[] { ann, ben })
+                {
+                    p.Send("click MENU_BAR_WAITINGROOM/m_HideRoot/ExitButton");
+                    Assert.Contains("RoomCreateButton", p.WaitForScreen("RoomCreateButton", 30));
+                }
+                // The lily's slot and its buying window ask 800, its unlimited price; bought and worn, 200 is left.
+                ann.Send("click CoupleButton");
+                Assert.Contains("COUPLE_UI/User1NameLabel: Ben59", ann.WaitForScreen("COUPLE_UI/User1NameLabel", 30));
+                ann.Send("click COUPLE_UI/NextItemButton");
+                string slot = ann.WaitForScreen("m_NameLabel: White lily", 10);
+                Assert.Contains("Slot2/m_PriceLabel: 800", slot);
+                ann.Tap("COUPLE_UI/Slot2/m_BuyButton");
+                Assert.Contains("BUYINGOPTION_COMMON/m_PriceLabel: 800", ann.WaitForScreen("BUYINGOPTION_COMMON/m_PriceLabel", 15));
+                ann.Tap("BUYINGOPTION_COMMON/m_BuyButton");
+                Assert.Contains("GameMoneyLabel: 200", ann.WaitForScreen("GameMoneyLabel: 200", 15));
+                Assert.Contains("Slot2/m_EquipButton", ann.WaitForScreen("Slot2/m_EquipButton", 15));
+                ann.Tap("COUPLE_UI/Slot2/m_EquipButton");
+                // The rose (500) is refused by the buying window's own check.
+                ann.Send("click COUPLE_UI/NextItemButton");
+                Assert.Contains("Slot1/m_PriceLabel: 500", ann.WaitForScreen("Slot1/m_PriceLabel: 500", 10));
+                ann.Tap("COUPLE_UI/Slot1/m_BuyButton");
+                ann.WaitForScreen("BUYINGOPTION_COMMON/m_PriceLabel: 500", 15);
+                ann.Tap("BUYINGOPTION_COMMON/m_BuyButton");
+                Assert.Contains("You don't have enough money.", ann.WaitForScreen("enough money", 10));
+                ann.Send("click POPUP_OK/Close\nclick BUYINGOPTION_COMMON/m_CloseButton");
+                // The window's close button, then the window again: the lily is worn.
+                ann.Tap("COUPLE_UI/CloseButton");
+                string closed = ann.Screen();
+                for (int i = 0; i < 10 && closed.Contains("COUPLE_UI"); i++) { ann.Send("wait 1"); closed = ann.Screen(); }
+                Assert.DoesNotContain("COUPLE_UI", closed);
+                foreach (var p in new[] { ann, ben })
+                {
+                    p.Send("click CoupleButton");
+                    string worn = p.WaitForScreen("Slot1/m_NameLabel: White lily", 30);
+                    Assert.Contains("Slot1/m_NameLabel: White lily", worn);
+                    Assert.DoesNotContain("Slot1/m_BuyButton", worn);
+                    Assert.DoesNotContain("Slot1/m_EquipButton", worn);
+                    p.Send("until COUPLE_UI/Slot1/m_EquippedMark 5");
+                    p.Settle();
+                    Assert.DoesNotContain("m_EquippedMark in time", p.Output);
+                }
+                // The talk tab's write button clears the talk input for the next line.
+                ben.Send("click COUPLE_UI/CoupleTalkTabButton");
+                ben.Send("type COUPLE_UI/CoupleTalkContainer/CoupleTalkInput see you\nclick COUPLE_UI/CoupleTalkContainer/CoupleTalkInput");
+                Assert.Contains("m_TalkLabel: see you", ben.WaitForScreen("m_TalkLabel: see you", 15));
+                ben.Send("click COUPLE_UI/CoupleTalkButton");
+                Assert.Matches("CoupleTalkInput: \r?\n", ben.Screen());
+                Assert.DoesNotContain("Exception", ann.Output + ben.Output);
+                ann.Quit();
+                ben.Quit();
+            }
+        }
+    }
 }

@@ -130,7 +130,6 @@ namespace GameServer
 		public readonly Dictionary<uint, uint> Collections = new Dictionary<uint, uint>();
 		/// <summary> The outfit (CustomFunction.CostumeConverter's text) registered with each collection slot. </summary>
 		public readonly Dictionary<KeyValuePair<uint, byte>, string> CollectionOutfits = new Dictionary<KeyValuePair<uint, byte>, string>();
-		public readonly List<uint> CoupleItems = new List<uint>();
 		public Fam Fam;
 		/// <summary> The fam the player asked to join, waiting for its master's answer. </summary>
 		public Fam FamAsked;
@@ -245,6 +244,9 @@ namespace GameServer
 		public uint Sender, Receiver;
 		public DateTime Since;
 		public string Introduction = string.Empty;
+		/// <summary> The couple items bought by either partner, and those it shows (0 none). </summary>
+		public readonly List<uint> Items = new List<uint>();
+		public uint Flower, Pose, Skin, Bg;
 		public uint BreakupSuggester;
 		public DateTime BreakupSuggested;
 		public readonly List<Post> LoveTalk = new List<Post>();

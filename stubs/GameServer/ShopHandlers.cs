@@ -34,6 +34,7 @@ namespace GameServer
 		readonly Dictionary<int, GeneralInfo> m_Generals;
 		readonly Dictionary<int, MaterialInfo> m_Materials;
 		readonly Dictionary<int, BlueprintInfo> m_Blueprints;
+		readonly Dictionary<int, CoupleInfo> m_Couples;
 		readonly Dictionary<int, JewelInfo> m_Jewels;
 		readonly Dictionary<int, CouponTableInfo> m_Coupons;
 		readonly Dictionary<int, List<BoxItemInfo_Couple>> m_RandomBoxes, m_PackageBoxes, m_SelectBoxes;
@@ -64,6 +65,7 @@ namespace GameServer
 			m_Generals = m_Host.Table<Dictionary<int, GeneralInfo>>("lbm_generalitemtable");
 			m_Materials = m_Host.Table<Dictionary<int, MaterialInfo>>("tbl_item_material");
 			m_Blueprints = m_Host.Table<Dictionary<int, BlueprintInfo>>("blueprinttable");
+			m_Couples = m_Host.Table<Dictionary<int, CoupleInfo>>("lbm_itemtable_couple");
 			m_Jewels = m_Host.Table<Dictionary<int, JewelInfo>>("jeweltable");
 			m_Coupons = m_Host.Table<Dictionary<int, CouponTableInfo>>("tbl_item_discountcoupon");
 			m_RandomBoxes = m_Host.Table<Dictionary<int, List<BoxItemInfo_Couple>>>("randomboxtable");
@@ -107,6 +109,7 @@ namespace GameServer
 				case TABLE_TYPE.GENERAL: return Find(m_Generals, _id);
 				case TABLE_TYPE.MATERIAL: return Find(m_Materials, _id);
 				case TABLE_TYPE.BLUEPRINT: return Find(m_Blueprints, _id);
+				case TABLE_TYPE.COUPLE: return Find(m_Couples, _id);
 				default: return null;
 			}
 		}
@@ -240,7 +243,8 @@ namespace GameServer
 		public int Buy(Character _ch, PRICE_TYPE _priceType, TABLE_TYPE _type, int _id, DAY _day, int _couponSlot)
 		{
 			ItemInfo info = Row(_type, _id);
-			if (KindOf(_type) == USERINFO_TYPE.BASE_INFO)
+			// A couple item is the couple's, kept with it (no inventory of the buyer's).
+			if (KindOf(_type) == USERINFO_TYPE.BASE_INFO && (_type != TABLE_TYPE.COUPLE || _ch.Couple == null))
 				return (int)ErrorCode.BuyFail_ItemType;
 			if (info == null || !info.IsSellEnable || info.Condition == ITEM_CONDITION.DEFAULT)
 				return (int)ErrorCode.BuyFail_ItemID;
@@ -267,7 +271,10 @@ namespace GameServer
 			Pay(_ch, _priceType, (uint)price);
 			if (coupon != null)
 				coupon.Used = true;
-			Give(_ch, _type, _id, _day, 1);
+			if (_type == TABLE_TYPE.COUPLE)
+				_ch.Couple.Items.Add((uint)_id);
+			else
+				Give(_ch, _type, _id, _day, 1);
 			return 1;
 		}
 

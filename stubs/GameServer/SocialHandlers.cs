@@ -1016,9 +1016,10 @@ namespace GameServer
 		/// <summary>
 		/// Kind (NetComponent_Couple.COUPLE_REQ) first in requests and answers: 1 propose to a uid (the other hears
 		/// 2 with the proposer), 3 answer a proposal (both hear the new couple's uid, or the proposer a refusal), 4 a
-		/// player's couple, 5 the couple items, 6-8 and 9-11 read, write and delete the couple's guest book and love
-		/// talk (the partner hears a new line at once), 12 the couple's introduction (the partner hears the couple's data
-		/// again, as 4), 13 suggest breaking up, 14 break up at once with the break-up item, 15 a chat line to the partner.
+		/// player's couple, 5 the couple's items, 6-8 and 9-11 read, write and delete the couple's guest book and love
+		/// talk (the partner hears a new line at once), 12 the couple's introduction and the items it shows (the partner
+		/// hears the couple's data again, as 4), 13 suggest breaking up, 14 break up at once with the break-up item, 15 a
+		/// chat line to the partner.
 		/// </summary>
 		void Couple(Connection _conn, PacketReader _pac)
 		{
@@ -1075,9 +1076,12 @@ namespace GameServer
 					}
 					break;
 				case 5:
-					answer.Write((byte)1).Write((byte)ch.CoupleItems.Count);
-					foreach (uint id in ch.CoupleItems)
-						answer.Write(id);
+					{
+						List<uint> items = own != null ? own.Items : new List<uint>();
+						answer.Write((byte)1).Write((byte)items.Count);
+						foreach (uint id in items)
+							answer.Write(id);
+					}
 					break;
 				case 6:
 				case 9:
@@ -1129,10 +1133,17 @@ namespace GameServer
 				case 12:
 					{
 						string introduction = _pac.ReadString(CoupleText);
+						uint pose = _pac.ReadUInt32(), bg = _pac.ReadUInt32(), skin = _pac.ReadUInt32(), flower = _pac.ReadUInt32();
 						if (own != null)
+						{
 							own.Introduction = introduction;
+							own.Pose = pose;
+							own.Bg = bg;
+							own.Skin = skin;
+							own.Flower = flower;
+						}
 						answer.Write((byte)(own != null ? 1 : 2));
-						// The partner's couple data is pushed to him, so his couple window shows the new introduction.
+						// The partner's couple data is pushed to him, so his couple window shows the new introduction and items.
 						if (own != null && Ch(partner) != null)
 							SendTo(partner, PacketType.SC_ANS_COUPLE, CoupleData(new PacketWriter().Write((byte)4), own));
 					}
@@ -1197,7 +1208,7 @@ namespace GameServer
 			{
 				Partner(Partner(_answer.Write(_couple.Uid), sender), receiver).Write(CoupleLevel((uint)_couple.LoveTalk.Count)).Write((uint)_couple.LoveTalk.Count)
 					.Write((uint)(DateTime.Now.Date - _couple.Since.Date).TotalDays).Write(Date(_couple.Since), Name)
-					.Write(_couple.Introduction, CoupleText).Write(0u).Write(0u).Write(0u).Write(0u)
+					.Write(_couple.Introduction, CoupleText).Write(_couple.Flower).Write(_couple.Pose).Write(_couple.Skin).Write(_couple.Bg)
 					.Write(_couple.BreakupSuggester).Write(Date(_couple.BreakupSuggested), Name);
 			}
 			return _answer;
