@@ -304,7 +304,20 @@ public class RoomTests
             host.Send("click UI Root/POPUP_YESORNO/m_YesButton");
             for (int i = 0; i < 20 && host.Screen().Contains("PLAYLIST_UI"); i++)
                 host.Send("wait 1");
-            host.Tap("GameInfoBar/PlayListButton");
+            // The quiz waiting room's jukebox plays them: forward and rewind change the song, its label follows; paused, the song
+            // holds past its end (30 seconds); a tap on its panel plays it on to its end and the next. Its own button opens the list.
+            const string song = "QuizMusicControllerObject/MusicLabel/m_Label: ";
+            Assert.Contains(song + "Second Wind (Test Choir)", host.WaitForScreen(song + "Second Wind", 10));
+            host.Tap("JukeBox/Forward");
+            Assert.Contains(song + "Third Light (Stand-in Band)", host.WaitForScreen(song + "Third Light", 10));
+            host.Tap("JukeBox/Rewind");
+            Assert.Contains(song + "Second Wind", host.WaitForScreen(song + "Second Wind", 10));
+            host.Send("click JukeBox/Pause\nwait 35");
+            host.Settle();
+            Assert.Contains(song + "Second Wind", host.Screen());
+            host.Tap("JukeBox/PlayList_Panel");
+            Assert.Contains("PlayList_Panel/MoveLabel/m_Label: Third Light - Stand-in Band", host.WaitForScreen(song + "Third Light", 40));
+            host.Tap("JukeBox/PlayList");
             string kept = host.WaitForScreen(row + "1/Item/TitlePanel", 20);
             Assert.Contains(row + "0/Item/TitlePanel/m_Label: Second Wind", kept);
             Assert.Contains(row + "1/Item/TitlePanel/m_Label: Third Light", kept);
