@@ -296,8 +296,8 @@ public class QuizTests
                 string screen = screens[0];
                 Assert.Equal(Question(screen), Question(screens[1]));
                 string prize = Regex.Match(screen, @"lbPrizeMoney: (\d+)").Groups[1].Value;
-                // No chance: the roulette's button is not there.
-                Assert.DoesNotContain("RouletteButton", screen);
+                // No chance: the chance's panel and its roulette are not there.
+                Assert.DoesNotContain("quizChancePanel/", screen);
                 Answer(player, screen, answers[Question(screen)]);
                 // The right answer, the first of the room's one player, earned the prize shown; the desk counts it, the watcher's too.
                 Assert.Contains("lbAccumulateScore: " + prize, RunAll(both, "lbAccumulateScore: " + prize, 60)[1]);
