@@ -257,6 +257,20 @@ public class FamManager : MonoBehaviour
     public void Preview(uint _uid)
     {
         CharacterInfo_UI.Inst.Open(_uid);
+        StartCoroutine(Co_Preview());
+    }
+    private IEnumerator Co_Preview()
+    {
+        // The character window takes the menu's state as it opens; the fam window stays open beside it, and the fam's
+        // answers (an event opened or settled, a donation) are read in the fam's state.
+        float wait = 5f;
+        while (UIManager.Inst.m_State != MenuState.CHACRATER_INFO && wait > 0f)
+        {
+            wait -= Time.deltaTime;
+            yield return null;
+        }
+        if (FindObjectOfType<FamWindow>() != null)
+            UIManager.Inst.m_State = MenuState.FAM;
     }
     #endregion
 }

@@ -33,6 +33,8 @@ public class FamWindow : Popup_Base
         EventHub.Inst.OnSystemMessage += SystemMessage;
         EventHub.Inst.OnAddFamMessage += AddMessage;
         EventHub.Inst.OnFamEventInfo += ShowEvent;
+        EventHub.Inst.OnFamEventOpen += OpenEventTap;
+        EventHub.Inst.OnFamEventCalculate += OpenEventTap;
     }
     void Start()
     {
@@ -49,6 +51,11 @@ public class FamWindow : Popup_Base
         EventHub.Inst.OnSystemMessage -= SystemMessage;
         EventHub.Inst.OnAddFamMessage -= AddMessage;
         EventHub.Inst.OnFamEventInfo -= ShowEvent;
+        EventHub.Inst.OnFamEventOpen -= OpenEventTap;
+        EventHub.Inst.OnFamEventCalculate -= OpenEventTap;
+        // A fam visited by a player without one (nor asked to join) is no longer shown once its window closes.
+        if (!PlayerInfo.Inst.IsFam && FamManager.Inst.m_FamInfo.FamName != PlayerInfo.Inst.FamName)
+            FamManager.Inst.m_FamInfo = new FamInfo();
     }
 
     /// <summary> Asks for the player's fam, then its information, members and board. </summary>
@@ -76,8 +83,8 @@ public class FamWindow : Popup_Base
     {
         FamInfo info = FamManager.Inst.m_FamInfo;
         bool own = PlayerInfo.Inst.IsFam && info.FamName == PlayerInfo.Inst.FamName;
-        // One asking to join sees the fam's name, with no members, until taken in.
-        m_FamNameLabel.text = PlayerInfo.Inst.FamName;
+        // The fam shown heads the window (a visited one too); one asking to join sees its name, with no members, until taken in.
+        m_FamNameLabel.text = info.FamName;
         StringBuilder members = new StringBuilder();
         StringBuilder waiting = new StringBuilder();
         if (own)
@@ -125,7 +132,7 @@ public class FamWindow : Popup_Base
         FamManager.Inst.ChangeNotice(_text);
     }
 
-    /// <summary> The event tab: the fam's event is asked for, and shown (FamEventTap) when it is in. </summary>
+    /// <summary> The event tab: the fam's event is asked for (again when one is opened or settled), and shown (FamEventTap) when it is in. </summary>
     public void OpenEventTap()
     {
         if (!PlayerInfo.Inst.IsFam)

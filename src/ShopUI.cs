@@ -22,6 +22,16 @@ public class ShopUI : ShopUI_Base
             FILTER_TYPE type = m_CategoryTypes[i];
             m_CategoryButtons[i].onClick.Add(new EventDelegate(() => SetFilter(type)));
         }
+        // The fam shop's button, and the shop's button back from it, list again (the fam shop keeps only fam items).
+        EventHub.Inst.OnFamShopButton += ReloadItem;
+        EventHub.Inst.OnInitShop += ReloadItem;
+    }
+    void OnDestroy()
+    {
+        if (EventHub.Inst == null)
+            return;
+        EventHub.Inst.OnFamShopButton -= ReloadItem;
+        EventHub.Inst.OnInitShop -= ReloadItem;
     }
     void OnEnable()
     {
@@ -86,14 +96,15 @@ public class ShopUI : ShopUI_Base
                 Add(result, male ? table.MaleGeneralItem : table.FemaleGeneralItem);
                 break;
         }
-        // The limited list keeps only limited items; the fam shop only fam items.
+        // The limited list keeps only limited items; the fam shop only fam items, each as its fam row (FameInfoID).
         if (m_FilterType == FILTER_TYPE.LIMITED || fam)
         {
             List<ItemTableClass> kept = new List<ItemTableClass>();
             for (int i = 0; i < result.Count; i++)
             {
-                if (fam ? result[i].FamItemInfo != null : result[i].IsLimitedItem)
-                    kept.Add(result[i]);
+                ItemInfo info = fam ? table.GetItemInfo(result[i].TableType, result[i].ID) : null;
+                if (fam ? info != null && info.FameInfoID != -1 : result[i].IsLimitedItem)
+                    kept.Add(fam ? new ItemTableClass(table.GetFamInfo(info.FameInfoID)) : result[i]);
             }
             result = kept;
         }

@@ -478,4 +478,44 @@ public class ShopTests
 			Assert.Equal(2u, bought.Items.Single(i => i.Id == 604).Count);
 		}
 	}
+
+	// Issue 60's fam shop: the shop bar's fam button lists the fam table's items at their fam prices; a member buys one, and
+	// one above her fam's level is refused by the buying window.
+	public class FamShop
+	{
+		[Fact]
+		public void AFamMemberBuysAFamItemAndOneAboveHerFamsLevelIsRefused()
+		{
+			using (var session = new PlayerSession())
+			{
+				PlayerSession.Player player = session.InLobby("Famshopper");
+				player.Send("click FamButton\nuntil FAM_WINDOW/m_NameInput 30\ntype FAM_WINDOW/m_NameInput Shoppers\nclick FAM_WINDOW/m_CreateButton");
+				player.WaitForScreen("m_MemberLabel: Famshopper", 15);
+				Character ch = session.Server.Accounts.FindByNickName("Famshopper").Character;
+				lock (session.Server.Sync)
+					ch.GameMoney = Character.StartGameMoney;
+				player.Send("click FAM_WINDOW/m_CloseButton\nclick ShopButton");
+				player.WaitForScreen("m_StateLabel: Shop", 90);
+				player.Send("click MENUBAR_SHOP/m_FamButton/m_FamBSprite");
+				string list = player.WaitForScreen("Slot1/m_ItemName: Angel wings", 15);
+				Assert.Contains("m_StateLabel: Fam shop", list);
+				Assert.Contains("Slot0/m_ItemName: Star earrings", list);
+				Assert.DoesNotContain("Gold crown", list);
+				// The earrings for 7 days at the fam row's 200 Beat (the shop's own is 250).
+				player.Send("click " + ItemSlot(player, "SHOP", "Star earrings") + "/m_BuyingButton\nclick UI Root/BUYINGOPTION/m_7Days");
+				Assert.Contains("BUYINGOPTION/m_PriceLabel: 200", player.WaitForScreen("m_PriceLabel: 200", 10));
+				player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton");
+				player.Tap("UI Root/POPUP_YESORNO/m_YesButton");
+				Until(player, () => ch.Items.Any(i => i.Id == 301));
+				Assert.Equal(Character.StartGameMoney - 200, ch.GameMoney);
+				// The wings need fam level 1; a new fam is at 0, and the buying window's buy is out of reach.
+				player.Send("click " + ItemSlot(player, "SHOP", "Angel wings") + "/m_BuyingButton");
+				player.WaitForScreen("BUYINGOPTION/m_PriceLabel: 40", 10);
+				player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton\nwait 1");
+				Assert.Contains("m_BuyButton is out of a tap's reach", player.Output);
+				Assert.DoesNotContain(ch.Items, i => i.Id == 302);
+				player.Quit();
+			}
+		}
+	}
 }

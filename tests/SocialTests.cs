@@ -669,4 +669,65 @@ public class SocialTests
             }
         }
     }
+
+    // Issue 59's fam window: the event's answers reach the tab while its first member is shown, and a visit's fam stays
+    // the visitor's only while visited.
+    public class Fam
+    {
+        [Fact]
+        public void TheEventTabHearsItsAnswersAndAVisitorSeesTheVisitedFamOnlyWhileVisiting()
+        {
+            using (var session = new PlayerSession())
+            {
+                var marta = session.LoginNewCharacter("Marta7");
+                var vera = session.LoginNewCharacter("Vera7");
+                marta.Send("click FamButton\nuntil FAM_WINDOW/m_NameInput 30\ntype FAM_WINDOW/m_NameInput Rumberos\nclick FAM_WINDOW/m_CreateButton");
+                marta.WaitForScreen("m_MemberLabel: Marta7", 15);
+                // The tab shows its first member's character; a prize of 300 cash the fam has not is refused there.
+                marta.Send("click FAM_WINDOW/EventTab");
+                Assert.Contains("CHARACTERINFO/m_NameLabel: Marta7", marta.WaitForScreen("CHARACTERINFO/m_NameLabel: Marta7", 30));
+                // With the funds (set on the server) it opens, and the tab shows it untapped; settled, it shows none.
+                const string popup = "click EventTap/goEventPopup/";
+                for (int i = 0; i < 2; i++)
+                {
+                    marta.Tap("EventTap/goEventOpneButton");
+                    marta.Send("type EventTap/goEventPopup/inputEventTitle Mambo night\n" + popup + "Reward1/inputAmount");
+                    marta.Send("type EventTap/goEventPopup/Reward1/inputAmount 300\nkey Return\n" + popup + "OpenCheckButton");
+                    marta.WaitForScreen("goCheckPopup/Reward1/lbAmount: 300", 10);
+                    marta.Send(popup + "goCheckPopup/OpenButton");
+                    if (i == 0)
+                        Assert.Contains("The fam does not have enough funds for an event.", marta.WaitForScreen("enough funds", 15));
+                    lock (session.Server.Sync)
+                        session.Server.Accounts.FindByNickName("Marta7").Character.Fam.Cash = 300;
+                }
+                Assert.Contains("lbEventDate: Ends in", marta.WaitForScreen("lbEventName: Mambo night", 15));
+                lock (session.Server.Sync)
+                    session.Server.Accounts.FindByNickName("Marta7").Character.Fam.EventEnd = System.DateTime.Now.AddMinutes(-1);
+                marta.Send("click FAM_WINDOW/EventTab");
+                marta.WaitForScreen("EventTap/goEventCalculateButton", 15);
+                marta.Send("click EventTap/goEventCalculateButton\nclick POPUP_YESORNO/m_YesButton");
+                string settled = marta.WaitForScreen("The fam has no event now.", 15);
+                Assert.Contains("CHARACTERINFO/m_NameLabel: Marta7", settled);
+                // A player without a fam visits it from Marta's post: the window heads its name; her own fam window later shows none.
+                marta.Send("click FAM_WINDOW/m_CloseButton\nclick CHARACTERINFO/CloseButton\nclick CommunityButton\nclick COMMUNITY_BOARD/WriteButton");
+                marta.Send("type COMMUNITY_BOARD/WritePopup/TitleInput Hola\ntype COMMUNITY_BOARD/WritePopup/ContextInput Come dance\nclick COMMUNITY_BOARD/WritePopup/CommitButton");
+                marta.WaitForScreen("m_TitleLabel: Hola", 15);
+                vera.Send("click CommunityButton");
+                vera.WaitForScreen("m_TitleLabel: Hola", 15);
+                vera.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)\nuntil COMMUNITY_BOARD/SubMenu/ProfileButton 15");
+                vera.Tap("COMMUNITY_BOARD/SubMenu/ProfileButton");
+                vera.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Marta7", 15);
+                vera.Tap("POPUP_USERTOOLTIP/InfoButton");
+                vera.WaitForScreen("m_ProfileScript/Name: Marta7", 30);
+                vera.Send("click m_FamCollider");
+                Assert.Contains("InfoTap/FamName: Lv.0 Rumberos", vera.WaitForScreen("FAM_WINDOW/m_FamNameLabel: Rumberos", 15));
+                vera.Send("click FAM_WINDOW/m_CloseButton\nclick CHARACTERINFO/CloseButton\nclick COMMUNITY_BOARD/CloseButton\nclick FamButton");
+                string own = vera.WaitForScreen("FAM_WINDOW/InfoTap/FamName", 30);
+                Assert.Contains("FAM_WINDOW/m_CreateButton", own);
+                Assert.DoesNotContain("Rumberos", own);
+                marta.Quit();
+                vera.Quit();
+            }
+        }
+    }
 }

@@ -37,6 +37,7 @@ namespace GameServer
 		readonly Dictionary<int, CoupleInfo> m_Couples;
 		readonly Dictionary<int, JewelInfo> m_Jewels;
 		readonly Dictionary<int, CouponTableInfo> m_Coupons;
+		readonly Dictionary<int, FamItemInfo> m_FamItems;
 		readonly Dictionary<int, List<BoxItemInfo_Couple>> m_RandomBoxes, m_PackageBoxes, m_SelectBoxes;
 		readonly Random m_Random = new Random();
 		ulong m_NextSerial = 1;
@@ -68,6 +69,7 @@ namespace GameServer
 			m_Couples = m_Host.Table<Dictionary<int, CoupleInfo>>("lbm_itemtable_couple");
 			m_Jewels = m_Host.Table<Dictionary<int, JewelInfo>>("jeweltable");
 			m_Coupons = m_Host.Table<Dictionary<int, CouponTableInfo>>("tbl_item_discountcoupon");
+			m_FamItems = m_Host.Table<Dictionary<int, FamItemInfo>>("lbm_itemtable_fam");
 			m_RandomBoxes = m_Host.Table<Dictionary<int, List<BoxItemInfo_Couple>>>("randomboxtable");
 			m_PackageBoxes = m_Host.Table<Dictionary<int, List<BoxItemInfo_Couple>>>("packageboxtable");
 			m_SelectBoxes = m_Host.Table<Dictionary<int, List<BoxItemInfo_Couple>>>("selectboxtable");
@@ -242,6 +244,8 @@ namespace GameServer
 		/// </summary>
 		public int Buy(Character _ch, PRICE_TYPE _priceType, TABLE_TYPE _type, int _id, DAY _day, int _couponSlot)
 		{
+			if (_type == TABLE_TYPE.FAM)
+				return BuyFam(_ch, _priceType, _id, _day, _couponSlot);
 			ItemInfo info = Row(_type, _id);
 			// A couple item is the couple's, kept with it (no inventory of the buyer's).
 			if (KindOf(_type) == USERINFO_TYPE.BASE_INFO && (_type != TABLE_TYPE.COUPLE || _ch.Couple == null))
@@ -275,6 +279,38 @@ namespace GameServer
 				_ch.Couple.Items.Add((uint)_id);
 			else
 				Give(_ch, _type, _id, _day, 1);
+			return 1;
+		}
+
+		/// <summary>
+		/// A fam shop's row (the fam table's ID, as the client sends it): for a member of a fam of its level (limit_fam_lv)
+		/// at least, its item of the item tables at the row's price for the period (less the coupon, as Buy).
+		/// </summary>
+		int BuyFam(Character _ch, PRICE_TYPE _priceType, int _id, DAY _day, int _couponSlot)
+		{
+			FamItemInfo fam = Find(m_FamItems, _id);
+			ItemInfo info = fam != null ? Row(fam.TableType, fam.SubID) : null;
+			if (info == null || !fam.IsSellEnable || info.FameInfoID != _id)
+				return (int)ErrorCode.BuyFail_ItemID;
+			if (_ch.Fam == null || m_Host.Social.FamLevel(_ch.Fam) < fam.FamLevel)
+				return (int)ErrorCode.BuyFail_Level;
+			if (fam.PriceType != _priceType)
+				return (int)ErrorCode.BuyFail_BuyType;
+			if (!Fits(info.Gender, _ch.Gender))
+				return (int)ErrorCode.BuyFail_SexCode;
+			Coupon coupon = _couponSlot != 0 ? _ch.Coupons.FirstOrDefault(c => c.Slot == (uint)_couponSlot && !c.Used) : null;
+			CouponTableInfo row = coupon != null ? Find(m_Coupons, (int)coupon.Id) : null;
+			if (_couponSlot != 0 && row == null)
+				return (int)ErrorCode.BuyFail_CouponCount;
+			if (Helper.GetRealPrice(fam, _day) <= 0)
+				return (int)ErrorCode.BuyFail_Date;
+			int price = Helper.GetRealPrice(fam, _day, row != null ? new CouponInfo { TableInfo = row, Slot = _couponSlot } : null);
+			if (price > Money(_ch, _priceType))
+				return (int)ErrorCode.BuyFail_Cost;
+			Pay(_ch, _priceType, (uint)price);
+			if (coupon != null)
+				coupon.Used = true;
+			Give(_ch, fam.TableType, fam.SubID, _day, 1);
 			return 1;
 		}
 
