@@ -131,6 +131,7 @@ namespace Player
                 case "screen": m_Out.Write(Screen() + "--" + Environment.NewLine); break;
                 case "sprite": m_Out.WriteLine("sprite " + arg + ": " + SpriteShown(FindActive(arg))); break;
                 case "until": Until(arg); break;
+                case "figure": m_Out.WriteLine("figure " + arg + ": " + FigureOf(arg)); break;
                 case "key":
                     KeyCode key;
                     if (Enum.TryParse(arg, true, out key) && Enum.IsDefined(typeof(KeyCode), key)) EngineStandIn.PressKey(key);
@@ -228,6 +229,23 @@ namespace Player
         {
             UISprite sprite = go == null ? null : Get<UISprite>(go.transform);
             return sprite != null && UICamera.IsSeen(go) && sprite.spriteName.Length > 0 ? sprite.spriteName : "-";
+        }
+
+        /// <summary>
+        /// The parts a character's figure wears (the object of that name with the game's CharInfo, which keeps the parts
+        /// it was dressed in and has them built): figure, hair, face, tunic, pants, shoes and set, by item name, "-" for
+        /// none; "-" when there is no such figure.
+        /// </summary>
+        static string FigureOf(string name)
+        {
+            var all = new List<Transform>();
+            foreach (GameObject root in EngineStandIn.AllRootObjects) FindAllByName(root.transform, name, all);
+            CharInfo info = all.Select(t => Get<CharInfo>(t)).FirstOrDefault(c => c != null);
+            if (info == null) return "-";
+            Func<ItemInfo, string> named = item => item != null ? item.ItemName : "-";
+            return info.Figure + ", hair " + named(ItemManager.Item.GetPartsItem(info.Hair)) + ", face " + named(ItemManager.Item.GetPartsItem(info.Face))
+                + ", tunic " + named(ItemManager.Item.GetPartsItem(info.Tunic)) + ", pants " + named(ItemManager.Item.GetPartsItem(info.Pants))
+                + ", shoes " + named(ItemManager.Item.GetPartsItem(info.Shoes)) + ", set " + named(ItemManager.Item.GetSetItem(info.Set));
         }
 
         static string PathOf(Transform t)

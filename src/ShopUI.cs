@@ -163,7 +163,13 @@ public class ShopUI : ShopUI_Base
         ItemInfo info = ItemManager.Item.GetItemInfo(_type, _id);
         if (info == null || info.Condition == ITEM_CONDITION.BASIC || info.Condition == ITEM_CONDITION.SOLDOUT)
             return 0;
-        ItemManager.Cart.AddCart(new ItemTableClass(_type, _id));
+        // In checked, for the period the shop slot's buying button offers, counted against the item's limit, as the
+        // buying option's cart button puts an item in.
+        info.SelectDay = info.BuyDate == BUY_DATE.D ? DAY.UNLIMITED : info.BuyDate == BUY_DATE.C ? DAY.Day30 : info.BuyDate == BUY_DATE.B ? DAY.Day7 : DAY.Day1;
+        info.CartCount += 1;
+        ItemTableClass piece = new ItemTableClass(_type, _id);
+        piece.IsChecked = true;
+        ItemManager.Cart.AddCart(piece);
         return 1;
     }
 }

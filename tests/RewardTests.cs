@@ -329,4 +329,51 @@ public class RewardTests
             player.Quit();
         }
     }
+
+    // Issue 59: another's worn clothes on his profile, copied by its outfit button, a class of its own.
+    public class Outfit
+    {
+        [Fact]
+        public void TheOutfitButtonPutsAnothersWornHairAndTopInTheCartCheckedCountedAndBought()
+        {
+            using (var session = new PlayerSession())
+            {
+                var alice = session.InLobby("Outfitter");
+                var bob = session.InLobby("Copier");
+                RoomTests.Figures.Dress(session, "Outfitter");
+                Character ch = session.Server.Accounts.FindByNickName("Copier").Character;
+                lock (session.Server.Sync)
+                    ch.GameMoney = Character.StartGameMoney;
+                alice.Send("click CommunityButton\nclick COMMUNITY_BOARD/WriteButton");
+                alice.Send("type COMMUNITY_BOARD/WritePopup/TitleInput Copy me\ntype COMMUNITY_BOARD/WritePopup/ContextInput My look");
+                alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
+                Assert.Contains("m_TitleLabel: Copy me", alice.WaitForScreen("m_TitleLabel: Copy me", 15));
+                bob.Send("click CommunityButton");
+                bob.WaitForScreen("m_TitleLabel: Copy me", 15);
+                bob.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)\nuntil COMMUNITY_BOARD/SubMenu/ProfileButton 15");
+                bob.Tap("COMMUNITY_BOARD/SubMenu/ProfileButton");
+                bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Outfitter", 15);
+                bob.Tap("POPUP_USERTOOLTIP/InfoButton");
+                Assert.Contains("CHARACTERINFO/m_NameLabel: Outfitter", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Outfitter", 30));
+                // Her outfit button takes Bob to the shop's cart with her hair and top, checked, their day's prices (100 and
+                // 150 Beat) in the total; the rest she wears is every new girl's own, not sold.
+                bob.Tap("CHARACTERINFO/m_CordiButton");
+                string cart = bob.WaitForScreen("CART/GameMoneyCostLabel: 250", 90);
+                Assert.Contains("m_ItemName: Long curls", cart);
+                Assert.Contains("m_ItemName: Blue dress top", cart);
+                Assert.Contains("CART/GameMoneyCostLabel: 250", cart);
+                Assert.DoesNotContain("m_ItemName: Ponytail", cart);
+                bob.Send("click CART/PurchaseButton");
+                string paid = "GameMoneyLabel: " + (Character.StartGameMoney - 250).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+                Assert.Contains(paid, bob.WaitForScreen(paid, 20));
+                lock (session.Server.Sync)
+                {
+                    Assert.Equal(Character.StartGameMoney - 250, ch.GameMoney);
+                    Assert.Equal(2, ch.Items.Count(i => i.Id == 211 || i.Id == 212));
+                }
+                alice.Quit();
+                bob.Quit();
+            }
+        }
+    }
 }

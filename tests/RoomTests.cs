@@ -325,4 +325,63 @@ public class RoomTests
             Assert.Equal("wsetting_song_tab_11mute_on", host.Sprite("PLAYLIST_UI/m_MuteButton"));
         }
     }
+
+    // Issue 60: the worn clothes the room's user list sends, a class of its own so that it runs beside the others.
+    public class Figures
+    {
+        /// <summary> The character takes off her own hair and top (Ponytail, Striped top) for Long curls and the Blue dress top, kept as bought for good. </summary>
+        internal static void Dress(PlayerSession session, string nickname)
+        {
+            lock (session.Server.Sync)
+            {
+                Character ch = session.Server.Accounts.FindByNickName(nickname).Character;
+                foreach (Item item in ch.Items.Where(i => i.Id == 202 || i.Id == 203))
+                    item.Worn = false;
+                foreach (int id in new[] { 211, 212 })
+                    session.Server.Shop.Give(ch, TABLE_TYPE.PARTS, id, DAY.UNLIMITED, 1).Worn = true;
+            }
+        }
+
+        /// <summary> Asks for the figure of that name each second until it wears the parts (30 seconds at the most). </summary>
+        static void AssertDressed(PlayerSession.Player player, string name, string parts)
+        {
+            string line = null;
+            for (int i = 0; i < 30 && (line == null || !line.Contains(parts)); i++)
+            {
+                int start = player.Output.Length;
+                player.Send("figure " + name + "\nwait 1");
+                player.Settle();
+                line = player.Output.Substring(start).Split('\n').FirstOrDefault(l => l.StartsWith("figure " + name + ":"));
+            }
+            Assert.Contains(parts, line ?? player.Output);
+        }
+
+        [Fact]
+        public void AnotherPlayersWornHairAndTopDressHerFigureInTheWaitingRoomAndInTheGame()
+        {
+            using (var session = new PlayerSession())
+            {
+                var host = session.InLobby("Figurehost");
+                var guest = session.InLobby("Figureguest");
+                Dress(session, "Figurehost");
+                host.CreateRoom();
+                guest.JoinByNumber(1);
+                Assert.Contains("m_NameLabel: Figurehost", guest.WaitForScreen("m_NameLabel: Figurehost", 60));
+                Assert.Contains("m_NameLabel: Figureguest", host.WaitForScreen("m_NameLabel: Figureguest", 20));
+                // The guest sees the host in them (while their bundles download, the figure wears its own until the room tells of her again).
+                const string worn = "F2, hair Long curls, face Basic face, tunic Blue dress top, pants Skirt, shoes Flats, set -";
+                AssertDressed(guest, "Figurehost", worn);
+                AssertDressed(host, "Figureguest", "F2, hair Ponytail, face Basic face, tunic Striped top");
+                // Ready, and the host's start: in the dance game she wears them still.
+                guest.Tap("StartButton");
+                for (int i = 0; i < 20 && !Room(session, 1).Members[1].Ready; i++)
+                    guest.Send("wait 1");
+                host.Send("wait 1");
+                host.Tap("START_BUTTON/StartButton");
+                Assert.Contains("CLASSIC_KEYNOTEBAR", host.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+                Assert.Contains("CLASSIC_KEYNOTEBAR", guest.WaitForScreen("CLASSIC_KEYNOTEBAR", 120));
+                AssertDressed(guest, "Figurehost", worn);
+            }
+        }
+    }
 }

@@ -148,8 +148,9 @@ namespace GameServer
 							.Write((ushort)ch.Introduce.Length).Write(ch.Introduce, ch.Introduce.Length * 2)
 							.Write(ch.Created.ToString("yyyy-MM-dd"), 60).Write(m_Host.Shop.FigureItem(ch));
 						List<uint> accs = ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).Where(i => i.Worn).Select(i => i.Id).ToList();
-						answer.Write(0).Write(0).Write(0).Write(0).Write(0)
-							.Write((int)ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault()).Write((byte)accs.Count);
+						foreach (uint part in m_Host.Shop.WornParts(ch, 0))
+							answer.Write(part);
+						answer.Write((int)ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault()).Write((byte)accs.Count);
 						foreach (uint acc in accs) answer.Write(acc);
 						answer.Write(ch.ProfileItems[0]).Write(ch.ProfileItems[1]).Write(ch.ProfileItems[2]);
 						// The profile opens on the newest page of its guest book (the client asks for older pages itself).

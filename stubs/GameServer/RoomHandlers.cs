@@ -371,7 +371,7 @@ namespace GameServer
 
 		/// <summary>
 		/// One user as NetComponent_NotifyUserList reads it: uid, name, gender, level, master, entry, seat, team,
-		/// ready, downloading, fam, ladder grade, the outfit (figure, then parts and set as -1: the figure's own),
+		/// ready, downloading, fam, ladder grade, the outfit (figure, then the parts and set worn, -1 for none: the figure's own),
 		/// accessories, titles, meeting gender (1 a man, 2 a woman), IQ.
 		/// </summary>
 		PacketWriter UserInfo(Room _room, Member _m)
@@ -382,8 +382,9 @@ namespace GameServer
 				.Write((byte)(_m.Ready ? 1 : 0)).Write((byte)0)
 				.Write(ch.Fam != null ? ch.Fam.Uid : 0).Write(ch.Fam != null ? ch.Fam.Name : string.Empty, 60).Write(ch.LadderGrade)
 				.Write(m_Host.Shop.FigureItem(ch));
-			for (int i = 0; i < 6; i++)
-				w.Write(uint.MaxValue);
+			foreach (uint part in m_Host.Shop.WornParts(ch, uint.MaxValue))
+				w.Write(part);
+			w.Write(ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).DefaultIfEmpty(uint.MaxValue).First());
 			List<Item> acc = ch.Items.Where(i => i.Kind == USERINFO_TYPE.ACC_INVEN && i.Worn).ToList();
 			w.Write((byte)acc.Count);
 			foreach (Item a in acc)
