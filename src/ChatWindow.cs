@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The lobby's and the waiting room's chat bar: the latest lines heard (chat, whispers, shouts, friends
-/// coming and going, the game's system messages such as an emotion's line) and a tap that opens the full
-/// chat, where lines are typed.
+/// coming and going, the game's system messages such as an emotion's line, item notices such as a brooch
+/// boasted) and a tap that opens the full chat, where lines are typed.
 /// </summary>
 public class ChatWindow : Chatting
 {
@@ -13,12 +13,16 @@ public class ChatWindow : Chatting
     {
         base.Awake();
         EventHub.Inst.OnSystemMessage += SystemMessage;
+        EventHub.Inst.OnItemNotice += ItemNotice;
     }
 
     protected override void OnDestroy()
     {
         if (EventHub.Inst != null)
+        {
             EventHub.Inst.OnSystemMessage -= SystemMessage;
+            EventHub.Inst.OnItemNotice -= ItemNotice;
+        }
         base.OnDestroy();
     }
 
@@ -32,6 +36,10 @@ public class ChatWindow : Chatting
     private void SystemMessage(string _chat)
     {
         m_TextList.Add(string.Format("[ffff00]{0}[-]", _chat));
+    }
+    private void ItemNotice(string _chat)
+    {
+        m_TextList.Add(_chat);
     }
     protected override void LoginFriend(string _name, bool _isLogin)
     {

@@ -518,4 +518,84 @@ public class ShopTests
 			}
 		}
 	}
+
+	// Issue 60's brooch abilities and issue 61's brooch boast, a class of their own so that they run beside the other shop tests.
+	public class Brooch
+	{
+		[Fact]
+		public void AWornBroochsBeatAndExpRaiseTheGamesPayAndLightItsBadges()
+		{
+			using (var session = new PlayerSession())
+			{
+				var player = session.InLobby("Broocher");
+				// A crystal brooch of Beat +20% and Exp +30% worn, as the brooch lab's fusions make it.
+				Character ch = session.Server.Accounts.FindByNickName("Broocher").Character;
+				uint exp, beat;
+				lock (session.Server.Sync)
+				{
+					Item brooch = session.Server.Shop.Give(ch, TABLE_TYPE.ACCESSORY, 303, DAY.UNLIMITED, 1);
+					brooch.Worn = true;
+					brooch.Abilities[(int)STATE_TYPE.BEAT - 1] = 20;
+					brooch.Abilities[(int)STATE_TYPE.EXP - 1] = 30;
+					exp = ch.Exp;
+					beat = ch.GameMoney;
+				}
+				player.CreateRoom();
+				player.Send("click START_BUTTON/StartButton");
+				DanceTests.Play(player, "CLASSIC_KEYNOTEBAR");
+				uint score = DanceTests.ResultScore(player);
+				Assert.True(score > 0);
+				// Alone in the room: a tenth of the score in experience and a hundredth in beat, each raised by its percent.
+				Assert.Equal(exp + score / 10 + score / 10 * 30 / 100, ch.Exp);
+				Assert.Equal(beat + score / 100 + score / 100 * 20 / 100, ch.GameMoney);
+				Assert.Equal("result_stag_01exp_on", player.Sprite("GAMERESULT/m_Player/m_ExpBonus"));
+				Assert.Equal("result_stag_02beat_on", player.Sprite("GAMERESULT/m_Player/m_BeatBonus"));
+				player.Quit();
+			}
+		}
+
+		[Fact]
+		public void ABroochBoastedWithTheBoosterIsAnnouncedToThePlayersInTheLobbyAndToTheBoaster()
+		{
+			using (var session = new PlayerSession())
+			{
+				var onlooker = session.InLobby("Onlooker");
+				var boaster = session.LoginNewCharacter("Boaster", "Female", null);
+				// A brooch, three beat jewels and the booster, which the next login brings.
+				Character ch = session.Server.Accounts.FindByNickName("Boaster").Character;
+				lock (session.Server.Sync)
+				{
+					session.Server.Shop.Give(ch, TABLE_TYPE.ACCESSORY, 303, DAY.UNLIMITED, 1);
+					session.Server.Shop.Give(ch, TABLE_TYPE.MATERIAL, 601, DAY.UNLIMITED, 3);
+					session.Server.Shop.Give(ch, TABLE_TYPE.GENERAL, 225, DAY.UNLIMITED, 1);
+				}
+				boaster = session.LogInAgain(boaster);
+				Assert.Contains("ATTENDANCE_REWORD/CloseButton", boaster.WaitForScreen("ATTENDANCE_REWORD/CloseButton", 60));
+				boaster.Send("click ATTENDANCE_REWORD/CloseButton");
+				boaster.Send("click ShopButton");
+				Assert.Contains("m_StateLabel: Shop", boaster.WaitForScreen("m_StateLabel: Shop", 90));
+				boaster.Send("click MENUBAR_SHOP/m_InvenBSprite");
+				boaster.Send("click MENUBAR_SHOP/m_BroochLabOpenButton/BroochLabButton");
+				boaster.Send("click " + InvenSlot(boaster, "Crystal brooch"));
+				string jewel = InvenSlot(boaster, "Beat jewel");
+				boaster.Send("click " + jewel + "\nclick " + jewel + "\nclick " + jewel);
+				boaster.Send("click UI Root/INVENTORY/m_BroochLab/FusionButton");
+				boaster.WaitForScreen("PopupPanel/BoastLabel: 1", 20);
+				uint beat = ch.Items.Single(i => i.Id == 303).Abilities[(int)STATE_TYPE.BEAT - 1];
+				boaster.Send("click UI Root/INVENTORY/m_BroochLab/PopupPanel/BoastButton");
+				string text = "Text: Beat +" + beat + ", EXP +0, Fam +0, Couple +0, Lucky coin +0";
+				string notice = "Boaster's Crystal brooch: Beat +" + beat + "%, Exp +0%, Fam +0P, Couple +0P, Coins +0%";
+				string screen = onlooker.WaitForScreen("BOAST_POPUP/" + text, 20);
+				Assert.Contains("BOAST_POPUP/UserName: Boaster", screen);
+				Assert.Contains("BOAST_POPUP/" + text, screen);
+				Assert.Contains("CHAT_WINDOW/m_TextList: " + notice, screen);
+				screen = boaster.WaitForScreen("BOAST_POPUP/" + text, 20);
+				Assert.Contains("BOAST_POPUP/UserName: Boaster", screen);
+				Assert.Contains("CHATTING_SHOP: " + notice, screen);
+				Assert.DoesNotContain(ch.Items, i => i.Id == 225);
+				boaster.Quit();
+				onlooker.Quit();
+			}
+		}
+	}
 }

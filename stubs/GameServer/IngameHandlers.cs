@@ -19,6 +19,8 @@ namespace GameServer
 		const int LevelUpFlag = 0;
 		const int TopScoreFlag = 1;
 		const int PersonalBestFlag = 2;
+		const int ExpBonusFlag = 4;
+		const int BeatBonusFlag = 5;
 
 		public partial class Seat
 		{
@@ -448,7 +450,8 @@ namespace GameServer
 		/// <summary>
 		/// Ranks by score, equal scores sharing a rank (in a team mode by team: the team with more rounds won (bomb: the winner),
 		/// then more score, first); gives each player experience (a tenth of the score) and beat (a hundredth,
-		/// and 100 more for each place above the last); raises levels from the level table, keeps personal
+		/// and 100 more for each place above the last), each raised by its percent of the worn brooch (lighting its
+		/// badge); raises levels from the level table, keeps personal
 		/// bests (the ranking matches: ladder points, which raise the grade), then sends the result, the level ups and the quit.
 		/// </summary>
 		void End(Game _game)
@@ -510,11 +513,18 @@ namespace GameServer
 					previous = standing(seat);
 				}
 				Character ch = seat.Account.Character;
+				uint[] brooch = m_Host.Shop.WornBrooch(ch);
 				uint exp = seat.Score / 10;
 				uint beat = seat.Score / 100 + (uint)(ranks - rank) * 100;
+				exp += exp * brooch[(int)STATE_TYPE.EXP - 1] / 100;
+				beat += beat * brooch[(int)STATE_TYPE.BEAT - 1] / 100;
 				ch.Exp += exp;
 				ch.GameMoney += beat;
 				uint flags = 0;
+				if (brooch[(int)STATE_TYPE.EXP - 1] > 0)
+					flags |= 1u << ExpBonusFlag;
+				if (brooch[(int)STATE_TYPE.BEAT - 1] > 0)
+					flags |= 1u << BeatBonusFlag;
 				if (RaiseLevel(ch))
 				{
 					flags |= 1u << LevelUpFlag;

@@ -388,6 +388,11 @@ namespace GameServer
 				_conn.Send(PacketType.SC_ANS_ITEMUSE, added ? macro.Write(id) : macro);
 				return;
 			}
+			if (id == GameDefine.BoastBroochBroadCast)
+			{
+				UseBooster(_conn, account, owned, _pac.ReadUInt32());
+				return;
+			}
 			bool ok = owned != null;
 			if (ok && kind == PackageBox)
 			{
@@ -409,6 +414,28 @@ namespace GameServer
 				UseUp(ch, owned);
 			PacketWriter answer = new PacketWriter().Write(ok ? UseOk : UseFailed);
 			_conn.Send(PacketType.SC_ANS_ITEMUSE, ok ? answer.Write(id) : answer);
+		}
+
+		/// <summary>
+		/// The brooch boast's booster, used on the brooch of that accessory slot: the answer, to the user and to every
+		/// other player online, is the brooch's kind (ITEM_BROOCH), the boaster's name, the brooch and its fusion values
+		/// (exp, beat, couple, fam, coins).
+		/// </summary>
+		void UseBooster(Connection _conn, Account _account, Item _owned, uint _slot)
+		{
+			Character ch = _account.Character;
+			Item brooch = ch.Items.FirstOrDefault(i => i.Kind == USERINFO_TYPE.ACC_INVEN && i.Slot == _slot);
+			if (_owned == null || brooch == null)
+			{
+				_conn.Send(PacketType.SC_ANS_ITEMUSE, new PacketWriter().Write(UseFailed));
+				return;
+			}
+			UseUp(ch, _owned);
+			uint[] a = brooch.Abilities;
+			PacketWriter boast = new PacketWriter().Write(UseOk).Write((uint)RealConst.DM_ACCESSORY_TYPE.ITEM_BROOCH).Write(ch.NickName, 60).Write(brooch.Id)
+				.Write(a[(int)STATE_TYPE.EXP - 1]).Write(a[(int)STATE_TYPE.BEAT - 1]).Write(a[(int)STATE_TYPE.COUPLE - 1]).Write(a[(int)STATE_TYPE.FAM - 1]).Write(a[(int)STATE_TYPE.COIN - 1]);
+			foreach (Account to in m_Host.GameConnections().Select(c => c.Account).Where(p => p != null && p.Character != null && p.GameConnection != null).Distinct())
+				to.GameConnection.Send(PacketType.SC_ANS_ITEMUSE, boast);
 		}
 
 		static BoxItemInfo ForGender(BoxItemInfo_Couple _row, byte _gender)
@@ -510,6 +537,13 @@ namespace GameServer
 			uint[] a = brooch.Abilities;
 			_conn.Send(PacketType.SC_ANS_COMPOSE, answer.Write((byte)1).Write(a[(int)STATE_TYPE.EXP - 1]).Write(a[(int)STATE_TYPE.BEAT - 1])
 				.Write(a[(int)STATE_TYPE.COUPLE - 1]).Write(a[(int)STATE_TYPE.FAM - 1]).Write(a[(int)STATE_TYPE.COIN - 1]));
+		}
+
+		/// <summary> The fusion values of the brooch a character wears (exp, beat, couple, fam, coins, by STATE_TYPE); all 0 with none worn. </summary>
+		public uint[] WornBrooch(Character _ch)
+		{
+			Item worn = _ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).FirstOrDefault(i => i.Worn && m_Accs.ContainsKey((int)i.Id) && m_Accs[(int)i.Id].Type == ACCESSORY_TYPE.BROOCH);
+			return worn != null ? worn.Abilities : new uint[5];
 		}
 
 		/// <summary>
