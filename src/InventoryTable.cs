@@ -83,9 +83,10 @@ public class InventoryTable : MonoBehaviour
 		return GetInvenItem(_type, _id) != null;
 	}
 
+	/// <summary> Whether the player owns the figure; an item made for every figure (COMMON, the accessories) fits any. </summary>
 	public bool isHavingFigure(FIGURE _figure)
 	{
-		return GetSlotNum(_figure) != -1;
+		return _figure == FIGURE.COMMON || GetSlotNum(_figure) != -1;
 	}
 
 	public int GetItemCount(TABLE_TYPE _type, int _id)

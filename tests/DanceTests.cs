@@ -198,8 +198,17 @@ public class DanceTests
             guest.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             // The watcher, who typed with the players and then no more, keeps his score to his result: each report adds that
             // mission's own score, nothing for a miss (before, his running totals were added up, and grew with each miss).
-            watcher.Send("wait 2");
-            uint watched = uint.Parse(Regex.Match(watcher.Screen(), @"m_ObserverSlot/Score/ScoreLabel: (\d+)").Groups[1].Value);
+            // His row is read each half second until his result is up (his game runs only while he is sent commands).
+            uint watched = 0;
+            for (int i = 0; i < 240; i++, watcher.Send("wait 0.5"))
+            {
+                string seen = watcher.Screen();
+                if (seen.Contains("m_Player/m_Nickname: Lv."))
+                    break;
+                Match row = Regex.Match(seen, @"m_ObserverSlot/Score/ScoreLabel: (\d+)");
+                if (row.Success)
+                    watched = uint.Parse(row.Groups[1].Value);
+            }
             Assert.NotEqual(0u, watched);
             watcher.Send("until m_Player/m_RecordGauge/CurrentScore 180");
             uint hostScore = ResultScore(host), guestScore = ResultScore(guest);

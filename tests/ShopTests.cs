@@ -527,19 +527,26 @@ public class ShopTests
 		{
 			using (var session = new PlayerSession())
 			{
-				var player = session.InLobby("Broocher");
-				// A crystal brooch of Beat +20% and Exp +30% worn, as the brooch lab's fusions make it.
+				// A crystal brooch bought, given Beat +20% and Exp +30% as the brooch lab's fusions make it, and worn from the inventory.
+				var player = OpenShop(session, "Broocher");
+				player.Send("click UI Root/SHOP/AccessoryButton");
+				player.Send("click " + ItemSlot(player, "SHOP", "Crystal brooch") + "/m_BuyingButton\nclick UI Root/BUYINGOPTION/m_Button/m_BuyButton");
+				player.Tap("UI Root/POPUP_YESORNO/m_YesButton");
+				Assert.Contains("Purchase complete.", player.WaitForScreen("Purchase complete.", 20));
 				Character ch = session.Server.Accounts.FindByNickName("Broocher").Character;
-				uint exp, beat;
+				Item brooch = ch.Items.Single(i => i.Id == 303);
 				lock (session.Server.Sync)
 				{
-					Item brooch = session.Server.Shop.Give(ch, TABLE_TYPE.ACCESSORY, 303, DAY.UNLIMITED, 1);
-					brooch.Worn = true;
 					brooch.Abilities[(int)STATE_TYPE.BEAT - 1] = 20;
 					brooch.Abilities[(int)STATE_TYPE.EXP - 1] = 30;
-					exp = ch.Exp;
-					beat = ch.GameMoney;
 				}
+				player.Send("click MENUBAR_SHOP/m_InvenBSprite");
+				player.Send("click " + InvenSlot(player, "Crystal brooch") + "\nclick UI Root/INVENTORY/ConfirmButton");
+				Until(player, () => brooch.Worn);
+				Assert.True(brooch.Worn);
+				player.Send("click MENUBAR_SHOP/ExitButton");
+				player.WaitForScreen("RoomCreateButton", 90);
+				uint exp = ch.Exp, beat = ch.GameMoney;
 				player.CreateRoom();
 				player.Send("click START_BUTTON/StartButton");
 				DanceTests.Play(player, "CLASSIC_KEYNOTEBAR");
