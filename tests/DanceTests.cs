@@ -283,11 +283,14 @@ public class DanceTests
                     {
                         string screen = p.Screen();
                         (n < 4 ? all : watched).Append(screen);
-                        // A team B player reads the last digits of team A's and team B's beats, and team A's crazy digits.
-                        if (n == 2 && screen.Contains("SMTB_Score/TeamB"))
-                            all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3")
-                                + " Crazy " + p.Sprite("SMTB_Score/TeamA/m_User1CrazySlot/UnitSprite") + " " + p.Sprite("SMTB_Score/TeamA/m_User2CrazySlot/UnitSprite"));
-                        p.Send(screen.Contains(gameScreen) && n != 2 && n != 3 ? input : "wait 1");
+                        // A team B player reads the last digits of team A's and team B's beats, and team A's crazy digits (shown about
+                        // a second), each half second of her game.
+                        for (int half = 0; n == 2 && half < 2; half++, p.Send("wait 0.5"))
+                            if (screen.Contains("SMTB_Score/TeamB"))
+                                all.AppendLine("TeamA " + p.Sprite("SMTB_Score/TeamA/m_BeatScore/D2") + " TeamB " + p.Sprite("SMTB_Score/TeamB/m_BeatScore/D3")
+                                    + " Crazy " + p.Sprite("SMTB_Score/TeamA/m_User1CrazySlot/UnitSprite") + " " + p.Sprite("SMTB_Score/TeamA/m_User2CrazySlot/UnitSprite"));
+                        if (n != 2)
+                            p.Send(screen.Contains(gameScreen) && n != 3 ? input : "wait 1");
                         return screen;
                     }).ToList();
                 seen = all.ToString();

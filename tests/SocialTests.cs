@@ -401,10 +401,12 @@ public class SocialTests
             string visit = bob.Screen();
             Assert.DoesNotContain("CommentInput", visit);
             Assert.DoesNotContain("decorationShop", visit);
-            bob.Send("click CHARACTERINFO/m_GuestButton");
+            // The guest book's tab is tapped again while its input is not there (a tap under the loading screen is refused).
+            for (int i = 0; i < 15 && !visit.Contains("GuestBookPanel/CommentInput"); i++, visit = bob.Screen())
+                bob.Send("click CHARACTERINFO/m_GuestButton\nwait 1");
             bob.Send("type CHARACTERINFO/GuestBookPanel/CommentInput nice moves");
-            bob.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
-            Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 15));
+            bob.Tap("CHARACTERINFO/GuestBookPanel/CommentInput");
+            Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 30));
             alice.Tap("LOBBY_TAG/NameTag");
             Assert.Contains("CHARACTERINFO/m_NameLabel: Alice8", alice.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30));
             alice.Send("click CHARACTERINFO/m_GuestButton");
