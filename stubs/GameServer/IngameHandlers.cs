@@ -578,11 +578,8 @@ namespace GameServer
 			if (_score <= best.HighScore) return false;
 			best.HighScore = _score;
 			best.Played = DateTime.Now;
-			// The outfit worn: figure, hair, face, tunic, pants, shoes (0 for none: the figure's own), set, accessories.
-			List<uint> accs = _ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).Where(i => i.Worn).Select(i => i.Id).ToList();
-			string outfit = string.Join(",", new[] { m_Host.Shop.FigureItem(_ch) }.Concat(m_Host.Shop.WornParts(_ch, 0)).Concat(new[] {
-				_ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault(), (uint)accs.Count }).Concat(accs));
-			best.Detail = string.Join("/", new[] { outfit }.Concat(_seat.Notes));
+			// The outfit worn, then the notes.
+			best.Detail = string.Join("/", new[] { m_Host.Shop.Outfit(_ch) }.Concat(_seat.Notes));
 			return true;
 		}
 

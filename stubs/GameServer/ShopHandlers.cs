@@ -101,6 +101,16 @@ namespace GameServer
 			return order.Select(t => worn.Where(p => p.Type == t).Select(p => (uint)p.ID).DefaultIfEmpty(_none).First()).ToArray();
 		}
 
+		/// <summary> The outfit a player wears, as the figure texts carry it (CustomFunction.GetFigure): the figure item, hair,
+		/// face, tunic, pants, shoes (0 one not worn), the set, the accessories' count and the accessories. </summary>
+		public string Outfit(Character _ch)
+		{
+			Func<USERINFO_TYPE, IEnumerable<uint>> worn = k => _ch.ItemsOf(k).Where(i => i.Worn).Select(i => i.Id);
+			List<uint> accs = worn(USERINFO_TYPE.ACC_INVEN).ToList();
+			return string.Join(",", new[] { FigureItem(_ch) }.Concat(WornParts(_ch, 0))
+				.Concat(new[] { worn(USERINFO_TYPE.SET_INVEN).FirstOrDefault(), (uint)accs.Count }).Concat(accs));
+		}
+
 		public ItemInfo Row(TABLE_TYPE _type, int _id)
 		{
 			switch (_type)

@@ -967,18 +967,9 @@ namespace GameServer
 		const uint BreakupItem = 48;
 		const int TalksARead = 20;
 
-		/// <summary> The figure a player wears: the figure item, hair, face, tunic, pants, shoes (0 one not worn), the set, the accessories. </summary>
-		string Figure(Character _ch)
-		{
-			Func<USERINFO_TYPE, IEnumerable<uint>> worn = k => _ch.ItemsOf(k).Where(i => i.Worn).Select(i => i.Id);
-			List<uint> accs = worn(USERINFO_TYPE.ACC_INVEN).ToList();
-			return string.Join(",", new[] { m_Host.Shop.FigureItem(_ch) }.Concat(m_Host.Shop.WornParts(_ch, 0))
-				.Concat(new[] { worn(USERINFO_TYPE.SET_INVEN).FirstOrDefault(), (uint)accs.Count }).Concat(accs));
-		}
-
 		PacketWriter Partner(PacketWriter _w, Account _a)
 		{
-			return _w.Write(_a.Uid).Write(_a.Character.NickName, Name).Write(_a.Character.Gender).Write(Figure(_a.Character), CoupleText).Write(0u);
+			return _w.Write(_a.Uid).Write(_a.Character.NickName, Name).Write(_a.Character.Gender).Write(m_Host.Shop.Outfit(_a.Character), CoupleText).Write(0u);
 		}
 
 		static PacketWriter Talk(PacketWriter _w, Post _post)
@@ -1281,7 +1272,7 @@ namespace GameServer
 						foreach (Post text in Page(texts, before, TextsARead))
 						{
 							Account writer = m_Host.Accounts.Find(text.Writer);
-							string figure = Ch(writer) != null ? Figure(writer.Character) : string.Empty;
+							string figure = Ch(writer) != null ? m_Host.Shop.Outfit(writer.Character) : string.Empty;
 							PacketWriter entry = new PacketWriter().Write(req).Write(board).Write(number).Write(text.Uid).Write(text.Uid).Write(text.Writer)
 								.Write(text.WriterName, Name);
 							Text(entry, figure).Write(Date(text.Written), Name).Write(text.Title, 200);
@@ -1319,7 +1310,7 @@ namespace GameServer
 						{
 							Account writer = m_Host.Accounts.Find(comment.Writer);
 							// A comment's costume and text lengths count bytes, not characters.
-							string figure = Ch(writer) != null ? Figure(writer.Character) : string.Empty;
+							string figure = Ch(writer) != null ? m_Host.Shop.Outfit(writer.Character) : string.Empty;
 							PacketWriter entry = new PacketWriter().Write(req).Write(board).Write(comment.Parent).Write(comment.Uid).Write(comment.Writer)
 								.Write(comment.WriterName, 30).Write((ushort)(figure.Length * 2)).Write(figure, figure.Length * 2)
 								.Write(Date(comment.Written), 30).Write((ushort)(comment.Text.Length * 2)).Write(comment.Text, comment.Text.Length * 2).Write(comment.Kind);
