@@ -396,7 +396,7 @@ public class SocialTests
             Assert.Contains("POPUP_USERTOOLTIP/NameLabel: Alice8", bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Alice8", 15));
             bob.Tap("POPUP_USERTOOLTIP/InfoButton");
             // Its tabs are tapped once it is open (its name shown), as its opening turns to the profile tab.
-            Assert.Contains("m_ProfileScript/Name: Alice8", bob.WaitForScreen("m_ProfileScript/Name: Alice8", 30));
+            Assert.Contains("CHARACTERINFO/m_NameLabel: Alice8", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30));
             // Another's profile has no decoration shop (the owner's, slid in by her own button).
             string visit = bob.Screen();
             Assert.DoesNotContain("CommentInput", visit);
@@ -720,7 +720,7 @@ public class SocialTests
                 vera.Tap("COMMUNITY_BOARD/SubMenu/ProfileButton");
                 vera.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Marta7", 15);
                 vera.Tap("POPUP_USERTOOLTIP/InfoButton");
-                vera.WaitForScreen("m_ProfileScript/Name: Marta7", 30);
+                vera.WaitForScreen("CHARACTERINFO/m_NameLabel: Marta7", 30);
                 vera.Send("click m_FamCollider");
                 Assert.Contains("InfoTap/FamName: Lv.0 Rumberos", vera.WaitForScreen("FAM_WINDOW/m_FamNameLabel: Rumberos", 15));
                 vera.Send("click FAM_WINDOW/m_CloseButton\nclick CHARACTERINFO/CloseButton\nclick COMMUNITY_BOARD/CloseButton\nclick FamButton");
