@@ -150,7 +150,7 @@ namespace GameServer
 						List<uint> accs = ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).Where(i => i.Worn).Select(i => i.Id).ToList();
 						foreach (uint part in m_Host.Shop.WornParts(ch, 0))
 							answer.Write(part);
-						answer.Write((int)ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).FirstOrDefault()).Write((byte)accs.Count);
+						answer.Write((byte)accs.Count);
 						foreach (uint acc in accs) answer.Write(acc);
 						answer.Write(ch.ProfileItems[0]).Write(ch.ProfileItems[1]).Write(ch.ProfileItems[2]);
 						// The profile opens on the newest page of its guest book (the client asks for older pages itself).

@@ -384,7 +384,6 @@ namespace GameServer
 				.Write(m_Host.Shop.FigureItem(ch));
 			foreach (uint part in m_Host.Shop.WornParts(ch, uint.MaxValue))
 				w.Write(part);
-			w.Write(ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).DefaultIfEmpty(uint.MaxValue).First());
 			List<Item> acc = ch.Items.Where(i => i.Kind == USERINFO_TYPE.ACC_INVEN && i.Worn).ToList();
 			w.Write((byte)acc.Count);
 			foreach (Item a in acc)

@@ -92,23 +92,22 @@ namespace GameServer
 			return worn != null ? worn.Id : (uint)m_Generals.Values.Where(g => g.Type == GENERAL_TYPE.BONE && g.Figure == figure).Select(g => g.ID).DefaultIfEmpty(0).Min();
 		}
 
-		/// <summary> The parts a character wears, in the order the figure packets carry them: hair, face, tunic, pants,
-		/// shoes; _none for a part not worn. </summary>
+		/// <summary> The parts and the set a character wears, in the order the figure packets carry them: hair, face, tunic,
+		/// pants, shoes, set; _none for one not worn. </summary>
 		public uint[] WornParts(Character _ch, uint _none)
 		{
 			PARTS_TYPE[] order = { PARTS_TYPE.PART_HAIR, PARTS_TYPE.PART_FACE, PARTS_TYPE.PART_TUNIC, PARTS_TYPE.PART_PANTS, PARTS_TYPE.PART_SHOES };
 			List<PartsInfo> worn = _ch.ItemsOf(USERINFO_TYPE.PARTS_INVEN).Where(i => i.Worn).Select(i => Find(m_Parts, (int)i.Id)).Where(p => p != null).ToList();
-			return order.Select(t => worn.Where(p => p.Type == t).Select(p => (uint)p.ID).DefaultIfEmpty(_none).First()).ToArray();
+			return order.Select(t => worn.Where(p => p.Type == t).Select(p => (uint)p.ID).DefaultIfEmpty(_none).First())
+				.Concat(_ch.ItemsOf(USERINFO_TYPE.SET_INVEN).Where(i => i.Worn).Select(i => i.Id).DefaultIfEmpty(_none).Take(1)).ToArray();
 		}
 
 		/// <summary> The outfit a player wears, as the figure texts carry it (CustomFunction.GetFigure): the figure item, hair,
-		/// face, tunic, pants, shoes (0 one not worn), the set, the accessories' count and the accessories. </summary>
+		/// face, tunic, pants, shoes, the set (0 one not worn), the accessories' count and the accessories. </summary>
 		public string Outfit(Character _ch)
 		{
-			Func<USERINFO_TYPE, IEnumerable<uint>> worn = k => _ch.ItemsOf(k).Where(i => i.Worn).Select(i => i.Id);
-			List<uint> accs = worn(USERINFO_TYPE.ACC_INVEN).ToList();
-			return string.Join(",", new[] { FigureItem(_ch) }.Concat(WornParts(_ch, 0))
-				.Concat(new[] { worn(USERINFO_TYPE.SET_INVEN).FirstOrDefault(), (uint)accs.Count }).Concat(accs));
+			List<uint> accs = _ch.ItemsOf(USERINFO_TYPE.ACC_INVEN).Where(i => i.Worn).Select(i => i.Id).ToList();
+			return string.Join(",", new[] { FigureItem(_ch) }.Concat(WornParts(_ch, 0)).Concat(new[] { (uint)accs.Count }).Concat(accs));
 		}
 
 		public ItemInfo Row(TABLE_TYPE _type, int _id)
@@ -266,25 +265,9 @@ namespace GameServer
 				return (int)ErrorCode.BuyFail_BuyType;
 			if (!Fits(info.Gender, _ch.Gender))
 				return (int)ErrorCode.BuyFail_SexCode;
-			Coupon coupon = null;
-			CouponInfo couponInfo = null;
-			if (_couponSlot != 0)
-			{
-				coupon = _ch.Coupons.FirstOrDefault(c => c.Slot == (uint)_couponSlot && !c.Used);
-				CouponTableInfo row = coupon != null ? Find(m_Coupons, (int)coupon.Id) : null;
-				if (row == null)
-					return (int)ErrorCode.BuyFail_CouponCount;
-				couponInfo = new CouponInfo { TableInfo = row, Slot = _couponSlot };
-			}
-			int fullPrice = Helper.GetRealPrice(info, _day);
-			if (fullPrice <= 0)
-				return (int)ErrorCode.BuyFail_Date;
-			int price = Helper.GetRealPrice(info, _day, couponInfo);
-			if (price > Money(_ch, _priceType))
-				return (int)ErrorCode.BuyFail_Cost;
-			Pay(_ch, _priceType, (uint)price);
-			if (coupon != null)
-				coupon.Used = true;
+			int paid = Charge(_ch, _priceType, _couponSlot, c => Helper.GetRealPrice(info, _day, c));
+			if (paid != 1)
+				return paid;
 			if (_type == TABLE_TYPE.COUPLE)
 				_ch.Couple.Items.Add((uint)_id);
 			else
@@ -294,7 +277,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A fam shop's row (the fam table's ID, as the client sends it): for a member of a fam of its level (limit_fam_lv)
-		/// at least, its item of the item tables at the row's price for the period (less the coupon, as Buy).
+		/// at least, its item of the item tables at the row's price for the period (less the coupon, as Buy: Charge).
 		/// </summary>
 		int BuyFam(Character _ch, PRICE_TYPE _priceType, int _id, DAY _day, int _couponSlot)
 		{
@@ -308,19 +291,31 @@ namespace GameServer
 				return (int)ErrorCode.BuyFail_BuyType;
 			if (!Fits(info.Gender, _ch.Gender))
 				return (int)ErrorCode.BuyFail_SexCode;
+			int paid = Charge(_ch, _priceType, _couponSlot, c => Helper.GetRealPrice(fam, _day, c));
+			if (paid != 1)
+				return paid;
+			Give(_ch, fam.TableType, fam.SubID, _day, 1);
+			return 1;
+		}
+
+		/// <summary>
+		/// Takes a buy's price (the row's for the period, less the coupon of that slot, 0 none) from the buyer's money and
+		/// uses the coupon up: 1, or the ErrorCode refusing it (no such coupon, no price for the period, too little money).
+		/// </summary>
+		int Charge(Character _ch, PRICE_TYPE _priceType, int _couponSlot, Func<CouponInfo, int> _price)
+		{
 			Coupon coupon = _couponSlot != 0 ? _ch.Coupons.FirstOrDefault(c => c.Slot == (uint)_couponSlot && !c.Used) : null;
 			CouponTableInfo row = coupon != null ? Find(m_Coupons, (int)coupon.Id) : null;
 			if (_couponSlot != 0 && row == null)
 				return (int)ErrorCode.BuyFail_CouponCount;
-			if (Helper.GetRealPrice(fam, _day) <= 0)
+			if (_price(null) <= 0)
 				return (int)ErrorCode.BuyFail_Date;
-			int price = Helper.GetRealPrice(fam, _day, row != null ? new CouponInfo { TableInfo = row, Slot = _couponSlot } : null);
+			int price = _price(row != null ? new CouponInfo { TableInfo = row, Slot = _couponSlot } : null);
 			if (price > Money(_ch, _priceType))
 				return (int)ErrorCode.BuyFail_Cost;
 			Pay(_ch, _priceType, (uint)price);
 			if (coupon != null)
 				coupon.Used = true;
-			Give(_ch, fam.TableType, fam.SubID, _day, 1);
 			return 1;
 		}
 
