@@ -158,7 +158,7 @@ public class ShopUI : ShopUI_Base
     }
     private int AddPiece(TABLE_TYPE _type, int _id)
     {
-        if (_id <= 0 || ItemManager.Inventory.GetItemCount(_type, _id) > 0)
+        if (_id <= 0 || ItemManager.Inventory.CheckPurchase(_type, _id))
             return 0;
         ItemInfo info = ItemManager.Item.GetItemInfo(_type, _id);
         if (info == null || info.Condition == ITEM_CONDITION.BASIC || info.Condition == ITEM_CONDITION.SOLDOUT)

@@ -334,7 +334,7 @@ public class RewardTests
     public class Outfit
     {
         [Fact]
-        public void TheOutfitButtonPutsAnothersWornHairAndTopInTheCartCheckedCountedAndBought()
+        public void TheOutfitButtonPutsAnothersWornTopInTheCartCheckedCountedAndBoughtLeavingOutTheHairOwned()
         {
             using (var session = new PlayerSession())
             {
@@ -344,6 +344,12 @@ public class RewardTests
                 Character ch = session.Server.Accounts.FindByNickName("Copier").Character;
                 lock (session.Server.Sync)
                     ch.GameMoney = Character.StartGameMoney;
+                // Bob buys Long curls for a day (100 Beat) first, so the copy leaves it out.
+                bob.Send("click ShopButton");
+                bob.WaitForScreen("m_StateLabel: Shop", 90);
+                bob.Send("click UI Root/SHOP/HairButton");
+                ShopTests.Buy(bob, "Long curls", "9,900");
+                bob.Send("click MENUBAR_SHOP/ExitButton\nuntil CommunityButton 90");
                 alice.Send("click CommunityButton\nclick COMMUNITY_BOARD/WriteButton");
                 alice.Send("type COMMUNITY_BOARD/WritePopup/TitleInput Copy me\ntype COMMUNITY_BOARD/WritePopup/ContextInput My look");
                 alice.Send("click COMMUNITY_BOARD/WritePopup/CommitButton");
@@ -355,13 +361,13 @@ public class RewardTests
                 bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Outfitter", 15);
                 bob.Tap("POPUP_USERTOOLTIP/InfoButton");
                 Assert.Contains("CHARACTERINFO/m_NameLabel: Outfitter", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Outfitter", 30));
-                // Her outfit button takes Bob to the shop's cart with her hair and top, checked, their day's prices (100 and
-                // 150 Beat) in the total; the rest she wears is every new girl's own, not sold.
+                // Her outfit button takes Bob to the shop's cart with her top only, checked, its day's price (150 Beat) the
+                // total: he owns her hair, and the rest she wears is every new girl's own, not sold.
                 bob.Tap("CHARACTERINFO/m_CordiButton");
-                string cart = bob.WaitForScreen("CART/GameMoneyCostLabel: 250", 90);
-                Assert.Contains("m_ItemName: Long curls", cart);
+                string cart = bob.WaitForScreen("CART/GameMoneyCostLabel: 150\n", 90);
                 Assert.Contains("m_ItemName: Blue dress top", cart);
-                Assert.Contains("CART/GameMoneyCostLabel: 250", cart);
+                Assert.Contains("CART/GameMoneyCostLabel: 150\n", cart);
+                Assert.DoesNotContain("m_ItemName: Long curls", cart);
                 Assert.DoesNotContain("m_ItemName: Ponytail", cart);
                 bob.Send("click CART/PurchaseButton");
                 string paid = "GameMoneyLabel: " + (Character.StartGameMoney - 250).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);

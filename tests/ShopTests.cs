@@ -161,7 +161,7 @@ public class ShopTests
 	}
 
 	/// <summary> Buys the item of that name for good from the shop's list, and waits for the beat left. </summary>
-	static void Buy(PlayerSession.Player _player, string _name, string _beatLeft)
+	internal static void Buy(PlayerSession.Player _player, string _name, string _beatLeft)
 	{
 		_player.Send("click " + ItemSlot(_player, "SHOP", _name) + "/m_BuyingButton");
 		_player.Send("until UI Root/BUYINGOPTION/m_Button/m_BuyButton 10\nclick UI Root/BUYINGOPTION/m_Button/m_BuyButton");
