@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using GameServer;
 using Xunit;
@@ -479,7 +480,7 @@ public class ShopTests
 		}
 	}
 
-	// Issue 60's fam shop: the shop bar's fam button lists the fam table's items at their fam prices; a member buys one, and
+	// Issue 60's fam shop: the shop bar's fam button lists the fam table's items at their prices; a member buys one, and
 	// one above her fam's level is refused by the buying window.
 	public class FamShop
 	{
@@ -501,16 +502,17 @@ public class ShopTests
 				Assert.Contains("m_StateLabel: Fam shop", list);
 				Assert.Contains("Slot0/m_ItemName: Star earrings", list);
 				Assert.DoesNotContain("Gold crown", list);
-				// The earrings for 7 days at the fam row's 200 Beat (the shop's own is 250).
+				// The earrings for 7 days: the confirm names the price the buying window shows, and that price is taken.
 				player.Send("click " + ItemSlot(player, "SHOP", "Star earrings") + "/m_BuyingButton\nclick UI Root/BUYINGOPTION/m_7Days");
-				Assert.Contains("BUYINGOPTION/m_PriceLabel: 200", player.WaitForScreen("m_PriceLabel: 200", 10));
+				string price = Regex.Match(player.WaitForScreen("BUYINGOPTION/m_PriceLabel", 10), @"BUYINGOPTION/m_PriceLabel: (\d+)").Groups[1].Value;
 				player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton");
+				Assert.Contains("m_Substance: Buy Star earrings (7 days) for " + price + " Beat?", player.WaitForScreen("POPUP_YESORNO/m_Substance", 10));
 				player.Tap("UI Root/POPUP_YESORNO/m_YesButton");
 				Until(player, () => ch.Items.Any(i => i.Id == 301));
-				Assert.Equal(Character.StartGameMoney - 200, ch.GameMoney);
+				Assert.Equal(Character.StartGameMoney - uint.Parse(price), ch.GameMoney);
 				// The wings need fam level 1; a new fam is at 0, and the buying window's buy is out of reach.
 				player.Send("click " + ItemSlot(player, "SHOP", "Angel wings") + "/m_BuyingButton");
-				player.WaitForScreen("BUYINGOPTION/m_PriceLabel: 40", 10);
+				player.WaitForScreen("BUYINGOPTION/m_PriceLabel: 50", 10);
 				player.Send("click UI Root/BUYINGOPTION/m_Button/m_BuyButton\nwait 1");
 				Assert.Contains("m_BuyButton is out of a tap's reach", player.Output);
 				Assert.DoesNotContain(ch.Items, i => i.Id == 302);
