@@ -465,15 +465,15 @@ public class SocialTests
             string couple = alice.Screen();
             Assert.DoesNotContain("CoupleTalkInput", couple);
             Assert.DoesNotContain("GuestBookInput", couple);
-            alice.Send("click COUPLE_UI/CoupleTalkTabButton");
-            alice.Send("type COUPLE_UI/CoupleTalkContainer/CoupleTalkInput love you");
-            alice.Send("click COUPLE_UI/CoupleTalkContainer/CoupleTalkInput");
+            // Each line is typed after its write (or edit) button and sent by Enter.
+            alice.Send("click COUPLE_UI/CoupleTalkTabButton\nclick COUPLE_UI/CoupleTalkButton");
+            alice.Send("type COUPLE_UI/CoupleTalkContainer/CoupleTalkInput love you\nkey Return");
             // The guest book tab takes a post and the info tab the introduction, both for the partner to see.
             alice.Send("click COUPLE_UI/GuestBookTabButton\nclick COUPLE_UI/GuestBookButton");
-            alice.Send("type COUPLE_UI/GuestBookContainer/GuestBookInput visit us\nclick COUPLE_UI/GuestBookContainer/GuestBookInput");
+            alice.Send("type COUPLE_UI/GuestBookContainer/GuestBookInput visit us\nkey Return");
             Assert.Contains("GuestBookContainer/Panel/Talks/m_Obj(Clone)/m_TalkLabel: visit us", alice.WaitForScreen("m_TalkLabel: visit us", 15));
             alice.Send("click COUPLE_UI/CoupleTabButton\nclick COUPLE_UI/CoupleContainer/IntroduceEditButton");
-            alice.Send("type COUPLE_UI/CoupleContainer/IntroduceInput we met dancing\nclick COUPLE_UI/CoupleContainer/IntroduceInput");
+            alice.Send("type COUPLE_UI/CoupleContainer/IntroduceInput we met dancing\nkey Return");
             // The couple items by category (the table's two flowers, one background), the help, a letter to the partner.
             alice.Send("click COUPLE_UI/NextItemButton");
             Assert.Contains("m_NameLabel: White lily", alice.WaitForScreen("m_NameLabel: White lily", 10));
@@ -659,10 +659,12 @@ public class SocialTests
                     p.Settle();
                     Assert.DoesNotContain("m_EquippedMark in time", p.Output);
                 }
-                // The talk tab's write button clears the talk input for the next line.
-                ben.Send("click COUPLE_UI/CoupleTalkTabButton");
-                ben.Send("type COUPLE_UI/CoupleTalkContainer/CoupleTalkInput see you\nclick COUPLE_UI/CoupleTalkContainer/CoupleTalkInput");
-                Assert.Contains("m_TalkLabel: see you", ben.WaitForScreen("m_TalkLabel: see you", 15));
+                // A tap into the empty talk input only selects it (no "type a message"); Enter sends the line once. The
+                // talk tab's write button clears the talk input for the next line.
+                ben.Send("click COUPLE_UI/CoupleTalkTabButton\nclick COUPLE_UI/CoupleTalkContainer/CoupleTalkInput");
+                ben.Send("type COUPLE_UI/CoupleTalkContainer/CoupleTalkInput see you\nkey Return");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(ben.WaitForScreen("m_TalkLabel: see you", 15), "m_TalkLabel: see you"));
+                Assert.DoesNotContain("Please type a message.", ben.Output);
                 ben.Send("click COUPLE_UI/CoupleTalkButton");
                 Assert.Matches("CoupleTalkInput: \r?\n", ben.Screen());
                 Assert.DoesNotContain("Exception", ann.Output + ben.Output);
