@@ -323,8 +323,8 @@ public class RewardTests
             player.Send("click LOBBY_TAG/NameTag");
             player.WaitForScreen("CHARACTERINFO/m_NameLabel: Collector", 20);
             player.Send("click CHARACTERINFO/m_GuestButton");
-            player.Send("type CHARACTERINFO/GuestBookPanel/CommentInput welcome");
             player.Send("click CHARACTERINFO/GuestBookPanel/CommentInput");
+            player.Send("type CHARACTERINFO/GuestBookPanel/CommentInput welcome\nkey Return");
             Assert.Contains("m_Obj(Clone)/m_TalkLabel: welcome", player.WaitForScreen("m_TalkLabel: welcome", 15));
             player.Quit();
         }

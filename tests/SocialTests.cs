@@ -404,8 +404,10 @@ public class SocialTests
             // The guest book's tab is tapped again while its input is not there (a tap under the loading screen is refused).
             for (int i = 0; i < 15 && !visit.Contains("GuestBookPanel/CommentInput"); i++, visit = bob.Screen())
                 bob.Send("click CHARACTERINFO/m_GuestButton\nwait 1");
-            bob.Send("type CHARACTERINFO/GuestBookPanel/CommentInput nice moves");
+            // A tap into the empty input selects it (no message that it is empty); the line typed goes on Enter.
             bob.Tap("CHARACTERINFO/GuestBookPanel/CommentInput");
+            Assert.DoesNotContain("Please type a message.", bob.Screen());
+            bob.Send("type CHARACTERINFO/GuestBookPanel/CommentInput nice moves\nkey Return");
             Assert.Contains("m_TalkLabel: nice moves", bob.WaitForScreen("m_TalkLabel: nice moves", 30));
             alice.Tap("LOBBY_TAG/NameTag");
             Assert.Contains("CHARACTERINFO/m_NameLabel: Alice8", alice.WaitForScreen("CHARACTERINFO/m_NameLabel: Alice8", 30));
