@@ -578,6 +578,14 @@ public class SocialTests
                 Assert.Contains("TextItem(Clone)/m_LikeLabel: 1", bob.WaitForScreen("m_LikeLabel: 1", 15));
                 bob.Tap("COMMUNITY_BOARD/LikeButton");
                 Assert.Contains("You already liked this post.", bob.WaitForScreen("You already liked this post.", 15));
+                // A boy's tap on the cart button of her post is refused: the outfit is for the other gender.
+                var carl = session.LoginNewCharacter("Carl12", "Male");
+                carl.Send("click CommunityButton");
+                carl.WaitForScreen("m_TitleLabel: Curls", 15);
+                carl.Send("click COMMUNITY_BOARD/TextGrid/TextItem(Clone)");
+                carl.Tap("COMMUNITY_BOARD/SubMenu/CartButton");
+                Assert.Contains("POPUP_MESSAGE/m_Label: This outfit is for the other gender.", carl.WaitForScreen("for the other gender.", 15));
+                carl.Quit();
                 // Alice's list, read again, counts the like, and it is no comment.
                 alice.Tap("COMMUNITY_BOARD/RefreshButton");
                 string list = alice.WaitForScreen("m_LikeLabel: 1", 15);
