@@ -161,7 +161,7 @@ public class ShopTests
 		}
 	}
 
-	/// <summary> Buys the item of that name for good from the shop's list, and waits for the beat left. </summary>
+	/// <summary> Buys the item of that name from the shop's list for the period its buying window offers first, and waits for the beat left. </summary>
 	internal static void Buy(PlayerSession.Player _player, string _name, string _beatLeft)
 	{
 		_player.Send("click " + ItemSlot(_player, "SHOP", _name) + "/m_BuyingButton");
