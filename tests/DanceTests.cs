@@ -173,6 +173,8 @@ public class DanceTests
             string red = Regex.Match(board, @"Count/RedScore: ([\d,]+)").Groups[1].Value, blue = Regex.Match(board, @"Count/BlueScore: ([\d,]+)").Groups[1].Value;
             Assert.Equal(Regex.Match(board, @"TeamA/Slot0/ScoreLabel: (\d+)").Groups[1].Value, red.Replace(",", ""));
             Assert.Equal(Regex.Match(board, @"TeamB/Slot0/ScoreLabel: (\d+)").Groups[1].Value, blue.Replace(",", ""));
+            // The trophy shown on the frame the scores first differ draws its first frame on the next (TS_Trophy.Start).
+            host.Send("wait 0.1");
             if (red != blue)
                 Assert.StartsWith("rank_survival_trophy_", host.Sprite("Count/Trophy"));
             // The guest types nothing until a round ends (the next board waits for its report): the round brings both rows back
