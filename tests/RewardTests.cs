@@ -339,14 +339,10 @@ public class RewardTests
             using (var session = new PlayerSession())
             {
                 var alice = session.InLobby("Outfitter");
-                var bob = session.InLobby("Copier");
+                // Bob buys Long curls for a day (100 Beat) first, so the copy leaves it out.
+                var bob = ShopTests.OpenShop(session, "Copier");
                 RoomTests.Figures.Dress(session, "Outfitter");
                 Character ch = session.Server.Accounts.FindByNickName("Copier").Character;
-                lock (session.Server.Sync)
-                    ch.GameMoney = Character.StartGameMoney;
-                // Bob buys Long curls for a day (100 Beat) first, so the copy leaves it out.
-                bob.Send("click ShopButton");
-                bob.WaitForScreen("m_StateLabel: Shop", 90);
                 bob.Send("click UI Root/SHOP/HairButton");
                 ShopTests.Buy(bob, "Long curls", "9,900");
                 bob.Send("click MENUBAR_SHOP/ExitButton\nuntil CommunityButton 90");

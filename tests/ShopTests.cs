@@ -10,7 +10,7 @@ public class ShopTests
 {
 	const string Slot = "UI Root/SHOP/ScrollView/m_Wrap/0/Slot0";
 
-	static PlayerSession.Player OpenShop(PlayerSession session, string nickname, string gender = "Female")
+	internal static PlayerSession.Player OpenShop(PlayerSession session, string nickname, string gender = "Female")
 	{
 		// To the shop once the lobby has loaded (no tap reaches it under the loading screen), the purse set back to a new
 		// character's after the day's attendance, which the game learns with the money shown after a buy.
