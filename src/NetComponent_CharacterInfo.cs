@@ -98,7 +98,7 @@ public class NetComponent_CharacterInfo : EventComponent_OneWay
 		info.Char.m_Set = _pac.ReadAsInt32();
 		int count = _pac.ReadAsUInt08();
 		for (int i = 0; i < count; i++)
-			info.Char.m_AccList.Add(_pac.ReadAsInt32());
+			info.Char.AddAcc = _pac.ReadAsInt32();
 
 		info.Skin = _pac.ReadAsUInt32();
 		info.Pose = _pac.ReadAsUInt32();

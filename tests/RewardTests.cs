@@ -334,7 +334,7 @@ public class RewardTests
     public class Outfit
     {
         [Fact]
-        public void TheOutfitButtonPutsAnothersWornTopInTheCartCheckedCountedAndBoughtLeavingOutTheHairOwned()
+        public void TheOutfitButtonPutsAnothersWornTopAndEarringsInTheCartCheckedCountedAndBoughtLeavingOutTheHairOwned()
         {
             using (var session = new PlayerSession())
             {
@@ -342,6 +342,8 @@ public class RewardTests
                 // Bob buys Long curls for a day (100 Beat) first, so the copy leaves it out.
                 var bob = ShopTests.OpenShop(session, "Copier");
                 RoomTests.Figures.Dress(session, "Outfitter");
+                lock (session.Server.Sync)
+                    session.Server.Shop.Give(session.Server.Accounts.FindByNickName("Outfitter").Character, TABLE_TYPE.ACCESSORY, 301, DAY.UNLIMITED, 1).Worn = true;
                 Character ch = session.Server.Accounts.FindByNickName("Copier").Character;
                 bob.Send("click UI Root/SHOP/HairButton");
                 ShopTests.Buy(bob, "Long curls", "9,900");
@@ -357,21 +359,21 @@ public class RewardTests
                 bob.WaitForScreen("POPUP_USERTOOLTIP/NameLabel: Outfitter", 15);
                 bob.Tap("POPUP_USERTOOLTIP/InfoButton");
                 Assert.Contains("CHARACTERINFO/m_NameLabel: Outfitter", bob.WaitForScreen("CHARACTERINFO/m_NameLabel: Outfitter", 30));
-                // Her outfit button takes Bob to the shop's cart with her top only, checked, its day's price (150 Beat) the
-                // total: he owns her hair, and the rest she wears is every new girl's own, not sold.
+                // Her outfit button takes Bob to the shop's cart with her top and earrings only, checked, their day's prices
+                // (150 and 50 Beat) the total: he owns her hair, and the rest she wears is every new girl's own, not sold.
                 bob.Tap("CHARACTERINFO/m_CordiButton");
-                string cart = bob.WaitForScreen("CART/GameMoneyCostLabel: 150\n", 90);
+                string cart = bob.WaitForScreen("CART/GameMoneyCostLabel: 200\n", 90);
                 Assert.Contains("m_ItemName: Blue dress top", cart);
-                Assert.Contains("CART/GameMoneyCostLabel: 150\n", cart);
+                Assert.Contains("m_ItemName: Star earrings", cart);
                 Assert.DoesNotContain("m_ItemName: Long curls", cart);
                 Assert.DoesNotContain("m_ItemName: Ponytail", cart);
                 bob.Send("click CART/PurchaseButton");
-                string paid = "GameMoneyLabel: " + (Character.StartGameMoney - 250).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+                string paid = "GameMoneyLabel: " + (Character.StartGameMoney - 300).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
                 Assert.Contains(paid, bob.WaitForScreen(paid, 20));
                 lock (session.Server.Sync)
                 {
-                    Assert.Equal(Character.StartGameMoney - 250, ch.GameMoney);
-                    Assert.Equal(2, ch.Items.Count(i => i.Id == 211 || i.Id == 212));
+                    Assert.Equal(Character.StartGameMoney - 300, ch.GameMoney);
+                    Assert.Equal(3, ch.Items.Count(i => i.Id == 211 || i.Id == 212 || i.Id == 301));
                 }
                 alice.Quit();
                 bob.Quit();
