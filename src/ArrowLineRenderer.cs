@@ -92,9 +92,9 @@ public class ArrowLineRenderer : MonoBehaviour
         m_TR.localRotation = Quaternion.Euler(0, angle, 0);
 
         // Tail
+        TempPos.z = 0;
         m_Tail.SetPosition(0, TempPos);
-        // TempPos is shared state; its z still holds the last tip value when the first point is
-        // set here.
+        // TempPos is shared state; its z is reset before the first point is set here.
         TempPos.z = Tail;
         m_Tail.SetPosition(1, TempPos);
 
