@@ -306,8 +306,8 @@ public class BinaryDataXmlLoadCustom : MonoBehaviour
             Keynote_Classic classic = new Keynote_Classic {
                 ID = Convert.ToInt32(element2["ID"].InnerText)
             };
-            CustomFunction.ChangeSpecial(classic.Title = element2["Title"].InnerText);
-            CustomFunction.ChangeSpecial(classic.Singer = element2["Singer"].InnerText);
+            classic.Title = CustomFunction.ChangeSpecial(element2["Title"].InnerText);
+            classic.Singer = CustomFunction.ChangeSpecial(element2["Singer"].InnerText);
             classic.Difficulty = Convert.ToInt32(element2["Difficulty"].InnerText);
             classic.BPM = Convert.ToSingle(element2["BPM"].InnerText);
             classic.Second = Convert.ToInt32(element2["Second"].InnerText);
