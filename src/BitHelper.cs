@@ -10,17 +10,17 @@ internal class BitHelper {
     }
     public static short bitRoll(short x, int rot) {
         int size = (sizeof(short) * 8);
-        x = (short)((x << rot) | (x >> (size - rot)));
+        x = (short)((x << rot) | ((ushort)x >> (size - rot)));
         return x;
     }
     public static int bitRoll(int x, int rot) {
         int size = (sizeof(int) * 8);
-        x = (int)((x << rot) | (x >> (size - rot)));
+        x = (int)((x << rot) | (int)((uint)x >> (size - rot)));
         return x;
     }
     public static long bitRoll(long x, int rot) {
         int size = (sizeof(long) * 8);
-        x = (long)((x << rot) | (x >> (size - rot)));
+        x = (long)((x << rot) | (long)((ulong)x >> (size - rot)));
         return x;
     }
     public static ushort bitRoll(ushort x, int rot) {
