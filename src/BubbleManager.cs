@@ -270,11 +270,11 @@ public class BubbleManager : MonoBehaviour
                     float deltatime = m_PauseTime - m_StartedTime;
                     if (time > deltatime)
                     {
-                        time -= deltatime;
+                        time += deltatime;
                     }
                     else
                     {
-                        time = deltatime - time;
+                        time += deltatime;
                     }
                     m_IsPlayed = true;
                     SoundManager.Inst.PlayMusic_Ingame();
