@@ -151,6 +151,12 @@ public class BundleDataManager : Singleton<BundleDataManager>
                     dicAssetBundles[bundlename].ibundle = assetbundle;
                 }));
 
+            if (dicAssetBundles[bundlename].ibundle == null)
+            {
+                dicAssetBundles.Remove(bundlename);
+                yield break;
+            }
+
             dicAssetBundles[bundlename].state = LOADING_STATE.LOADED;
             dicAssetBundles[bundlename].nRefCount++;
         }
@@ -160,7 +166,7 @@ public class BundleDataManager : Singleton<BundleDataManager>
         }
 
         // A concurrent caller may see the entry while the first caller is still downloading.
-        while (dicAssetBundles[bundlename].state != LOADING_STATE.LOADED)
+        while (dicAssetBundles.ContainsKey(bundlename) && dicAssetBundles[bundlename].state != LOADING_STATE.LOADED)
         {
             yield return 0;
         }
@@ -239,6 +245,12 @@ public class BundleDataManager : Singleton<BundleDataManager>
                     dicAssetBundles[bundlename].ibundle = assetbundle;
                 }));
 
+            if (dicAssetBundles[bundlename].ibundle == null)
+            {
+                dicAssetBundles.Remove(bundlename);
+                yield break;
+            }
+
             dicAssetBundles[bundlename].state = LOADING_STATE.LOADED;
             dicAssetBundles[bundlename].nRefCount++;
         }
@@ -247,7 +259,7 @@ public class BundleDataManager : Singleton<BundleDataManager>
             dicAssetBundles[bundlename].nRefCount++;
         }
 
-        while (dicAssetBundles[bundlename].state != LOADING_STATE.LOADED)
+        while (dicAssetBundles.ContainsKey(bundlename) && dicAssetBundles[bundlename].state != LOADING_STATE.LOADED)
         {
             yield return 0;
         }
@@ -263,6 +275,7 @@ public class BundleDataManager : Singleton<BundleDataManager>
             dicObjects[info.Path] = new Object_Info();
             dicObjects[info.Path].state = LOADING_STATE.LOADING;
             dicObjects[info.Path].bundleName = bundlename;
+            dicObjects[info.Path].abinfo = info;
 
             // Icon requests share the asset of the same name without "_icon".
             var req = (AssetBundleRequest)dicAssetBundles[bundlename].ibundle.LoadAssetAsync(filename.Replace("_icon", string.Empty));
@@ -327,7 +340,7 @@ public class BundleDataManager : Singleton<BundleDataManager>
                 && dicAssetBundles[dicObjects[info.Path].bundleName].state == LOADING_STATE.LOADED)
             {
                 {
-                    if (dicObjects[info.Path].iobject.GetType() == typeof(AudioClip))
+                    if (dicObjects[info.Path].iobject != null && dicObjects[info.Path].iobject.GetType() == typeof(AudioClip))
                     {
                         dicAssetBundles[dicObjects[info.Path].bundleName].ibundle.Unload(true);
                     }
@@ -386,7 +399,7 @@ public class BundleDataManager : Singleton<BundleDataManager>
         {
             // Selects objects whose bundle name contains "icon"; each is released one reference at
             // a time through UnloadAsset.
-            if(info.Value.bundleName.Contains("icon"))
+            if(info.Value.bundleName != null && info.Value.bundleName.Contains("icon"))
             {
                 tlist.Add(info.Value.abinfo);
             }
