@@ -327,6 +327,7 @@ public class BuyingOption : MonoBehaviour
             _item.CouponInfo = ItemManager.Inventory.GetDiscountCoupon(0);
             ItemInfo itemInfo = ItemManager.Item.GetItemInfo(_item.TableType, _item.ID);
             itemInfo.CouponInfo = _item.CouponInfo;
+            _Coupon = _item.CouponInfo;
 			ItemManager.Cart.SetCoupon(false, _item.CouponInfo.Slot);
 		}
 		
@@ -821,7 +822,7 @@ public class BuyingOption : MonoBehaviour
                     int cartSlotID = ItemManager.Cart.GetCartSlotID(m_Item.TableType, m_Item.ID);
                     if (cartSlotID != -1)
                     {
-                        m_ShopNet.BuyItem(cartSlotID, m_CouponInfo.Slot);
+                        m_ShopNet.BuyItem(cartSlotID, m_CouponInfo != null ? m_CouponInfo.Slot : 0);
                     }
                     else
                     {
@@ -835,7 +836,7 @@ public class BuyingOption : MonoBehaviour
                             itemTableClass = new ItemTableClass(m_Item.FamItemInfo);
                             itemTableClass.FamItemInfo.SelectDay = m_SelectDay;
                         }
-                        m_ShopNet.BuyItem(itemTableClass, m_CouponInfo.Slot);
+                        m_ShopNet.BuyItem(itemTableClass, m_CouponInfo != null ? m_CouponInfo.Slot : 0);
                     }
                 }
                 break;
@@ -892,7 +893,7 @@ public class BuyingOption : MonoBehaviour
             return;
         }
 
-		if (m_CouponInfo.Slot != 0)
+		if (m_CouponInfo != null && m_CouponInfo.Slot != 0)
 		{
 			UIManager.Inst.Popup_Message(TextEnum.DiscountCoupon_Error1);
 			return;
