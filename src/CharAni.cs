@@ -564,7 +564,6 @@ public class CharAni : MonoBehaviour
     /// </summary>
     public void SetAnimationController(AnimationOrder order, Dictionary<string, string> aniList, CharRnd rnd)
     {
-        m_contollerEmotionNames.Clear();
         this.m_changedAnimation = false;
         this.NowChagingAnimation = true;
         DualRideAniLoading = false;
@@ -577,6 +576,7 @@ public class CharAni : MonoBehaviour
                 this.NowChagingAnimation = false;
                 return;
             }
+            m_contollerEmotionNames.Clear();
             this.m_CancelIdle = false;
             CancelInvoke();
             StopAllCoroutines();
@@ -625,6 +625,7 @@ public class CharAni : MonoBehaviour
                 return;
             }
 
+            m_contollerEmotionNames.Clear();
             this.m_CancelIdle = false;
             CancelInvoke();
             StopAllCoroutines();
@@ -739,9 +740,9 @@ public class CharAni : MonoBehaviour
         // Only the three stand slots become the idle set. Walk is loaded into the controller but
         // not picked as idle.
         m_IdleArray = new CharacterAniInfo[3];
-        for (int i = 0; i < m_IdleArray.Length; i++)
+        for (int i = 0; i < m_IdleArrays[0].Length; i++)
         {
-            m_IdleArray[i] = subIdleArray[i];
+            m_IdleArrays[0][i] = subIdleArray[i];
         }
 
         // 어라 모션
@@ -878,9 +879,9 @@ public class CharAni : MonoBehaviour
             }
 
             m_IdleArray = new CharacterAniInfo[3];
-            for(int i=0; i<m_IdleArray.Length; i++)
+            for(int i=0; i<m_IdleArrays[0].Length; i++)
             {
-                m_IdleArray[i] = infoList[i];
+                m_IdleArrays[0][i] = infoList[i];
             }
 
             m_ShopBuy = null;
@@ -1062,7 +1063,7 @@ public class CharAni : MonoBehaviour
             {
                 Debug.LogError("애니메이션명:" + names[i] + ",테이블명:" + tableName);
             }
-            m_IdleArray[i] = infoList[names[i]];
+            m_IdleArrays[0][i] = infoList[names[i]];
         }
 
         if (m_HaveWalkBeginMotion == true)
@@ -1249,7 +1250,7 @@ public class CharAni : MonoBehaviour
                 // flag then stay true, and the old assets are not freed.
                 yield break;
             }
-            m_IdleArray[i] = infoList[names[i]];
+            m_IdleArrays[0][i] = infoList[names[i]];
         }
 
         if (m_HaveWalkBeginMotion == true)
@@ -2036,12 +2037,12 @@ public class CharAni : MonoBehaviour
         aniInfo = EmotionManager.Inst.GetEmotionAniInfo(emotionid, m_Figure);
         ABInfo[] objABInfo = new ABInfo[0];
         string[] objBip = new string[0];
-        if (aniInfo.Obj_Info != null)
+        if (aniInfo != null && aniInfo.Obj_Info != null)
         {
             objABInfo = new ABInfo[1] { aniInfo.Obj_Info };
             objBip = new string[1] { aniInfo.Add_BIP };
         }
-        StartCoroutine(PlayVIPEmotionAni(aniInfo, objABInfo, objBip, aniInfo.EmotionType, aniInfo.PlayTime, objType, true));
+        StartCoroutine(PlayVIPEmotionAni(aniInfo, objABInfo, objBip, aniInfo != null ? aniInfo.EmotionType : null, aniInfo != null ? aniInfo.PlayTime : 0f, objType, true));
     }
 
     public void PlayVIPEmotionAniInfoPlay(int[] _emotionIDs,System.Action emotionComplet ,int objType = -1, bool isNoramlEmotion = true)
@@ -2107,13 +2108,13 @@ public class CharAni : MonoBehaviour
         }
         ABInfo[] objABInfo = new ABInfo[0];
         string[] objBip = new string[0];
-        if (aniInfo.Obj_Info != null)
+        if (aniInfo != null && aniInfo.Obj_Info != null)
         {
             objABInfo = new ABInfo[1] { aniInfo.Obj_Info };
             objBip = new string[1] { aniInfo.Add_BIP };
         }
         // 새로 만든 감정표현
-        StartCoroutine(PlayEmotionAni(aniInfo, objABInfo, objBip, emotionName, aniInfo.PlayTime, objType, true));
+        StartCoroutine(PlayEmotionAni(aniInfo, objABInfo, objBip, emotionName, aniInfo != null ? aniInfo.PlayTime : 0f, objType, true));
     }
     
     // 새로만든 커플포즈
