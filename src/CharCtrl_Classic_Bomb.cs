@@ -153,9 +153,8 @@ public class CharCtrl_Classic_Bomb : CharCtrl_Ingame
         if (_isTop == true)
         {
             minPos = new Vector3(0.5f, 0, 0);
-            // A negative step makes temp fall, so the loop condition stays true and the movement
-            // only ends when MoveLength changes or another move stops it.
-            MoveLength = -0.01f;
+            // The step stays positive so that temp rises and the movement ends with the final snap.
+            MoveLength = 0.01f;
         }
         else
         {
@@ -173,6 +172,7 @@ public class CharCtrl_Classic_Bomb : CharCtrl_Ingame
     {
         m_isMove = true;
         Vector3 targetPos = _tr.position;
+        Vector3 startPos = m_TR.position;
         float temp = 0;
 
         float speed = 4f;
@@ -181,9 +181,8 @@ public class CharCtrl_Classic_Bomb : CharCtrl_Ingame
         // 0.01; the final snap below then sets the exact target pose and rotation.
         while (temp <= 1.0f)
         {
-            // Each step subtracts 4% of the target's world position rather than moving toward it,
-            // so the actual path depends on where the target sits relative to the origin.
-            m_TR.position -= targetPos * 0.01f * speed;
+            // Each step moves 4% of the distance from the start position toward the target.
+            m_TR.position += (targetPos - startPos) * 0.01f * speed;
             // Adds a sideways arc: drift along minPos for the first half of the steps, then back
             // by the same amount.
             if (temp <= 0.5f)
