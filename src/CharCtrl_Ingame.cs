@@ -782,8 +782,8 @@ public class CharCtrl_Ingame : MonoBehaviour
         if (_info.normalizedTime >= 0.95f)
             _info = m_Animator.GetNextAnimatorStateInfo(0);
 
-		// Replaces the remembered trigger, so the next Dance or Ready resets this fail trigger.
-		m_preTrigger = string.Format("Fail{0}", _rand);
+		// Replaces the remembered trigger, so the next Dance or Ready resets this result trigger.
+		m_preTrigger = string.Format(_isSuccess ? "Success{0}" : "Fail{0}", _rand);
 		m_Animator.SetTrigger(m_preTrigger);
 
 		// Restores normal playback rate after any tempo-scaled dance.
