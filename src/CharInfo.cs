@@ -249,11 +249,10 @@ public class CharInfo : MonoBehaviour
 		}
 		set
 		{
-			// Setting the same figure clears m_changedFigure. WaitForBodyLoading then skips
-			// rebinding the body to CharAni.
+			// Setting the same figure leaves m_changedFigure as it is. WaitForBodyLoading clears it
+			// once the body is bound to CharAni.
 			if (m_Figure == value)
 			{
-				m_changedFigure = false;
 				return;
 			}
 
@@ -860,6 +859,7 @@ public class CharInfo : MonoBehaviour
 		for(int i=0; i<_userInfo.m_Acc.Count; ++i)
 		{
 			AccessoryInfo _info = ItemManager.Item.GetAccItem(_userInfo.m_Acc[i]);
+			if(_info == null) { continue; }
 			Accesory = _info;
 			if(_info.Type == ACCESSORY_TYPE.RARE_1) { m_Rare1 = _info; }
 			else if(_info.Type == ACCESSORY_TYPE.RARE_2) { m_Rare2 = _info; }
@@ -931,6 +931,7 @@ public class CharInfo : MonoBehaviour
 			{
 				m_CharAni.SetBody(m_RndScript.GetBody(), Figure);
 			}
+			m_changedFigure = false;
 		}
 
 		if(isQuizTabeState == true)
@@ -1958,6 +1959,7 @@ public class CharInfo : MonoBehaviour
 		m_RndScript.RemoveAccAll();
 		m_Acc.Clear();
 		m_rideInfo = null;
+		m_isDualRide = false;
 	}
 
 	public void ChangeTransformChar(bool _isTransform)
@@ -1991,15 +1993,19 @@ public class CharInfo : MonoBehaviour
 		}
 		else
 		{
-			// If the part item lookup returns null and the key is absent, the Add line
-			// dereferences that null result.
-			if(m_fPartsSpeed.ContainsKey(_parts) && ItemManager.Item.GetPartsItem(_id) != null)
+			// A part with no item entry keeps no speed entry, so the animation falls back to speed 1.
+			var _partsItem = ItemManager.Item.GetPartsItem(_id);
+			if(_partsItem == null)
 			{
-				m_fPartsSpeed[_parts] = ItemManager.Item.GetPartsItem(_id).SpeedRate;
+				m_fPartsSpeed.Remove(_parts);
+			}
+			else if(m_fPartsSpeed.ContainsKey(_parts))
+			{
+				m_fPartsSpeed[_parts] = _partsItem.SpeedRate;
 			}
 			else
 			{
-				m_fPartsSpeed.Add(_parts, ItemManager.Item.GetPartsItem(_id).SpeedRate);
+				m_fPartsSpeed.Add(_parts, _partsItem.SpeedRate);
 			}
 		}
 
