@@ -220,8 +220,8 @@ public class CharManager_Bubble_Bomb : CharManager_Bubble
     /// <summary>
     /// Picks 10 distinct random dance indices per type for all dancers, so everyone shares the same
     /// choreography. The no-repeat list is cleared once every index has been used. Example: with 4
-    /// dances, indices repeat in rounds of 4. The list is shared, and not cleared, between DANCE1
-    /// and DANCE2, so DANCE2 picks also avoid the last DANCE1 picks. DANCE2 slots are numbered 11
+    /// dances, indices repeat in rounds of 4. The list is cleared between DANCE1 and DANCE2, so
+    /// DANCE2 picks start from the whole DANCE2 table. DANCE2 slots are numbered 11
     /// to 20.
     /// </summary>
     protected override void LoadDance()
@@ -261,6 +261,7 @@ public class CharManager_Bubble_Bomb : CharManager_Bubble
         //Dance2 / Success2
 
         danceCount = m_DanceTable.DanceCount(DANCETYPE.DANCE2);
+        overrapCheckList.Clear();
 
         for (int i = 0; i < 10; i++)
         {
