@@ -166,8 +166,8 @@ public class CharManager_Bubble_TS : CharManager_Bubble
     protected override void LoadDance()
     {
         // Draws 10 dance indices per type without repeats until every index has been used, then
-        // starts over. prevList is shared, so the DANCE2 draws continue from the indices DANCE1
-        // already used. Every character gets the same index, keeping all of them in sync; triggers
+        // starts over. prevList is cleared before the DANCE2 draws, so they start from the whole
+        // DANCE2 table. Every character gets the same index, keeping all of them in sync; triggers
         // are Dance1..10 and Dance11..20.
         int _rand = 0;
 
@@ -205,6 +205,7 @@ public class CharManager_Bubble_TS : CharManager_Bubble
         }
 
         _rand = m_DanceTable.DanceCount(DANCETYPE.DANCE2);
+        prevList.Clear();
 
         for (int i = 0; i < 10; i++)
         {
@@ -579,9 +580,9 @@ public class CharManager_Bubble_TS : CharManager_Bubble
         int aniHash = 0;
         // This uses the same reference rule as Score: the first slot not out supplies the
         // animation state that out characters resume at.
-        float time = ((CharCtrl_Bubble_TS)bcx[firstPlayerNum]).GetAnimationPlayTime(out aniHash);
+        float time = firstPlayerNum != -1 ? ((CharCtrl_Bubble_TS)bcx[firstPlayerNum]).GetAnimationPlayTime(out aniHash) : 0f;
 
-        for (int i = 0; i < m_OutList.Count; i++)
+        for (int i = 0; firstPlayerNum != -1 && i < m_OutList.Count; i++)
         {
             if (bcx.ContainsKey(m_OutList[i]))
             {
