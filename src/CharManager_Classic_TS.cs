@@ -448,8 +448,9 @@ public class CharManager_Classic_TS : CharManager_Ingame
 		}
 
 
-		// RandomList carries over from the first pass, so DANCE2 indices also avoid indices drawn
-		// for DANCE1.
+		// RandomList starts empty for the second pass, so DANCE2 indices are drawn from the
+		// whole DANCE2 table.
+		RandomList.Clear();
 		ranLen = m_DanceTable.DanceCount(DANCETYPE.DANCE2);
 		for (int n = 0; n < 10; n++)
 		{
