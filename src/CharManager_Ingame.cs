@@ -349,8 +349,8 @@ public class CharManager_Ingame : MonoBehaviour
 	/// <summary>
 	/// Picks ten dance indices for DANCE1 (numbers 1 to 10) and ten for DANCE2 (numbers 11 to 20),
 	/// with no repeats until the pool runs out. Every user gets the same index per number, so all
-	/// characters dance in sync. The used-index list carries over from the first loop into the
-	/// second, so with a smaller DANCE2 pool old indices can keep the retry loop spinning. With a
+	/// characters dance in sync. The used-index list is cleared before the second loop, so each
+	/// pool starts with no used indices. With a
 	/// pool of zero, Random.Range(0, 0) returns 0 forever, so the retry loop never ends.
 	/// </summary>
 	protected virtual void LoadDance()
@@ -383,6 +383,7 @@ public class CharManager_Ingame : MonoBehaviour
 			}
 		}
 		num = m_DanceTable.DanceCount(DANCETYPE.DANCE2);
+		list.Clear();
 		for (int k = 0; k < 10; k++)
 		{
 			int num3;
