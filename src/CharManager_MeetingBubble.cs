@@ -44,14 +44,13 @@ public class CharManager_MeetingBubble : CharManager_Bubble
 
     void RecvMeetingInitComplete()
     {
-        // The loop index is used as a bcx key while the body reads m_User[i], so this only places
-        // users whose slot number equals their array index.
+        // Each user's slot number is used as the bcx key, matching how AddChar stores controllers.
         for (int i = 0; i < m_User.Length; i++)
         {
-            if (bcx.ContainsKey(i) == true)
+            if (bcx.ContainsKey(m_User[i].m_SlotNum) == true)
             {
                 SetPos(m_User[i].m_SlotNum, (int)MeetingMode_UI.Inst.GetType(m_User[i].m_SlotNum));
-                (bcx[i] as CharCtrl_Meeting).NowPos = MeetingMode_UI.Inst.GetType(m_User[i].m_SlotNum);
+                (bcx[m_User[i].m_SlotNum] as CharCtrl_Meeting).NowPos = MeetingMode_UI.Inst.GetType(m_User[i].m_SlotNum);
             }
         }
 
@@ -310,9 +309,10 @@ public class CharManager_MeetingBubble : CharManager_Bubble
             }
         }
 
-        // RandomNumList carries over from the DANCE1 pass, so indices used there stay excluded
-        // here until the list clears.
+        // RandomNumList is cleared after the DANCE1 pass, so indices used there are not excluded
+        // here.
         Max = m_DanceTable.DanceCount(DANCETYPE.DANCE2);
+        RandomNumList.Clear();
         for (int i = 0; i < 10; i++)
         {
             int Rand = 0;
@@ -410,8 +410,9 @@ public class CharManager_MeetingBubble : CharManager_Bubble
     /// </summary>
     public void MoveNext()
     {
-        for (int i = 0; i < m_User.Length; i++)
+        for (int n = 0; n < m_User.Length; n++)
         {
+            int i = m_User[n].m_SlotNum;
             if (bcx.ContainsKey(i))
             {
                 MeetingGenderType _Male = (bcx[i] as CharCtrl_Meeting).NowPos;

@@ -63,12 +63,11 @@ public class CharManager_MeetingClassic : CharManager_Classic
 	{
 		for(int i = 0; i< m_User.Length; i++)
 		{
-			// The loop index is used directly as the slot key, so this assumes slot numbers run
-			// from 0 to m_User.Length - 1.
-			if(bcx.ContainsKey(i))
+			// Each user's slot number is used as the bcx key, matching how AddChar stores controllers.
+			if(bcx.ContainsKey(m_User[i].m_SlotNum))
 			{
 				SetPos(m_User[i].m_SlotNum, (int)MeetingMode_UI.Inst.GetType(m_User[i].m_SlotNum));
-				((CharCtrl_Meeting)bcx[i]).NowPos = MeetingMode_UI.Inst.GetType(m_User[i].m_SlotNum);
+				((CharCtrl_Meeting)bcx[m_User[i].m_SlotNum]).NowPos = MeetingMode_UI.Inst.GetType(m_User[i].m_SlotNum);
 			}
 		}
 		Mgr = FindObjectOfType<IngameManager_MeetingClassic>();
@@ -132,8 +131,9 @@ public class CharManager_MeetingClassic : CharManager_Classic
 	}
 	public void MoveNext()
 	{
-		for(int i = 0; i< m_User.Length; i++)
+		for(int n = 0; n< m_User.Length; n++)
 		{
+			int i = m_User[n].m_SlotNum;
 			if(bcx.ContainsKey(i))
 			{
 				MeetingGenderType _nowType = ((CharCtrl_Meeting)bcx[i]).NowPos;
