@@ -353,10 +353,11 @@ public class CharManager_Quiz : MonoBehaviour
 					teamIndex += 1;
 
 					int accNum = 2613;
-					// Team mode expects each team's first sorted member to be followed by a
-					// teammate. TeamSlotSort groups users by team, so userInfos[i + 1] is read as
-					// the partner whose desk skin competes with this one.
-					accNum = GetTeamTableID(userInfos[i], userInfos[i + 1]);
+					// TeamSlotSort groups users by team, so userInfos[i + 1] is read as the
+					// partner whose desk skin competes with this one when it is on the same team.
+					// A user alone on a team competes only with their own skin.
+					UserInfo partner = (i + 1 < userInfos.Count && userInfos[i + 1].m_Team == userInfos[i].m_Team) ? userInfos[i + 1] : userInfos[i];
+					accNum = GetTeamTableID(userInfos[i], partner);
 					bool isLoaded = false;
 					AccessoryInfo info = ItemManager.Item.GetAccItem(accNum);
 					AssetBundleLoader.Inst.LoadEncryptedAsset(info.ABInfo, info.ID, (GameObject go, int id) =>
