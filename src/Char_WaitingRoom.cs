@@ -315,6 +315,7 @@ public class Char_WaitingRoom : MonoBehaviour
 
 		// The event accessory scales the whole seat root. The avatar itself is reset to scale 1 so
 		// the two scales don't multiply.
+		this.transform.localScale = Vector3.one;
 		if (m_Info.IsEventAcc(EVENT_TYPE_ACC.BIG))//큰 핸드폰 아이템을 착용했을 경우
 		{
 			this.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
@@ -401,6 +402,7 @@ public class Char_WaitingRoom : MonoBehaviour
 
 		m_isWaiting	= false;
 
+		this.transform.localScale = Vector3.one;
 		if(m_Info.IsEventAcc(EVENT_TYPE_ACC.BIG))
 		{
 			this.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
@@ -785,12 +787,12 @@ public class Char_WaitingRoom : MonoBehaviour
 			if (m_UID == senderUID || m_UID == receiverUID)
 			{
 				PlayerInfo.Inst.OutMyVIPSlot();
+
+				m_Ctrl.transform.parent = transform;
+				m_Ctrl.EndVIPEmotion();
+
+				m_isCoupleSuccessMotion = true;
 			}
-
-			m_Ctrl.transform.parent = transform;
-			m_Ctrl.EndVIPEmotion();
-
-			m_isCoupleSuccessMotion = true;
 		}
 
 		if (m_UID == senderUID)
