@@ -104,6 +104,9 @@ public class CharacterWindowUI : MonoBehaviour
         if (m_coroutine != null)
             StopCoroutine(m_coroutine);
 
+        if (m_Char != null)
+            Destroy(m_Char.gameObject);
+
         GameObject new_MyChar = new GameObject();
         new_MyChar.name = "Window_Char";
         new_MyChar.layer = LayerMask.NameToLayer("Default");
@@ -114,7 +117,7 @@ public class CharacterWindowUI : MonoBehaviour
         new_MyChar.AddComponent<CharCtrl>();
 
         if (SceneManager.NowScene != SCENE.SHOP)
-            CustomFunction.InputCharInfo(m_CharInfo, PlayerInfo.Inst.GetUserInfo(), false, _isRare);
+            CustomFunction.InputCharInfo(m_CharInfo, _Char, _isRare);
         
         // The camera is fitted after loading ends, because height and face values are only valid
         // for the loaded model.
