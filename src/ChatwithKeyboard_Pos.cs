@@ -266,6 +266,6 @@ public class ChatwithKeyboard_Pos : MonoBehaviour
         m_FamBoxCollider.center = new Vector2(m_FamBoxCollider.center.x, _chatlabelheight / 2f);
         m_CoupleBoxCollider.center = new Vector2(m_CoupleBoxCollider.center.x, _chatlabelheight / 2f);
         m_WhisperBoxCollider.center = new Vector2(m_WhisperBoxCollider.center.x, _chatlabelheight / 2f);
-        m_TR.localPosition = new Vector3(m_TR.position.x, _postion, m_TR.position.z);
+        m_TR.localPosition = new Vector3(m_TR.localPosition.x, _postion, m_TR.localPosition.z);
     }
 }
