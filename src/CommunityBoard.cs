@@ -302,9 +302,7 @@ public class CommunityBoard : MonoBehaviour
             m_textDataList.Add(data);
             m_textCount++;
 
-            // No slot object is made for the 10th post received, so that TextUID has no entry in
-            // m_textSlotDictionary and a later update for it would throw at the slot refresh.
-            if (m_textCount != 10)
+            // Every new post gets a slot object, keyed by its TextUID in m_textSlotDictionary.
             {
                 GameObject item = (GameObject)Instantiate(TextItem);
                 FreeBBSTextSlot itemScript = item.GetComponent<FreeBBSTextSlot>();
@@ -416,8 +414,7 @@ public class CommunityBoard : MonoBehaviour
 
         NetLoading.Inst.EndLoadingImmediately();
 
-        // Throws if the selected post has no slot object, for example the 10th post or no post
-        // selected (UID 0).
+        // Throws if the selected post has no slot object, for example with no post selected (UID 0).
         m_textSlotDictionary[m_selectedTextUID].LikeUp();
     }
 
@@ -433,6 +430,9 @@ public class CommunityBoard : MonoBehaviour
 
     public void Return()
     {
+        TextListPanel.alpha = 1;
+        CommentListPanel.alpha = 0;
+
         NGUITools.SetActive(WriteButton.gameObject, true);
         NGUITools.SetActive(RefreshButton.gameObject, true);
         NGUITools.SetActive(ModifyButton.gameObject, false);
@@ -468,6 +468,27 @@ public class CommunityBoard : MonoBehaviour
         m_net.FailureCallback -= FailureDeleteText;
 
         NetLoading.Inst.EndLoadingImmediately();
+
+        UInt64 deletedUID = m_selectedTextUID;
+        if (m_textDataDictionary.ContainsKey(deletedUID) == true)
+        {
+            m_textDataList.RemoveAt((int)m_textDataDictionary[deletedUID].UniqueIndex);
+            m_textDataDictionary.Remove(deletedUID);
+            for (int i = 0; i < m_textDataList.Count; i++)
+            {
+                FreeBBSTextData item = m_textDataList[i];
+                item.UniqueIndex = i;
+                m_textDataList[i] = item;
+                m_textDataDictionary[item.TextUID] = item;
+            }
+        }
+        if (m_textSlotDictionary.ContainsKey(deletedUID) == true)
+        {
+            NGUITools.Destroy(m_textSlotDictionary[deletedUID].gameObject);
+            m_textSlotDictionary.Remove(deletedUID);
+            TextGrid.Reposition();
+        }
+        m_selectedTextUID = 0;
 
         Return();
     }
