@@ -243,10 +243,11 @@ public class ConnectionsWrapShop : ConnectionsWrapInterface {
     public override void SelectUser(string userName) {
         //  이전에 선택한 유저가 이미 선택중이라면 해제해준다
         if (m_selectedUser != string.Empty) {
-            // Clears every row's check mark before the new selection; the clicked row sets its own
-            // mark after this returns.
+            // Clears every other row's check mark before the new selection; the clicked row sets its
+            // own mark after this returns.
             for (int i = 0; i < m_objectList.Length; ++i) {
-                m_objectList[i].Uncheck();
+                if (m_objectList[i].UserName.text != userName)
+                    m_objectList[i].Uncheck();
             }
         }
 
