@@ -33,6 +33,7 @@ public class Coordination_Now : MonoBehaviour {
 
 	public void SetInfo(FigureChar _Char){
 		m_FigureInfo = _Char;
+		NGUITools.SetActive (m_CharTexture, true);
 		CharSlot.SetInfo (_Char);
 	}
 
