@@ -649,8 +649,8 @@ public class CoupleUI : MonoBehaviour
 					m_loadedAsset.Remove(targetAsset);
 					AssetBundleLoader.Inst.UnloadAsset(targetAsset);
 				}
-				// This only reassigns the parameter. The m_pre*Asset fields are never updated, so
-				// they stay as they were.
+				// This only reassigns the parameter. The m_pre*Asset fields are updated by the
+				// texture callbacks.
 				targetAsset = loadingPair.Value;
 				m_loadedAsset.Add(loadingPair.Value);
 				m_loadingAsset.Remove(loadingPair.Key);
@@ -659,25 +659,44 @@ public class CoupleUI : MonoBehaviour
 		}
 	}
 
+	private ABInfo GetLoadingAsset(string fileName)
+	{
+		foreach(KeyValuePair<int, ABInfo> loadingPair in m_loadingAsset)
+		{
+			if(loadingPair.Value.Path == fileName)
+				return loadingPair.Value;
+		}
+		return null;
+	}
+
 	private void SetSkin(Texture tex, string fileName)
 	{
 		Skin.mainTexture = tex;
 		m_skinLoaded = true;
+		ABInfo loaded = GetLoadingAsset(fileName);
 		StartCoroutine(Co_WaitForDeleteAsset(m_preSkinAsset, fileName));
+		if(loaded != null)
+			m_preSkinAsset = loaded;
 	}
 
 	private void SetMask(Texture tex, string fileName)
 	{
 		Mask.mainTexture = tex;
 		m_maskLoaded = true;
+		ABInfo loaded = GetLoadingAsset(fileName);
 		StartCoroutine(Co_WaitForDeleteAsset(m_preMaskAsset, fileName));
+		if(loaded != null)
+			m_preMaskAsset = loaded;
 	}
 
 	private void SetBackground(Texture tex, string fileName)
 	{
 		Background.mainTexture = tex;
 		m_bgLoaded = true;
+		ABInfo loaded = GetLoadingAsset(fileName);
 		StartCoroutine(Co_WaitForDeleteAsset(m_preBgAsset, fileName));
+		if(loaded != null)
+			m_preBgAsset = loaded;
 	}
 
 	private void SetItemIcon(Texture tex, string fileName)
@@ -691,7 +710,10 @@ public class CoupleUI : MonoBehaviour
 			Slot2.ItemIcon.mainTexture = tex;
 		}
 		m_itemLoaded = true;
+		ABInfo loaded = GetLoadingAsset(fileName);
 		StartCoroutine(Co_WaitForDeleteAsset(m_preItemIconAsset, fileName));
+		if(loaded != null)
+			m_preItemIconAsset = loaded;
 	}
 	#endregion
 	#region 콜백 함수 모음
@@ -962,7 +984,7 @@ public class CoupleUI : MonoBehaviour
 			m_itemLoaded = false;
 			int asyncID = AssetBundleLoader.Inst.ID;
 			m_loadingAsset.Add(asyncID, info.IconABInfo);
-			AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.Path, asyncID, SetItemIcon);
+			AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.IconABInfo.Path, asyncID, SetItemIcon);
 		}
 		else
 		{
@@ -1048,7 +1070,7 @@ public class CoupleUI : MonoBehaviour
 			m_itemLoaded = false;
 			int asyncID = AssetBundleLoader.Inst.ID;
 			m_loadingAsset.Add(asyncID, info.IconABInfo);
-			AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.Path, asyncID, SetItemIcon);
+			AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.IconABInfo.Path, asyncID, SetItemIcon);
 		}
 		else
 		{
@@ -1131,7 +1153,7 @@ public class CoupleUI : MonoBehaviour
 			m_itemLoaded = false;
 			int asyncID = AssetBundleLoader.Inst.ID;
 			m_loadingAsset.Add(asyncID, info.IconABInfo);
-			AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.Path, asyncID, SetItemIcon);
+			AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.IconABInfo.Path, asyncID, SetItemIcon);
 		}
 		else
 		{
