@@ -11,6 +11,7 @@ public class CoupleWindowUI : MonoBehaviour
 	
 	private CharInfo m_senderInfo = null;
 	private CharInfo m_receiverInfo = null;	
+	private bool m_isLoading = false;
 	
 	private Vector3 m_initPosition = new Vector3(0.0f , 0.0f, 0.0f);
 	private Quaternion m_initRotation = Quaternion.Euler(new Vector3(0.0f, -172.0f, 0.0f));
@@ -57,6 +58,7 @@ public class CoupleWindowUI : MonoBehaviour
 		RemoveRideObject(sender);
 		RemoveRideObject(receiver);
 		CharacterWindowLoading.Inst.StartLoading(CharacterWindowLoading.ShowPoint.Default);		
+		m_isLoading = true;
 		
 		GameObject senderObj = new GameObject("Couple_Sender");
 		CustomFunction.ChangeLayer(senderObj, "ViewUI");
@@ -108,7 +110,11 @@ public class CoupleWindowUI : MonoBehaviour
 		}
 		
 		// Runs on success and failure alike, so the loading indicator never stays up.
-		CharacterWindowLoading.Inst.EndLoadingImmediately();
+		if(m_isLoading)
+		{
+			m_isLoading = false;
+			CharacterWindowLoading.Inst.EndLoadingImmediately();
+		}
 	}
 	
 	private void RemoveRideObject(FigureChar fc)
@@ -134,6 +140,12 @@ public class CoupleWindowUI : MonoBehaviour
 		if(null != m_receiverTransform)
 		{
 			Destroy(m_receiverTransform.gameObject);
+		}
+		
+		if(m_isLoading)
+		{
+			m_isLoading = false;
+			CharacterWindowLoading.Inst.EndLoadingImmediately();
 		}
 		
 		gameObject.SetActive(false);
