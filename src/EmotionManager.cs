@@ -66,6 +66,11 @@ public class EmotionManager : MonoBehaviour
         GroupAniBoard                           = null;
     }
 
+    void                                        OnDestroy()
+    {
+        Destroy();
+    }
+
     void                                        Destroy()
     {
         m_NetEmotion.Dispose();
@@ -452,7 +457,8 @@ public class EmotionManager : MonoBehaviour
             }
             bool isCouplePose = m_Emotion[_emotionID].isCouplePose;
 
-            groupMembers.Add(_tagetUser);
+            if (!groupMembers.Contains(_tagetUser))
+                groupMembers.Add(_tagetUser);
             if (!isCouplePose)
             {
                 messageBuffer = string.Format(TextManager.Inst.GetText(TextEnum.GroupEmotion_Accept), Waitingroom_State.Inst.m_UserDic[_tagetUser].NickName);
