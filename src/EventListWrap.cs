@@ -82,8 +82,8 @@ public class EventListWrap : CustomWrap
 
         // For 7 quests MaxIndex is -7, so minIndex becomes -8; below the minimum of 2 rows
         // minIndex is pinned at -2.
-        int MaxIndex = -(_infoArray.Count / m_ItemCount);
-        if (_infoArray.Count % m_ItemCount == 0)
+        int MaxIndex = -(m_ItemInfo.Count / m_ItemCount);
+        if (m_ItemInfo.Count % m_ItemCount == 0)
         {
             MaxIndex++;
         }
@@ -109,8 +109,7 @@ public class EventListWrap : CustomWrap
 
     void UpdateList()
     {
-        m_ItemInfo = SortList(QuestManager.Inst.GetEventList());
-        Reset();
+        SetItemInfo(QuestManager.Inst.GetEventList());
     }
 
     //퀘스트 리스트 정렬
