@@ -138,6 +138,7 @@ public class FaceTexture : MonoBehaviour {
             {
                 LoadTexture();
             }
+            return;
         }
 
         if (_str == m_NowFacial)
@@ -152,9 +153,9 @@ public class FaceTexture : MonoBehaviour {
             m_Wait = null;
             
         }
-        // Add throws if the same name arrives twice, e.g. when SetFacial reloads a name already
-        // cached.
-        m_Dic.Add(_str, _texture);
+        // A name that arrives twice, e.g. when SetFacial reloads a name already cached, replaces
+        // the stored texture.
+        m_Dic[_str] = _texture;
         if (m_Dic.Count >= LoadTextureCount)
         {
             m_isLoadComplet = true;
