@@ -119,12 +119,17 @@ public class FacebookLogin : Singleton<FacebookLogin>
     }
 
     /// <summary>
-    /// Casts ResultDictionary straight to a dictionary and reads "id" without a check, so a failed
-    /// or empty Graph response throws here. A missing email is recorded as the literal "Facebook".
+    /// Casts ResultDictionary to a dictionary; a failed or empty Graph response, or one without "id",
+    /// raises a failed login. A missing email is recorded as the literal "Facebook".
     /// </summary>
     void FetchProfileCallback(IGraphResult result)
     {
-        Dictionary<string, object> resultDic = (Dictionary<string, object>)result.ResultDictionary;
+        Dictionary<string, object> resultDic = result.ResultDictionary as Dictionary<string, object>;
+        if (resultDic == null || !resultDic.ContainsKey("id"))
+        {
+            EventHub.LoginPlatform(false);
+            return;
+        }
 
         PlayerInfo.Inst.m_UniqueStr = resultDic["id"].ToString();
 
