@@ -81,12 +81,8 @@ public class Filtering : MonoBehaviour {
 				{
 					//욕설포함
 					_count = _index;
-					if( _char.Length == _index + 1 )
-					{
-						//뒤의 문자가 없을때 : 욕설 포함
-						for( int i = startIndex; i <= _count; i++ )
-							_char[i] = ReplaceChar;
-					}
+					for( int i = startIndex; i <= _count; i++ )
+						_char[i] = ReplaceChar;
 				}
 				if( _char.Length > _index + 1 )
 				{
@@ -128,7 +124,7 @@ public class Filtering : MonoBehaviour {
 			char _c = _char[_index];
 
 			//공백은 무시한다( ex "닥 쳐" = "닥쳐" )
-			while( _c == ' ' )
+			while( _c == ' ' && !( m_NextStr != null && m_NextStr.ContainsKey( ' ' ) ) )
 			{
 				if( _index == startIndex )
 				{
