@@ -97,6 +97,7 @@ public class FixedItem_TagetTest : MonoBehaviour
 
     public void Set(Vector3 _pos, Transform _taget, bool _rot = true)
     {
+        m_TR = transform;
         m_Taget = _taget;
         m_Pos = _pos;
         temp = Vector3.zero;
