@@ -533,8 +533,8 @@ public class InGameManager_BombClassic : InGameManager_Classic
 
   protected override IEnumerator Quit()
   {
-    // Waits a single frame only; it does not wait for the result to arrive.
-    if (!m_ScoreMgr_TS.m_isRecvResult)
+    // Waits frame by frame until the result has arrived.
+    while (!m_ScoreMgr_TS.m_isRecvResult)
     {
       yield return Yielders.EndOfFrame;
     }
