@@ -225,7 +225,7 @@ public class InGameManager_Quiz : MonoBehaviour
             // The latency send is held back until 10 seconds after the stored start time. For
             // example, with 3 seconds elapsed it waits 7 more. A negative or 10+ elapsed time
             // sends at once.
-            if (PlayerPrefs.GetInt("SingleGame") == 1 || PlayerPrefsManager.HasStartTime() == false)
+            if (PlayerPrefs.GetInt("SingleGame") != 1 && PlayerPrefsManager.HasStartTime() == true)
             {
                 float time = TimeManager.CorrectPlayTime(PlayerPrefsManager.GetStartTime(), 0);
                 if (time < 0)
