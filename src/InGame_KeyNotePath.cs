@@ -154,6 +154,8 @@ public class InGame_KeyNotePath : InGame_KeyNoteBase
         m_IsStarted = false;
         m_OnceDrawTriangle = 0;
         m_CurrentCount = 0;
+        m_increaseIndex = 0;
+        m_decreaseIndex = 0;
         m_VertexCount = 0;
         m_TriangleCount = 0f;
         m_MoveSpeed = 0f;
