@@ -504,7 +504,7 @@ private void MeetingInitComplete()
             yield return Yielders.EndOfFrame;
         }
 
-        if (!Score.m_isRecvResult)
+        while (!Score.m_isRecvResult)
         {
             yield return Yielders.EndOfFrame;
         }
