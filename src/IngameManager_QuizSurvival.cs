@@ -606,7 +606,7 @@ public class IngameManager_QuizSurvival : MonoBehaviour
 
                     m_AddMaxY = 0.37f;
                     m_MaxZoom = 25;
-                    m_isKid = false;
+                    m_isKid = true;
                 }
                 break;
             case FIGURE.F4:
@@ -685,7 +685,7 @@ public class IngameManager_QuizSurvival : MonoBehaviour
 
                     m_AddMaxY = 2.08f;
                     m_MaxZoom = 25;
-                    m_isKid = false;
+                    m_isKid = true;
                 }
                 break;
             case FIGURE.M4:
