@@ -550,8 +550,7 @@ public class IngameQuizUI : QuizUIBase
 
     /// <summary>
     /// Total phase is 6 s reveal + 0.5 s hide. Resuming at time 7 goes straight to the map with 0.5
-    /// s carried over. Resuming at 6.2 only waits the remaining 0.3 s, and StartMiniMap is not
-    /// called on that path.
+    /// s carried over. Resuming at 6.2 waits the remaining 0.3 s and then starts the map.
     /// </summary>
     private IEnumerator QuizResultProcess(string answer, float time = 0.0f )
     {
@@ -601,6 +600,7 @@ public class IngameQuizUI : QuizUIBase
                 {
                     yield return new WaitForSeconds(sumTime - time);
                 }
+                StartMiniMap();
             }
             else
             {
@@ -611,7 +611,10 @@ public class IngameQuizUI : QuizUIBase
    
     private IEnumerator QuizChanceProcess( float time = 0.0f)
     {
-        quizChancePanel.Hide();
+        if (time == 0 || currentState != QuizState.Chance)
+        {
+            quizChancePanel.Hide();
+        }
         float chanceTime = 0;
 
         bool isMain = PlayerInfo.Inst.m_UID == currentChnaceUID;
