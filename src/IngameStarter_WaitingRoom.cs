@@ -411,7 +411,7 @@ public class IngameStarter_WaitingRoom : IngameStarter
 
     IEnumerator StartBubbleSMTMMode()
     {
-        RankingManager.Inst.LoadRankingData(GAMEMODE.INDIVIDUAL_BUBBLE, PlayerPrefs.GetInt("MusicID"));
+        RankingManager.Inst.LoadRankingData(GAMEMODE.INDIVIDUAL_BUBBLE, PlayerPrefs.GetInt("MusicID_Bubble"));
 
         while (RankingManager.Inst.m_isIngameLoading)
         {
