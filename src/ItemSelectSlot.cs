@@ -438,6 +438,8 @@ public class ItemSelectSlot : MonoBehaviour
 		}
 		else if(m_IconABInfo.AssetName != _info.AssetName)
 		{
+			DeleteIcon();
+
 			m_IconABInfo = _info;
 			m_LoadingIconID = AssetBundleLoader.Inst.ID;
 
