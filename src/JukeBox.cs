@@ -198,9 +198,15 @@ public class JukeBox : MonoBehaviour
                 break;
             default:
                 // Steps back until a downloaded song is found. If no song in the list is
-                // downloaded, this loop never ends.
+                // downloaded, it stops after one full lap without playing.
+                int nStep = 0;
                 do
                 {
+                    if (++nStep > mMaxIndex)
+                    {
+                        return;
+                    }
+
                     m_Next = m_Now;
                     m_Now = m_Pre;
 
@@ -243,9 +249,15 @@ public class JukeBox : MonoBehaviour
                 break;
             default:
                 // Steps forward past songs that are not downloaded yet. If none are downloaded,
-                // this loop never ends.
+                // it stops after one full lap without playing.
+                int nStep = 0;
                 do
                 {
+                    if (++nStep > mMaxIndex)
+                    {
+                        return;
+                    }
+
                     m_Pre = m_Now;
                     m_Now = m_Next;
 
@@ -528,8 +540,8 @@ public class MusicInfo
             // The offset is added here and IsSelectedMusic is set to true. If the song was already
             // selected, the setter returns early, so the value stays value + SORTING_VALUE.
             // Example: value 3 gives 10000003.
-            m_SortingID = value + SORTING_VALUE;
             IsSelectedMusic = true;
+            m_SortingID = value + SORTING_VALUE;
         }
     }
 
