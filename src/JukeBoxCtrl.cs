@@ -22,6 +22,7 @@ public class JukeBoxCtrl : MonoBehaviour
     private void OnEnable()
     {
         EventHub.Inst.OnPlayJukeBox += ChangeJukeBox;
+        ChangeJukeBox(SoundManager.JukeBox.GetNowMusic());
     }
 
     private void OnDisable()
