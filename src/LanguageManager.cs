@@ -84,7 +84,7 @@ public class LanguageManager : Singleton<LanguageManager> {
 			if(null == objLanguagePopup && null == prefabLanguagePopup) {
 				prefabLanguagePopup = (GameObject)Resources.Load("Prefab/LanguagePopup");
 				
-				objLanguagePopup = NGUITools.AddChild(UIManager.Inst.UIRoot.gameObject, Object.Instantiate(prefabLanguagePopup) as GameObject);
+				objLanguagePopup = NGUITools.AddChild(UIManager.Inst.UIRoot.gameObject, prefabLanguagePopup);
 			}
 		}
 		
