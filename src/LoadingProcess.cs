@@ -59,6 +59,7 @@ public class LoadingProcess : MonoBehaviour {
 	private bool					m_completeNoticeTexture;
 	public bool						CompleteNoticeTexture => m_completeNoticeTexture;
 	private Coroutine				m_coroutine;
+	private Coroutine				m_noticeCoroutine;
 	/// <summary>
 	/// Notice textures load one at a time from the notice table; the screen starts only after all
 	/// are in.
@@ -70,13 +71,16 @@ public class LoadingProcess : MonoBehaviour {
 		m_noticeCount = m_noticeInfoList.Length;
 
 		m_noticeTextureList = new Texture[m_noticeCount];
-		StartCoroutine(iLoadNoticeTexture());
+		m_noticeCoroutine = StartCoroutine(iLoadNoticeTexture());
 	}
 
 	private IEnumerator iLoadNoticeTexture() {
 		// Touch is off until every notice texture has loaded.
 		TouchCtrl.setTouchUI(false);
-		for (int i = 0; i < m_noticeCount; ++i)
+		// A load still pending from before a disable finishes before the next one starts.
+		while (m_waitForLoadTexture)
+			yield return Yielders.EndOfFrame;
+		for (int i = m_loadTextureIndex; i < m_noticeCount; ++i)
 		{
 			m_waitForLoadTexture = true;
 			AssetBundleLoader.Inst.LoadTexture(m_noticeInfoList[i], SetNoticeTexture);
@@ -136,9 +140,10 @@ public class LoadingProcess : MonoBehaviour {
 
 	private void OnEnable()
 	{
-		// Enables that come before all notice textures have loaded are ignored; iLoadNoticeTexture
-		// starts the screen itself.
+		// Before all notice textures have loaded, iLoadNoticeTexture is resumed and starts the
+		// screen itself.
 		if (m_completeNoticeTexture) StartLoading();
+		else if (m_noticeCoroutine == null) m_noticeCoroutine = StartCoroutine(iLoadNoticeTexture());
 	}
 
 	/// <summary>
@@ -146,6 +151,11 @@ public class LoadingProcess : MonoBehaviour {
 	/// </summary>
 	private void OnDisable() {
 		if (m_coroutine != null) StopCoroutine(m_coroutine);
+		if (!m_completeNoticeTexture)
+		{
+			m_noticeCoroutine = null;
+			TouchCtrl.setTouchUI(true);
+		}
 
 		MainPanel.alpha = 0f;
 		RarabitSprite.alpha = NowLoadingSprite.alpha = UnitSprite.alpha = TenSprite.alpha = HundredSprite.alpha = 0f;
