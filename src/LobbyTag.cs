@@ -136,6 +136,11 @@ public class LobbyTag : MonoBehaviour
         UpdateInfo();
     }
 
+    private void OnDestroy()
+    {
+        EventHub.Inst.OnLevelUp -= LevelUp;
+    }
+
     /// <summary>
     /// The quiz server shows IQ instead of level. Both wallets are filled, so switching between
     /// them shows current values.
