@@ -75,6 +75,9 @@ public class LoginSceneCtrl : SceneCtrl
 
 		yield return MasterServerLoginProcess();
 
+		if(!isConnectingMasterServer)
+			yield break;
+
 		LoginWindowObject.GetComponent<LoginUI>().Init();
 		
 		TouchCtrl.setTouchUI(true);
