@@ -147,6 +147,7 @@ public class MagicCloset_UI : MonoBehaviour
 
         // 0 differs from every grade set by UpdateIcon, so the coin is turned off and the box
         // refreshed.
+        m_TotalCash = 0;
         NowGrade = 0;
     }
 
