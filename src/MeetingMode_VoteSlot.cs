@@ -21,6 +21,7 @@ public class MeetingMode_VoteSlot : MonoBehaviour
             return;
         }
 
+        gameObject.SetActive(true);
         m_CharCtrl = _ctrl;
         UID     = _ctrl.UID;
 
@@ -30,7 +31,7 @@ public class MeetingMode_VoteSlot : MonoBehaviour
 
     public  void    Empty()
     {
-        // Hidden slots are not reactivated by Set, so a slot emptied once stays hidden.
+        // Hidden slots are reactivated by the next Set with a character.
         gameObject.SetActive(false);
     }
 
