@@ -615,6 +615,7 @@ public class NetComponent_Fam : EventComponent_SuccessOrFailure
     public void DefuseJoin(uint _tagetUID)
     {
         OnComponent();
+        m_isSkip = false;
 
         NetLoading.Inst.StartLoading();
 
@@ -1608,6 +1609,7 @@ public class NetComponent_Fam : EventComponent_SuccessOrFailure
                         item.Expiration = expiration;
                     }
                 }
+                Success();
             }
         }
         else
