@@ -303,13 +303,13 @@ public class NetComponent_FreeBBS : EventComponent_SuccessOrFailure
         data.WriterUID = pac.ReadAsUInt32();
         data.WriterName = pac.ReadAsString(30);
         ushort costumeLength = pac.ReadAsUInt16();
-        // Unlike the text list, comment costume and context lengths are passed to ReadAsString
-        // without doubling.
-        string Costume = pac.ReadAsString(costumeLength);
+        // As in the text list, comment costume and context lengths are in characters, so twice
+        // that many bytes are read.
+        string Costume = pac.ReadAsString(costumeLength * 2);
         data.Costume = CustomFunction.GetFigure(Costume);
         data.WrittenDay = pac.ReadAsString(30);
         ushort ContextLength = pac.ReadAsUInt16();
-        data.Context = pac.ReadAsString(ContextLength);
+        data.Context = pac.ReadAsString(ContextLength * 2);
         data.CommentType = pac.ReadAsUInt32();
 
         EventHub.SetFreeBBSCommentData(data);

@@ -1309,11 +1309,11 @@ namespace GameServer
 						foreach (Post comment in m_Comments.Where(c => c.Parent == textUid).OrderBy(c => c.Uid))
 						{
 							Account writer = m_Host.Accounts.Find(comment.Writer);
-							// A comment's costume and text lengths count bytes, not characters.
+							// A comment's costume and text lengths count characters, as a text's do.
 							string figure = Ch(writer) != null ? m_Host.Shop.Outfit(writer.Character) : string.Empty;
 							PacketWriter entry = new PacketWriter().Write(req).Write(board).Write(comment.Parent).Write(comment.Uid).Write(comment.Writer)
-								.Write(comment.WriterName, 30).Write((ushort)(figure.Length * 2)).Write(figure, figure.Length * 2)
-								.Write(Date(comment.Written), 30).Write((ushort)(comment.Text.Length * 2)).Write(comment.Text, comment.Text.Length * 2).Write(comment.Kind);
+								.Write(comment.WriterName, 30).Write((ushort)figure.Length).Write(figure, figure.Length * 2)
+								.Write(Date(comment.Written), 30).Write((ushort)comment.Text.Length).Write(comment.Text, comment.Text.Length * 2).Write(comment.Kind);
 							_conn.Send(PacketType.SC_ANS_FREEBBS, entry);
 						}
 					}
