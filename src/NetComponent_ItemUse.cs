@@ -235,6 +235,7 @@ public class NetComponent_ItemUse : EventComponent_SuccessOrFailure
             // Nothing is sent in this case, so the failure is reported locally and no loading
             // overlay was started.
             UIManager.Inst.Popup_Message(TextEnum.MagicCloset_Fail);
+            isSender = false;
             Failure();
             return;
         }
