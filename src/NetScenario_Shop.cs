@@ -473,7 +473,9 @@ public class NetScenario_Shop : NetScenario
                     if(ItemManager.Inventory.HaveEmptyFace(temppartsInfo.Figure)==false)
                     {
                         // Early exit must undo the touch lock and loading screen started above.
-                        // NowBuying and m_buyItemCount are left as set by BuyItem.
+                        // NowBuying and m_buyItemCount are cleared so the buying state ends.
+                        m_buyItemCount = 0;
+                        PlayerInfo.Inst.NowBuying = false;
                         TouchCtrl.setTouchUI(true);
                         NetLoading.Inst.EndLoadingImmediately();
                         if(count==1)
@@ -823,10 +825,12 @@ public class NetScenario_Shop : NetScenario
 
 		m_Delete.DeleteItem(_type, _slotNum);
 		yield return StartCoroutine(m_Delete.WaitComplete());
-		// On failure, NowDeleting stays true and the inventory view is not refreshed.
+		// On failure, NowDeleting is cleared and the inventory view is not refreshed.
 		if (m_Delete.m_isSuccess == false)
 		{
 			NetLoading.Inst.EndLoadingImmediately();
+			EventHub.NextFunction();
+			PlayerInfo.Inst.NowDeleting = false;
 			yield break;
 		}
 
