@@ -593,7 +593,7 @@ public class NetScenario_Together : MonoBehaviour
         {
             // This message is shown and the mode switch below still runs, so a second popup may
             // follow.
-            if (CustomFunction.IsEnterableMode(info.m_Mode))
+            if (!CustomFunction.IsEnterableMode(info.m_Mode))
                 UIManager.Inst.Popup_Message(TextEnum.Error_CannotEnterRoom);
 
             switch (info.m_Mode)
