@@ -27,7 +27,9 @@ class NetworkConnet
             {
                 // The socket is closed before reporting, so the callback sees the failed state.
                 this.m_Manager.m_client.Close();
+                this.m_isStart = false;
                 this.m_Manager.ConnectCallback(this.m_Manager.IsConnected);
+                this.m_Manager.m_isConnecting = false;
             }
 
             if (this.m_isStart)
