@@ -63,6 +63,7 @@ public class OptionSelectWindow : MonoBehaviour {
 
     UIButton 				m_accountChangeButton;
     e_OptionTap				m_currentTap;
+    bool                    m_tapsSwapped;
     readonly Vector3        m_onPosition = new Vector3(-148, 0, 0);
     readonly Vector3        m_offPosition = new Vector3(-18, 0, 0);
     readonly Vector3        m_onShoutPosition = new Vector3(-152, 0, 0);
@@ -416,11 +417,15 @@ public class OptionSelectWindow : MonoBehaviour {
             return;
 
         m_currentTap = e_OptionTap.GAME;
-        // The Game and Graphic tabs swap their y positions. This and SelectGraphicTap each swap
-        // them once.
-        float position = GameTap.transform.localPosition.y;
-        GameTap.transform.localPosition = new Vector3(GameTap.transform.localPosition.x, GraphicTap.transform.localPosition.y);
-        GraphicTap.transform.localPosition = new Vector3(GraphicTap.transform.localPosition.x, position);
+        // The Game and Graphic tabs swap their y positions. This and SelectGraphicTap swap
+        // them only when m_tapsSwapped says they are in the other order.
+        if (m_tapsSwapped)
+        {
+            float position = GameTap.transform.localPosition.y;
+            GameTap.transform.localPosition = new Vector3(GameTap.transform.localPosition.x, GraphicTap.transform.localPosition.y);
+            GraphicTap.transform.localPosition = new Vector3(GraphicTap.transform.localPosition.x, position);
+            m_tapsSwapped = false;
+        }
         GameTap.GetComponent<UIButton>().normalSprite = "option_tab_01game_on";
         AnitimeTap.GetComponent<UIButton>().normalSprite = "option_tab_03anytime_off";
         GraphicTap.GetComponent<UIButton>().normalSprite = "option_tab_02graphic_off";
@@ -453,9 +458,13 @@ public class OptionSelectWindow : MonoBehaviour {
 			return;
 
 		m_currentTap = e_OptionTap.GRAPHIC;
-        float position = GameTap.transform.localPosition.y;
-        GameTap.transform.localPosition = new Vector3(GameTap.transform.localPosition.x, GraphicTap.transform.localPosition.y);
-        GraphicTap.transform.localPosition = new Vector3(GraphicTap.transform.localPosition.x, position);
+        if (!m_tapsSwapped)
+        {
+            float position = GameTap.transform.localPosition.y;
+            GameTap.transform.localPosition = new Vector3(GameTap.transform.localPosition.x, GraphicTap.transform.localPosition.y);
+            GraphicTap.transform.localPosition = new Vector3(GraphicTap.transform.localPosition.x, position);
+            m_tapsSwapped = true;
+        }
         GameTap.GetComponent<UIButton>().normalSprite = "option_tab_01game_off";
         AnitimeTap.GetComponent<UIButton>().normalSprite = "option_tab_03anytime_off";
 		GraphicTap.GetComponent<UIButton>().normalSprite = "option_tab_02graphic_on";
@@ -961,6 +970,7 @@ public class OptionSelectWindow : MonoBehaviour {
     void SecessionFailure(int _result)
     {
         UIManager.Inst.Popup_Message(TextEnum.Game_DropOut_Error4);
+        m_SecedeCount = 0;
 
         if (m_NetSecession != null)
             m_NetSecession.Dispose();
