@@ -483,7 +483,7 @@ public class Packet : IDisposable
 	/// <returns></returns>
 	public string ReadAsString()
 	{
-		string temp = Encoding.Default.GetString(ReadAsBytes(Size));
+		string temp = Encoding.Unicode.GetString(ReadAsBytes(Size));
 		return temp;
 	}
 
