@@ -31,14 +31,15 @@ public class PacketListener : IDisposable {
 
 	public void AddPacketProc(PacketType type, PacketProcedure proc) {
 		if (_packetProc.ContainsKey(type)) {
-			// Handlers for an existing type are chained onto the same multicast delegate, so the
-			// listener registers with NetworkManager only once per type.
+			// Handlers for an existing type are chained onto the same multicast delegate.
 			_packetProc[type] += proc;
 		} else {
 			_packetProc.Add(type, proc);
-			if (NetworkManager.Inst != null)
-				NetworkManager.Inst.AddListener(type, this);
 		}
+		// NetworkManager keeps a listener once per type, so a type added before it existed is
+		// registered by the next add.
+		if (NetworkManager.Inst != null)
+			NetworkManager.Inst.AddListener(type, this);
 	}
 
 	public void RemovePacketProc(PacketType type, PacketProcedure proc) {
