@@ -116,7 +116,7 @@ public class PathObject {
         Bazier4.OnPlay();
         PrevPos = ((PathObjectInfo)MoveInfoList[0]).GetWorldPos();
         {
-            TransformerEvent_Scalar3 event_Scalar3 = new TransformerEvent_Scalar3(PrevTime, PrevPos);
+            TransformerEvent_Scalar3 event_Scalar3 = new TransformerEvent_Scalar3(PrevTime * _FrameRate, PrevPos);
             _Pos.AddEvent(event_Scalar3);
 
         }
@@ -128,7 +128,7 @@ public class PathObject {
             // Each step receives time in proportion to its share of the length; for example, a
             // step of 0.5 out of 10 over 1.0s gets 0.05s. A zero total length gives NaN.
             float CostTime = (TotalCostTime * iLength) / iTotalLength;
-            TransformerEvent_Scalar3 event_Scalar3 = new TransformerEvent_Scalar3(PrevTime + CostTime + TempTotalCostTime, CurPos);
+            TransformerEvent_Scalar3 event_Scalar3 = new TransformerEvent_Scalar3(PrevTime * _FrameRate + CostTime + TempTotalCostTime, CurPos);
             _Pos.AddEvent(event_Scalar3);
 
             TempTotalCostTime += CostTime;
