@@ -88,7 +88,7 @@ public class PathObjectInfo : CNode {
         _IsController = isController;
     }
     public PathObjectInfo(Vector3 pos, float time, bool isController) {
-        SetWorldPos(pos);
+        SetLocalPos(pos);
         _Time = time;
         _IsController = isController;
     }
