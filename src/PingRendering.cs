@@ -102,7 +102,7 @@ public class PingRendering : MonoBehaviour {
             m_Tween.enabled = true;
             m_Tween.PlayForward();
         }
-        else if (m_isCheck)
+        else if (_ping <= 0.75f && m_isCheck)
         {
             m_isCheck = false;
             m_Tween.enabled = false;
