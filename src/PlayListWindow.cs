@@ -183,9 +183,9 @@ public class PlayListWindow : MonoBehaviour
 				}
 			}
 		}
-		// Always overwritten with the largest saved ID, which stays 0 when the default order was
-		// used.
-		PlayListIndex = maxPlayId;
+		// Otherwise set to the largest saved ID.
+		else
+			PlayListIndex = maxPlayId;
 
 		//List로부터 리턴받은 array에 순서값 잡음
 		m_PlayListWrap.SetItemInfo(tInfoList);
