@@ -54,9 +54,9 @@ public class PremiumTap : MonoBehaviour
 			Transform myTr = go.transform;
 			PremiumButton stageBtn = go.GetComponent<PremiumButton>();
 
-			// Buttons are numbered by i2, the count of rooms shown so far, not by the table index
-			// i.
-			stageBtn.SetInfo(StageLoader.Inst.GetWaitingRoomID(i2));
+			// The button shows the room at table index i; i2, the count of rooms shown so far, sets
+			// its place.
+			stageBtn.SetInfo(StageLoader.Inst.GetWaitingRoomID(i));
 			stageBtn.LoadIcon();
 
 			myTr.parent = m_UIGridTR;
@@ -107,7 +107,7 @@ public class PremiumTap : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Falls back to the first icon when the room index is past the shown icons. The focus object
+	/// Falls back to the first icon when the room is not among the shown icons. The focus object
 	/// is turned off and on again so it restarts on its new parent.
 	/// </summary>
 	public void Focus( int _stage )
@@ -117,8 +117,12 @@ public class PremiumTap : MonoBehaviour
 			return;
 		}
 
-		int waitingRoomIndex;
-		waitingRoomIndex = StageLoader.Inst.GetWaitingRoomIndex( _stage );
+		int waitingRoomIndex = m_IconTR.Length;
+		for( int i = 0; i < m_IconTR.Length; i++ )
+		{
+			if( m_IconTR[i].GetComponent<PremiumButton>().m_WaitingRoom == _stage )
+				waitingRoomIndex = i;
+		}
 
 		if( waitingRoomIndex < m_IconTR.Length )
 			m_Focus.parent = m_IconTR[waitingRoomIndex];
