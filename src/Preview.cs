@@ -854,10 +854,12 @@ public class Preview : MonoBehaviour
         if (_item.Type == ACCESSORY_TYPE.RIDING && m_Now.m_Acc.ContainsKey(ACCESSORY_TYPE.DUALRIDING))
         {
             Unequip(m_Now.m_Acc[ACCESSORY_TYPE.DUALRIDING], false);
+            m_Now.m_Acc.Remove(ACCESSORY_TYPE.DUALRIDING);
         }
         else if (_item.Type == ACCESSORY_TYPE.DUALRIDING && m_Now.m_Acc.ContainsKey(ACCESSORY_TYPE.RIDING))
         {
             Unequip(m_Now.m_Acc[ACCESSORY_TYPE.RIDING], false);
+            m_Now.m_Acc.Remove(ACCESSORY_TYPE.RIDING);
         }
 
         // m_AccList stays in step with m_Acc: the ID of the replaced accessory comes out and the
@@ -910,10 +912,14 @@ public class Preview : MonoBehaviour
         if (_item.Type == ACCESSORY_TYPE.RIDING && m_Now.m_Acc.ContainsKey(ACCESSORY_TYPE.DUALRIDING))
         {
             Unequip(m_Now.m_Acc[ACCESSORY_TYPE.DUALRIDING], m_Focusing.m_Acc[ACCESSORY_TYPE.DUALRIDING], false);
+            m_Now.m_Acc.Remove(ACCESSORY_TYPE.DUALRIDING);
+            m_Focusing.m_Acc.Remove(ACCESSORY_TYPE.DUALRIDING);
         }
         else if (_item.Type == ACCESSORY_TYPE.DUALRIDING && m_Now.m_Acc.ContainsKey(ACCESSORY_TYPE.RIDING))
         {
             Unequip(m_Now.m_Acc[ACCESSORY_TYPE.RIDING], m_Focusing.m_Acc[ACCESSORY_TYPE.RIDING], false);
+            m_Now.m_Acc.Remove(ACCESSORY_TYPE.RIDING);
+            m_Focusing.m_Acc.Remove(ACCESSORY_TYPE.RIDING);
         }
 
         // The new ID is removed before it is added, so replacing an accessory with the same item
@@ -985,8 +991,8 @@ public class Preview : MonoBehaviour
         m_Now.m_SetType = _item.Type;
         m_Focusing.m_SetSlot = _slotNumber;
         m_Focusing.m_SetType = (SET_TYPE)_item.Type;
-        m_SlotDic[_item.Figure].m_SetSlot = _slotNumber;
-        m_SlotDic[_item.Figure].m_SetType = (SET_TYPE)_item.Type;
+        m_SlotDic[m_Now.m_Figure].m_SetSlot = _slotNumber;
+        m_SlotDic[m_Now.m_Figure].m_SetType = (SET_TYPE)_item.Type;
 
         UpdateChar();
     }
@@ -1030,6 +1036,7 @@ public class Preview : MonoBehaviour
     /// The one quiz table currently shown; null when none. Only one can exist at a time.
     /// </summary>
     private LoadingAccItem selectQuizTable = null;
+    private Coroutine m_QuizTableLoad = null;
     /// <summary>
     /// The old table is cleared before the new one is shown. A slot of -1 means no slot is
     /// recorded.
@@ -1065,8 +1072,13 @@ public class Preview : MonoBehaviour
             }
         }
 
-        // The table loads asynchronously once the character has finished loading.
-        StartCoroutine(LoadQuizTable(info));
+        // The table loads asynchronously once the character has finished loading. A load still
+        // waiting from an earlier equip is stopped first.
+        if (m_QuizTableLoad != null)
+        {
+            StopCoroutine(m_QuizTableLoad);
+        }
+        m_QuizTableLoad = StartCoroutine(LoadQuizTable(info));
     }
 
     /// <summary>
@@ -2119,7 +2131,7 @@ public class Preview : MonoBehaviour
             }
         }
 
-        if (m_SlotDic[figure].m_SetSlot == _slotNum)
+        else if (m_SlotDic[figure].m_SetSlot == _slotNum)
         {
             m_SlotDic[figure].m_SetSlot = -1;
             m_InvenDic[figure].m_Set = -1;
