@@ -440,8 +440,8 @@ public class ProfileItemShop : MonoBehaviour
                 m_iconLoaded = true;
                 int iconAssetID = AssetBundleLoader.Inst.ID;
                 m_loadingAsset.Add(iconAssetID, info.IconABInfo);
-                // This passes info.Path, not IconABInfo.Path as ChangeItemIcon does.
-                AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.Path, iconAssetID, (tex, fileName) =>
+                // This passes IconABInfo.Path, as ChangeItemIcon does.
+                AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.IconABInfo.Path, iconAssetID, (tex, fileName) =>
                     {
                         SetItemIcon(iconAssetID, tex);
                     });
@@ -545,7 +545,7 @@ public class ProfileItemShop : MonoBehaviour
                 m_iconLoaded = true;
                 int iconAssetID = AssetBundleLoader.Inst.ID;
                 m_loadingAsset.Add(iconAssetID, info.IconABInfo);
-                AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.Path, iconAssetID, (tex, fileName) =>
+                AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.IconABInfo.Path, iconAssetID, (tex, fileName) =>
                     {
                         SetItemIcon(iconAssetID, tex);
                     });
@@ -763,7 +763,7 @@ public class ProfileItemShop : MonoBehaviour
                 m_iconLoaded = true;
                 int iconAssetID = AssetBundleLoader.Inst.ID;
                 m_loadingAsset.Add(iconAssetID, info.IconABInfo);
-                AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.Path, iconAssetID, (tex, fileName) =>
+                AssetBundleLoader.Inst.LoadTexture(info.IconABInfo, info.IconABInfo.Path, iconAssetID, (tex, fileName) =>
                     {
                         SetItemIcon(iconAssetID, tex);
                     });
