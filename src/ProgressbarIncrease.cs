@@ -115,6 +115,7 @@ public class ProgressbarIncrease : MonoBehaviour
 			{
 				--value;
 				
+				currentExp -= currentMaxExp;
 				++m_Level;
 				
 				m_LevelLabel.text = m_Level.ToString();
