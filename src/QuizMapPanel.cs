@@ -108,7 +108,7 @@ public class QuizMapPanel : MonoBehaviour
         }
         else
         {
-            tfCharIcon.localPosition = myTrans.InverseTransformPoint(listDatas[nextIndex].tfResult.position);
+            tfCharIcon.localPosition = myTrans.InverseTransformPoint(listDatas[Mathf.Min(nextIndex, listDatas.Count - 1)].tfResult.position);
             WaitForSeconds delay = new WaitForSeconds(time);
             yield return delay;
         }
@@ -189,8 +189,8 @@ public class QuizMapPanel : MonoBehaviour
         {
             nextIndex = listDatas.Count - 1;
         }
-        tfCharIcon.localPosition = myTrans.InverseTransformPoint(listDatas[nextIndex].tfResult.position);
-        isDone = true;
+        isDone = false;
+        StartCoroutine(AnimationProcess(nextIndex));
         return time - needTime;
     }
 
