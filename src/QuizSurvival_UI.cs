@@ -236,6 +236,9 @@ public class QuizSurvival_UI : QuizUIBase {
         // the question panel marks.
         string ox = m_NowRightAnswer;
 
+        if (currentQuizData == null)
+            return;
+
         // 주관식 또는 객관식이면 말머리를 지워준다.
         if (currentQuizData.Type != EQuizType.OX) {
             // Answer strings carry "_" as a prefix marker; it is stripped so both sides compare as
@@ -519,6 +522,9 @@ public class QuizSurvival_UI : QuizUIBase {
     public void StatisticsResult(uint _totalAnswer, Dictionary<string, uint> _answerCount) {
         // O X 후면 퀴즈 카운트 다운 시작한다.
         quizQuestionPanel.StartStatistics();
+
+        if (currentQuizData == null)
+            return;
 
         // Percentages are rounded per option, so O and X can add up to 99 or 101; e.g. 1 of 3
         // gives 33 and 2 of 3 gives 67.
