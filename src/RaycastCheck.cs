@@ -82,14 +82,10 @@ public class RaycastCheck : MonoBehaviour
                 Ray ray = Camera.main.ScreenPointToRay(pos);
                 if (Physics.Raycast(ray.origin, ray.direction * 10, out hit))
                 {
-                    // The release is raycast again, so the menu opens for whatever character is
-                    // under the pointer at release.
-                    Transform tr = hit.collider.transform.parent.parent;
-                    m_Name = tr.name;
-                    if (m_Name != tr.name)
-                        return;
-
-                    CharInfo info = tr.GetComponent<CharInfo>();
+                    // The release is raycast again, so the menu opens only when the pressed character
+                    // is still under the pointer at release.
+                    Transform tr = hit.collider.tag == "Player" ? hit.collider.transform.parent.parent : null;
+                    CharInfo info = tr != null && m_Name == tr.name ? tr.GetComponent<CharInfo>() : null;
                     if (info != null)
                     {
                         UIManager.Inst.OpenEmotionWindow(info.NickName, info.m_UID);
