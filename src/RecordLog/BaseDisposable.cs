@@ -20,7 +20,7 @@ namespace RecordLog
 
         ~BaseDisposable()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace RecordLog
         /// </summary>
         public void Dispose()
         {
-            Dispose(false); //From ExternalCall
+            Dispose(true); //From ExternalCall
             // After an explicit Dispose the finalizer no longer runs, so release happens only
             // once.
             System.GC.SuppressFinalize(this);
