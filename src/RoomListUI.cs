@@ -964,6 +964,7 @@ public class RoomListUI : MonoBehaviour
     // Rolling Zone 입장
     public void EnterRotationMode()
     {
+        if (m_Click) return;
         // GetRotationMode returns NONE for any day mode not listed there, including MEETING.
         GAMEMODE _rollingModeName = GetRotationMode(PlayerInfo.Inst.RankingMode == GAMEMODE.RANK_CLASSIC);
 
@@ -1246,6 +1247,7 @@ public class RoomListUI : MonoBehaviour
     // 랭킹 매치 방 입장
     public void EnterRankingMatchRoom()
     {
+        if (m_Click) return;
         GAMEMODE _rollingModeName = GAMEMODE.RANK_INDIVIDUAL_BUBBLE;
         if (PlayerInfo.Inst.RankingMode == GAMEMODE.RANK_CLASSIC)
             _rollingModeName = GAMEMODE.RANK_INDIVIDUAL_CLASSIC;
