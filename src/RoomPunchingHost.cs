@@ -124,7 +124,7 @@ public class RoomPunchingHost : MonoBehaviour
     private void SetSelectedItem(ItemTableClass item)
     {
         // Choosing the same item again does nothing, which avoids reloading the icon.
-        if (m_item != null && m_item.ID == item.ID) return;
+        if (m_item != null && m_item.TableType == item.TableType && m_item.ID == item.ID) return;
 
         m_item = item;
         m_itemInfo = ItemManager.Item.GetItemInfo(m_item.TableType, m_item.ID);
