@@ -199,7 +199,6 @@ public class RouletteController : MonoBehaviour
         if (Mathf.Abs(targetWheelCount - WheelCount) < 0.5f)
         {
             WheelCount = targetWheelCount;
-            targetWheelCount = 0f;
             isRun = false;
         }
 
