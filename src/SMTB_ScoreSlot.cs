@@ -81,6 +81,9 @@ public class SMTB_ScoreSlot : MonoBehaviour {
 			return;
 		}
 
+		m_User1Slot = -1;
+		m_User2Slot = -1;
+
 		if (_user1 != null) {
 			m_User1.text = _user1.NickName;
 			m_User1Slot = _user1.m_SlotNum;
