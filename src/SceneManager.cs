@@ -503,7 +503,7 @@ public class SceneManager : MonoBehaviour
         m_PreScene = m_NowScene;
         m_NowScene = _scene;
         // An object is created even for LOGO, which adds no controller; SceneCtrl then stays null
-        // and the popup and loading-check steps below receive null.
+        // and the popup and loading-check steps below are skipped, closing any loading screen.
         GameObject SceneCtrl_obj = new GameObject();
         SceneCtrl SceneCtrl = null;
         if (SoundManager.Inst != null)
@@ -683,12 +683,17 @@ public class SceneManager : MonoBehaviour
             if(UIManager.Inst != null)
                 UIManager.Inst.AllPopupClose();
 
-            if (m_isSetPopup == true)
+            if (m_isSetPopup == true && SceneCtrl != null)
                 SceneCtrl.SetPopup(m_PopupType, m_PopupText);
 
             if(_isLoading == false)
             {
-                StartCoroutine(LoadingCheck2(SceneCtrl)); 
+                if (SceneCtrl != null)
+                    StartCoroutine(LoadingCheck2(SceneCtrl)); 
+            }
+            else if (SceneCtrl == null)
+            {
+                CloseLoading();
             }
             else
             {
