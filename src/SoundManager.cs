@@ -545,6 +545,8 @@ public class SoundManager : MonoBehaviour
             AssetBundleLoader.Inst.UnloadAsset(m_NowMusic.ABInfo);
         m_NowMusic = null;
 
+        if (RandomArray.Count == 0) return;
+
         int random = -1;
         if (RandomArray.Count != 1)
         {
@@ -642,6 +644,7 @@ public class SoundManager : MonoBehaviour
             AssetBundleLoader.Inst.UnloadAsset(m_NowMusic.ABInfo);
         m_NowMusic = null;
         m_NextPlayTitle = string.Empty;
+        m_isLoading = false;
     }
     /// <summary>
     /// Toggles between pause and play based on the current playing state.
