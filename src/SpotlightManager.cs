@@ -859,6 +859,7 @@ public class SpotlightManager : MonoBehaviour
 		}
 		if(m_inactiveAnimator == true && m_backgroundAnimator)
 		{
+			m_backgroundAnimator.enabled = true;
 			m_backgroundAnimator.Play(0);
 		}
 
