@@ -345,11 +345,13 @@ public class SpotlightManager_TS : SpotlightManager
 
 			if (_movePosY)
 			{
+				// Characters that joined after OnSpotLight have no saved height and are left where
+				// they are.
+				if (m_preHeightDic.ContainsKey(iter.Current.Key) == false)		continue;
+
 				Vector3		charPos			= iter.Current.Value.transform.localPosition;
 				iter.Current.Value.SendMessage("ActiveNoneBipObjCheck", true);
 
-				// This path has no ContainsKey check, so a character added during showtime throws
-				// KeyNotFoundException here.
 				charPos.y				= m_preHeightDic[ iter.Current.Key ];		
 		
 				iter.Current.Value.transform.localPosition		= charPos;
