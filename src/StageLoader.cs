@@ -279,7 +279,7 @@ public class StageLoader : MonoBehaviour
         m_OldLoadingID = m_LoadingID;
         m_OldLoadingPath = m_LoadingPath;
         m_OldObj = m_Obj;
-        m_OldWaitingRoom = m_NowStage;
+        m_OldWaitingRoom = m_NowWaitingRoom;
 
         m_nextWaitingRoomID = _ID;
 
@@ -321,7 +321,7 @@ public class StageLoader : MonoBehaviour
     /// </summary>
     void UnloadingPreWaitingRoom()
     {
-        if (m_LoadingID != 0)
+        if (m_OldLoadingID != 0)
         {
             AssetBundleLoader.Inst.SetUnload(m_OldLoadingID, m_OldLoadingPath);
             m_OldWaitingRoom = null;
