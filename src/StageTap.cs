@@ -51,11 +51,11 @@ public class StageTap : MonoBehaviour
 
 				if (i % 2 == 0)
 				{
-					myTr.localPosition = new Vector3(515f, stagePositionY);
 					if (i != 0)
 					{
 						stagePositionY -= 207;
 					}
+					myTr.localPosition = new Vector3(515f, stagePositionY);
 				}
 				else
 				{
@@ -103,12 +103,20 @@ public class StageTap : MonoBehaviour
 	/// </summary>
 	public void Focus( int _stage )
 	{
-		if (m_IconTR == null)
+		if (m_IconTR == null || m_IconTR.Length == 0)
 		{
 			return;
 		}
 
-		int index = StageLoader.Inst.GetStageIndex(_stage);
+		int tableIndex = StageLoader.Inst.GetStageIndex(_stage);
+		int index = 0;
+		for (int i = 0; i < tableIndex; i++)
+		{
+			if (StageLoader.Inst.isSelectStage(StageLoader.Inst.GetStageID(i)))
+			{
+				index++;
+			}
+		}
 
 		if( Waitingroom_State.Inst.m_isRandomStage )
 		{
