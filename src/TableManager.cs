@@ -980,8 +980,8 @@ public class TableManager: MonoBehaviour
             }
             catch
             {
-                // persistentDataPath is prefixed to a path that already contains it.
-                string _fileName = string.Format("{0}/{1}", Application.persistentDataPath, GetSavePath(TableType.UpdateTable));
+                // The saved update table is deleted so that every table is reloaded.
+                string _fileName = GetSavePath(TableType.UpdateTable);
 
                 if (File.Exists(_fileName))
                 {
@@ -1328,7 +1328,7 @@ public class TableManager: MonoBehaviour
             }
             catch
             {
-                string _fileName = string.Format("{0}/{1}", Application.persistentDataPath, GetSavePath(TableType.ItemAnimationTable));
+                string _fileName = GetSavePath(TableType.ItemAnimationTable);
 
                 if (File.Exists(_fileName))
                 {
@@ -1342,7 +1342,7 @@ public class TableManager: MonoBehaviour
 
             try
             {
-                local = ReadItemAniTable(m_Str);
+                local = ReadItemAniTable(Local);
             }
             catch (Exception e)
             {
@@ -1502,7 +1502,7 @@ public class TableManager: MonoBehaviour
 
             try
             {
-                local = ReadRareAniListTable(m_Str);
+                local = ReadRareAniListTable(Local);
             }
             catch (Exception e)
             {
@@ -1531,7 +1531,7 @@ public class TableManager: MonoBehaviour
         var enume = server.GetEnumerator();
         while (enume.MoveNext())
         {
-            if (!m_RareAnimation.ContainsKey(enume.Current.Key))
+            if (!m_RareAnimation.ContainsKey(enume.Current.Key.ToLower()))
             {
                 if (local.ContainsKey(enume.Current.Key))
                 {
@@ -2731,7 +2731,7 @@ public class TableManager: MonoBehaviour
 				// When decryption fails, the saved update table is deleted and the game returns to
 				// the logo scene after one second. On the next run, every table is treated as
 				// stale.
-				string _fileName = string.Format ( "{0}/{1}",  Application.persistentDataPath , GetSavePath(TableType.UpdateTable));
+				string _fileName = GetSavePath(TableType.UpdateTable);
 				
 				if ( File.Exists(_fileName) ) {
 					File.Delete ( _fileName ); 
@@ -2789,6 +2789,7 @@ public class TableManager: MonoBehaviour
         m_Type = _type;
         m_Path = GetServerPath(_type);
         m_SavePath = GetSavePath(_type);
+        m_Password = m_UpdateTableVersion.ContainsKey(_type) ? m_UpdateTableVersion[_type].EncryptPassword : string.Empty;
     }
 
     /// <summary>
