@@ -57,7 +57,8 @@ public class TradeMaterial : MonoBehaviour
         m_sellWindow = _sellWindow;
 
 
-        // The previous icon is not released here before m_IconABInfo is replaced.
+        // The previous icon is released here before m_IconABInfo is replaced.
+        DeleteIcon();
         m_IconABInfo = m_info.IconABInfo;
         m_LoadingIconID = AssetBundleLoader.Inst.ID;
         AssetBundleLoader.Inst.LoadTexture(m_IconABInfo, m_IconABInfo.Path, m_LoadingIconID, LoadIcon);
