@@ -82,9 +82,8 @@ public class UserInfo_Room : MonoBehaviour
 	{
 		if (m_UserDic != null && m_UserDic.ContainsKey(uid))
 		{
-			// The character goes back to its normal slot anchor picked by the slot argument, not
-			// by the user's own slot number.
-			m_Char_WR[m_UserDic[uid].m_SlotNum].ClearVIPSlot(m_CharPos[slot]);
+			// The character goes back to the normal slot anchor of the user's own slot number.
+			m_Char_WR[m_UserDic[uid].m_SlotNum].ClearVIPSlot(m_CharPos[m_UserDic[uid].m_SlotNum]);
 			if (StageLoader.Inst.VIPSlotAnimation[slot] != null)
 			{
 				StageLoader.Inst.VIPSlotAnimation[slot].Rewind();
