@@ -101,7 +101,7 @@ public class VersionChecker : Singleton<VersionChecker>
             }
             // Once a Notice key is seen, every following line is appended to the notice text with
             // CRLF newlines.
-            if (line[0].Contains("Notice"))
+            if (line.Length > 1 && line[0].Contains("Notice"))
             {
                 notice.Append(line[1]);
                 isNotice = true;
