@@ -597,16 +597,16 @@ public partial class XmlIO : MonoBehaviour {
             string femaleDayStr = element["woman_item_owner"].InnerText;
             switch (femaleDayStr) {
                 case "1":
-                    Info.Male_Day = DAY.Day1;
+                    Info.Female_Day = DAY.Day1;
                     break;
                 case "2":
-                    Info.Male_Day = DAY.Day7;
+                    Info.Female_Day = DAY.Day7;
                     break;
                 case "3":
-                    Info.Male_Day = DAY.Day30;
+                    Info.Female_Day = DAY.Day30;
                     break;
                 default:
-                    Info.Male_Day = DAY.UNLIMITED;
+                    Info.Female_Day = DAY.UNLIMITED;
                     break;
             }
 
