@@ -115,8 +115,8 @@ public partial class XmlIO : MonoBehaviour {
 			item.Type = Convert.ToInt32( xmlItem[ "type" ].InnerText );
 			item.Target = Convert.ToInt32( xmlItem[ "target" ].InnerText );
 			item.Title = xmlItem[ "title" ].InnerText;
-			item.Content = xmlItem[ "strFileName" ].InnerText;
-			item.IconName = xmlItem[ "strDesc" ].InnerText;
+			item.Content = xmlItem[ "strDesc" ].InnerText;
+			item.IconName = xmlItem[ "strFileName" ].InnerText;
 			item.isQuestion = Convert.ToInt32( xmlItem[ "question" ].InnerText ) == 1;
 			data.Add( item.ID, item );
 		}
