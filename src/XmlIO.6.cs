@@ -32,8 +32,8 @@ public partial class XmlIO : MonoBehaviour
                 continue;
 
             newTuple.ID = Convert.ToInt32(childNode["ID"].InnerText);
-            CustomFunction.ChangeSpecial(newTuple.Title = childNode["Title"].InnerText);
-            CustomFunction.ChangeSpecial(newTuple.Singer = childNode["Singer"].InnerText);
+            newTuple.Title = CustomFunction.ChangeSpecial(childNode["Title"].InnerText);
+            newTuple.Singer = CustomFunction.ChangeSpecial(childNode["Singer"].InnerText);
             newTuple.Difficulty = Convert.ToInt32(childNode["Difficulty"].InnerText);
             newTuple.BPM = Convert.ToSingle(childNode["BPM"].InnerText);
             newTuple.Second = Convert.ToInt32(childNode["Second"].InnerText);
