@@ -799,7 +799,7 @@ public partial class XmlIO : MonoBehaviour
 
 
     /// <summary>
-    /// Writes AssetName, Path and Version only. A save failure here is not caught and propagates to
+    /// Writes AssetName, Path, Version and CRC. A save failure here is not caught and propagates to
     /// the caller.
     /// </summary>
     public static void WriteABTable(List<ABInfo> _ItemList, string _FilePath)
@@ -819,6 +819,9 @@ public partial class XmlIO : MonoBehaviour
             XmlElement _Element2 = xmlDoc.CreateElement("Version");
             _Element2.InnerText = (_ItemList[i].Version).ToString();
             item.AppendChild(_Element2);
+            XmlElement _Element3 = xmlDoc.CreateElement("CRC");
+            _Element3.InnerText = (_ItemList[i].CRC).ToString();
+            item.AppendChild(_Element3);
 
             _NumElements.AppendChild(item);
         }
