@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -146,6 +149,39 @@ public class DanceRulesTests
         c.OpenSpace(0f);
         Press(R);
         Assert.Equal(4400u + Bonus(2) + 8000 + Bonus(3), c.Score);
+    }
+
+    // A character manager without its scene or users: the test draws the dances from a given table.
+    class Dancers : CharManager_Ingame
+    {
+        protected override void Awake() { }
+        protected override void OnDestroy() { }
+        public void Draw(DanceTable table) { m_User = new UserInfo[0]; m_DanceTable = table; LoadDance(); }
+    }
+
+    [Fact]
+    public void TheDancesAreDrawnWhenTheSecondPoolIsSmallerThanTheFirst()
+    {
+        var tables = BinaryDataReader.DanceTables;
+        var saved = tables[0];
+        try
+        {
+            // Ten draws from 11 first dances leave 10 indices used; kept for the 10 second dances, they
+            // leave at most one free and the list never again reaches the count that resets it.
+            tables[0] = new Dictionary<DANCETYPE, List<DanceInfo>>
+            {
+                { DANCETYPE.DANCE1, Enumerable.Range(0, 11).Select(i => new DanceInfo()).ToList() },
+                { DANCETYPE.DANCE2, Enumerable.Range(0, 10).Select(i => new DanceInfo()).ToList() },
+            };
+            DanceTable table = new GameObject("DanceTable").AddComponent<DanceTable>();
+            table.LoadTable(69f, GAMEMODE.NONE);
+            Dancers d = new GameObject("Dancers").AddComponent<Dancers>();
+            Assert.True(Task.Run(() => d.Draw(table)).Wait(5000));
+        }
+        finally
+        {
+            tables[0] = saved;
+        }
     }
 }
 
