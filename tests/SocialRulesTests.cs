@@ -37,6 +37,13 @@ public class SocialRulesTests
     }
 
     [Fact]
+    public void AListedWordIsMaskedWhenTheTextGoesOnOrStopsInsideALongerWord()
+    {
+        Assert.Equal("*y", Filter("x").CheckFiltering_ToChange("xy"));
+        Assert.Equal("**c", Filter("ab", "abcd").CheckFiltering_ToChange("abc"));
+    }
+
+    [Fact]
     public void TheCheckFindsAListedWordAnywhereAndOnlyThen()
     {
         var filter = Filter("bad");
@@ -54,6 +61,15 @@ public class SocialRulesTests
         Assert.True(filter.CheckCreate("theadmin"));
         Assert.True(filter.CheckCreate("ad min"));
         Assert.False(filter.CheckCreate("dancer"));
+    }
+
+    [Fact]
+    public void NamesWithASpaceAreRefused()
+    {
+        var filter = Filter();
+        filter.AddCreateStr(" ");
+        Assert.True(filter.CheckCreate("ab cd"));
+        Assert.False(filter.CheckCreate("abcd"));
     }
 
     [Fact]
