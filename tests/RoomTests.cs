@@ -295,8 +295,8 @@ public class RoomTests
             Assert.DoesNotContain("Second Wind", found);
             host.Send("click " + row + "0/Item/Check\ntype PLAYLIST_UI/m_SearchInput choir\nwait 1\nclick " + row + "0/Item/Check");
             // The play list tab: the song played till now, then the two added; the second added moved up, the first song deleted.
-            host.Send("click PLAYLIST_UI/PlayListTap\nwait 1\nclick " + row + "1/Item\nclick PLAYLIST_UI/m_UpButton\nwait 1");
-            host.Send("click " + row + "2/Item\nclick PLAYLIST_UI/m_DeleteButton\nwait 1\nclick PLAYLIST_UI/m_MuteButton");
+            host.Send("click PLAYLIST_UI/PlayListTap\nwait 1\nclick " + row + "2/Item\nclick PLAYLIST_UI/m_UpButton\nwait 1");
+            host.Send("click " + row + "0/Item\nclick PLAYLIST_UI/m_DeleteButton\nwait 1\nclick PLAYLIST_UI/m_MuteButton");
             Assert.Equal("wsetting_song_tab_11mute_on", host.Sprite("PLAYLIST_UI/m_MuteButton"));
             // The new songs are downloaded on confirm, then the list is kept and the window closed.
             host.Send("click PLAYLIST_UI/ConfirmButton");
