@@ -138,7 +138,7 @@ public class BlueprintManager : MonoBehaviour
         int resultCount = 0;
         for (int i = 0; i < gridCount; ++i)
         {
-            GameObject clone = Instantiate(OriginalSlot, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject clone = Instantiate(OriginalSlot, Vector3.zero, Quaternion.identity);
             NGUITools.SetActive(clone, true);
             BlueprintSlot[] blueSlot = clone.GetComponentsInChildren<BlueprintSlot>();
             for (int j = 0; j < blueSlot.Length; ++j)

@@ -162,7 +162,7 @@ public class BubbleManager : MonoBehaviour
 
         foreach (KeyValuePair<int, PathObject> pair in pathObjectList)
         {
-            GameObject instObj = Instantiate(path) as GameObject;
+            GameObject instObj = Instantiate(path);
             InGame_KeyNotePath keyPath = instObj.GetComponent<InGame_KeyNotePath>();
             Transform instTrans = instObj.transform;
             instTrans.parent = trans;
@@ -175,7 +175,7 @@ public class BubbleManager : MonoBehaviour
 
         for (int i = 1; i < maxKeyNote; ++i)
         {
-            GameObject instObj = Instantiate(m_KeyNoteOriginal) as GameObject;
+            GameObject instObj = Instantiate(m_KeyNoteOriginal);
             Transform instTrans = instObj.transform;
             instTrans.parent = trans;
             instObj.layer = gameObj.layer;

@@ -325,7 +325,7 @@ public class CharCtrl_Ingame : MonoBehaviour
         m_HumanoidAniCon = (RuntimeAnimatorController)Resources.Load("AniCtrl/ClassicDance");
         m_HumanoidOverCon.runtimeAnimatorController = m_HumanoidAniCon;
         m_Animator = transform.GetComponentInChildren<Animator>();
-        m_Animator.runtimeAnimatorController = (RuntimeAnimatorController)m_HumanoidOverCon;
+        m_Animator.runtimeAnimatorController = m_HumanoidOverCon;
 		m_Judge = GetComponentInChildren<HeadJudge>();
 		FacialNormal();
         SetLoadingAniCount(mode);
@@ -341,7 +341,7 @@ public class CharCtrl_Ingame : MonoBehaviour
 		m_HumanoidAniCon = (RuntimeAnimatorController)Resources.Load(string.Format("AniCtrl/{0}", animatorName));
 		m_HumanoidOverCon.runtimeAnimatorController = m_HumanoidAniCon;
 		m_Animator = transform.GetComponentInChildren<Animator>();
-		m_Animator.runtimeAnimatorController = (RuntimeAnimatorController)m_HumanoidOverCon;
+		m_Animator.runtimeAnimatorController = m_HumanoidOverCon;
 		m_Judge = GetComponentInChildren<HeadJudge>();
 		SetLoadingAniCount(mode);
 		FacialNormal();
@@ -356,7 +356,7 @@ public class CharCtrl_Ingame : MonoBehaviour
 		m_HumanoidAniCon = (RuntimeAnimatorController)Resources.Load(string.Format("AniCtrl/{0}", animatorName));
 		m_HumanoidOverCon.runtimeAnimatorController = m_HumanoidAniCon;
 		m_Animator = transform.GetComponentInChildren<Animator>();
-		m_Animator.runtimeAnimatorController = (RuntimeAnimatorController)m_HumanoidOverCon;
+		m_Animator.runtimeAnimatorController = m_HumanoidOverCon;
 		SetLoadingAniCount(mode);
     }
     

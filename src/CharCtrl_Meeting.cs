@@ -60,7 +60,7 @@ public class CharCtrl_Meeting : CharCtrl_Ingame
 		m_HumanoidOverCon.runtimeAnimatorController = m_HumanoidAniCon;
 
 		m_Animator = transform.GetComponentInChildren<Animator>();
-		m_Animator.runtimeAnimatorController = (RuntimeAnimatorController)m_HumanoidOverCon;
+		m_Animator.runtimeAnimatorController = m_HumanoidOverCon;
 		m_Judge = GetComponentInChildren<HeadJudge>();
 
 		FacialNormal();

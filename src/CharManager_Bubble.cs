@@ -124,7 +124,7 @@ public class CharManager_Bubble : CharManager_Ingame
 
 				if(temp <= mission)
 				{
-					uint temp2 = (uint)mission / temp;
+					uint temp2 = mission / temp;
 
 					mission -= temp * temp2;
 				}

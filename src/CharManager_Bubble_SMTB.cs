@@ -257,15 +257,15 @@ public class CharManager_Bubble_SMTB : CharManager_Bubble
 					switch (i)
 					{
 						case 1: 
-							footManShip = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_red"));
+							footManShip = Instantiate(Resources.Load<GameObject>("Prefab/foothold_red"));
 							m_footHoldList.Add(TEAM.TEAM_A, footManShip);
 							break;
 						case 3: 
-							footManShip = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_blue"));
+							footManShip = Instantiate(Resources.Load<GameObject>("Prefab/foothold_blue"));
 							m_footHoldList.Add(TEAM.TEAM_B, footManShip);
 							break;
 						case 5: 
-							footManShip = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_green"));
+							footManShip = Instantiate(Resources.Load<GameObject>("Prefab/foothold_green"));
 							m_footHoldList.Add(TEAM.TEAM_C, footManShip);
 							break;
 					}
@@ -275,7 +275,7 @@ public class CharManager_Bubble_SMTB : CharManager_Bubble
 					// team 1, 4-5 give team 2.
 					if(_myTeam == _ranking[(i-1)/2])
 					{
-						GameObject myTeam = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_1st"));
+						GameObject myTeam = Instantiate(Resources.Load<GameObject>("Prefab/foothold_1st"));
 						myTeam.transform.position = vector3;
 						myTeam.transform.localScale = new Vector3(3f,3f,3f);
 						// Adding under TEAM.NONE can happen only once, since the player is on only
@@ -307,12 +307,12 @@ public class CharManager_Bubble_SMTB : CharManager_Bubble
 							// because of the sort. Any other team leaves footManShip null.
 							if(_ranking[0] == TEAM.TEAM_A)
 							{
-								footManShip = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_red"));
+								footManShip = Instantiate(Resources.Load<GameObject>("Prefab/foothold_red"));
 								m_footHoldList.Add(TEAM.TEAM_A, footManShip);
 							}
 							else if(_ranking[0] == TEAM.TEAM_B)
 							{
-								footManShip = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_blue"));
+								footManShip = Instantiate(Resources.Load<GameObject>("Prefab/foothold_blue"));
 								m_footHoldList.Add(TEAM.TEAM_B, footManShip);
 							}
 							break;
@@ -321,12 +321,12 @@ public class CharManager_Bubble_SMTB : CharManager_Bubble
 						case 3: 
 							if(_ranking[1] == TEAM.TEAM_B)
 							{
-								footManShip = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_blue"));
+								footManShip = Instantiate(Resources.Load<GameObject>("Prefab/foothold_blue"));
 								m_footHoldList.Add(TEAM.TEAM_B, footManShip);
 							}
 							else if(_ranking[1] == TEAM.TEAM_C)
 							{
-								footManShip = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_green"));
+								footManShip = Instantiate(Resources.Load<GameObject>("Prefab/foothold_green"));
 								m_footHoldList.Add(TEAM.TEAM_C, footManShip);
 							}
 							break;
@@ -335,7 +335,7 @@ public class CharManager_Bubble_SMTB : CharManager_Bubble
 
 					if(_myTeam == _ranking[(i-1)/2])
 					{
-						GameObject myTeam = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/foothold_1st"));
+						GameObject myTeam = Instantiate(Resources.Load<GameObject>("Prefab/foothold_1st"));
 						myTeam.transform.position = vector3;
 						myTeam.transform.localScale = new Vector3(3f,3f,3f);
 						m_footHoldList.Add(TEAM.NONE, myTeam);
@@ -439,7 +439,7 @@ public class CharManager_Bubble_SMTB : CharManager_Bubble
 		_cc.m_BPM = _bpm;
 		_cc.TEAM = _info.m_Team;
 		m_CharDic.Add(_userSlot, go);
-		m_CharCtrlDic.Add(_userSlot, (CharCtrl_Ingame)_cc);
+		m_CharCtrlDic.Add(_userSlot, _cc);
 		m_Mission.Add (_userSlot, 0);
 
 		_cc.SetUserInfo(_info);

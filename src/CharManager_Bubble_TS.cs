@@ -274,7 +274,7 @@ public class CharManager_Bubble_TS : CharManager_Bubble
         _charControl.TEAM = _info.m_Team;
 
         m_CharDic.Add(_info.m_SlotNum, pl);
-        bcx.Add(_info.m_SlotNum, _charControl as CharCtrl_Ingame);
+        bcx.Add(_info.m_SlotNum, _charControl);
 
         m_Mission.Add(_info.m_SlotNum, 0);
 

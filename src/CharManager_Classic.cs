@@ -109,7 +109,7 @@ public class CharManager_Classic : CharManager_Ingame
             Vector3 pos = m_CharPos[0].position;
             pos.y = origin.transform.position.y;
 
-            m_footHold = Instantiate(origin) as GameObject;
+            m_footHold = Instantiate(origin);
             m_footHoldTrans = m_footHold.transform;
             m_footHoldTrans.position = pos;
         }

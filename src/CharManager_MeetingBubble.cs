@@ -248,7 +248,7 @@ public class CharManager_MeetingBubble : CharManager_Bubble
     {
         GameObject Char = new GameObject(_info.NickName);
 
-        CharInfo C_Info = Char.AddComponent<CharInfo>() as CharInfo;
+        CharInfo C_Info = Char.AddComponent<CharInfo>();
         Char.GetComponent<CharRnd>().SetSlotNumber(_info.m_SlotNum);
         C_Info.m_SlotNum = _info.m_SlotNum;
 

@@ -124,7 +124,7 @@ public class CharManager_MeetingClassic : CharManager_Classic
 		_scContoller.m_BPM = _bpm;
 		_scContoller.SetUserInfo(_info);
 		m_CharDic.Add(_info.m_SlotNum, _oGameObj);
-		bcx.Add(_info.m_SlotNum, (CharCtrl_Ingame)_scContoller);
+		bcx.Add(_info.m_SlotNum, _scContoller);
 		m_Mission.Add(_info.m_SlotNum, 0);
 
 		_scContoller.Init(m_Mode);

@@ -141,7 +141,7 @@ public class CharManager_Zombie_Bubble : CharManager_Bubble
             Vector3 _pos = GetTopUserPos();
             _pos.y = obj.transform.position.y;
 
-            m_footHold = GameObject.Instantiate(obj) as GameObject;
+            m_footHold = GameObject.Instantiate(obj);
             m_footHoldTrans = m_footHold.transform;
             m_footHoldTrans.position = _pos;
             m_footHoldTrans.localScale = new Vector3(1.5f, 1.5f, 1.5f);

@@ -118,7 +118,7 @@ public class CharRnd : MonoBehaviour
         }
 
         GameObject prefab = Resources.Load("Character/" + _figure.ToString()) as GameObject;
-        m_Body = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject();
+        m_Body = prefab != null ? Instantiate(prefab) : new GameObject();
         m_Body.name = "Body";
         Attach(m_Body.transform, m_TR);
         BuildBones(m_Body.transform);
@@ -1073,7 +1073,7 @@ public class CharRnd : MonoBehaviour
         if (m_NameTag == null)
         {
             GameObject prefab = Resources.Load("UI/NameTag") as GameObject;
-            m_NameTag = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("NameTag");
+            m_NameTag = prefab != null ? Instantiate(prefab) : new GameObject("NameTag");
             m_NameTag.name = "NameTag";
             Attach(m_NameTag.transform, m_TR);
         }
@@ -1133,7 +1133,7 @@ public class CharRnd : MonoBehaviour
         if (m_Delivery && m_DeliveryObj == null && m_Body != null)
         {
             GameObject prefab = Resources.Load("SpecialModel/Delivery") as GameObject;
-            m_DeliveryObj = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Delivery");
+            m_DeliveryObj = prefab != null ? Instantiate(prefab) : new GameObject("Delivery");
             m_DeliveryObj.name = "Delivery";
             Attach(m_DeliveryObj.transform, GetBipTransform("Bip01 R Hand"));
         }

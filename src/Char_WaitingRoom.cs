@@ -132,7 +132,7 @@ public class Char_WaitingRoom : MonoBehaviour
 
 		if (m_Queue_State.Count != 0)
 		{
-			switch ((WR_CHAR_STATE)m_Queue_State.Dequeue())
+			switch (m_Queue_State.Dequeue())
 			{
 				case WR_CHAR_STATE.ADD: m_isWaiting = true; StartCoroutine(AddChar(m_Queue_Info.Dequeue() as UserInfo)); break;
 				case WR_CHAR_STATE.CHANGE: m_isWaiting = true; StartCoroutine(ChangeChr(m_Queue_Info.Dequeue() as UserInfo)); break;

@@ -81,7 +81,7 @@ public class CharacterWindowUI_Slide : CharacterWindowUI
     public void SetStage(string _stageName)
     {
         GameObject prefab = Resources.Load<GameObject>(_stageName);
-        SetStage(prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(_stageName));
+        SetStage(prefab != null ? Instantiate(prefab) : new GameObject(_stageName));
     }
     /// <summary> Puts this background object behind the character (the old one is dropped). </summary>
     public void SetStage(GameObject _stage)

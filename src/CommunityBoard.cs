@@ -284,7 +284,7 @@ public class CommunityBoard : MonoBehaviour
         // m_textDataList and the slot object for the same TextUID both stay valid.
         if(m_textDataDictionary.ContainsKey(data.TextUID) == true)
         {
-            int uniqueIndex = (int)m_textDataDictionary[data.TextUID].UniqueIndex;
+            int uniqueIndex = m_textDataDictionary[data.TextUID].UniqueIndex;
             data.UniqueIndex = uniqueIndex;
 
             m_textDataDictionary[data.TextUID] = data;
@@ -295,7 +295,7 @@ public class CommunityBoard : MonoBehaviour
         {
             // A new post's index is the dictionary count before it is added, so the list position
             // always equals UniqueIndex as long as posts are only ever added through this method.
-            int uniqueIndex = (int)m_textDataDictionary.Count;
+            int uniqueIndex = m_textDataDictionary.Count;
             data.UniqueIndex = uniqueIndex;
 
             m_textDataDictionary.Add(data.TextUID, data);
@@ -331,7 +331,7 @@ public class CommunityBoard : MonoBehaviour
         // post overwrites the first instead of being added.
         if (m_commentDataDictionary.ContainsKey(data.TextUID) == true)
         {
-            int uniqueIndex = (int)m_commentDataDictionary[data.TextUID].UniqueIndex;
+            int uniqueIndex = m_commentDataDictionary[data.TextUID].UniqueIndex;
             data.UniqueIndex = uniqueIndex;
 
             m_commentDataDictionary[data.TextUID] = data;
@@ -339,7 +339,7 @@ public class CommunityBoard : MonoBehaviour
         }
         else
         {
-            int uniqueIndex = (int)m_commentDataDictionary.Count;
+            int uniqueIndex = m_commentDataDictionary.Count;
             data.UniqueIndex = uniqueIndex;
 
             m_commentDataDictionary.Add(data.TextUID, data);

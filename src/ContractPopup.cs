@@ -151,7 +151,7 @@ public class ContractPopup : MonoBehaviour
 			this.pageToggles = new UIToggle[this.pageText.Length];
 			for (int i = 0; i < this.pageText.Length; ++i)
 			{
-				pageButtons[i] = GameObject.Instantiate(prefabPageToggleButton) as GameObject; // 프리팹 생성.
+				pageButtons[i] = GameObject.Instantiate(prefabPageToggleButton); // 프리팹 생성.
 				pageButtons[i].transform.parent = tRoot; // 부모 설정
 				pageButtons[i].transform.localScale = Vector3.one;
 				pageButtons[i].transform.localPosition = vPos; // 위치조정

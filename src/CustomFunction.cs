@@ -2203,7 +2203,7 @@ public class CustomFunction : MonoBehaviour
     public static int GetLoadingItemCount(UserInfo info)
     {
         int count = 0;
-        count += (int)info.m_Acc.Count;
+        count += info.m_Acc.Count;
 
         bool checkTunic = false, checkPants = false, checkShoes = false, checkFace = false, checkHair = false;
         SetInfo setInfo = ItemManager.Item.GetSetItem(info.Set);

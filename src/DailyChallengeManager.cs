@@ -77,7 +77,7 @@ public class DailyChallengeManager : MonoBehaviour
         if (m_Window == null)
         {
             GameObject prefab = Resources.Load<GameObject>(WINDOW_PATH);
-            m_Window = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("DailyChallengeUI");
+            m_Window = prefab != null ? Instantiate(prefab) : new GameObject("DailyChallengeUI");
             m_Window.transform.parent = UIManager.Inst.UIRoot;
             m_Window.transform.localScale = Vector3.one;
             m_Window.transform.localPosition = Vector3.zero;

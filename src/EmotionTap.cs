@@ -86,7 +86,7 @@ public class EmotionTap : MonoBehaviour
 			if( m_EmotionList.ContainsKey( _infoList[i].ID ) )
 				continue;
 
-			GameObject obj = Instantiate( m_Sample ) as GameObject;
+			GameObject obj = Instantiate( m_Sample );
 			EmotionSlot slot = obj.GetComponent<EmotionSlot>();
 
 			obj.transform.parent = m_Grid.transform;
@@ -247,7 +247,7 @@ public class EmotionTap : MonoBehaviour
 
 	EmotionSlot Add( EmotionInfo _info )
 	{
-		GameObject obj = Instantiate( m_Sample ) as GameObject;
+		GameObject obj = Instantiate( m_Sample );
 		EmotionSlot slot = obj.GetComponent<EmotionSlot>();
 		
 		m_Grid.AddChild( obj.transform );

@@ -204,7 +204,7 @@ public class FamEventContribution : MonoBehaviour, IBack
     /* 각 콤보box Drawing 시 사용 */
     void DateItemDraw(UILabel label, object itemData) {
         if (goSelectDateItem != null) {
-            GameObject obj = Instantiate(goSelectDateItem) as GameObject;
+            GameObject obj = Instantiate(goSelectDateItem);
             obj.transform.SetParent(label.transform, false);
             obj.GetComponent<UIWidget>().SetAnchor(label.gameObject, 0, 0, 0, 0);
             obj.GetComponentInChildren<UILabel>().text = label.text;
@@ -215,7 +215,7 @@ public class FamEventContribution : MonoBehaviour, IBack
 
     void RewardItemDraw(UILabel label, object itemData) {
         if (goSelectRewardItem != null) {
-            GameObject obj = Instantiate(goSelectRewardItem) as GameObject;
+            GameObject obj = Instantiate(goSelectRewardItem);
             obj.transform.SetParent(label.transform, false);
             obj.GetComponent<UIWidget>().SetAnchor(label.gameObject, 0, 0, 0, 0);
             eItemType check = (eItemType)itemData;

@@ -68,7 +68,7 @@ public class FamEventRankItem : MonoBehaviour {
             lbRank.text = "-";
         }
 
-        this.spGenderIcon.spriteName = ((GENDER)info.Gender == GENDER.MALE) ? "ranking_tag_male" : "ranking_tag_female";
+        this.spGenderIcon.spriteName = (info.Gender == GENDER.MALE) ? "ranking_tag_male" : "ranking_tag_female";
         this.lbUserName.text = info.NickName;
         this.lbScore.text = info.eventContribution.ToString("N0");
     }

@@ -205,7 +205,7 @@ public class FamEventTap : MonoBehaviour, IBack
         // members with zero contribution get rank 0, and SetData shows them as "-".
         for (int i = 0, rank = 0; i < memberInfo.Count; ++i)
         {
-            GameObject goItem = (GameObject)Instantiate(goRankingItem);
+            GameObject goItem = Instantiate(goRankingItem);
             goItem.transform.SetParent(gridRanking.transform, false);
             
             FamEventRankItem item = goItem.GetComponent<FamEventRankItem>();

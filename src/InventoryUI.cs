@@ -175,7 +175,7 @@ public class InventoryUI : ShopUI_Base
         }
         else if (!OpenBox(item))
         {
-            SelectItem((ItemSlot)_slot, _isFocus);
+            SelectItem(_slot, _isFocus);
         }
     }
     private void SelectBoxOpened(int _id, bool _isSuccess)

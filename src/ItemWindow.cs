@@ -398,7 +398,7 @@ public class ItemWindow : MonoBehaviour {
 
         int index = 0;
         for (int i = 0; i < rowCount; i++) {
-            GameObject row = Instantiate(ItemSlot, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject row = Instantiate(ItemSlot, Vector3.zero, Quaternion.identity);
             ItemWindowSlot[] slots = row.GetComponentsInChildren<ItemWindowSlot>();
             for (int j = 0; j < slots.Length; j++) {
                 // Slots past the end of the list get null, which hides them in the last partial

@@ -28,7 +28,7 @@ public class JudgeEffect_Bubble : JudgeEffect_Classic
             GameObject eff = UIManager.Inst.UIObj(PlayerInfo.Inst.WowParticle);
             if (eff)
             {
-                m_eff = Instantiate(eff) as GameObject;
+                m_eff = Instantiate(eff);
                 // Parented with an identity local transform so the particles follow this effect's
                 // position.
                 m_eff.transform.parent = transform;

@@ -201,7 +201,7 @@ public class LoginSceneCtrl : SceneCtrl
 
 	void ConnectFailedPopup()
 	{
-		GameObject windwosPopup=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow")) as GameObject;
+		GameObject windwosPopup=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow"));
 		Transform windwosPopupTrf = windwosPopup.transform;
 		windwosPopupTrf.parent=GameObject.FindObjectOfType<UIRoot>().transform;
 		windwosPopupTrf.localScale=Vector3.one;

@@ -51,7 +51,7 @@ public class Logo : MonoBehaviour
 
     private void ShowDialog()
     {
-        m_Dialog = m_DialogPrefab != null ? (GameObject)Instantiate(m_DialogPrefab) : new GameObject("Popup_OkResize");
+        m_Dialog = m_DialogPrefab != null ? Instantiate(m_DialogPrefab) : new GameObject("Popup_OkResize");
         UIRoot root = FindObjectOfType<UIRoot>();
         if (root != null)
         {

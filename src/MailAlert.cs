@@ -64,7 +64,7 @@ public class MailAlert : MonoBehaviour
 
 		GameObject obj = Instantiate(m_Origin, 
 									 Vector3.zero, 
-									 Quaternion.identity) as GameObject;
+									 Quaternion.identity);
 
 		Destroy(obj);
 
@@ -104,7 +104,7 @@ public class MailAlert : MonoBehaviour
 
 		GameObject obj = Instantiate(m_Origin, 
 									 Vector3.zero, 
-									 Quaternion.identity) as GameObject;
+									 Quaternion.identity);
 
 		obj.transform.parent = transform;
 		obj.transform.localScale = Vector3.one;
@@ -170,7 +170,7 @@ public class MailAlert : MonoBehaviour
 
 		GameObject obj = Instantiate(m_Origin, 
 			Vector3.zero, 
-			Quaternion.identity) as GameObject;
+			Quaternion.identity);
 
 		obj.transform.parent = transform;
 		obj.transform.localScale = Vector3.one;

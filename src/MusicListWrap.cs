@@ -134,19 +134,19 @@ public class MusicListWrap : CustomWrap
 				break;
 				// 묶음 단위 필터 추가
 			case LevelSection.Level3_4:
-				if( tempArray[i].Level != (int)3 && tempArray[i].Level != (int)4)
+				if( tempArray[i].Level != 3 && tempArray[i].Level != 4)
 					continue;
 				break;
 			case LevelSection.Level5_6:
-				if( tempArray[i].Level != (int)5 && tempArray[i].Level != (int)6)
+				if( tempArray[i].Level != 5 && tempArray[i].Level != 6)
 					continue;
 				break;
 			case LevelSection.Level7_8:
-				if( tempArray[i].Level != (int)7 && tempArray[i].Level != (int)8)
+				if( tempArray[i].Level != 7 && tempArray[i].Level != 8)
 					continue;
 				break;
 			case LevelSection.Level9_10:
-				if( tempArray[i].Level != (int)9 && tempArray[i].Level != (int)10)
+				if( tempArray[i].Level != 9 && tempArray[i].Level != 10)
 					continue;
 				break;
 			}
@@ -224,7 +224,7 @@ public class MusicListWrap : CustomWrap
 		MusicInfo tempInfo = new MusicInfo();
 
 		// 시리얼 라벨의 정렬을 해제하는 곳
-		tempInfo = m_ItemInfo[0] as MusicInfo;
+		tempInfo = m_ItemInfo[0];
 		m_ItemInfo.Remove(tempInfo);
 		m_ItemInfo.Sort( (x, y) => y.ID.CompareTo(x.ID));
 		m_ItemInfo.Insert(0, tempInfo);

@@ -80,7 +80,7 @@ public class NetComponent_ConnectLoginServer : EventComponent_SuccessOrFailure
     void RecvLoginData(Packet _pac)
     {
         byte pac_type = _pac.ReadAsUInt08();
-        if (pac_type != (byte)2)
+        if (pac_type != 2)
             return;
 
         m_Result = _pac.ReadAsUInt08();

@@ -40,7 +40,7 @@ public class NetComponent_ItemUse : EventComponent_SuccessOrFailure
 
         // The nickname item is sent as a fixed use type followed by the 60-byte name field.
         send.Write((uint)(int)RealConst.DM_ETC_TYPE.NICK_CHANGE);
-        send.Write((string)_newNick, 60);
+        send.Write(_newNick, 60);
 
         NetLoading.Inst.StartLoading();
 
@@ -169,7 +169,7 @@ public class NetComponent_ItemUse : EventComponent_SuccessOrFailure
 
         send.Write(NetworkManager.Network_Key);       //네트워크 키
         send.Write((uint)(int)RealConst.DM_ACCESSORY_TYPE.ITEM_ADVANTURE);
-        send.Write((uint)_luckyPoint);
+        send.Write(_luckyPoint);
 
         int itemCount = 0;
 

@@ -25,7 +25,7 @@ public class NetComponent_QuestComplete : EventComponent_SuccessOrFailure
         pac.Type = (ushort)PacketType.CS_REQ_QUEST;
         pac.Write(NetworkManager.Network_Key);
         pac.Write((byte)PROTOCOL_MISSION.CS_END_MISSION);
-        pac.Write((int)m_SlotID);
+        pac.Write(m_SlotID);
         pac.Send();
     }
 

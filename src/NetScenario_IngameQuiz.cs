@@ -56,7 +56,7 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
         // The first field of every game-mode reply is the mode; only the two quiz modes carry a
         // quiz sub-message after it.
         GAMEMODE nManageMode = (GAMEMODE)_pac.ReadAsUInt16();	// 게임모드 파싱
-        switch ((GAMEMODE)nManageMode)
+        switch (nManageMode)
         {
             case GAMEMODE.QUIZ_KING:
             case GAMEMODE.QUIZ_TEAM:
@@ -96,9 +96,9 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
                             int quizIndex = (int)_pac.ReadAsUInt08();
                             // Any byte other than 1 reads as false.
                             bool isChance = _pac.ReadAsUInt08() == 1 ? true : false;
-                            uint chanceUID = (uint)_pac.ReadAsUInt32();
-                            uint chanceID = (uint)_pac.ReadAsUInt32();
-                            uint chanceQuizeID = (uint)_pac.ReadAsUInt32();
+                            uint chanceUID = _pac.ReadAsUInt32();
+                            uint chanceID = _pac.ReadAsUInt32();
+                            uint chanceQuizeID = _pac.ReadAsUInt32();
                             delegateQuizStart(quizIndex, isChance, chanceUID, chanceID, chanceQuizeID);
                         }
                         break;
@@ -109,7 +109,7 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
                             // answer with a limit of 100.
                             string answer = _pac.ReadAsString(200);
                             bool isChance = _pac.ReadAsUInt08() == 1 ? true : false;
-                            uint chanceUID = (uint)_pac.ReadAsUInt32();
+                            uint chanceUID = _pac.ReadAsUInt32();
                             // Per-user block layout: UID, total gold, that user's answer, rank
                             // (byte), gold change (signed, so it can be negative).
                             int count = (int)_pac.ReadAsUInt08();
@@ -182,14 +182,14 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
                     ResultSlot s = new ResultSlot();
                     s.Slot = _pac.ReadAsUInt08();
                     s.Rank = _pac.ReadAsUInt08();
-                    s.Score = (uint)_pac.ReadAsUInt32();
+                    s.Score = _pac.ReadAsUInt32();
                     // Beat and MagicGauge arrive unsigned and are cast to int, so values above
                     // int.MaxValue become negative.
                     s.Beat = (int)_pac.ReadAsUInt32();
                     s.MagicGauge = (int)_pac.ReadAsUInt32();
                     s.ItemType = _pac.ReadAsUInt08();
                     s.ItemID = (int)_pac.ReadAsUInt32();
-                    s.ItemExpration = (byte)_pac.ReadAsUInt08();
+                    s.ItemExpration = _pac.ReadAsUInt08();
                     // 32 flags packed in one uint; bit j goes to Flag[j].
                     uint flag = _pac.ReadAsUInt32();
                     s.Flag = new bool[32];

@@ -135,7 +135,7 @@ public class NoticeListUI : MonoBehaviour
 		m_scrollActiveList[0] = ScrollActiveObjectOriginal.transform;
 		// Width is cast to int before halving, so an odd width (e.g. 21) centres using 10.5 per
 		// step.
-		int scrollActiveTotalWidth = (int)ScrollActiveObjectOriginal.GetComponent<UISprite>().width;
+		int scrollActiveTotalWidth = ScrollActiveObjectOriginal.GetComponent<UISprite>().width;
 		// Centres the dot row on x = 0: with 3 dots of width 20 the first sits at -20, then 0 and
 		// 20.
 		float scrollActivePosXInit = -((m_itemCount - 1) * (scrollActiveTotalWidth / 2f));
@@ -143,7 +143,7 @@ public class NoticeListUI : MonoBehaviour
 
 		for (int i = 1; i < m_itemCount; ++i)
 		{
-			GameObject go = Instantiate(ScrollActiveObjectOriginal) as GameObject;
+			GameObject go = Instantiate(ScrollActiveObjectOriginal);
 			go.name = i.ToString();
 			go.layer = ScrollBaseObject.layer;
 			// The template keeps depth 1 and the clones draw at depth 2.
@@ -227,10 +227,10 @@ public class NoticeListUI : MonoBehaviour
 		}
 
 		if (IsLargeTexture == false)
-			m_moveX = (int)ItemUI1.width + 5;
+			m_moveX = ItemUI1.width + 5;
 		// This assignment always overwrites the one above, so the step is the image width for both
 		// sizes.
-		m_moveX = (int)ItemUI1.width;
+		m_moveX = ItemUI1.width;
 
 		m_nowMoving = false;
 		NowLoading = false;

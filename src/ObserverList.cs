@@ -233,7 +233,7 @@ public class ObserverList : MonoBehaviour
         // Each new row goes one slot height below the previous one.
         m_PosY -= m_SlotHeight;
 
-        GameObject clone = (GameObject)Instantiate(m_Obj);
+        GameObject clone = Instantiate(m_Obj);
         clone.SetActive(true);
         Transform cloneTR = clone.transform;
         cloneTR.parent = m_TR;

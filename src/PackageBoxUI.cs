@@ -67,7 +67,7 @@ public class PackageBoxUI : BoxUI_Base
 
 	void AddIcon(BoxItemInfo _boxInfo)
 	{
-		GameObject _icon = Instantiate(IconBase) as GameObject;
+		GameObject _icon = Instantiate(IconBase);
 		UITexture _tex = _icon.GetComponent<UITexture>();
 
 		_tex.depth += RenderValue;
@@ -90,7 +90,7 @@ public class PackageBoxUI : BoxUI_Base
 
 		if (_boxInfo.ItemType == eItemType.Item_Coupon || _boxInfo.ItemType == eItemType.Item_Coupon_ALL)
 		{
-			GameObject slot = Instantiate(IconCoupon) as GameObject;
+			GameObject slot = Instantiate(IconCoupon);
 			slot.GetComponent<UIWidget>().alpha = 1f;
 			Transform tr = slot.transform;
 			tr.parent = _icon.transform;

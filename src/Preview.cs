@@ -681,7 +681,7 @@ public class Preview : MonoBehaviour
     /// </summary>
     private void Equip(PartsInfo _item)
     {
-        switch ((PARTS_TYPE)_item.Type)
+        switch (_item.Type)
         {
             case PARTS_TYPE.PART_HAIR:
                 {
@@ -712,7 +712,7 @@ public class Preview : MonoBehaviour
 
         // Removing the set leaves parts the set had replaced at -1. Each such part gets the
         // figure's default so nothing is left blank.
-        if (Helper.IsContainSetParts((PARTS_TYPE)_item.Type, m_Now.m_SetType))
+        if (Helper.IsContainSetParts(_item.Type, m_Now.m_SetType))
         {
             m_Now.m_Set = -1;
             m_Now.m_SetType = SET_TYPE.NONE;
@@ -750,7 +750,7 @@ public class Preview : MonoBehaviour
     /// </summary>
     private void Equip(PartsInfo _item, int _slotNumber)
     {
-        switch ((PARTS_TYPE)_item.Type)
+        switch (_item.Type)
         {
             case PARTS_TYPE.PART_HAIR:
                 {
@@ -789,7 +789,7 @@ public class Preview : MonoBehaviour
                 }
         }
 
-        if (Helper.IsContainSetParts((PARTS_TYPE)_item.Type, m_Now.m_SetType))
+        if (Helper.IsContainSetParts(_item.Type, m_Now.m_SetType))
         {
             m_Now.m_Set = -1;
             m_Now.m_SetType = SET_TYPE.NONE;
@@ -979,7 +979,7 @@ public class Preview : MonoBehaviour
     /// </summary>
     private void Equip(SetInfo _item)
     {
-        m_Now.m_SetType = (SET_TYPE)_item.Type;
+        m_Now.m_SetType = _item.Type;
         m_Now.m_Set = _item.ID;
 
         UpdateChar();
@@ -1335,7 +1335,7 @@ public class Preview : MonoBehaviour
 
         if (m_Now.m_Figure == PlayerInfo.Inst.Figure)
         {
-            switch ((PARTS_TYPE)_info.Type)
+            switch (_info.Type)
             {
                 case PARTS_TYPE.PART_HAIR:
                     {
@@ -1411,7 +1411,7 @@ public class Preview : MonoBehaviour
         }
         else
         {
-            switch ((PARTS_TYPE)_info.Type)
+            switch (_info.Type)
             {
                 case PARTS_TYPE.PART_HAIR:
                     {
@@ -2160,7 +2160,7 @@ public class Preview : MonoBehaviour
     /// </summary>
     private bool IsUsed(PartsInfo _info)
     {
-        if (Helper.IsContainSetParts((PARTS_TYPE)_info.Type, m_Now.m_SetType))
+        if (Helper.IsContainSetParts(_info.Type, m_Now.m_SetType))
         {
             return false;
         }
@@ -2254,12 +2254,12 @@ public class Preview : MonoBehaviour
 
     private bool IsUsed(PartsInfo _info, int _slotNumber)
     {
-        if (Helper.IsContainSetParts((PARTS_TYPE)_info.Type, m_Now.m_SetType))
+        if (Helper.IsContainSetParts(_info.Type, m_Now.m_SetType))
         {
             return false;
         }
 
-        switch ((PARTS_TYPE)_info.Type)
+        switch (_info.Type)
         {
             case PARTS_TYPE.PART_HAIR:
                 {

@@ -100,7 +100,7 @@ public class QuizChancePanel : MonoBehaviour
         spCount.enabled = true;
         // The sprite name is built from the raw float, e.g. 5 gives "chance_roulette_count5"; a
         // fractional time would give a name such as "...count5.5".
-        spCount.spriteName = strRouletteCount + (float)count;
+        spCount.spriteName = strRouletteCount + count;
         System.DateTime nextCount = TimeManager.GetDateTime().AddSeconds(count);
         int currntCount = -1;
         while (true)

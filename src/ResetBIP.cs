@@ -11,7 +11,7 @@ public class ResetBIP : MonoBehaviour {
 
 	private void Awake () {
 		// Attaches a Tag prefab under this bone at its local origin.
-		GameObject tag = Instantiate(Resources.Load("BIP/Tag") as GameObject) as GameObject;
+		GameObject tag = Instantiate(Resources.Load("BIP/Tag") as GameObject);
 		tag.transform.parent = transform;
 		tag.name = "Tag";
 		tag.transform.localPosition = Vector3.zero;

@@ -60,7 +60,7 @@ public class ShopCamera : MonoBehaviour
 		m_Char.localPosition = new Vector3(0, 0.05f, 0);
 		m_Char.localRotation = m_InitRotation;	
 		
-		m_CharInfo = charObj.AddComponent<CharInfo>() as CharInfo;
+		m_CharInfo = charObj.AddComponent<CharInfo>();
 		charObj.AddComponent<CharCtrl>();
 		// Outside the shop scene the preview is filled with the player's own look; in the shop the
 		// caller fills it in.

@@ -38,7 +38,7 @@ public class StageTap : MonoBehaviour
 		{
 			if (StageLoader.Inst.isSelectStage(StageLoader.Inst.GetStageID(i)))
 			{
-				GameObject go = (GameObject)Instantiate(StageSample);
+				GameObject go = Instantiate(StageSample);
 				NGUITools.SetActive(go, true);
 
 				Transform myTr = go.transform;
@@ -70,7 +70,7 @@ public class StageTap : MonoBehaviour
 			// Runs on every loop pass, so the icon array and the focus always match the buttons
 			// added so far.
 			FindIcon();
-			Focus((int)Waitingroom_State.Inst.m_SelectStage);
+			Focus(Waitingroom_State.Inst.m_SelectStage);
 		}
 	}
 

@@ -26,7 +26,7 @@ public class TestDanceAssetLoader : MonoBehaviour {
 		
 		//	UICombinationChar 의 에니메이터와 연결시킴
 		m_Animator = obj.transform.GetComponentInChildren<Animator>();
-		m_Animator.runtimeAnimatorController = (RuntimeAnimatorController)m_HumanoidOverCon;
+		m_Animator.runtimeAnimatorController = m_HumanoidOverCon;
 		m_HumanoidAniCon.name = strAniCtrl;
 	}
 	

@@ -384,7 +384,7 @@ public class UIManager : MonoBehaviour
         }
 
         GameObject prefab = Resources.Load<GameObject>(UI_PATH + _type.ToString());
-        obj = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject();
+        obj = prefab != null ? Instantiate(prefab) : new GameObject();
         obj.name = _type.ToString();
         if (_underRoot && UIRoot != null)
         {
@@ -419,7 +419,7 @@ public class UIManager : MonoBehaviour
             if (m_Loading == null)
             {
                 GameObject prefab = Resources.Load<GameObject>(LOADING_PATH);
-                GameObject obj = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject();
+                GameObject obj = prefab != null ? Instantiate(prefab) : new GameObject();
                 obj.name = "Loading_UI";
                 if (UIRoot != null)
                 {
@@ -462,7 +462,7 @@ public class UIManager : MonoBehaviour
         if (_type == BGType.RankingMatch_Room)
         {
             scene = eLoadingSceneType.RankingRoom;
-            m_RankingRoomLoading = (GameObject)Instantiate(Resources.Load<GameObject>(RANKING_ROOM_LOADING_PATH));
+            m_RankingRoomLoading = Instantiate(Resources.Load<GameObject>(RANKING_ROOM_LOADING_PATH));
             m_RankingRoomLoading.name = "RankingMatchRoomLoading";
             m_RankingRoomLoading.transform.parent = m_Loading.transform;
             m_RankingRoomLoading.transform.localScale = Vector3.one;
@@ -578,7 +578,7 @@ public class UIManager : MonoBehaviour
         if (m_ExitPopup != null)
             return;
         GameObject prefab = Resources.Load<GameObject>(EXIT_PATH);
-        m_ExitPopup = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject();
+        m_ExitPopup = prefab != null ? Instantiate(prefab) : new GameObject();
         m_ExitPopup.name = "ExitPopup";
         if (UIRoot != null)
         {
@@ -612,7 +612,7 @@ public class UIManager : MonoBehaviour
     {
         CloseInfoTexture();
         GameObject prefab = Resources.Load<GameObject>(INFO_TEXTURE_PATH);
-        m_InfoTexture = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject();
+        m_InfoTexture = prefab != null ? Instantiate(prefab) : new GameObject();
         m_InfoTexture.name = "WaitingRoomInfoTexture_" + _itemID;
         if (UIRoot != null)
         {

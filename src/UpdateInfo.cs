@@ -86,7 +86,7 @@ public class UpdateInfoChecker : MonoBehaviour {
             // game returns to the logo instead.
             if (SceneManager.NowScene == SCENE.LOGIN)
             {
-                GameObject loginwarningwindow = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow"));
+                GameObject loginwarningwindow = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow"));
                 Transform loginwarningwindowTransform = loginwarningwindow.transform;
                 GameObject uiroot = GameObject.Find("UI Root");
                 loginwarningwindowTransform.parent = uiroot.transform;

@@ -115,7 +115,7 @@ public class VersionChecker : Singleton<VersionChecker>
         // devices.
         if (isCheckup && !superDevicesAndroid.Contains(PlayerInfo.Inst.m_DeviceUDID))
         {
-            GameObject loginwarningwindow = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow"));
+            GameObject loginwarningwindow = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow"));
             Transform loginwarningwindowTransform = loginwarningwindow.transform;
             loginwarningwindowTransform.parent = NGUITools.GetRoot(gameObject).transform;
             loginwarningwindowTransform.localScale = Vector3.one;
@@ -137,7 +137,7 @@ public class VersionChecker : Singleton<VersionChecker>
     void ConnectFailedPopup()
     {
        
-        GameObject loginwarningwindow = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow"));
+        GameObject loginwarningwindow = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/LoginWarningWindow"));
         Transform trans = loginwarningwindow.transform;
         trans.parent = GameObject.FindObjectOfType<UIRoot>().transform;
         trans.localScale = Vector3.one;

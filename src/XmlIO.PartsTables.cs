@@ -20,7 +20,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_Text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["Sheet1"];
+        XmlElement ListElement = InputXmlDocument["Sheet1"];
 
         for (int i = 0; i < ListElement.ChildNodes.Count; ++i)
         {
@@ -74,7 +74,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_Text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["WaitRoomName"];
+        XmlElement ListElement = InputXmlDocument["WaitRoomName"];
 
         for (int i = 0; i < ListElement.ChildNodes.Count; ++i)
         {
@@ -97,7 +97,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_Text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["LevelTable"];
+        XmlElement ListElement = InputXmlDocument["LevelTable"];
 
         for (int i = 0; i < ListElement.ChildNodes.Count; ++i)
         {
@@ -122,7 +122,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_Text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["LevelTable"];
+        XmlElement ListElement = InputXmlDocument["LevelTable"];
 
         int MaxCount = ListElement.ChildNodes.Count;
         string maxExpStr = ListElement.ChildNodes[MaxCount - 1]["EXP"].InnerText;
@@ -141,7 +141,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["Sheet1"];
+        XmlElement ListElement = InputXmlDocument["Sheet1"];
 
         for (int i = 0; i < ListElement.ChildNodes.Count; ++i)
         {
@@ -226,7 +226,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["Sheet1"];
+        XmlElement ListElement = InputXmlDocument["Sheet1"];
 
         for (int i = 0; i < ListElement.ChildNodes.Count; ++i)
         {
@@ -325,7 +325,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["Sheet1"];
+        XmlElement ListElement = InputXmlDocument["Sheet1"];
 
         for (int i = 0; i < ListElement.ChildNodes.Count; ++i)
         {
@@ -368,7 +368,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["Sheet1"];
+        XmlElement ListElement = InputXmlDocument["Sheet1"];
 
         for (int i = 0; i < ListElement.ChildNodes.Count; ++i)
         {
@@ -398,7 +398,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_Text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["Sheet1"];
+        XmlElement ListElement = InputXmlDocument["Sheet1"];
 
         Dictionary<int, PartsInfo> PartsItemDic = new Dictionary<int, PartsInfo>();  
 
@@ -700,7 +700,7 @@ public partial class XmlIO : MonoBehaviour {
         XmlDocument InputXmlDocument = new XmlDocument();
         InputXmlDocument.LoadXml(_Text);
 
-        XmlElement ListElement = (XmlElement)InputXmlDocument["Sheet1"];
+        XmlElement ListElement = InputXmlDocument["Sheet1"];
 
         Dictionary<int, AccessoryInfo> AccItemDic = new Dictionary<int, AccessoryInfo>(); 
 

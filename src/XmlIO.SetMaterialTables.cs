@@ -14,7 +14,7 @@ public partial class XmlIO : MonoBehaviour
 		XmlDocument TableXML = new XmlDocument();
 		TableXML.LoadXml(_Text);
 
-		XmlElement ItemTable = TableXML ["Sheet1"] as XmlElement;
+		XmlElement ItemTable = TableXML ["Sheet1"];
 		Dictionary<int, SetInfo> SetTableInfo = new Dictionary<int, SetInfo>();
 
 		foreach (XmlElement SetInfo in ItemTable.ChildNodes)
@@ -141,7 +141,7 @@ public partial class XmlIO : MonoBehaviour
 		XmlDocument TableXML = new XmlDocument();
 		TableXML.LoadXml(_Text);
 
-		XmlElement ItemTable					= TableXML ["Sheet1"] as XmlElement;
+		XmlElement ItemTable					= TableXML ["Sheet1"];
 		Dictionary<FIGURE, global::RareInfo>	RareInfo	= new Dictionary<FIGURE, global::RareInfo>();
 
 		foreach (XmlElement Info in ItemTable.ChildNodes) {
@@ -165,7 +165,7 @@ public partial class XmlIO : MonoBehaviour
 		XmlDocument TableXML = new XmlDocument();
 		TableXML.LoadXml(_Text);
 
-		XmlElement ItemTable					= TableXML ["Sheet1"] as XmlElement;
+		XmlElement ItemTable					= TableXML ["Sheet1"];
 		int[] RareGrade = new int[6];
 		int count = 0;
 		foreach (XmlElement Info in ItemTable.ChildNodes) {
@@ -193,7 +193,7 @@ public partial class XmlIO : MonoBehaviour
 		XmlDocument TableXML = new XmlDocument();
 		TableXML.LoadXml(_Text);
 
-		XmlElement ItemTable					= TableXML ["Sheet1"] as XmlElement;
+		XmlElement ItemTable					= TableXML ["Sheet1"];
 		Dictionary<int, GeneralInfo>	SetTableInfo	= new Dictionary<int, GeneralInfo>();
 
 		foreach (XmlElement SetInfo in ItemTable.ChildNodes) {
@@ -267,9 +267,9 @@ public partial class XmlIO : MonoBehaviour
 		TableXML2.LoadXml (_Text2);
 		TableXML3.LoadXml (_Text3);
 
-		XmlElement ItemTable					= TableXML ["item"] as XmlElement;
-		XmlElement BluePrintTable				= TableXML2 ["attr"] as XmlElement;	// 叫做attr，我也很莫，4903
-		XmlElement RewardTable					= TableXML3 ["reward"] as XmlElement;
+		XmlElement ItemTable					= TableXML ["item"];
+		XmlElement BluePrintTable				= TableXML2 ["attr"];	// 叫做attr，我也很莫，4903
+		XmlElement RewardTable					= TableXML3 ["reward"];
 
 		Dictionary<int, BlueprintInfo>	SetTableInfo	= new Dictionary<int, BlueprintInfo>();
 
@@ -348,7 +348,7 @@ public partial class XmlIO : MonoBehaviour
 		XmlDocument TableXML = new XmlDocument();
 		TableXML.LoadXml(_Text);
 
-		XmlElement ItemTable					= TableXML ["Sheet1"] as XmlElement;
+		XmlElement ItemTable					= TableXML ["Sheet1"];
 		Dictionary<int, JewelInfo>	SetTableInfo	= new Dictionary<int, JewelInfo>();
 
 		foreach (XmlElement SetInfo in ItemTable.ChildNodes) {
@@ -369,7 +369,7 @@ public partial class XmlIO : MonoBehaviour
 		XmlDocument TableXML = new XmlDocument();
 		TableXML.LoadXml(_Text);
 
-		XmlElement ItemTable					= TableXML ["Sheet1"] as XmlElement;
+		XmlElement ItemTable					= TableXML ["Sheet1"];
 		Dictionary<int, MaterialInfo>	SetTableInfo	= new Dictionary<int, MaterialInfo>();
 		foreach (XmlElement Table in ItemTable.ChildNodes) {
 			MaterialInfo Info		= new MaterialInfo();
@@ -414,7 +414,7 @@ public partial class XmlIO : MonoBehaviour
 		XmlDocument TableXML = new XmlDocument();
 		TableXML.LoadXml(_Text);
 
-		XmlElement ItemTable = TableXML ["Sheet1"] as XmlElement;
+		XmlElement ItemTable = TableXML ["Sheet1"];
 		foreach (XmlElement Table in ItemTable.ChildNodes) {
 			CouplePoseAniInfo info	= new CouplePoseAniInfo ();
 			ABInfo bundleInfo		= new ABInfo ();

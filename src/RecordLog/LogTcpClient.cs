@@ -203,7 +203,7 @@ namespace RecordLog
         {
             _currentState = NetworkState.SendStart;
 
-            byte[] cmdBytes = BitConverter.GetBytes((uint)CMD_START);
+            byte[] cmdBytes = BitConverter.GetBytes(CMD_START);
 
             byte[] uidBytes = BitConverter.GetBytes(uid);
 
@@ -252,7 +252,7 @@ namespace RecordLog
         {
             _currentState = NetworkState.SendData;
 
-            byte[] cmdBytes = BitConverter.GetBytes((uint)CMD_DATA);
+            byte[] cmdBytes = BitConverter.GetBytes(CMD_DATA);
 
             byte[] logBytes = logDataBytes[index];
             byte[] dataSizeBytes = BitConverter.GetBytes((ushort)logBytes.Length);
@@ -271,7 +271,7 @@ namespace RecordLog
         {
             _currentState = NetworkState.SendEnd;
 
-            byte[] cmdBytes = BitConverter.GetBytes((uint)CMD_END);
+            byte[] cmdBytes = BitConverter.GetBytes(CMD_END);
 
             int offset = 0;
             byte[] bodyBytes = new byte[cmdBytes.Length];
