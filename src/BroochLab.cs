@@ -147,7 +147,7 @@ public class BroochLab : MonoBehaviour
     {
         // Item 225 in the general table is the booster; its count decides whether the button buys
         // or uses.
-        int count = ItemManager.Inventory.GetItemCount(TABLE_TYPE.GENERAL, 225);
+        int count = ItemManager.Inventory.GetItemCount(TABLE_TYPE.GENERAL, GameDefine.BoastBroochBroadCast);
 
         // 부스팅 아이템이 없음!
         if (count == 0)
@@ -691,7 +691,7 @@ public class BroochLab : MonoBehaviour
         {
             
             // The booster is applied to the brooch rolled last, by the slot saved before Reset.
-            ItemManager.Func.UseItem(225, m_preBroochSlotNumber);
+            ItemManager.Func.UseItem(GameDefine.BoastBroochBroadCast, m_preBroochSlotNumber);
 
             OnOk();
         }
@@ -724,7 +724,7 @@ public class BroochLab : MonoBehaviour
 
         BuyingOptionCommon buyingOption = UIManager.Inst.UIObj(UITYPE.BUYINGOPTION_COMMON).GetComponent<BuyingOptionCommon>();
         buyingOption.SetTaget(gameObject);
-        buyingOption.SetInfo(new ItemTableClass(TABLE_TYPE.GENERAL, 225), true, 0);
+        buyingOption.SetInfo(new ItemTableClass(TABLE_TYPE.GENERAL, GameDefine.BoastBroochBroadCast), true, 0);
     }
 
     #endregion

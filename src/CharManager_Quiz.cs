@@ -296,7 +296,7 @@ public class CharManager_Quiz : MonoBehaviour
 				m_Table.Add(i, tableObj);
 
 				// 2611 is the desk skin used when the player has no Table accessory.
-				int accNum = 2611;
+				int accNum = GameDefine.QuizTable_DefaultID;
 				FigureChar figureChar = userInfos[i].GetFigureChar();
 				if (figureChar.m_Acc.ContainsKey(ACCESSORY_TYPE.Table))
 				{
@@ -431,7 +431,7 @@ public class CharManager_Quiz : MonoBehaviour
 		int TableA, TableB;
 
 		//잘못된 데이터 들어온 경우를 대비. ex. userInfo에서 table을 등록할때는 0이 들어갔어도, 게임에서 사용하는 accNum은 0이 essential로 할당 되지 않음.
-		TableA = TableB = 2613; 
+		TableA = TableB = GameDefine.QuizTeabTable_DefaultID; 
 		if (a.m_Acc.ContainsKey(ACCESSORY_TYPE.TeamTable))
 		{
 			TableA = a.m_Acc[ACCESSORY_TYPE.TeamTable].ID;
@@ -466,7 +466,7 @@ public class CharManager_Quiz : MonoBehaviour
         }
 
 		//기본테이블로 리턴.
-		return 2613;
+		return GameDefine.QuizTeabTable_DefaultID;
     }
 
 	void AddChar(UserInfo _info, Transform tfTargetFloor, QuizTableUI tableUI)

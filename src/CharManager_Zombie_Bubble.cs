@@ -195,7 +195,7 @@ public class CharManager_Zombie_Bubble : CharManager_Bubble
             case FIGURE.F3:
             case FIGURE.F4:
                 {
-                    SetInfo setInfo = ItemManager.Item.GetSetItem(771);
+                    SetInfo setInfo = ItemManager.Item.GetSetItem(GameDefine.ZombieBoardID_Female);
                     info = setInfo.ABInfo;
                 }
                 break;
@@ -204,7 +204,7 @@ public class CharManager_Zombie_Bubble : CharManager_Bubble
             case FIGURE.M3:
             case FIGURE.M4:
                 {
-                    SetInfo setInfo = ItemManager.Item.GetSetItem(772);
+                    SetInfo setInfo = ItemManager.Item.GetSetItem(GameDefine.ZombieBoardID_Male);
                     info = setInfo.ABInfo;
                 }
                 break;

@@ -176,11 +176,11 @@ public class CharManager_Zombie_Classic : CharManager_Classic
             case FIGURE.F2:
             case FIGURE.F3:
             case FIGURE.F4:
-                info = ItemManager.Item.GetSetItem(771).ABInfo; break;
+                info = ItemManager.Item.GetSetItem(GameDefine.ZombieBoardID_Female).ABInfo; break;
             case FIGURE.M1:
             case FIGURE.M3:
             case FIGURE.M4:
-                info = ItemManager.Item.GetSetItem(772).ABInfo; break;
+                info = ItemManager.Item.GetSetItem(GameDefine.ZombieBoardID_Male).ABInfo; break;
         }
         return info;
     }

@@ -518,7 +518,7 @@ public partial class CoordinationUI : MonoBehaviour {
             // money.
             if (PlayerInfo.Inst.GameMoney >= 500000)
             {
-                ItemManager.Func.UseItem(216);
+                ItemManager.Func.UseItem(GameDefine.AddSlotItem);
             }
             else
             {

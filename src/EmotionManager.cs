@@ -255,7 +255,7 @@ public class EmotionManager : MonoBehaviour
 		}else{
 		// Only item 105 reveals the sender's name. Any other item shows "???" in both the alert
 		// and the prompt.
-		MailAlert.Inst.AlertDoggebi(itemId == 105 ? nicName : "???", ()=>{
+		MailAlert.Inst.AlertDoggebi(itemId == GameDefine.CoupleDoggebiItemID ? nicName : "???", ()=>{
         InvitationNicName = nicName;
         RoomNum = (int)roomNumber;
         ServerUID = serverUID;
@@ -263,7 +263,7 @@ public class EmotionManager : MonoBehaviour
         // Subscribed only when the alert is opened. DoggebiAccept unsubscribes itself, so exactly
         // one Yes/No answer is consumed.
         EventHub.Inst.OnYesOrNoSquence += DoggebiAccept;
-        if (itemId == 105)
+        if (itemId == GameDefine.CoupleDoggebiItemID)
         {
             UIManager.Inst.Popup_YesOrNo(string.Format(TextManager.Inst.GetText(TextEnum.Emotion_DoGGebiSuggest1), nicName), null);
         }

@@ -247,7 +247,7 @@ public class MacroPopup : MonoBehaviour {
 
         // needMoney is not used; the price shown comes from m_macroExtendItem, which is set only
         // in OpenMacroPopup, so the popup must be opened before this runs.
-        int needMoney = ItemManager.Item.GetGeneralItem(111).PriceDay;
+        int needMoney = ItemManager.Item.GetGeneralItem(GameDefine.MacroExtendItemID).PriceDay;
         switch (PlayerInfo.Inst.MacroLevel) {
             case 0:
                 UIManager.Inst.Popup_YesOrNo(TextEnum.MacroExtendItemUse, m_macroExtendItem.PriceDay.ToString(), ExtendMacro);
@@ -266,7 +266,7 @@ public class MacroPopup : MonoBehaviour {
             if (CustomFunction.EnoughMoney(m_macroExtendItem, DAY.NONE)) {
                 // The tab is not unlocked here; the server-side use triggers OnRefreshMacroPopup,
                 // which runs RefreshMacroTap.
-                ItemManager.Func.UseItem(111, ItemUseType.Macro);
+                ItemManager.Func.UseItem(GameDefine.MacroExtendItemID, ItemUseType.Macro);
             }
             else {
                 UIManager.Inst.Popup_Message(TextEnum.Shop_Buy_Error_Money);
@@ -331,7 +331,7 @@ public class MacroPopup : MonoBehaviour {
             }
         }
         m_isOpen = true;
-        m_macroExtendItem = ItemManager.Item.GetGeneralItem(111);
+        m_macroExtendItem = ItemManager.Item.GetGeneralItem(GameDefine.MacroExtendItemID);
 
         // 마우스 이벤트 차단.
         if (UICamera.mainCamera.cullingMask == LayerMask.GetMask("UpperUI")) {

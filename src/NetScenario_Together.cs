@@ -290,7 +290,7 @@ public class NetScenario_Together : MonoBehaviour
             PlayerInfo.Inst.m_isEnterRoom = true;
 
             // 이벤트 방일경우 천천히 돌아가야한다..
-            if (RoomNum == 301)
+            if (RoomNum == GameDefine.QuizEventRoomID)
             {
                 SceneManager.Inst.LoadScene(SCENE.QUIZ_SURVIVAL, true, false);
             }
