@@ -192,7 +192,7 @@ public class BubbleComboRulesTests
     static ComboManager NewCombo()
     {
         new GameObject("EventHub").AddComponent<EventHub>();
-        GameObject ui = (GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/BUBBLE_COMBO"));
+        GameObject ui = Object.Instantiate(Resources.Load<GameObject>("UI/BUBBLE_COMBO"));
         ComboManager combo = ui.AddComponent<ComboManager>();
         combo.SetNextBeat(0);
         return combo;
@@ -238,7 +238,7 @@ public class BombRulesTests
     static BombManager NewBoard()
     {
         new GameObject("EventHub").AddComponent<EventHub>();
-        return ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UI/BOMB_UI"))).AddComponent<BombManager>();
+        return Object.Instantiate(Resources.Load<GameObject>("UI/BOMB_UI")).AddComponent<BombManager>();
     }
 
     static void Board(TEAM bombTeam, uint lifeA, uint lifeB)

@@ -15,7 +15,7 @@ public static class NGUITools
 	/// <summary>A copy of prefab made a child of parent, at its origin, on its layer.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		GameObject go = Object.Instantiate(prefab);
 		if (go == null) return null;
 		go.name = prefab.name;
 		Attach(parent, go);
