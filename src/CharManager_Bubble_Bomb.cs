@@ -124,7 +124,7 @@ public class CharManager_Bubble_Bomb : CharManager_Bubble
         {
             m_DummyTr = ((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_6"))).transform;
             planeTR = ((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_Opening6"))).transform;
-            IngameDummyTR = (Transform)((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_Ingame6"))).transform;
+            IngameDummyTR = ((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_Ingame6"))).transform;
             DummyCount = m_User.Length;
 
             m_TeamAPos_Start = new Transform[3];
@@ -159,7 +159,7 @@ public class CharManager_Bubble_Bomb : CharManager_Bubble
         {
             m_DummyTr = ((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_4"))).transform;
             planeTR = ((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_Opening4"))).transform;
-            IngameDummyTR = (Transform)((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_Ingame4"))).transform;
+            IngameDummyTR = ((GameObject)GameObject.Instantiate(Resources.Load("Dummy/M_S_Dummy_BS_Ingame4"))).transform;
             DummyCount = m_User.Length;
 
             m_TeamAPos_Start = new Transform[2];
@@ -296,7 +296,7 @@ public class CharManager_Bubble_Bomb : CharManager_Bubble
 
         // 캐릭터 인포 생성
         CharInfo charInfo = obj.AddComponent<CharInfo>();
-        ((CharInfo)charInfo).GetComponent<CharRnd>().SetSlotNumber(_info.m_SlotNum);
+        charInfo.GetComponent<CharRnd>().SetSlotNumber(_info.m_SlotNum);
         charInfo.m_SlotNum = _info.m_SlotNum;
 
         m_CharInfo.Add(_info.m_SlotNum, charInfo);

@@ -232,8 +232,8 @@ public class CharManager_Quiz : MonoBehaviour
 			}
 		}
 
-		m_tfFloor = (Instantiate(Resources.Load<GameObject>(tableKey)) as GameObject).transform;
-		quizSpotlightCtrl = (Instantiate(Resources.Load<GameObject>("Quiz/" + "QuizSpotligth")) as GameObject).GetComponent<QuizSpotlightCtrl>();
+		m_tfFloor = Instantiate(Resources.Load<GameObject>(tableKey)).transform;
+		quizSpotlightCtrl = Instantiate(Resources.Load<GameObject>("Quiz/" + "QuizSpotligth")).GetComponent<QuizSpotlightCtrl>();
 
 		StartCoroutine(InitializProcess(atlas));
 	}

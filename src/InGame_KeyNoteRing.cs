@@ -60,13 +60,13 @@ public class InGame_KeyNoteRing : InGame_KeyNoteBase
         float crazyTimePre2Frame = m_crazyTime - 0.04f;
         m_time = crazyTimePre2Frame - BubbleManager.Inst.CurrentTime;
         // At 0.7 s remaining the scale is 1 (width 320); above 0.7 s the width exceeds 320.
-        m_scale = (float)(1f - c_halfScale * (0.7f - m_time) / 0.7f);
+        m_scale = 1f - c_halfScale * (0.7f - m_time) / 0.7f;
         Sprite.width = (int)(320f * m_scale);
         while (BubbleManager.Inst.CurrentTime < m_crazyTime)
         {
             yield return null;
             m_time = crazyTimePre2Frame - BubbleManager.Inst.CurrentTime;
-            m_scale = (float)(1f - c_halfScale * (0.7f - m_time) / 0.7f);
+            m_scale = 1f - c_halfScale * (0.7f - m_time) / 0.7f;
             Sprite.width = (int)(320f * m_scale);
 
             // Clamps the width for the frames past the shrink's end point.

@@ -102,7 +102,7 @@ public class NetComponent_MailSystem : EventComponent_SuccessOrFailure
 		request.Type = (ushort)PacketType.CS_REQ_MAIL;
 		request.Write(NetworkManager.Network_Key);
 		request.Write( (byte)ReqMailType.ReqMailType_DeleteMail );
-		request.Write( (long)_mailIndex );
+		request.Write( _mailIndex );
 		
 		request.Send();
 	}
@@ -121,7 +121,7 @@ public class NetComponent_MailSystem : EventComponent_SuccessOrFailure
 		request.Type = (ushort)PacketType.CS_REQ_MAIL;
 		request.Write(NetworkManager.Network_Key);
 		request.Write( (byte)ReqMailType.ReqMailType_ReadMail );
-		request.Write( (long)_mailIndex );
+		request.Write( _mailIndex );
 		
 		request.Send();
 	}
@@ -140,7 +140,7 @@ public class NetComponent_MailSystem : EventComponent_SuccessOrFailure
 		request.Type = (ushort)PacketType.CS_REQ_MAIL;
 		request.Write(NetworkManager.Network_Key);
 		request.Write( (byte)ReqMailType.ReqMailType_ReceiveItem );
-		request.Write( (long)_mailIndex );
+		request.Write( _mailIndex );
 		
 		request.Send();
 	}
@@ -159,7 +159,7 @@ public class NetComponent_MailSystem : EventComponent_SuccessOrFailure
 		request.Type = (ushort)PacketType.CS_REQ_MAIL;
 		request.Write(NetworkManager.Network_Key);
 		request.Write( (byte)ReqMailType.ReqMailType_EndPester );
-		request.Write( (long)_mailIndex );
+		request.Write( _mailIndex );
 
 		request.Send();
 	}

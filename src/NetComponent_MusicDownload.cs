@@ -46,7 +46,7 @@ public class NetComponent_MusicDownload : EventComponent_OneWay
 		bool bCensorshipResult;
 		// Only a byte equal to 1 counts as passing. The user table ID follows, and both handlers
 		// get the same values in animation-then-apply order.
-		if( _pac.ReadAsUInt08() == (byte)1 )
+		if( _pac.ReadAsUInt08() == 1 )
 			bCensorshipResult = true;
 		else
 			bCensorshipResult = false;

@@ -253,7 +253,7 @@ public class NetScenario_IngameQuiz : EventComponent_SuccessOrFailure
         pac.Write((byte)QuizDataType.QUIZ_START);
         // Chance flag byte taken from QuizDataType: QUIZ_START_CHANCE when chance is true,
         // otherwise QUIZ_START_NOR.
-        pac.Write((byte)(chance ? (byte)QuizDataType.QUIZ_START_CHANCE : (byte)QuizDataType.QUIZ_START_NOR));  // Nor면 2, 찬스면 1
+        pac.Write(chance ? (byte)QuizDataType.QUIZ_START_CHANCE : (byte)QuizDataType.QUIZ_START_NOR);  // Nor면 2, 찬스면 1
         // Truncated to a byte, so indices above 255 wrap.
         pac.Write((byte)quizIndex);
         pac.Send();

@@ -67,7 +67,7 @@ public class NoticePopup : Popup_Base
         {
             // On the login scene, or with no SceneManager, the popup is closed. The dequeued
             // notice is still set up on the closing object.
-            if ( ( UnityEngine.Object ) SceneManager.Inst == null || SceneManager.NowScene == SCENE.LOGIN )
+            if ( SceneManager.Inst == null || SceneManager.NowScene == SCENE.LOGIN )
             {
                 Hide();
             }

@@ -161,7 +161,7 @@ public class PopupItemSelect : MonoBehaviour
 
 	protected void AddSlot(ItemInfo _info, int _slot)
 	{
-		GameObject tempObj = GameObject.Instantiate (m_ItemSlot) as  GameObject;
+		GameObject tempObj = GameObject.Instantiate (m_ItemSlot);
 		tempObj.SetActive (true);
 		ItemSelectSlot tempScript = tempObj.GetComponent<ItemSelectSlot> ();
 		tempScript.SetInfo (_info, _slot, this);
@@ -174,7 +174,7 @@ public class PopupItemSelect : MonoBehaviour
 
 	protected void AddSlot(BoxItemInfo _info, int _slot)
 	{
-		GameObject tempObj = GameObject.Instantiate (m_ItemSlot) as  GameObject;
+		GameObject tempObj = GameObject.Instantiate (m_ItemSlot);
 		tempObj.SetActive (true);
 		ItemSelectSlot tempScript = tempObj.GetComponent<ItemSelectSlot> ();
 		tempScript.SetInfo (_info, _slot, this);

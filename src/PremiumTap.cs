@@ -48,7 +48,7 @@ public class PremiumTap : MonoBehaviour
 			if (StageLoader.Inst.GetWaitingRoomID(i) != 0 && StageLoader.Inst.CheckInvenVIPItem(StageLoader.Inst.GetWaitingRoomID(i)) == false)
 				continue;
 
-			GameObject go = (GameObject) Instantiate( PremiumSample );
+			GameObject go = Instantiate( PremiumSample );
 			NGUITools.SetActive( go, true );
 
 			Transform myTr = go.transform;

@@ -33,7 +33,7 @@ public class QuizRightAnswerPanel : MonoBehaviour
         this.InitObjectiveList(origin.transform, 0);
         for (int i = 1; i < 4; ++i)
         {
-            Transform tf = (GameObject.Instantiate(origin) as GameObject).transform;
+            Transform tf = GameObject.Instantiate(origin).transform;
             tf.SetParent(grid.transform, false);
             this.InitObjectiveList(tf, i);
         }
@@ -45,7 +45,7 @@ public class QuizRightAnswerPanel : MonoBehaviour
         // Twelve letter buttons are built the same way from one template.
         for (int i = 1; i < 12; ++i)
         {
-            Transform tf = (GameObject.Instantiate(origin) as GameObject).transform;
+            Transform tf = GameObject.Instantiate(origin).transform;
             tf.SetParent(grid.transform, false);
             this.InitSubjectiveList(tf, i);
         }

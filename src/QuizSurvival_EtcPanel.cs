@@ -91,7 +91,7 @@ public class QuizSurvival_EtcPanel : MonoBehaviour
         // CorrectPlayTime appears to return elapsed seconds since the target, so negating it gives
         // seconds remaining; a target already passed gives zero or less and the loop below never
         // runs.
-        m_NowSecond      = (float)(-TimeManager.CorrectPlayTime( m_TagetTime, 0.0f ));
+        m_NowSecond      = -TimeManager.CorrectPlayTime( m_TagetTime, 0.0f );
 
         ChangeProgress();
         // Each call starts another Progress coroutine without stopping the previous one, so
@@ -106,7 +106,7 @@ public class QuizSurvival_EtcPanel : MonoBehaviour
         // Polls five times a second instead of every frame; the label only shows whole seconds.
         while(m_NowSecond > 0)
         {
-            m_NowSecond = (float)(-TimeManager.CorrectPlayTime( m_TagetTime, 0.0f ));
+            m_NowSecond = -TimeManager.CorrectPlayTime( m_TagetTime, 0.0f );
             ChangeProgress();
 
             yield return Yielders.GetSecond( 0.2f );

@@ -43,7 +43,7 @@ public class RankingMatchButton : MonoBehaviour {
 		NetLoading.Inst.StartLoading();
 		
 		// Clears the stored matching state before each new attempt.
-		PlayerPrefs.SetInt("RankingMatchState",(int)0);
+		PlayerPrefs.SetInt("RankingMatchState",0);
 
         // Without a selected mode, the mode picker opens first and calls back into OnRankingMatch
         // once a mode is chosen.

@@ -141,7 +141,7 @@ public class TalkSorting : MonoBehaviour
         if ( m_Talk.ContainsKey( _info.TalkUID ) )
             return;
 
-        var go = (GameObject)Instantiate( m_Obj );
+        var go = Instantiate( m_Obj );
         var guestBook_Talk = go.GetComponent<GuestBook_Talk>();
 
         if ( guestBook_Talk == null )
