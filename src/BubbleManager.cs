@@ -268,14 +268,7 @@ public class BubbleManager : MonoBehaviour
                     // iStartBubbleMode from starting it a second time.
                     time = Time.realtimeSinceStartup - m_PauseTime;
                     float deltatime = m_PauseTime - m_StartedTime;
-                    if (time > deltatime)
-                    {
-                        time += deltatime;
-                    }
-                    else
-                    {
-                        time += deltatime;
-                    }
+                    time += deltatime;
                     m_IsPlayed = true;
                     SoundManager.Inst.PlayMusic_Ingame();
                     StartCoroutine(CheckPlayTime());
