@@ -133,8 +133,8 @@ public class NoticeListUI : MonoBehaviour
 
 		m_scrollActiveList = new Transform[m_itemCount];
 		m_scrollActiveList[0] = ScrollActiveObjectOriginal.transform;
-		// Width is cast to int before halving, so an odd width (e.g. 21) centres using 10.5 per
-		// step.
+		// Width is a whole number halved as a float, so an odd width (e.g. 21) centres using 10.5
+		// per step.
 		int scrollActiveTotalWidth = ScrollActiveObjectOriginal.GetComponent<UISprite>().width;
 		// Centres the dot row on x = 0: with 3 dots of width 20 the first sits at -20, then 0 and
 		// 20.
