@@ -472,7 +472,7 @@ public class CommunityBoard : MonoBehaviour
         UInt64 deletedUID = m_selectedTextUID;
         if (m_textDataDictionary.ContainsKey(deletedUID) == true)
         {
-            m_textDataList.RemoveAt((int)m_textDataDictionary[deletedUID].UniqueIndex);
+            m_textDataList.RemoveAt(m_textDataDictionary[deletedUID].UniqueIndex);
             m_textDataDictionary.Remove(deletedUID);
             for (int i = 0; i < m_textDataList.Count; i++)
             {
