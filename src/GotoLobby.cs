@@ -184,6 +184,8 @@ public class GotoLobby : MonoBehaviour
         // Unsubscribes itself in its handler, so it fires only once.
         EventHub.Inst.OnSquence_PopupOK += Inst_OnSquence_PopupOK;
         UIManager.Inst.Popup_OK(TextEnum.Network_Diconnect, (int)UIManager._PopupType.Network_DisconntPopup, 10000);                
+
+        End();
     }
 
     private void Inst_OnSquence_PopupOK()
@@ -202,9 +204,9 @@ public class GotoLobby : MonoBehaviour
         // Disposed here, and End also checks m_Server, so Dispose may run twice on this path.
         m_Server.Dispose();
 
+        // End runs from CheckConnecting once the popup is up: destroying the object here would stop
+        // that watcher before it wakes.
         FailConnect = true;
-
-        End();
     }
 
     private void SuccessServerLogin()
