@@ -247,8 +247,9 @@ public class NetComponent_ItemUse : EventComponent_SuccessOrFailure
         int subPacketType = _pac.ReadAsUInt08();
 
         // Sub-code 3 is a broadcast relayed through the agent server and is handled before the
-        // sender check, so it never clears isSender.
-        if(subPacketType == 3)      //사용은 성공했고 결과는 에이전트 서버에서 옴
+        // sender check, so it never clears isSender. The answer to this client's own nickname
+        // change is the exception: there 3 is an error code.
+        if(subPacketType == 3 && !(isSender && m_Type == ItemUseType.NickNameChange))      //사용은 성공했고 결과는 에이전트 서버에서 옴
         {
             itemNum = (int)_pac.ReadAsUInt32();
             switch((RealConst.DM_EMOTICON_TYPE)itemNum)
