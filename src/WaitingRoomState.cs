@@ -37,8 +37,6 @@ public class WaitingRoomState : Singleton<WaitingRoomState>
         set
         {
             isWaitingSetSlot = value;
-            // Any value written here is immediately overwritten with false.
-            isWaitingSetSlot = false;
         }
         get
         {
