@@ -468,10 +468,10 @@ public class CharManager_Classic_TS : CharManager_Ingame
 				int slot = m_User[i].m_SlotNum;
 				if (m_CharCtrl.ContainsKey(slot))
 				{
-					// The second pass fills slots 11..20 but registers them under DANCE1 and
-					// SUCCESS1, using indices drawn from the DANCE2 count.
-					m_CharCtrl[slot].SetDance(DANCETYPE.DANCE1, "Dance" + (n + 11).ToString(), ran, (n + 11));
-					m_CharCtrl[slot].SetDance(DANCETYPE.SUCCESS1, "Success" + (n + 11).ToString(), ran, (n + 11));
+					// The second pass fills slots 11..20 from DANCE2 and SUCCESS2, the table its
+					// indices are drawn from.
+					m_CharCtrl[slot].SetDance(DANCETYPE.DANCE2, "Dance" + (n + 11).ToString(), ran, (n + 11));
+					m_CharCtrl[slot].SetDance(DANCETYPE.SUCCESS2, "Success" + (n + 11).ToString(), ran, (n + 11));
 				}
 			}
 		}

@@ -183,6 +183,51 @@ public class DanceRulesTests
             tables[0] = saved;
         }
     }
+
+    // The team survival character manager without its scene: one dancer, the test draws its dances from a given table.
+    class TeamDancer : CharCtrl_Classic_TS
+    {
+        public void Use(DanceTable table) { m_Table = table; }
+    }
+
+    class TeamDancers : CharManager_Classic_TS
+    {
+        protected override void Awake() { }
+        protected override void OnDestroy() { }
+        public void Draw(DanceTable table)
+        {
+            TeamDancer dancer = new GameObject("Dancer").AddComponent<TeamDancer>();
+            dancer.Use(table);
+            m_User = new[] { new UserInfo() }; m_DanceTable = table; m_CharCtrl.Add(0, dancer); LoadDance();
+        }
+    }
+
+    [Fact]
+    public void TeamSurvivalTakesItsDoubleDancesFromTheSecondPool()
+    {
+        var tables = BinaryDataReader.DanceTables;
+        var saved = tables[0];
+        AssetBundleLoader loader = new GameObject("AssetBundleLoader").AddComponent<AssetBundleLoader>();
+        try
+        {
+            // One first dance and ten second ones: dances 11..20 are drawn from the ten.
+            tables[0] = new Dictionary<DANCETYPE, List<DanceInfo>>
+            {
+                { DANCETYPE.DANCE1, new List<DanceInfo> { new DanceInfo { ABInfo = new ABInfo() } } },
+                { DANCETYPE.SUCCESS1, new List<DanceInfo> { new DanceInfo { ABInfo = new ABInfo() } } },
+                { DANCETYPE.DANCE2, Enumerable.Range(0, 10).Select(i => new DanceInfo { ABInfo = new ABInfo() }).ToList() },
+                { DANCETYPE.SUCCESS2, Enumerable.Range(0, 10).Select(i => new DanceInfo { ABInfo = new ABInfo() }).ToList() },
+            };
+            DanceTable table = new GameObject("DanceTable").AddComponent<DanceTable>();
+            table.LoadTable(69f, GAMEMODE.NONE);
+            new GameObject("TeamDancers").AddComponent<TeamDancers>().Draw(table);
+        }
+        finally
+        {
+            tables[0] = saved;
+            Object.DestroyImmediate(loader.gameObject);
+        }
+    }
 }
 
 // The bubble mode's counting (ComboManager): what each judgement of a bubble scores, and the combo bonus.
