@@ -64,11 +64,11 @@ public class PremiumTap : MonoBehaviour
 			// Two columns: even slots at x 0, odd slots at x 515.
 			if( i2 % 2 == 0 )
 			{
-				myTr.localPosition = new Vector3(0f, stagePositionY);
 				if( i2 != 0 )
 				{
 					stagePositionY -= 207;
 				}
+				myTr.localPosition = new Vector3(0f, stagePositionY);
 			}
 			else
 			{
