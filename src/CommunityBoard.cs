@@ -327,14 +327,14 @@ public class CommunityBoard : MonoBehaviour
 
     private void SetFreeBBSCommentData(FreeBBSCommentData data)
     {
-        // Keyed by the post's TextUID rather than a comment UID, so a second comment on the same
-        // post overwrites the first instead of being added.
-        if (m_commentDataDictionary.ContainsKey(data.TextUID) == true)
+        // Keyed by the comment's own UID, so a comment already known is replaced in place and
+        // each other comment on the same post is added.
+        if (m_commentDataDictionary.ContainsKey(data.CommentUID) == true)
         {
-            int uniqueIndex = m_commentDataDictionary[data.TextUID].UniqueIndex;
+            int uniqueIndex = m_commentDataDictionary[data.CommentUID].UniqueIndex;
             data.UniqueIndex = uniqueIndex;
 
-            m_commentDataDictionary[data.TextUID] = data;
+            m_commentDataDictionary[data.CommentUID] = data;
             m_commentDataList[uniqueIndex] = data;
         }
         else
@@ -342,7 +342,7 @@ public class CommunityBoard : MonoBehaviour
             int uniqueIndex = m_commentDataDictionary.Count;
             data.UniqueIndex = uniqueIndex;
 
-            m_commentDataDictionary.Add(data.TextUID, data);
+            m_commentDataDictionary.Add(data.CommentUID, data);
             m_commentDataList.Add(data);
             // A byte, so it wraps back to 0 after 255 comments.
             m_commentCount++;

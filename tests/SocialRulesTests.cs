@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -85,5 +88,18 @@ public class SocialRulesTests
         var text = go.AddComponent<TextManager>();
         Assert.Equal("a bc", text.CheckSpecialCharacter("a [b]\tc\n"));
         Assert.Equal(string.Empty, text.CheckSpecialCharacter(null));
+    }
+
+    [Fact]
+    public void EveryCommentOfAPostOnTheBoardIsKept()
+    {
+        var go = new GameObject("CommunityBoard");
+        go.SetActive(false);
+        var board = go.AddComponent<CommunityBoard>();
+        MethodInfo set = typeof(CommunityBoard).GetMethod("SetFreeBBSCommentData", BindingFlags.NonPublic | BindingFlags.Instance);
+        set.Invoke(board, new object[] { new FreeBBSCommentData { TextUID = 7, CommentUID = 1, Context = "first" } });
+        set.Invoke(board, new object[] { new FreeBBSCommentData { TextUID = 7, CommentUID = 2, Context = "second" } });
+        var kept = (List<FreeBBSCommentData>)typeof(CommunityBoard).GetField("m_commentDataList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board);
+        Assert.Equal(new[] { "first", "second" }, kept.Select(c => c.Context));
     }
 }
