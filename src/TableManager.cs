@@ -708,9 +708,9 @@ public class TableManager: MonoBehaviour
                 break;
             case TableType.ProfileItemTable:
                 {
-                    // This enumerates the couple table, applying the same Skin and Background
-                    // filter as the CoupleTable case.
-                    var value = m_CoupleTable.Values.GetEnumerator();
+                    // Only Skin and Background items are listed, as in the CoupleTable case; a pose
+                    // plays an emotion clip by its FileName instead of loading its bundle.
+                    var value = m_ProfileItemInfo.Values.GetEnumerator();
                     while (value.MoveNext())
                     {
                         if (value.Current.ABInfo != null && value.Current.IsPreLoad)
@@ -737,7 +737,7 @@ public class TableManager: MonoBehaviour
                 break;
             case TableType.FamProfileItemTable:
                 {
-                    var value = m_CoupleTable.Values.GetEnumerator();
+                    var value = m_FamProfileItemInfo.Values.GetEnumerator();
                     while (value.MoveNext())
                     {
                         if (value.Current.ABInfo != null && value.Current.IsPreLoad)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -23,5 +24,20 @@ public class TextTableTests
 			.Select(m => m.Groups[1].Success ? (int)Enum.Parse(typeof(TextEnum), m.Groups[1].Value) : int.Parse(m.Groups[2].Value))
 			.Distinct();
 		Assert.Empty(named.Where(id => !rows.Contains(id)).Select(id => id + " " + (TextEnum)id));
+	}
+
+	// The download list of a profile table names the skin and background bundles of that table's own items.
+	[Fact]
+	public void TheProfileTablesDownloadListsNameTheirOwnBundles()
+	{
+		var table = new UnityEngine.GameObject("ProfileTables").AddComponent<TableManager>();
+		table.m_CoupleTable = new Dictionary<int, CoupleInfo>();
+		table.m_ProfileItemInfo = (Dictionary<int, ProfileItemInfo>)GameServer.TableFile.Read(
+			Path.Combine(AppContext.BaseDirectory, "Data", "Bundles", "binarytable", "lbm_itemtable_profile.txt")).Objects[0];
+		table.m_FamProfileItemInfo = new Dictionary<int, FamProfileItemInfo> { { 1, new FamProfileItemInfo { AssetName = "fpf_bg_01", Type = COUPLE_TYPE.Background, IsPreLoad = true } } };
+		var current = table.m_ProfileItemInfo.Values.ToDictionary(i => i.AssetName, i => i.ABInfo);
+		Assert.Equal(new[] { "pf_bg_01", "pf_bg_02", "pf_skin_01", "pf_skin_02" }, table.GetABInfoDic(TableType.ProfileItemTable, current).Keys.OrderBy(k => k));
+		Assert.Equal(new[] { "fpf_bg_01" }, table.GetABInfoDic(TableType.FamProfileItemTable, current).Keys);
+		UnityEngine.Object.DestroyImmediate(table.gameObject);
 	}
 }
