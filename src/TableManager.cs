@@ -695,13 +695,12 @@ public class TableManager: MonoBehaviour
                 break;
             case TableType.IQTowerTable:
                 {
-                    // This enumerates the group-animation table, not m_IQTowerTable.
-                    var value = m_GroupAniTable.Values.GetEnumerator();
+                    var value = m_IQTowerTable.Values.GetEnumerator();
                     while (value.MoveNext())
                     {
-                        if (value.Current.ABInfo != null && !tempAskDownList.ContainsKey(value.Current.ABInfo.AssetName))
+                        if (value.Current.StageInfo != null && !tempAskDownList.ContainsKey(value.Current.StageInfo.AssetName))
                         {
-                            tempAskDownList.Add(value.Current.ABInfo.AssetName, value.Current.ABInfo);
+                            tempAskDownList.Add(value.Current.StageInfo.AssetName, value.Current.StageInfo);
                         }
                     }
                 }

@@ -26,9 +26,9 @@ public class TextTableTests
 		Assert.Empty(named.Where(id => !rows.Contains(id)).Select(id => id + " " + (TextEnum)id));
 	}
 
-	// The download list of a profile table names the skin and background bundles of that table's own items.
+	// A table's download list names the bundles of that table's own items (of a profile table: its skins and backgrounds).
 	[Fact]
-	public void TheProfileTablesDownloadListsNameTheirOwnBundles()
+	public void ATablesDownloadListNamesItsOwnBundles()
 	{
 		var table = new UnityEngine.GameObject("ProfileTables").AddComponent<TableManager>();
 		table.m_CoupleTable = new Dictionary<int, CoupleInfo>();
@@ -38,6 +38,9 @@ public class TextTableTests
 		var current = table.m_ProfileItemInfo.Values.ToDictionary(i => i.AssetName, i => i.ABInfo);
 		Assert.Equal(new[] { "pf_bg_01", "pf_bg_02", "pf_skin_01", "pf_skin_02" }, table.GetABInfoDic(TableType.ProfileItemTable, current).Keys.OrderBy(k => k));
 		Assert.Equal(new[] { "fpf_bg_01" }, table.GetABInfoDic(TableType.FamProfileItemTable, current).Keys);
+		table.m_GroupAniTable = new Dictionary<int, GroupAniInfo>();
+		table.m_IQTowerTable = new Dictionary<int, IQTOERINFO> { { 1, new IQTOERINFO { ID = 1, StageInfo = new ABInfo { AssetName = "iqtower_stage" } } } };
+		Assert.Equal(new[] { "iqtower_stage" }, table.GetABInfoDic(TableType.IQTowerTable, current).Keys);
 		UnityEngine.Object.DestroyImmediate(table.gameObject);
 	}
 }
