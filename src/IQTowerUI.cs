@@ -421,10 +421,12 @@ public class IQTowerUI : QuizUIBase
 
     public void ShowResurrection(bool isShow , float duration)
     {
-        // Cancels an earlier show/hide so two animations don't fight over the character.
+        // Cancels an earlier show/hide, and the volume fade it started on the resurrection, so two
+        // animations don't fight over the character or the volumes.
         if (iShowResurrection != null)
         {
             StopCoroutine(iShowResurrection);
+            resurrection.StopAllCoroutines();
         }
 
         iShowResurrection = resurrection.CharacterShow(isShow, duration);
