@@ -67,8 +67,7 @@ public class QuizResultData
             rightAnswerSustatistics[typeIndex]++;
             states[count - 1] = true;
 
-            // Only correct answers add time, yet Result divides by every answer of the type, so
-            // wrong answers count as zero time.
+            // Only correct answers add time, and Result divides by the correct answers of the type.
             if (currentTime > 0)
                 speedSustatistics[typeIndex] += currentTime;
         }
@@ -95,9 +94,9 @@ public class QuizResultData
         {
             if (typeCount[i] > 0)
             {
+                speedSustatistics[i] = rightAnswerSustatistics[i] > 0 ? speedSustatistics[i] / rightAnswerSustatistics[i] : 0;
                 // E.g. 2 right of 3 gives 2/3*100 = 66.7, rounded to 67.
                 rightAnswerSustatistics[i] = Mathf.RoundToInt((float)rightAnswerSustatistics[i] / (float)typeCount[i] * 100);
-                speedSustatistics[i] = speedSustatistics[i] / typeCount[i];
             }
             else
             {

@@ -5,6 +5,7 @@ using Xunit;
 
 // The rules the quiz modes rest on: the client's counting of answers and rewards, and the answers the server
 // stand-in computes from what the clients send (judging, elimination, floors, gold, coupons, prizes).
+[Collection("Engine")]
 public class QuizRulesTests
 {
     static QUIZDATA Quiz(EQuizType type, params string[] wrongs)
@@ -87,6 +88,11 @@ public class QuizRulesTests
     public void TheResultCountsRightAnswersAndTheirTimeByQuestionType()
     {
         var result = new QuizResultData(InGameManager_Quiz.QuizLangth, InGameManager_Quiz.QuizTypeLangth);
+        float start = Time.time;
+        result.StartTime();
+        EngineStandIn.RunFrame();
+        result.EndTime();
+        float answerTime = Time.time - start;
         result.SetQuizState(1, true, EQuizType.OX);
         result.SetQuizState(2, false, EQuizType.OX);
         result.SetQuizState(3, true, EQuizType.OX);
@@ -98,6 +104,8 @@ public class QuizRulesTests
         result.Result();
         // 2 right of 3 OX questions: 67 %; no objective question: 0; 0 of 1 subjective.
         Assert.Equal(new[] { 67, 0, 0 }, result.rightAnswerSustatistics);
+        // Each answer took one frame: the right answers' average time is that frame, the wrong ones add none.
+        Assert.Equal(new[] { answerTime, 0f, 0f }, result.speedSustatistics);
     }
 
     [Fact]
