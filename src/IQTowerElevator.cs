@@ -53,11 +53,12 @@ public class IQTowerElevator : MonoBehaviour
 	{
 		OpenDoorLeft();
 		OpenDoorRight();
+		state = DoorState.AllOpen;
 	}
 	
 	/// <summary>
-	/// Closes only the door last opened through OpenDoorLeft or OpenDoorRight; in the Close state
-	/// nothing happens. After OpenDorrAll the state is RightOpen, so only the right door closes.
+	/// Closes the door last opened through OpenDoorLeft or OpenDoorRight, or both after OpenDorrAll;
+	/// in the Close state nothing happens.
 	/// </summary>
 	public void CloseDoor()
 	{
@@ -69,6 +70,10 @@ public class IQTowerElevator : MonoBehaviour
 			doorLeft.Rebind();
 			doorLeft.SetTrigger("Close");
 			break;
+		case DoorState.AllOpen:
+			doorLeft.Rebind();
+			doorLeft.SetTrigger("Close");
+			goto case DoorState.RightOpen;
 		case DoorState.RightOpen:
 			doorRight.Rebind();
 			doorRight.SetTrigger("Close");
@@ -99,6 +104,7 @@ public class IQTowerElevator : MonoBehaviour
 	{
 		LeftOpen,
 		RightOpen,
+		AllOpen,
 		Close
 	}
 }

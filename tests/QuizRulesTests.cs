@@ -109,6 +109,20 @@ public class QuizRulesTests
     }
 
     [Fact]
+    public void TheElevatorClosesBothDoorsAfterBothWereOpened()
+    {
+        var elevator = new GameObject("Elevator");
+        elevator.SetActive(false);
+        var car = elevator.AddComponent<IQTowerElevator>();
+        car.doorLeft = new GameObject("Left").AddComponent<Animator>();
+        car.doorRight = new GameObject("Right").AddComponent<Animator>();
+        car.OpenDorrAll();
+        car.CloseDoor();
+        Assert.True(car.doorLeft.GetBool("Close"));
+        Assert.True(car.doorRight.GetBool("Close"));
+    }
+
+    [Fact]
     public void EveryClientDealsTheChoicesInTheSameOrderFromTheSameSeed()
     {
         string[] a = { "8", "4", "16", "32" }, b = { "8", "4", "16", "32" };
