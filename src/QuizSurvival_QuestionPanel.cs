@@ -132,9 +132,12 @@ public class QuizSurvival_QuestionPanel : MonoBehaviour
 	// -----------------------------------------
 	public void StopCount()
 	{
-		// Stops by method name, which does not stop a coroutine started from an IEnumerator as
-		// CoQuizTimer is; the end handler still runs immediately.
-		StopCoroutine( "QuizTimer" );
+		// Stops the running countdown by its handle, then runs the end handler immediately.
+		if( CoQuizTimer != null )
+		{
+			StopCoroutine( CoQuizTimer );
+			CoQuizTimer = null;
+		}
 		
 		if( m_isQuizTimer )
 		{
