@@ -253,13 +253,17 @@ public class SpotlightManager_Meeting : SpotlightManager_TS
 			int				key				= iter.Current.Key;
 			GameObject		charObj			= iter.Current.Value;
 
-			// This only works if every character in m_charDic was saved in OnSpotLight; a
-			// character added during showtime throws KeyNotFoundException here.
+			// Characters that joined after OnSpotLight have no saved position and are left where
+			// they are.
+			if (m_prePosition.ContainsKey(key) == false)		continue;
+
 			charObj.transform.localPosition		= m_prePosition[key];
 			charObj.transform.rotation			= m_preRotation[key];
 			
 			charObj.SendMessage("ActiveNoneBipObjCheck", true);
 		}
+
+		EventHub.ReturnOwnPosition();
 
 		if (BubbleManager.Inst != null)
 		{
@@ -305,6 +309,7 @@ public class SpotlightManager_Meeting : SpotlightManager_TS
 				int				key				= iter.Current.Key;
 				GameObject		charObj			= iter.Current.Value;
 				
+				if (m_prePosition.ContainsKey(key) == false)		continue;
 
 				charObj.transform.localPosition		= m_prePosition[key];
 				charObj.transform.rotation			= m_preRotation[key];
@@ -312,6 +317,8 @@ public class SpotlightManager_Meeting : SpotlightManager_TS
 				charObj.SendMessage("ActiveNoneBipObjCheck", true);
 			}
 		}
+
+		EventHub.ReturnOwnPosition();
 
 		if (BubbleManager.Inst != null)
 		{

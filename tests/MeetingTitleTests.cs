@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using GameServer;
+using UnityEngine;
 using Xunit;
 
 // Issue 12's title modes, played from the player against the server stand-in: the host picks the mode in the
@@ -147,5 +148,49 @@ public class MeetingTests
             lock (session.Server.Sync)
                 Assert.Equal(scores[0] / 10, session.Server.Accounts.FindByNickName("Meet0").Character.Exp);
         }
+    }
+}
+
+// The meeting's showtime (SpotlightManager_Meeting) on the game's own classes in the engine stand-in, in-process.
+[Collection("Engine")]
+public class MeetingSpotlightRulesTests
+{
+    // The spotlight without its scene: the test gives it the characters.
+    class Spotlight : SpotlightManager_Meeting
+    {
+        protected override void Awake()
+        {
+            new GameObject("Root").transform.parent = transform;
+            base.Awake();
+        }
+
+        public void SetCharacters(Dictionary<int, GameObject> chars)
+        {
+            m_charDic = chars;
+            m_subParticles = new ParticleSystem[0];
+            m_ingameCharManager = new GameObject("Chars").AddComponent<CharManager_Ingame>();
+        }
+    }
+
+    // A player who joins during showtime is left where he is when it ends, by either end, and the others are called back.
+    [Fact]
+    public void ShowtimeEndsWithAPlayerWhoJoinedDuringIt()
+    {
+        new GameObject("EventHub").AddComponent<EventHub>();
+        new GameObject("PlayerInfo").AddComponent<PlayerInfo>();
+        var chars = new Dictionary<int, GameObject> { { 0, new GameObject("Meet0") } };
+        Spotlight s = new GameObject("Spotlight").AddComponent<Spotlight>();
+        s.SetCharacters(chars);
+        s.SetMeetingMode(new GameObject("Board").AddComponent<ScoreManager_Meeting>());
+        int calledBack = 0;
+        EventHub.Inst.OnReturnOwnPosition += () => calledBack++;
+        s.OnSpotLight();
+        chars.Add(1, new GameObject("Meet1"));
+        s.OffSpotlight();
+        s.OnSpotLight();
+        chars.Add(2, new GameObject("Meet2"));
+        s.OffSpotlight(true);
+        Assert.False(s.IsTurnOn());
+        Assert.Equal(2, calledBack);
     }
 }
