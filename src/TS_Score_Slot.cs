@@ -91,8 +91,8 @@ public class TS_Score_Slot : MonoBehaviour
 		NGUITools.SetActive(OutObj, false);
 		NGUITools.SetActive(ConnectErrorObj, false);
 		NGUITools.SetActive(m_DisObj, false);
-		// Subscribed in Awake but removed in OnDisable, so after one disable and re-enable the
-		// slot no longer gets RoundComplete.
+		// Subscribed in Awake and removed in OnDestroy, so a disabled slot still gets
+		// RoundComplete and comes back in play after a disable and re-enable.
 		EventHub.Inst.OnRoundComplete += RoundComplete;
 		m_TR = transform;
 
@@ -127,8 +127,6 @@ public class TS_Score_Slot : MonoBehaviour
 	
 	void OnDisable()
 	{
-		EventHub.Inst.OnRoundComplete -= RoundComplete;
-
 		switch(m_mode)
 		{	
 		case GAMEMODE.TEAM_BUBBLE:
@@ -145,6 +143,11 @@ public class TS_Score_Slot : MonoBehaviour
 			EventHub.Inst.OnRecvBombActiveOn -= OnBombSprite;
 			break;		
 		}
+	}
+
+	void OnDestroy()
+	{
+		EventHub.Inst.OnRoundComplete -= RoundComplete;
 	}
 
 	public void SetUser(UserInfo _userInfo)

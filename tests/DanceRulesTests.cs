@@ -314,4 +314,16 @@ public class BombRulesTests
         EventHub.WinnerTeam(TEAM.TEAM_A);
         Assert.Equal(TEAM.TEAM_A, b.GetWinner());
     }
+
+    // A team row hidden and shown again during the match still comes back in play at the round's end.
+    [Fact]
+    public void ARowHiddenAndShownAgainComesBackInAtTheRoundsEnd()
+    {
+        TS_Score_Slot row = NewBoard().GetComponentInChildren<TS_Score_Slot>();
+        row.SetScore(0, true, true);
+        row.gameObject.SetActive(false);
+        row.gameObject.SetActive(true);
+        EventHub.RoundComplete();
+        Assert.False(row.Out);
+    }
 }
