@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using Xunit;
 
 // Issue 22's texts: a member of TextEnum that the game shows without a row of the text table shows the unknown text.
+[Collection("Engine")]
 public class TextTableTests
 {
 	[Fact]
